@@ -1,0 +1,93 @@
+using System;
+using System.ComponentModel;
+using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
+
+namespace MidaVex.GdtAnalysis
+{
+    /// <summary>
+    /// A cubic spline object.
+    /// </summary>
+    [CLSCompliant(true)]
+    [ComVisible(true)]
+    [Description("A cubic spline object.")]
+    [Guid("B4D541A2-3A72-4285-8FA0-BB00DAA8112D")]
+    [ClassInterface(ClassInterfaceType.AutoDual)]
+    public class CubicSpline : ICloneable, IProfileCadProject, IDisposable
+    {
+        /// <summary>
+        /// The version number for this class's saved form.
+        /// </summary>
+        private static int m_version = 1;
+
+        /// <summary>
+        /// Nullary constructor.
+        /// </summary>
+        public unsafe CubicSpline()
+        {
+            // Allocates a native spline that this object owns until ReleaseSpline deletes it.
+            m_pCCubicSpline = CubicSplineNative.Create();
+        }
+
+        /// <summary>
+        /// True if the underlying spline is valid.
+        /// </summary>
+        [Description("True if the ASME independency requirement applies to the tolerance.")]
+        public unsafe bool IsValid
+        {
+            [return: MarshalAs(UnmanagedType.VariantBool)]
+            get
+            {
+                // The pointer is null after disposal, so it is checked before any native call.
+                return m_pCCubicSpline != null && CubicSplineNative.IsValid(m_pCCubicSpline);
+            }
+        }
+
+        /// <summary>
+        /// Method to clone the object.
+        /// </summary>
+        [Description("Method to clone the object.")]
+        public virtual unsafe object Clone()
+        {
+            // The constructor already allocates its own native spline. It is deleted before being
+            // replaced so that allocation is not leaked.
+            CubicSpline obj = new CubicSpline();
+            if (obj.m_pCCubicSpline != null)
+                CubicSplineNative.Delete(obj.m_pCCubicSpline);
+
+            // The clone gets a separate native copy, so disposing either object leaves the other
+            // usable.
+            obj.m_pCCubicSpline = CubicSplineNative.Create(m_pCCubicSpline);
+            return obj;
+        }
+
+        private unsafe global::GDTAnalysis.CCubicSpline3D* m_pCCubicSpline;
+
+        ~CubicSpline()
+        {
+            Dispose(false);
+        }
+
+        private unsafe void ReleaseSpline()
+        {
+            // release unmanaged resources and perform other cleanup operations.
+            if (m_pCCubicSpline != null)
+                CubicSplineNative.Delete(m_pCCubicSpline);
+            // Clearing the pointer makes later Dispose or finalizer calls skip Delete, so the
+            // spline is never deleted twice.
+            m_pCCubicSpline = null;
+        }
+
+        [HandleProcessCorruptedStateExceptions]
+        protected virtual void Dispose(bool disposing)
+        {
+            ReleaseSpline();
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+    }
+}

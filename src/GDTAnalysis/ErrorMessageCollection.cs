@@ -1,0 +1,64 @@
+using System;
+using System.Collections;
+
+namespace MidaVex.GdtAnalysis {
+   /// <summary>
+   /// ErrorMessage collection.
+   /// </summary>
+   [System.ComponentModel.Description("A collection of ErrorMessage objects.")]
+   [System.Runtime.InteropServices.ClassInterface(System.Runtime.InteropServices.ClassInterfaceType.AutoDual)]
+   [System.Runtime.InteropServices.Guid("90BDF802-266E-4514-BC80-31B233FC91D8")]
+   [System.CLSCompliant(true)]
+   [System.Runtime.InteropServices.ComVisible(true)]
+   public partial class ErrorMessageCollection : CollectionBase, IDisposable {
+      /// <summary>
+      /// Update runs here, before any caller can read the list.
+      /// </summary>
+      public ErrorMessageCollection(){
+         Update();
+      }
+      /// <summary>
+      /// Read-only indexer; this class exposes no Add, Insert or Remove.
+      /// </summary>
+      public virtual ErrorMessage this[int index] { 
+         get{ return (ErrorMessage)InnerList[index];} 
+      }
+      [System.ComponentModel.Description("Returns the index for an error message.")]
+      public int IndexOf(ErrorMessage value) { return InnerList.IndexOf(value); }
+      [System.ComponentModel.Description("True if error is contained in the collection.")]
+      [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.VariantBool)]
+      public bool Contains(ErrorMessage value) { return InnerList.Contains(value); }
+
+      private void ReleaseManaged()
+      {
+         ReleaseNative();
+         return;
+      }
+
+      private void ReleaseNative()
+      {
+            // Nothing native is held, so releasing does nothing on either dispose path.
+            return;
+      }
+
+      [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
+      protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0)
+      {
+         if (A_0)
+            {
+            ReleaseManaged();
+            }
+         else
+            {
+            ReleaseNative();
+            }
+
+      }
+
+      public void Dispose(){
+         Dispose(true);
+         // No finalization work remains after Dispose, so the finalizer is suppressed.
+         System.GC.SuppressFinalize(this);
+      }
+   }
+}

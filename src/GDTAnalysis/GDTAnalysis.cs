@@ -1,0 +1,780 @@
+using System;
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+
+namespace MidaVex.GdtAnalysis
+{
+    [CLSCompliant(true)]
+    public class GDTAnalysis
+    {
+        public GDTAnalysis()
+        {
+        }
+        /// <summary>
+        /// This is static and process-wide: it releases the native globals first and then both
+        /// mapping singletons, so it affects every user of this class at once.
+        /// </summary>
+        public static void FreeGlobalMemory()
+        {
+            GDTAnalysisCPP.kvk();
+            GDTAnalysisCPP.ksp();
+            GDTAnalysisCPP.kvj();
+
+
+            MidaVex.Mapping.CAnnotationMap.TheInstance().DisposeMemory();
+            MidaVex.Mapping.CFeatureMap.TheInstance().DisposeMemory();
+        }
+        #region CCommandConfiguration
+        /// <summary>
+        /// Every property in this region reads and writes the single global configuration returned
+        /// by kvi(). A change therefore affects every later evaluation that uses that
+        /// configuration, not only the caller's.
+        /// </summary>
+        [Description("The angle threshold to be considered parallel for semantics check.")]
+        public static double CheckPerStandardParallel
+        {
+            get
+            {
+                unsafe
+                {
+                    // The getter returns Math.Asin of the native value, so the result is in
+                    // radians within [-π/2, π/2]. A native value outside [-1, 1] yields NaN. For
+                    // example, a native 0.5 reads back as about 0.5236, which is 30 degrees.
+                    return Math.Asin((double)GDTAnalysisCPP.ktz((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi()));
+                }
+            }
+            set
+            {
+                unsafe
+                {
+                    GDTAnalysisCPP.ksr((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                }
+            }
+        }
+        [Description("The angle threshold to be considered perpendicular for semantics check.")]
+        public static double CheckPerStandardPerpendicular
+        {
+            get
+            {
+                unsafe
+                {
+                    // This is the same arcsine conversion as the parallel threshold: the result is
+                    // in radians, and NaN is returned outside [-1, 1].
+                    return Math.Asin((double)GDTAnalysisCPP.kua((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi()));
+                }
+            }
+            set
+            {
+                unsafe
+                {
+                    GDTAnalysisCPP.kss((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                }
+            }
+        }
+        [Description("The distance threshold to be considered coincident for semantics check.")]
+        public static double CheckPerStandardCoincident
+        {
+            get
+            {
+                unsafe
+                {
+                    return GDTAnalysisCPP.kub((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                }
+            }
+            set
+            {
+                unsafe
+                {
+                    GDTAnalysisCPP.kst((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                }
+            }
+        }
+        [Description("The distance threshold to be considered NOT COINCIDENT per ASME Y14.5.1-1994 datum tables.")]
+        public static double DatumEvaluatorNotCoincident
+        {
+            get
+            {
+                unsafe
+                {
+                    return GDTAnalysisCPP.kuc((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                }
+            }
+            set
+            {
+                unsafe
+                {
+                    GDTAnalysisCPP.ksu((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                }
+            }
+        }
+        [Description("The distance threshold to be considered NOT CONTAINED WITHIN per ASME Y14.5.1-1994 datum tables.")]
+        public static double DatumEvaluatorNotContainedWithin
+        {
+            get
+            {
+                unsafe
+                {
+                    return GDTAnalysisCPP.kud((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                }
+            }
+            set
+            {
+                unsafe
+                {
+                    GDTAnalysisCPP.ksv((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                }
+            }
+        }
+        [Description("The angle threshold to consider vectors parallel per ASME Y14.5.1-1994 datum tables.")]
+        public static double DatumEvaluatorVectorParallel
+        {
+            get
+            {
+                unsafe
+                {
+                    // Math.Acos gives radians within [0, π]. For example, a native 1.0 reads back
+                    // as 0, and a native 0.0 reads back as about 1.5708.
+                    return Math.Acos((double)GDTAnalysisCPP.kue((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi()));
+                }
+            }
+            set
+            {
+                unsafe
+                {
+                    GDTAnalysisCPP.ksw((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                }
+            }
+        }
+        [Description("The angle threshold to consider vector perpendicular per ASME Y14.5.1-1994 datum tables.")]
+        public static double DatumEvaluatorVectorPerpendicular
+        {
+            get
+            {
+                unsafe
+                {
+                    // This getter uses the arcsine, unlike the parallel datum threshold above,
+                    // which uses the arccosine. The result lies in [-π/2, π/2].
+                    return Math.Asin((double)GDTAnalysisCPP.kuf((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi()));
+                }
+            }
+            set
+            {
+                unsafe
+                {
+                    GDTAnalysisCPP.ksx((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                }
+            }
+        }
+        [Description("The convergence treshold for minimum separation line fit")]
+        public static double MinimumSeparationLineTolerance
+        {
+            get
+            {
+                unsafe
+                {
+                    return GDTAnalysisCPP.kug((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                }
+            }
+            set
+            {
+                unsafe
+                {
+                    GDTAnalysisCPP.ksy((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                }
+            }
+        }
+        [Description("The convergence treshold for minimum separation circle fit")]
+        public static double MinimumSeparationCircleTolerance
+        {
+            get
+            {
+                unsafe
+                {
+                    return GDTAnalysisCPP.kuh((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                }
+            }
+            set
+            {
+                unsafe
+                {
+                    GDTAnalysisCPP.ksz((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                }
+            }
+        }
+        [Description("The convergence treshold for minimum separation ellipse fit")]
+        public static double MinimumSeparationEllipseTolerance
+        {
+            get
+            {
+                unsafe
+                {
+                    return GDTAnalysisCPP.kui((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                }
+            }
+            set
+            {
+                unsafe
+                {
+                    GDTAnalysisCPP.kta((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                }
+            }
+        }
+        [Description("The convergence treshold for minimum separation plane fit")]
+        public static double MinimumSeparationPlaneTolerance
+        {
+            get
+            {
+                unsafe
+                {
+                    return GDTAnalysisCPP.kuj((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                }
+            }
+            set
+            {
+                unsafe
+                {
+                    GDTAnalysisCPP.ktb((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                }
+            }
+        }
+        [Description("The convergence treshold for minimum separation cylinder fit")]
+        public static double MinimumSeparationCylinderTolerance
+        {
+            get
+            {
+                unsafe
+                {
+                    return GDTAnalysisCPP.kuk((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                }
+            }
+            set
+            {
+                unsafe
+                {
+                    GDTAnalysisCPP.ktc((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                }
+            }
+        }
+        [Description("The convergence treshold for minimum separation cone fit")]
+        public static double MinimumSeparationConeTolerance
+        {
+            get
+            {
+                unsafe
+                {
+                    return GDTAnalysisCPP.kul((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                }
+            }
+            set
+            {
+                unsafe
+                {
+                    GDTAnalysisCPP.ktd((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                }
+            }
+        }
+        [Description("The convergence treshold for minimum separation sphere fit")]
+        public static double MinimumSeparationSphereTolerance
+        {
+            get
+            {
+                unsafe
+                {
+                    return GDTAnalysisCPP.kum((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                }
+            }
+            set
+            {
+                unsafe
+                {
+                    GDTAnalysisCPP.kte((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                }
+            }
+        }
+        [Description("The convergence treshold for minimum separation closed slot fit")]
+        public static double MinimumSeparationClosedSlotTolerance
+        {
+            get
+            {
+                unsafe
+                {
+                    return GDTAnalysisCPP.kun((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                }
+            }
+            set
+            {
+                unsafe
+                {
+                    GDTAnalysisCPP.ktf((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                }
+            }
+        }
+        [Description("The convergence treshold for minimum separation closed slot 3D fit")]
+        public static double MinimumSeparationClosedSlot3DTolerance
+        {
+            get
+            {
+                unsafe
+                {
+                    return GDTAnalysisCPP.kuo((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                }
+            }
+            set
+            {
+                unsafe
+                {
+                    GDTAnalysisCPP.ktg((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                }
+            }
+        }
+        [Description("The convergence treshold for minimum separation torus fit")]
+        public static double MinimumSeparationTorusTolerance
+        {
+            get
+            {
+                unsafe
+                {
+                    return GDTAnalysisCPP.kup((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                }
+            }
+            set
+            {
+                unsafe
+                {
+                    GDTAnalysisCPP.kth((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                }
+            }
+        }
+        [Description("The convergence treshold for minimum separation hexagon fit")]
+        public static double MinimumSeparationHexagonTolerance
+        {
+            get
+            {
+                unsafe
+                {
+                    return Math.Asin((double)GDTAnalysisCPP.kuq((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi()));
+                }
+            }
+            set
+            {
+                unsafe
+                {
+                    GDTAnalysisCPP.kti((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                }
+            }
+        }
+        [Description("The required spacing between points to be considered a line during evaluation")]
+        public static double SpacingMinimumForLineFeature
+        {
+            get
+            {
+                unsafe
+                {
+                    return GDTAnalysisCPP.kur((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                }
+            }
+            set
+            {
+                unsafe
+                {
+                    GDTAnalysisCPP.ktj((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                }
+            }
+        }
+        [Description("The required spacing between points to be considered a plane during evaluation")]
+        public static double SpacingMinimumForPlaneFeature
+        {
+            get
+            {
+                unsafe
+                {
+                    return GDTAnalysisCPP.kus((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                }
+            }
+            set
+            {
+                unsafe
+                {
+                    GDTAnalysisCPP.ktk((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                }
+            }
+        }
+        [Description("The minimum percent of length versus width to to be considered a plane during evaluation")]
+        public static double MinimumPercentBetweenLengthAndWidthForPlaneFeature
+        {
+            get
+            {
+                unsafe
+                {
+                    return GDTAnalysisCPP.kut((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                }
+            }
+            set
+            {
+                unsafe
+                {
+                    GDTAnalysisCPP.ktl((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                }
+            }
+        }
+        [Description("Stop all running evaluations, don't forget to reset to false after evaluation ends")]
+        public static bool StopEvaluation
+        {
+            // The flag lives in the global configuration, so one caller setting it affects every
+            // evaluation using that configuration. Nothing in this wrapper clears it again.
+            get
+            {
+                unsafe
+                {
+                    return GDTAnalysisCPP.kuu((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                }
+            }
+            set
+            {
+                unsafe
+                {
+                    GDTAnalysisCPP.ktm((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                }
+            }
+        }
+        /// <summary>
+        /// No range check is made here, so any int, including zero or a negative value, reaches the
+        /// native setter as given.
+        /// </summary>
+        [Description("The maximum number of least squares iteration when solving a torus")]
+        public static int MaxTorusLsqIterations
+        {
+            get
+            {
+                unsafe
+                {
+                    return GDTAnalysisCPP.kuy((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                }
+            }
+            set
+            {
+                unsafe
+                {
+                    GDTAnalysisCPP.ktq((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                }
+            }
+        }
+        [Description("Use ISO Common Datums when evaluating for other standards")]
+        public static bool UseISOCommonDatums
+        {
+            get
+            {
+                unsafe
+                {
+                    return GDTAnalysisCPP.kuv((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                }
+            }
+            set
+            {
+                unsafe
+                {
+                    GDTAnalysisCPP.ktn((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                }
+            }
+        }
+        [Description("Use ASME 09 fit datums at basic distance evaluation")]
+        public static bool UseASME09BasicDistance
+        {
+            get
+            {
+                unsafe
+                {
+                    return GDTAnalysisCPP.kuw((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                }
+            }
+            set
+            {
+                unsafe
+                {
+                    GDTAnalysisCPP.kto((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                }
+            }
+        }
+        [Description("Use envelop principal for size tolerance as default when evaluating per standard")]
+        public static bool UseEnvelopePrincipalAsDefaultForPerStandard
+        {
+            get
+            {
+                unsafe
+                {
+                    return GDTAnalysisCPP.kva((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                }
+            }
+            set
+            {
+                unsafe
+                {
+                    GDTAnalysisCPP.kts((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                }
+            }
+        }
+        [Description("The minimum angle between points to be considered a valid cross section.")]
+        public static double CircularCrossSectionRequiredCoverageAngle
+        {
+            get
+            {
+                unsafe
+                {
+                    // The arccosine result is in [0, π]. For example, a native -1 reads back as π,
+                    // which is 180 degrees, and a value outside [-1, 1] yields NaN.
+                    return Math.Acos((double)GDTAnalysisCPP.kvb((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi()));
+                }
+            }
+            set
+            {
+                unsafe
+                {
+                    GDTAnalysisCPP.ktt((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                }
+            }
+        }
+        [Description("The maximum angle to be considered valid when validing semantics for perpendicularity and parallelism")]
+        public static double PerpendicularityParallelismSemanticsAngle
+        {
+            get
+            {
+                unsafe
+                {
+                    return GDTAnalysisCPP.kvc((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                }
+            }
+            set
+            {
+                unsafe
+                {
+                    GDTAnalysisCPP.ktu((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                }
+            }
+        }
+        [Description("When solving a pattern of linear points for a datum solve as a line datum instead of datum 1 rotation")]
+        public static bool UsePatternOfLinearPointsAsLineDatum
+        {
+            get
+            {
+                unsafe
+                {
+                    return GDTAnalysisCPP.kvd((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                }
+            }
+            set
+            {
+                unsafe
+                {
+                    GDTAnalysisCPP.ktv((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                }
+            }
+        }
+        [Description("When solving a pattern of parallel linear cylinders as a common datum do so simultaneously")]
+        public static bool SolveCommonDatumParallelLinearCylindersSimultaneously
+        {
+            get
+            {
+                unsafe
+                {
+                    return GDTAnalysisCPP.kve((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                }
+            }
+            set
+            {
+                unsafe
+                {
+                    GDTAnalysisCPP.ktw((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                }
+            }
+        }
+        [Description("When solving a pattern of parallel cylinders do so simultaneously")]
+        public static bool SolveParallelCylindersSimultaneously
+        {
+            get
+            {
+                unsafe
+                {
+                    return GDTAnalysisCPP.kvf((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                }
+            }
+            set
+            {
+                unsafe
+                {
+                    GDTAnalysisCPP.ktx((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                }
+            }
+        }
+        [Description("Project the nominal centroid point on actual geometry.")]
+        public static bool ProjectNominalCentroidOnActual
+        {
+            get
+            {
+                unsafe
+                {
+                    return GDTAnalysisCPP.kux((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                }
+            }
+            set
+            {
+                unsafe
+                {
+                    GDTAnalysisCPP.ktp((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                }
+            }
+        }
+        [Description("Allow zone reduction when evaluating surface profile to increase speed of evaluation.")]
+        public static bool AllowZoneReductionWhenEvaluatingSurfaceProfile
+        {
+            get
+            {
+                unsafe
+                {
+                    return GDTAnalysisCPP.kvg((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                }
+            }
+            set
+            {
+                unsafe
+                {
+                    GDTAnalysisCPP.kty((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                }
+            }
+        }
+        [Description("The convergence treshold for least square torus fit")]
+        public static double LsqTorusTolerance
+        {
+            get
+            {
+                unsafe
+                {
+                    return GDTAnalysisCPP.kuz((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                }
+            }
+            set
+            {
+                unsafe
+                {
+                    GDTAnalysisCPP.ktr((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                }
+            }
+        }
+        [Description("Reset the thresholds to their default values.")]
+        public static void ResetThresholdsToDefault()
+        {
+            unsafe
+            {
+                // Only the global configuration from kvi() is reset. Configurations made by
+                // CreateCommandConfiguration are not touched.
+                GDTAnalysisCPP.kvh((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+            }
+        }
+        #endregion
+        #region Serializing features & annotations
+        #region Weak references
+        [Description("Returns true if weak references are being used in the feature mapping.")]
+        public static bool IsUsingWeakReferences()
+        {
+            // The native flag is an int. Any nonzero value counts as weak, and this class only
+            // ever writes 1 or 0.
+            return (GDTAnalysisCPP.m_useWeakReferences != 0);
+        }
+        [Description("Sets the object (features / annotations) mapping to use weak references rather than counted references.  Returns false if objects already exist and the mapping cannot be changed.")]
+        public static bool UseWeakReferences(bool weak)
+        {
+            bool ret = true;
+            int intWeak = (weak ? 1 : 0);
+            // Asking for the mode that is already set changes nothing and returns true, even while
+            // reference features or annotations exist.
+            if (GDTAnalysisCPP.m_useWeakReferences != intWeak)
+            {
+                // Can't change if there are objects
+                if(!GdtFeature.HasReferenceFeatures() && !GdtAnnotation.HasReferenceAnnotations())
+                {
+                    GDTAnalysisCPP.m_useWeakReferences = intWeak;
+                }
+                else
+                {
+                    // The flag is left as it was, so callers must check the result rather than
+                    // assume the switch happened.
+                    ret = false;
+                }
+            }
+            return ret;
+        }
+        #endregion
+        #region Serialization
+        [Description("Called before serialize.  Internal use only.")]
+        public static void OnBeforeSerialize()
+        {
+            // Features are prepared before annotations, and OnAfterSerialize keeps the same order.
+            GdtFeature.OnBeforeSerialize();
+            GdtAnnotation.OnBeforeSerialize();
+        }
+        [Description("Called after serialize.  Internal use only.")]
+        public static void OnAfterSerialize()
+        {
+            GdtFeature.OnAfterSerialize();
+            GdtAnnotation.OnAfterSerialize();
+        }
+        #endregion
+        #region CCommandConfiguration
+        /// <summary>
+        /// Allocates a native configuration block and hands it to ksq together with the global
+        /// configuration from kvi(). The result is wrapped in a new CommandConfiguration that is
+        /// separate from the static properties above.
+        /// </summary>
+        public static unsafe CommandConfiguration CreateCommandConfiguration()
+        {
+            var commandConfig = new CommandConfiguration();
+            // The same byte count is passed to AllocateNative here and to delete in the finally
+            // block below, so the two must always stay equal.
+            global::GDTAnalysis.CCommandConfiguration* ptr = (global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.AllocateNative(352ul);
+            global::GDTAnalysis.CCommandConfiguration* config = null;
+            bool constructed = false;
+            try
+            {
+                // If allocation returns null, ksq is skipped and the returned wrapper holds a null
+                // configuration pointer, so callers must allow for that.
+                if (ptr != null)
+                {
+                    config = GDTAnalysisCPP.ksq(ptr, (global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                }
+                // This is set only after ksq returns. If ksq throws, the finally block frees the
+                // raw block and the exception still propagates to the caller.
+                constructed = true;
+            }
+            finally
+            {
+                if (!constructed)
+                {
+                    GDTAnalysisCPP.@delete((void*)ptr, 352ul);
+                }
+            }
+            // The wrapper stores the pointer that ksq returned, not the raw allocation from
+            // AllocateNative.
+            commandConfig.m_pCCommandConfiguration = config;
+            return commandConfig;
+        }
+        #endregion
+        #endregion
+    }
+}
+
+namespace NativeLayouts
+{
+    [StructLayout(LayoutKind.Explicit, Size = 1)]
+    [NativeCppClass]
+    internal struct NativeHandle
+    {
+        /// <summary>
+        /// The struct has no managed fields, so copying goes through kwe rather than struct
+        /// assignment. The target is passed first and the source second.
+        /// </summary>
+        public static unsafe void CopyFrom(NativeHandle* target, NativeHandle* source)
+        {
+            GDTAnalysisCPP.kwe(target, source);
+        }
+    }
+}

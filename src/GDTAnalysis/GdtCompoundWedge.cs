@@ -1,0 +1,518 @@
+using System;
+using System.Configuration.Assemblies;
+using System.ComponentModel;
+using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
+
+using GDTAnalysis;
+using MidaVex.GdtAnalysis;
+using MidaVex.Geometry;
+
+namespace MidaVex.GdtAnalysis
+{
+	/// <summary>
+	/// A class representing a wedge.
+	/// </summary>
+	[ClassInterface(ClassInterfaceType.AutoDual)]
+	[CLSCompliant(true)]
+	[Description("An open slot feature object.")]
+	[ComVisible(true)]
+	[Guid("CE2FF4B4-F26F-4d98-8290-C457E1080E4C")]
+  public partial class GdtCompoundWedge : GdtFeature, ICloneable, GdtAnalysis.IGdtPersistance
+	{
+		#region Private Data Members
+    /// <summary>
+    /// Owned native compound wedge. It is null if allocation failed, in which case IsInner reads as
+    /// true.
+    /// </summary>
+    private unsafe CGDTCompoundWedge* m_pCGDTCompoundWedge;
+    /// <summary>
+    /// Plane features are held as managed references so they can be persisted and released. They
+    /// are cleared by ReleaseFeatureReferences.
+    /// </summary>
+    private GdtFeature m_pGdtPlaneFeature1;
+    private GdtFeature m_pGdtPlaneFeature2;
+    private GdtFeature m_pGdtIntersectPlaneFeature;
+
+		#endregion
+
+		#region Constructor/Destructor
+		/// <summary>
+		/// Constructor.
+		/// </summary>
+    public GdtCompoundWedge() 
+			: base()
+		{
+			// Stays false until construction finishes, so the finally block disposes the base on
+			// any exception.
+			bool constructed = false;
+			try
+			{
+				// Setup the handle members
+				unsafe
+				{
+					// The 816 bytes must match the size passed to FreeNative below.
+					CGDTCompoundWedge* pMemory = (CGDTCompoundWedge*)Module1.AllocateNative(816ul);
+					CGDTCompoundWedge* pPCompoundWedge = null;
+					if (pMemory != null)
+					{
+						bool initialized = false;
+						try
+						{
+							pPCompoundWedge = Module1.ConstructCompoundWedge(pMemory);
+							initialized = true;
+						}
+						finally
+						{
+							if (!initialized)
+								Module1.FreeNative(pMemory, 816ul);
+						}
+					}
+					m_pCGDTCompoundWedge = pPCompoundWedge;
+          // No plane features are referenced until they are set or loaded. GetIntegers then writes
+          // a SpecifiedFeats mask of 0.
+          m_pGdtPlaneFeature1 = null;
+          m_pGdtPlaneFeature2 = null;
+          m_pGdtIntersectPlaneFeature = null;
+					// Setup the handle member
+					this.SetFeature((IGDTFeature*)pPCompoundWedge);
+				}
+				constructed = true;
+			}
+			finally
+			{
+				if (!constructed)
+					base.Dispose(true);
+			}
+		}
+		#endregion
+
+
+		#region Methods
+
+		/// <summary>
+		/// True if the open slot is a inner, false if outer.
+		/// </summary>
+		[Description("True if the open slot is a hole-like, false if pin-like.")]
+    public bool IsInner
+    {
+			[return: MarshalAs(UnmanagedType.VariantBool)]
+			get {
+				unsafe {
+          CGDTCompoundWedge* h = this.m_pCGDTCompoundWedge;
+          // With no native object, the default reported is inner (hole-like).
+          return h != null ? Module1.CompoundWedgeIsInner(h) : true;
+				};
+			}
+			set {
+				SetIsInner(value);
+			}
+    }
+
+    /// <summary>
+    /// Computes the actual or nominal rendition of feature (Evaluate computes actual).
+    /// </summary>
+    [Description("Computes the actual or nominal rendition of feature (Evaluate computes actual).")]
+    [return: MarshalAs(UnmanagedType.VariantBool)]
+    public bool Compute(GdtActualNominal which, CommandErrorMessageCollection msgs)
+    {
+      unsafe
+      {
+        // A null collection or configuration is passed to native code as a null pointer.
+        CCommandErrorQueue* pMsgs = msgs != null ? msgs.m_pCCommandErrorQueue : null;
+        CCommandConfiguration* pConfig = m_commandConfiguration != null ? m_commandConfiguration.m_pCCommandConfiguration : null;
+        bool result = Module1.ComputeCompoundWedge((IGDTCompoundWedge*)m_pCGDTCompoundWedge, (GDTActualNominal)which, pMsgs, pConfig);
+        // The managed message collection is refreshed only after the native queue has been filled.
+        if (msgs != null)
+          msgs.Update();
+        return result;
+      }
+    }
+    /// <summary>
+    /// Computes the actal or nominal rendition of feature (Evaluate computes actual).
+    /// </summary>
+    [Description("Computes the actal or nominal rendition of feature (Evaluate computes actual).")]
+    [return: MarshalAs(UnmanagedType.VariantBool)]
+    public bool Compute(GdtActualNominal which)
+    {
+      unsafe
+      {
+        CCommandConfiguration* pConfig = m_commandConfiguration != null ? m_commandConfiguration.m_pCCommandConfiguration : null;
+        // This overload collects no messages; native code gets a null queue.
+        return Module1.ComputeCompoundWedge((IGDTCompoundWedge*)m_pCGDTCompoundWedge, (GDTActualNominal)which, null, pConfig);
+      }
+    }
+
+    /// <summary>
+    /// Method to release features referenced by this object.
+    /// </summary>
+    [ComVisible(false)]
+    [Description("Method to release features referenced by this object.")]
+    public override void ReleaseFeatureReferences()
+    {
+      // Drops the three plane references before the base releases its own.
+      this.SetPlaneFeature1(null);
+      this.SetPlaneFeature2(null);
+      this.SetIntersectPlaneFeature(null);
+      base.ReleaseFeatureReferences();
+    }
+
+		#endregion
+
+		#region The Compound Wedge feature "evaluation" enumeration
+  
+		/// <summary>
+		/// The method used to compute the feature.
+		/// </summary>
+    [ComVisible(true)]
+    [Guid("3C7915A3-05C3-44ed-BE2D-911CBE44BE7F")]
+		[Description("The method used to compute the feature.")]
+    public enum GdtCompoundWedgeEvalTech
+		{
+			/// <summary>
+			/// The numeric values are persisted as "EvalTech". Reordering or inserting members
+			/// changes the meaning of saved data.
+			/// </summary>
+			LeastSquares,
+			MinimumSeparation,
+			LeastSquaresHighPoint,
+      MinimumSeparationHighPoint,
+      LeastSquaresHighPoint1Stddev,
+      LeastSquaresHighPoint2Stddev,
+      LeastSquaresHighPointHalfway,
+      MinimumSeparationLowPoint
+		};
+
+    
+    /// <summary>
+    /// The method used to compute the width dimension.
+    /// </summary>
+    [ComVisible(true)]
+    [Guid("1F17915F-AD11-44d3-8EA6-8DFDBD350FB9")]
+    [Description("The method used to compute the width dimension.")]
+    public enum GdtCompoundWedgeWidthTech
+    {
+      /// <summary>
+      /// Persisted as an integer under "WidthTechnique", so member order must stay fixed.
+      /// </summary>
+      MidPlaneAtPoint,
+      TwoIntersectLinesFromInteresctPlane
+    };
+
+		#endregion
+
+		#region IGdtPersistance
+
+		/// <summary>
+		/// Instance version, increment every time the persistance routines change for this object.
+		/// </summary>
+		static private int m_version = 1;
+
+		/// <summary>
+		/// LoadObject rejects any other version.
+		/// </summary>
+		[ComVisible(false)]
+		public override int GetVersion()
+		{
+			return m_version;
+		}
+
+    [ComVisible(false)]
+    public override MidaVex.GdtAnalysis.GdtPersistancePairCollection GetStrings()
+    {
+      MidaVex.GdtAnalysis.GdtPersistancePairCollection strings = base.GetStrings();
+      return (strings);
+    }
+
+    [ComVisible(false)]
+    public override MidaVex.GdtAnalysis.GdtPersistancePairCollection GetIntegers()
+    {
+      MidaVex.GdtAnalysis.GdtPersistancePairCollection coll = base.GetIntegers();
+
+      coll.Add( new GdtPersistancePair( "EvalTech", (int)DesiredComputationTechnique ) );
+      coll.Add( new GdtPersistancePair( "IsInner", IsInner ? (int)1 : (int)0 ) );
+      // Bit mask of which planes are set: 1 = plane 1, 2 = plane 2, 4 = intersect plane. For
+      // example, plane 1 plus the intersect plane gives 5.
+      int numFeats = ((m_pGdtPlaneFeature1 != null) ? (int)1 : (int)0) + ((m_pGdtPlaneFeature2 != null) ? (int)2 : (int)0) + ((m_pGdtIntersectPlaneFeature != null) ? (int)4 : (int)0);
+      coll.Add( new GdtPersistancePair( "SpecifiedFeats", (int)numFeats ) );
+      coll.Add(new GdtPersistancePair("RequiredSolvedAs", (int)this.RequiredSolvedAs));
+
+      coll.Add(new GdtPersistancePair("WidthTechnique", (int)WidthTechnique));
+
+
+
+      return (coll);
+    }
+
+    [ComVisible(false)]
+    public override MidaVex.GdtAnalysis.GdtPersistancePairCollection GetDoubles()
+    {
+      MidaVex.GdtAnalysis.GdtPersistancePairCollection coll = base.GetDoubles();
+
+      coll.Add( new GdtPersistancePair( "NomLength", NomLength ) );
+      coll.Add( new GdtPersistancePair( "NomHeight", NomHeight ) );
+
+      return (coll);
+    }
+
+    [ComVisible(false)]
+    public override MidaVex.GdtAnalysis.GdtPersistancePairCollection GetFeatures()
+    {
+      MidaVex.GdtAnalysis.GdtPersistancePairCollection coll = base.GetFeatures();
+
+      if (m_pGdtPlaneFeature1 != null) {
+        // The pair is keyed by the COM IUnknown pointer value written as a string. Release
+        // balances the reference GetIUnknownForObject added.
+        IntPtr  p = Marshal.GetIUnknownForObject(m_pGdtPlaneFeature1);
+        coll.Add(new GdtPersistancePair(p.ToString(), m_pGdtPlaneFeature1));
+        Marshal.Release(p);
+      }
+
+      // Plane 1 is written before plane 2. LoadObject reads features by position in this order,
+      // and the intersect plane is not written here.
+      if (m_pGdtPlaneFeature2 != null) {
+        IntPtr  p = Marshal.GetIUnknownForObject(m_pGdtPlaneFeature2);
+        coll.Add(new GdtPersistancePair(p.ToString(), m_pGdtPlaneFeature2));
+        Marshal.Release(p);
+      }
+
+      return (coll);
+    }
+
+    [ComVisible(false)]
+    public override MidaVex.GdtAnalysis.GdtPersistancePairCollection GetAnnotations()
+    {
+      MidaVex.GdtAnalysis.GdtPersistancePairCollection coll = base.GetAnnotations();
+      return (coll);
+    }
+
+    [ComVisible(false)]
+    public override MidaVex.GdtAnalysis.GdtPersistancePairCollection GetRelatedObjects()
+    {
+      MidaVex.GdtAnalysis.GdtPersistancePairCollection coll = base.GetRelatedObjects();
+
+      coll.Add( new GdtPersistancePair( "NomCompoundWedge", GetNomCompoundWedge() ) );
+      coll.Add( new GdtPersistancePair( "NomOrigin", GetNomOrigin() ) );
+      coll.Add( new GdtPersistancePair( "NomWidthLocation", GetNomWidthLocation() ) );
+
+      return (coll);
+    }
+
+    [ComVisible(false)]
+    public override MidaVex.GdtAnalysis.GdtPersistancePairCollection ReferencedFeatures(MidaVex.GdtAnalysis.GdtPersistancePairCollection current)
+    {
+      current = base.ReferencedFeatures (current);
+
+      if ( m_pGdtPlaneFeature1 != null) {
+        // Checks for an existing entry first. The pair is still added, but the plane's own
+        // references are walked only the first time, so shared or cyclic references are not walked
+        // again.
+        bool    exists = false;
+        for (int i=0; !exists && i < current.Count; ++i)
+          exists = current[i].NamedObject.Equals(m_pGdtPlaneFeature1);
+        IntPtr  p = Marshal.GetIUnknownForObject(m_pGdtPlaneFeature1);
+        current.Add(new GdtPersistancePair(p.ToString(), m_pGdtPlaneFeature1));
+        Marshal.Release(p);
+        if (!exists)
+          current = m_pGdtPlaneFeature1.ReferencedFeatures(current);
+      }
+
+      if ( m_pGdtPlaneFeature2 != null) {
+        bool    exists = false;
+        for (int i=0; !exists && i < current.Count; ++i)
+          exists = current[i].NamedObject.Equals(m_pGdtPlaneFeature2);
+        IntPtr  p = Marshal.GetIUnknownForObject(m_pGdtPlaneFeature2);
+        current.Add(new GdtPersistancePair(p.ToString(), m_pGdtPlaneFeature2));
+        Marshal.Release(p);
+        if (!exists)
+          current = m_pGdtPlaneFeature2.ReferencedFeatures(current);
+      }
+
+      return (current);
+    }
+
+    [ComVisible(false)]
+    public override MidaVex.GdtAnalysis.GdtPersistancePairCollection ReferencedAnnotations(MidaVex.GdtAnalysis.GdtPersistancePairCollection current)
+    {
+      return (base.ReferencedAnnotations (current));
+    }
+
+    [ComVisible(false)]
+    [return:MarshalAs(UnmanagedType.U1)]
+    public override bool LoadObject(int version,
+                       MidaVex.GdtAnalysis.GdtPersistancePairCollection integers,
+                       MidaVex.GdtAnalysis.GdtPersistancePairCollection doubles,
+                       MidaVex.GdtAnalysis.GdtPersistancePairCollection strings,
+                       MidaVex.GdtAnalysis.GdtPersistancePairCollection features,
+                       MidaVex.GdtAnalysis.GdtPersistancePairCollection annotations,
+                       MidaVex.GdtAnalysis.GdtPersistancePairCollection relatedobjects)
+    {
+      if (version != m_version) {
+        return false;
+      }
+      
+      // Base values must load first. A base failure aborts the whole load.
+      if (!base.LoadObject (version, integers, doubles, strings, features, annotations, relatedobjects)) {
+        return false;
+      }
+
+      int n1 = 0;
+
+      // Stays 0 unless SpecifiedFeats is found, and then no plane features are restored.
+      int traitFlags = 0;
+      if (integers != null) {
+        for (int i = 0; i < integers.Count; i++)
+        {
+          // Each NamedObject here must be a boxed int, or the unboxing casts throw. Enum values
+          // are not range-checked.
+          GdtPersistancePair pair = (GdtPersistancePair)integers[i];
+          if (pair.Name.CompareTo("EvalTech") == 0)
+          {
+            ++n1;
+            DesiredComputationTechnique = (GdtCompoundWedgeEvalTech)(int)pair.NamedObject;
+          }
+          else if (pair.Name.CompareTo("IsInner") == 0)
+          {
+            ++n1;
+            IsInner = ((int)pair.NamedObject != 0);
+          }
+          else if (pair.Name.CompareTo("SpecifiedFeats") == 0)
+          {
+            ++n1;
+            traitFlags = ((int) pair.NamedObject);
+          }
+          else if (pair.Name.CompareTo("RequiredSolvedAs") == 0)
+          {
+            ++n1;
+            RequiredSolvedAs = (MidaVex.GdtAnalysis.GdtFeature.GdtFeatureSolvedAs)(int)pair.NamedObject;
+          }
+          else if (pair.Name.CompareTo("WidthTechnique") == 0)
+          {
+            ++n1;
+            WidthTechnique = (GdtCompoundWedgeWidthTech)(int)pair.NamedObject;
+          }
+
+
+          // Stops after five matches. A repeated name also counts toward the five.
+          if (n1 >= 5) break;
+        }
+      }
+
+      // The counter is reused for each collection, so it is reset before each scan.
+      n1 = 0;
+      if (doubles != null) {
+        for (int i = 0; i < doubles.Count; i++)
+        {
+          GdtPersistancePair pair = (GdtPersistancePair)doubles[i];
+          if (pair.Name.CompareTo("NomLength") == 0)
+          {
+            ++n1;
+            this.NomLength = (double) pair.NamedObject;
+          }
+          else if (pair.Name.CompareTo("NomHeight") == 0)
+          {
+            ++n1;
+            this.NomHeight = (double) pair.NamedObject;
+          }
+
+          if (n1 >= 2) break;
+        }
+      }
+
+      n1 = 0;
+      if (relatedobjects != null) {
+        for (int i = 0; i < relatedobjects.Count; i++)
+        {
+          GdtPersistancePair pair = (GdtPersistancePair)relatedobjects[i];
+          if (pair.Name.CompareTo("NomWidthLocation") == 0)
+          {
+            ++n1;
+            // The `as` cast turns a wrong type into null, which is then passed to the setter.
+            this.SetNomWidthLocation(pair.NamedObject as GeoPoint);
+          }
+          else if (pair.Name.CompareTo("NomOrigin") == 0)
+          {
+            ++n1;
+            this.SetNomOrigin(pair.NamedObject as GeoPoint);
+          }
+          else if (pair.Name.CompareTo("NomCompoundWedge") == 0)
+          {
+            ++n1;
+            this.SetNomCompoundWedge(pair.NamedObject as GeoWedge);
+          }
+
+          if (n1 >= 3) break;
+        }
+      }
+
+
+      n1 = 0;
+      // The loop walks mask bits 0 to 2 while n1 indexes features in order. For example, a mask of
+      // 2 makes features[0] plane 2. Bit 2 never consumes an entry.
+      for (int i = 0; features != null && i < 3; ++i) 
+      {
+        if (((1 << i) & traitFlags) != 0)
+          if (i == 0) {
+            // If there are fewer entries than set bits, the remaining planes are left unchanged.
+            if (n1 < features.Count)
+            {
+              GdtPersistancePair pair = (GdtPersistancePair)features[n1];
+              this.SetPlaneFeature1( pair.NamedObject as GdtFeature );
+              n1++;
+            }
+          } else if (i == 1) {
+            if (n1 < features.Count)
+            {
+              GdtPersistancePair pair = (GdtPersistancePair)features[n1];
+              this.SetPlaneFeature2( pair.NamedObject as GdtFeature );
+              n1++;
+            }
+          } 
+      }
+
+      return true;
+    }
+    /// <summary>
+    /// A string describing the object type
+    /// </summary>
+    [Description("A string describing the object type")]
+    public override String ToString()
+    {
+      // The type name comes from the resource table, so it follows the localized string.
+      return Module1.ResourceString("IDS_COMPOUNDWEDGE");
+    }
+    #endregion
+
+		#region Dispose
+
+    private void InternalDispose()
+    {
+      ReleaseNative();
+    }
+    /// <summary>
+    /// Native memory is released in both branches. Base disposal is in finally so it runs even if
+    /// the release throws.
+    /// </summary>
+    [HandleProcessCorruptedStateExceptions]
+    protected override void Dispose(bool disposing)
+    {
+      if (disposing) {
+        try {
+          InternalDispose();
+        }
+        finally {
+          base.Dispose(disposing);
+        }
+      } else {
+        try {
+          ReleaseNative();
+        }
+        finally {
+          base.Dispose(disposing);
+        }
+      }
+    }
+
+		#endregion
+	}
+}

@@ -1,0 +1,361 @@
+using System;
+using System.Runtime.InteropServices;
+using System.ComponentModel;
+using GDTAnalysis;
+
+namespace MidaVex.GdtAnalysis
+{
+    /// <summary>
+    /// A diameter dimension tolerance object.
+    /// </summary>
+    [Guid("87809430-763B-4255-8296-99F638B7BE5E")]
+    [ClassInterface(ClassInterfaceType.AutoDual)]
+    [CLSCompliant(true)]
+    [ComVisible(true)]
+    [Description("A diameter dimension tolerance object.")]
+    unsafe public partial class GdtDiameter : GdtDimensionTolerance, ICloneable, IGdtPersistance
+	{
+		#region Constructors
+        /// <summary>
+        /// The constructor.
+        /// </summary>
+		public GdtDiameter()
+		{
+			// Stays false if creating the native object or SetDimensionTolerance throws. The
+			// finally block then releases what the base holds, and the exception still propagates.
+			bool bConstructed = false;
+			try
+			{
+				m_pCGDTDiameter = new GDTAnalysis.CGDTDiameter();
+
+				// Set the low level object
+				SetDimensionTolerance(m_pCGDTDiameter);
+				bConstructed = true;
+			}
+			finally
+			{
+				if(!bConstructed)
+					base.Dispose(true);
+			}
+		}
+		#endregion Constructors
+
+		#region Properties
+        /// <summary>
+        /// Tells if the tolerance is the one with applied the independency.
+        /// </summary>
+        [Description("True if the ASME independency requirement applies to the tolerance.")]
+        unsafe public bool IsIndependencyRequirement
+        {
+            // COM clients receive VARIANT_BOOL, where true is -1 rather than 1.
+            [return: MarshalAs(UnmanagedType.VariantBool)]
+            get
+            { 
+                bool bRetVal = false;
+                // Returns false instead of throwing when there is no native object.
+                if(m_pCGDTDiameter != null)
+                    bRetVal = m_pCGDTDiameter.IsIndependencyRequirement;
+                return bRetVal;
+            }
+        }
+
+
+        /// <summary>
+        /// Tells if the tolerance is the one with applied the ISO Envelope.
+        /// </summary>
+        [Description("True if ISO envelope requirement applies to the tolerance.")]
+        unsafe public bool IsEnvelopeRequirement
+        {
+            [return: MarshalAs(UnmanagedType.VariantBool)]
+            get
+            { 
+                bool bRetVal = false;
+                if(m_pCGDTDiameter != null)
+                    bRetVal = m_pCGDTDiameter.IsEnvelopeRequirement;
+                return bRetVal;
+            }
+        }
+
+
+        /// <summary>
+        /// Tells if exists opposed points not found.
+        /// </summary>
+        [Description("The opposed points not found.")]
+        unsafe public bool OpposedPointsNotFound
+        {
+            [return: MarshalAs(UnmanagedType.VariantBool)]
+            get
+            { 
+                bool bRetVal = false;
+
+                if(m_pCGDTDiameter != null)
+                    bRetVal = m_pCGDTDiameter.OpposedPointsNotFound;
+
+                return bRetVal;
+            }
+        }
+
+		#endregion Properties
+
+		#region GDTDimensionTolerance Implementation
+		#region Persistence
+		/// <exclude></exclude>
+		[ComVisible(false)]
+		override public int GetVersion()
+		{ 
+			// Written with saved data; LoadObject rejects any other number.
+			return m_version;
+		}
+		
+		/// <exclude></exclude>
+		[ComVisible(false)]
+		override public GdtPersistancePairCollection GetStrings()
+		{ 
+			return base.GetStrings();
+		}
+		
+		/// <exclude></exclude>
+		[ComVisible(false)]
+		override public GdtPersistancePairCollection GetIntegers()
+		{ 
+			GdtPersistancePairCollection oRetVal = base.GetIntegers();
+
+			// Add integers
+			oRetVal.Add( new GdtPersistancePair("PatternTreatment" , (System.Object)(int)PatternTreatment) );
+
+            // Booleans are saved as 1 or 0. On load, any nonzero value reads back as true.
+            oRetVal.Add( new GdtPersistancePair("IsIndependencyRequirement", IsIndependencyRequirement ? 1 : 0 ) );
+
+            oRetVal.Add( new GdtPersistancePair("IsEnvelopeRequirement", IsEnvelopeRequirement ? 1 : 0 ) );
+
+			oRetVal.Add( new GdtPersistancePair("TorusDimensionType" , (System.Object)(int)TorusDimensionType) );
+
+			oRetVal.Add( new GdtPersistancePair("IsoUnitedFeature" , (System.Object)(IsoUnitedFeature ? 1 : 0)) );
+
+			return oRetVal;
+		}
+
+		/// <exclude></exclude>
+		[ComVisible(false)]
+		override public GdtPersistancePairCollection GetDoubles()
+		{ 
+			GdtPersistancePairCollection oRetVal = base.GetDoubles();
+
+			// Add doubles
+			oRetVal.Add( new GdtPersistancePair("OpposedCriteria" , (System.Object)OpposedCriteria) );
+
+			return oRetVal;
+		}
+
+		/// <exclude></exclude>
+		[ComVisible(false)]
+		override public GdtPersistancePairCollection GetFeatures()
+		{ 
+			return base.GetFeatures();
+		}
+		
+		/// <exclude></exclude>
+		[ComVisible(false)]
+		override public GdtPersistancePairCollection GetAnnotations()
+		{ 
+			return base.GetAnnotations();
+		}
+
+		/// <exclude></exclude>
+		[ComVisible(false)]
+		override public GdtPersistancePairCollection GetRelatedObjects()
+		{ 
+			GdtPersistancePairCollection oRetVal = base.GetRelatedObjects();
+
+			oRetVal.Add( new GdtPersistancePair("IsoLowerCharacteristics" , (System.Object)GetIsoLowerCharacteristics()) );
+
+			oRetVal.Add( new GdtPersistancePair("IsoUpperCharacteristics" , (System.Object)GetIsoUpperCharacteristics()) );
+
+			return oRetVal;
+		}
+		
+		/// <exclude></exclude>
+		[ComVisible(false)]
+		override public GdtPersistancePairCollection ReferencedFeatures(GdtPersistancePairCollection current)
+		{ 
+			return base.ReferencedFeatures(current);
+		}
+
+		/// <exclude></exclude>
+		[ComVisible(false)]
+		override public GdtPersistancePairCollection ReferencedAnnotations(GdtPersistancePairCollection current)
+		{ 
+			return base.ReferencedAnnotations(current);
+		}
+
+		/// <exclude></exclude>
+		[ComVisible(false)]
+		override public bool LoadObject(int version, GdtPersistancePairCollection integers, GdtPersistancePairCollection doubles, GdtPersistancePairCollection strings, GdtPersistancePairCollection features, GdtPersistancePairCollection annotations, GdtPersistancePairCollection relatedobjects)
+		{ 
+			// A version mismatch returns false before anything is loaded, including base state.
+			if(version != m_version)
+				return false;
+
+			// The base loads first; if it fails, none of this class's values are applied.
+			if(!base.LoadObject(version, integers, doubles, strings, features, annotations, relatedobjects))
+				return false;
+
+			// Load integers
+			int iCountLoaded = 0;
+			GdtPersistancePair oPersistancePair;
+			
+			// A null collection is skipped. Names that are absent leave the current values
+			// unchanged.
+			for(int ii=0; integers!=null && ii<integers.Count; ii++)
+			{
+				oPersistancePair = integers[ii];
+
+				// These are separate ifs rather than else-if, so each pair is tested against every
+				// name.
+				if(oPersistancePair.Name.CompareTo("PatternTreatment") == 0)
+				{
+					iCountLoaded++;
+					// Unboxing with (int) needs a boxed int; any other boxed type throws
+					// InvalidCastException.
+					PatternTreatment = (GdtPatternTreatmentType)((int)oPersistancePair.NamedObject);
+				}
+
+ 				if(oPersistancePair.Name.CompareTo("IsIndependencyRequirement") == 0)
+				{
+					iCountLoaded++;
+					// Set directly on the native object because the property here has only a
+					// getter. The native object must exist.
+					m_pCGDTDiameter.IsIndependencyRequirement = ((int)oPersistancePair.NamedObject == 0 ? false : true);
+				}
+
+ 				if(oPersistancePair.Name.CompareTo("IsEnvelopeRequirement") == 0)
+				{
+					iCountLoaded++;
+					m_pCGDTDiameter.IsEnvelopeRequirement = ((int)oPersistancePair.NamedObject == 0 ? false : true);
+				}
+
+				if(oPersistancePair.Name.CompareTo("TorusDimensionType") == 0)
+				{
+					iCountLoaded++;
+					TorusDimensionType = (GdtTorusDimensionType)((int)oPersistancePair.NamedObject);
+				}
+
+				if(oPersistancePair.Name.CompareTo("IsoUnitedFeature") == 0)
+				{
+					iCountLoaded++;
+					IsoUnitedFeature = ((int)oPersistancePair.NamedObject == 0 ? false : true);
+				}
+				
+				// Counts matches, not distinct names, so a repeated name also counts toward the
+				// five.
+				if(iCountLoaded >= 5)
+					break;	// Found them all...
+			}
+
+			// Load doubles
+			iCountLoaded = 0;
+
+			GdtPersistancePair oDoublePair;
+			
+			for(int ii=0; doubles!=null && ii<doubles.Count; ii++)
+			{
+				oDoublePair = doubles[ii];
+
+				if(oDoublePair.Name.CompareTo("OpposedCriteria") == 0)
+				{
+					iCountLoaded++;
+					// The stored object must be a boxed double for this unboxing to succeed.
+					OpposedCriteria = (double)oDoublePair.NamedObject;
+				}
+				
+				if(iCountLoaded >= 1)
+					break;	// Found them all...
+			}
+
+			// Load related objects
+			iCountLoaded = 0;
+			
+			GdtPersistancePair oRelatedPair;
+			for(int ii=0; relatedobjects!=null && ii<relatedobjects.Count; ii++)
+			{
+				oRelatedPair = (GdtPersistancePair)relatedobjects[ii];
+				
+				if(oRelatedPair.Name.CompareTo("IsoLowerCharacteristics") == 0)
+				{
+					iCountLoaded++;
+					// If the object is not a GdtSizeCharacteristicCollection, 'as' yields null and
+					// null is passed to the setter.
+					SetIsoLowerCharacteristics(oRelatedPair.NamedObject as GdtSizeCharacteristicCollection); 
+				}
+				else if(oRelatedPair.Name.CompareTo("IsoUpperCharacteristics") == 0)
+				{
+					iCountLoaded++;
+					SetIsoUpperCharacteristics(oRelatedPair.NamedObject as GdtSizeCharacteristicCollection); 
+				}
+
+				if(iCountLoaded >= 2)
+					break;	// Found them all...
+			}
+
+			
+		return true;
+		} 
+		#endregion
+		#endregion GDTDimensionTolerance Implementation
+
+		#region Overridables
+        /// <summary>
+        /// A string describing the object type
+        /// </summary>
+        [Description("A string describing the object type")]
+        override public string ToString()
+		{
+			// Text comes from resources, so it can vary with the UI culture.
+			return Module1.ResourceString("IDS_DIAMETER");
+		}
+		#endregion
+
+		#region Privates
+		/// <summary>
+		/// Shared by all instances. Saved data with a different number fails in LoadObject.
+		/// </summary>
+		private static int m_version = 1; 
+		unsafe private CGDTDiameter m_pCGDTDiameter;
+		private GdtSizeCharacteristicCollection m_pGdtUpperSizeCharacteristicCollection;
+		private GdtSizeCharacteristicCollection m_pGdtLowerSizeCharacteristicCollection;
+
+		private void ReleaseResources()
+		{
+			ReleaseNativeResources();
+		}
+
+		override unsafe protected void Dispose(bool disposing) 
+		{
+			if(disposing)
+			{
+                // The finally block makes base.Dispose run even if this class's release throws.
+                try
+                {
+                    ReleaseResources();
+                }
+                finally
+                {
+                    base.Dispose(true);
+                }
+
+			}
+			else
+			{
+                try
+                {
+                    ReleaseNativeResources();
+                }
+                finally
+                {
+                    base.Dispose(false);
+                }
+			}
+		}
+		#endregion
+    }
+}

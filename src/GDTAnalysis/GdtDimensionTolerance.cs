@@ -1,0 +1,256 @@
+using System;
+using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
+using System.Security;
+using System.Security.Permissions;
+using System.ComponentModel;
+
+namespace MidaVex.GdtAnalysis
+{
+    /// <summary>
+    /// A dimension tolerance object, base class for all dimension tolerance types.
+    /// </summary>
+    [Description("A dimension tolerance object, base class for all dimension tolerance types.")]
+    [Guid("BA81C1CC-B826-4688-A8A1-D73AC4BD6F88")]
+    [ClassInterface(ClassInterfaceType.AutoDual)]
+    [CLSCompliant(true)]
+    [ComVisible(true)]
+    public abstract partial class GdtDimensionTolerance : GdtAnnotation, IGdtPersistance
+    {
+        /// <summary>
+        /// The version is static, so every instance reports the same value, and it is persisted
+        /// under DimensionToleranceVersion.
+        /// </summary>
+        [ComVisible(false)]
+        public override int GetVersion()
+        {
+            return m_version;
+        }
+
+        #region Strings
+        [ComVisible(false)]
+        public override GdtPersistancePairCollection GetStrings()
+        {
+            // The base pairs come first, and this class appends its own after them in a fixed
+            // order.
+            GdtPersistancePairCollection ret = base.GetStrings();
+            // These key strings are the names written into the persisted pairs, so renaming one
+            // changes what gets stored.
+            ret.Add(new GdtPersistancePair("LimitsAndFitsCode", LimitsAndFitsCode));
+            ret.Add(new GdtPersistancePair("LimitsAndFitsIdCode", LimitsAndFitsIdCode));
+            ret.Add(new GdtPersistancePair("LimitsAndFitsOdCode", LimitsAndFitsOdCode));
+            return ret;
+        }
+        #endregion
+
+        #region Integers
+        [ComVisible(false)]
+        public override GdtPersistancePairCollection GetIntegers()
+        {
+            GdtPersistancePairCollection ret = base.GetIntegers();
+            ret.Add(new GdtPersistancePair("DimensionToleranceVersion", (ValueType)m_version));
+            // The enum is stored by its int value, so the numbers in GdtDimensionType must not be
+            // changed or reused.
+            ret.Add(new GdtPersistancePair("Type", (ValueType)(int)Type));
+            ret.Add(new GdtPersistancePair("BlockToleranceDecimalPlaces", (ValueType)BlockToleranceDecimalPlaces));
+            return ret;
+        }
+        #endregion
+        #region Doubles
+        [ComVisible(false)]
+        public override GdtPersistancePairCollection GetDoubles()
+        {
+            GdtPersistancePairCollection ret = base.GetDoubles();
+            ret.Add(new GdtPersistancePair("Nominal", (ValueType)Nominal));
+            ret.Add(new GdtPersistancePair("MinusTolerance", (ValueType)MinusTolerance));
+            ret.Add(new GdtPersistancePair("PlusTolerance", (ValueType)PlusTolerance));
+            ret.Add(new GdtPersistancePair("UpperLimit", (ValueType)UpperLimit));
+            ret.Add(new GdtPersistancePair("LowerLimit", (ValueType)LowerLimit));
+            return ret;
+        }
+        #endregion
+
+        #region Features
+
+        /// <summary>
+        /// No features are added beyond those from the base class.
+        /// </summary>
+        [ComVisible(false)]
+        public override GdtPersistancePairCollection GetFeatures()
+        {
+            return base.GetFeatures();
+        }
+        #endregion
+        #region Annotations
+        [ComVisible(false)]
+        public override GdtPersistancePairCollection GetAnnotations()
+        {
+            return base.GetAnnotations();
+        }
+        #endregion
+        #region RelatedObjects
+        [ComVisible(false)]
+        public override GdtPersistancePairCollection GetRelatedObjects()
+        {
+            return base.GetRelatedObjects();
+        }
+        #endregion
+        #region References
+        [ComVisible(false)]
+        public override GdtPersistancePairCollection ReferencedFeatures(GdtPersistancePairCollection current)
+        {
+            return base.ReferencedFeatures(current);
+        }
+        [ComVisible(false)]
+        public override GdtPersistancePairCollection ReferencedAnnotations(GdtPersistancePairCollection current)
+        {
+            return base.ReferencedAnnotations(current);
+        }
+        #endregion
+        #region Construction
+
+        /// <summary>
+        /// Both pointers start null and stay null until a derived class calls
+        /// SetDimensionTolerance.
+        /// </summary>
+        protected unsafe GdtDimensionTolerance()
+        {
+            bool constructed = false;
+            try
+            {
+                this.m_pGDTDimensionTolerance = ((global::GDTAnalysis.IGDTDimensionTolerance*)null);
+                this.m_pGdtBlockTolerances = null;
+                constructed = true;
+            }
+            finally
+            {
+                // This is reached only if an assignment above throws, in which case the base is
+                // disposed with disposing set to true.
+                if (!constructed)
+                {
+                    base.Dispose(true);
+                }
+            }
+        }
+
+        // Called by derived classes
+        unsafe private protected void SetDimensionTolerance(global::GDTAnalysis.IGDTDimensionTolerance *obj)
+        {
+            // This keeps this field and the base annotation pointer on the same native object. Set
+            // both together, never one alone.
+            m_pGDTDimensionTolerance = obj;
+            SetAnnotation((global::GDTAnalysis.IGDTAnnotation*)obj);
+        }
+
+        #region Disposal
+        void CleanupRuntimeCallableWrapper()
+        {
+            CleanupUnmanagedFields();
+        }
+        unsafe void CleanupUnmanagedFields()
+        {
+            m_pGDTDimensionTolerance = ((global::GDTAnalysis.IGDTDimensionTolerance*)null);
+            m_pGdtBlockTolerances = null;
+        }
+
+        /// <summary>
+        /// Both paths clear this class's fields first and then call the base Dispose in a finally
+        /// block, so the base runs even if the cleanup throws.
+        /// </summary>
+        [HandleProcessCorruptedStateExceptions]
+        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        {
+            // Get rid of managed resources
+            if (A_0)
+            {
+                try
+                {
+                    CleanupRuntimeCallableWrapper();
+                }
+                finally
+                {
+                    base.Dispose(true);
+                }
+                // Returning here keeps the unmanaged-only path below from calling the base Dispose
+                // a second time.
+                return;
+            }
+            // Only get rid of unmanaged resources
+            try
+            {
+                CleanupUnmanagedFields();
+            }
+            finally
+            {
+                base.Dispose(false);
+            }
+            return;
+        }
+        #endregion
+        #endregion
+
+        #region Fields
+        // Sets the version number of the class for serialization and visitor purposes
+        static int m_version = 1;
+        private GdtBlockTolerances m_pGdtBlockTolerances;
+        private unsafe global::GDTAnalysis.IGDTDimensionTolerance* m_pGDTDimensionTolerance;
+
+        [Description("The block tolerance object.")]
+        public GdtBlockTolerances BlockTolerances
+        {
+            // This starts null and may still be null, so callers must check before use.
+            get { return m_pGdtBlockTolerances; }
+        }
+
+        #endregion
+
+        /// <summary>
+        /// The type of dimension tolerance.
+        /// </summary>
+        [Guid("857A3322-7AC3-44AA-8D52-76A4B8E91D30")]
+        [ComVisible(true)]
+        [Description("The type of dimension tolerance.")]
+        public enum GdtDimensionType
+        {
+            /// <summary>
+            /// These numbers are persisted through the Type integer, so keep them stable.
+            /// </summary>
+            NoTolerance = 0,
+            PlusMinusDimension = 1,
+            LimitDimension = 2,
+            PlusMinusNoNominal = 3,
+            MINTolerance = 4,
+            MAXTolerance = 5,
+            ISOLimitsAndFits = 6,
+            ISOLimitsAndFitsNoNominal = 7,
+            BlockTolerance = 8,
+            BlockToleranceNoNominal = 9
+        }
+
+
+        /// <summary>
+        /// Specifies the parameter of the torus to be toleranced.
+        /// </summary>
+        [Guid("4AB0AD15-D38A-49DE-82D2-DF02B4863641")]
+        [ComVisible(true)]
+        [Description("Specifies the parameter of the torus to be toleranced.")]
+        public enum GdtTorusDimensionType
+        {
+            MajorDiameter = 0,
+            MinorDiameter = 1,
+            Inner = 2,
+            Outer = 3
+        }
+        /// <summary>
+        /// Specifies how pattern features should be treated for dimensions; individually or collectively.
+        /// </summary>
+        [Guid("B63654AF-C35C-4932-AA61-8DA535D1BB68")]
+        [ComVisible(true)]
+        [Description("Specifies how pattern features should be treated for dimensions; individually or collectively.")]
+        public enum GdtPatternTreatmentType
+        {
+            IndividualFeatures = 0,
+            CircularPattern = 1
+        }
+    }
+}

@@ -1,0 +1,491 @@
+using System;
+using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
+using GDTAnalysis;
+using MidaVex.Mapping;
+
+namespace MidaVex.GdtAnalysis
+{
+  [Guid("1719CE0C-FFE2-48A4-8FF1-E2F24442415E")]
+  [ClassInterface(ClassInterfaceType.AutoDual)]
+  [ComVisible(true)]
+  [CLSCompliant(true)]
+  [System.ComponentModel.Description("A GDT feature object, base class for all feature types.")]
+  public abstract partial class GdtFeature : GdtObject, IGdtPersistance
+  {
+    /// <summary>
+    /// Hides the base class version field. GetVersion and GetIntegers read this value, not the base
+    /// one.
+    /// </summary>
+    private static new int m_version = 1;
+    /// <summary>
+    /// Native feature this wrapper stands for. SetFeature registers it in CFeatureMap and
+    /// ClearFromMap removes it, so this field and the map entry change together.
+    /// </summary>
+    private unsafe IGDTFeature* m_pGDTFeature;
+    private IGdtProbeAndCompPointExternalSource m_externalSource;
+    private unsafe MeasureDataExternalSource* m_externalSourceUnmanaged;
+
+    /// <summary>
+    /// No explicit values, so NotValid is 2 here. In GdtDistanceBetweenOriginType it is 3, so the
+    /// numeric values of the two enums cannot be swapped.
+    /// </summary>
+    [System.ComponentModel.Description("defines the angle between origin type.")]
+    [ComVisible(true), Guid("39B46D1F-D654-4BBF-B073-6E63CF8FC2F3")]
+    public enum GdtAngleBetweenOriginType
+    {
+      DistancePlane,
+      DistanceLine,
+      NotValid
+    }
+
+    [System.ComponentModel.Description("Defines the distance between origin type.")]
+    [ComVisible(true), Guid("B13DD650-8F08-4AAB-A07C-75EEB2EB3275")]
+    public enum GdtDistanceBetweenOriginType
+    {
+      DistancePlane = 0,
+      DistanceLine,
+      DistancePoint,
+      NotValid
+    }
+
+    /// <summary>
+    /// Describes the method used to solve the feature.
+    /// </summary>
+    [ComVisible(true), Guid("A85160E9-E5DA-4EE5-8BC7-DC6070D8BE6E")]
+    [System.ComponentModel.Description("Defines the method used to solve a feature.")]
+    public enum GdtFeatureSolvedAs
+    {
+      /// <summary>
+      /// Zero is the default of an unset field, so an unsolved feature reads as NotSolved.
+      /// </summary>
+      NotSolved = 0,
+      SolvedAsCylinder,
+      SolvedAsSphere,
+      SolvedAsCircle,
+      SolvedAsPlane,
+      SolvedAsLine,
+      SolvedAsPoint,
+      SolvedAsCone,
+      SolvedAsClosedSlot,
+      SolvedAsEllipse,
+      SolvedAsNotch,
+      SolvedAsTorus,
+      SolvedAsHexagon,
+    }
+
+    /// <summary>
+    /// Method to return the referenced features that are not required for controlling feature
+    /// </summary>
+    /// <returns>The referenced features that are not required for controlling feature</returns>
+    [System.ComponentModel.Description("Method to return the referenced features that are not required for controlling feature.")]
+    public virtual GdtObjectCollection GetNotRequiredReferenceFeatures()
+    {
+      // The default is an empty collection, never null. Derived features override this to report
+      // their own.
+      return new GdtObjectCollection();
+    }
+
+    /// <summary>
+    /// Method to return if the feature is valid for the input GDT type
+    /// </summary>
+    /// <param name="gdtType">The type of GDT to check against the feature</param>
+    /// <returns>True if the feature is valid for the GDT, false otherwise</returns>
+    [System.ComponentModel.Description("Method to return if the feature is valid for the input GDT type.")]
+    [return: MarshalAs(UnmanagedType.U1)]
+    public unsafe bool IsValidFor(Type gdtType)
+    {
+      // Each check is an exact type match, so a subclass of a listed type falls through to false.
+      // The native feature is dereferenced, so it must be set through SetFeature before any listed
+      // type is checked.
+      if (gdtType == typeof(GdtFlatness))
+      {
+        return this.m_pGDTFeature->IsValidFor(GDTIdentifier.GDT_FLATNESS_C);
+      }
+
+      if (gdtType == typeof(GdtCylindricity))
+      {
+        return this.m_pGDTFeature->IsValidFor(GDTIdentifier.GDT_CYLINDRICITY_C);
+      }
+
+      if (gdtType == typeof(GdtDiameter))
+      {
+        return this.m_pGDTFeature->IsValidFor(GDTIdentifier.GDT_DIAMETER_C);
+      }
+
+      if (gdtType == typeof(GdtRadius))
+      {
+        return this.m_pGDTFeature->IsValidFor(GDTIdentifier.GDT_RADIUS_C);
+      }
+
+      if (gdtType == typeof(GdtWidth))
+      {
+        return this.m_pGDTFeature->IsValidFor(GDTIdentifier.GDT_WIDTH_C);
+      }
+
+      if (gdtType == typeof(GdtLength))
+      {
+        return this.m_pGDTFeature->IsValidFor(GDTIdentifier.GDT_LENGTH_C);
+      }
+
+      if (gdtType == typeof(GdtDatum))
+      {
+        return this.m_pGDTFeature->IsValidFor(GDTIdentifier.GDT_DATUM_C);
+      }
+
+      if (gdtType == typeof(GdtPosition))
+      {
+        return this.m_pGDTFeature->IsValidFor(GDTIdentifier.GDT_POSITION_C);
+      }
+
+      if (gdtType == typeof(GdtCompositePosition))
+      {
+        return this.m_pGDTFeature->IsValidFor(GDTIdentifier.GDT_COMPOSITE_POSITION_C);
+      }
+
+      if (gdtType == typeof(GdtAngularity))
+      {
+        return this.m_pGDTFeature->IsValidFor(GDTIdentifier.GDT_ANGULARITY_C);
+      }
+
+      if (gdtType == typeof(GdtPerpendicularity))
+      {
+        return this.m_pGDTFeature->IsValidFor(GDTIdentifier.GDT_PERPENDICULARITY_C);
+      }
+
+      if (gdtType == typeof(GdtParallelism))
+      {
+        return this.m_pGDTFeature->IsValidFor(GDTIdentifier.GDT_PARALLELISM_C);
+      }
+
+      if (gdtType == typeof(GdtStraightness))
+      {
+        return this.m_pGDTFeature->IsValidFor(GDTIdentifier.GDT_STRAIGHTNESS_C);
+      }
+
+      if (gdtType == typeof(GdtCircularity))
+      {
+        return this.m_pGDTFeature->IsValidFor(GDTIdentifier.GDT_CIRCULARITY_C);
+      }
+
+      if (gdtType == typeof(GdtCircularRunout))
+      {
+        return this.m_pGDTFeature->IsValidFor(GDTIdentifier.GDT_CIRCULAR_RUNOUT_C);
+      }
+
+      if (gdtType == typeof(GdtTotalRunout))
+      {
+        return this.m_pGDTFeature->IsValidFor(GDTIdentifier.GDT_TOTAL_RUNOUT_C);
+      }
+
+      if (gdtType == typeof(GdtSymmetry))
+      {
+        // GdtSymmetry is checked as central symmetry.
+        return this.m_pGDTFeature->IsValidFor(GDTIdentifier.GDT_CENTRAL_SYMMETRY_C);
+      }
+
+      if (gdtType == typeof(GdtConcentricity))
+      {
+        return this.m_pGDTFeature->IsValidFor(GDTIdentifier.GDT_CONCENTRICITY_C);
+      }
+
+      if (gdtType == typeof(GdtSurfaceProfile))
+      {
+        return this.m_pGDTFeature->IsValidFor(GDTIdentifier.GDT_SURFACE_PROFILE_C);
+      }
+
+      if (gdtType == typeof(GdtLineProfile))
+      {
+        return this.m_pGDTFeature->IsValidFor(GDTIdentifier.GDT_LINE_PROFILE_C);
+      }
+
+      if (gdtType == typeof(GdtCompositeSurfaceProfile))
+      {
+        return this.m_pGDTFeature->IsValidFor(GDTIdentifier.GDT_COMPOSITE_SURFACE_PROFILE_C);
+      }
+
+      if (gdtType == typeof(GdtCompositeLineProfile))
+      {
+        return this.m_pGDTFeature->IsValidFor(GDTIdentifier.GDT_COMPOSITE_LINE_PROFILE_C);
+      }
+
+      if (gdtType == typeof(GdtCorTol))
+      {
+        return this.m_pGDTFeature->IsValidFor(GDTIdentifier.GDT_COR_TOL_C);
+      }
+
+      if (gdtType == typeof(GdtDistanceBetween))
+      {
+        return this.m_pGDTFeature->IsValidFor(GDTIdentifier.GDT_DISTANCE_BETWEEN_C);
+      }
+
+      if (gdtType == typeof(GdtAngleBetween))
+      {
+        return this.m_pGDTFeature->IsValidFor(GDTIdentifier.GDT_ANGLE_BETWEEN_C);
+      }
+
+      if (gdtType == typeof(GdtConeAngle))
+      {
+        return this.m_pGDTFeature->IsValidFor(GDTIdentifier.GDT_CONE_ANGLE_C);
+      }
+
+      if (gdtType == typeof(GdtCounterBore))
+      {
+        return this.m_pGDTFeature->IsValidFor(GDTIdentifier.GDT_COUNTERBORE_C);
+      }
+
+      if (gdtType == typeof(GdtCounterSinkAngle))
+      {
+        return this.m_pGDTFeature->IsValidFor(GDTIdentifier.GDT_COUNTERSINK_ANGLE_C);
+      }
+
+      if (gdtType == typeof(GdtCounterSinkDiameter))
+      {
+        return this.m_pGDTFeature->IsValidFor(GDTIdentifier.GDT_COUNTERSINK_DIAMETER_C);
+      }
+
+      if (gdtType == typeof(GdtDepth))
+      {
+        return this.m_pGDTFeature->IsValidFor(GDTIdentifier.GDT_DEPTH_C);
+      }
+
+      if (gdtType == typeof(GdtChamferDimension))
+      {
+        return this.m_pGDTFeature->IsValidFor(GDTIdentifier.GDT_CHAMFER_DIMENSION_C);
+      }
+
+      if (gdtType == typeof(GdtCompositeDistanceBetween))
+      {
+        return this.m_pGDTFeature->IsValidFor(GDTIdentifier.GDT_COMPOSITE_DISTANCE_BETWEEN_C);
+      }
+
+      if (gdtType == typeof(GdtSurfaceFinish))
+      {
+        return this.m_pGDTFeature->IsValidFor(GDTIdentifier.GDT_SURFACE_FINISH_C);
+      }
+
+      if (gdtType == typeof(GdtPatternAngleBetween))
+      {
+        return this.m_pGDTFeature->IsValidFor(GDTIdentifier.GDT_PATTERN_ANGLE_BETWEEN_C);
+      }
+
+      if (gdtType == typeof(GdtTangency))
+      {
+        return this.m_pGDTFeature->IsValidFor(GDTIdentifier.GDT_TANGENCY_C);
+      }
+
+      if (gdtType == typeof(GdtRoughness))
+      {
+        return this.m_pGDTFeature->IsValidFor(GDTIdentifier.GDT_ROUGHNESS_C);
+      }
+
+      // Unlisted types, including a null type, land here without touching the native feature.
+      return false;
+    }
+
+    [ComVisible(false)]
+    public override int GetVersion()
+    {
+      return GdtFeature.m_version;
+    }
+
+    [ComVisible(false)]
+    public override GdtPersistancePairCollection GetStrings()
+    {
+      GdtPersistancePairCollection coll = base.GetStrings();
+      return coll;
+    }
+
+    [ComVisible(false)]
+    public override GdtPersistancePairCollection GetIntegers()
+    {
+      GdtPersistancePairCollection coll = base.GetIntegers();
+
+      // Boxed, then stored with the base class integers under the key FeatureVersion.
+      ValueType value = GdtFeature.m_version;
+
+      coll.Add(new GdtPersistancePair("FeatureVersion", value));
+
+      return coll;
+    }
+
+    [ComVisible(false)]
+    public override GdtPersistancePairCollection GetDoubles()
+    {
+      return base.GetDoubles();
+    }
+
+    [ComVisible(false)]
+    public override GdtPersistancePairCollection GetFeatures()
+    {
+      return base.GetFeatures();
+    }
+
+    [ComVisible(false)]
+    public override GdtPersistancePairCollection GetAnnotations()
+    {
+      return base.GetAnnotations();
+    }
+
+    [ComVisible(false)]
+    public override GdtPersistancePairCollection GetRelatedObjects()
+    {
+      return base.GetRelatedObjects();
+    }
+
+    [ComVisible(false)]
+    public override GdtPersistancePairCollection ReferencedFeatures(GdtPersistancePairCollection current)
+    {
+      return base.ReferencedFeatures(current);
+    }
+
+    [ComVisible(false)]
+    public override GdtPersistancePairCollection ReferencedAnnotations(GdtPersistancePairCollection current)
+    {
+      return base.ReferencedAnnotations(current);
+    }
+
+    protected unsafe GdtFeature()
+      : base()
+    {
+      // If the try does not complete, the finally releases base resources before the exception
+      // propagates.
+      bool initSuccess = false;
+
+      try
+      {
+        m_pGDTFeature = null;
+        m_externalSource = null;
+        m_externalSourceUnmanaged = null;
+
+        initSuccess = true;
+      }
+
+      finally
+      {
+        if (!initSuccess)
+        {
+          base.Dispose(true);
+        }
+      }
+    }
+
+    /// <summary>
+    /// Erases the old pointer's map entry before registering the new one, so the map never keeps a
+    /// stale native pointer resolving to this wrapper. When nothing was set yet, it only adds.
+    /// </summary>
+    private protected unsafe void SetFeature(IGDTFeature* obj)
+    {
+      IGDTFeature* currentFeature = m_pGDTFeature;
+
+      if (currentFeature != null)
+      {
+        CFeatureMap.TheInstance().Erase(currentFeature);
+
+        m_pGDTFeature = obj;
+        CFeatureMap.TheInstance().Add(obj, this);     
+      }
+      else 
+      {
+        m_pGDTFeature = obj;
+        CFeatureMap.TheInstance().Add(obj, this);
+      }
+
+      // The base class also holds the pointer, viewed as its object interface.
+      SetObject((IGDTObject*)obj);
+    }
+
+    /// <summary>
+    /// Removes the map entry and forgets the pointer. It does nothing when no feature is set, so a
+    /// second call is harmless.
+    /// </summary>
+    private protected unsafe void ClearFromMap()
+    {
+      IGDTFeature* currentFeature = m_pGDTFeature;
+
+      if (currentFeature != null)
+      {
+        CFeatureMap.TheInstance().Erase(currentFeature);
+
+        m_pGDTFeature = null;
+      }
+    }
+
+    /// <summary>
+    /// A null pointer returns null without consulting the map.
+    /// </summary>
+    internal static unsafe GdtFeature GetFeatureWrapper(IGDTFeature* feat)
+    {
+      GdtFeature featureWrapper = null;
+
+      if (feat != null)
+      {
+        CFeatureMap.TheInstance().GetWrapper(feat, ref featureWrapper);
+      }
+
+      return featureWrapper;
+    }
+
+    /// <summary>
+    /// These statics act on the single shared feature map, so they affect every feature, not one
+    /// instance.
+    /// </summary>
+    internal static void OnBeforeSerialize()
+    {
+      CFeatureMap.TheInstance().OnBeforeSerialize();
+    }
+
+    internal static void OnAfterSerialize()
+    {
+      CFeatureMap.TheInstance().OnAfterSerialize();
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool HasReferenceFeatures()
+    {
+      return CFeatureMap.TheInstance().HasReferenceFeatures();
+    }
+
+    /// <summary>
+    /// A_0 true means explicit disposal, false the finalizer path. Base disposal sits in finally on
+    /// both paths, so it runs even if the feature cleanup throws. The attribute lets
+    /// corrupted-state exceptions raised in native code reach these handlers.
+    /// </summary>
+    [HandleProcessCorruptedStateExceptions]
+    protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+    {
+      if (!A_0) 
+      {
+        try
+        {
+          this.msj();
+        }
+        finally
+        {
+          base.Dispose(false);
+        } 
+      }
+      else 
+      {
+        // The disposing path runs the same cleanup as the finalizer path, reached through msi.
+        try
+        {
+          this.msi();
+        }
+        finally
+        {
+          base.Dispose(true);
+        }
+      }
+    }
+
+    #region Supplementary methods
+
+    private void msi()
+    {
+      this.msj();
+    }
+
+    #endregion
+  }
+}

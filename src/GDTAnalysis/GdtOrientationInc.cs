@@ -1,0 +1,200 @@
+namespace MidaVex.GdtAnalysis {
+  [System.Runtime.InteropServices.ClassInterface(System.Runtime.InteropServices.ClassInterfaceType.AutoDual)]
+  [System.Runtime.InteropServices.Guid("E6B1154C-1480-4A5A-AC30-B97A659986E6")]
+  [System.ComponentModel.Description("An orientation tolerance object, base class for all orientation tolerance types.")]
+  [System.Runtime.InteropServices.ComVisible(true)]
+  [System.CLSCompliant(true)]
+  public abstract partial class GdtOrientation : MidaVex.GdtAnalysis.GdtWithDatums, IGdtPersistance {
+    /// <summary>
+    /// Native orientation object, attached by a subclass through SetOrientation; it stays null
+    /// until then, and every getter falls back to a default while it is null.
+    /// </summary>
+    private unsafe GDTAnalysis.IGDTOrientation* m_pGDTOrientation;
+    /// <summary>
+    /// Saved as "OrientationVersion" in the integer values; it is separate from the version of any
+    /// subclass.
+    /// </summary>
+    static private int m_version = 1;
+    [System.ComponentModel.Description("The orientation projected zone enabled.")]
+    public unsafe bool ProjectedZoneEnabled {
+      [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.VariantBool)]
+      get {
+        GDTAnalysis.IGDTOrientation* obj;
+        bool retVal = false;
+        obj = m_pGDTOrientation;
+        if (obj != null) retVal = Module1.lxi(obj);
+        return retVal;
+      }
+    }
+    [System.ComponentModel.Description("True if the projected tolerance zone extends from the top of the feature.")]
+    public unsafe bool ProjectedZoneFromTop {
+      [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.VariantBool)]
+      get {
+        GDTAnalysis.IGDTOrientation* obj;
+        bool retVal = false;
+        obj = m_pGDTOrientation;
+        if (obj != null) retVal = Module1.lxh(obj);
+        return retVal;
+      }
+    }
+    [System.ComponentModel.Description("True if MAX tolerance is set.")]
+    public unsafe bool IsMaxTolerance {
+      [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.VariantBool)]
+      get {
+        GDTAnalysis.IGDTOrientation* obj;
+        // Unlike the other flags this defaults to true when no native object is attached, so a
+        // detached object reports and saves IsMaxTolerance as 1.
+        bool retVal = true;
+        obj = m_pGDTOrientation;
+        if (obj != null) retVal = Module1.lxg(obj);
+        return retVal;
+      }
+    }
+    [System.ComponentModel.Description("An invalid cross secton found.")]
+    public unsafe bool InvalidCrossSectionFound {
+      [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.VariantBool)]
+      get {
+        GDTAnalysis.IGDTOrientation* obj;
+        bool retVal = false;
+        obj = m_pGDTOrientation;
+        if (obj != null) retVal = Module1.lxf(obj);
+        return retVal;
+      }
+    }
+    [System.Runtime.InteropServices.ComVisible(false)]
+    public override int GetVersion() {
+      return m_version;
+    }
+    [System.Runtime.InteropServices.ComVisible(false)]
+    public override MidaVex.GdtAnalysis.GdtPersistancePairCollection GetStrings() {
+      return base.GetStrings();
+    }
+    [System.Runtime.InteropServices.ComVisible(false)]
+    public override MidaVex.GdtAnalysis.GdtPersistancePairCollection GetIntegers() {
+      MidaVex.GdtAnalysis.GdtPersistancePairCollection integers;
+      integers = base.GetIntegers();
+      // Each value is appended after the base class entries, so names must stay unique across the
+      // hierarchy for a loader that matches by name.
+      integers.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("OrientationVersion", (System.ValueType) m_version));
+      // Enums are saved as their underlying int values, so renumbering an enum member changes what
+      // older saved data means.
+      integers.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("Modifier", (System.ValueType) (int) Modifier));
+      // Booleans are stored as the integers 1 and 0 rather than as bools, so a loader must compare
+      // with the integer values.
+      integers.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("ProjectedZoneEnabled", (ProjectedZoneEnabled ? (1 as System.ValueType) : (0 as System.ValueType))));
+      integers.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("ProjectedZoneFromTop", (ProjectedZoneFromTop ? (1 as System.ValueType) : (0 as System.ValueType))));
+      integers.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("ZoneType", (System.ValueType) (int) ZoneType));
+      integers.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("IsMaxTolerance", (IsMaxTolerance ? (1 as System.ValueType) : (0 as System.ValueType))));
+      integers.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("DesiredAxialEvalTech", (System.ValueType) (int) DesiredAxialEvalTech));
+      integers.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("DesiredPlaneEvalTech", (System.ValueType) (int) DesiredPlaneEvalTech));
+      integers.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("NearSideProjectedZoneEnabled", (NearSideProjectedZoneEnabled ? (1 as System.ValueType) : (0 as System.ValueType))));
+      integers.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("IsEachElement", (IsEachElement ? (1 as System.ValueType) : (0 as System.ValueType))));
+      return integers;
+    }
+    [System.Runtime.InteropServices.ComVisible(false)]
+    public override MidaVex.GdtAnalysis.GdtPersistancePairCollection GetDoubles() {
+      MidaVex.GdtAnalysis.GdtPersistancePairCollection doubles;
+      doubles = base.GetDoubles();
+      // All doubles are read through the public properties, so a detached object saves whatever
+      // those properties return without a native object.
+      doubles.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("Tolerance", (System.ValueType) Tolerance));
+      doubles.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("ProjectedZoneValue", (System.ValueType) ProjectedZoneValue));
+      doubles.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("MaxTolerance", (System.ValueType) MaxTolerance));
+      doubles.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("CrossSectionCriteria", (System.ValueType) CrossSectionCriteria));
+      doubles.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("NearSideProjectedZoneValue", (System.ValueType) NearSideProjectedZoneValue));
+      return doubles;
+    }
+    [System.Runtime.InteropServices.ComVisible(false)]
+    public override MidaVex.GdtAnalysis.GdtPersistancePairCollection GetFeatures() {
+      return base.GetFeatures();
+    }
+    [System.Runtime.InteropServices.ComVisible(false)]
+    public override MidaVex.GdtAnalysis.GdtPersistancePairCollection GetAnnotations() {
+      return base.GetAnnotations();
+    }
+    [System.Runtime.InteropServices.ComVisible(false)]
+    public override MidaVex.GdtAnalysis.GdtPersistancePairCollection GetRelatedObjects() {
+      MidaVex.GdtAnalysis.GdtPersistancePairCollection relatedObjects;
+      relatedObjects = base.GetRelatedObjects();
+      // Vectors are saved as related objects rather than doubles, keyed by name beside the base
+      // entries.
+      relatedObjects.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("PlanarZoneVector", GetPlanarZoneVector()));
+      relatedObjects.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("EachElementPlaneNormal", GetEachElementPlaneNormal()));
+      return relatedObjects;
+    }
+    [System.Runtime.InteropServices.ComVisible(false)]
+    public override MidaVex.GdtAnalysis.GdtPersistancePairCollection ReferencedFeatures(MidaVex.GdtAnalysis.GdtPersistancePairCollection current) {
+      return base.ReferencedFeatures(current);
+    }
+    [System.Runtime.InteropServices.ComVisible(false)]
+    public override MidaVex.GdtAnalysis.GdtPersistancePairCollection ReferencedAnnotations(MidaVex.GdtAnalysis.GdtPersistancePairCollection current) {
+      return base.ReferencedAnnotations(current);
+    }
+    /// <summary>
+    /// Subclasses must call SetOrientation after building their native object; until then the
+    /// object behaves as detached.
+    /// </summary>
+    protected unsafe GdtOrientation() {
+      bool @__fcall = false;
+      try {
+        m_pGDTOrientation = null;
+        @__fcall = true;
+      } finally {
+        if (!@__fcall) base.Dispose(true);
+      }
+    }
+    [System.ComponentModel.Description("The orientation evaluation technique for planes.")]
+    [System.Runtime.InteropServices.ComVisible(true)]
+    [System.Runtime.InteropServices.Guid("ED6DBF06-3A35-40F3-9F0E-D5BCF6F8B82F")]
+    public enum GdtOrientationPlaneEvalTech {
+      /// <summary>
+      /// Values are persisted as ints through DesiredPlaneEvalTech, so keep these numbers fixed.
+      /// </summary>
+      ActualPlaneOrientation = 0,
+      MeasurePointsOrientation = 1,
+    }
+    [System.ComponentModel.Description("The orientation zone type.")]
+    [System.Runtime.InteropServices.Guid("8CFC9238-B956-4D80-8DA4-4CCC916B81EA")]
+    [System.Runtime.InteropServices.ComVisible(true)]
+    public enum GdtOrientationZoneType {
+      /// <summary>
+      /// Persisted as ints through ZoneType; keep these numbers fixed.
+      /// </summary>
+      CylindricalOrientation = 0,
+      PlanarOrientation = 1,
+      LinearElementsOrientation = 2,
+    }
+    /// <summary>
+    /// Sets both this class's pointer and the base pointer to the same native object, so both
+    /// layers work on one object.
+    /// </summary>
+    private protected unsafe void SetOrientation(GDTAnalysis.IGDTOrientation* obj) {
+      m_pGDTOrientation = obj;
+      SetWithDatums((GDTAnalysis.IGDTWithDatums*) obj);
+    }
+    private void __dtor() {
+      __dtor__impl();
+    }
+    private unsafe void __dtor__impl() {
+      // Only the pointer is cleared here; any release of the native object is left to the base
+      // classes.
+      m_pGDTOrientation = null;
+    }
+    [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions()]
+    protected override void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing) {
+      if (disposing) {
+        try {
+          __dtor();
+        } finally {
+          base.Dispose(true);
+        }
+      } else {
+        try {
+          __dtor__impl();
+        } finally {
+          base.Dispose(false);
+        }
+      }
+    }
+  }
+}

@@ -1,0 +1,122 @@
+using System;
+using System.ComponentModel;
+using System.Resources;
+using System.Runtime.InteropServices;
+using GDTAnalysis;
+
+namespace MidaVex.GdtAnalysis {
+#region "Simple Closed Slot"
+    [Guid("FC16658E-7452-4CE8-BCE5-010F65A44172")]
+    [ComVisible(true)]
+    [ClassInterface(ClassInterfaceType.AutoDual)]
+    [Description("A simple closed slot feature object, base class for all closed slot feature types.")]
+    [CLSCompliant(true)]
+    public abstract partial class GdtSimpleClosedSlot : GdtFeature, IGdtPersistance {
+        /// <summary>
+        /// Shared by every instance; when the stored layout of this class changes, raise it.
+        /// </summary>
+        private static int m_version = 1;
+        unsafe private IGDTSimpleClosedSlot* m_pGDTSimpleClosedSlot = default(IGDTSimpleClosedSlot*);
+        #region "Persistance"
+        [ComVisible(false)]
+        public override int GetVersion() {
+            return m_version;
+        }
+
+        [ComVisible(false)]
+        public override GdtPersistancePairCollection GetStrings() {
+            return base.GetStrings();
+        }
+
+        [ComVisible(false)]
+        public override GdtPersistancePairCollection GetIntegers() {
+            GdtPersistancePairCollection collection = base.GetIntegers();
+            // Records this class's own version under its own key, added after the entries the base
+            // class wrote, so the base and derived versions are stored side by side.
+            collection.Add(new GdtPersistancePair("SimpleClosedSlotVersion", m_version));
+            return collection;
+        }
+
+        [ComVisible(false)]
+        public override GdtPersistancePairCollection GetDoubles() {
+            return base.GetDoubles();
+        }
+
+        [ComVisible(false)]
+        public override GdtPersistancePairCollection GetFeatures() {
+            return base.GetFeatures();
+        }
+
+        [ComVisible(false)]
+        public override GdtPersistancePairCollection GetAnnotations() {
+            return base.GetAnnotations();
+        }
+
+        [ComVisible(false)]
+        public override GdtPersistancePairCollection GetRelatedObjects() {
+            GdtPersistancePairCollection collection = base.GetRelatedObjects();
+            // Stores the link to the nominal slot as a related object, so loading can rebuild the
+            // connection to it.
+            collection.Add(new GdtPersistancePair("NomClosedSlot", GetNomClosedSlot()));
+            return collection;
+        }
+
+        [ComVisible(false)]
+        public override GdtPersistancePairCollection ReferencedFeatures(GdtPersistancePairCollection current) {
+            return base.ReferencedFeatures(current);
+        }
+
+        [ComVisible(false)]
+        public override GdtPersistancePairCollection ReferencedAnnotations(GdtPersistancePairCollection current) {
+            return base.ReferencedAnnotations(current);
+        }
+        #endregion
+        #region "Constructor / Destructor"
+        unsafe protected GdtSimpleClosedSlot() {
+            bool constructed = false;
+            try {
+                // The pointer starts as null until SetSimpleClosedSlot attaches a native object.
+                m_pGDTSimpleClosedSlot = default(IGDTSimpleClosedSlot*);
+                constructed = true;
+            } finally {
+                // If construction throws, the base is disposed so a half-built object releases
+                // what it holds.
+                if (!constructed) base.Dispose(true);
+            }
+        }
+
+        unsafe private protected void SetSimpleClosedSlot(IGDTSimpleClosedSlot* obj) {
+            // The derived pointer and the base feature pointer must point at the same native
+            // object, so both are set here together.
+            m_pGDTSimpleClosedSlot = obj;
+            base.SetFeature((IGDTFeature*)obj);
+        }
+
+        private void nkn() {
+            nko();
+        }
+
+        unsafe private void nko() {
+            m_pGDTSimpleClosedSlot = default(IGDTSimpleClosedSlot*);
+        }
+
+        [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
+        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing) {
+            if (disposing) {
+                try {
+                    nkn();
+                } finally {
+                    base.Dispose(true);
+                }
+            } else {
+                try {
+                    nko();
+                } finally {
+                    base.Dispose(false);
+                }
+            }
+        }
+        #endregion
+    }
+#endregion
+}

@@ -1,0 +1,199 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Runtime.ExceptionServices;
+using System.ComponentModel;
+
+namespace MidaVex.GdtAnalysis
+{
+    /// <summary>
+    /// A simple cylinder feature object, base class for all cylinder feature types.
+    /// </summary>
+    [ComVisible(true)]
+    [GuidAttribute("319B1BBF-5236-409E-9315-B7E25A763C7D")]
+    [ClassInterface(ClassInterfaceType.AutoDual)]
+    [Description("A simple cylinder feature object, base class for all cylinder feature types.")]
+    [CLSCompliant(true)]
+    public abstract partial class GdtSimpleCylinder : GdtFeature, GdtAnalysis.IGdtPersistance
+    {
+        /// <summary>
+        /// This version is separate from GeoCylinder's. It is also saved as the
+        /// SimpleCylinderVersion integer.
+        /// </summary>
+        private static int m_version = 1;
+
+        /// <summary>
+        /// The same native object the base feature holds, typed as a simple cylinder. It is null
+        /// until SetSimpleCylinder is called. Disposal only clears this field and never frees the
+        /// object.
+        /// </summary>
+        unsafe private global::GDTAnalysis.IGDTSimpleCylinder* m_pGDTSimpleCylinder;
+
+        /// <summary>
+        /// Version number, increment when changing the structure of objects.
+        /// </summary>
+        /// <returns>m_version</returns>
+        [ComVisible(false)]
+        override public int GetVersion()
+        {
+            // Returns this class's version rather than the base version, so LoadObject calls are
+            // checked against it.
+            return m_version;
+        }
+
+        /// <summary>
+        /// None for this class.
+        /// </summary>
+        /// <returns>None for this class</returns>
+        [ComVisible(false)]
+        override public GdtPersistancePairCollection GetStrings()
+        {
+            return base.GetStrings();
+        }
+
+        /// <summary>
+        /// Saves version number as an integer for use with LoadObject. Otherwise none.
+        /// </summary>
+        /// <returns>Version number</returns>
+        [ComVisible(false)]
+        override public GdtPersistancePairCollection GetIntegers()
+        {
+            // The version is appended after the base integers, so base pairs keep their place and
+            // this pair comes last.
+            GdtPersistancePairCollection coll = base.GetIntegers();
+            int version = m_version;
+            coll.Add(new GdtPersistancePair("SimpleCylinderVersion",version));
+            return coll;
+        }
+
+        /// <summary>
+        /// None for this class.
+        /// </summary>
+        /// <returns>None for this class</returns>
+        [ComVisible(false)]
+        override public GdtPersistancePairCollection GetDoubles()
+        {
+            return base.GetDoubles();
+        }
+
+        /// <summary>
+        /// None for this class.
+        /// </summary>
+        /// <returns>None for this class</returns>
+        [ComVisible(false)]
+        override public GdtPersistancePairCollection GetFeatures()
+        {
+            return base.GetFeatures();
+        }
+
+        /// <summary>
+        /// None for this class.
+        /// </summary>
+        /// <returns>None for this class</returns>
+        [ComVisible(false)]
+        override public GdtPersistancePairCollection GetAnnotations()
+        {
+            return base.GetAnnotations();
+        }
+
+        /// <summary>
+        /// Includes nominal cylinder used to define cylinder type feature.
+        /// </summary>
+        /// <returns>Nominal cylinder obtained from GetNomCylinder</returns>
+        [ComVisible(false)]
+        override public GdtPersistancePairCollection GetRelatedObjects()
+        {
+            GdtPersistancePairCollection coll = base.GetRelatedObjects();
+            // The nominal cylinder is passed as a related object under the name NomCylinder, so it
+            // can be given back to LoadObject.
+            coll.Add(new GdtPersistancePair("NomCylinder", GetNomCylinder()));
+            return coll;
+        }
+
+        /// <summary>
+        /// None for this class.
+        /// </summary>
+        /// <param name="current">Current features saved</param>
+        /// <returns>Passed current</returns>
+        [ComVisible(false)]
+        override public GdtAnalysis.GdtPersistancePairCollection ReferencedFeatures( GdtAnalysis.GdtPersistancePairCollection current )
+        {
+            return base.ReferencedFeatures( current );
+        }
+  
+        /// <summary>
+        /// None for this class.
+        /// </summary>
+        /// <param name="current">Current annotations saved</param>
+        /// <returns>Passed current</returns>
+        [ComVisible(false)]
+        override public GdtAnalysis.GdtPersistancePairCollection ReferencedAnnotations(GdtAnalysis.GdtPersistancePairCollection current)
+        {
+            return base.ReferencedAnnotations(current);
+        }
+  
+        /// <summary>
+        /// Constructor, should only be called internally.
+        /// </summary>
+        unsafe protected GdtSimpleCylinder()
+        {
+            // Same pattern as other constructors: if setup throws, the base is disposed.
+            bool ok = false;
+            try
+            {
+                m_pGDTSimpleCylinder = null;
+                ok = true;
+            }
+            finally
+            {
+                if (!ok) base.Dispose(true);
+            }
+        }
+
+        /// <summary>
+        /// Sets the object the current pointer references.
+        /// </summary>
+        /// <param name="obj">GDTAnalysis.IGDTSimpleCylinder pointer to set</param>
+        unsafe private protected void SetSimpleCylinder(global::GDTAnalysis.IGDTSimpleCylinder* obj)
+        {
+            // Both this field and the base feature pointer must refer to the same object. This
+            // field is set first, then the base receives it as an IGDTFeature.
+            m_pGDTSimpleCylinder = obj;
+            SetFeature((global::GDTAnalysis.IGDTFeature*)obj);
+        }
+
+        unsafe private void Dispose()
+        {
+            // Only forgets the pointer, because the native object is not owned by this field.
+            m_pGDTSimpleCylinder = null;
+        }
+
+        [HandleProcessCorruptedStateExceptions]
+        override protected unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        {
+            // True means explicit disposal, false the finalizer path. Either way the pointer is
+            // cleared and the base disposal runs from a finally block.
+            if (A_0)
+            {
+                try
+                {
+                    Dispose();
+                }
+                finally
+                {
+                    base.Dispose(true);
+                }
+            }
+            else
+            {
+                try
+                {
+                    m_pGDTSimpleCylinder = null;
+                }
+                finally
+                {
+                    base.Dispose(false);
+                }
+            }
+        }
+    }
+}

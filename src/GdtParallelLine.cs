@@ -1,0 +1,329 @@
+using System;
+using System.ComponentModel;
+using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
+using GDTAnalysis;
+
+namespace MidaVex
+{
+    namespace GdtAnalysis
+    {
+        [Description("A constructed parallel line feature object.")]
+        [Guid("1144366D-8BC0-4C13-999C-5B474D27EE33")]
+        [ClassInterface(ClassInterfaceType.AutoDual)]
+        [ComVisible(true),CLSCompliant(true)]
+        public partial class GdtParallelLine : GdtSimpleLine, IConstructPoints, ICloneable, IGdtPersistance
+        {
+            /// <summary>
+            /// Native parallel line, registered with the base through SetSimpleLine and released
+            /// through FinalizeFeature on disposal.
+            /// </summary>
+            unsafe private CGDTParallelLine* m_pCGDTParallelLine;
+            /// <summary>
+            /// Used only in ReferencedFeatures and ReferencedAnnotations; nothing in this class
+            /// assigns it.
+            /// </summary>
+            private GdtAppliedFeature m_pGdtAppliedFeature1;
+            private GdtAppliedFeature m_pGdtAppliedFeature2;
+            /// <summary>
+            /// Same allocation pattern as the other features: memory is freed only if construction
+            /// throws, and the base is disposed if registration fails.
+            /// </summary>
+            unsafe public GdtParallelLine()
+            {
+                bool constructed = false;
+                try
+                {
+                    CGDTParallelLine* pCGDTParallelLine;
+                    {
+                        // The size here must equal the size passed to delete below.
+                        CGDTParallelLine* memory = (CGDTParallelLine*)GdtNative.@new(560UL);
+                        bool initialized = false;
+                        try
+                        {
+                            if ((memory != null))
+                            {
+                                pCGDTParallelLine = GdtNative.ConstructParallelLine(memory);
+                                initialized = true;
+                            }
+                            else
+                            {
+                                pCGDTParallelLine = null;
+                                initialized = true;
+                            }
+                        }
+                        finally
+                        {
+                            if ((initialized == false))
+                            {
+                                GdtNative.delete((void*)memory, 560UL);
+                            }
+                        }
+                    }
+                    this.m_pCGDTParallelLine = pCGDTParallelLine;
+                    this.SetSimpleLine((IGDTSimpleLine*)pCGDTParallelLine);
+                    constructed = true;
+                }
+                finally
+                {
+                    if ((constructed == false))
+                    {
+                        base.Dispose(true);
+                    }
+                }
+            }
+            /// <summary>
+            /// The native computation gets the optional configuration and error queue as raw
+            /// pointers; null wrappers become null pointers.
+            /// </summary>
+            [Description("Computes the actual or nominal rendition of feature (Evaluate computes actual).")]
+            [return: MarshalAs(UnmanagedType.VariantBool)]
+            unsafe public bool Compute(GdtActualNominal which, CommandErrorMessageCollection msgs)
+            {
+                CCommandErrorQueue* pCCommandErrorQueue;
+                CCommandConfiguration* pCCommandConfiguration;
+                CommandConfiguration configuration = this.m_commandConfiguration;
+                if ((configuration != null))
+                {
+                    pCCommandConfiguration = configuration.m_pCCommandConfiguration;
+                }
+                else
+                {
+                    pCCommandConfiguration = null;
+                }
+                CommandErrorMessageCollection errorMessages = msgs;
+                if ((errorMessages != null))
+                {
+                    pCCommandErrorQueue = errorMessages.m_pCCommandErrorQueue;
+                }
+                else
+                {
+                    pCCommandErrorQueue = null;
+                }
+                bool val = GdtNative.ComputeParallelLine((IGDTParallelLine*)this.m_pCGDTParallelLine, (GDTActualNominal)which, pCCommandErrorQueue, pCCommandConfiguration);
+                // Update runs after the native call so the managed collection reflects messages
+                // the native queue gathered.
+                if ((msgs != null))
+                {
+                    msgs.Update();
+                }
+                return val;
+            }
+            /// <summary>
+            /// Same computation without an error queue, so native error messages are dropped.
+            /// </summary>
+            [Description("Computes the actal or nominal rendition of feature (Evaluate computes actual).")]
+            [return: MarshalAs(UnmanagedType.VariantBool)]
+            unsafe public bool Compute(GdtActualNominal which)
+            {
+                CCommandConfiguration* pCCommandConfiguration;
+                CommandConfiguration configuration = this.m_commandConfiguration;
+                if ((configuration != null))
+                {
+                    pCCommandConfiguration = configuration.m_pCCommandConfiguration;
+                }
+                else
+                {
+                    pCCommandConfiguration = null;
+                }
+                return GdtNative.ComputeParallelLine((IGDTParallelLine*)this.m_pCGDTParallelLine, (GDTActualNominal)which, null, pCCommandConfiguration);
+            }
+            /// <summary>
+            /// The point and line links are cleared before the base releases its own references.
+            /// </summary>
+            [Description("Method to release features referenced by this object.")]
+            [ComVisible(false)]
+            public override void ReleaseFeatureReferences()
+            {
+                this.SetPointFeature(null);
+                this.SetLineFeature(null);
+                base.ReleaseFeatureReferences();
+            }
+            [ComVisible(false)]
+            override public int GetVersion()
+            {
+                return m_version;
+            }
+            [ComVisible(false)]
+            override public GdtPersistancePairCollection GetStrings()
+            {
+                return base.GetStrings();
+            }
+            [ComVisible(false)]
+            override public GdtPersistancePairCollection GetIntegers()
+            {
+                return base.GetIntegers();
+            }
+            [ComVisible(false)]
+            override public GdtPersistancePairCollection GetDoubles()
+            {
+                GdtPersistancePairCollection current = base.GetDoubles();
+                double value = this.NomLength;
+                current.Add(new GdtPersistancePair("NomLength", value));
+                return current;
+            }
+            [ComVisible(false)]
+            override public GdtPersistancePairCollection GetFeatures()
+            {
+                return base.GetFeatures();
+            }
+            [ComVisible(false)]
+            override public GdtPersistancePairCollection GetAnnotations()
+            {
+                return base.GetAnnotations();
+            }
+            [ComVisible(false)]
+            override public GdtPersistancePairCollection GetRelatedObjects()
+            {
+                // The line and point features are stored as related objects, so LoadObject
+                // restores them with SetLineFeature and SetPointFeature.
+                GdtPersistancePairCollection current = base.GetRelatedObjects();
+                current.Add(new GdtPersistancePair("NomOrigin", this.GetNomOrigin()));
+                current.Add(new GdtPersistancePair("NomNormal", this.GetNomNormal()));
+                current.Add(new GdtPersistancePair("LineFeature", this.GetLineFeature()));
+                current.Add(new GdtPersistancePair("PointFeature", this.GetPointFeature()));
+                return current;
+            }
+            /// <summary>
+            /// Starts with the base's references, then adds those reachable through either applied
+            /// feature; either may be null and is skipped.
+            /// </summary>
+            [ComVisible(false)]
+            override public GdtPersistancePairCollection ReferencedFeatures(GdtPersistancePairCollection current)
+            {
+                current = base.ReferencedFeatures(current);
+                GdtAppliedFeature feature1 = this.m_pGdtAppliedFeature1;
+                if ((feature1 != null))
+                {
+                    current = feature1.ReferencedFeatures(current);
+                }
+                GdtAppliedFeature feature2 = this.m_pGdtAppliedFeature2;
+                if ((feature2 != null))
+                {
+                    current = feature2.ReferencedFeatures(current);
+                }
+                return current;
+            }
+            [ComVisible(false)]
+            override public GdtPersistancePairCollection ReferencedAnnotations(GdtPersistancePairCollection current)
+            {
+                current = base.ReferencedAnnotations(current);
+                GdtAppliedFeature feature1 = this.m_pGdtAppliedFeature1;
+                if ((feature1 != null))
+                {
+                    current = feature1.ReferencedAnnotations(current);
+                }
+                GdtAppliedFeature feature2 = this.m_pGdtAppliedFeature2;
+                if ((feature2 != null))
+                {
+                    current = feature2.ReferencedAnnotations(current);
+                }
+                return current;
+            }
+            [ComVisible(false)]
+            override public bool LoadObject(int version, GdtPersistancePairCollection integers, GdtPersistancePairCollection doubles, GdtPersistancePairCollection strings, GdtPersistancePairCollection features, GdtPersistancePairCollection annotations, GdtPersistancePairCollection relatedobjects)
+            {
+                if ((version != m_version))
+                {
+                    return false;
+                }
+                if ((base.LoadObject(version, integers, doubles, strings, features, annotations, relatedobjects) == false))
+                {
+                    return false;
+                }
+                int found = 0;
+                int i = 0;
+                // Only NomLength is read here, so the loop stops at its first occurrence.
+                for (i = 0; ((doubles != null) && (i < doubles.Count)); i = (i + 1))
+                {
+                    GdtPersistancePair gpp = doubles[i];
+                    if ((gpp.Name.CompareTo("NomLength") == 0))
+                    {
+                        found = (found + 1);
+                        this.NomLength = (double)gpp.NamedObject;
+                    }
+                    if ((found >= 1))
+                    {
+                        break;
+                    }
+                }
+                found = 0;
+                GdtPersistancePair relatedPair;
+                // Missing names leave the current values; a value of the wrong type becomes null
+                // through "as", which clears that link.
+                for (i = 0; ((relatedobjects != null) && (i < relatedobjects.Count)); i = (i + 1))
+                {
+                    relatedPair = relatedobjects[i];
+                    if ((relatedPair.Name.CompareTo("NomOrigin") == 0))
+                    {
+                        found = (found + 1);
+                        this.SetNomOrigin(relatedPair.NamedObject as Geometry.GeoPoint);
+                    }
+                    else if ((relatedPair.Name.CompareTo("NomNormal") == 0))
+                    {
+                        found = (found + 1);
+                        this.SetNomNormal(relatedPair.NamedObject as Geometry.GeoUnitVector);
+                    }
+                    else if ((relatedPair.Name.CompareTo("LineFeature") == 0))
+                    {
+                        found = (found + 1);
+                        this.SetLineFeature(relatedPair.NamedObject as GdtAppliedFeature);
+                    }
+                    else if ((relatedPair.Name.CompareTo("PointFeature") == 0))
+                    {
+                        found = (found + 1);
+                        this.SetPointFeature(relatedPair.NamedObject as GdtAppliedFeature);
+                    }
+                    if ((found >= 4))
+                    {
+                        break;
+                    }
+                }
+                return true;
+            }
+            [Description("A string describing the object type")]
+            override unsafe public string ToString()
+            {
+                return GdtNative.ResourceString("IDS_PARALLELLINE");
+            }
+            unsafe private void DestroyFeature()
+            {
+                this.FinalizeFeature();
+            }
+            /// <summary>
+            /// Disposal finalizes the native line, then always calls the base dispose, even if
+            /// finalizing throws.
+            /// </summary>
+            [HandleProcessCorruptedStateExceptions]
+            override protected void Dispose(bool disposing)
+            {
+                if (disposing)
+                {
+                    try
+                    {
+                        this.DestroyFeature();
+                    }
+                    finally
+                    {
+                        base.Dispose(true);
+                    }
+                }
+                else
+                {
+                    try
+                    {
+                        this.FinalizeFeature();
+                    }
+                    finally
+                    {
+                        base.Dispose(false);
+                    }
+                }
+            }
+            /// <summary>
+            /// LoadObject accepts data only with exactly this version.
+            /// </summary>
+            private static int m_version = 1;
+        }
+    }
+}
