@@ -7,7 +7,7 @@ using System.Diagnostics;
 using System.Reflection;
 using System.Resources;
 using System.Runtime.ConstrainedExecution;
-using b;
+using ModuleSupport;
 using GDTAnalysis;
 using MidaVex.GdtAnalysis;
 
@@ -22,78 +22,142 @@ internal partial class Module1
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
     public static extern unsafe void* EncodePointer(void* _Ptr);
 
-    [MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe void DestroyNativeString(GDTAnalysis.CMyString* p0);
+    internal static unsafe void DestroyNativeString(GDTAnalysis.CMyString* p0)
+    {
+        // The text sits behind a handle in the first 8 bytes; freeing it leaves an empty string.
+        DestroyState(p0);
+    }
 
-    [MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe void delete(void* p0, ulong p1);
+    internal static unsafe void delete(void* p0, ulong p1)
+    {
+        if (p0 != null)
+        {
+            System.Runtime.InteropServices.Marshal.FreeHGlobal((IntPtr)p0);
+        }
+    }
 
-    [MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe void DestroyErrorString(GDTAnalysis.errorstring* p0);
+    internal static unsafe void DestroyErrorString(GDTAnalysis.errorstring* p0)
+    {
+        DestroyState(p0);
+    }
 
-    [MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe void DestroyFkBuffer(NativeLayouts.NativeBlock33* p0);
+    internal static unsafe void DestroyFkBuffer(NativeLayouts.NativeBlock33* p0)
+    {
+        FreeBuffer((NativeLayouts.NativeBuffer*)p0);
+    }
 
-    [MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe NativeLayouts.Block16Record095* InitKhMap(NativeLayouts.Block16Record095* p0);
+    internal static unsafe NativeLayouts.Block16Record095* InitKhMap(NativeLayouts.Block16Record095* p0)
+    {
+        return AttachState(p0, new GDTAnalysis.ObjectMapState());
+    }
 
-    [MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe void DestroyKlMap(NativeLayouts.Block16Record024* p0);
+    internal static unsafe void DestroyKlMap(NativeLayouts.Block16Record024* p0)
+    {
+        DestroyState(p0);
+    }
 
-    [MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe NativeLayouts.Block8Record040* InitKpBase(NativeLayouts.Block8Record040* p0, NativeLayouts.Block48Record034* p1, NativeLayouts.Block16Record044* p2);
+    internal static unsafe NativeLayouts.Block8Record040* InitKpBase(NativeLayouts.Block8Record040* p0, NativeLayouts.Block48Record034* p1, NativeLayouts.Block16Record044* p2)
+    {
+        // An iterator of the map p2 standing on the node p1.
+        p0->_Ptr = p1;
+        return p0;
+    }
 
-    [MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe void DestroyLhMap(NativeLayouts.NativeCursorPair* p0);
+    internal static unsafe void DestroyLhMap(NativeLayouts.NativeCursorPair* p0)
+    {
+        // The two cursors own nothing; they are only cleared.
+        p0->First = null;
+        p0->Second = null;
+    }
 
-    [MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe NativeLayouts.Block16Record096* InitVmMap(NativeLayouts.Block16Record096* p0);
+    internal static unsafe NativeLayouts.Block16Record096* InitVmMap(NativeLayouts.Block16Record096* p0)
+    {
+        return AttachState(p0, new GDTAnalysis.ObjectMapState());
+    }
 
-    [MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe void DestroyVqMap(NativeLayouts.Block16Record025* p0);
+    internal static unsafe void DestroyVqMap(NativeLayouts.Block16Record025* p0)
+    {
+        DestroyState(p0);
+    }
 
-    [MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe NativeLayouts.Block8Record041* InitVuBase(NativeLayouts.Block8Record041* p0, NativeLayouts.Block48Record035* p1, NativeLayouts.Block16Record045* p2);
+    internal static unsafe NativeLayouts.Block8Record041* InitVuBase(NativeLayouts.Block8Record041* p0, NativeLayouts.Block48Record035* p1, NativeLayouts.Block16Record045* p2)
+    {
+        // An iterator of the map p2 standing on the node p1.
+        p0->_Ptr = p1;
+        return p0;
+    }
 
-    [MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe void DestroyWhMap(NativeLayouts.NativeLinkPair* p0);
+    internal static unsafe void DestroyWhMap(NativeLayouts.NativeLinkPair* p0)
+    {
+        // The two links own nothing; they are only cleared.
+        p0->First = null;
+        p0->Second = null;
+    }
 
-    [MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe void DestroyPaBuffer(NativeLayouts.NativeBlock14* p0);
+    internal static unsafe void DestroyPaBuffer(NativeLayouts.NativeBlock14* p0)
+    {
+        FreeBuffer((NativeLayouts.NativeBuffer*)p0);
+    }
 
-    [MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe GDTAnalysis.CStatistics* InitNativeStatistics(GDTAnalysis.CStatistics* p0);
+    internal static unsafe GDTAnalysis.CStatistics* InitNativeStatistics(GDTAnalysis.CStatistics* p0)
+    {
+        // Statistics that have not been computed yet: every figure 0.
+        *p0 = default(GDTAnalysis.CStatistics);
+        return p0;
+    }
 
-    [MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe void ComputeStatistics(GDTAnalysis.CStatistics* p0, NativeLayouts.NativeBlock35* p1, int p2, [MarshalAs(UnmanagedType.U1)] bool p3);
+    internal static unsafe void ComputeStatistics(GDTAnalysis.CStatistics* p0, NativeLayouts.NativeBlock35* p1, int p2, [MarshalAs(UnmanagedType.U1)] bool p3)
+    {
+        // p1 holds the residuals, p2 is the highest moment kept (2 variance, 3 skewness, 4
+        // kurtosis); p3 first removes the mean from the residuals, in place.
+        double[] residuals = BufferValues(p1);
+        if (p3 && residuals.Length > 0)
+        {
+            double mean = System.Linq.Enumerable.Average(residuals);
+            for (int i = 0; i < residuals.Length; i++)
+            {
+                residuals[i] -= mean;
+                p1->_Myfirst[i] = residuals[i];
+            }
+        }
+        ComputeStatistics(p0, residuals);
+        if (p2 < 2)
+        {
+            p0->Variance = 0.0;
+            p0->Stddev = 0.0;
+        }
+        if (p2 < 3)
+        {
+            p0->Skewness = 0.0;
+        }
+        if (p2 < 4)
+        {
+            p0->Kurtosis = 0.0;
+        }
+    }
 
-    [MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe NativeLayouts.Block16Record064* InitXxBase(NativeLayouts.Block16Record064* p0, uint* p1, NativeLayouts._Container_base0* p2);
+    internal static unsafe NativeLayouts.Block16Record064* InitXxBase(NativeLayouts.Block16Record064* p0, uint* p1, NativeLayouts._Container_base0* p2)
+    {
+        // An iterator of the container p2 standing on the element p1.
+        p0->_Container = p2;
+        p0->_Ptr = p1;
+        return p0;
+    }
 
-    [MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged | System.Runtime.CompilerServices.MethodImplOptions.PreserveSig)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe void DestroyObjectiveFunction(GDTAnalysis.CObjectiveFunction* p0);
+    internal static unsafe void DestroyObjectiveFunction(GDTAnalysis.CObjectiveFunction* p0)
+    {
+        DestroyState(p0);
+    }
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
-    [System.Security.SuppressUnmanagedCodeSecurity]
-    internal static extern void _cexit();
+    /// <summary>
+    /// The C runtime's exit processing: the C# replacement keeps no native streams of its own, so
+    /// it flushes the console streams.
+    /// </summary>
+    internal static void _cexit()
+    {
+        Console.Out.Flush();
+        Console.Error.Flush();
+    }
 
     /// <summary>
     /// Runs the native teardown, then frees the 40-byte block only when bit 0 of A_0 is set. With

@@ -51,6 +51,125 @@ namespace MidaVex
             /// </summary>
             unsafe private CGDTOpenSlot* m_pCGDTOpenSlot;
             /// <summary>
+            ///   The method used to compute the feature.
+            /// </summary>
+            [Description("The method used to compute the feature.")]
+            public unsafe GdtOpenSlotEvalTech DesiredComputationTechnique
+            {
+                get { return m_pCGDTOpenSlot != null ? (GdtOpenSlotEvalTech)m_pCGDTOpenSlot->EvalTech : GdtOpenSlotEvalTech.LeastSquares; }
+                set { if (m_pCGDTOpenSlot != null) m_pCGDTOpenSlot->EvalTech = (int)value; }
+            }
+
+            /// <summary>
+            ///   The geometry the feature is required to be solved as.
+            /// </summary>
+            [Description("The geometry the feature is required to be solved as.")]
+            public unsafe GdtFeatureSolvedAs RequiredSolvedAs
+            {
+                get { return m_pCGDTOpenSlot != null ? (GdtFeatureSolvedAs)m_pCGDTOpenSlot->RequiredSolvedAs : GdtFeatureSolvedAs.NotSolved; }
+                set { if (m_pCGDTOpenSlot != null) m_pCGDTOpenSlot->RequiredSolvedAs = (int)value; }
+            }
+
+            /// <summary>
+            ///   True if the slot is a hole, false if pin.
+            /// </summary>
+            [Description("True if the slot is a hole, false if pin.")]
+            public unsafe bool IsInner
+            {
+                [return: MarshalAs(UnmanagedType.VariantBool)]
+                get { return m_pCGDTOpenSlot != null ? m_pCGDTOpenSlot->IsInner : true; }
+                set { if (m_pCGDTOpenSlot != null) m_pCGDTOpenSlot->IsInner = value; }
+            }
+
+            /// <summary>
+            ///   The number of dimensions to use for the open slot.
+            /// </summary>
+            [Description("The number of dimensions to use for the open slot.")]
+            public unsafe GdtOpenSlotDimension Dimension
+            {
+                get { return m_pCGDTOpenSlot != null ? (GdtOpenSlotDimension)m_pCGDTOpenSlot->Dimension : GdtOpenSlotDimension.OpenSlot3D; }
+                set { if (m_pCGDTOpenSlot != null) m_pCGDTOpenSlot->Dimension = (int)value; }
+            }
+
+            /// <summary>
+            ///   The nominal length of the open slot.
+            /// </summary>
+            [Description("The nominal length of the open slot.")]
+            public unsafe double NomLength
+            {
+                get { return m_pCGDTOpenSlot != null ? m_pCGDTOpenSlot->NomLength : 0.0; }
+                set { if (m_pCGDTOpenSlot != null) m_pCGDTOpenSlot->NomLength = value; }
+            }
+
+            /// <summary>
+            ///   The nominal height of the open slot.
+            /// </summary>
+            [Description("The nominal height of the open slot.")]
+            public unsafe double NomHeight
+            {
+                get { return m_pCGDTOpenSlot != null ? m_pCGDTOpenSlot->NomHeight : 0.0; }
+                set { if (m_pCGDTOpenSlot != null) m_pCGDTOpenSlot->NomHeight = value; }
+            }
+
+            [Description("Returns the nominal open slot.")]
+            public unsafe Geometry.GeoOpenSlot GetNomOpenSlot()
+            {
+                double[] v = m_pCGDTOpenSlot != null ? m_pCGDTOpenSlot->NomOpenSlot : new double[7];
+                Geometry.GeoOpenSlot result = new Geometry.GeoOpenSlot();
+                result.XYZIJK(v[0], v[1], v[2], v[3], v[4], v[5], v[6]);
+                return result;
+            }
+
+            [Description("Sets the nominal open slot.")]
+            public unsafe void SetNomOpenSlot(Geometry.GeoOpenSlot value)
+            {
+                if (m_pCGDTOpenSlot != null)
+                    m_pCGDTOpenSlot->NomOpenSlot = value != null ? new double[] { value.X, value.Y, value.Z, value.VectorI, value.VectorJ, value.VectorK, value.Width } : new double[7];
+            }
+
+            [Description("Returns the nominal origin.")]
+            public unsafe Geometry.GeoPoint GetNomOrigin()
+            {
+                double[] v = m_pCGDTOpenSlot != null ? m_pCGDTOpenSlot->NomOrigin : new double[3];
+                return new Geometry.GeoPoint(v[0], v[1], v[2]);
+            }
+
+            [Description("Sets the nominal origin.")]
+            public unsafe void SetNomOrigin(Geometry.GeoPoint value)
+            {
+                if (m_pCGDTOpenSlot != null)
+                    m_pCGDTOpenSlot->NomOrigin = value != null ? new double[] { value.X, value.Y, value.Z } : new double[3];
+            }
+
+            [Description("Returns the nominal longitude direction.")]
+            public unsafe Geometry.GeoUnitVector GetNomLongitude()
+            {
+                double[] v = m_pCGDTOpenSlot != null ? m_pCGDTOpenSlot->NomLongitude : new double[3];
+                return new Geometry.GeoUnitVector(v[0], v[1], v[2]);
+            }
+
+            [Description("Sets the nominal longitude direction.")]
+            public unsafe void SetNomLongitude(Geometry.GeoUnitVector value)
+            {
+                if (m_pCGDTOpenSlot != null)
+                    m_pCGDTOpenSlot->NomLongitude = value != null ? new double[] { value.ComponentI, value.ComponentJ, value.ComponentK } : new double[3];
+            }
+
+            [Description("Returns the nominal projected zone direction.")]
+            public unsafe Geometry.GeoUnitVector GetNomProjectedZoneDirection()
+            {
+                double[] v = m_pCGDTOpenSlot != null ? m_pCGDTOpenSlot->NomProjectedZoneDirection : new double[3];
+                return new Geometry.GeoUnitVector(v[0], v[1], v[2]);
+            }
+
+            [Description("Sets the nominal projected zone direction.")]
+            public unsafe void SetNomProjectedZoneDirection(Geometry.GeoUnitVector value)
+            {
+                if (m_pCGDTOpenSlot != null)
+                    m_pCGDTOpenSlot->NomProjectedZoneDirection = value != null ? new double[] { value.ComponentI, value.ComponentJ, value.ComponentK } : new double[3];
+            }
+
+            /// <summary>
             /// Allocates and constructs the native open slot, then registers it with the base
             /// feature; if anything throws before the end, the base is disposed so the partly built
             /// wrapper does not keep a dangling native feature.
@@ -65,7 +184,7 @@ namespace MidaVex
                         // The byte count must match the native object's size and must equal the
                         // size passed to delete below, or freeing on failure would use a
                         // mismatched size.
-                        CGDTOpenSlot* memory = (CGDTOpenSlot*)GdtNative.@new(936UL);
+                        CGDTOpenSlot* memory = (CGDTOpenSlot*)Module1.@new(936UL);
                         bool initialized = false;
                         try
                         {
@@ -73,7 +192,7 @@ namespace MidaVex
                             // throwing here, so later calls see a null native pointer.
                             if ((memory != null))
                             {
-                                pCGDTOpenSlot = GdtNative.ConstructOpenSlot(memory);
+                                pCGDTOpenSlot = Module1.ConstructOpenSlot(memory);
                                 initialized = true;
                             }
                             else
@@ -88,7 +207,7 @@ namespace MidaVex
                             // because no constructed object yet owns it.
                             if ((initialized == false))
                             {
-                                GdtNative.delete((void*)memory, 936UL);
+                                Module1.delete((void*)memory, 936UL);
                             }
                         }
                     }
@@ -340,12 +459,24 @@ namespace MidaVex
             [Description("A string describing the object type")]
             override unsafe public string ToString()
             {
-                return GdtNative.ResourceString("IDS_OPENSLOT");
+                return Module1.ResourceString("IDS_OPENSLOT");
             }
             unsafe private void DestroyFeature()
             {
                 this.FinalizeFeature();
             }
+            /// <summary>
+            ///   Destroys the native open slot and frees its 936-byte block.
+            /// </summary>
+            private unsafe void FinalizeFeature()
+            {
+                if (m_pCGDTOpenSlot != null)
+                {
+                    Module1.ReleaseObject(m_pCGDTOpenSlot, 936UL);
+                    m_pCGDTOpenSlot = null;
+                }
+            }
+
             /// <summary>
             /// The attribute lets the finally blocks run even if native cleanup raises a
             /// corrupted-state exception, so the base is always disposed.

@@ -20,8 +20,7 @@ namespace MidaVex
             /// </summary>
             unsafe private CGDTParallelLine* m_pCGDTParallelLine;
             /// <summary>
-            /// Used only in ReferencedFeatures and ReferencedAnnotations; nothing in this class
-            /// assigns it.
+            /// Set by SetLineFeature and SetPointFeature; read by the Get and Referenced methods.
             /// </summary>
             private GdtAppliedFeature m_pGdtAppliedFeature1;
             private GdtAppliedFeature m_pGdtAppliedFeature2;
@@ -37,13 +36,13 @@ namespace MidaVex
                     CGDTParallelLine* pCGDTParallelLine;
                     {
                         // The size here must equal the size passed to delete below.
-                        CGDTParallelLine* memory = (CGDTParallelLine*)GdtNative.@new(560UL);
+                        CGDTParallelLine* memory = (CGDTParallelLine*)Module1.@new(560UL);
                         bool initialized = false;
                         try
                         {
                             if ((memory != null))
                             {
-                                pCGDTParallelLine = GdtNative.ConstructParallelLine(memory);
+                                pCGDTParallelLine = Module1.ConstructParallelLine(memory);
                                 initialized = true;
                             }
                             else
@@ -56,7 +55,7 @@ namespace MidaVex
                         {
                             if ((initialized == false))
                             {
-                                GdtNative.delete((void*)memory, 560UL);
+                                Module1.delete((void*)memory, 560UL);
                             }
                         }
                     }
@@ -100,7 +99,7 @@ namespace MidaVex
                 {
                     pCCommandErrorQueue = null;
                 }
-                bool val = GdtNative.ComputeParallelLine((IGDTParallelLine*)this.m_pCGDTParallelLine, (GDTActualNominal)which, pCCommandErrorQueue, pCCommandConfiguration);
+                bool val = Module1.ComputeParallelLine((IGDTParallelLine*)this.m_pCGDTParallelLine, (GDTActualNominal)which, pCCommandErrorQueue, pCCommandConfiguration);
                 // Update runs after the native call so the managed collection reflects messages
                 // the native queue gathered.
                 if ((msgs != null))
@@ -126,7 +125,92 @@ namespace MidaVex
                 {
                     pCCommandConfiguration = null;
                 }
-                return GdtNative.ComputeParallelLine((IGDTParallelLine*)this.m_pCGDTParallelLine, (GDTActualNominal)which, null, pCCommandConfiguration);
+                return Module1.ComputeParallelLine((IGDTParallelLine*)this.m_pCGDTParallelLine, (GDTActualNominal)which, null, pCCommandConfiguration);
+            }
+            /// <summary>
+            /// The nominal length of the feature.
+            /// </summary>
+            [Description("The nominal length of the feature.")]
+            public unsafe double NomLength
+            {
+                get
+                {
+                    return m_pCGDTParallelLine != null ? m_pCGDTParallelLine->NomLength : 0.0;
+                }
+                set
+                {
+                    if (m_pCGDTParallelLine != null)
+                        m_pCGDTParallelLine->NomLength = value;
+                }
+            }
+
+            [Description("Returns the nominal origin.")]
+            public unsafe MidaVex.Geometry.GeoPoint GetNomOrigin()
+            {
+                double[] v = m_pCGDTParallelLine != null ? m_pCGDTParallelLine->NomOrigin : new double[3];
+                return new MidaVex.Geometry.GeoPoint(v[0], v[1], v[2]);
+            }
+
+            [Description("Sets the nominal origin.")]
+            public unsafe void SetNomOrigin(MidaVex.Geometry.GeoPoint value)
+            {
+                if (m_pCGDTParallelLine != null)
+                    m_pCGDTParallelLine->NomOrigin = value != null ? new double[] { value.X, value.Y, value.Z } : new double[3];
+            }
+
+            [Description("Returns the nominal direction.")]
+            public unsafe MidaVex.Geometry.GeoUnitVector GetNomNormal()
+            {
+                double[] v = m_pCGDTParallelLine != null ? m_pCGDTParallelLine->NomNormal : new double[3];
+                return new MidaVex.Geometry.GeoUnitVector(v[0], v[1], v[2]);
+            }
+
+            [Description("Sets the nominal direction.")]
+            public unsafe void SetNomNormal(MidaVex.Geometry.GeoUnitVector value)
+            {
+                if (m_pCGDTParallelLine != null)
+                    m_pCGDTParallelLine->NomNormal = value != null ? new double[] { value.ComponentI, value.ComponentJ, value.ComponentK } : new double[3];
+            }
+
+            /// <summary>
+            /// Sets the line feature the line is parallel to.
+            /// </summary>
+            [Description("Method to set the line feature the line is parallel to.")]
+            unsafe public void SetLineFeature(GdtAppliedFeature feature)
+            {
+                this.m_pGdtAppliedFeature1 = feature;
+                if ((this.m_pCGDTParallelLine != null))
+                {
+                    this.m_pCGDTParallelLine->SetLineFeature(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
+                }
+            }
+            /// <summary>
+            /// Returns the line feature the line is parallel to.
+            /// </summary>
+            [Description("Method to return the line feature the line is parallel to.")]
+            public GdtAppliedFeature GetLineFeature()
+            {
+                return this.m_pGdtAppliedFeature1;
+            }
+            /// <summary>
+            /// Sets the point feature the line passes through.
+            /// </summary>
+            [Description("Method to set the point feature the line passes through.")]
+            unsafe public void SetPointFeature(GdtAppliedFeature feature)
+            {
+                this.m_pGdtAppliedFeature2 = feature;
+                if ((this.m_pCGDTParallelLine != null))
+                {
+                    this.m_pCGDTParallelLine->SetPointFeature(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
+                }
+            }
+            /// <summary>
+            /// Returns the point feature the line passes through.
+            /// </summary>
+            [Description("Method to return the point feature the line passes through.")]
+            public GdtAppliedFeature GetPointFeature()
+            {
+                return this.m_pGdtAppliedFeature2;
             }
             /// <summary>
             /// The point and line links are cleared before the base releases its own references.
@@ -284,7 +368,15 @@ namespace MidaVex
             [Description("A string describing the object type")]
             override unsafe public string ToString()
             {
-                return GdtNative.ResourceString("IDS_PARALLELLINE");
+                return Module1.ResourceString("IDS_PARALLELLINE");
+            }
+            /// <summary>
+            /// Releases the native line with the 560 bytes it was allocated with.
+            /// </summary>
+            unsafe private void FinalizeFeature()
+            {
+                Module1.ReleaseObject(this.m_pCGDTParallelLine, 560UL);
+                this.m_pCGDTParallelLine = null;
             }
             unsafe private void DestroyFeature()
             {

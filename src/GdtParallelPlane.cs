@@ -20,7 +20,7 @@ namespace MidaVex
             /// </summary>
             unsafe private CGDTParallelPlane* m_pCGDTParallelPlane;
             /// <summary>
-            /// Used only in the Referenced methods; nothing in this class assigns it.
+            /// Set by SetPlaneFeature and SetPointFeature; read by the Get and Referenced methods.
             /// </summary>
             private GdtAppliedFeature m_pGdtAppliedFeature1;
             private GdtAppliedFeature m_pGdtAppliedFeature2;
@@ -37,13 +37,13 @@ namespace MidaVex
                     CGDTParallelPlane* pCGDTParallelPlane;
                     {
                         // The size here must equal the size passed to delete below.
-                        CGDTParallelPlane* memory = (CGDTParallelPlane*)GdtNative.@new(544UL);
+                        CGDTParallelPlane* memory = (CGDTParallelPlane*)Module1.@new(544UL);
                         bool initialized = false;
                         try
                         {
                             if ((memory != null))
                             {
-                                pCGDTParallelPlane = GdtNative.ConstructParallelPlane(memory);
+                                pCGDTParallelPlane = Module1.ConstructParallelPlane(memory);
                                 initialized = true;
                             }
                             else
@@ -56,7 +56,7 @@ namespace MidaVex
                         {
                             if ((initialized == false))
                             {
-                                GdtNative.delete((void*)memory, 544UL);
+                                Module1.delete((void*)memory, 544UL);
                             }
                         }
                     }
@@ -100,7 +100,7 @@ namespace MidaVex
                 {
                     pCCommandErrorQueue = null;
                 }
-                bool val = GdtNative.ComputeParallelPlane((IGDTParallelPlane*)this.m_pCGDTParallelPlane, (GDTActualNominal)which, pCCommandErrorQueue, pCCommandConfiguration);
+                bool val = Module1.ComputeParallelPlane((IGDTParallelPlane*)this.m_pCGDTParallelPlane, (GDTActualNominal)which, pCCommandErrorQueue, pCCommandConfiguration);
                 if ((msgs != null))
                 {
                     msgs.Update();
@@ -124,7 +124,81 @@ namespace MidaVex
                 {
                     pCCommandConfiguration = null;
                 }
-                return GdtNative.ComputeParallelPlane((IGDTParallelPlane*)this.m_pCGDTParallelPlane, (GDTActualNominal)which, null, pCCommandConfiguration);
+                return Module1.ComputeParallelPlane((IGDTParallelPlane*)this.m_pCGDTParallelPlane, (GDTActualNominal)which, null, pCCommandConfiguration);
+            }
+            /// <summary>
+            /// The nominal length of the feature.
+            /// </summary>
+            [Description("The nominal length of the feature.")]
+            public unsafe double NomLength
+            {
+                get
+                {
+                    return m_pCGDTParallelPlane != null ? m_pCGDTParallelPlane->NomLength : 0.0;
+                }
+                set
+                {
+                    if (m_pCGDTParallelPlane != null)
+                        m_pCGDTParallelPlane->NomLength = value;
+                }
+            }
+
+            /// <summary>
+            /// The nominal width of the feature.
+            /// </summary>
+            [Description("The nominal width of the feature.")]
+            public unsafe double NomWidth
+            {
+                get
+                {
+                    return m_pCGDTParallelPlane != null ? m_pCGDTParallelPlane->NomWidth : 0.0;
+                }
+                set
+                {
+                    if (m_pCGDTParallelPlane != null)
+                        m_pCGDTParallelPlane->NomWidth = value;
+                }
+            }
+
+            /// <summary>
+            /// Sets the plane feature the plane is parallel to.
+            /// </summary>
+            [Description("Method to set the plane feature the plane is parallel to.")]
+            unsafe public void SetPlaneFeature(GdtAppliedFeature feature)
+            {
+                this.m_pGdtAppliedFeature1 = feature;
+                if ((this.m_pCGDTParallelPlane != null))
+                {
+                    this.m_pCGDTParallelPlane->SetPlaneFeature(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
+                }
+            }
+            /// <summary>
+            /// Returns the plane feature the plane is parallel to.
+            /// </summary>
+            [Description("Method to return the plane feature the plane is parallel to.")]
+            public GdtAppliedFeature GetPlaneFeature()
+            {
+                return this.m_pGdtAppliedFeature1;
+            }
+            /// <summary>
+            /// Sets the point feature the plane passes through.
+            /// </summary>
+            [Description("Method to set the point feature the plane passes through.")]
+            unsafe public void SetPointFeature(GdtAppliedFeature feature)
+            {
+                this.m_pGdtAppliedFeature2 = feature;
+                if ((this.m_pCGDTParallelPlane != null))
+                {
+                    this.m_pCGDTParallelPlane->SetPointFeature(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
+                }
+            }
+            /// <summary>
+            /// Returns the point feature the plane passes through.
+            /// </summary>
+            [Description("Method to return the point feature the plane passes through.")]
+            public GdtAppliedFeature GetPointFeature()
+            {
+                return this.m_pGdtAppliedFeature2;
             }
             /// <summary>
             /// The plane and point links are cleared before the base releases its own references.
@@ -293,7 +367,15 @@ namespace MidaVex
             [Description("A string describing the object type")]
             override unsafe public string ToString()
             {
-                return GdtNative.ResourceString("IDS_PARALLELPLANE");
+                return Module1.ResourceString("IDS_PARALLELPLANE");
+            }
+            /// <summary>
+            /// Releases the native plane with the 544 bytes it was allocated with.
+            /// </summary>
+            unsafe private void FinalizeFeature()
+            {
+                Module1.ReleaseObject(this.m_pCGDTParallelPlane, 544UL);
+                this.m_pCGDTParallelPlane = null;
             }
             unsafe private void DestroyFeature()
             {

@@ -25,7 +25,7 @@ public partial class GdtMidPoint : GdtSimplePoint, IConstructPoints, System.IClo
 	/// archives written with the old value fail to load.
 	/// </summary>
 	private static int m_version = 1;
-	private unsafe GDTAnalysis.CGDTMidPoint* m_pCGDTMidPoint;
+	private unsafe global::GDTAnalysis.CGDTMidPoint* m_pCGDTMidPoint;
 	//---approach used to hold reference to "construction" points associated with this feature; Note that references of type IGdtAppliedFeature in feature;
 	//---if we change to methods that require a GdtAppliedFeature pointer, then we need to cast it to that type; it would not appear to be advisable to store point values similar to primary points
 	//---because memory would be used unecessarily plus this object is dynamically delay loaded.
@@ -38,13 +38,13 @@ public partial class GdtMidPoint : GdtSimplePoint, IConstructPoints, System.IClo
 	/// </summary>
 	public unsafe GdtMidPoint()
 	{
-		GDTAnalysis.CGDTMidPoint* pa;
+		global::GDTAnalysis.CGDTMidPoint* pa;
 		bool flag = false;
 
 		try
 		{
 			// This size must match the size passed to Module1.delete below.
-			GDTAnalysis.CGDTMidPoint* ptr2 = (GDTAnalysis.CGDTMidPoint*)Module1.AllocateNative(408UL);
+			global::GDTAnalysis.CGDTMidPoint* ptr2 = (global::GDTAnalysis.CGDTMidPoint*)Module1.@new(408UL);
 			bool flag1 = false;
 
 			// If Module1.lvr throws, flag1 stays false and the raw block is given to
@@ -74,7 +74,7 @@ public partial class GdtMidPoint : GdtSimplePoint, IConstructPoints, System.IClo
 			}
 
 			m_pCGDTMidPoint = pa;
-			SetSimplePoint((GDTAnalysis.IGDTSimplePoint*)pa);
+			SetSimplePoint((global::GDTAnalysis.IGDTSimplePoint*)pa);
 			flag = true;
 		}
 		finally
@@ -102,15 +102,15 @@ public partial class GdtMidPoint : GdtSimplePoint, IConstructPoints, System.IClo
 		CommandErrorMessageCollection msgs
 	)
 	{
-		GDTAnalysis.CCommandErrorQueue* pa;
-        GDTAnalysis.CCommandConfiguration* pa1;
+		global::GDTAnalysis.CCommandErrorQueue* pa;
+        global::GDTAnalysis.CCommandConfiguration* pa1;
         bool flag;
         
         pa1 = (base.m_commandConfiguration == null) ? null : base.m_commandConfiguration.m_pCCommandConfiguration;
         pa = (msgs == null) ? null : msgs.m_pCCommandErrorQueue;
 		// A null error queue or configuration pointer is passed through when msgs or the command
 		// configuration is absent.
-		flag = Module1.lvs((GDTAnalysis.IGDTMidPoint*)m_pCGDTMidPoint, (GDTAnalysis.GDTActualNominal)which, pa, pa1);
+		flag = Module1.lvs((global::GDTAnalysis.IGDTMidPoint*)m_pCGDTMidPoint, (global::GDTAnalysis.GDTActualNominal)which, pa, pa1);
 		// Update is called only after the native call, and only when a collection was supplied.
 		if (msgs != null)
 		{
@@ -132,11 +132,11 @@ public partial class GdtMidPoint : GdtSimplePoint, IConstructPoints, System.IClo
 		GdtActualNominal which
 	)
 	{
-		GDTAnalysis.CCommandConfiguration* pa;
+		global::GDTAnalysis.CCommandConfiguration* pa;
 
         pa = (base.m_commandConfiguration == null) ? null : base.m_commandConfiguration.m_pCCommandConfiguration;
         // A null error queue is passed, so this overload reports no messages to the caller.
-        return Module1.lvs((GDTAnalysis.IGDTMidPoint*)m_pCGDTMidPoint, (GDTAnalysis.GDTActualNominal)which, null, pa);
+        return Module1.lvs((global::GDTAnalysis.IGDTMidPoint*)m_pCGDTMidPoint, (global::GDTAnalysis.GDTActualNominal)which, null, pa);
 	}//end Compute
 
 	#region --- advanced point construction ---
@@ -360,6 +360,50 @@ public partial class GdtMidPoint : GdtSimplePoint, IConstructPoints, System.IClo
       ofk();
     }
 
+	[Description("Returns the first point feature.")]
+	public GdtAppliedFeature GetPointFeature1()
+	{
+		return m_pGdtAppliedFeature1;
+	}
+
+	[Description("Sets the first point feature.")]
+	public unsafe void SetPointFeature1(GdtAppliedFeature feat)
+	{
+		m_pGdtAppliedFeature1 = feat;
+		if (m_pCGDTMidPoint != null)
+			m_pCGDTMidPoint->SetPointFeature1(
+				(feat != null && feat.Feature != null) ? (global::GDTAnalysis.IGDTFeature*)feat.Feature.GetNativePointer() : null,
+				(feat != null) ? (global::GDTAnalysis.GDTActualNominal)feat.ActualNominal : global::GDTAnalysis.GDTActualNominal.GDT_ACTUAL);
+	}
+
+	[Description("Returns the second point feature.")]
+	public GdtAppliedFeature GetPointFeature2()
+	{
+		return m_pGdtAppliedFeature2;
+	}
+
+	[Description("Sets the second point feature.")]
+	public unsafe void SetPointFeature2(GdtAppliedFeature feat)
+	{
+		m_pGdtAppliedFeature2 = feat;
+		if (m_pCGDTMidPoint != null)
+			m_pCGDTMidPoint->SetPointFeature2(
+				(feat != null && feat.Feature != null) ? (global::GDTAnalysis.IGDTFeature*)feat.Feature.GetNativePointer() : null,
+				(feat != null) ? (global::GDTAnalysis.GDTActualNominal)feat.ActualNominal : global::GDTAnalysis.GDTActualNominal.GDT_ACTUAL);
+	}
+
+	/// <summary>
+	///   Destroys the native mid point and frees its 408-byte block.
+	/// </summary>
+	private unsafe void ofk()
+	{
+		if (m_pCGDTMidPoint != null)
+		{
+			Module1.ReleaseObject(m_pCGDTMidPoint, 408UL);
+			m_pCGDTMidPoint = null;
+		}
+	}
+
     /// <summary>
     /// Without this attribute, a corrupted-state exception from the native release would skip the
     /// finally, and base.Dispose would not run.
@@ -407,7 +451,7 @@ Description("A constructed cone sphere feature object.")]
 public partial class GdtMinimumSphere : GdtSimpleSphere, IConstructPoints, System.ICloneable, IGdtPersistance
 {   
 	private static int m_version = 1;
-	private unsafe GDTAnalysis.CGDTMinimumSphere* m_pCGDTMinimumSphere;
+	private unsafe global::GDTAnalysis.CGDTMinimumSphere* m_pCGDTMinimumSphere;
 	//---approach used to hold reference to "construction" points associated with this feature; Note that references of type IGdtAppliedFeature in feature;
 	//---if we change to methods that require a GdtAppliedFeature pointer, then we need to cast it to that type; it would not appear to be advisable to store point values similar to primary points
 	//---because memory would be used unecessarily plus this object is dynamically delay loaded.
@@ -420,12 +464,12 @@ public partial class GdtMinimumSphere : GdtSimpleSphere, IConstructPoints, Syste
 	/// </summary>
 	public unsafe GdtMinimumSphere()
 	{
-		GDTAnalysis.CGDTMinimumSphere* pa;
+		global::GDTAnalysis.CGDTMinimumSphere* pa;
 		bool flag = false;
 
 		try
 		{
-			GDTAnalysis.CGDTMinimumSphere* ptr2 = (GDTAnalysis.CGDTMinimumSphere*)Module1.AllocateNative(464UL);
+			global::GDTAnalysis.CGDTMinimumSphere* ptr2 = (global::GDTAnalysis.CGDTMinimumSphere*)Module1.@new(464UL);
 			bool flag1 = false;
 
 			// If Module1.lvw throws, flag1 stays false and the raw block is freed with the same
@@ -452,7 +496,7 @@ public partial class GdtMinimumSphere : GdtSimpleSphere, IConstructPoints, Syste
 			}
 
 			m_pCGDTMinimumSphere = pa;
-			SetSimpleSphere((GDTAnalysis.IGDTSimpleSphere*)pa);
+			SetSimpleSphere((global::GDTAnalysis.IGDTSimpleSphere*)pa);
 			flag = true;
 		}
 		finally
@@ -480,15 +524,15 @@ public partial class GdtMinimumSphere : GdtSimpleSphere, IConstructPoints, Syste
 		CommandErrorMessageCollection msgs
 	)
 	{
-        GDTAnalysis.CCommandErrorQueue* pa;
-        GDTAnalysis.CCommandConfiguration* pa1;
+        global::GDTAnalysis.CCommandErrorQueue* pa;
+        global::GDTAnalysis.CCommandConfiguration* pa1;
 		bool flag;
         
         pa1 = (base.m_commandConfiguration == null) ? null : base.m_commandConfiguration.m_pCCommandConfiguration;
         pa = (msgs == null) ? null : msgs.m_pCCommandErrorQueue;
 		// A null error queue or configuration pointer is passed through when msgs or the command
 		// configuration is absent.
-		flag = Module1.lvx((GDTAnalysis.IGDTMinimumSphere*)m_pCGDTMinimumSphere, (GDTAnalysis.GDTActualNominal)which, pa, pa1);
+		flag = Module1.lvx((global::GDTAnalysis.IGDTMinimumSphere*)m_pCGDTMinimumSphere, (global::GDTAnalysis.GDTActualNominal)which, pa, pa1);
 		if (msgs != null)
 		{
 			msgs.Update();
@@ -509,11 +553,11 @@ public partial class GdtMinimumSphere : GdtSimpleSphere, IConstructPoints, Syste
 		GdtActualNominal which
 	)
 	{
-        GDTAnalysis.CCommandConfiguration* pa;
+        global::GDTAnalysis.CCommandConfiguration* pa;
 
         pa = (base.m_commandConfiguration == null) ? null : base.m_commandConfiguration.m_pCCommandConfiguration;
         // A null error queue is passed, so this overload reports no messages to the caller.
-        return Module1.lvx((GDTAnalysis.IGDTMinimumSphere*)m_pCGDTMinimumSphere, (GDTAnalysis.GDTActualNominal)which, null, pa);
+        return Module1.lvx((global::GDTAnalysis.IGDTMinimumSphere*)m_pCGDTMinimumSphere, (global::GDTAnalysis.GDTActualNominal)which, null, pa);
     }//end Compute
 
 		#region --- advanced point construction ---
@@ -735,6 +779,50 @@ public partial class GdtMinimumSphere : GdtSimpleSphere, IConstructPoints, Syste
       ofo();
     }
 
+	[Description("Returns the first feature.")]
+	public GdtAppliedFeature GetFeature1()
+	{
+		return m_pGdtAppliedFeature1;
+	}
+
+	[Description("Sets the first feature.")]
+	public unsafe void SetFeature1(GdtAppliedFeature feat)
+	{
+		m_pGdtAppliedFeature1 = feat;
+		if (m_pCGDTMinimumSphere != null)
+			m_pCGDTMinimumSphere->SetFeature1(
+				(feat != null && feat.Feature != null) ? (global::GDTAnalysis.IGDTFeature*)feat.Feature.GetNativePointer() : null,
+				(feat != null) ? (global::GDTAnalysis.GDTActualNominal)feat.ActualNominal : global::GDTAnalysis.GDTActualNominal.GDT_ACTUAL);
+	}
+
+	[Description("Returns the second feature.")]
+	public GdtAppliedFeature GetFeature2()
+	{
+		return m_pGdtAppliedFeature2;
+	}
+
+	[Description("Sets the second feature.")]
+	public unsafe void SetFeature2(GdtAppliedFeature feat)
+	{
+		m_pGdtAppliedFeature2 = feat;
+		if (m_pCGDTMinimumSphere != null)
+			m_pCGDTMinimumSphere->SetFeature2(
+				(feat != null && feat.Feature != null) ? (global::GDTAnalysis.IGDTFeature*)feat.Feature.GetNativePointer() : null,
+				(feat != null) ? (global::GDTAnalysis.GDTActualNominal)feat.ActualNominal : global::GDTAnalysis.GDTActualNominal.GDT_ACTUAL);
+	}
+
+	/// <summary>
+	///   Destroys the native minimum sphere and frees its 464-byte block.
+	/// </summary>
+	private unsafe void ofo()
+	{
+		if (m_pCGDTMinimumSphere != null)
+		{
+			Module1.ReleaseObject(m_pCGDTMinimumSphere, 464UL);
+			m_pCGDTMinimumSphere = null;
+		}
+	}
+
     /// <summary>
     /// Needed so the finally still runs base.Dispose when the native release raises a
     /// corrupted-state exception.
@@ -799,7 +887,70 @@ public partial class GdtMinimumSphere : GdtSimpleSphere, IConstructPoints, Syste
 		private static int m_version = 1;
 		private GdtFeature m_pGdtTopReferenceFeature;
 		private GdtFeature m_pGdtOpenSideReferenceFeature;
-		private unsafe GDTAnalysis.CGDTNotch* m_pCGDTNotch;
+		private unsafe global::GDTAnalysis.CGDTNotch* m_pCGDTNotch;
+
+		/// <summary>
+		///   The method used to compute the feature.
+		/// </summary>
+		[Description("The method used to compute the feature.")]
+		public unsafe GdtNotchEvalTech DesiredComputationTechnique
+		{
+			get { return m_pCGDTNotch != null ? (GdtNotchEvalTech)m_pCGDTNotch->EvalTech : GdtNotchEvalTech.LeastSquares; }
+			set { if (m_pCGDTNotch != null) m_pCGDTNotch->EvalTech = (int)value; }
+		}
+
+		/// <summary>
+		///   The geometry the feature is required to be solved as.
+		/// </summary>
+		[Description("The geometry the feature is required to be solved as.")]
+		public unsafe GdtFeatureSolvedAs RequiredSolvedAs
+		{
+			get { return m_pCGDTNotch != null ? (GdtFeatureSolvedAs)m_pCGDTNotch->RequiredSolvedAs : GdtFeatureSolvedAs.NotSolved; }
+			set { if (m_pCGDTNotch != null) m_pCGDTNotch->RequiredSolvedAs = (int)value; }
+		}
+
+		/// <summary>
+		///   True if the notch is a hole, false if pin.
+		/// </summary>
+		[Description("True if the notch is a hole, false if pin.")]
+		public unsafe bool IsInner
+		{
+			[return: MarshalAs(UnmanagedType.VariantBool)]
+			get { return m_pCGDTNotch != null ? m_pCGDTNotch->IsInner : true; }
+			set { if (m_pCGDTNotch != null) m_pCGDTNotch->IsInner = value; }
+		}
+
+		[Description("Returns the nominal bottom plane.")]
+		public unsafe MidaVex.Geometry.GeoPlane GetNomBottom()
+		{
+			double[] v = m_pCGDTNotch != null ? m_pCGDTNotch->NomBottom : new double[6];
+			MidaVex.Geometry.GeoPlane result = new MidaVex.Geometry.GeoPlane();
+			result.XYZIJK(v[0], v[1], v[2], v[3], v[4], v[5]);
+			return result;
+		}
+
+		[Description("Sets the nominal bottom plane.")]
+		public unsafe void SetNomBottom(MidaVex.Geometry.GeoPlane value)
+		{
+			if (m_pCGDTNotch != null)
+				m_pCGDTNotch->NomBottom = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+		}
+
+		[Description("Sets the feature that references the top of the notch.")]
+		public unsafe void SetTopReferenceFeature(GdtFeature feat)
+		{
+			m_pGdtTopReferenceFeature = feat;
+			if (m_pCGDTNotch != null)
+				m_pCGDTNotch->SetTopReferenceFeature(feat != null ? (global::GDTAnalysis.IGDTFeature*)feat.GetNativePointer() : null);
+		}
+
+		[Description("Sets the feature that references the open side of the notch.")]
+		public unsafe void SetOpenSideReferenceFeature(GdtFeature feat)
+		{
+			m_pGdtOpenSideReferenceFeature = feat;
+			if (m_pCGDTNotch != null)
+				m_pCGDTNotch->SetOpenSideReferenceFeature(feat != null ? (global::GDTAnalysis.IGDTFeature*)feat.GetNativePointer() : null);
+		}
 	
 		/// <summary>
 		/// <para>
@@ -808,12 +959,12 @@ public partial class GdtMinimumSphere : GdtSimpleSphere, IConstructPoints, Syste
 		/// </summary>
 		public unsafe GdtNotch()
 		{
-		GDTAnalysis.CGDTNotch* pa;
+		global::GDTAnalysis.CGDTNotch* pa;
 		bool flag = false;
 
 		try
 		{
-			GDTAnalysis.CGDTNotch* ptr2 = (GDTAnalysis.CGDTNotch*)Module1.AllocateNative(1064UL);
+			global::GDTAnalysis.CGDTNotch* ptr2 = (global::GDTAnalysis.CGDTNotch*)Module1.@new(1064UL);
 			bool flag1 = false;
 
 			// If Module1.lvz throws, flag1 stays false and the raw block is freed with the same
@@ -842,7 +993,7 @@ public partial class GdtMinimumSphere : GdtSimpleSphere, IConstructPoints, Syste
 			m_pCGDTNotch = pa;
 			m_pGdtTopReferenceFeature = null;
 			m_pGdtOpenSideReferenceFeature = null;
-			SetSimpleNotch((GDTAnalysis.IGDTSimpleNotch*)pa);
+			SetSimpleNotch((global::GDTAnalysis.IGDTSimpleNotch*)pa);
 			flag = true;
 		}
 		finally
@@ -1046,7 +1197,7 @@ public partial class GdtMinimumSphere : GdtSimpleSphere, IConstructPoints, Syste
 		/// </para>
 		/// </summary>
 		[ComVisible(false)]
-        public unsafe virtual void SetExternalSource(GDTAnalysis.IProbeAndCompPointExternalSource* probeAndCompPoints)
+        public unsafe virtual void SetExternalSource(global::GDTAnalysis.IProbeAndCompPointExternalSource* probeAndCompPoints)
 		{
 			InternalSetExternalSource( probeAndCompPoints );
 		}
@@ -1425,6 +1576,18 @@ public partial class GdtMinimumSphere : GdtSimpleSphere, IConstructPoints, Syste
         {
           ofs();
         }
+
+		/// <summary>
+		///   Destroys the native notch and frees its 1064-byte block.
+		/// </summary>
+		private unsafe void ofs()
+		{
+			if (m_pCGDTNotch != null)
+			{
+				Module1.ReleaseObject(m_pCGDTNotch, 1064UL);
+				m_pCGDTNotch = null;
+			}
+		}
 
         /// <summary>
         /// Needed so the finally still runs base.Dispose when the native release raises a

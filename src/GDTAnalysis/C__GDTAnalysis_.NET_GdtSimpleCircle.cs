@@ -19,6 +19,64 @@ namespace MidaVex.GdtAnalysis
 		/// </summary>
 		private unsafe IGDTSimpleCircle* m_pGDTSimpleCircle;
 
+		[Description("Returns the nominal circle.")]
+		public unsafe MidaVex.Geometry.GeoCircle GetNomCircle()
+		{
+			MidaVex.Geometry.GeoCircle result = new MidaVex.Geometry.GeoCircle();
+			if (m_pGDTSimpleCircle != null)
+			{
+				m_pGDTSimpleCircle->GetNomCircle((global::GDTAnalysis.CCircle*)result.GetNativePointer());
+			}
+			return result;
+		}
+
+		[Description("Sets the nominal circle.")]
+		public unsafe void SetNomCircle(MidaVex.Geometry.GeoCircle value)
+		{
+			if (m_pGDTSimpleCircle != null && value != null && value.GetNativePointer() != null)
+			{
+				m_pGDTSimpleCircle->SetNomCircle((global::GDTAnalysis.CCircle*)value.GetNativePointer());
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
+			}
+		}
+
+		[Description("Returns the actual (fitted) circle after Compute, null before.")]
+		public unsafe MidaVex.Geometry.GeoCircle GetActCircle()
+		{
+			if (m_pGDTSimpleCircle == null)
+			{
+				return null;
+			}
+			MidaVex.Geometry.GeoCircle result = new MidaVex.Geometry.GeoCircle();
+			if (!m_pGDTSimpleCircle->GetActCircle((global::GDTAnalysis.CCircle*)result.GetNativePointer()))
+			{
+				result.Dispose();
+				return null;
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// Reads back the nominal circle saved by GetRelatedObjects, after the base levels.
+		/// </summary>
+		[ComVisible(false)]
+		public override bool LoadObject(int version, GdtPersistancePairCollection integers, GdtPersistancePairCollection doubles, GdtPersistancePairCollection strings, GdtPersistancePairCollection features, GdtPersistancePairCollection annotations, GdtPersistancePairCollection relatedobjects)
+		{
+			if (!base.LoadObject(version, integers, doubles, strings, features, annotations, relatedobjects))
+			{
+				return false;
+			}
+			for (int i = 0; relatedobjects != null && i < relatedobjects.Count; i++)
+			{
+				GdtPersistancePair pair = relatedobjects[i];
+				if (pair.Name.CompareTo("NomCircle") == 0 && pair.NamedObject is MidaVex.Geometry.GeoCircle)
+				{
+					SetNomCircle((MidaVex.Geometry.GeoCircle)pair.NamedObject);
+				}
+			}
+			return true;
+		}
+
 		private protected unsafe void SetSimpleCircle(IGDTSimpleCircle* obj)
 		{
 			m_pGDTSimpleCircle = obj;

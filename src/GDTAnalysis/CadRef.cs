@@ -15,7 +15,7 @@ namespace MidaVex.GdtAnalysis
         {
             // Raw storage is allocated first and the native constructor runs on it in place. The
             // size of 72 bytes must match the size passed to delete below.
-            CCadReference* mem = (CCadReference*)Module1.AllocateNative(72ul);
+            CCadReference* mem = (CCadReference*)Module1.@new(72ul);
             bool constructed = false;
             CCadReference* tmp = null;
             try
@@ -161,6 +161,29 @@ namespace MidaVex.GdtAnalysis
         }
 
 
+        [Description("The CAD identifier.")]
+        unsafe public string CadIdentifier
+        {
+            get { return m_pCCadReference != null ? m_pCCadReference->GetCadIdentifier() : string.Empty; }
+            set { if (m_pCCadReference != null) m_pCCadReference->SetCadIdentifier(value); }
+        }
+
+        [Description("The CAD file.")]
+        unsafe public string CadFile
+        {
+            get { return m_pCCadReference != null ? m_pCCadReference->GetCadFile() : string.Empty; }
+            set { if (m_pCCadReference != null) m_pCCadReference->SetCadFile(value); }
+        }
+
+        [Description("Method to clone the object.")]
+        public virtual object Clone()
+        {
+            CadRef copy = new CadRef();
+            copy.CadIdentifier = this.CadIdentifier;
+            copy.CadFile = this.CadFile;
+            return copy;
+        }
+
         [ComVisible(false)]
         unsafe public CCadReference* GetInternalObject()
         {
@@ -170,6 +193,12 @@ namespace MidaVex.GdtAnalysis
         private void ExplicitDisposal()
         {
             FreeNativeObject();
+        }
+
+        unsafe private void FreeNativeObject()
+        {
+            Module1.ReleaseObject(m_pCCadReference, 72ul);
+            m_pCCadReference = null;
         }
 
 

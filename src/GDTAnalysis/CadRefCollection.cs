@@ -156,6 +156,18 @@ public class CadRefCollection : CollectionBase, IGdtPersistance
 	}
 
 	[ComVisible(false)]
+	public virtual GdtPersistancePairCollection GetRelatedObjects()
+	{
+		GdtPersistancePairCollection rh;
+		rh = new GdtPersistancePairCollection();
+		for (int i = 0; i < Count; i++)
+		{
+			rh.Add(new GdtPersistancePair("CadRef", this[i]));
+		}
+		return rh;
+	}
+
+	[ComVisible(false)]
 	public virtual GdtPersistancePairCollection ReferencedFeatures(GdtPersistancePairCollection current)
 	{
 		// The input is passed back unchanged, because this collection adds no feature references.

@@ -12,7 +12,7 @@ namespace MidaVex.GdtAnalysis
 		public unsafe CommandConfiguration()
 		{
 			// Requests a 352-byte raw block; ReleaseNative must free it with the same size.
-			CCommandConfiguration* memory = (CCommandConfiguration*)NativeModule.@new(352ul);
+			CCommandConfiguration* memory = (CCommandConfiguration*)Module1.@new(352ul);
 			CCommandConfiguration* configuration;
 			// If the native constructor throws, the raw block is freed before rethrowing, so a
 			// failed construction leaves no allocation behind and the field stays unset.
@@ -22,7 +22,7 @@ namespace MidaVex.GdtAnalysis
 			}
 			catch
 			{
-				NativeModule.delete((void*)memory, 352ul);
+				Module1.delete((void*)memory, 352ul);
 				throw;
 			}
 			// The pointer is null only if the allocation returned null; every member then
@@ -479,7 +479,7 @@ namespace MidaVex.GdtAnalysis
 		/// </summary>
 		private unsafe void ReleaseNative()
 		{
-			NativeModule.delete((void*)this.m_pCCommandConfiguration, 352ul);
+			Module1.ReleaseObject((void*)this.m_pCCommandConfiguration, 352ul);
 			this.m_pCCommandConfiguration = null;
 		}
 

@@ -16,7 +16,7 @@ namespace MidaVex.GdtAnalysis
         unsafe public CommandErrorMessageCollection()
         {
             // The size of 32 bytes must match the size passed to delete below.
-            CCommandErrorQueue* mem = (CCommandErrorQueue*)Module1.AllocateNative(32ul);
+            CCommandErrorQueue* mem = (CCommandErrorQueue*)Module1.@new(32ul);
             bool constructed = false;
             CCommandErrorQueue* tmp = null;
             try
@@ -66,6 +66,32 @@ namespace MidaVex.GdtAnalysis
             return InnerList.Contains(value);
         }
 		
+        /// <summary>
+        /// Brings the list up to date with the native queue: one ErrorMessage per queued message,
+        /// oldest first. The queue only grows, so the messages already listed stay as they are.
+        /// </summary>
+        unsafe internal void Update()
+        {
+            CCommandErrorQueue* queue = m_pCCommandErrorQueue;
+            int count = (queue != null) ? queue->GetCount() : 0;
+            if (InnerList.Count > count) InnerList.Clear();
+            for (int i = InnerList.Count; i < count; i++)
+            {
+                ErrorMessage message = new ErrorMessage();
+                message.SetErrorMessage(queue->GetAt(i), false);
+                InnerList.Add(message);
+            }
+        }
+
+        /// <summary>
+        /// Releases the native queue with its 32-byte allocation size; a second call does nothing.
+        /// </summary>
+        unsafe private void FreeNativeObject()
+        {
+            Module1.ReleaseObject((void*)m_pCCommandErrorQueue, 32ul);
+            m_pCCommandErrorQueue = null;
+        }
+
         /* Implementation of IDisposable*/
         private void ExplicitDisposal()
         {

@@ -20,7 +20,7 @@ namespace MidaVex.GdtAnalysis
       
       public unsafe CompPt()
       {
-         global::GDTAnalysis.CCompPt* allocated = (global::GDTAnalysis.CCompPt*)Module1.AllocateNative(0x90);
+         global::GDTAnalysis.CCompPt* allocated = (global::GDTAnalysis.CCompPt*)Module1.@new(0x90);
 
          bool flag = false;
 
@@ -58,7 +58,7 @@ namespace MidaVex.GdtAnalysis
 
       public unsafe CompPt(GeoPoint actpt,GeoUnitVector actvec,GeoPoint nompt,GeoUnitVector nomvec)
       {
-         global::GDTAnalysis.CCompPt* allocated = (global::GDTAnalysis.CCompPt*)Module1.AllocateNative(0x90);
+         global::GDTAnalysis.CCompPt* allocated = (global::GDTAnalysis.CCompPt*)Module1.@new(0x90);
 
          bool flag = false;
 
@@ -106,7 +106,7 @@ namespace MidaVex.GdtAnalysis
          GeoPoint result = new GeoPoint();
          global::GDTAnalysis.CCompPt* thisack = m_pCCompPt;
          if (thisack != null) {
-            result.XYZ(*Module1.krs(Module1.kru(m_pCCompPt)), *Module1.krt(Module1.kru(m_pCCompPt)), *Module1.krv(Module1.kru(m_pCCompPt)));
+            result.XYZ(*Module1.PointX(Module1.kru(m_pCCompPt)), *Module1.PointY(Module1.kru(m_pCCompPt)), *Module1.PointZ(Module1.kru(m_pCCompPt)));
          }
          return result;
       }
@@ -120,7 +120,7 @@ namespace MidaVex.GdtAnalysis
          GeoPoint result = new GeoPoint();
          global::GDTAnalysis.CCompPt* thisack = m_pCCompPt;
          if (thisack != null) {
-            result.XYZ(*Module1.krs(Module1.krr(m_pCCompPt)), *Module1.krt(Module1.krr(m_pCCompPt)), *Module1.krv(Module1.krr(m_pCCompPt)));
+            result.XYZ(*Module1.PointX(Module1.krr(m_pCCompPt)), *Module1.PointY(Module1.krr(m_pCCompPt)), *Module1.PointZ(Module1.krr(m_pCCompPt)));
          }
          return result;
       }
@@ -135,7 +135,7 @@ namespace MidaVex.GdtAnalysis
          global::GDTAnalysis.CCompPt* thisack = m_pCCompPt;
          if (thisack != null) {
             // The normals are read through krp cast to CVector, one component per call.
-            result.IJK(*Module1.krn((global::GDTAnalysis.CVector*)Module1.krp(m_pCCompPt)), *Module1.kro((global::GDTAnalysis.CVector*)Module1.krp(m_pCCompPt)), *Module1.krq((global::GDTAnalysis.CVector*)Module1.krp(m_pCCompPt)));
+            result.IJK(*Module1.VectorI((global::GDTAnalysis.CVector*)Module1.krp(m_pCCompPt)), *Module1.VectorJ((global::GDTAnalysis.CVector*)Module1.krp(m_pCCompPt)), *Module1.VectorK((global::GDTAnalysis.CVector*)Module1.krp(m_pCCompPt)));
          }
          return result;
       }
@@ -149,9 +149,48 @@ namespace MidaVex.GdtAnalysis
          GeoUnitVector result = new GeoUnitVector();
          global::GDTAnalysis.CCompPt* thisack = m_pCCompPt;
          if (thisack != null) {
-            result.IJK(*Module1.krn((global::GDTAnalysis.CVector*)Module1.krm(m_pCCompPt)), *Module1.kro((global::GDTAnalysis.CVector*)Module1.krm(m_pCCompPt)), *Module1.krq((global::GDTAnalysis.CVector*)Module1.krm(m_pCCompPt)));
+            result.IJK(*Module1.VectorI((global::GDTAnalysis.CVector*)Module1.krm(m_pCCompPt)), *Module1.VectorJ((global::GDTAnalysis.CVector*)Module1.krm(m_pCCompPt)), *Module1.VectorK((global::GDTAnalysis.CVector*)Module1.krm(m_pCCompPt)));
          }
          return result;
+      }
+
+      [System.ComponentModel.Description("Sets the nominal point.")]
+      public unsafe void SetNomPoint(GeoPoint pt) {
+         global::GDTAnalysis.CCompPt* thisack = m_pCCompPt;
+         if (thisack != null && pt != null) {
+            Module1.SetPoint(Module1.kru(thisack), pt.X, pt.Y, pt.Z);
+         }
+      }
+
+      [System.ComponentModel.Description("Sets the actual point.")]
+      public unsafe void SetActPoint(GeoPoint pt) {
+         global::GDTAnalysis.CCompPt* thisack = m_pCCompPt;
+         if (thisack != null && pt != null) {
+            Module1.SetPoint(Module1.krr(thisack), pt.X, pt.Y, pt.Z);
+         }
+      }
+
+      [System.ComponentModel.Description("Sets the nominal point normal.")]
+      public unsafe void SetNomNormal(GeoUnitVector vec) {
+         global::GDTAnalysis.CCompPt* thisack = m_pCCompPt;
+         if (thisack != null && vec != null) {
+            Module1.SetUnitVector(Module1.krp(thisack), vec.ComponentI, vec.ComponentJ, vec.ComponentK);
+         }
+      }
+
+      [System.ComponentModel.Description("Sets the actual point normal.")]
+      public unsafe void SetActNormal(GeoUnitVector vec) {
+         global::GDTAnalysis.CCompPt* thisack = m_pCCompPt;
+         if (thisack != null && vec != null) {
+            Module1.SetUnitVector(Module1.krm(thisack), vec.ComponentI, vec.ComponentJ, vec.ComponentK);
+         }
+      }
+
+      /// <summary>
+      /// The native comp pt, for the features that copy it.
+      /// </summary>
+      internal unsafe global::GDTAnalysis.CCompPt* GetInternalObject() {
+         return m_pCCompPt;
       }
 
       /// <summary>
@@ -166,7 +205,7 @@ namespace MidaVex.GdtAnalysis
 
          Module1.delete(cClone.m_pCCompPt, (System.UInt64) 144);
 
-         global::GDTAnalysis.CCompPt* temp = (global::GDTAnalysis.CCompPt*)Module1.AllocateNative((System.UInt64) 144);
+         global::GDTAnalysis.CCompPt* temp = (global::GDTAnalysis.CCompPt*)Module1.@new((System.UInt64) 144);
 
          bool status = false;
 

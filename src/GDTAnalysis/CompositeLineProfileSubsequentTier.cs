@@ -67,6 +67,15 @@ namespace MidaVex.GdtAnalysis
 				}
 				return b;
 			}
+			[param:MarshalAs(UnmanagedType.VariantBool)]
+			set
+			{
+				global::GDTAnalysis.ProfileTierState state = TierState;
+				if (state != null)
+				{
+					state.Primary = value;
+				}
+			}
 		}
 		/// <summary>
 		/// True if the secondary datum is repeated in the subsequent lower tier.
@@ -87,6 +96,15 @@ namespace MidaVex.GdtAnalysis
 				}
 				return b;
 			}
+			[param:MarshalAs(UnmanagedType.VariantBool)]
+			set
+			{
+				global::GDTAnalysis.ProfileTierState state = TierState;
+				if (state != null)
+				{
+					state.Secondary = value;
+				}
+			}
 		}
 		/// <summary>
 		/// True if the tertiary datum is repeated in the subsequent lower tier.
@@ -106,6 +124,15 @@ namespace MidaVex.GdtAnalysis
 					b = p->get_Tertiary();
 				}
 				return b;
+			}
+			[param:MarshalAs(UnmanagedType.VariantBool)]
+			set
+			{
+				global::GDTAnalysis.ProfileTierState state = TierState;
+				if (state != null)
+				{
+					state.Tertiary = value;
+				}
 			}
 		}
 		/// <summary>
@@ -129,6 +156,15 @@ namespace MidaVex.GdtAnalysis
 				}
 				return b;
 			}
+			[param:MarshalAs(UnmanagedType.VariantBool)]
+			set
+			{
+				global::GDTAnalysis.ProfileTierState state = TierState;
+				if (state != null)
+				{
+					state.IsStatistical = value;
+				}
+			}
 		}
 		/// <summary>
 		/// True if the tolerance value for the subsequent lower tier is dynamic profile.
@@ -150,6 +186,15 @@ namespace MidaVex.GdtAnalysis
 				}
 				return b;
 			}
+			[param:MarshalAs(UnmanagedType.VariantBool)]
+			set
+			{
+				global::GDTAnalysis.ProfileTierState state = TierState;
+				if (state != null)
+				{
+					state.IsDynamicProfile = value;
+				}
+			}
 		}
 		/// <summary>
 		/// True if tangent plane is specified.
@@ -169,6 +214,62 @@ namespace MidaVex.GdtAnalysis
 					b = p->get_IsTangentPlane();
 				}
 				return b;
+			}
+			[param:MarshalAs(UnmanagedType.VariantBool)]
+			set
+			{
+				global::GDTAnalysis.ProfileTierState state = TierState;
+				if (state != null)
+				{
+					state.IsTangentPlane = value;
+				}
+			}
+		}
+		/// <summary>
+		/// The state of the internal object, null while there is none.
+		/// </summary>
+		internal unsafe global::GDTAnalysis.ProfileTierState TierState
+		{
+			get { return Module1.GetState<global::GDTAnalysis.ProfileTierState>(m_pCCompositeLineProfileSubsequentTier); }
+		}
+		/// <summary>
+		/// The tolerance value of the subsequent lower tier.
+		/// </summary>
+		[System.ComponentModel.Description("The tolerance value of the subsequent lower tier.")]
+		public double Tolerance
+		{
+			get
+			{
+				global::GDTAnalysis.ProfileTierState state = TierState;
+				return state != null ? state.Tolerance : 0.0;
+			}
+			set
+			{
+				global::GDTAnalysis.ProfileTierState state = TierState;
+				if (state != null)
+				{
+					state.Tolerance = value;
+				}
+			}
+		}
+		/// <summary>
+		/// The outer (unequally disposed) tolerance value of the subsequent lower tier.
+		/// </summary>
+		[System.ComponentModel.Description("The outer (unequally disposed) tolerance value of the subsequent lower tier.")]
+		public double OuterToleranceValue
+		{
+			get
+			{
+				global::GDTAnalysis.ProfileTierState state = TierState;
+				return state != null ? state.OuterToleranceValue : 0.0;
+			}
+			set
+			{
+				global::GDTAnalysis.ProfileTierState state = TierState;
+				if (state != null)
+				{
+					state.OuterToleranceValue = value;
+				}
 			}
 		}
 		#endregion
@@ -417,6 +518,16 @@ namespace MidaVex.GdtAnalysis
 		private void CleanUp()
 		{
 			ReleaseInternal();
+		}
+		/// <summary>
+		/// Releases the internal object with the size it was allocated with (AllocHGlobal, 160
+		/// bytes).
+		/// </summary>
+		private unsafe void ReleaseInternal()
+		{
+			CCompositeLineProfileSubsequentTier* p = m_pCCompositeLineProfileSubsequentTier;
+			m_pCCompositeLineProfileSubsequentTier = null;
+			Module1.ReleaseObject(p, 160);
 		}
 		[System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
 		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)]bool disposing)

@@ -5,7 +5,6 @@ using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
 using GDTAnalysis;
 using MidaVex.Geometry;
-using MidaVex.Properties;
 
 namespace MidaVex.GdtAnalysis
 {
@@ -64,6 +63,14 @@ namespace MidaVex.GdtAnalysis
                         pCCompositePositionSub);
                 return bOutput;
             }
+            set
+            {
+                CCompositePositionSubsequentTier* pCCompositePositionSub =
+                    m_pCCompositePositionSubsequentTier;
+                if (pCCompositePositionSub != null)
+                    CCompositePositionSubsequentTier.SetFlag(pCCompositePositionSub,
+                        CompositePositionTierState.TierFlag.Primary, value);
+            }
         }
 
         [Description("True if secondary datum repeated in subsequent lower " +
@@ -82,6 +89,14 @@ namespace MidaVex.GdtAnalysis
                         pCCompositePositionSub);
                 return bOutput;
             }
+            set
+            {
+                CCompositePositionSubsequentTier* pCCompositePositionSub =
+                    m_pCCompositePositionSubsequentTier;
+                if (pCCompositePositionSub != null)
+                    CCompositePositionSubsequentTier.SetFlag(pCCompositePositionSub,
+                        CompositePositionTierState.TierFlag.Secondary, value);
+            }
         }
 
         [Description("True if tertiary datum repeated in subsequent lower " +
@@ -99,6 +114,14 @@ namespace MidaVex.GdtAnalysis
                     bOutput = CCompositePositionSubsequentTier.GetTertiary(
                         pCCompositePositionSub);
                 return bOutput;
+            }
+            set
+            {
+                CCompositePositionSubsequentTier* pCCompositePositionSub =
+                    m_pCCompositePositionSubsequentTier;
+                if (pCCompositePositionSub != null)
+                    CCompositePositionSubsequentTier.SetFlag(pCCompositePositionSub,
+                        CompositePositionTierState.TierFlag.Tertiary, value);
             }
         }
 
@@ -119,6 +142,14 @@ namespace MidaVex.GdtAnalysis
                         (pCCompositePositionSub);
                 return bOutput;
             }
+            set
+            {
+                CCompositePositionSubsequentTier* pCCompositePositionSub =
+                    m_pCCompositePositionSubsequentTier;
+                if (pCCompositePositionSub != null)
+                    CCompositePositionSubsequentTier.SetFlag(pCCompositePositionSub,
+                        CompositePositionTierState.TierFlag.IsMaxTolerance, value);
+            }
         }
 
         [Description("True if the projected tolerance zone is enabled for " +
@@ -138,6 +169,14 @@ namespace MidaVex.GdtAnalysis
                             IsProjectedZoneEnabled(
                             pCCompositePositionSub);
                 return bOutput;
+            }
+            set
+            {
+                CCompositePositionSubsequentTier* pCCompositePositionSub =
+                    m_pCCompositePositionSubsequentTier;
+                if (pCCompositePositionSub != null)
+                    CCompositePositionSubsequentTier.SetFlag(pCCompositePositionSub,
+                        CompositePositionTierState.TierFlag.ProjectedZoneEnabled, value);
             }
         }
 
@@ -160,6 +199,14 @@ namespace MidaVex.GdtAnalysis
                             pCCompositePositionSub);
                 return bOutput;
             }
+            set
+            {
+                CCompositePositionSubsequentTier* pCCompositePositionSub =
+                    m_pCCompositePositionSubsequentTier;
+                if (pCCompositePositionSub != null)
+                    CCompositePositionSubsequentTier.SetFlag(pCCompositePositionSub,
+                        CompositePositionTierState.TierFlag.ProjectedZoneFromTop, value);
+            }
         }
 
         [Description("True if the tolerance value for the subsequent lower " +
@@ -180,6 +227,14 @@ namespace MidaVex.GdtAnalysis
                         pCCompositePositionSub);
                 return bOutput;
             }
+            set
+            {
+                CCompositePositionSubsequentTier* pCCompositePositionSub =
+                    m_pCCompositePositionSubsequentTier;
+                if (pCCompositePositionSub != null)
+                    CCompositePositionSubsequentTier.SetFlag(pCCompositePositionSub,
+                        CompositePositionTierState.TierFlag.IsStatistical, value);
+            }
         }
 
         [Description("True if tangent plane is specified.")]
@@ -198,6 +253,14 @@ namespace MidaVex.GdtAnalysis
                             pCCompositePositionSub);
                 return bOutput;
             }
+            set
+            {
+                CCompositePositionSubsequentTier* pCCompositePositionSub =
+                    m_pCCompositePositionSubsequentTier;
+                if (pCCompositePositionSub != null)
+                    CCompositePositionSubsequentTier.SetFlag(pCCompositePositionSub,
+                        CompositePositionTierState.TierFlag.IsTangentPlane, value);
+            }
         }
 
         [Description("The position UZ tolerance zone enabled.")]
@@ -215,6 +278,189 @@ namespace MidaVex.GdtAnalysis
                         CCompositePositionSubsequentTier.IsUzTolZoneEnabled(
                         pCCompositePositionSub);
                 return bOutput;
+            }
+            set
+            {
+                CCompositePositionSubsequentTier* pCCompositePositionSub =
+                    m_pCCompositePositionSubsequentTier;
+                if (pCCompositePositionSub != null)
+                    CCompositePositionSubsequentTier.SetFlag(pCCompositePositionSub,
+                        CompositePositionTierState.TierFlag.UzTolZoneEnabled, value);
+            }
+        }
+
+        [Description("The material condition modifier for the subsequent " +
+            "lower tier.")]
+        unsafe public GdtMCM Modifier
+        {
+            get
+            {
+                GdtMCM output = (GdtMCM)0;
+                CCompositePositionSubsequentTier* pCCompositePositionSub =
+                    m_pCCompositePositionSubsequentTier;
+                if (pCCompositePositionSub != null)
+                    output = (GdtMCM)CCompositePositionSubsequentTier.GetModifier(
+                        pCCompositePositionSub);
+                return output;
+            }
+            set
+            {
+                CCompositePositionSubsequentTier* pCCompositePositionSub =
+                    m_pCCompositePositionSubsequentTier;
+                if (pCCompositePositionSub != null)
+                    CCompositePositionSubsequentTier.SetModifier(
+                        pCCompositePositionSub, (int)value);
+            }
+        }
+
+        [Description("True if the near side projected tolerance zone is " +
+            "enabled for the subsequent lower tier.")]
+        unsafe public bool NearSideProjectedZoneEnabled
+        {
+            [return: MarshalAs(UnmanagedType.VariantBool)]
+            get
+            {
+                bool bOutput = false;
+                CCompositePositionSubsequentTier* pCCompositePositionSub =
+                    m_pCCompositePositionSubsequentTier;
+                if (pCCompositePositionSub != null)
+                    bOutput =
+                        CCompositePositionSubsequentTier.IsNearSideProjectedZoneEnabled(
+                        pCCompositePositionSub);
+                return bOutput;
+            }
+            set
+            {
+                CCompositePositionSubsequentTier* pCCompositePositionSub =
+                    m_pCCompositePositionSubsequentTier;
+                if (pCCompositePositionSub != null)
+                    CCompositePositionSubsequentTier.SetFlag(pCCompositePositionSub,
+                        CompositePositionTierState.TierFlag.NearSideProjectedZoneEnabled, value);
+            }
+        }
+
+        [Description("The tolerance value for the subsequent lower tier.")]
+        unsafe public double Tolerance
+        {
+            get
+            {
+                double dOutput = 0.0;
+                CCompositePositionSubsequentTier* pCCompositePositionSub =
+                    m_pCCompositePositionSubsequentTier;
+                if (pCCompositePositionSub != null)
+                    dOutput = CCompositePositionSubsequentTier.GetValue(
+                        pCCompositePositionSub,
+                        CompositePositionTierState.TierValue.Tolerance);
+                return dOutput;
+            }
+            set
+            {
+                CCompositePositionSubsequentTier* pCCompositePositionSub =
+                    m_pCCompositePositionSubsequentTier;
+                if (pCCompositePositionSub != null)
+                    CCompositePositionSubsequentTier.SetValue(
+                        pCCompositePositionSub,
+                        CompositePositionTierState.TierValue.Tolerance, value);
+            }
+        }
+
+        [Description("The projected tolerance zone value for the subsequent lower tier.")]
+        unsafe public double ProjectedZoneValue
+        {
+            get
+            {
+                double dOutput = 0.0;
+                CCompositePositionSubsequentTier* pCCompositePositionSub =
+                    m_pCCompositePositionSubsequentTier;
+                if (pCCompositePositionSub != null)
+                    dOutput = CCompositePositionSubsequentTier.GetValue(
+                        pCCompositePositionSub,
+                        CompositePositionTierState.TierValue.ProjectedZoneValue);
+                return dOutput;
+            }
+            set
+            {
+                CCompositePositionSubsequentTier* pCCompositePositionSub =
+                    m_pCCompositePositionSubsequentTier;
+                if (pCCompositePositionSub != null)
+                    CCompositePositionSubsequentTier.SetValue(
+                        pCCompositePositionSub,
+                        CompositePositionTierState.TierValue.ProjectedZoneValue, value);
+            }
+        }
+
+        [Description("The MAX tolerance value for the subsequent lower tier.")]
+        unsafe public double MaxTolerance
+        {
+            get
+            {
+                double dOutput = 0.0;
+                CCompositePositionSubsequentTier* pCCompositePositionSub =
+                    m_pCCompositePositionSubsequentTier;
+                if (pCCompositePositionSub != null)
+                    dOutput = CCompositePositionSubsequentTier.GetValue(
+                        pCCompositePositionSub,
+                        CompositePositionTierState.TierValue.MaxTolerance);
+                return dOutput;
+            }
+            set
+            {
+                CCompositePositionSubsequentTier* pCCompositePositionSub =
+                    m_pCCompositePositionSubsequentTier;
+                if (pCCompositePositionSub != null)
+                    CCompositePositionSubsequentTier.SetValue(
+                        pCCompositePositionSub,
+                        CompositePositionTierState.TierValue.MaxTolerance, value);
+            }
+        }
+
+        [Description("The unequally disposed tolerance zone offset for the subsequent lower tier.")]
+        unsafe public double UzTolZoneOffset
+        {
+            get
+            {
+                double dOutput = 0.0;
+                CCompositePositionSubsequentTier* pCCompositePositionSub =
+                    m_pCCompositePositionSubsequentTier;
+                if (pCCompositePositionSub != null)
+                    dOutput = CCompositePositionSubsequentTier.GetValue(
+                        pCCompositePositionSub,
+                        CompositePositionTierState.TierValue.UzTolZoneOffset);
+                return dOutput;
+            }
+            set
+            {
+                CCompositePositionSubsequentTier* pCCompositePositionSub =
+                    m_pCCompositePositionSubsequentTier;
+                if (pCCompositePositionSub != null)
+                    CCompositePositionSubsequentTier.SetValue(
+                        pCCompositePositionSub,
+                        CompositePositionTierState.TierValue.UzTolZoneOffset, value);
+            }
+        }
+
+        [Description("The near side projected tolerance zone value for the subsequent lower tier.")]
+        unsafe public double NearSideProjectedZoneValue
+        {
+            get
+            {
+                double dOutput = 0.0;
+                CCompositePositionSubsequentTier* pCCompositePositionSub =
+                    m_pCCompositePositionSubsequentTier;
+                if (pCCompositePositionSub != null)
+                    dOutput = CCompositePositionSubsequentTier.GetValue(
+                        pCCompositePositionSub,
+                        CompositePositionTierState.TierValue.NearSideProjectedZoneValue);
+                return dOutput;
+            }
+            set
+            {
+                CCompositePositionSubsequentTier* pCCompositePositionSub =
+                    m_pCCompositePositionSubsequentTier;
+                if (pCCompositePositionSub != null)
+                    CCompositePositionSubsequentTier.SetValue(
+                        pCCompositePositionSub,
+                        CompositePositionTierState.TierValue.NearSideProjectedZoneValue, value);
             }
         }
 
@@ -693,6 +939,21 @@ namespace MidaVex.GdtAnalysis
         private void DestroyObject()
         {
             ReleaseNativeObject();
+        }
+
+        /// <summary>
+        /// Releases the native tier with the size it was allocated with.
+        /// </summary>
+        unsafe private void ReleaseNativeObject()
+        {
+            CCompositePositionSubsequentTier* pCCompositePositionSub =
+                m_pCCompositePositionSubsequentTier;
+            if (pCCompositePositionSub != null)
+            {
+                m_pCCompositePositionSubsequentTier = null;
+                Module1.ReleaseObject(pCCompositePositionSub,
+                    CCompositePositionSubsequentTier.AllocationSize);
+            }
         }
 
         /// <summary>

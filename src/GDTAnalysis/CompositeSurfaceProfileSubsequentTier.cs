@@ -62,6 +62,14 @@ namespace MidaVex.GdtAnalysis
 				}
 				return result;
 			}
+			[param: MarshalAs(UnmanagedType.VariantBool)] set
+			{
+				global::GDTAnalysis.ProfileTierState state = this.TierState;
+				if (state != null)
+				{
+					state.Primary = value;
+				}
+			}
 		}
 
 		/// <summary>
@@ -80,6 +88,14 @@ namespace MidaVex.GdtAnalysis
 				}
 				return result;
 			}
+			[param: MarshalAs(UnmanagedType.VariantBool)] set
+			{
+				global::GDTAnalysis.ProfileTierState state = this.TierState;
+				if (state != null)
+				{
+					state.Secondary = value;
+				}
+			}
 		}
 
 		/// <summary>
@@ -97,6 +113,14 @@ namespace MidaVex.GdtAnalysis
 					result = pCCompositeSurfaceProfileSubsequentTier->Tertiary;
 				}
 				return result;
+			}
+			[param: MarshalAs(UnmanagedType.VariantBool)] set
+			{
+				global::GDTAnalysis.ProfileTierState state = this.TierState;
+				if (state != null)
+				{
+					state.Tertiary = value;
+				}
 			}
 		}
 
@@ -118,6 +142,14 @@ namespace MidaVex.GdtAnalysis
 				}
 				return result;
 			}
+			[param: MarshalAs(UnmanagedType.VariantBool)] set
+			{
+				global::GDTAnalysis.ProfileTierState state = this.TierState;
+				if (state != null)
+				{
+					state.IsStatistical = value;
+				}
+			}
 		}
 
 		/// <summary>
@@ -135,6 +167,14 @@ namespace MidaVex.GdtAnalysis
 					result = pCCompositeSurfaceProfileSubsequentTier->IsPerUnitLength;
 				}
 				return result;
+			}
+			[param: MarshalAs(UnmanagedType.VariantBool)] set
+			{
+				global::GDTAnalysis.ProfileTierState state = this.TierState;
+				if (state != null)
+				{
+					state.IsPerUnitLength = value;
+				}
 			}
 		}
 
@@ -155,6 +195,14 @@ namespace MidaVex.GdtAnalysis
 				}
 				return result;
 			}
+			[param: MarshalAs(UnmanagedType.VariantBool)] set
+			{
+				global::GDTAnalysis.ProfileTierState state = this.TierState;
+				if (state != null)
+				{
+					state.IsDynamicProfile = value;
+				}
+			}
 		}
 
 		/// <summary>
@@ -173,6 +221,14 @@ namespace MidaVex.GdtAnalysis
 				}
 				return result;
 			}
+			[param: MarshalAs(UnmanagedType.VariantBool)] set
+			{
+				global::GDTAnalysis.ProfileTierState state = this.TierState;
+				if (state != null)
+				{
+					state.IsTangentPlane = value;
+				}
+			}
 		}
 
 		[ComVisible(false)]
@@ -185,6 +241,98 @@ namespace MidaVex.GdtAnalysis
 		public virtual GdtPersistancePairCollection GetStrings()
 		{
 			return new GdtPersistancePairCollection();
+		}
+
+		/// <summary>
+		/// The state of the unmanaged instance, null while there is none.
+		/// </summary>
+		internal unsafe global::GDTAnalysis.ProfileTierState TierState
+		{
+			get { return Module1.GetState<global::GDTAnalysis.ProfileTierState>(this.m_pCCompositeSurfaceProfileSubsequentTier); }
+		}
+
+		/// <summary>
+		/// The tolerance value of the subsequent lower tier.
+		/// </summary>
+		[Description("The tolerance value of the subsequent lower tier.")]
+		public double Tolerance
+		{
+			get
+			{
+				global::GDTAnalysis.ProfileTierState state = this.TierState;
+				return (state != null) ? state.Tolerance : 0.0;
+			}
+			set
+			{
+				global::GDTAnalysis.ProfileTierState state = this.TierState;
+				if (state != null)
+				{
+					state.Tolerance = value;
+				}
+			}
+		}
+
+		/// <summary>
+		/// The outer (unequally disposed) tolerance value of the subsequent lower tier.
+		/// </summary>
+		[Description("The outer (unequally disposed) tolerance value of the subsequent lower tier.")]
+		public double OuterToleranceValue
+		{
+			get
+			{
+				global::GDTAnalysis.ProfileTierState state = this.TierState;
+				return (state != null) ? state.OuterToleranceValue : 0.0;
+			}
+			set
+			{
+				global::GDTAnalysis.ProfileTierState state = this.TierState;
+				if (state != null)
+				{
+					state.OuterToleranceValue = value;
+				}
+			}
+		}
+
+		/// <summary>
+		/// The length of each unit of the per unit length tolerance of the subsequent lower tier.
+		/// </summary>
+		[Description("The length of each unit of the per unit length tolerance of the subsequent lower tier.")]
+		public double PerUnitLengthDistance
+		{
+			get
+			{
+				global::GDTAnalysis.ProfileTierState state = this.TierState;
+				return (state != null) ? state.PerUnitLengthDistance : 0.0;
+			}
+			set
+			{
+				global::GDTAnalysis.ProfileTierState state = this.TierState;
+				if (state != null)
+				{
+					state.PerUnitLengthDistance = value;
+				}
+			}
+		}
+
+		/// <summary>
+		/// The step over, in percent of the unit length, between units of the per unit length tolerance of the subsequent lower tier.
+		/// </summary>
+		[Description("The step over, in percent of the unit length, between units of the per unit length tolerance of the subsequent lower tier.")]
+		public double PerUnitLengthStepOverPercent
+		{
+			get
+			{
+				global::GDTAnalysis.ProfileTierState state = this.TierState;
+				return (state != null) ? state.PerUnitLengthStepOverPercent : 0.0;
+			}
+			set
+			{
+				global::GDTAnalysis.ProfileTierState state = this.TierState;
+				if (state != null)
+				{
+					state.PerUnitLengthStepOverPercent = value;
+				}
+			}
 		}
 
 		[ComVisible(false)]
@@ -220,7 +368,13 @@ namespace MidaVex.GdtAnalysis
         [ComVisible(false)]
         public virtual GdtPersistancePairCollection GetDoubles()
         {
-            return new GdtPersistancePairCollection();
+            // The four values LoadObject reads back, under the same names.
+            GdtPersistancePairCollection pairCollection = new GdtPersistancePairCollection();
+            pairCollection.Add(new GdtPersistancePair("Tolerance", this.Tolerance));
+            pairCollection.Add(new GdtPersistancePair("OuterToleranceValue", this.OuterToleranceValue));
+            pairCollection.Add(new GdtPersistancePair("PerUnitLengthDistance", this.PerUnitLengthDistance));
+            pairCollection.Add(new GdtPersistancePair("PerUnitLengthStepOverPercent", this.PerUnitLengthStepOverPercent));
+            return pairCollection;
         }
 
 		[ComVisible(false)]
@@ -360,6 +514,16 @@ namespace MidaVex.GdtAnalysis
 		private void Destroy()
 		{
 			ReleaseUnmanaged();
+		}
+
+		/// <summary>
+		/// Releases the unmanaged instance with the size it was allocated with.
+		/// </summary>
+		private unsafe void ReleaseUnmanaged()
+		{
+			CCompositeSurfaceProfileSubsequentTier* p = this.m_pCCompositeSurfaceProfileSubsequentTier;
+			this.m_pCCompositeSurfaceProfileSubsequentTier = null;
+			Module1.ReleaseObject(p, 184UL);
 		}
 
 		[HandleProcessCorruptedStateExceptions]

@@ -159,6 +159,19 @@ namespace MidaVex.GdtAnalysis
 		}
 
 		/// <summary>
+		/// Get the tiers, saved as related objects in list order, which is where LoadObject reads
+		/// them.
+		/// </summary>
+		[ComVisible(false)]
+		public virtual GdtPersistancePairCollection GetRelatedObjects()
+		{
+			GdtPersistancePairCollection pairs = new GdtPersistancePairCollection();
+			for ( int i = 0; i < this.Count; i++ )
+				pairs.Add( new GdtPersistancePair( "SubsequentTier", this[i] ) );
+			return( pairs );
+		}
+
+		/// <summary>
 		/// Get the features contained in the object defined by other objects.
 		/// </summary>
 		[ComVisible(false)]

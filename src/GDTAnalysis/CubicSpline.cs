@@ -26,7 +26,7 @@ namespace MidaVex.GdtAnalysis
         public unsafe CubicSpline()
         {
             // Allocates a native spline that this object owns until ReleaseSpline deletes it.
-            m_pCCubicSpline = CubicSplineNative.Create();
+            m_pCCubicSpline = Module1.CreateCubicSpline3D();
         }
 
         /// <summary>
@@ -39,7 +39,7 @@ namespace MidaVex.GdtAnalysis
             get
             {
                 // The pointer is null after disposal, so it is checked before any native call.
-                return m_pCCubicSpline != null && CubicSplineNative.IsValid(m_pCCubicSpline);
+                return m_pCCubicSpline != null && Module1.IsCubicSplineValid(m_pCCubicSpline);
             }
         }
 
@@ -53,12 +53,22 @@ namespace MidaVex.GdtAnalysis
             // replaced so that allocation is not leaked.
             CubicSpline obj = new CubicSpline();
             if (obj.m_pCCubicSpline != null)
-                CubicSplineNative.Delete(obj.m_pCCubicSpline);
+                Module1.ReleaseCubicSpline3D(obj.m_pCCubicSpline, 1u);
 
             // The clone gets a separate native copy, so disposing either object leaves the other
             // usable.
-            obj.m_pCCubicSpline = CubicSplineNative.Create(m_pCCubicSpline);
+            obj.m_pCCubicSpline = Module1.CreateCubicSpline3D(m_pCCubicSpline);
             return obj;
+        }
+
+        /// <summary>
+        /// Projects the transformed actual point on the spline and sets the nominal location and
+        /// normal there (IProfileCadProject).
+        /// </summary>
+        [Description("Projects a point on the spline and sets the nominal location and normal.")]
+        public void ProjectPoint(GdtFeature feature, MidaVex.Geometry.GeoPoint trfActPoint, MidaVex.Geometry.GeoPoint nominalLocation, MidaVex.Geometry.GeoUnitVector nominalNormal)
+        {
+            throw new NotImplementedException("#9");
         }
 
         private unsafe global::GDTAnalysis.CCubicSpline3D* m_pCCubicSpline;
@@ -72,7 +82,7 @@ namespace MidaVex.GdtAnalysis
         {
             // release unmanaged resources and perform other cleanup operations.
             if (m_pCCubicSpline != null)
-                CubicSplineNative.Delete(m_pCCubicSpline);
+                Module1.ReleaseCubicSpline3D(m_pCCubicSpline, 1u);
             // Clearing the pointer makes later Dispose or finalizer calls skip Delete, so the
             // spline is never deleted twice.
             m_pCCubicSpline = null;

@@ -30,7 +30,7 @@ namespace MidaVex.GdtAnalysis
         unsafe public ErrorMessage()
         {
             // The size of 112 bytes must match the size passed to delete below.
-            CErrorMessage* mem = (CErrorMessage*)Module1.AllocateNative(112ul);
+            CErrorMessage* mem = (CErrorMessage*)Module1.@new(112ul);
             bool constructed = false;
             CErrorMessage* tmp = null;
             try
@@ -96,6 +96,16 @@ namespace MidaVex.GdtAnalysis
             // either pointer is null nothing is copied, but the raw flag is still updated.
             if ((tmp!=null)&&(obj!=null)) Module1.CErrorMessageAssign(tmp, obj);      
             m_bRaw = raw;
+        }
+
+        /// <summary>
+        /// Releases the native message with its 112-byte allocation size; a second call does
+        /// nothing.
+        /// </summary>
+        unsafe private void FreeNativeObject()
+        {
+            Module1.ReleaseObject((void*)m_pCErrorMessage, 112ul);
+            m_pCErrorMessage = null;
         }
 
         /* Implementation of IDisposable*/

@@ -29,6 +29,23 @@ namespace MidaVex.GdtAnalysis {
       [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.VariantBool)]
       public bool Contains(ErrorMessage value) { return InnerList.Contains(value); }
 
+      /// <summary>
+      /// Refills the list from the process-wide queue of the messages that commands reported
+      /// without a queue of their own, oldest first.
+      /// </summary>
+      internal unsafe void Update()
+      {
+         InnerList.Clear();
+         global::GDTAnalysis.CCommandErrorQueue* queue = Module1.UnqueuedErrors();
+         int count = queue->GetCount();
+         for (int i = 0; i < count; i++)
+         {
+            ErrorMessage message = new ErrorMessage();
+            message.SetErrorMessage(queue->GetAt(i), false);
+            InnerList.Add(message);
+         }
+      }
+
       private void ReleaseManaged()
       {
          ReleaseNative();

@@ -64,7 +64,7 @@ namespace MidaVex.GdtAnalysis
                 m_pGdtFeature = null;
                 // Raw memory of 656 bytes for the native object; it must be at least the size the
                 // native constructor fills.
-                CGDTAngleBetween* pNative = (CGDTAngleBetween*)Module1.AllocateNative(656ul);
+                CGDTAngleBetween* pNative = (CGDTAngleBetween*)Module1.@new(656ul);
                 CGDTAngleBetween* pConstructed;
                 bool constructed = false;
                 try
@@ -99,7 +99,19 @@ namespace MidaVex.GdtAnalysis
         /// The origin feature for the tolerance.
         /// </summary>
         [Description("The origin feature for the tolerance.")]
-        public GdtFeature OriginFeature { get { return m_pGdtFeature; } }
+        unsafe public GdtFeature OriginFeature
+        {
+            get { return m_pGdtFeature; }
+            set
+            {
+                // The native angle between gets the feature's native object too, so evaluation
+                // measures from the same origin.
+                m_pGdtFeature = value;
+                AngleBetweenState state = AngleBetweenState;
+                if (state != null)
+                    state.OriginFeature = value != null ? Module1.GetState<FeatureState>(value.GetNativePointer()) : null;
+            }
+        }
         /// <summary>
         /// True if the supplement to the angle should be evaluated.
         /// </summary>
@@ -113,14 +125,74 @@ namespace MidaVex.GdtAnalysis
                 // Reports true when no native object exists.
                 bool val = true;
                 if(m_pCGDTAngleBetween != null)
-                    val = Module1.IGDTAngleBetweenGetSupplement((IGDTAngleBetween*)m_pCGDTAngleBetween);
+                    val = Module1.GetSupplement((IGDTAngleBetween*)m_pCGDTAngleBetween);
                 return val; 
             } 
+            [param: MarshalAs(UnmanagedType.VariantBool)]
+            set
+            {
+                AngleBetweenState state = AngleBetweenState;
+                if (state != null)
+                    state.Supplement = value;
+            }
         }
         /// <summary>
         /// Method to return the features that establish the location for this tolerance.
         /// </summary>
         /// <returns>Returns the collection of features.</returns>
+        /// <summary>
+        /// The state of the attached native angle between, null while detached.
+        /// </summary>
+        unsafe private AngleBetweenState AngleBetweenState
+        {
+            get { return Module1.GetState<AngleBetweenState>(m_pCGDTAngleBetween); }
+        }
+        [Description("The direction used to define the angle.")]
+        public GdtAngleBetweenDirection Direction
+        {
+            get
+            {
+                AngleBetweenState state = AngleBetweenState;
+                return state != null ? (GdtAngleBetweenDirection)state.Direction : GdtAngleBetweenDirection.XAxis;
+            }
+            set
+            {
+                AngleBetweenState state = AngleBetweenState;
+                if (state != null)
+                    state.Direction = (int)value;
+            }
+        }
+        [Description("The angle dimension type, when 2D the direction must also be set.")]
+        public GdtAngleDimension Dimension
+        {
+            get
+            {
+                AngleBetweenState state = AngleBetweenState;
+                return state != null ? (GdtAngleDimension)state.Dimension : GdtAngleDimension.Dimension2D;
+            }
+            set
+            {
+                AngleBetweenState state = AngleBetweenState;
+                if (state != null)
+                    state.Dimension = (int)value;
+            }
+        }
+        /// <summary>
+        /// The results of the last evaluation: each holds the nominal angle, the measured angle and
+        /// the angle out of tolerance.
+        /// </summary>
+        [Description("The results of the last evaluation, one per evaluated feature.")]
+        public GdtAngleBetweenResultCollection GetResults()
+        {
+            GdtAngleBetweenResultCollection results = new GdtAngleBetweenResultCollection();
+            AngleBetweenState state = AngleBetweenState;
+            if (state != null)
+            {
+                foreach (ToleranceResult r in state.Results)
+                    results.Add(new GdtAngleBetweenResult(ResultValues.Feature(r), ResultValues.Value(r, 0), ResultValues.Value(r, 1), ResultValues.Value(r, 2)));
+            }
+            return results;
+        }
         [Description("Method to return the features that establish the location for this tolerance.")]
         override public GdtObjectCollection GetControllingFeatures()
         {
@@ -386,6 +458,16 @@ namespace MidaVex.GdtAnalysis
         private void DisposeManaged()
         {
             FreeNative();
+        }
+
+        /// <summary>
+        /// Releases the native angle between with the size it was allocated with.
+        /// </summary>
+        unsafe private void FreeNative()
+        {
+            CGDTAngleBetween* p = m_pCGDTAngleBetween;
+            m_pCGDTAngleBetween = null;
+            Module1.ReleaseObject(p, 656ul);
         }
 
         [HandleProcessCorruptedStateExceptions]

@@ -22,13 +22,13 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.CGDTCylindricity* local__this;
                 // Native storage of exactly 520 bytes is allocated and then constructed in place.
                 // The size has to match the native object, or construction overruns the block.
-                global::GDTAnalysis.CGDTCylindricity* local_memory = (global::GDTAnalysis.CGDTCylindricity*)Globals.@new(520ul);
+                global::GDTAnalysis.CGDTCylindricity* local_memory = (global::GDTAnalysis.CGDTCylindricity*)Module1.@new(520ul);
                 bool local_initialized = false;
                 try
                 {
                     if (local_memory != null)
                     {
-                        local__this = Globals.ConstructCylindricity(local_memory);
+                        local__this = Module1.ConstructCylindricity(local_memory);
                     }
 
                     else
@@ -45,7 +45,7 @@ namespace MidaVex.GdtAnalysis
                     // native object.
                     if (!local_initialized)
                     {
-                        Globals.delete((void*)local_memory, 520ul);
+                        Module1.delete((void*)local_memory, 520ul);
                     }
                 }
 
@@ -65,6 +65,46 @@ namespace MidaVex.GdtAnalysis
                     base.Dispose(true);
                 }
             }
+        }
+
+        /// <summary>
+        /// The state of the attached native cylindricity, null while detached.
+        /// </summary>
+        private unsafe global::GDTAnalysis.CylindricityState CylindricityState
+        {
+            get { return Module1.GetState<global::GDTAnalysis.CylindricityState>(this.m_pCGDTCylindricity); }
+        }
+
+        [Description("The method used to evaluate the tolerance.")]
+        public GdtCylindricityEvalTech CylindricityEvaluationTechnique
+        {
+            get
+            {
+                global::GDTAnalysis.CylindricityState state = CylindricityState;
+                return state != null ? (GdtCylindricityEvalTech)state.EvaluationTechnique : GdtCylindricityEvalTech.MinimumSeparation;
+            }
+            set
+            {
+                global::GDTAnalysis.CylindricityState state = CylindricityState;
+                if (state != null)
+                    state.EvaluationTechnique = (int)value;
+            }
+        }
+
+        /// <summary>
+        /// The results of the last evaluation: each holds the measured deviation and the solved cylinder x, y, z, i, j, k, r.
+        /// </summary>
+        [Description("The results of the last evaluation, one per evaluated feature.")]
+        public GdtCylindricityResultCollection GetResults()
+        {
+            GdtCylindricityResultCollection results = new GdtCylindricityResultCollection();
+            global::GDTAnalysis.CylindricityState state = CylindricityState;
+            if (state != null)
+            {
+                foreach (global::GDTAnalysis.ToleranceResult r in state.Results)
+                    results.Add(new GdtCylindricityResult(global::GDTAnalysis.ResultValues.Feature(r), global::GDTAnalysis.ResultValues.Cylinder(r, 1), global::GDTAnalysis.ResultValues.Value(r, 0)));
+            }
+            return results;
         }
 
         [ComVisible(false)]
@@ -192,12 +232,22 @@ namespace MidaVex.GdtAnalysis
         [Description("A string describing the object type")]
         public override string ToString()
         {
-            return Globals.ResourceString("IDS_CYLINDRICITY");
+            return Module1.ResourceString("IDS_CYLINDRICITY");
         }
 
         private void Destroy()
         {
             this.Release();
+        }
+
+        /// <summary>
+        /// Releases the native cylindricity with the size it was allocated with.
+        /// </summary>
+        private unsafe void Release()
+        {
+            global::GDTAnalysis.CGDTCylindricity* p = this.m_pCGDTCylindricity;
+            this.m_pCGDTCylindricity = null;
+            Module1.ReleaseObject(p, 520ul);
         }
 
         protected override void Dispose(bool A_0)
@@ -428,13 +478,13 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.CGDTDepth* local__this;
                 // Same in-place pattern as the cylindricity constructor, with a 392 byte native
                 // block.
-                global::GDTAnalysis.CGDTDepth* local_memory = (global::GDTAnalysis.CGDTDepth*)Globals.@new(392ul);
+                global::GDTAnalysis.CGDTDepth* local_memory = (global::GDTAnalysis.CGDTDepth*)Module1.@new(392ul);
                 bool local_initialized = false;
                 try
                 {
                     if (local_memory != null)
                     {
-                        local__this = Globals.ConstructDepth(local_memory);
+                        local__this = Module1.ConstructDepth(local_memory);
                     }
 
                     else
@@ -449,7 +499,7 @@ namespace MidaVex.GdtAnalysis
                     if (!local_initialized)
                     {
                         // Frees the block only when ConstructDepth threw.
-                        Globals.delete((void*)local_memory, 392ul);
+                        Module1.delete((void*)local_memory, 392ul);
                     }
                 }
 
@@ -488,10 +538,41 @@ namespace MidaVex.GdtAnalysis
                 local__this = this.m_pCGDTDepth;
                 if (local__this != null)
                 {
-                    local__result = Globals.GetIsThreadDepth((global::GDTAnalysis.IGDTDepth*)local__this);
+                    local__result = Module1.GetIsThreadDepth((global::GDTAnalysis.IGDTDepth*)local__this);
                 }
                 return local__result;
             }
+            [param: MarshalAs(UnmanagedType.VariantBool)]
+            set
+            {
+                global::GDTAnalysis.DepthState state = DepthState;
+                if (state != null)
+                    state.IsThreadDepth = value;
+            }
+        }
+
+        /// <summary>
+        /// The state of the attached native depth, null while detached.
+        /// </summary>
+        private unsafe global::GDTAnalysis.DepthState DepthState
+        {
+            get { return Module1.GetState<global::GDTAnalysis.DepthState>(this.m_pCGDTDepth); }
+        }
+
+        /// <summary>
+        /// The results of the last evaluation: each holds the measured depth and the distance out of tolerance.
+        /// </summary>
+        [Description("The results of the last evaluation, one per evaluated feature.")]
+        public GdtDepthResultCollection GetResults()
+        {
+            GdtDepthResultCollection results = new GdtDepthResultCollection();
+            global::GDTAnalysis.DepthState state = DepthState;
+            if (state != null)
+            {
+                foreach (global::GDTAnalysis.ToleranceResult r in state.Results)
+                    results.Add(new GdtDepthResult(global::GDTAnalysis.ResultValues.Feature(r), global::GDTAnalysis.ResultValues.Value(r, 0), global::GDTAnalysis.ResultValues.Value(r, 1)));
+            }
+            return results;
         }
 
         [ComVisible(false)]
@@ -654,12 +735,22 @@ namespace MidaVex.GdtAnalysis
         [Description("A string describing the object type")]
         public override string ToString()
         {
-            return Globals.ResourceString("IDS_DEPTH");
+            return Module1.ResourceString("IDS_DEPTH");
         }
 
         private void Destroy()
         {
             this.Release();
+        }
+
+        /// <summary>
+        /// Releases the native depth with the size it was allocated with.
+        /// </summary>
+        private unsafe void Release()
+        {
+            global::GDTAnalysis.CGDTDepth* p = this.m_pCGDTDepth;
+            this.m_pCGDTDepth = null;
+            Module1.ReleaseObject(p, 392ul);
         }
 
         protected override void Dispose(bool A_0)

@@ -73,6 +73,167 @@ namespace MidaVex.GdtAnalysis
 			}
 		}
 
+		[Description("The method used to compute the feature.")]
+		public unsafe GdtCompoundClosedSlot3DEvalTech DesiredComputationTechnique
+		{
+			get
+			{
+				CGDTCompoundClosedSlot3D* pCGDTCompoundClosedSlot3D = m_pCGDTCompoundClosedSlot3D;
+				GdtCompoundClosedSlot3DEvalTech result = GdtCompoundClosedSlot3DEvalTech.LeastSquares;
+				if (pCGDTCompoundClosedSlot3D != null)
+				{
+					result = (GdtCompoundClosedSlot3DEvalTech)pCGDTCompoundClosedSlot3D->EvalTech;
+				}
+				return result;
+			}
+			set
+			{
+				CGDTCompoundClosedSlot3D* pCGDTCompoundClosedSlot3D = m_pCGDTCompoundClosedSlot3D;
+				if (pCGDTCompoundClosedSlot3D != null)
+				{
+					pCGDTCompoundClosedSlot3D->EvalTech = (int)value;
+				}
+			}
+		}
+
+		[Description("The geometry the feature is required to be solved as.")]
+		public unsafe GdtFeatureSolvedAs RequiredSolvedAs
+		{
+			get
+			{
+				CGDTCompoundClosedSlot3D* pCGDTCompoundClosedSlot3D = m_pCGDTCompoundClosedSlot3D;
+				GdtFeatureSolvedAs result = GdtFeatureSolvedAs.NotSolved;
+				if (pCGDTCompoundClosedSlot3D != null)
+				{
+					result = (GdtFeatureSolvedAs)pCGDTCompoundClosedSlot3D->RequiredSolvedAs;
+				}
+				return result;
+			}
+			set
+			{
+				CGDTCompoundClosedSlot3D* pCGDTCompoundClosedSlot3D = m_pCGDTCompoundClosedSlot3D;
+				if (pCGDTCompoundClosedSlot3D != null)
+				{
+					pCGDTCompoundClosedSlot3D->RequiredSolvedAs = (int)value;
+				}
+			}
+		}
+
+		[Description("True if internal feature, false if external.")]
+		public unsafe bool IsInner
+		{
+			[return: MarshalAs(UnmanagedType.VariantBool)]
+			get
+			{
+				CGDTCompoundClosedSlot3D* pCGDTCompoundClosedSlot3D = m_pCGDTCompoundClosedSlot3D;
+				bool result = true;
+				if (pCGDTCompoundClosedSlot3D != null)
+				{
+					result = pCGDTCompoundClosedSlot3D->IsInner;
+				}
+				return result;
+			}
+			set
+			{
+				CGDTCompoundClosedSlot3D* pCGDTCompoundClosedSlot3D = m_pCGDTCompoundClosedSlot3D;
+				if (pCGDTCompoundClosedSlot3D != null)
+				{
+					pCGDTCompoundClosedSlot3D->IsInner = value;
+				}
+			}
+		}
+
+		private unsafe void SetIsBlind(bool value)
+		{
+			CGDTCompoundClosedSlot3D* pCGDTCompoundClosedSlot3D = m_pCGDTCompoundClosedSlot3D;
+			if (pCGDTCompoundClosedSlot3D != null)
+			{
+				Module1.IGDTCompoundClosedSlot3D_SetIsBlind((IGDTCompoundClosedSlot3D*)pCGDTCompoundClosedSlot3D, value);
+			}
+		}
+
+		[Description("Returns the nominal top plane.")]
+		public unsafe MidaVex.Geometry.GeoPlane GetNomTop()
+		{
+			double[] v = m_pCGDTCompoundClosedSlot3D != null ? m_pCGDTCompoundClosedSlot3D->NomTop : new double[6];
+			MidaVex.Geometry.GeoPlane result = new MidaVex.Geometry.GeoPlane();
+			result.XYZIJK(v[0], v[1], v[2], v[3], v[4], v[5]);
+			return result;
+		}
+
+		[Description("Sets the nominal top plane.")]
+		public unsafe void SetNomTop(MidaVex.Geometry.GeoPlane value)
+		{
+			if (m_pCGDTCompoundClosedSlot3D != null)
+				m_pCGDTCompoundClosedSlot3D->NomTop = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+		}
+
+		[Description("Returns the nominal bottom plane.")]
+		public unsafe MidaVex.Geometry.GeoPlane GetNomBottom()
+		{
+			double[] v = m_pCGDTCompoundClosedSlot3D != null ? m_pCGDTCompoundClosedSlot3D->NomBottom : new double[6];
+			MidaVex.Geometry.GeoPlane result = new MidaVex.Geometry.GeoPlane();
+			result.XYZIJK(v[0], v[1], v[2], v[3], v[4], v[5]);
+			return result;
+		}
+
+		[Description("Sets the nominal bottom plane.")]
+		public unsafe void SetNomBottom(MidaVex.Geometry.GeoPlane value)
+		{
+			if (m_pCGDTCompoundClosedSlot3D != null)
+				m_pCGDTCompoundClosedSlot3D->NomBottom = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+		}
+
+		[Description("Method to set the first side plane feature of the slot.")]
+		public unsafe void SetPlaneFeature1(GdtPlane feature)
+		{
+			m_pGdtPlaneFeature1 = feature;
+			if (m_pCGDTCompoundClosedSlot3D != null)
+			{
+				Module1.IGDTCompoundClosedSlot3D_SetPlaneFeature1((IGDTCompoundClosedSlot3D*)m_pCGDTCompoundClosedSlot3D, Module1.FeaturePointer(feature));
+			}
+		}
+
+		[Description("Method to set the second side plane feature of the slot.")]
+		public unsafe void SetPlaneFeature2(GdtPlane feature)
+		{
+			m_pGdtPlaneFeature2 = feature;
+			if (m_pCGDTCompoundClosedSlot3D != null)
+			{
+				Module1.IGDTCompoundClosedSlot3D_SetPlaneFeature2((IGDTCompoundClosedSlot3D*)m_pCGDTCompoundClosedSlot3D, Module1.FeaturePointer(feature));
+			}
+		}
+
+		[Description("Method to set the first end feature of the slot.")]
+		public unsafe void SetEndFeature1(IMeasurePoints feature)
+		{
+			m_pGdtEndFeature1 = feature;
+			if (m_pCGDTCompoundClosedSlot3D != null)
+			{
+				Module1.IGDTCompoundClosedSlot3D_SetEndFeature1((IGDTCompoundClosedSlot3D*)m_pCGDTCompoundClosedSlot3D, Module1.FeaturePointer(feature as GdtFeature));
+			}
+		}
+
+		[Description("Method to set the second end feature of the slot.")]
+		public unsafe void SetEndFeature2(IMeasurePoints feature)
+		{
+			m_pGdtEndFeature2 = feature;
+			if (m_pCGDTCompoundClosedSlot3D != null)
+			{
+				Module1.IGDTCompoundClosedSlot3D_SetEndFeature2((IGDTCompoundClosedSlot3D*)m_pCGDTCompoundClosedSlot3D, Module1.FeaturePointer(feature as GdtFeature));
+			}
+		}
+
+		[Description("Method to set the bottom feature of a blind slot.")]
+		public unsafe void SetBottomFeature(GdtFeature feature)
+		{
+			m_pGdtBottomFeature = feature;
+			if (m_pCGDTCompoundClosedSlot3D != null)
+			{
+				Module1.IGDTCompoundClosedSlot3D_SetBottomFeature((IGDTCompoundClosedSlot3D*)m_pCGDTCompoundClosedSlot3D, Module1.FeaturePointer(feature));
+			}
+		}
+
 		/// <summary>
 		/// Allocates and constructs the native slot, then hands the same pointer to the base class
 		/// so both layers share one native object.
@@ -84,7 +245,7 @@ namespace MidaVex.GdtAnalysis
 			{
 				// A null allocation leaves the native pointer null rather than throwing; IsBlind
 				// then falls back to true.
-				CGDTCompoundClosedSlot3D* ptr = (CGDTCompoundClosedSlot3D*)Module1.AllocateNative(1448uL);
+				CGDTCompoundClosedSlot3D* ptr = (CGDTCompoundClosedSlot3D*)Module1.@new(1448uL);
 				CGDTCompoundClosedSlot3D* ptr2;
 				bool constructed = false;
 				try
@@ -625,6 +786,15 @@ namespace MidaVex.GdtAnalysis
 			return Module1.ResourceString("IDS_COMPOUNDCLOSEDSLOT3D");
 		}
 
+		/// <summary>
+		/// Releases the native slot with the 1448 bytes it was allocated with.
+		/// </summary>
+		private unsafe void ReleaseNative()
+		{
+			Module1.ReleaseObject(m_pCGDTCompoundClosedSlot3D, 1448uL);
+			m_pCGDTCompoundClosedSlot3D = null;
+		}
+
 		private void DisposeNative()
 		{
 			ReleaseNative();
@@ -712,6 +882,35 @@ namespace MidaVex.GdtAnalysis
 			}
 		}
 
+		private unsafe void SetIsBlind(bool value)
+		{
+			CGDTCompoundHole* pCGDTCompoundHole = m_pCGDTCompoundHole;
+			if (pCGDTCompoundHole != null)
+			{
+				Module1.IGDTCompoundHole_SetIsBlind((IGDTCompoundHole*)pCGDTCompoundHole, value);
+			}
+		}
+
+		[Description("Method to set the reference feature the hole is measured from.")]
+		public unsafe void SetReferenceFeature(GdtFeature feature)
+		{
+			m_pGdtReferenceFeature = feature;
+			if (m_pCGDTCompoundHole != null)
+			{
+				Module1.IGDTCompoundHole_SetSpecifiedFeature((IGDTCompoundHole*)m_pCGDTCompoundHole, SPECIFIEDFEATURES.FEAT_REFERENCE, Module1.FeaturePointer(feature));
+			}
+		}
+
+		[Description("Method to set the bottom feature of a blind hole.")]
+		public unsafe void SetBottomFeature(GdtFeature feature)
+		{
+			m_pGdtBottomFeature = feature;
+			if (m_pCGDTCompoundHole != null)
+			{
+				Module1.IGDTCompoundHole_SetSpecifiedFeature((IGDTCompoundHole*)m_pCGDTCompoundHole, SPECIFIEDFEATURES.FEAT_BOTTOM, Module1.FeaturePointer(feature));
+			}
+		}
+
 		/// <summary>
 		/// Uses the same allocate, construct and free-on-failure steps as the slot, with the native
 		/// object registered as the base feature.
@@ -721,7 +920,7 @@ namespace MidaVex.GdtAnalysis
 			bool flag = false;
 			try
 			{
-				CGDTCompoundHole* ptr = (CGDTCompoundHole*)Module1.AllocateNative(464uL);
+				CGDTCompoundHole* ptr = (CGDTCompoundHole*)Module1.@new(464uL);
 				CGDTCompoundHole* ptr2;
 				bool constructed = false;
 				try
@@ -1017,6 +1216,15 @@ namespace MidaVex.GdtAnalysis
 		public override string ToString()
 		{
 			return Module1.ResourceString("IDS_COMPOUNDHOLE");
+		}
+
+		/// <summary>
+		/// Releases the native hole with the 464 bytes it was allocated with.
+		/// </summary>
+		private unsafe void ReleaseNative()
+		{
+			Module1.ReleaseObject(m_pCGDTCompoundHole, 464uL);
+			m_pCGDTCompoundHole = null;
 		}
 
 		private void DisposeNative()

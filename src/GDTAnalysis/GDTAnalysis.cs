@@ -17,9 +17,9 @@ namespace MidaVex.GdtAnalysis
         /// </summary>
         public static void FreeGlobalMemory()
         {
-            GDTAnalysisCPP.kvk();
-            GDTAnalysisCPP.ksp();
-            GDTAnalysisCPP.kvj();
+            Module1.kvk();
+            Module1.ksp();
+            Module1.kvj();
 
 
             MidaVex.Mapping.CAnnotationMap.TheInstance().DisposeMemory();
@@ -41,14 +41,14 @@ namespace MidaVex.GdtAnalysis
                     // The getter returns Math.Asin of the native value, so the result is in
                     // radians within [-π/2, π/2]. A native value outside [-1, 1] yields NaN. For
                     // example, a native 0.5 reads back as about 0.5236, which is 30 degrees.
-                    return Math.Asin((double)GDTAnalysisCPP.ktz((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi()));
+                    return Math.Asin((double)Module1.kvi()->nativeCheckPerStandardParallel());
                 }
             }
             set
             {
                 unsafe
                 {
-                    GDTAnalysisCPP.ksr((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                    Module1.kvi()->nativeSetCheckPerStandardParallel(value);
                 }
             }
         }
@@ -61,14 +61,14 @@ namespace MidaVex.GdtAnalysis
                 {
                     // This is the same arcsine conversion as the parallel threshold: the result is
                     // in radians, and NaN is returned outside [-1, 1].
-                    return Math.Asin((double)GDTAnalysisCPP.kua((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi()));
+                    return Math.Asin((double)Module1.kvi()->nativeCheckPerStandardPerpendicular());
                 }
             }
             set
             {
                 unsafe
                 {
-                    GDTAnalysisCPP.kss((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                    Module1.kvi()->nativeSetCheckPerStandardPerpendicular(value);
                 }
             }
         }
@@ -79,14 +79,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return GDTAnalysisCPP.kub((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                    return Module1.kvi()->nativeCheckPerStandardCoincident();
                 }
             }
             set
             {
                 unsafe
                 {
-                    GDTAnalysisCPP.kst((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                    Module1.kvi()->nativeSetCheckPerStandardCoincident(value);
                 }
             }
         }
@@ -97,14 +97,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return GDTAnalysisCPP.kuc((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                    return Module1.kvi()->nativeDatumEvaluatorNotCoincident();
                 }
             }
             set
             {
                 unsafe
                 {
-                    GDTAnalysisCPP.ksu((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                    Module1.kvi()->nativeSetDatumEvaluatorNotCoincident(value);
                 }
             }
         }
@@ -115,14 +115,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return GDTAnalysisCPP.kud((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                    return Module1.kvi()->nativeDatumEvaluatorNotContainedWithin();
                 }
             }
             set
             {
                 unsafe
                 {
-                    GDTAnalysisCPP.ksv((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                    Module1.kvi()->nativeSetDatumEvaluatorNotContainedWithin(value);
                 }
             }
         }
@@ -135,14 +135,14 @@ namespace MidaVex.GdtAnalysis
                 {
                     // Math.Acos gives radians within [0, π]. For example, a native 1.0 reads back
                     // as 0, and a native 0.0 reads back as about 1.5708.
-                    return Math.Acos((double)GDTAnalysisCPP.kue((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi()));
+                    return Math.Acos((double)Module1.kvi()->nativeDatumEvaluatorVectorParallel());
                 }
             }
             set
             {
                 unsafe
                 {
-                    GDTAnalysisCPP.ksw((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                    Module1.kvi()->nativeSetDatumEvaluatorVectorParallel(value);
                 }
             }
         }
@@ -155,14 +155,14 @@ namespace MidaVex.GdtAnalysis
                 {
                     // This getter uses the arcsine, unlike the parallel datum threshold above,
                     // which uses the arccosine. The result lies in [-π/2, π/2].
-                    return Math.Asin((double)GDTAnalysisCPP.kuf((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi()));
+                    return Math.Asin((double)Module1.kvi()->nativeDatumEvaluatorVectorPerpendicular());
                 }
             }
             set
             {
                 unsafe
                 {
-                    GDTAnalysisCPP.ksx((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                    Module1.kvi()->nativeSetDatumEvaluatorVectorPerpendicular(value);
                 }
             }
         }
@@ -173,14 +173,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return GDTAnalysisCPP.kug((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                    return Module1.kvi()->nativeMinimumSeparationLineTolerance();
                 }
             }
             set
             {
                 unsafe
                 {
-                    GDTAnalysisCPP.ksy((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                    Module1.kvi()->nativeSetMinimumSeparationLineTolerance(value);
                 }
             }
         }
@@ -191,14 +191,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return GDTAnalysisCPP.kuh((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                    return Module1.kvi()->nativeMinimumSeparationCircleTolerance();
                 }
             }
             set
             {
                 unsafe
                 {
-                    GDTAnalysisCPP.ksz((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                    Module1.kvi()->nativeSetMinimumSeparationCircleTolerance(value);
                 }
             }
         }
@@ -209,14 +209,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return GDTAnalysisCPP.kui((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                    return Module1.kvi()->nativeMinimumSeparationEllipseTolerance();
                 }
             }
             set
             {
                 unsafe
                 {
-                    GDTAnalysisCPP.kta((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                    Module1.kvi()->nativeSetMinimumSeparationEllipseTolerance(value);
                 }
             }
         }
@@ -227,14 +227,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return GDTAnalysisCPP.kuj((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                    return Module1.kvi()->nativeMinimumSeparationPlaneTolerance();
                 }
             }
             set
             {
                 unsafe
                 {
-                    GDTAnalysisCPP.ktb((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                    Module1.kvi()->nativeSetMinimumSeparationPlaneTolerance(value);
                 }
             }
         }
@@ -245,14 +245,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return GDTAnalysisCPP.kuk((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                    return Module1.kvi()->nativeMinimumSeparationCylinderTolerance();
                 }
             }
             set
             {
                 unsafe
                 {
-                    GDTAnalysisCPP.ktc((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                    Module1.kvi()->nativeSetMinimumSeparationCylinderTolerance(value);
                 }
             }
         }
@@ -263,14 +263,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return GDTAnalysisCPP.kul((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                    return Module1.kvi()->nativeMinimumSeparationConeTolerance();
                 }
             }
             set
             {
                 unsafe
                 {
-                    GDTAnalysisCPP.ktd((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                    Module1.kvi()->nativeSetMinimumSeparationConeTolerance(value);
                 }
             }
         }
@@ -281,14 +281,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return GDTAnalysisCPP.kum((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                    return Module1.kvi()->nativeMinimumSeparationSphereTolerance();
                 }
             }
             set
             {
                 unsafe
                 {
-                    GDTAnalysisCPP.kte((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                    Module1.kvi()->nativeSetMinimumSeparationSphereTolerance(value);
                 }
             }
         }
@@ -299,14 +299,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return GDTAnalysisCPP.kun((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                    return Module1.kvi()->nativeMinimumSeparationClosedSlotTolerance();
                 }
             }
             set
             {
                 unsafe
                 {
-                    GDTAnalysisCPP.ktf((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                    Module1.kvi()->nativeSetMinimumSeparationClosedSlotTolerance(value);
                 }
             }
         }
@@ -317,14 +317,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return GDTAnalysisCPP.kuo((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                    return Module1.kvi()->nativeMinimumSeparationClosedSlot3DTolerance();
                 }
             }
             set
             {
                 unsafe
                 {
-                    GDTAnalysisCPP.ktg((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                    Module1.kvi()->nativeSetMinimumSeparationClosedSlot3DTolerance(value);
                 }
             }
         }
@@ -335,14 +335,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return GDTAnalysisCPP.kup((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                    return Module1.kvi()->nativeMinimumSeparationTorusTolerance();
                 }
             }
             set
             {
                 unsafe
                 {
-                    GDTAnalysisCPP.kth((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                    Module1.kvi()->nativeSetMinimumSeparationTorusTolerance(value);
                 }
             }
         }
@@ -353,14 +353,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return Math.Asin((double)GDTAnalysisCPP.kuq((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi()));
+                    return Math.Asin((double)Module1.kvi()->nativeMinimumSeparationHexagonTolerance());
                 }
             }
             set
             {
                 unsafe
                 {
-                    GDTAnalysisCPP.kti((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                    Module1.kvi()->nativeSetMinimumSeparationHexagonTolerance(value);
                 }
             }
         }
@@ -371,14 +371,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return GDTAnalysisCPP.kur((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                    return Module1.kvi()->nativeSpacingMinimumForLineFeature();
                 }
             }
             set
             {
                 unsafe
                 {
-                    GDTAnalysisCPP.ktj((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                    Module1.kvi()->nativeSetSpacingMinimumForLineFeature(value);
                 }
             }
         }
@@ -389,14 +389,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return GDTAnalysisCPP.kus((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                    return Module1.kvi()->nativeSpacingMinimumForPlaneFeature();
                 }
             }
             set
             {
                 unsafe
                 {
-                    GDTAnalysisCPP.ktk((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                    Module1.kvi()->nativeSetSpacingMinimumForPlaneFeature(value);
                 }
             }
         }
@@ -407,14 +407,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return GDTAnalysisCPP.kut((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                    return Module1.kvi()->nativeMinimumPercentBetweenLengthAndWidthForPlaneFeature();
                 }
             }
             set
             {
                 unsafe
                 {
-                    GDTAnalysisCPP.ktl((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                    Module1.kvi()->nativeSetMinimumPercentBetweenLengthAndWidthForPlaneFeature(value);
                 }
             }
         }
@@ -427,14 +427,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return GDTAnalysisCPP.kuu((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                    return Module1.kvi()->nativeStopEvaluation();
                 }
             }
             set
             {
                 unsafe
                 {
-                    GDTAnalysisCPP.ktm((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                    Module1.kvi()->nativeSetStopEvaluation(value);
                 }
             }
         }
@@ -449,14 +449,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return GDTAnalysisCPP.kuy((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                    return Module1.kvi()->nativeMaxTorusLsqIterations();
                 }
             }
             set
             {
                 unsafe
                 {
-                    GDTAnalysisCPP.ktq((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                    Module1.kvi()->nativeSetMaxTorusLsqIterations(value);
                 }
             }
         }
@@ -467,14 +467,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return GDTAnalysisCPP.kuv((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                    return Module1.kvi()->nativeUseISOCommonDatums();
                 }
             }
             set
             {
                 unsafe
                 {
-                    GDTAnalysisCPP.ktn((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                    Module1.kvi()->nativeSetUseISOCommonDatums(value);
                 }
             }
         }
@@ -485,14 +485,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return GDTAnalysisCPP.kuw((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                    return Module1.kvi()->nativeUseASME09BasicDistance();
                 }
             }
             set
             {
                 unsafe
                 {
-                    GDTAnalysisCPP.kto((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                    Module1.kvi()->nativeSetUseASME09BasicDistance(value);
                 }
             }
         }
@@ -503,14 +503,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return GDTAnalysisCPP.kva((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                    return Module1.kvi()->nativeUseEnvelopePrincipalAsDefaultForPerStandard();
                 }
             }
             set
             {
                 unsafe
                 {
-                    GDTAnalysisCPP.kts((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                    Module1.kvi()->nativeSetUseEnvelopePrincipalAsDefaultForPerStandard(value);
                 }
             }
         }
@@ -523,14 +523,14 @@ namespace MidaVex.GdtAnalysis
                 {
                     // The arccosine result is in [0, π]. For example, a native -1 reads back as π,
                     // which is 180 degrees, and a value outside [-1, 1] yields NaN.
-                    return Math.Acos((double)GDTAnalysisCPP.kvb((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi()));
+                    return Math.Acos((double)Module1.kvi()->nativeCircularCrossSectionRequiredCoverageAngle());
                 }
             }
             set
             {
                 unsafe
                 {
-                    GDTAnalysisCPP.ktt((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                    Module1.kvi()->nativeSetCircularCrossSectionRequiredCoverageAngle(value);
                 }
             }
         }
@@ -541,14 +541,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return GDTAnalysisCPP.kvc((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                    return Module1.kvi()->nativePerpendicularityParallelismSemanticsAngle();
                 }
             }
             set
             {
                 unsafe
                 {
-                    GDTAnalysisCPP.ktu((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                    Module1.kvi()->nativeSetPerpendicularityParallelismSemanticsAngle(value);
                 }
             }
         }
@@ -559,14 +559,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return GDTAnalysisCPP.kvd((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                    return Module1.kvi()->nativeUsePatternOfLinearPointsAsLineDatum();
                 }
             }
             set
             {
                 unsafe
                 {
-                    GDTAnalysisCPP.ktv((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                    Module1.kvi()->nativeSetUsePatternOfLinearPointsAsLineDatum(value);
                 }
             }
         }
@@ -577,14 +577,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return GDTAnalysisCPP.kve((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                    return Module1.kvi()->nativeSolveCommonDatumParallelLinearCylindersSimultaneously();
                 }
             }
             set
             {
                 unsafe
                 {
-                    GDTAnalysisCPP.ktw((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                    Module1.kvi()->nativeSetSolveCommonDatumParallelLinearCylindersSimultaneously(value);
                 }
             }
         }
@@ -595,14 +595,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return GDTAnalysisCPP.kvf((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                    return Module1.kvf((global::GDTAnalysis.CCommandConfiguration*)Module1.kvi());
                 }
             }
             set
             {
                 unsafe
                 {
-                    GDTAnalysisCPP.ktx((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                    Module1.ktx((global::GDTAnalysis.CCommandConfiguration*)Module1.kvi(), value);
                 }
             }
         }
@@ -613,14 +613,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return GDTAnalysisCPP.kux((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                    return Module1.kux((global::GDTAnalysis.CCommandConfiguration*)Module1.kvi());
                 }
             }
             set
             {
                 unsafe
                 {
-                    GDTAnalysisCPP.ktp((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                    Module1.ktp((global::GDTAnalysis.CCommandConfiguration*)Module1.kvi(), value);
                 }
             }
         }
@@ -631,14 +631,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return GDTAnalysisCPP.kvg((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                    return Module1.kvi()->nativeAllowZoneReductionWhenEvaluatingSurfaceProfile();
                 }
             }
             set
             {
                 unsafe
                 {
-                    GDTAnalysisCPP.kty((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                    Module1.kvi()->nativeSetAllowZoneReductionWhenEvaluatingSurfaceProfile(value);
                 }
             }
         }
@@ -649,14 +649,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return GDTAnalysisCPP.kuz((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                    return Module1.kuz((global::GDTAnalysis.CCommandConfiguration*)Module1.kvi());
                 }
             }
             set
             {
                 unsafe
                 {
-                    GDTAnalysisCPP.ktr((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi(), value);
+                    Module1.ktr((global::GDTAnalysis.CCommandConfiguration*)Module1.kvi(), value);
                 }
             }
         }
@@ -667,7 +667,7 @@ namespace MidaVex.GdtAnalysis
             {
                 // Only the global configuration from kvi() is reset. Configurations made by
                 // CreateCommandConfiguration are not touched.
-                GDTAnalysisCPP.kvh((global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                Module1.kvi()->nativeResetThresholdsToDefault();
             }
         }
         #endregion
@@ -678,7 +678,7 @@ namespace MidaVex.GdtAnalysis
         {
             // The native flag is an int. Any nonzero value counts as weak, and this class only
             // ever writes 1 or 0.
-            return (GDTAnalysisCPP.m_useWeakReferences != 0);
+            return (Module1.m_useWeakReferences != 0);
         }
         [Description("Sets the object (features / annotations) mapping to use weak references rather than counted references.  Returns false if objects already exist and the mapping cannot be changed.")]
         public static bool UseWeakReferences(bool weak)
@@ -687,12 +687,12 @@ namespace MidaVex.GdtAnalysis
             int intWeak = (weak ? 1 : 0);
             // Asking for the mode that is already set changes nothing and returns true, even while
             // reference features or annotations exist.
-            if (GDTAnalysisCPP.m_useWeakReferences != intWeak)
+            if (Module1.m_useWeakReferences != intWeak)
             {
                 // Can't change if there are objects
                 if(!GdtFeature.HasReferenceFeatures() && !GdtAnnotation.HasReferenceAnnotations())
                 {
-                    GDTAnalysisCPP.m_useWeakReferences = intWeak;
+                    Module1.m_useWeakReferences = intWeak;
                 }
                 else
                 {
@@ -728,9 +728,9 @@ namespace MidaVex.GdtAnalysis
         public static unsafe CommandConfiguration CreateCommandConfiguration()
         {
             var commandConfig = new CommandConfiguration();
-            // The same byte count is passed to AllocateNative here and to delete in the finally
+            // The same byte count is passed to @new here and to delete in the finally
             // block below, so the two must always stay equal.
-            global::GDTAnalysis.CCommandConfiguration* ptr = (global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.AllocateNative(352ul);
+            global::GDTAnalysis.CCommandConfiguration* ptr = (global::GDTAnalysis.CCommandConfiguration*)Module1.@new(352ul);
             global::GDTAnalysis.CCommandConfiguration* config = null;
             bool constructed = false;
             try
@@ -739,7 +739,7 @@ namespace MidaVex.GdtAnalysis
                 // configuration pointer, so callers must allow for that.
                 if (ptr != null)
                 {
-                    config = GDTAnalysisCPP.ksq(ptr, (global::GDTAnalysis.CCommandConfiguration*)GDTAnalysisCPP.kvi());
+                    config = Module1.ksq(ptr, (global::GDTAnalysis.CCommandConfiguration*)Module1.kvi());
                 }
                 // This is set only after ksq returns. If ksq throws, the finally block frees the
                 // raw block and the exception still propagates to the caller.
@@ -749,11 +749,12 @@ namespace MidaVex.GdtAnalysis
             {
                 if (!constructed)
                 {
-                    GDTAnalysisCPP.@delete((void*)ptr, 352ul);
+                    Module1.delete((void*)ptr, 352ul);
                 }
             }
             // The wrapper stores the pointer that ksq returned, not the raw allocation from
-            // AllocateNative.
+            // @new. The default configuration its constructor made is released first.
+            Module1.ReleaseObject((void*)commandConfig.m_pCCommandConfiguration, 352ul);
             commandConfig.m_pCCommandConfiguration = config;
             return commandConfig;
         }
@@ -765,7 +766,6 @@ namespace MidaVex.GdtAnalysis
 namespace NativeLayouts
 {
     [StructLayout(LayoutKind.Explicit, Size = 1)]
-    [NativeCppClass]
     internal struct NativeHandle
     {
         /// <summary>
@@ -774,7 +774,7 @@ namespace NativeLayouts
         /// </summary>
         public static unsafe void CopyFrom(NativeHandle* target, NativeHandle* source)
         {
-            GDTAnalysisCPP.kwe(target, source);
+            Module1.kwe(target, source);
         }
     }
 }

@@ -15,20 +15,38 @@ namespace MidaVex.GdtAnalysis
 	[Guid("A3155E5E-BAD7-4BB5-A75D-88749685027A")]
 	public partial class GdtBestfitClosedSlot : GdtSimpleClosedSlot, IConstructPoints, IGdtSubFeatures, System.ICloneable, IGdtPersistance
 	{
-		// initialized by constructor, do not dispose of, GdtSimpleClosedSlot base class will handle disposing.
-		private CGDTBestfitClosedSlot pCGDTBestfitClosedSlot;
+		// initialized by constructor, released by FinalizeNative with the size it was allocated with.
+		private unsafe CGDTBestfitClosedSlot* pCGDTBestfitClosedSlot;
 
 		private GdtAppliedFeatureCollection m_pGdtAppliedFeatureCollection;
 
 		/// <summary>
 		/// This constructor fires up the object assuming the closed slot end default is round.
 		/// </summary>
-		public GdtBestfitClosedSlot()
+		public unsafe GdtBestfitClosedSlot()
 		{
-			// The native object is handed to the base class, which disposes of it, so it is never
-			// released here.
-			pCGDTBestfitClosedSlot = new CGDTBestfitClosedSlot();
-			SetSimpleClosedSlot(pCGDTBestfitClosedSlot);
+			// The native object is shared with the base class through its closed slot interface,
+			// and released by FinalizeNative.
+			try
+			{
+				CGDTBestfitClosedSlot* pMemory = (CGDTBestfitClosedSlot*)Module1.@new(1128ul);
+				try
+				{
+					pCGDTBestfitClosedSlot = (pMemory != null) ? Module1.ConstructBestfitClosedSlot(pMemory) : null;
+				}
+				catch
+				{
+					// The size must match the allocation above.
+					Module1.delete(pMemory, 1128ul);
+					throw;
+				}
+				SetSimpleClosedSlot((IGDTSimpleClosedSlot*)pCGDTBestfitClosedSlot);
+			}
+			catch
+			{
+				base.Dispose(true);
+				throw;
+			}
 		} // constructor
 
 		/// <summary>
@@ -46,6 +64,44 @@ namespace MidaVex.GdtAnalysis
 		}
 
 		/// <summary>
+		/// The method used to evaluate the feature.
+		/// </summary>
+		[Description("The method used to evaluate the feature.")]
+		public unsafe GdtBestfitClosedSlotEvalTech DesiredComputationTechnique
+		{
+			get
+			{
+				return (pCGDTBestfitClosedSlot != null) ? (GdtBestfitClosedSlotEvalTech)pCGDTBestfitClosedSlot->DesiredComputationTechnique : GdtBestfitClosedSlotEvalTech.LeastSquares;
+			}
+			set
+			{
+				if (pCGDTBestfitClosedSlot != null)
+				{
+					pCGDTBestfitClosedSlot->DesiredComputationTechnique = (int)value;
+				}
+			}
+		}
+
+		/// <summary>
+		/// The geometry the feature is required to be solved as.
+		/// </summary>
+		[Description("The geometry the feature is required to be solved as.")]
+		public unsafe GdtFeature.GdtFeatureSolvedAs RequiredSolvedAs
+		{
+			get
+			{
+				return (pCGDTBestfitClosedSlot != null) ? (GdtFeature.GdtFeatureSolvedAs)pCGDTBestfitClosedSlot->RequiredSolvedAs : GdtFeature.GdtFeatureSolvedAs.NotSolved;
+			}
+			set
+			{
+				if (pCGDTBestfitClosedSlot != null)
+				{
+					pCGDTBestfitClosedSlot->RequiredSolvedAs = (int)value;
+				}
+			}
+		}
+
+		/// <summary>
 		/// Computes the actual or nominal rendition of the closed slot. Will attempt to update
 		/// the UI with all of the input and constructed feautures.
 		/// </summary>
@@ -56,9 +112,9 @@ namespace MidaVex.GdtAnalysis
 		/// <latebind>bool CGDTBestfitClosedSlot compute.</latebind>
 		[Description("Computes the actual or nominal rendition of feature (Evaluate computes actual).")]
 		[return: MarshalAs(UnmanagedType.VariantBool)]
-		public bool Compute(GdtActualNominal which, CommandErrorMessageCollection msgs)
+		public unsafe bool Compute(GdtActualNominal which, CommandErrorMessageCollection msgs)
 		{
-			CCommandConfiguration cfg;
+			CCommandConfiguration* cfg;
 			// Without a command configuration, the native compute receives a null configuration.
 			CommandConfiguration cCommandConfiguration = m_commandConfiguration;
 			if (cCommandConfiguration != null)
@@ -70,7 +126,7 @@ namespace MidaVex.GdtAnalysis
 				cfg = null;
 			}
 
-			CCommandErrorQueue pErrors;
+			CCommandErrorQueue* pErrors;
 			if (msgs != null)
 			{
 				pErrors = msgs.m_pCCommandErrorQueue;
@@ -82,7 +138,7 @@ namespace MidaVex.GdtAnalysis
 
 			// The managed enum is cast through its number, so GdtActualNominal and
 			// GDTActualNominal must keep the same values.
-			bool retval = pCGDTBestfitClosedSlot.compute((GDTActualNominal)which,pErrors,cfg);
+			bool retval = pCGDTBestfitClosedSlot->compute((GDTActualNominal)which,pErrors,cfg);
 			if (msgs != null)
 			{
 				// Called after the native compute so that msgs reflects whatever the native call
@@ -103,9 +159,9 @@ namespace MidaVex.GdtAnalysis
 		/// <latebind>bool CGDTBestfitClosedSlot compute.</latebind>
 		[Description("Computes the actal or nominal rendition of feature (Evaluate computes actual).")]
 		[return: MarshalAs(UnmanagedType.VariantBool)]
-		public bool Compute(GdtActualNominal which)
+		public unsafe bool Compute(GdtActualNominal which)
 		{
-			CCommandConfiguration cfg;
+			CCommandConfiguration* cfg;
 			CommandConfiguration cCommandConfiguration = m_commandConfiguration;
 			if (cCommandConfiguration != null)
 			{
@@ -117,7 +173,7 @@ namespace MidaVex.GdtAnalysis
 			}
 			// This overload passes no error queue, so errors raised by the computation are not
 			// collected.
-			return pCGDTBestfitClosedSlot.compute((GDTActualNominal)which, null, cfg);
+			return pCGDTBestfitClosedSlot->compute((GDTActualNominal)which, null, cfg);
 		} // Compute
 
 		/// <summary>
@@ -343,6 +399,18 @@ namespace MidaVex.GdtAnalysis
 		private void Dispose()
 		{
 			FinalizeNative();
+		}
+
+		/// <summary>
+		/// Releases the native closed slot with the size it was allocated with.
+		/// </summary>
+		private unsafe void FinalizeNative()
+		{
+			if (pCGDTBestfitClosedSlot != null)
+			{
+				Module1.ReleaseObject(pCGDTBestfitClosedSlot, 1128ul);
+				pCGDTBestfitClosedSlot = null;
+			}
 		}
 
 		/// <summary>

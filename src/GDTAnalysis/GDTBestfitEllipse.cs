@@ -28,7 +28,7 @@ namespace MidaVex.GdtAnalysis
 		/// <summary>
 		/// Same native object as the base's simple ellipse pointer, typed for the bestfit calls.
 		/// </summary>
-		private unsafe GDTAnalysis.CGDTBestfitEllipse* m_pCGDTBestfitEllipse;
+		private unsafe global::GDTAnalysis.CGDTBestfitEllipse* m_pCGDTBestfitEllipse;
 		private GdtAppliedFeatureCollection m_pGdtAppliedFeatureCollection;
 
 		/// <summary>
@@ -49,6 +49,40 @@ namespace MidaVex.GdtAnalysis
 		}
 
 		/// <summary>
+		/// The method used to evaluate the feature.
+		/// </summary>
+		[Description("The method used to evaluate the feature.")]
+		unsafe public GdtBestfitEllipseEvalTech DesiredComputationTechnique
+		{
+			get
+			{
+				return (m_pCGDTBestfitEllipse == null)? GdtBestfitEllipseEvalTech.LeastSquares : (GdtBestfitEllipseEvalTech)m_pCGDTBestfitEllipse->DesiredComputationTechnique;
+			}
+			set
+			{
+				if (m_pCGDTBestfitEllipse != null)
+					m_pCGDTBestfitEllipse->DesiredComputationTechnique = (int)value;
+			}
+		}
+
+		/// <summary>
+		/// The geometry the feature is required to be solved as.
+		/// </summary>
+		[Description("The geometry the feature is required to be solved as.")]
+		unsafe public GdtFeature.GdtFeatureSolvedAs RequiredSolvedAs
+		{
+			get
+			{
+				return (m_pCGDTBestfitEllipse == null)? GdtFeature.GdtFeatureSolvedAs.NotSolved : (GdtFeature.GdtFeatureSolvedAs)m_pCGDTBestfitEllipse->RequiredSolvedAs;
+			}
+			set
+			{
+				if (m_pCGDTBestfitEllipse != null)
+					m_pCGDTBestfitEllipse->RequiredSolvedAs = (int)value;
+			}
+		}
+
+		/// <summary>
 		/// The constructor sets all properties to their default initial values.
 		/// </summary>
 		unsafe public GdtBestfitEllipse() : base()
@@ -57,24 +91,24 @@ namespace MidaVex.GdtAnalysis
 			{
 				// Size 1128 must match the allocation passed to delete if GetInstance throws; the
 				// two numbers must change together.
-				GDTAnalysis.CGDTBestfitEllipse* pmem = (GDTAnalysis.CGDTBestfitEllipse*)CPPSupport.new_(1128);
-				GDTAnalysis.CGDTBestfitEllipse* pobj;
+				global::GDTAnalysis.CGDTBestfitEllipse* pmem = (global::GDTAnalysis.CGDTBestfitEllipse*)Module1.@new(1128);
+				global::GDTAnalysis.CGDTBestfitEllipse* pobj;
 				try
 				{
 					// A null allocation yields a null object rather than an exception, so the
 					// pointer can stay null after construction.
-					pobj = (pmem == null)? null : GDTAnalysis.CGDTBestfitEllipse.GetInstance(pmem);
+					pobj = (pmem == null)? null : global::GDTAnalysis.CGDTBestfitEllipse.GetInstance(pmem);
 				}
 				catch
 				{
 					// GetInstance failed, so the raw block is freed here because nothing else owns
 					// it yet.
-					CPPSupport.delete((void*)pmem, 1128);
+					Module1.delete((void*)pmem, 1128);
 					throw;
 				}
 				m_pCGDTBestfitEllipse = pobj;
 				// set simple ellipse object...
-				SetSimpleEllipse((GDTAnalysis.IGDTSimpleEllipse*)m_pCGDTBestfitEllipse);
+				SetSimpleEllipse((global::GDTAnalysis.IGDTSimpleEllipse*)m_pCGDTBestfitEllipse);
 			}
 			catch
 			{
@@ -93,9 +127,9 @@ namespace MidaVex.GdtAnalysis
 		unsafe public bool Compute(GdtActualNominal which, CommandErrorMessageCollection msgs)
 		{
 			// A null message collection passes a null queue, and errors are then not collected.
-			GDTAnalysis.CCommandErrorQueue* pmsgs = (msgs == null)? null : msgs.m_pCCommandErrorQueue;
-			GDTAnalysis.CCommandConfiguration* pd = (m_commandConfiguration == null)? null : m_commandConfiguration.m_pCCommandConfiguration;
-			bool ret = ((GDTAnalysis.IGDTBestfitEllipse*)m_pCGDTBestfitEllipse)->Compute((GDTAnalysis.GDTActualNominal)which, pmsgs, pd);
+			global::GDTAnalysis.CCommandErrorQueue* pmsgs = (msgs == null)? null : msgs.m_pCCommandErrorQueue;
+			global::GDTAnalysis.CCommandConfiguration* pd = (m_commandConfiguration == null)? null : m_commandConfiguration.m_pCCommandConfiguration;
+			bool ret = ((global::GDTAnalysis.IGDTBestfitEllipse*)m_pCGDTBestfitEllipse)->Compute((global::GDTAnalysis.GDTActualNominal)which, pmsgs, pd);
 			// The managed collection is refreshed from the native queue after the call so it
 			// reflects the new messages.
 			if (msgs != null)
@@ -110,9 +144,9 @@ namespace MidaVex.GdtAnalysis
 		[return: MarshalAs(UnmanagedType.VariantBool)]
 		unsafe public bool Compute(GdtActualNominal which)
 		{
-			GDTAnalysis.CCommandConfiguration* pd = (m_commandConfiguration == null)? null : m_commandConfiguration.m_pCCommandConfiguration;
+			global::GDTAnalysis.CCommandConfiguration* pd = (m_commandConfiguration == null)? null : m_commandConfiguration.m_pCCommandConfiguration;
 			// Passes no error queue, so compute errors are not reported to the caller.
-			return ((GDTAnalysis.IGDTBestfitEllipse*)m_pCGDTBestfitEllipse)->Compute((GDTAnalysis.GDTActualNominal)which, null, pd);
+			return ((global::GDTAnalysis.IGDTBestfitEllipse*)m_pCGDTBestfitEllipse)->Compute((global::GDTAnalysis.GDTActualNominal)which, null, pd);
 		} // unsafe public bool Compute(GdtActualNominal which)
 
 		/// <summary>
@@ -318,12 +352,24 @@ namespace MidaVex.GdtAnalysis
 		public override string ToString () 
 		{
 			// Type name comes from a resource, so it follows the resource language.
-			return CPPSupport.ResourceString("IDS_BESTFITELLIPSE");
+			return Module1.ResourceString("IDS_BESTFITELLIPSE");
 		}
 
 		private void DisposeManaged ()
 		{
 			Free();
+		}
+
+		/// <summary>
+		/// Releases the native bestfit ellipse with the 1128 bytes it was allocated with.
+		/// </summary>
+		unsafe private void Free ()
+		{
+			if (m_pCGDTBestfitEllipse != null)
+			{
+				Module1.ReleaseObject(m_pCGDTBestfitEllipse, 1128);
+				m_pCGDTBestfitEllipse = null;
+			}
 		}
 
 		/// <summary>
@@ -348,7 +394,7 @@ namespace MidaVex.GdtAnalysis
 			{
 				try
 				{
-					// Only clears the pointer; the base dispose still runs in finally.
+					// Releases the native object; the base dispose still runs in finally.
 					Free();
 				}
 				finally

@@ -16,7 +16,7 @@ namespace MidaVex.GdtAnalysis
         private static int m_version = 1;
         //
         // native class pointer
-        private unsafe GDTAnalysis.CGDTCircularity* m_pCGDTCircularity;
+        private unsafe global::GDTAnalysis.CGDTCircularity* m_pCGDTCircularity;
         //
         // constructor
         public unsafe GdtCircularity()
@@ -25,8 +25,19 @@ namespace MidaVex.GdtAnalysis
             try {
                 // This object owns the native circularity object, and the base class reaches it
                 // through the geometric tolerance interface.
-                m_pCGDTCircularity = new GDTAnalysis.CGDTCircularity();
-                this.SetGeometricTolerance((GDTAnalysis.IGDTGeometricTolerance*)m_pCGDTCircularity);
+                global::GDTAnalysis.CGDTCircularity* memory = (global::GDTAnalysis.CGDTCircularity*)Module1.@new(Module1.CircularitySize);
+                bool constructed = false;
+                try {
+                    m_pCGDTCircularity = memory != null ? Module1.ConstructCircularity(memory) : null;
+                    constructed = true;
+                }
+                finally {
+                    // The block is freed here only when ConstructCircularity threw.
+                    if(!constructed) {
+                        Module1.delete(memory, Module1.CircularitySize);
+                    }
+                }
+                this.SetGeometricTolerance((global::GDTAnalysis.IGDTGeometricTolerance*)m_pCGDTCircularity);
                 // This is set only after the native object is created and handed to the base
                 // class.
                 init_done = true; // everything constructed well
@@ -79,10 +90,67 @@ namespace MidaVex.GdtAnalysis
                 // After disposal, or if construction failed, the pointer can be null, and the
                 // property then reports false instead of calling into native code.
                 if(m_pCGDTCircularity != null) {
-                    return GDTAnalysis.load_circ_load.InvalidCrossSectionFound(m_pCGDTCircularity);
+                    return Module1.GetInvalidCrossSectionFound(m_pCGDTCircularity);
                 }
                 return false;
             }
+        }
+        //
+        // the state of the attached native circularity, null while detached
+        private unsafe global::GDTAnalysis.CircularityState CircularityState {
+            get { return Module1.GetState<global::GDTAnalysis.CircularityState>(m_pCGDTCircularity); }
+        }
+        [System.ComponentModel.Description("The method used to evaluate the tolerance.")]
+        public GdtCircularityEvalTech CircularityEvaluationTechnique {
+            get {
+                global::GDTAnalysis.CircularityState state = CircularityState;
+                return state != null ? (GdtCircularityEvalTech)state.EvaluationTechnique : GdtCircularityEvalTech.MinimumSeparation;
+            }
+            set {
+                global::GDTAnalysis.CircularityState state = CircularityState;
+                if(state != null) {
+                    state.EvaluationTechnique = (int)value;
+                }
+            }
+        }
+        [System.ComponentModel.Description("The which way to slice circular cross sections for sphere.")]
+        public GdtCircularitySphereZone CircularitySphereZone {
+            get {
+                global::GDTAnalysis.CircularityState state = CircularityState;
+                return state != null ? (GdtCircularitySphereZone)state.SphereZone : GdtCircularitySphereZone.RadialCircles;
+            }
+            set {
+                global::GDTAnalysis.CircularityState state = CircularityState;
+                if(state != null) {
+                    state.SphereZone = (int)value;
+                }
+            }
+        }
+        [System.ComponentModel.Description("Method to get the direction the circular cross sections of a sphere are sliced along.")]
+        public Geometry.GeoUnitVector GetSphereDirectionVector() {
+            global::GDTAnalysis.CircularityState state = CircularityState;
+            return state != null ? global::GDTAnalysis.StateVector.To(state.SphereDirectionVector) : null;
+        }
+        [System.ComponentModel.Description("Method to set the direction the circular cross sections of a sphere are sliced along.")]
+        public void SetSphereDirectionVector(Geometry.GeoUnitVector vec) {
+            global::GDTAnalysis.CircularityState state = CircularityState;
+            if(state != null) {
+                state.SphereDirectionVector = global::GDTAnalysis.StateVector.From(vec);
+            }
+        }
+        //
+        // results: each holds the measured deviation and the solved circle x, y, z, i, j, k, r,
+        // with the solved points
+        [System.ComponentModel.Description("The results of the last evaluation, one per evaluated cross section.")]
+        public GdtCircularityResultCollection GetResults() {
+            GdtCircularityResultCollection results = new GdtCircularityResultCollection();
+            global::GDTAnalysis.CircularityState state = CircularityState;
+            if(state != null) {
+                foreach(global::GDTAnalysis.ToleranceResult r in state.Results) {
+                    results.Add(new GdtCircularityResult(global::GDTAnalysis.ResultValues.Feature(r), global::GDTAnalysis.ResultValues.Circle(r, 1), global::GDTAnalysis.ResultValues.Value(r, 0), global::GDTAnalysis.ResultValues.Points(r, 0, -1)));
+                }
+            }
+            return results;
         }
         //
         // version method
@@ -267,7 +335,7 @@ namespace MidaVex.GdtAnalysis
         public override string ToString() {
             // The name comes from resources, so it follows the current localisation rather than a
             // fixed string.
-            return GDTAnalysis.load_gdt_load.ResourceString("IDS_CIRCULARITY");
+            return Module1.ResourceString("IDS_CIRCULARITY");
         }
         //
         // destructor
@@ -296,6 +364,13 @@ namespace MidaVex.GdtAnalysis
         // destructor worker
         private void _Dispose() {
             DisposeNativeResources();
+        }
+        //
+        // releases the native circularity with the size it was allocated with
+        private unsafe void DisposeNativeResources() {
+            global::GDTAnalysis.CGDTCircularity* p = m_pCGDTCircularity;
+            m_pCGDTCircularity = null;
+            Module1.ReleaseObject(p, Module1.CircularitySize);
         }
     }
 }

@@ -31,7 +31,7 @@ namespace MidaVex.GdtAnalysis
             {
                 // 512 bytes is the size of the native plane; delete in the finally block below
                 // must be given the same count.
-                CGDTReferencePlane* pMemory = (CGDTReferencePlane*)Module1.AllocateNative(512UL);
+                CGDTReferencePlane* pMemory = (CGDTReferencePlane*)Module1.@new(512UL);
                 CGDTReferencePlane* pPlane = null;
                 bool constructed = false;
                 try
@@ -67,6 +67,66 @@ namespace MidaVex.GdtAnalysis
             }
         }
         #endregion
+
+        [Description("The nominal length of the plane.")]
+        public unsafe double NomLength
+        {
+            get
+            {
+                return (this.m_pCGDTReferencePlane != null) ? this.m_pCGDTReferencePlane->NomLength : 0.0;
+            }
+            set
+            {
+                if (this.m_pCGDTReferencePlane != null)
+                {
+                    this.m_pCGDTReferencePlane->NomLength = value;
+                }
+            }
+        }
+
+        [Description("The nominal width of the plane.")]
+        public unsafe double NomWidth
+        {
+            get
+            {
+                return (this.m_pCGDTReferencePlane != null) ? this.m_pCGDTReferencePlane->NomWidth : 0.0;
+            }
+            set
+            {
+                if (this.m_pCGDTReferencePlane != null)
+                {
+                    this.m_pCGDTReferencePlane->NomWidth = value;
+                }
+            }
+        }
+
+        [Description("Returns the nominal origin.")]
+        public unsafe MidaVex.Geometry.GeoPoint GetNomOrigin()
+        {
+            double[] v = this.m_pCGDTReferencePlane != null ? this.m_pCGDTReferencePlane->NomOrigin : new double[3];
+            return new MidaVex.Geometry.GeoPoint(v[0], v[1], v[2]);
+        }
+
+        [Description("Sets the nominal origin.")]
+        public unsafe void SetNomOrigin(MidaVex.Geometry.GeoPoint value)
+        {
+            if (this.m_pCGDTReferencePlane != null)
+                this.m_pCGDTReferencePlane->NomOrigin = value != null ? new double[] { value.X, value.Y, value.Z } : new double[3];
+        }
+
+        [Description("Returns the nominal longitude.")]
+        public unsafe MidaVex.Geometry.GeoUnitVector GetNomLongitude()
+        {
+            double[] v = this.m_pCGDTReferencePlane != null ? this.m_pCGDTReferencePlane->NomLongitude : new double[3];
+            return new MidaVex.Geometry.GeoUnitVector(v[0], v[1], v[2]);
+        }
+
+        [Description("Sets the nominal longitude.")]
+        public unsafe void SetNomLongitude(MidaVex.Geometry.GeoUnitVector value)
+        {
+            if (this.m_pCGDTReferencePlane != null)
+                this.m_pCGDTReferencePlane->NomLongitude = value != null ? new double[] { value.ComponentI, value.ComponentJ, value.ComponentK } : new double[3];
+        }
 
         #region Persistance
 
@@ -263,6 +323,18 @@ namespace MidaVex.GdtAnalysis
         }
 
         /// <summary>
+        /// Releases the native object with the 512 bytes it was allocated with.
+        /// </summary>
+        private unsafe void ReleaseNative()
+        {
+            if (this.m_pCGDTReferencePlane != null)
+            {
+                Module1.ReleaseObject(this.m_pCGDTReferencePlane, 512UL);
+                this.m_pCGDTReferencePlane = null;
+            }
+        }
+
+        /// <summary>
         /// Both branches end in ReleaseNative. The finally block ensures base cleanup still runs if
         /// releasing throws.
         /// </summary>
@@ -307,7 +379,7 @@ namespace MidaVex.GdtAnalysis
             {
                 // 352 bytes is the size of the native point and must match the count given to
                 // delete below.
-                CGDTReferencePoint* pMemory = (CGDTReferencePoint*)Module1.AllocateNative(352UL);
+                CGDTReferencePoint* pMemory = (CGDTReferencePoint*)Module1.@new(352UL);
                 CGDTReferencePoint* pPoint = null;
                 bool constructed = false;
                 try
@@ -441,6 +513,18 @@ namespace MidaVex.GdtAnalysis
             this.ReleaseNative();
         }
 
+        /// <summary>
+        /// Releases the native object with the 352 bytes it was allocated with.
+        /// </summary>
+        private unsafe void ReleaseNative()
+        {
+            if (this.m_pCGDTReferencePoint != null)
+            {
+                Module1.ReleaseObject(this.m_pCGDTReferencePoint, 352UL);
+                this.m_pCGDTReferencePoint = null;
+            }
+        }
+
         [HandleProcessCorruptedStateExceptions]
         protected unsafe override void Dispose(bool A_0)
         {
@@ -481,7 +565,7 @@ namespace MidaVex.GdtAnalysis
             {
                 // 448 bytes is the size of the native line and must match the count given to
                 // delete below.
-                CGDTReferenceLine* pMemory = (CGDTReferenceLine*)Module1.AllocateNative(448UL);
+                CGDTReferenceLine* pMemory = (CGDTReferenceLine*)Module1.@new(448UL);
                 CGDTReferenceLine* pLine = null;
                 bool constructed = false;
                 try
@@ -510,6 +594,36 @@ namespace MidaVex.GdtAnalysis
             }
         }
         #endregion
+
+        [Description("The nominal length of the line.")]
+        public unsafe double NomLength
+        {
+            get
+            {
+                return (this.m_pCGDTReferenceLine != null) ? this.m_pCGDTReferenceLine->NomLength : 0.0;
+            }
+            set
+            {
+                if (this.m_pCGDTReferenceLine != null)
+                {
+                    this.m_pCGDTReferenceLine->NomLength = value;
+                }
+            }
+        }
+
+        [Description("Returns the nominal origin.")]
+        public unsafe MidaVex.Geometry.GeoPoint GetNomOrigin()
+        {
+            double[] v = this.m_pCGDTReferenceLine != null ? this.m_pCGDTReferenceLine->NomOrigin : new double[3];
+            return new MidaVex.Geometry.GeoPoint(v[0], v[1], v[2]);
+        }
+
+        [Description("Sets the nominal origin.")]
+        public unsafe void SetNomOrigin(MidaVex.Geometry.GeoPoint value)
+        {
+            if (this.m_pCGDTReferenceLine != null)
+                this.m_pCGDTReferenceLine->NomOrigin = value != null ? new double[] { value.X, value.Y, value.Z } : new double[3];
+        }
 
         #region Persistance
 
@@ -673,6 +787,18 @@ namespace MidaVex.GdtAnalysis
         private unsafe void Destroy()
         {
             this.ReleaseNative();
+        }
+
+        /// <summary>
+        /// Releases the native object with the 448 bytes it was allocated with.
+        /// </summary>
+        private unsafe void ReleaseNative()
+        {
+            if (this.m_pCGDTReferenceLine != null)
+            {
+                Module1.ReleaseObject(this.m_pCGDTReferenceLine, 448UL);
+                this.m_pCGDTReferenceLine = null;
+            }
         }
 
         [HandleProcessCorruptedStateExceptions]

@@ -4,8 +4,6 @@ using System.Runtime.InteropServices;
 using System.Runtime.ExceptionServices;
 using GDTAnalysis;
 using MidaVex.Geometry;
-using MidaVex.Core;
-using MidaVex.Validator;
 
 namespace MidaVex.GdtAnalysis
 {
@@ -79,6 +77,80 @@ namespace MidaVex.GdtAnalysis
             return Module1.ComputeForGDTIntersectPlane(m_pCGDTIntersectPlane, (GDTActualNominal)which, null, pCCommandConfiguration);
 		}
 
+
+		/// <summary>
+		/// The nominal length of the feature.
+		/// </summary>
+		[Description("The nominal length of the feature.")]
+		public unsafe double NomLength
+		{
+			get
+			{
+				return m_pCGDTIntersectPlane != null ? m_pCGDTIntersectPlane->NomLength : 0.0;
+			}
+			set
+			{
+				if (m_pCGDTIntersectPlane != null)
+					m_pCGDTIntersectPlane->NomLength = value;
+			}
+		}
+
+		/// <summary>
+		/// The nominal width of the feature.
+		/// </summary>
+		[Description("The nominal width of the feature.")]
+		public unsafe double NomWidth
+		{
+			get
+			{
+				return m_pCGDTIntersectPlane != null ? m_pCGDTIntersectPlane->NomWidth : 0.0;
+			}
+			set
+			{
+				if (m_pCGDTIntersectPlane != null)
+					m_pCGDTIntersectPlane->NomWidth = value;
+			}
+		}
+
+		/// <summary>
+		/// Sets the first feature of the intersection.
+		/// </summary>
+		[Description("Method to set the first feature of the intersection.")]
+		unsafe public void SetFeature1(GdtAppliedFeature feature)
+		{
+			m_pGdtAppliedFeature1 = feature;
+			if (m_pCGDTIntersectPlane != null)
+				m_pCGDTIntersectPlane->SetFeature1(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
+		}
+
+		/// <summary>
+		/// Returns the first feature of the intersection.
+		/// </summary>
+		[Description("Method to return the first feature of the intersection.")]
+		public GdtAppliedFeature GetFeature1()
+		{
+			return m_pGdtAppliedFeature1;
+		}
+
+		/// <summary>
+		/// Sets the second feature of the intersection.
+		/// </summary>
+		[Description("Method to set the second feature of the intersection.")]
+		unsafe public void SetFeature2(GdtAppliedFeature feature)
+		{
+			m_pGdtAppliedFeature2 = feature;
+			if (m_pCGDTIntersectPlane != null)
+				m_pCGDTIntersectPlane->SetFeature2(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
+		}
+
+		/// <summary>
+		/// Returns the second feature of the intersection.
+		/// </summary>
+		[Description("Method to return the second feature of the intersection.")]
+		public GdtAppliedFeature GetFeature2()
+		{
+			return m_pGdtAppliedFeature2;
+		}
 
 		/// <summary>
 		/// Method to release features referenced by this object.
@@ -286,6 +358,15 @@ namespace MidaVex.GdtAnalysis
 
 		[Description("A string describing the object type")]
 		override public string ToString() { return Module1.ResourceString("IDS_INTERSECTPLANE"); }     
+
+		/// <summary>
+		/// Releases the native plane with the size CreateCGDTIntersectPlane allocated it with.
+		/// </summary>
+		unsafe private void ReleaseNative()
+		{
+			Module1.ReleaseObject(m_pCGDTIntersectPlane, CGDTIntersectPlane.Size);
+			m_pCGDTIntersectPlane = null;
+		}
 
 		private void DisposeManaged()
 		{

@@ -4,8 +4,6 @@ using System.Runtime.InteropServices;
 using System.Runtime.ExceptionServices;
 using GDTAnalysis;
 using MidaVex.Geometry;
-using MidaVex.Core;
-using MidaVex.Validator;
 
 namespace MidaVex.GdtAnalysis
 {
@@ -102,6 +100,46 @@ namespace MidaVex.GdtAnalysis
             CCommandConfiguration* pCCommandConfiguration = m_commandConfiguration != null ? m_commandConfiguration.m_pCCommandConfiguration : null;
             // No error queue is passed, so any messages from native code are not collected.
             return Module1.ComputeForGDTIntersectPoint(m_pCGDTIntersectPoint, (GDTActualNominal)which, null, pCCommandConfiguration);
+		}
+
+		/// <summary>
+		/// Sets the first feature of the intersection.
+		/// </summary>
+		[Description("Method to set the first feature of the intersection.")]
+		unsafe public void SetFeature1(GdtAppliedFeature feature)
+		{
+			m_pGdtAppliedFeature1 = feature;
+			if (m_pCGDTIntersectPoint != null)
+				m_pCGDTIntersectPoint->SetFeature1(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
+		}
+
+		/// <summary>
+		/// Returns the first feature of the intersection.
+		/// </summary>
+		[Description("Method to return the first feature of the intersection.")]
+		public GdtAppliedFeature GetFeature1()
+		{
+			return m_pGdtAppliedFeature1;
+		}
+
+		/// <summary>
+		/// Sets the second feature of the intersection.
+		/// </summary>
+		[Description("Method to set the second feature of the intersection.")]
+		unsafe public void SetFeature2(GdtAppliedFeature feature)
+		{
+			m_pGdtAppliedFeature2 = feature;
+			if (m_pCGDTIntersectPoint != null)
+				m_pCGDTIntersectPoint->SetFeature2(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
+		}
+
+		/// <summary>
+		/// Returns the second feature of the intersection.
+		/// </summary>
+		[Description("Method to return the second feature of the intersection.")]
+		public GdtAppliedFeature GetFeature2()
+		{
+			return m_pGdtAppliedFeature2;
 		}
 
 		/// <summary>
@@ -287,6 +325,15 @@ namespace MidaVex.GdtAnalysis
 
 		[Description("A string describing the object type")]
 		override public string ToString() { return Module1.ResourceString("IDS_INTERSECTPOINT"); }     
+
+		/// <summary>
+		/// Releases the native point with the size CreateCGDTIntersectPoint allocated it with.
+		/// </summary>
+		unsafe private void ReleaseNative()
+		{
+			Module1.ReleaseObject(m_pCGDTIntersectPoint, CGDTIntersectPoint.Size);
+			m_pCGDTIntersectPoint = null;
+		}
 
 		private void DisposeManaged()
 		{

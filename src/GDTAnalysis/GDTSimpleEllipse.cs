@@ -21,7 +21,65 @@ namespace MidaVex.GdtAnalysis
 		/// Holds the same native object that SetSimpleEllipse also passes to the base as its
 		/// feature pointer, so both views always refer to one instance.
 		/// </summary>
-		private unsafe GDTAnalysis.IGDTSimpleEllipse* m_pGDTSimpleEllipse;
+		private unsafe global::GDTAnalysis.IGDTSimpleEllipse* m_pGDTSimpleEllipse;
+
+		[Description("Returns the nominal ellipse.")]
+		public unsafe MidaVex.Geometry.GeoEllipse GetNomEllipse()
+		{
+			MidaVex.Geometry.GeoEllipse result = new MidaVex.Geometry.GeoEllipse();
+			if (m_pGDTSimpleEllipse != null)
+			{
+				m_pGDTSimpleEllipse->GetNomEllipse((global::GDTAnalysis.CEllipse*)result.GetNativePointer());
+			}
+			return result;
+		}
+
+		[Description("Sets the nominal ellipse.")]
+		public unsafe void SetNomEllipse(MidaVex.Geometry.GeoEllipse value)
+		{
+			if (m_pGDTSimpleEllipse != null && value != null && value.GetNativePointer() != null)
+			{
+				m_pGDTSimpleEllipse->SetNomEllipse((global::GDTAnalysis.CEllipse*)value.GetNativePointer());
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
+			}
+		}
+
+		[Description("Returns the actual (fitted) ellipse after Compute, null before.")]
+		public unsafe MidaVex.Geometry.GeoEllipse GetActEllipse()
+		{
+			if (m_pGDTSimpleEllipse == null)
+			{
+				return null;
+			}
+			MidaVex.Geometry.GeoEllipse result = new MidaVex.Geometry.GeoEllipse();
+			if (!m_pGDTSimpleEllipse->GetActEllipse((global::GDTAnalysis.CEllipse*)result.GetNativePointer()))
+			{
+				result.Dispose();
+				return null;
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// Reads back the nominal ellipse saved by GetRelatedObjects, after the base levels.
+		/// </summary>
+		[ComVisible(false)]
+		public override bool LoadObject(int version, GdtPersistancePairCollection integers, GdtPersistancePairCollection doubles, GdtPersistancePairCollection strings, GdtPersistancePairCollection features, GdtPersistancePairCollection annotations, GdtPersistancePairCollection relatedobjects)
+		{
+			if (!base.LoadObject(version, integers, doubles, strings, features, annotations, relatedobjects))
+			{
+				return false;
+			}
+			for (int i = 0; relatedobjects != null && i < relatedobjects.Count; i++)
+			{
+				GdtPersistancePair pair = relatedobjects[i];
+				if (pair.Name.CompareTo("NomEllipse") == 0 && pair.NamedObject is MidaVex.Geometry.GeoEllipse)
+				{
+					SetNomEllipse((MidaVex.Geometry.GeoEllipse)pair.NamedObject);
+				}
+			}
+			return true;
+		}
 
 		/// <summary>
 		/// Saved under "SimpleEllipseVersion" by GetIntegers; any change to what this class
@@ -158,12 +216,12 @@ namespace MidaVex.GdtAnalysis
 		/// <summary>
 		/// Proected routine used by all derived classes to store the SimpleEllipse.
 		/// </summary>
-		unsafe private protected void SetSimpleEllipse (GDTAnalysis.IGDTSimpleEllipse* obj) 
+		unsafe private protected void SetSimpleEllipse (global::GDTAnalysis.IGDTSimpleEllipse* obj) 
 		{
 			m_pGDTSimpleEllipse = obj;
 			// The same pointer is handed to the base as a feature, so the base and this class
 			// never see different native objects.
-			SetFeature((GDTAnalysis.IGDTFeature*)obj);
+			SetFeature((global::GDTAnalysis.IGDTFeature*)obj);
 		}
 
 		private void DisposeManaged ()

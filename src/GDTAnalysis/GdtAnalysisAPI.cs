@@ -175,6 +175,182 @@ namespace MidaVex
         }
       }
 
+      [Description("Returns the the value of row 1 column 2.")]
+      unsafe public double R1C2
+      {
+        get
+        {
+          CTransform* fake;
+          double toret = 0.0;
+          if ((fake = m_pCTransform) != null)
+            toret = Module1.GetTransformMatrix(fake)[1];
+          return toret;
+        }
+      }
+
+      [Description("Returns the the value of row 1 column 3.")]
+      unsafe public double R1C3
+      {
+        get
+        {
+          CTransform* fake;
+          double toret = 0.0;
+          if ((fake = m_pCTransform) != null)
+            toret = Module1.GetTransformMatrix(fake)[2];
+          return toret;
+        }
+      }
+
+      [Description("Returns the the value of row 2 column 1.")]
+      unsafe public double R2C1
+      {
+        get
+        {
+          CTransform* fake;
+          double toret = 0.0;
+          if ((fake = m_pCTransform) != null)
+            toret = Module1.GetTransformMatrix(fake)[3];
+          return toret;
+        }
+      }
+
+      [Description("Returns the the value of row 2 column 2.")]
+      unsafe public double R2C2
+      {
+        get
+        {
+          CTransform* fake;
+          double toret = 0.0;
+          if ((fake = m_pCTransform) != null)
+            toret = Module1.GetTransformMatrix(fake)[4];
+          return toret;
+        }
+      }
+
+      [Description("Returns the the value of row 2 column 3.")]
+      unsafe public double R2C3
+      {
+        get
+        {
+          CTransform* fake;
+          double toret = 0.0;
+          if ((fake = m_pCTransform) != null)
+            toret = Module1.GetTransformMatrix(fake)[5];
+          return toret;
+        }
+      }
+
+      [Description("Returns the the value of row 3 column 1.")]
+      unsafe public double R3C1
+      {
+        get
+        {
+          CTransform* fake;
+          double toret = 0.0;
+          if ((fake = m_pCTransform) != null)
+            toret = Module1.GetTransformMatrix(fake)[6];
+          return toret;
+        }
+      }
+
+      [Description("Returns the the value of row 3 column 2.")]
+      unsafe public double R3C2
+      {
+        get
+        {
+          CTransform* fake;
+          double toret = 0.0;
+          if ((fake = m_pCTransform) != null)
+            toret = Module1.GetTransformMatrix(fake)[7];
+          return toret;
+        }
+      }
+
+      [Description("Returns the the value of row 3 column 3.")]
+      unsafe public double R3C3
+      {
+        get
+        {
+          CTransform* fake;
+          double toret = 0.0;
+          if ((fake = m_pCTransform) != null)
+            toret = Module1.GetTransformMatrix(fake)[8];
+          return toret;
+        }
+      }
+
+      [Description("Returns the X offset of the transformation.")]
+      unsafe public double X
+      {
+        get
+        {
+          CTransform* fake;
+          double toret = 0.0;
+          if ((fake = m_pCTransform) != null)
+            toret = Module1.GetTransformOffset(fake)[0];
+          return toret;
+        }
+      }
+
+      [Description("Returns the Y offset of the transformation.")]
+      unsafe public double Y
+      {
+        get
+        {
+          CTransform* fake;
+          double toret = 0.0;
+          if ((fake = m_pCTransform) != null)
+            toret = Module1.GetTransformOffset(fake)[1];
+          return toret;
+        }
+      }
+
+      [Description("Returns the Z offset of the transformation.")]
+      unsafe public double Z
+      {
+        get
+        {
+          CTransform* fake;
+          double toret = 0.0;
+          if ((fake = m_pCTransform) != null)
+            toret = Module1.GetTransformOffset(fake)[2];
+          return toret;
+        }
+      }
+
+      [Description("Method to set the rotation matrix, row by row.")]
+      unsafe public void Rotation(double r1c1, double r1c2, double r1c3, double r2c1, double r2c2,
+        double r2c3, double r3c1, double r3c2, double r3c3)
+      {
+        CTransform* fake;
+        if ((fake = m_pCTransform) != null)
+        {
+          double* m = Module1.GetTransformMatrix(fake);
+          m[0] = r1c1;
+          m[1] = r1c2;
+          m[2] = r1c3;
+          m[3] = r2c1;
+          m[4] = r2c2;
+          m[5] = r2c3;
+          m[6] = r3c1;
+          m[7] = r3c2;
+          m[8] = r3c3;
+        }
+      }
+
+      [Description("Method to set the X, Y and Z offset of the transformation.")]
+      unsafe public void XYZ(double x, double y, double z)
+      {
+        CTransform* fake;
+        if ((fake = m_pCTransform) != null)
+        {
+          double* t = Module1.GetTransformOffset(fake);
+          t[0] = x;
+          t[1] = y;
+          t[2] = z;
+        }
+      }
+
       [Description("Method to clone the object.")]
       unsafe public virtual object Clone()
       {

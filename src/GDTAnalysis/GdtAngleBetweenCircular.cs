@@ -15,7 +15,7 @@ namespace MidaVex.GdtAnalysis {
     public partial class GdtAngleBetweenCircular : GdtDimensionTolerance, ICloneable, IGdtPersistance {
         
         [ComVisible(false)]
-        private unsafe GDTAnalysis.CGDTAngleBetweenCircular* m_pCGDTAngleBetweenCircular;
+        private unsafe global::GDTAnalysis.CGDTAngleBetweenCircular* m_pCGDTAngleBetweenCircular;
         
         [ComVisible(false)]
         private static int m_version = 1;
@@ -31,10 +31,10 @@ namespace MidaVex.GdtAnalysis {
             try {
                 this.m_pGdtOriginFeature = null;
                 this.m_pGdtCenterFeature = null;
-                GDTAnalysis.CGDTAngleBetweenCircular* ptr;
+                global::GDTAnalysis.CGDTAngleBetweenCircular* ptr;
                 // The native object is allocated with a fixed size of 480 bytes and constructed in
                 // place; the same size must be passed to delete.
-                GDTAnalysis.CGDTAngleBetweenCircular* ptr2 = ((GDTAnalysis.CGDTAngleBetweenCircular*)(Module1.@new(480ul)));
+                global::GDTAnalysis.CGDTAngleBetweenCircular* ptr2 = ((global::GDTAnalysis.CGDTAngleBetweenCircular*)(Module1.@new(480ul)));
                 bool flag2 = false;
                 try {
                     if ((ptr2 != null)) {
@@ -55,7 +55,7 @@ namespace MidaVex.GdtAnalysis {
                 // The pointer may be null when allocation returned null; every accessor below
                 // checks for null before calling into native code.
                 this.m_pCGDTAngleBetweenCircular = ptr;
-                this.SetDimensionTolerance(((GDTAnalysis.IGDTDimensionTolerance*)(ptr)));
+                this.SetDimensionTolerance(((global::GDTAnalysis.IGDTDimensionTolerance*)(ptr)));
                 flag = true;
             }
             finally {
@@ -68,16 +68,34 @@ namespace MidaVex.GdtAnalysis {
         }
         
         [Description("The origin feature for the tolerance.")]
-        public GdtFeature OriginFeature {
+        public unsafe GdtFeature OriginFeature {
             get {
                 return this.m_pGdtOriginFeature;
+            }
+            set {
+                // The native angle gets the feature's native object too, so evaluation uses the
+                // same feature.
+                this.m_pGdtOriginFeature = value;
+                global::GDTAnalysis.AngleBetweenCircularState state = this.AngleBetweenCircularState;
+                if ((state != null)) {
+                    state.OriginFeature = ((value != null) ? Module1.GetState<global::GDTAnalysis.FeatureState>(value.GetNativePointer()) : null);
+                }
             }
         }
         
         [Description("The origin feature for the tolerance.")]
-        public GdtFeature CenterFeature {
+        public unsafe GdtFeature CenterFeature {
             get {
                 return this.m_pGdtCenterFeature;
+            }
+            set {
+                // The native angle gets the feature's native object too, so evaluation uses the
+                // same feature.
+                this.m_pGdtCenterFeature = value;
+                global::GDTAnalysis.AngleBetweenCircularState state = this.AngleBetweenCircularState;
+                if ((state != null)) {
+                    state.CenterFeature = ((value != null) ? Module1.GetState<global::GDTAnalysis.FeatureState>(value.GetNativePointer()) : null);
+                }
             }
         }
         
@@ -85,14 +103,72 @@ namespace MidaVex.GdtAnalysis {
         public unsafe bool Supplement {
             [return: MarshalAs(UnmanagedType.VariantBool)]
             get {
-                GDTAnalysis.CGDTAngleBetweenCircular* ptr;
+                global::GDTAnalysis.CGDTAngleBetweenCircular* ptr;
                 // With no native object the getter reports true, not false.
                 bool result = true;
                 ptr = this.m_pCGDTAngleBetweenCircular;
                 if ((ptr != null)) {
-                    result = Module1.GetSupplement(((GDTAnalysis.IGDTAngleBetweenCircular*)(ptr)));
+                    result = Module1.GetSupplement(((global::GDTAnalysis.IGDTAngleBetweenCircular*)(ptr)));
                 }
                 return result;
+            }
+            [param: MarshalAs(UnmanagedType.VariantBool)]
+            set {
+                global::GDTAnalysis.AngleBetweenCircularState state = this.AngleBetweenCircularState;
+                if ((state != null)) {
+                    state.Supplement = value;
+                }
+            }
+        }
+        
+        /// <summary>
+        /// The state of the attached native angle, null while detached.
+        /// </summary>
+        private unsafe global::GDTAnalysis.AngleBetweenCircularState AngleBetweenCircularState {
+            get {
+                return Module1.GetState<global::GDTAnalysis.AngleBetweenCircularState>(this.m_pCGDTAngleBetweenCircular);
+            }
+        }
+        
+        [Description("Whether or not to use basline dimensioning or chain dimensioning.")]
+        public GdtPatternDimensionType PatternDimensionType {
+            get {
+                global::GDTAnalysis.AngleBetweenCircularState state = this.AngleBetweenCircularState;
+                return ((state != null) ? ((GdtPatternDimensionType)(state.PatternDimensionType)) : GdtPatternDimensionType.Baseline);
+            }
+            set {
+                global::GDTAnalysis.AngleBetweenCircularState state = this.AngleBetweenCircularState;
+                if ((state != null)) {
+                    state.PatternDimensionType = ((int)(value));
+                }
+            }
+        }
+        
+        [Description("Method to get the nominal vector of the plane the angles are measured in.")]
+        public GeoUnitVector GetNomPlaneVector() {
+            global::GDTAnalysis.AngleBetweenCircularState state = this.AngleBetweenCircularState;
+            return ((state != null) ? global::GDTAnalysis.StateVector.To(state.NomPlaneVector) : null);
+        }
+        
+        [Description("Method to set the nominal vector of the plane the angles are measured in.")]
+        public void SetNomPlaneVector(GeoUnitVector vector) {
+            global::GDTAnalysis.AngleBetweenCircularState state = this.AngleBetweenCircularState;
+            if ((state != null)) {
+                state.NomPlaneVector = global::GDTAnalysis.StateVector.From(vector);
+            }
+        }
+        
+        [Description("Method to get the actual vector of the plane the angles are measured in.")]
+        public GeoUnitVector GetActPlaneVector() {
+            global::GDTAnalysis.AngleBetweenCircularState state = this.AngleBetweenCircularState;
+            return ((state != null) ? global::GDTAnalysis.StateVector.To(state.ActPlaneVector) : null);
+        }
+        
+        [Description("Method to set the actual vector of the plane the angles are measured in.")]
+        public void SetActPlaneVector(GeoUnitVector vector) {
+            global::GDTAnalysis.AngleBetweenCircularState state = this.AngleBetweenCircularState;
+            if ((state != null)) {
+                state.ActPlaneVector = global::GDTAnalysis.StateVector.From(vector);
             }
         }
         
@@ -308,6 +384,15 @@ namespace MidaVex.GdtAnalysis {
         
         private void ReleaseManaged() {
             this.ReleaseUnmanaged();
+        }
+        
+        /// <summary>
+        /// Releases the native angle with the size it was allocated with.
+        /// </summary>
+        private unsafe void ReleaseUnmanaged() {
+            global::GDTAnalysis.CGDTAngleBetweenCircular* ptr = this.m_pCGDTAngleBetweenCircular;
+            this.m_pCGDTAngleBetweenCircular = null;
+            Module1.ReleaseObject(ptr, 480ul);
         }
         
         [HandleProcessCorruptedStateExceptions()]

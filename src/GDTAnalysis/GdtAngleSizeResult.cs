@@ -193,7 +193,19 @@ namespace MidaVex.GdtAnalysis
                 m_pCGDTAngleSize = (CGDTAngleSize*)IntPtr.Zero;
                 try
                 {
-                    m_pCGDTAngleSize = new CGDTAngleSize();
+                    CGDTAngleSize* memory = (CGDTAngleSize*)Module1.@new(Module1.AngleSizeSize);
+                    bool constructed = false;
+                    try
+                    {
+                        m_pCGDTAngleSize = memory != null ? Module1.ConstructAngleSize(memory) : null;
+                        constructed = true;
+                    }
+                    finally
+                    {
+                        // The block is freed here only when the construction threw.
+                        if (!constructed)
+                            Module1.delete(memory, Module1.AngleSizeSize);
+                    }
                     if (m_pCGDTAngleSize != (CGDTAngleSize*)IntPtr.Zero)
                         m_pCGDTAngleSize->AddRef();
 
@@ -211,6 +223,31 @@ namespace MidaVex.GdtAnalysis
                 }
             }
         }
+
+		/// <summary>
+		/// The state of the attached native anglesize, null while detached.
+		/// </summary>
+		private unsafe AngleSizeState AngleSizeState
+		{
+			get { return Module1.GetState<AngleSizeState>(m_pCGDTAngleSize); }
+		}
+
+		/// <summary>
+		/// The results of the last evaluation: each holds the measured angle and the angle out of
+		/// tolerance.
+		/// </summary>
+		[Description("The results of the last evaluation, one per evaluated feature.")]
+		public GdtAngleSizeResultCollection GetResults()
+		{
+			GdtAngleSizeResultCollection results = new GdtAngleSizeResultCollection();
+			AngleSizeState state = AngleSizeState;
+			if (state != null)
+			{
+				foreach (ToleranceResult r in state.Results)
+					results.Add(new GdtAngleSizeResult(ResultValues.Feature(r), ResultValues.Value(r, 0), ResultValues.Value(r, 1)));
+			}
+			return (results);
+		}
 
 		/// <summary>
 		/// Get the version of the persistance data associated with this object.
@@ -317,13 +354,25 @@ namespace MidaVex.GdtAnalysis
 		[Description("A string describing the object type")]
 		public override string ToString()
 		{
-			return (Strings.ResourceManager.GetString("IDS_ANGLESIZE"));
+			return (Module1.ResourceString("IDS_ANGLESIZE"));
 		}
 
 		/// <summary>
 		/// Releases the native angle size object.
 		/// </summary>
 		/// <param name="disposing">Specifies a value indicating whether the method was called by the IDisposable.Dispose method.</param>
+		/// <summary>
+		/// Drops the reference taken in the constructor; the last reference frees the native
+		/// object with the size it was allocated with.
+		/// </summary>
+		private unsafe void ReleaseNativeObject()
+		{
+			CGDTAngleSize* p = m_pCGDTAngleSize;
+			m_pCGDTAngleSize = null;
+			if (p != null)
+				p->Release();
+		}
+
 		protected override void Dispose(bool disposing)
 		{
 			// The native object is released in the try so that base.Dispose still runs if the

@@ -10,13 +10,13 @@ namespace MidaVex.GdtAnalysis {
     /// Typed pointer to the same native object that is handed to the base classes as an
     /// orientation.
     /// </summary>
-    private unsafe GDTAnalysis.CGDTAngularity* m_pCGDTAngularity;
+    private unsafe global::GDTAnalysis.CGDTAngularity* m_pCGDTAngularity;
     public unsafe GdtAngularity() {
       bool @__fcall = false;
       try {
-        GDTAnalysis.CGDTAngularity* obj;
+        global::GDTAnalysis.CGDTAngularity* obj;
         {
-          GDTAnalysis.CGDTAngularity* ptmp;
+          global::GDTAnalysis.CGDTAngularity* ptmp;
           {
             // Raw native allocation of 1640 bytes, which must match the native class being built
             // in it; if the native constructor throws, the same size is freed.
@@ -25,7 +25,7 @@ namespace MidaVex.GdtAnalysis {
             try {
               // A null allocation leaves the pointer null, and the object then runs detached with
               // default getter results.
-              ptmp = mem != null ? Module1.kwc((GDTAnalysis.CGDTAngularity*) mem) : null;
+              ptmp = mem != null ? Module1.kwc((global::GDTAnalysis.CGDTAngularity*) mem) : null;
               @__fcall2 = true;
             } finally {
               if (!@__fcall2) Module1.delete(mem, 1640ul);
@@ -36,7 +36,7 @@ namespace MidaVex.GdtAnalysis {
         m_pCGDTAngularity = obj;
         // Wires the new object into the orientation and datum layers; without this the inherited
         // getters return only their defaults.
-        SetOrientation((GDTAnalysis.IGDTOrientation*) obj);
+        SetOrientation((global::GDTAnalysis.IGDTOrientation*) obj);
         @__fcall = true;
       } finally {
         if (!@__fcall) base.Dispose(true);
@@ -45,10 +45,10 @@ namespace MidaVex.GdtAnalysis {
     [System.ComponentModel.Description("Returns if the planar zone vector is required to be set for feature/tolerance zone shape.")]
     public unsafe GdtAnnotation.GdtDirectionVectorSpecification IsPlanarZoneVectorRequired() {
       int retVal = 0;
-      GDTAnalysis.CGDTAngularity* obj;
+      global::GDTAnalysis.CGDTAngularity* obj;
       obj = m_pCGDTAngularity;
       // A detached object returns 0 cast to the enum.
-      if (obj != null) retVal = (int) Module1.kwd(obj);
+      if (obj != null) retVal = (int) Module1.IsPlanarZoneVectorRequired(obj);
       return ((MidaVex.GdtAnalysis.GdtAnnotation.GdtDirectionVectorSpecification) retVal);
     }
     [System.Runtime.InteropServices.ComVisible(false)]
@@ -103,6 +103,14 @@ namespace MidaVex.GdtAnalysis {
     }
     private void __dtor() {
       __dtor__impl();
+    }
+    /// <summary>
+    /// Releases the native angularity with the size it was allocated with.
+    /// </summary>
+    private unsafe void __dtor__impl() {
+      global::GDTAnalysis.CGDTAngularity* obj = m_pCGDTAngularity;
+      m_pCGDTAngularity = null;
+      Module1.ReleaseObject(obj, 1640ul);
     }
     [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions()]
     protected override void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing) {

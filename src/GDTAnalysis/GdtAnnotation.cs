@@ -13,10 +13,10 @@ namespace MidaVex.GdtAnalysis
 	public abstract partial class GdtAnnotation : GdtObject, IGdtPersistance
 	{
 		static private int m_version = 1;
-		private unsafe GDTAnalysis.IGDTAnnotation *m_pGDTAnnotation;
+		private unsafe global::GDTAnalysis.IGDTAnnotation *m_pGDTAnnotation;
 		private GdtFeature m_pGdtFeature;
 		private IGdtMultipleAnalysisUpdate m_GdtMultipleAnalysis;
-		private unsafe MultipleAnalysisUpdate *m_multipleAnalysis;
+		private unsafe global::GDTAnalysis.MultipleAnalysisUpdate *m_multipleAnalysis;
 
 		[Guid("AEDF37AC-C047-4259-B04E-669155753CF6")]
 		[ComVisible(true)]
@@ -66,6 +66,20 @@ namespace MidaVex.GdtAnalysis
 			{
 				return m_pGdtFeature;
 			}
+			set
+			{
+				// The native annotation gets the feature's native object too, so evaluation
+				// works on the same feature.
+				m_pGdtFeature = value;
+				unsafe
+				{
+					global::GDTAnalysis.IGDTAnnotation *pIGDTAnnotation = m_pGDTAnnotation;
+					if(pIGDTAnnotation != null)
+					{
+						pIGDTAnnotation->SetFeature( value != null ? value.GetNativePointer() : null );
+					}
+				}
+			}
 		}
 
 		[Description("True if free state.")]
@@ -77,12 +91,20 @@ namespace MidaVex.GdtAnalysis
 				// With no native annotation this reports true, not false, and GetIntegers then
 				// saves it as 1. The same holds for IsStatistical and IsToBeInspected.
 				Boolean retVal = true;
-				GDTAnalysis.IGDTAnnotation *pIGDTAnnotation = m_pGDTAnnotation;
+				global::GDTAnalysis.IGDTAnnotation *pIGDTAnnotation = m_pGDTAnnotation;
 				if(pIGDTAnnotation != null)
 				{
 					retVal = pIGDTAnnotation->IsFreeState;
 				}
 				return retVal;
+			}
+			set
+			{
+				global::GDTAnalysis.IGDTAnnotation *pIGDTAnnotation = m_pGDTAnnotation;
+				if(pIGDTAnnotation != null)
+				{
+					pIGDTAnnotation->SetFreeState( value );
+				}
 			}
 		}
 
@@ -93,12 +115,20 @@ namespace MidaVex.GdtAnalysis
 			get
 			{
 				Boolean retVal = true;
-				GDTAnalysis.IGDTAnnotation *pIGDTAnnotation = m_pGDTAnnotation;
+				global::GDTAnalysis.IGDTAnnotation *pIGDTAnnotation = m_pGDTAnnotation;
 				if(pIGDTAnnotation != null)
 				{
 					retVal = pIGDTAnnotation->IsStatistical;
 				}
 				return retVal;
+			}
+			set
+			{
+				global::GDTAnalysis.IGDTAnnotation *pIGDTAnnotation = m_pGDTAnnotation;
+				if(pIGDTAnnotation != null)
+				{
+					pIGDTAnnotation->SetStatistical( value );
+				}
 			}
 		}
 
@@ -109,12 +139,120 @@ namespace MidaVex.GdtAnalysis
 			get
 			{
 				Boolean retVal = true;
-				GDTAnalysis.IGDTAnnotation *pIGDTAnnotation = m_pGDTAnnotation;
+				global::GDTAnalysis.IGDTAnnotation *pIGDTAnnotation = m_pGDTAnnotation;
 				if(pIGDTAnnotation != null)
 				{
 					retVal = pIGDTAnnotation->IsToBeInspected;
 				}
 				return retVal;
+			}
+			set
+			{
+				global::GDTAnalysis.IGDTAnnotation *pIGDTAnnotation = m_pGDTAnnotation;
+				if(pIGDTAnnotation != null)
+				{
+					pIGDTAnnotation->SetToBeInspected( value );
+				}
+			}
+		}
+
+		[Description("The pattern zone treatment, CZ, SZ or not specified.")]
+		public unsafe GdtPatternZoneTreatment PatternZoneTreatment
+		{
+			get
+			{
+				GdtPatternZoneTreatment retVal = GdtPatternZoneTreatment.NotSpecified;
+				global::GDTAnalysis.IGDTAnnotation *pIGDTAnnotation = m_pGDTAnnotation;
+				if(pIGDTAnnotation != null)
+				{
+					retVal = (GdtPatternZoneTreatment)pIGDTAnnotation->PatternZoneTreatment;
+				}
+				return retVal;
+			}
+			set
+			{
+				global::GDTAnalysis.IGDTAnnotation *pIGDTAnnotation = m_pGDTAnnotation;
+				if(pIGDTAnnotation != null)
+				{
+					pIGDTAnnotation->PatternZoneTreatment = (int)value;
+				}
+			}
+		}
+
+		[Description("True if the ISO united feature (UF) is specified.")]
+		public unsafe Boolean IsoUnitedFeature
+		{
+			[return: MarshalAs(UnmanagedType.VariantBool)]
+			get
+			{
+				Boolean retVal = false;
+				global::GDTAnalysis.IGDTAnnotation *pIGDTAnnotation = m_pGDTAnnotation;
+				if(pIGDTAnnotation != null)
+				{
+					retVal = pIGDTAnnotation->IsoUnitedFeature;
+				}
+				return retVal;
+			}
+			set
+			{
+				global::GDTAnalysis.IGDTAnnotation *pIGDTAnnotation = m_pGDTAnnotation;
+				if(pIGDTAnnotation != null)
+				{
+					pIGDTAnnotation->IsoUnitedFeature = value;
+				}
+			}
+		}
+
+		[Description("The criteria used to find opposed points.")]
+		public unsafe double OpposedCriteria
+		{
+			get
+			{
+				double retVal = 0.0;
+				global::GDTAnalysis.IGDTAnnotation *pIGDTAnnotation = m_pGDTAnnotation;
+				if(pIGDTAnnotation != null)
+				{
+					retVal = pIGDTAnnotation->OpposedCriteria;
+				}
+				return retVal;
+			}
+			set
+			{
+				global::GDTAnalysis.IGDTAnnotation *pIGDTAnnotation = m_pGDTAnnotation;
+				if(pIGDTAnnotation != null)
+				{
+					pIGDTAnnotation->OpposedCriteria = value;
+				}
+			}
+		}
+
+		[Description("Method to get the annotation plane vector, null if not set.")]
+		public unsafe MidaVex.Geometry.GeoUnitVector GetAnnotationPlaneVector()
+		{
+			MidaVex.Geometry.GeoUnitVector retVal = null;
+			global::GDTAnalysis.IGDTAnnotation *pIGDTAnnotation = m_pGDTAnnotation;
+			double i, j, k;
+			if(pIGDTAnnotation != null && pIGDTAnnotation->GetAnnotationPlaneVector( out i, out j, out k ))
+			{
+				retVal = new MidaVex.Geometry.GeoUnitVector( i, j, k );
+			}
+			return retVal;
+		}
+
+		[Description("Method to set the annotation plane vector, null to clear it.")]
+		public unsafe void SetAnnotationPlaneVector( MidaVex.Geometry.GeoUnitVector vector )
+		{
+			global::GDTAnalysis.IGDTAnnotation *pIGDTAnnotation = m_pGDTAnnotation;
+			if(pIGDTAnnotation != null)
+			{
+				if( vector != null )
+				{
+					pIGDTAnnotation->SetAnnotationPlaneVector( true, vector.ComponentI, vector.ComponentJ, vector.ComponentK );
+				}
+				else
+				{
+					pIGDTAnnotation->SetAnnotationPlaneVector( false, 0.0, 0.0, 0.0 );
+				}
 			}
 		}
 
@@ -133,7 +271,7 @@ namespace MidaVex.GdtAnalysis
 		{
 			// The cast keeps the numeric value, so each GdtStandard member must share its number
 			// with the matching native standard.
-			GDTAnalysis.GDTStandard newStd = (GDTAnalysis.GDTStandard)standard;
+			global::GDTAnalysis.GDTStandard newStd = (global::GDTAnalysis.GDTStandard)standard;
 
 			return m_pGDTAnnotation->EvaluateStd( newStd, null, m_commandConfiguration != null ? m_commandConfiguration.m_pCCommandConfiguration : null );
 		}
@@ -149,7 +287,7 @@ namespace MidaVex.GdtAnalysis
 		[return: MarshalAs(UnmanagedType.VariantBool)]
 		public unsafe Boolean CheckPerStandard( GdtObject.GdtStandard standard, [MarshalAs(UnmanagedType.VariantBool)]Boolean checkSemantics )
 		{
-			GDTAnalysis.GDTStandard newStd = (GDTAnalysis.GDTStandard)standard;
+			global::GDTAnalysis.GDTStandard newStd = (global::GDTAnalysis.GDTStandard)standard;
 
 			return m_pGDTAnnotation->CheckStd( newStd, checkSemantics, null, m_commandConfiguration != null ? m_commandConfiguration.m_pCCommandConfiguration : null );
 		}
@@ -170,7 +308,7 @@ namespace MidaVex.GdtAnalysis
 		[return: MarshalAs(UnmanagedType.VariantBool)]
 		public unsafe Boolean EvaluatePerStandardWithMsgs( GdtObject.GdtStandard standard, CommandErrorMessageCollection msgs )
 		{
-			GDTAnalysis.GDTStandard newStd = (GDTAnalysis.GDTStandard)standard;
+			global::GDTAnalysis.GDTStandard newStd = (global::GDTAnalysis.GDTStandard)standard;
 
 			Boolean retVal = m_pGDTAnnotation->EvaluateStd( newStd, msgs.m_pCCommandErrorQueue, m_commandConfiguration != null ? m_commandConfiguration.m_pCCommandConfiguration : null );
 			msgs.Update();
@@ -192,7 +330,7 @@ namespace MidaVex.GdtAnalysis
 		[return: MarshalAs(UnmanagedType.VariantBool)]
 		public unsafe Boolean CheckPerStandardWithMsgs( GdtObject.GdtStandard standard, [MarshalAs(UnmanagedType.VariantBool)]Boolean checkSemantics, CommandErrorMessageCollection msgs )
 		{
-			GDTAnalysis.GDTStandard newStd = (GDTAnalysis.GDTStandard)standard;
+			global::GDTAnalysis.GDTStandard newStd = (global::GDTAnalysis.GDTStandard)standard;
 
 			Boolean retVal = m_pGDTAnnotation->CheckStd( newStd, checkSemantics, msgs.m_pCCommandErrorQueue, m_commandConfiguration != null ? m_commandConfiguration.m_pCCommandConfiguration : null );
 			msgs.Update();
@@ -342,6 +480,61 @@ namespace MidaVex.GdtAnalysis
 			return current;
 		}
 
+		[ComVisible(false)]
+		[return: MarshalAs(UnmanagedType.U1)]
+		public override bool LoadObject(int version, GdtPersistancePairCollection integers, GdtPersistancePairCollection doubles, GdtPersistancePairCollection strings, GdtPersistancePairCollection features, GdtPersistancePairCollection annotations, GdtPersistancePairCollection relatedobjects)
+		{
+			// The version belongs to the derived class, which has checked it; this level reads
+			// back what its own Get* methods wrote.
+			if( !base.LoadObject( version, integers, doubles, strings, features, annotations, relatedobjects ) )
+			{
+				return false;
+			}
+
+			for( int cnt = 0; integers != null && cnt < integers.Count; cnt++ )
+			{
+				GdtPersistancePair pair = integers[cnt];
+				if( pair.Name.CompareTo("IsFreeState") == 0 )
+				{
+					IsFreeState = (int)pair.NamedObject != 0;
+				}
+				else if( pair.Name.CompareTo("IsStatistical") == 0 )
+				{
+					IsStatistical = (int)pair.NamedObject != 0;
+				}
+				else if( pair.Name.CompareTo("IsToBeInspected") == 0 )
+				{
+					IsToBeInspected = (int)pair.NamedObject != 0;
+				}
+				else if( pair.Name.CompareTo("PatternZoneTreatment") == 0 )
+				{
+					PatternZoneTreatment = (GdtPatternZoneTreatment)(int)pair.NamedObject;
+				}
+			}
+
+			// GetFeatures writes this annotation's feature first (GdtObject writes none).
+			if( features != null && features.Count > 0 )
+			{
+				GdtFeature gdtFeature = features[0].NamedObject as GdtFeature;
+				if( gdtFeature != null )
+				{
+					Feature = gdtFeature;
+				}
+			}
+
+			for( int cnt = 0; relatedobjects != null && cnt < relatedobjects.Count; cnt++ )
+			{
+				GdtPersistancePair pair = relatedobjects[cnt];
+				if( pair.Name.CompareTo("AnnotationPlaneVector") == 0 )
+				{
+					SetAnnotationPlaneVector( pair.NamedObject as MidaVex.Geometry.GeoUnitVector );
+					break;
+				}
+			}
+
+			return true;
+		}
+
 		protected unsafe GdtAnnotation()
 			: base()
 		{
@@ -366,7 +559,7 @@ namespace MidaVex.GdtAnalysis
 			}
 		}
 
-		private unsafe protected void SetAnnotation( GDTAnalysis.IGDTAnnotation *obj )
+		private unsafe protected void SetAnnotation( global::GDTAnalysis.IGDTAnnotation *obj )
 		{
 			// The old native pointer is erased from the map before it is replaced, so the map
 			// never resolves it to this wrapper again.
@@ -383,13 +576,13 @@ namespace MidaVex.GdtAnalysis
 			}
 
 			// The base type is handed the same native object, viewed as its base interface.
-			SetObject( (GDTAnalysis.IGDTObject*)obj );
+			SetObject( (global::GDTAnalysis.IGDTObject*)obj );
 		}
 
 		unsafe private protected void ClearFromMap()
 		{
 			// The field is copied to a local so the test and the erase use the same pointer.
-			GDTAnalysis.IGDTAnnotation *ann = m_pGDTAnnotation;
+			global::GDTAnalysis.IGDTAnnotation *ann = m_pGDTAnnotation;
 			if (ann != null)
 			{
 				Mapping.CAnnotationMap.TheInstance().Erase(ann);
@@ -403,7 +596,7 @@ namespace MidaVex.GdtAnalysis
 			return (Mapping.CAnnotationMap.TheInstance().HasReferenceAnnotations());
 		}
 
-		unsafe static internal GdtAnnotation GetAnnotationWrapper(GDTAnalysis.IGDTAnnotation *feat)
+		unsafe static internal GdtAnnotation GetAnnotationWrapper(global::GDTAnalysis.IGDTAnnotation *feat)
 		{
 			// The result stays null for a null pointer, and is only set when the map fills it in.
 			GdtAnnotation retVal = null;
@@ -458,6 +651,18 @@ namespace MidaVex.GdtAnalysis
 		private void DisposeManaged()
 		{
 			DisposeUnmanaged();
+		}
+
+		/// <summary>
+		/// The derived class owns and frees the native annotation; this drops it from the map and
+		/// forgets the references.
+		/// </summary>
+		private unsafe void DisposeUnmanaged()
+		{
+			ClearFromMap();
+			m_pGdtFeature = null;
+			m_GdtMultipleAnalysis = null;
+			m_multipleAnalysis = null;
 		}
 	}
 }

@@ -122,6 +122,17 @@ namespace MidaVex.GdtAnalysis
         }
 
         [System.Runtime.InteropServices.ComVisible(false)]
+        public virtual MidaVex.GdtAnalysis.GdtPersistancePairCollection GetRelatedObjects()
+        {
+            GdtPersistancePairCollection related = new GdtPersistancePairCollection();
+            for (int i = 0; i < InnerList.Count; i++)
+            {
+                related.Add(new GdtPersistancePair("AppliedFeature", InnerList[i]));
+            }
+            return related;
+        }
+
+        [System.Runtime.InteropServices.ComVisible(false)]
         public virtual MidaVex.GdtAnalysis.GdtPersistancePairCollection ReferencedFeatures(
         MidaVex.GdtAnalysis.GdtPersistancePairCollection current)
         {

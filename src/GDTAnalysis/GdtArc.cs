@@ -304,14 +304,14 @@ namespace MidaVex.GdtAnalysis
             {
                 //allocate memory for the CGDTArc object and call the 
                 //appropriate internal constructor
-                CGDTArc* pnew = (CGDTArc*)NativeMethods.New(992ul);
+                CGDTArc* pnew = (CGDTArc*)Module1.@new(992ul);
                 bool constructed = false;
                 try
                 {
                     // A failed allocation leaves a null native pointer instead of throwing, and
                     // IsThreaded then returns its default.
                     if(pnew != null)
-                        m_pCGDTArc = NativeMethods.ConstructGDTArc(pnew);
+                        m_pCGDTArc = Module1.ConstructGDTArc(pnew);
                     else
                         m_pCGDTArc = null;
                     constructed = true;
@@ -321,7 +321,7 @@ namespace MidaVex.GdtAnalysis
                     // Frees the raw block only if construction threw, so a half-built native arc
                     // is not leaked.
                     if (!constructed)
-                        NativeMethods.Delete((void*)pnew, 992ul);
+                        Module1.delete((void*)pnew, 992ul);
                 }
 
                 //set the base class interface pointer
@@ -345,12 +345,71 @@ namespace MidaVex.GdtAnalysis
         [Description("A string describing the object type")]
         public override string ToString()
         {
-            return MidaVex.GdtAnalysis.Resources.ResourceString("IDS_ARC");
+            return Module1.ResourceString("IDS_ARC");
         }
 
         private void DisposeObject()
         {
             Destruct();
+        }
+
+        /// <summary>
+        ///   The method used to compute the feature.
+        /// </summary>
+        [Description("The method used to compute the feature.")]
+        public unsafe GdtArcEvalTech DesiredComputationTechnique
+        {
+            get { return m_pCGDTArc != null ? (GdtArcEvalTech)m_pCGDTArc->EvalTech : GdtArcEvalTech.LeastSquares; }
+            set { if (m_pCGDTArc != null) m_pCGDTArc->EvalTech = (int)value; }
+        }
+
+        /// <summary>
+        ///   The geometry the feature is required to be solved as.
+        /// </summary>
+        [Description("The geometry the feature is required to be solved as.")]
+        public unsafe GdtFeatureSolvedAs RequiredSolvedAs
+        {
+            get { return m_pCGDTArc != null ? (GdtFeatureSolvedAs)m_pCGDTArc->RequiredSolvedAs : GdtFeatureSolvedAs.NotSolved; }
+            set { if (m_pCGDTArc != null) m_pCGDTArc->RequiredSolvedAs = (int)value; }
+        }
+
+        /// <summary>
+        ///   True if the arc is a hole, false if pin.
+        /// </summary>
+        [Description("True if the arc is a hole, false if pin.")]
+        public unsafe bool IsInner
+        {
+            [return: MarshalAs(UnmanagedType.VariantBool)]
+            get { return m_pCGDTArc != null ? m_pCGDTArc->IsInner : true; }
+            set { if (m_pCGDTArc != null) m_pCGDTArc->IsInner = value; }
+        }
+
+        [Description("Returns the nominal projection plane.")]
+        public unsafe MidaVex.Geometry.GeoPlane GetNomProjectionPlane()
+        {
+            double[] v = m_pCGDTArc != null ? m_pCGDTArc->NomProjectionPlane : new double[6];
+            MidaVex.Geometry.GeoPlane result = new MidaVex.Geometry.GeoPlane();
+            result.XYZIJK(v[0], v[1], v[2], v[3], v[4], v[5]);
+            return result;
+        }
+
+        [Description("Sets the nominal projection plane.")]
+        public unsafe void SetNomProjectionPlane(MidaVex.Geometry.GeoPlane value)
+        {
+            if (m_pCGDTArc != null)
+                m_pCGDTArc->NomProjectionPlane = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+        }
+
+        /// <summary>
+        ///   Destroys the native arc and frees its 992-byte block.
+        /// </summary>
+        private unsafe void Destruct()
+        {
+            if (m_pCGDTArc != null)
+            {
+                Module1.ReleaseObject(m_pCGDTArc, 992UL);
+                m_pCGDTArc = null;
+            }
         }
 
         [HandleProcessCorruptedStateExceptions]
@@ -395,8 +454,12 @@ namespace MidaVex.GdtAnalysis
                 // plane's getters.
                 bool val = true;
                 if (m_pCGDTArc != null)
-                    val = NativeMethods.IsThreaded((IGDTCircle*)m_pCGDTArc);
+                    val = Module1.IsCircleThreaded((IGDTCircle*)m_pCGDTArc);
                 return val;
+            }
+            set{
+                if (m_pCGDTArc != null)
+                    Module1.SetCircleThreaded((IGDTCircle*)m_pCGDTArc, value);
             }
         }
     }

@@ -10,7 +10,7 @@ namespace MidaVex.GdtAnalysis
     ]
     public partial class GdtAxis : GdtSimpleLine, IMeasurePoints, IConstructPoints, System.ICloneable, IGdtPersistance
     {
-        unsafe private GDTAnalysis.CGDTAxis* m_pCGDTAxis; // Pointer to the corresponding GD&T feature structure.
+        unsafe private global::GDTAnalysis.CGDTAxis* m_pCGDTAxis; // Pointer to the corresponding GD&T feature structure.
         static private int m_version = 1;
 
         [System.ComponentModel.Description("The method used to evaluate the feature."),
@@ -30,13 +30,13 @@ namespace MidaVex.GdtAnalysis
                 // Allocates 1072 raw bytes for the native axis, then constructs it in place. The
                 // same size must be passed to delete below, so both numbers have to change
                 // together.
-                GDTAnalysis.CGDTAxis* axis = (GDTAnalysis.CGDTAxis*)Module1.@new(1072);
+                global::GDTAnalysis.CGDTAxis* axis = (global::GDTAnalysis.CGDTAxis*)Module1.@new(1072);
                 bool allocFail = true;
                 try {
                     // A null allocation leaves the pointer null instead of constructing. If
                     // ConstructAxis throws, the finally block frees the raw block so it does not
                     // leak.
-                    m_pCGDTAxis = (axis != (GDTAnalysis.CGDTAxis*)0) ? Module1.ConstructAxis(axis) : (GDTAnalysis.CGDTAxis*)0;
+                    m_pCGDTAxis = (axis != (global::GDTAnalysis.CGDTAxis*)0) ? Module1.ConstructAxis(axis) : (global::GDTAnalysis.CGDTAxis*)0;
                     allocFail = false;
                 }
                 finally {
@@ -46,7 +46,7 @@ namespace MidaVex.GdtAnalysis
                 }
                 // Runs even when the allocation returned null, so every layer ends up holding the
                 // same pointer, or the same null.
-                SetSimpleLine((GDTAnalysis.IGDTSimpleLine*)m_pCGDTAxis);
+                SetSimpleLine((global::GDTAnalysis.IGDTSimpleLine*)m_pCGDTAxis);
                 fail = false;
             }
             finally {
@@ -64,10 +64,10 @@ namespace MidaVex.GdtAnalysis
             get
             {
                 bool axX;
-                GDTAnalysis.CGDTAxis* arg;
-                if ((arg = m_pCGDTAxis) != (GDTAnalysis.CGDTAxis*)0)
+                global::GDTAnalysis.CGDTAxis* arg;
+                if ((arg = m_pCGDTAxis) != (global::GDTAnalysis.CGDTAxis*)0)
                 {
-                    axX = Module1.IsAxisExtrapolated((GDTAnalysis.IGDTAxis*)arg);
+                    axX = Module1.IsAxisExtrapolated((global::GDTAnalysis.IGDTAxis*)arg);
                 }
                 else
                 {
@@ -75,6 +75,14 @@ namespace MidaVex.GdtAnalysis
                     axX = true;
                 }
                 return axX;
+            }
+            set
+            {
+                global::GDTAnalysis.CGDTAxis* arg;
+                if ((arg = m_pCGDTAxis) != (global::GDTAnalysis.CGDTAxis*)0)
+                {
+                    Module1.SetAxisExtrapolated((global::GDTAnalysis.IGDTAxis*)arg, value);
+                }
             }
         }
 
@@ -153,7 +161,7 @@ namespace MidaVex.GdtAnalysis
 
         //NOT CALLABLE BY VBA CLIENTS
         [System.Runtime.InteropServices.ComVisible(false)]
-        unsafe public virtual void SetExternalSource(GDTAnalysis.IProbeAndCompPointExternalSource* probeAndCompPoints)
+        unsafe public virtual void SetExternalSource(global::GDTAnalysis.IProbeAndCompPointExternalSource* probeAndCompPoints)
         {
             InternalSetExternalSource(probeAndCompPoints);
         }
@@ -329,6 +337,70 @@ namespace MidaVex.GdtAnalysis
 
         private void my_dispose() {
             my_dispose_unmanaged();
+        }
+
+        /// <summary>
+        ///   The method used to compute the feature.
+        /// </summary>
+        [System.ComponentModel.Description("The method used to compute the feature.")]
+        public unsafe GdtAxisEvalTech DesiredComputationTechnique
+        {
+            get { return m_pCGDTAxis != null ? (GdtAxisEvalTech)m_pCGDTAxis->EvalTech : GdtAxisEvalTech.LeastSquares; }
+            set { if (m_pCGDTAxis != null) m_pCGDTAxis->EvalTech = (int)value; }
+        }
+
+        /// <summary>
+        ///   The geometry the feature is required to be solved as.
+        /// </summary>
+        [System.ComponentModel.Description("The geometry the feature is required to be solved as.")]
+        public unsafe GdtFeatureSolvedAs RequiredSolvedAs
+        {
+            get { return m_pCGDTAxis != null ? (GdtFeatureSolvedAs)m_pCGDTAxis->RequiredSolvedAs : GdtFeatureSolvedAs.NotSolved; }
+            set { if (m_pCGDTAxis != null) m_pCGDTAxis->RequiredSolvedAs = (int)value; }
+        }
+
+        [System.ComponentModel.Description("Returns the nominal top plane.")]
+        public unsafe MidaVex.Geometry.GeoPlane GetNomTop()
+        {
+            double[] v = m_pCGDTAxis != null ? m_pCGDTAxis->NomTop : new double[6];
+            MidaVex.Geometry.GeoPlane result = new MidaVex.Geometry.GeoPlane();
+            result.XYZIJK(v[0], v[1], v[2], v[3], v[4], v[5]);
+            return result;
+        }
+
+        [System.ComponentModel.Description("Sets the nominal top plane.")]
+        public unsafe void SetNomTop(MidaVex.Geometry.GeoPlane value)
+        {
+            if (m_pCGDTAxis != null)
+                m_pCGDTAxis->NomTop = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+        }
+
+        [System.ComponentModel.Description("Returns the nominal bottom plane.")]
+        public unsafe MidaVex.Geometry.GeoPlane GetNomBottom()
+        {
+            double[] v = m_pCGDTAxis != null ? m_pCGDTAxis->NomBottom : new double[6];
+            MidaVex.Geometry.GeoPlane result = new MidaVex.Geometry.GeoPlane();
+            result.XYZIJK(v[0], v[1], v[2], v[3], v[4], v[5]);
+            return result;
+        }
+
+        [System.ComponentModel.Description("Sets the nominal bottom plane.")]
+        public unsafe void SetNomBottom(MidaVex.Geometry.GeoPlane value)
+        {
+            if (m_pCGDTAxis != null)
+                m_pCGDTAxis->NomBottom = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+        }
+
+        /// <summary>
+        ///   Destroys the native axis and frees its 1072-byte block.
+        /// </summary>
+        private unsafe void my_dispose_unmanaged()
+        {
+            if (m_pCGDTAxis != null)
+            {
+                Module1.ReleaseObject(m_pCGDTAxis, 1072UL);
+                m_pCGDTAxis = null;
+            }
         }
 
     /// <summary>

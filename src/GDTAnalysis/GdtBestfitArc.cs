@@ -57,13 +57,41 @@ namespace MidaVex.GdtAnalysis
 
         GdtAppliedFeatureCollection m_pGdtAppliedFeatureCollection = null;
 
+        [Description("The method used to evaluate the feature.")]
+        unsafe public GdtBestfitArcEvalTech DesiredComputationTechnique
+        {
+            get
+            {
+                return (m_pCGDTBestfitArc != null) ? (GdtBestfitArcEvalTech)m_pCGDTBestfitArc->DesiredComputationTechnique : GdtBestfitArcEvalTech.LeastSquares;
+            }
+            set
+            {
+                if(m_pCGDTBestfitArc != null)
+                    m_pCGDTBestfitArc->DesiredComputationTechnique = (int)value;
+            }
+        }
+
+        [Description("The geometry the feature is required to be solved as.")]
+        unsafe public GdtFeature.GdtFeatureSolvedAs RequiredSolvedAs
+        {
+            get
+            {
+                return (m_pCGDTBestfitArc != null) ? (GdtFeature.GdtFeatureSolvedAs)m_pCGDTBestfitArc->RequiredSolvedAs : GdtFeature.GdtFeatureSolvedAs.NotSolved;
+            }
+            set
+            {
+                if(m_pCGDTBestfitArc != null)
+                    m_pCGDTBestfitArc->RequiredSolvedAs = (int)value;
+            }
+        }
+
         unsafe public GdtBestfitArc() /* MdFuncName="GdtBestfitArc_GdtBestfitArc" MdGuid="1EC53A63-E12E-4D19-A23F-064D26476DEE" */
         {
             try
             {
                 // The native object needs 840 bytes. The block is freed below if construction
                 // fails, so no memory is lost.
-                global::GDTAnalysis.CGDTBestfitArc* pMemory = (global::GDTAnalysis.CGDTBestfitArc*)Module1.AllocateNative(840ul);
+                global::GDTAnalysis.CGDTBestfitArc* pMemory = (global::GDTAnalysis.CGDTBestfitArc*)Module1.@new(840ul);
                 global::GDTAnalysis.CGDTBestfitArc* pObject = null;
                 // If the allocation returns null, the pointer stays null and both the field and
                 // the base class get a null object.
@@ -303,6 +331,16 @@ namespace MidaVex.GdtAnalysis
         private void Destroy()
         {
             ReleaseNativeObject();
+        }
+
+        unsafe private void ReleaseNativeObject()
+        {
+            // The size must match the 840 bytes allocated in the constructor.
+            if(m_pCGDTBestfitArc != null)
+            {
+                Module1.ReleaseObject(m_pCGDTBestfitArc, 840ul);
+                m_pCGDTBestfitArc = null;
+            }
         }
 
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]

@@ -58,6 +58,34 @@ namespace MidaVex.GdtAnalysis
     
 
 
+		[System.ComponentModel.Description("The method used to evaluate the feature.")]
+		public unsafe GdtBestfitCircleEvalTech DesiredComputationTechnique
+		{
+			get
+			{
+				return m_pCGDTBestfitCircle != null ? (GdtBestfitCircleEvalTech)m_pCGDTBestfitCircle->DesiredComputationTechnique : GdtBestfitCircleEvalTech.LeastSquares;
+			}
+			set
+			{
+				if (m_pCGDTBestfitCircle != null)
+					m_pCGDTBestfitCircle->DesiredComputationTechnique = (int)value;
+			}
+		}
+
+		[System.ComponentModel.Description("The geometry the feature is required to be solved as.")]
+		public unsafe GdtFeature.GdtFeatureSolvedAs RequiredSolvedAs
+		{
+			get
+			{
+				return m_pCGDTBestfitCircle != null ? (GdtFeature.GdtFeatureSolvedAs)m_pCGDTBestfitCircle->RequiredSolvedAs : GdtFeature.GdtFeatureSolvedAs.NotSolved;
+			}
+			set
+			{
+				if (m_pCGDTBestfitCircle != null)
+					m_pCGDTBestfitCircle->RequiredSolvedAs = (int)value;
+			}
+		}
+
 		// Method to compute the circle.
 		[System.ComponentModel.Description("Computes the actual or nominal rendition of feature (Evaluate computes actual).")]
         [return: MarshalAs(UnmanagedType.VariantBool)]
@@ -78,7 +106,7 @@ namespace MidaVex.GdtAnalysis
 				pCCommandErrorQueue = msgs==null ? null : msgs.m_pCCommandErrorQueue;
 			}
 
-			bool bret = global::GDTAnalysis.CGDTBestfitCircle.Compute((global::GDTAnalysis.IGDTBestfitCircle*)m_pCGDTBestfitCircle,(global::GDTAnalysis.GDTActualNominal)which, pCCommandErrorQueue, pCCommandConfiguration);
+			bool bret = Module1.ComputeBestfitCircle((global::GDTAnalysis.IGDTBestfitCircle*)m_pCGDTBestfitCircle,(global::GDTAnalysis.GDTActualNominal)which, pCCommandErrorQueue, pCCommandConfiguration);
 
 			// This refreshes the managed collection from the native queue, which may have been
 			// filled during the compute.
@@ -100,7 +128,7 @@ namespace MidaVex.GdtAnalysis
 			}
 
 			// Errors are dropped here because no queue is passed.
-			return global::GDTAnalysis.CGDTBestfitCircle.Compute((global::GDTAnalysis.IGDTBestfitCircle*)m_pCGDTBestfitCircle,(global::GDTAnalysis.GDTActualNominal) which, null, pCCommandConfiguration);
+			return Module1.ComputeBestfitCircle((global::GDTAnalysis.IGDTBestfitCircle*)m_pCGDTBestfitCircle,(global::GDTAnalysis.GDTActualNominal) which, null, pCCommandConfiguration);
 		}
 
 
@@ -280,6 +308,16 @@ namespace MidaVex.GdtAnalysis
 		{
 			ReleaseResources();
 		}
+
+		private unsafe void ReleaseResources()
+		{
+			// The size must match the 840 bytes allocated in the constructor.
+			if (m_pCGDTBestfitCircle != null)
+			{
+				Module1.ReleaseObject(m_pCGDTBestfitCircle, 840ul);
+				m_pCGDTBestfitCircle = null;
+			}
+		}
 	
 		
 		#region IDisposable Members
@@ -310,8 +348,8 @@ namespace MidaVex.GdtAnalysis
 		#endregion
 
         /// <summary>
-        /// This is owned through the base class, which frees it on dispose. Do not free it
-        /// separately.
+        /// The base class holds the same native object through its circle interface; it is freed
+        /// here, by ReleaseResources, with the size it was allocated with.
         /// </summary>
         private unsafe global::GDTAnalysis.CGDTBestfitCircle* m_pCGDTBestfitCircle;
 

@@ -5,8 +5,6 @@ using System.Runtime.ExceptionServices;
 using System.Security.Permissions;
 using System.CodeDom.Compiler;
 using MidaVex.Geometry;
-using MidaVex.Features;
-using MidaVex.MeasurementData;
 using GDTAnalysis;
 #pragma warning disable 1591
 
@@ -47,7 +45,7 @@ namespace MidaVex.GdtAnalysis {
 			// If native construction throws, the raw block is freed and the exception rethrown, so
 			// nothing leaks. A null allocation leaves the instance null, and null is what gets
 			// registered.
-			CGDTBestfitCone* memory = (CGDTBestfitCone*) (Module1.AllocateNative((ulong) 1024));
+			CGDTBestfitCone* memory = (CGDTBestfitCone*) (Module1.@new((ulong) 1024));
 			try {
 				instance = (memory != null) ? Module1.kzm(memory) : null;
 			}
@@ -72,6 +70,82 @@ namespace MidaVex.GdtAnalysis {
 					return result;
 				}
 			}
+			set {
+				unsafe {
+					CGDTBestfitCone* cone = m_pCGDTBestfitCone;
+					if (cone != null) {
+						Module1.BestfitConeSetIsAxisExtrapolated((IGDTBestfitCone*) cone, value);
+					}
+				}
+			}
+		}
+
+		[Description("The method used to evaluate the feature.")]
+		public GdtBestfitConeEvalTech DesiredComputationTechnique {
+			get {
+				unsafe {
+					CGDTBestfitCone* cone = m_pCGDTBestfitCone;
+					return (cone != null) ? (GdtBestfitConeEvalTech) cone->DesiredComputationTechnique : GdtBestfitConeEvalTech.LeastSquares;
+				}
+			}
+			set {
+				unsafe {
+					CGDTBestfitCone* cone = m_pCGDTBestfitCone;
+					if (cone != null) {
+						cone->DesiredComputationTechnique = (int) value;
+					}
+				}
+			}
+		}
+
+		[Description("The geometry the feature is required to be solved as.")]
+		public GdtFeatureSolvedAs RequiredSolvedAs {
+			get {
+				unsafe {
+					CGDTBestfitCone* cone = m_pCGDTBestfitCone;
+					return (cone != null) ? (GdtFeatureSolvedAs) cone->RequiredSolvedAs : GdtFeatureSolvedAs.NotSolved;
+				}
+			}
+			set {
+				unsafe {
+					CGDTBestfitCone* cone = m_pCGDTBestfitCone;
+					if (cone != null) {
+						cone->RequiredSolvedAs = (int) value;
+					}
+				}
+			}
+		}
+
+		[Description("Returns the nominal top plane.")]
+		public unsafe MidaVex.Geometry.GeoPlane GetNomTop()
+		{
+		    double[] v = m_pCGDTBestfitCone != null ? m_pCGDTBestfitCone->NomTop : new double[6];
+		    MidaVex.Geometry.GeoPlane result = new MidaVex.Geometry.GeoPlane();
+		    result.XYZIJK(v[0], v[1], v[2], v[3], v[4], v[5]);
+		    return result;
+		}
+
+		[Description("Sets the nominal top plane.")]
+		public unsafe void SetNomTop(MidaVex.Geometry.GeoPlane value)
+		{
+		    if (m_pCGDTBestfitCone != null)
+		        m_pCGDTBestfitCone->NomTop = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+		}
+
+		[Description("Returns the nominal bottom plane.")]
+		public unsafe MidaVex.Geometry.GeoPlane GetNomBottom()
+		{
+		    double[] v = m_pCGDTBestfitCone != null ? m_pCGDTBestfitCone->NomBottom : new double[6];
+		    MidaVex.Geometry.GeoPlane result = new MidaVex.Geometry.GeoPlane();
+		    result.XYZIJK(v[0], v[1], v[2], v[3], v[4], v[5]);
+		    return result;
+		}
+
+		[Description("Sets the nominal bottom plane.")]
+		public unsafe void SetNomBottom(MidaVex.Geometry.GeoPlane value)
+		{
+		    if (m_pCGDTBestfitCone != null)
+		        m_pCGDTBestfitCone->NomBottom = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
 		}
 
 		/// <summary>
@@ -273,6 +347,14 @@ unsafe 		public bool Compute(GdtActualNominal which, CommandErrorMessageCollecti
 
 		private void DisposeManagedResources() {
 			ReleaseNativeResources();
+		}
+
+		unsafe private void ReleaseNativeResources() {
+			// The size must match the 1024 bytes allocated in the constructor.
+			if (m_pCGDTBestfitCone != null) {
+				Module1.ReleaseObject(m_pCGDTBestfitCone, (ulong) 1024);
+				m_pCGDTBestfitCone = null;
+			}
 		}
 
 		[HandleProcessCorruptedStateExceptions]

@@ -34,7 +34,7 @@ public partial class GdtBestfitCylinder : GdtSimpleCylinder, IGdtSubFeatures, IC
 					{
 						if( _pAllocated_ != null)
 						{
-							_pPrizes_ = MidaVex.GdtAnalysis.Module1.kzz(_pAllocated_);
+							_pPrizes_ = Module1.kzz(_pAllocated_);
 							_bRCPrizes_2 = true;
 						}
 						else
@@ -89,13 +89,104 @@ public partial class GdtBestfitCylinder : GdtSimpleCylinder, IGdtSubFeatures, IC
 					bool _RV_ = true;
 					if( _pCylinder_ != ((void*)0))
 					{
-						_RV_ = MidaVex.GdtAnalysis.Module1.laj((global::GDTAnalysis.IGDTBestfitCylinder*)_pCylinder_);
+						_RV_ = Module1.laj((global::GDTAnalysis.IGDTBestfitCylinder*)_pCylinder_);
 					} // end[if m_pCGDTBestfitCylinder != NULL]
 					return _RV_;
 				}
 			} // get
+			set
+			{
+				unsafe
+				{
+					global::GDTAnalysis.CGDTBestfitCylinder* _pCylinder_ = this.m_pCGDTBestfitCylinder;
+					if( _pCylinder_ != ((void*)0))
+					{
+						Module1.BestfitCylinderSetIsAxisExtrapolated((global::GDTAnalysis.IGDTBestfitCylinder*)_pCylinder_, value);
+					} // end[if m_pCGDTBestfitCylinder != NULL]
+				}
+			} // set
 		}
 		
+		[ System.ComponentModel.Description("The method used to evaluate the feature.") ] 
+		public GdtBestfitCylinderEvalTech DesiredComputationTechnique
+		{
+			get
+			{
+				unsafe
+				{
+					global::GDTAnalysis.CGDTBestfitCylinder* _pCylinder_ = this.m_pCGDTBestfitCylinder;
+					return ( _pCylinder_ != ((void*)0)) ? (GdtBestfitCylinderEvalTech)_pCylinder_->DesiredComputationTechnique : GdtBestfitCylinderEvalTech.LeastSquares;
+				}
+			} // get
+			set
+			{
+				unsafe
+				{
+					global::GDTAnalysis.CGDTBestfitCylinder* _pCylinder_ = this.m_pCGDTBestfitCylinder;
+					if( _pCylinder_ != ((void*)0))
+					{
+						_pCylinder_->DesiredComputationTechnique = (int)value;
+					}
+				}
+			} // set
+		}
+		
+		[ System.ComponentModel.Description("The geometry the feature is required to be solved as.") ] 
+		public GdtFeature.GdtFeatureSolvedAs RequiredSolvedAs
+		{
+			get
+			{
+				unsafe
+				{
+					global::GDTAnalysis.CGDTBestfitCylinder* _pCylinder_ = this.m_pCGDTBestfitCylinder;
+					return ( _pCylinder_ != ((void*)0)) ? (GdtFeature.GdtFeatureSolvedAs)_pCylinder_->RequiredSolvedAs : GdtFeature.GdtFeatureSolvedAs.NotSolved;
+				}
+			} // get
+			set
+			{
+				unsafe
+				{
+					global::GDTAnalysis.CGDTBestfitCylinder* _pCylinder_ = this.m_pCGDTBestfitCylinder;
+					if( _pCylinder_ != ((void*)0))
+					{
+						_pCylinder_->RequiredSolvedAs = (int)value;
+					}
+				}
+			} // set
+		}
+		
+		[ System.ComponentModel.Description("Returns the nominal top plane.") ] 
+		public unsafe MidaVex.Geometry.GeoPlane GetNomTop()
+		{
+		    double[] v = this.m_pCGDTBestfitCylinder != null ? this.m_pCGDTBestfitCylinder->NomTop : new double[6];
+		    MidaVex.Geometry.GeoPlane result = new MidaVex.Geometry.GeoPlane();
+		    result.XYZIJK(v[0], v[1], v[2], v[3], v[4], v[5]);
+		    return result;
+		}
+
+		[ System.ComponentModel.Description("Sets the nominal top plane.") ] 
+		public unsafe void SetNomTop(MidaVex.Geometry.GeoPlane value)
+		{
+		    if (this.m_pCGDTBestfitCylinder != null)
+		        this.m_pCGDTBestfitCylinder->NomTop = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+		}
+
+		[ System.ComponentModel.Description("Returns the nominal bottom plane.") ] 
+		public unsafe MidaVex.Geometry.GeoPlane GetNomBottom()
+		{
+		    double[] v = this.m_pCGDTBestfitCylinder != null ? this.m_pCGDTBestfitCylinder->NomBottom : new double[6];
+		    MidaVex.Geometry.GeoPlane result = new MidaVex.Geometry.GeoPlane();
+		    result.XYZIJK(v[0], v[1], v[2], v[3], v[4], v[5]);
+		    return result;
+		}
+
+		[ System.ComponentModel.Description("Sets the nominal bottom plane.") ] 
+		public unsafe void SetNomBottom(MidaVex.Geometry.GeoPlane value)
+		{
+		    if (this.m_pCGDTBestfitCylinder != null)
+		        this.m_pCGDTBestfitCylinder->NomBottom = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+		}
+
 		#region Feature evaluation.
 		/// <summary>
 		/// Computes the actual or nominal rendition of feature (Evaluate computes actual).
@@ -127,7 +218,7 @@ public partial class GdtBestfitCylinder : GdtSimpleCylinder, IGdtSubFeatures, IC
 				// and are not reported back.
 				_pCCommandErrorQueue = null;
 			} // end[if msgs != NULL]
-			bool _RV_ = MidaVex.GdtAnalysis.Module1.laa((global::GDTAnalysis.IGDTBestfitCylinder*)this.m_pCGDTBestfitCylinder, (global::GDTAnalysis.GDTActualNominal)which, _pCCommandErrorQueue, _pCommandConfigurationTmp);
+			bool _RV_ = Module1.laa((global::GDTAnalysis.IGDTBestfitCylinder*)this.m_pCGDTBestfitCylinder, (global::GDTAnalysis.GDTActualNominal)which, _pCCommandErrorQueue, _pCommandConfigurationTmp);
 			if( msgs != (null) )
 			{
 				// The native call fills the shared queue directly. Update refreshes the managed
@@ -156,7 +247,7 @@ public partial class GdtBestfitCylinder : GdtSimpleCylinder, IGdtSubFeatures, IC
 			_pCommandConfigurationTmp = ((( m_commandConfiguration != (null) )) ? m_commandConfiguration.m_pCCommandConfiguration : ((global::GDTAnalysis.CCommandConfiguration*)0));
 			// Same computation as the overload above, but no error queue is supplied, so messages
 			// are dropped.
-			return MidaVex.GdtAnalysis.Module1.laa((global::GDTAnalysis.IGDTBestfitCylinder*)this.m_pCGDTBestfitCylinder, (global::GDTAnalysis.GDTActualNominal)which, null, _pCommandConfigurationTmp);
+			return Module1.laa((global::GDTAnalysis.IGDTBestfitCylinder*)this.m_pCGDTBestfitCylinder, (global::GDTAnalysis.GDTActualNominal)which, null, _pCommandConfigurationTmp);
 		}
 		#endregion
 		
@@ -471,7 +562,7 @@ public partial class GdtBestfitCylinder : GdtSimpleCylinder, IGdtSubFeatures, IC
 		{
 			// The type name comes from the resource table, so it can vary with the loaded
 			// resources rather than being fixed text.
-			return MidaVex.GdtAnalysis.Module1.ResourceString("IDS_BESTFITCYLINDER");
+			return Module1.ResourceString("IDS_BESTFITCYLINDER");
 		} // end[ToString]
 		
 		#endregion
@@ -480,6 +571,16 @@ public partial class GdtBestfitCylinder : GdtSimpleCylinder, IGdtSubFeatures, IC
 		private void Unprepare()
 		{
 			nmn();
+		}
+		
+		unsafe private void nmn()
+		{
+			// The size must match the 1056 bytes allocated in the constructor.
+			if( this.m_pCGDTBestfitCylinder != ((void*)0))
+			{
+				Module1.ReleaseObject(this.m_pCGDTBestfitCylinder, 1056ul);
+				this.m_pCGDTBestfitCylinder = null;
+			}
 		}
 		
 		

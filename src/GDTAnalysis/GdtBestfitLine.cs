@@ -35,7 +35,7 @@ namespace MidaVex.GdtAnalysis
         {
             try
             {
-                global::GDTAnalysis.CGDTBestfitLine* pMemory = (global::GDTAnalysis.CGDTBestfitLine*)Module1.AllocateNative(1040UL);
+                global::GDTAnalysis.CGDTBestfitLine* pMemory = (global::GDTAnalysis.CGDTBestfitLine*)Module1.@new(1040UL);
                 global::GDTAnalysis.CGDTBestfitLine* pCGDTBestfitLine = null;
                 try
                 {
@@ -80,8 +80,121 @@ namespace MidaVex.GdtAnalysis
                 return ret;
 
             }
+            set
+            {
+                global::GDTAnalysis.CGDTBestfitLine* pCGDTBestfitLine = m_pCGDTBestfitLine;
+
+                if (pCGDTBestfitLine != null)
+                    Module1.CGDTBestfitLine_set_IsAxisExtrapolated((global::GDTAnalysis.IGDTBestfitLine*)pCGDTBestfitLine, value);
+            }
         }
 
+        [Description("The method used to evaluate the feature.")]
+        public unsafe GdtBestfitLineEvalTech DesiredComputationTechnique
+        {
+            get
+            {
+                global::GDTAnalysis.CGDTBestfitLine* pCGDTBestfitLine = m_pCGDTBestfitLine;
+                return (pCGDTBestfitLine != null) ? (GdtBestfitLineEvalTech)pCGDTBestfitLine->DesiredComputationTechnique : GdtBestfitLineEvalTech.LeastSquares;
+            }
+            set
+            {
+                global::GDTAnalysis.CGDTBestfitLine* pCGDTBestfitLine = m_pCGDTBestfitLine;
+                if (pCGDTBestfitLine != null)
+                    pCGDTBestfitLine->DesiredComputationTechnique = (int)value;
+            }
+        }
+
+        [Description("The geometry the feature is required to be solved as.")]
+        public unsafe GdtFeatureSolvedAs RequiredSolvedAs
+        {
+            get
+            {
+                global::GDTAnalysis.CGDTBestfitLine* pCGDTBestfitLine = m_pCGDTBestfitLine;
+                return (pCGDTBestfitLine != null) ? (GdtFeatureSolvedAs)pCGDTBestfitLine->RequiredSolvedAs : GdtFeatureSolvedAs.NotSolved;
+            }
+            set
+            {
+                global::GDTAnalysis.CGDTBestfitLine* pCGDTBestfitLine = m_pCGDTBestfitLine;
+                if (pCGDTBestfitLine != null)
+                    pCGDTBestfitLine->RequiredSolvedAs = (int)value;
+            }
+        }
+
+
+        [Description("The nominal length of the line.")]
+        public unsafe double NomLength
+        {
+            get
+            {
+                return (m_pCGDTBestfitLine != null) ? m_pCGDTBestfitLine->NomLength : 0.0;
+            }
+            set
+            {
+                if (m_pCGDTBestfitLine != null)
+                    m_pCGDTBestfitLine->NomLength = value;
+            }
+        }
+
+        [Description("Returns the nominal origin.")]
+        public unsafe MidaVex.Geometry.GeoPoint GetNomOrigin()
+        {
+            double[] v = m_pCGDTBestfitLine != null ? m_pCGDTBestfitLine->NomOrigin : new double[3];
+            return new MidaVex.Geometry.GeoPoint(v[0], v[1], v[2]);
+        }
+
+        [Description("Sets the nominal origin.")]
+        public unsafe void SetNomOrigin(MidaVex.Geometry.GeoPoint value)
+        {
+            if (m_pCGDTBestfitLine != null)
+                m_pCGDTBestfitLine->NomOrigin = value != null ? new double[] { value.X, value.Y, value.Z } : new double[3];
+        }
+
+        [Description("Returns the nominal direction.")]
+        public unsafe MidaVex.Geometry.GeoUnitVector GetNomNormal()
+        {
+            double[] v = m_pCGDTBestfitLine != null ? m_pCGDTBestfitLine->NomNormal : new double[3];
+            return new MidaVex.Geometry.GeoUnitVector(v[0], v[1], v[2]);
+        }
+
+        [Description("Sets the nominal direction.")]
+        public unsafe void SetNomNormal(MidaVex.Geometry.GeoUnitVector value)
+        {
+            if (m_pCGDTBestfitLine != null)
+                m_pCGDTBestfitLine->NomNormal = value != null ? new double[] { value.ComponentI, value.ComponentJ, value.ComponentK } : new double[3];
+        }
+
+        [Description("Returns the nominal top plane.")]
+        public unsafe MidaVex.Geometry.GeoPlane GetNomTop()
+        {
+            double[] v = m_pCGDTBestfitLine != null ? m_pCGDTBestfitLine->NomTop : new double[6];
+            MidaVex.Geometry.GeoPlane result = new MidaVex.Geometry.GeoPlane();
+            result.XYZIJK(v[0], v[1], v[2], v[3], v[4], v[5]);
+            return result;
+        }
+
+        [Description("Sets the nominal top plane.")]
+        public unsafe void SetNomTop(MidaVex.Geometry.GeoPlane value)
+        {
+            if (m_pCGDTBestfitLine != null)
+                m_pCGDTBestfitLine->NomTop = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+        }
+
+        [Description("Returns the nominal bottom plane.")]
+        public unsafe MidaVex.Geometry.GeoPlane GetNomBottom()
+        {
+            double[] v = m_pCGDTBestfitLine != null ? m_pCGDTBestfitLine->NomBottom : new double[6];
+            MidaVex.Geometry.GeoPlane result = new MidaVex.Geometry.GeoPlane();
+            result.XYZIJK(v[0], v[1], v[2], v[3], v[4], v[5]);
+            return result;
+        }
+
+        [Description("Sets the nominal bottom plane.")]
+        public unsafe void SetNomBottom(MidaVex.Geometry.GeoPlane value)
+        {
+            if (m_pCGDTBestfitLine != null)
+                m_pCGDTBestfitLine->NomBottom = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+        }
 
         #endregion
 
@@ -446,6 +559,18 @@ namespace MidaVex.GdtAnalysis
         private void DisposeManaged()
         {
             DisposeUnManaged();
+        }
+
+        /// <summary>
+        /// Releases the native line with the 1040 bytes it was allocated with.
+        /// </summary>
+        private unsafe void DisposeUnManaged()
+        {
+            if (m_pCGDTBestfitLine != null)
+            {
+                Module1.ReleaseObject(m_pCGDTBestfitLine, 1040UL);
+                m_pCGDTBestfitLine = null;
+            }
         }
 
         /// <summary>

@@ -33,7 +33,7 @@ namespace MidaVex.GdtAnalysis
         {
             try
             {
-                global::GDTAnalysis.CGDTBestfitPlane* pMemory = (global::GDTAnalysis.CGDTBestfitPlane*)Module1.AllocateNative(736UL);
+                global::GDTAnalysis.CGDTBestfitPlane* pMemory = (global::GDTAnalysis.CGDTBestfitPlane*)Module1.@new(736UL);
                 global::GDTAnalysis.CGDTBestfitPlane* pCGDTBestfitPlane = null;
                 try
                 {
@@ -58,6 +58,94 @@ namespace MidaVex.GdtAnalysis
                 base.Dispose(true);
                 throw;
             }
+        }
+
+        [Description("The method used to evaluate the feature.")]
+        public unsafe GdtBestfitPlaneEvalTech DesiredComputationTechnique
+        {
+            get
+            {
+                global::GDTAnalysis.CGDTBestfitPlane* pCGDTBestfitPlane = m_pCGDTBestfitPlane;
+                return (pCGDTBestfitPlane != null) ? (GdtBestfitPlaneEvalTech)pCGDTBestfitPlane->DesiredComputationTechnique : GdtBestfitPlaneEvalTech.LeastSquares;
+            }
+            set
+            {
+                global::GDTAnalysis.CGDTBestfitPlane* pCGDTBestfitPlane = m_pCGDTBestfitPlane;
+                if (pCGDTBestfitPlane != null)
+                    pCGDTBestfitPlane->DesiredComputationTechnique = (int)value;
+            }
+        }
+
+        [Description("The geometry the feature is required to be solved as.")]
+        public unsafe GdtFeatureSolvedAs RequiredSolvedAs
+        {
+            get
+            {
+                global::GDTAnalysis.CGDTBestfitPlane* pCGDTBestfitPlane = m_pCGDTBestfitPlane;
+                return (pCGDTBestfitPlane != null) ? (GdtFeatureSolvedAs)pCGDTBestfitPlane->RequiredSolvedAs : GdtFeatureSolvedAs.NotSolved;
+            }
+            set
+            {
+                global::GDTAnalysis.CGDTBestfitPlane* pCGDTBestfitPlane = m_pCGDTBestfitPlane;
+                if (pCGDTBestfitPlane != null)
+                    pCGDTBestfitPlane->RequiredSolvedAs = (int)value;
+            }
+        }
+
+        [Description("The nominal length of the plane.")]
+        public unsafe double NomLength
+        {
+            get
+            {
+                return (m_pCGDTBestfitPlane != null) ? m_pCGDTBestfitPlane->NomLength : 0.0;
+            }
+            set
+            {
+                if (m_pCGDTBestfitPlane != null)
+                    m_pCGDTBestfitPlane->NomLength = value;
+            }
+        }
+
+        [Description("The nominal width of the plane.")]
+        public unsafe double NomWidth
+        {
+            get
+            {
+                return (m_pCGDTBestfitPlane != null) ? m_pCGDTBestfitPlane->NomWidth : 0.0;
+            }
+            set
+            {
+                if (m_pCGDTBestfitPlane != null)
+                    m_pCGDTBestfitPlane->NomWidth = value;
+            }
+        }
+
+        [Description("Returns the nominal origin.")]
+        public unsafe MidaVex.Geometry.GeoPoint GetNomOrigin()
+        {
+            double[] v = m_pCGDTBestfitPlane != null ? m_pCGDTBestfitPlane->NomOrigin : new double[3];
+            return new MidaVex.Geometry.GeoPoint(v[0], v[1], v[2]);
+        }
+
+        [Description("Sets the nominal origin.")]
+        public unsafe void SetNomOrigin(MidaVex.Geometry.GeoPoint value)
+        {
+            if (m_pCGDTBestfitPlane != null)
+                m_pCGDTBestfitPlane->NomOrigin = value != null ? new double[] { value.X, value.Y, value.Z } : new double[3];
+        }
+
+        [Description("Returns the nominal longitude.")]
+        public unsafe MidaVex.Geometry.GeoUnitVector GetNomLongitude()
+        {
+            double[] v = m_pCGDTBestfitPlane != null ? m_pCGDTBestfitPlane->NomLongitude : new double[3];
+            return new MidaVex.Geometry.GeoUnitVector(v[0], v[1], v[2]);
+        }
+
+        [Description("Sets the nominal longitude.")]
+        public unsafe void SetNomLongitude(MidaVex.Geometry.GeoUnitVector value)
+        {
+            if (m_pCGDTBestfitPlane != null)
+                m_pCGDTBestfitPlane->NomLongitude = value != null ? new double[] { value.ComponentI, value.ComponentJ, value.ComponentK } : new double[3];
         }
 
         #region IGDTFeature implementation
@@ -411,6 +499,18 @@ namespace MidaVex.GdtAnalysis
         private void DisposeManaged()
         {
             DisposeUnManaged();
+        }
+
+        /// <summary>
+        /// Releases the native plane with the 736 bytes it was allocated with.
+        /// </summary>
+        private unsafe void DisposeUnManaged()
+        {
+            if (m_pCGDTBestfitPlane != null)
+            {
+                Module1.ReleaseObject(m_pCGDTBestfitPlane, 736UL);
+                m_pCGDTBestfitPlane = null;
+            }
         }
  
 #pragma warning disable 105

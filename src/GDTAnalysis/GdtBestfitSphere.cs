@@ -24,7 +24,7 @@ namespace MidaVex.GdtAnalysis
 		/// LoadObject fails.
 		/// </summary>
 		private static int m_version=1;
-		unsafe GDTAnalysis.CGDTBestfitSphere* m_pCGDTBestfitSphere;
+		unsafe global::GDTAnalysis.CGDTBestfitSphere* m_pCGDTBestfitSphere;
 		/// <summary>
 		/// This field is not read anywhere in this class; sub-features are reached through
 		/// GetSubFeatures and SetSubFeatures.
@@ -60,13 +60,13 @@ namespace MidaVex.GdtAnalysis
 			try
 			{
 				// The 640 here must equal the size passed to delete below.
-				GDTAnalysis.CGDTBestfitSphere* pMemory = (GDTAnalysis.CGDTBestfitSphere*)Module1.@new(640);
+				global::GDTAnalysis.CGDTBestfitSphere* pMemory = (global::GDTAnalysis.CGDTBestfitSphere*)Module1.@new(640);
 				bool constructed = false;
 				try
 				{
 					m_pCGDTBestfitSphere = (pMemory != null)
-                                                    ? GDTAnalysis.CGDTBestfitSphere.Construct(pMemory)
-                                                    : (GDTAnalysis.CGDTBestfitSphere*)0;
+                                                    ? global::GDTAnalysis.CGDTBestfitSphere.Construct(pMemory)
+                                                    : (global::GDTAnalysis.CGDTBestfitSphere*)0;
 					constructed = true;
 				}
 				finally
@@ -76,7 +76,7 @@ namespace MidaVex.GdtAnalysis
 				}
 				// Passes the native object to the base as its simple-sphere interface, so the
 				// base's sphere data and this feature refer to one object.
-				SetSimpleSphere((GDTAnalysis.IGDTSimpleSphere*)m_pCGDTBestfitSphere);
+				SetSimpleSphere((global::GDTAnalysis.IGDTSimpleSphere*)m_pCGDTBestfitSphere);
 			}
 			catch
 			{
@@ -84,6 +84,32 @@ namespace MidaVex.GdtAnalysis
 				throw;
 			}
 		}
+        [Description("The method used to evaluate the feature.")]
+        public unsafe GdtBestfitSphereEvalTech DesiredComputationTechnique
+        {
+            get
+            {
+                return m_pCGDTBestfitSphere != null ? (GdtBestfitSphereEvalTech)m_pCGDTBestfitSphere->DesiredComputationTechnique : GdtBestfitSphereEvalTech.LeastSquares;
+            }
+            set
+            {
+                if (m_pCGDTBestfitSphere != null)
+                    m_pCGDTBestfitSphere->DesiredComputationTechnique = (int)value;
+            }
+        }
+        [Description("The geometry the feature is required to be solved as.")]
+        public unsafe GdtFeature.GdtFeatureSolvedAs RequiredSolvedAs
+        {
+            get
+            {
+                return m_pCGDTBestfitSphere != null ? (GdtFeature.GdtFeatureSolvedAs)m_pCGDTBestfitSphere->RequiredSolvedAs : GdtFeature.GdtFeatureSolvedAs.NotSolved;
+            }
+            set
+            {
+                if (m_pCGDTBestfitSphere != null)
+                    m_pCGDTBestfitSphere->RequiredSolvedAs = (int)value;
+            }
+        }
         /// <summary>
         /// Computes the actual or nominal rendition of feature (Evaluate computes actual).
         /// </summary>
@@ -95,10 +121,10 @@ namespace MidaVex.GdtAnalysis
         {
             // A null message collection sends a null error queue to the native side, which then
             // receives no errors.
-            GDTAnalysis.CCommandErrorQueue* pErrors = msgs is null? (GDTAnalysis.CCommandErrorQueue*) 0 : msgs.m_pCCommandErrorQueue;                                
+            global::GDTAnalysis.CCommandErrorQueue* pErrors = msgs is null? (global::GDTAnalysis.CCommandErrorQueue*) 0 : msgs.m_pCCommandErrorQueue;                                
             // Without a command configuration, Compute is given a null configuration pointer.
-            GDTAnalysis.CCommandConfiguration* pCCommandConfiguration = m_commandConfiguration == null ? (GDTAnalysis.CCommandConfiguration*)0 : m_commandConfiguration.m_pCCommandConfiguration;
-            bool r = GDTAnalysis.CGDTBestfitSphere.Compute((GDTAnalysis.IGDTBestfitSphere*)(m_pCGDTBestfitSphere),( GDTAnalysis.GDTActualNominal) (int)(which),  pErrors, pCCommandConfiguration);
+            global::GDTAnalysis.CCommandConfiguration* pCCommandConfiguration = m_commandConfiguration == null ? (global::GDTAnalysis.CCommandConfiguration*)0 : m_commandConfiguration.m_pCCommandConfiguration;
+            bool r = global::GDTAnalysis.CGDTBestfitSphere.Compute((global::GDTAnalysis.IGDTBestfitSphere*)(m_pCGDTBestfitSphere),( global::GDTAnalysis.GDTActualNominal) (int)(which),  pErrors, pCCommandConfiguration);
             // Brings the managed message collection in line with whatever the native queue now
             // holds.
             if (msgs !=null)
@@ -112,9 +138,9 @@ namespace MidaVex.GdtAnalysis
         [return:MarshalAs(UnmanagedType.VariantBool)]
         public unsafe bool Compute(MidaVex.GdtAnalysis.GdtActualNominal which)
         {
-            GDTAnalysis.CCommandConfiguration* pCCommandConfiguration = m_commandConfiguration == null ? (GDTAnalysis.CCommandConfiguration*)0 : m_commandConfiguration.m_pCCommandConfiguration;
+            global::GDTAnalysis.CCommandConfiguration* pCCommandConfiguration = m_commandConfiguration == null ? (global::GDTAnalysis.CCommandConfiguration*)0 : m_commandConfiguration.m_pCCommandConfiguration;
             // Same as the overload above, but with no error queue, so errors are not reported.
-            var r = GDTAnalysis.CGDTBestfitSphere.Compute((GDTAnalysis.IGDTBestfitSphere*)(m_pCGDTBestfitSphere), (GDTAnalysis.GDTActualNominal)(int)(which), (GDTAnalysis.CCommandErrorQueue*)0, pCCommandConfiguration);                                                               
+            var r = global::GDTAnalysis.CGDTBestfitSphere.Compute((global::GDTAnalysis.IGDTBestfitSphere*)(m_pCGDTBestfitSphere), (global::GDTAnalysis.GDTActualNominal)(int)(which), (global::GDTAnalysis.CCommandErrorQueue*)0, pCCommandConfiguration);                                                               
             return r;           
         }
         /// <summary>
@@ -300,6 +326,15 @@ namespace MidaVex.GdtAnalysis
 		private void DisposeManagedResources()
 		{
 		ReleaseNativeResources();
+		}
+		private unsafe void ReleaseNativeResources()
+		{
+			// The size must equal the 640 bytes allocated in the constructor.
+			if (m_pCGDTBestfitSphere != null)
+			{
+				Module1.ReleaseObject(m_pCGDTBestfitSphere, 640);
+				m_pCGDTBestfitSphere = null;
+			}
 		}
         [HandleProcessCorruptedStateExceptions]
         protected override void Dispose ([MarshalAs(UnmanagedType.U1)] bool disposing)

@@ -37,8 +37,8 @@ namespace MidaVex.GdtAnalysis
 			try
 			{
 				// Create the unmanaged gdt bestfit torus object.
-				CGDTBestfitTorus* pMemory = (CGDTBestfitTorus*)Module1.AllocateNative(592ul);
-				// If AllocateNative returns null, this stays null and the wrapper is built around
+				CGDTBestfitTorus* pMemory = (CGDTBestfitTorus*)Module1.@new(592ul);
+				// If @new returns null, this stays null and the wrapper is built around
 				// a null native pointer instead of throwing.
 				CGDTBestfitTorus* pTorus = null;
 				if (pMemory != null)
@@ -91,6 +91,52 @@ namespace MidaVex.GdtAnalysis
 			MinimumCircumscribe = 1,
 			MaximumInscribe = 2,
 			MinimumSeparation = 3
+		}
+
+		/// <summary>
+		/// The method used to evaluate the feature.
+		/// </summary>
+		[Description("The method used to evaluate the feature.")]
+		public GdtBestfitTorusEvalTech DesiredComputationTechnique
+		{
+			get
+			{
+				unsafe
+				{
+					return m_pCGDTBestfitTorus != null ? (GdtBestfitTorusEvalTech)m_pCGDTBestfitTorus->DesiredComputationTechnique : GdtBestfitTorusEvalTech.LeastSquares;
+				}
+			}
+			set
+			{
+				unsafe
+				{
+					if (m_pCGDTBestfitTorus != null)
+						m_pCGDTBestfitTorus->DesiredComputationTechnique = (int)value;
+				}
+			}
+		}
+
+		/// <summary>
+		/// The geometry the feature is required to be solved as.
+		/// </summary>
+		[Description("The geometry the feature is required to be solved as.")]
+		public GdtFeatureSolvedAs RequiredSolvedAs
+		{
+			get
+			{
+				unsafe
+				{
+					return m_pCGDTBestfitTorus != null ? (GdtFeatureSolvedAs)m_pCGDTBestfitTorus->RequiredSolvedAs : GdtFeatureSolvedAs.NotSolved;
+				}
+			}
+			set
+			{
+				unsafe
+				{
+					if (m_pCGDTBestfitTorus != null)
+						m_pCGDTBestfitTorus->RequiredSolvedAs = (int)value;
+				}
+			}
 		}
 		#endregion
 
@@ -462,6 +508,18 @@ namespace MidaVex.GdtAnalysis
 		private void ReleaseAll()
 		{
 			ReleaseUnmanaged();
+		}
+
+		/// <summary>
+		/// Releases the native bestfit torus with the 592 bytes it was allocated with.
+		/// </summary>
+		private unsafe void ReleaseUnmanaged()
+		{
+			if (m_pCGDTBestfitTorus != null)
+			{
+				Module1.ReleaseObject(m_pCGDTBestfitTorus, 592ul);
+				m_pCGDTBestfitTorus = null;
+			}
 		}
 
 		/// <summary>

@@ -72,7 +72,7 @@ namespace MidaVex.GdtAnalysis
 		{
 			// The 112-byte size must match the size passed to Module1.delete below, or the block
 			// is freed with the wrong size.
-			CGDTBlockTolerances *memory = (CGDTBlockTolerances *) Module1.AllocateNative(112ul);
+			CGDTBlockTolerances *memory = (CGDTBlockTolerances *) Module1.@new(112ul);
 			bool constructed = false;
 			CGDTBlockTolerances *instance;
 
@@ -100,6 +100,234 @@ namespace MidaVex.GdtAnalysis
 			}
 
 			m_pCGDTBlockTolerances = instance;
+		}
+
+		/// <summary>
+		/// The state of the attached native block tolerances, null while detached.
+		/// </summary>
+		private unsafe global::GDTAnalysis.BlockTolerancesState BlockTolerancesState
+		{
+			get { return Module1.GetState<global::GDTAnalysis.BlockTolerancesState>(m_pCGDTBlockTolerances); }
+		}
+
+		[Description("Specifies which type of block tolerances are in effect.")]
+		public GdtBlockToleranceType BlockToleranceType
+		{
+			get
+			{
+				global::GDTAnalysis.BlockTolerancesState state = BlockTolerancesState;
+				return state != null ? (GdtBlockToleranceType)state.BlockToleranceType : GdtBlockToleranceType.ASMEInch;
+			}
+			set
+			{
+				global::GDTAnalysis.BlockTolerancesState state = BlockTolerancesState;
+				if (state != null)
+					state.BlockToleranceType = (int)value;
+			}
+		}
+
+		[Description("The number of decimal places of the one place linear block tolerance.")]
+		public int Linear1Places
+		{
+			get
+			{
+				global::GDTAnalysis.BlockTolerancesState state = BlockTolerancesState;
+				return state != null ? state.Linear1Places : 0;
+			}
+			set
+			{
+				global::GDTAnalysis.BlockTolerancesState state = BlockTolerancesState;
+				if (state != null)
+					state.Linear1Places = value;
+			}
+		}
+
+		[Description("The number of decimal places of the two place linear block tolerance.")]
+		public int Linear2Places
+		{
+			get
+			{
+				global::GDTAnalysis.BlockTolerancesState state = BlockTolerancesState;
+				return state != null ? state.Linear2Places : 0;
+			}
+			set
+			{
+				global::GDTAnalysis.BlockTolerancesState state = BlockTolerancesState;
+				if (state != null)
+					state.Linear2Places = value;
+			}
+		}
+
+		[Description("The number of decimal places of the three place linear block tolerance.")]
+		public int Linear3Places
+		{
+			get
+			{
+				global::GDTAnalysis.BlockTolerancesState state = BlockTolerancesState;
+				return state != null ? state.Linear3Places : 0;
+			}
+			set
+			{
+				global::GDTAnalysis.BlockTolerancesState state = BlockTolerancesState;
+				if (state != null)
+					state.Linear3Places = value;
+			}
+		}
+
+		[Description("The angular block tolerance.")]
+		public double Angular
+		{
+			get
+			{
+				global::GDTAnalysis.BlockTolerancesState state = BlockTolerancesState;
+				return state != null ? state.AngularTolerance : 0.0;
+			}
+			set
+			{
+				global::GDTAnalysis.BlockTolerancesState state = BlockTolerancesState;
+				if (state != null)
+					state.AngularTolerance = value;
+			}
+		}
+
+		[Description("The one place linear block tolerance.")]
+		public double Linear1
+		{
+			get
+			{
+				global::GDTAnalysis.BlockTolerancesState state = BlockTolerancesState;
+				return state != null ? state.Linear1 : 0.0;
+			}
+			set
+			{
+				global::GDTAnalysis.BlockTolerancesState state = BlockTolerancesState;
+				if (state != null)
+					state.Linear1 = value;
+			}
+		}
+
+		[Description("The two place linear block tolerance.")]
+		public double Linear2
+		{
+			get
+			{
+				global::GDTAnalysis.BlockTolerancesState state = BlockTolerancesState;
+				return state != null ? state.Linear2 : 0.0;
+			}
+			set
+			{
+				global::GDTAnalysis.BlockTolerancesState state = BlockTolerancesState;
+				if (state != null)
+					state.Linear2 = value;
+			}
+		}
+
+		[Description("The three place linear block tolerance.")]
+		public double Linear3
+		{
+			get
+			{
+				global::GDTAnalysis.BlockTolerancesState state = BlockTolerancesState;
+				return state != null ? state.Linear3 : 0.0;
+			}
+			set
+			{
+				global::GDTAnalysis.BlockTolerancesState state = BlockTolerancesState;
+				if (state != null)
+					state.Linear3 = value;
+			}
+		}
+
+		[Description("The general linear block tolerance.")]
+		public double GeneralBlockLinear
+		{
+			get
+			{
+				global::GDTAnalysis.BlockTolerancesState state = BlockTolerancesState;
+				return state != null ? state.GeneralBlockLinear : 0.0;
+			}
+			set
+			{
+				global::GDTAnalysis.BlockTolerancesState state = BlockTolerancesState;
+				if (state != null)
+					state.GeneralBlockLinear = value;
+			}
+		}
+
+		[Description("The general angular block tolerance.")]
+		public double GeneralBlockAngular
+		{
+			get
+			{
+				global::GDTAnalysis.BlockTolerancesState state = BlockTolerancesState;
+				return state != null ? state.GeneralBlockAngular : 0.0;
+			}
+			set
+			{
+				global::GDTAnalysis.BlockTolerancesState state = BlockTolerancesState;
+				if (state != null)
+					state.GeneralBlockAngular = value;
+			}
+		}
+
+		[Description("Specifies the part type for ISO 2768 block tolerances.")]
+		public GdtISO2768PartType ISO2768PartType
+		{
+			get
+			{
+				global::GDTAnalysis.BlockTolerancesState state = BlockTolerancesState;
+				return state != null ? (GdtISO2768PartType)state.ISO2768PartType : GdtISO2768PartType.Fine;
+			}
+			set
+			{
+				global::GDTAnalysis.BlockTolerancesState state = BlockTolerancesState;
+				if (state != null)
+					state.ISO2768PartType = (int)value;
+			}
+		}
+
+		[Description("Returns the number of rows of the ISO 2768 table for the dimension type.")]
+		public int GetISO2768NbTableEntries(GdtISO2768DimensionType type)
+		{
+			global::GDTAnalysis.BlockTolerancesState state = BlockTolerancesState;
+			return state != null ? state.Table((int) type).Length : 0;
+		}
+
+		/// <summary>
+		/// The upper end of the range and the tolerance of one row of the ISO 2768 table for the
+		/// dimension type; false for a row that does not exist.
+		/// </summary>
+		private bool GetISO2768Tolerance(GdtISO2768DimensionType type, int index, ref double to, ref double tol)
+		{
+			global::GDTAnalysis.BlockTolerancesState state = BlockTolerancesState;
+			double[][] table = state != null ? state.Table((int) type) : null;
+			if(table == null || index < 0 || index >= table.Length)
+			{
+				return false;
+			}
+			to = table[index][0];
+			tol = table[index][1];
+			return true;
+		}
+
+		[Description("Overrides one row of the ISO 2768 table for the dimension type with the upper end of the range and its tolerance.")]
+		public void SetISO2768Tolerance(GdtISO2768DimensionType type, int index, double to, double tol)
+		{
+			global::GDTAnalysis.BlockTolerancesState state = BlockTolerancesState;
+			if(state != null)
+			{
+				state.SetTolerance((int) type, index, to, tol);
+			}
+		}
+
+		[Description("Removes the overrides of the ISO 2768 table for the dimension type, so the table of the part type applies again.")]
+		public void ClearISO2768Override(GdtISO2768DimensionType type)
+		{
+			global::GDTAnalysis.BlockTolerancesState state = BlockTolerancesState;
+			if(state != null)
+			{
+				state.ClearOverride((int) type);
+			}
 		}
 
 		/// <summary>
@@ -135,6 +363,38 @@ namespace MidaVex.GdtAnalysis
 			collection.Add(new GdtPersistancePair("Linear3Places", Linear3Places));
 			collection.Add(new GdtPersistancePair("BlockToleranceType", (int) BlockToleranceType));
 			collection.Add(new GdtPersistancePair("ISO2768PartType", (int) ISO2768PartType));
+
+			return collection;
+		}
+
+		[ComVisible(false)]
+		public virtual GdtPersistancePairCollection GetDoubles()
+		{
+			GdtPersistancePairCollection collection = new GdtPersistancePairCollection();
+
+			collection.Add(new GdtPersistancePair("Angular", Angular));
+			collection.Add(new GdtPersistancePair("Linear1", Linear1));
+			collection.Add(new GdtPersistancePair("Linear2", Linear2));
+			collection.Add(new GdtPersistancePair("Linear3", Linear3));
+			collection.Add(new GdtPersistancePair("GeneralBlockLinear", GeneralBlockLinear));
+			collection.Add(new GdtPersistancePair("GeneralBlockAngular", GeneralBlockAngular));
+
+			// Every row of the three ISO 2768 tables in effect, under the indexed names
+			// LoadObject reads back ("ISO2768LinearTo0", "ISO2768LinearTol0", ...).
+			string[] names = { "Linear", "Chamfer", "Angular" };
+			GdtISO2768DimensionType[] types = { GdtISO2768DimensionType.Linear, GdtISO2768DimensionType.Chamfer, GdtISO2768DimensionType.Angular };
+			for(int t = 0; t < types.Length; t++)
+			{
+				int nbEntries = GetISO2768NbTableEntries(types[t]);
+				for(int i = 0; i < nbEntries; i++)
+				{
+					double to = 0.0;
+					double tol = 0.0;
+					GetISO2768Tolerance(types[t], i, ref to, ref tol);
+					collection.Add(new GdtPersistancePair("ISO2768" + names[t] + "To" + i.ToString(), to));
+					collection.Add(new GdtPersistancePair("ISO2768" + names[t] + "Tol" + i.ToString(), tol));
+				}
+			}
 
 			return collection;
 		}
@@ -480,6 +740,16 @@ namespace MidaVex.GdtAnalysis
 		#endregion
 
 		#region IDisposable Members
+
+		/// <summary>
+		/// Releases the native block tolerances with the size it was allocated with.
+		/// </summary>
+		private unsafe void DisposeImpl()
+		{
+			CGDTBlockTolerances* p = m_pCGDTBlockTolerances;
+			m_pCGDTBlockTolerances = null;
+			Module1.ReleaseObject(p, 112ul);
+		}
 
 		void DisposeImplFinalize()
 		{

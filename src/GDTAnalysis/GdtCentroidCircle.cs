@@ -117,6 +117,28 @@ namespace MidaVex.GdtAnalysis
 			// The centroid feature is cleared first, then the base releases its own references.
 			base.ReleaseFeatureReferences();
 		}
+		/// <summary>
+		/// Sets the feature whose centroid the circle is constructed through.
+		/// </summary>
+		[Description("Method to set the centroid feature.")]
+		unsafe public void SetCentroidFeature(GdtAppliedFeature feature)
+		{
+			m_pGdtAppliedFeature = feature;
+			if(m_pCGDTCentroidCircle != null)
+				m_pCGDTCentroidCircle->SetCentroidFeature(
+					(feature != null && feature.Feature != null) ? (global::GDTAnalysis.IGDTFeature*)feature.Feature.GetNativePointer() : null,
+					(feature != null) ? (global::GDTAnalysis.GDTActualNominal)feature.ActualNominal : global::GDTAnalysis.GDTActualNominal.GDT_ACTUAL);
+		}
+
+		/// <summary>
+		/// Returns the feature whose centroid the circle is constructed through.
+		/// </summary>
+		[Description("Method to get the centroid feature.")]
+		public GdtAppliedFeature GetCentroidFeature()
+		{
+			return m_pGdtAppliedFeature;
+		}
+
 		#region Persistance Functions
 			/// <summary>
 			/// Shared by all instances; LoadObject rejects any record whose version differs from
@@ -251,6 +273,18 @@ namespace MidaVex.GdtAnalysis
 		private void DisposeManaged()
 		{
 			npe();
+		}
+
+		/// <summary>
+		/// Releases the native centroid circle with the 464 bytes it was allocated with.
+		/// </summary>
+		unsafe private void npe()
+		{
+			if(m_pCGDTCentroidCircle != null)
+			{
+				Module1.ReleaseObject(m_pCGDTCentroidCircle, 464ul);
+				m_pCGDTCentroidCircle = null;
+			}
 		}
 
 		/// <summary>

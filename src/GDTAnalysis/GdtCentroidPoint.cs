@@ -37,8 +37,8 @@ namespace MidaVex.GdtAnalysis
 			try
 			{
 				// Create the unmanaged gdt centroid point object.
-				CGDTCentroidPoint* pMemory = (CGDTCentroidPoint*)Module1.AllocateNative(400ul);
-				// A null result from AllocateNative leaves this null. The wrapper is then built
+				CGDTCentroidPoint* pMemory = (CGDTCentroidPoint*)Module1.@new(400ul);
+				// A null result from @new leaves this null. The wrapper is then built
 				// around a null native pointer rather than failing.
 				CGDTCentroidPoint* pPoint = null;
 				if (pMemory != null)
@@ -160,6 +160,28 @@ namespace MidaVex.GdtAnalysis
 			}
 		}
 		#endregion
+
+		/// <summary>
+		/// Sets the feature the centroid point is constructed from.
+		/// </summary>
+		[Description("Method to set the point feature.")]
+		public unsafe void SetPointFeature(GdtAppliedFeature feature)
+		{
+			m_pGdtAppliedFeature = feature;
+			if (m_pCGDTCentroidPoint != null)
+				m_pCGDTCentroidPoint->SetPointFeature(
+					(feature != null && feature.Feature != null) ? (IGDTFeature*)feature.Feature.GetNativePointer() : null,
+					(feature != null) ? (GDTActualNominal)feature.ActualNominal : GDTActualNominal.GDT_ACTUAL);
+		}
+
+		/// <summary>
+		/// Returns the feature the centroid point is constructed from.
+		/// </summary>
+		[Description("Method to get the point feature.")]
+		public GdtAppliedFeature GetPointFeature()
+		{
+			return m_pGdtAppliedFeature;
+		}
 
 		#region IGdtSubFeatures
 
@@ -417,6 +439,18 @@ namespace MidaVex.GdtAnalysis
 		private void ReleaseAll()
 		{
 			ReleaseUnmanaged();
+		}
+
+		/// <summary>
+		/// Releases the native centroid point with the 400 bytes it was allocated with.
+		/// </summary>
+		private unsafe void ReleaseUnmanaged()
+		{
+			if (m_pCGDTCentroidPoint != null)
+			{
+				Module1.ReleaseObject(m_pCGDTCentroidPoint, 400ul);
+				m_pCGDTCentroidPoint = null;
+			}
 		}
 
 		/// <summary>

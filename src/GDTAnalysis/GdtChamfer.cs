@@ -23,7 +23,7 @@ namespace MidaVex.GdtAnalysis
 		/// </summary>
 		static int m_version = 1;
 		/// <summary>
-		/// Native chamfer built in place inside a block from Module1.AllocateNative. It stays null
+		/// Native chamfer built in place inside a block from Module1.@new. It stays null
 		/// when that call returns null.
 		/// </summary>
 		private unsafe CGDTChamfer* m_pCGDTChamfer;
@@ -69,6 +69,56 @@ namespace MidaVex.GdtAnalysis
 		}
 
 		/// <summary>
+		///   The method used to dimension the chamfer feature.
+		/// </summary>
+		[Description("The method used to dimension the chamfer feature.")]
+		public unsafe GdtChamferType Type
+		{
+			get { return m_pCGDTChamfer != null ? (GdtChamferType)m_pCGDTChamfer->Type : GdtChamferType.DistanceAngle; }
+			set { if (m_pCGDTChamfer != null) m_pCGDTChamfer->Type = (int)value; }
+		}
+
+		/// <summary>
+		///   The type of chamfer angle.
+		/// </summary>
+		[Description("The type of chamfer angle.")]
+		public unsafe GdtChamferAngleType AngleType
+		{
+			get { return m_pCGDTChamfer != null ? (GdtChamferAngleType)m_pCGDTChamfer->AngleType : GdtChamferAngleType.Concave; }
+			set { if (m_pCGDTChamfer != null) m_pCGDTChamfer->AngleType = (int)value; }
+		}
+
+		/// <summary>
+		///   The first nominal distance of the chamfer.
+		/// </summary>
+		[Description("The first nominal distance of the chamfer.")]
+		public unsafe double NomDistance1
+		{
+			get { return m_pCGDTChamfer != null ? m_pCGDTChamfer->NomDistance1 : 0.0; }
+			set { if (m_pCGDTChamfer != null) m_pCGDTChamfer->NomDistance1 = value; }
+		}
+
+		/// <summary>
+		///   The second nominal distance of the chamfer.
+		/// </summary>
+		[Description("The second nominal distance of the chamfer.")]
+		public unsafe double NomDistance2
+		{
+			get { return m_pCGDTChamfer != null ? m_pCGDTChamfer->NomDistance2 : 0.0; }
+			set { if (m_pCGDTChamfer != null) m_pCGDTChamfer->NomDistance2 = value; }
+		}
+
+		/// <summary>
+		///   The nominal angle of the chamfer.
+		/// </summary>
+		[Description("The nominal angle of the chamfer.")]
+		public unsafe double NomAngle
+		{
+			get { return m_pCGDTChamfer != null ? m_pCGDTChamfer->NomAngle : 0.0; }
+			set { if (m_pCGDTChamfer != null) m_pCGDTChamfer->NomAngle = value; }
+		}
+
+		/// <summary>
 		/// Constructor for an GdtChamfer
 		/// </summary>
 		public unsafe GdtChamfer( )
@@ -79,7 +129,7 @@ namespace MidaVex.GdtAnalysis
 			{
 				// The 344-byte size must match the size handed to Module1.delete below. Change
 				// both together, or the block is freed with the wrong size.
-				CGDTChamfer* pMemory = (CGDTChamfer*)Module1.AllocateNative( 344ul );
+				CGDTChamfer* pMemory = (CGDTChamfer*)Module1.@new( 344ul );
 				try
 				{
 					// A null block skips construction and leaves the native pointer null.
@@ -484,6 +534,18 @@ namespace MidaVex.GdtAnalysis
 		private void ReleaseResources()
 		{
 			FreeUnmanagedResources();
+		}
+
+		/// <summary>
+		///   Destroys the native chamfer and frees its 344-byte block.
+		/// </summary>
+		private unsafe void FreeUnmanagedResources()
+		{
+			if (m_pCGDTChamfer != null)
+			{
+				Module1.ReleaseObject(m_pCGDTChamfer, 344UL);
+				m_pCGDTChamfer = null;
+			}
 		}
 
 		#region IDisposable Members

@@ -63,7 +63,7 @@ namespace MidaVex.GdtAnalysis
 			{
 				// The 384-byte size must match the size passed to Module1.delete below. Change
 				// both together.
-				CGDTChamferDimension* pMemory = (CGDTChamferDimension*)Module1.AllocateNative( 384ul );
+				CGDTChamferDimension* pMemory = (CGDTChamferDimension*)Module1.@new( 384ul );
 				try
 				{
 					// A null block skips construction and leaves the native pointer null.
@@ -87,6 +87,45 @@ namespace MidaVex.GdtAnalysis
 				base.Dispose( true );
 				throw;
 			}
+		}
+		/// <summary>
+		/// The state of the attached native chamfer dimension, null while detached.
+		/// </summary>
+		private unsafe global::GDTAnalysis.ChamferDimensionState ChamferDimensionState
+		{
+			get { return Module1.GetState<global::GDTAnalysis.ChamferDimensionState>(m_pCGDTChamferDimension); }
+		}
+
+		[Description("The chamfer dimension type.")]
+		public GdtChamferDimensionType ChamferType
+		{
+			get
+			{
+				global::GDTAnalysis.ChamferDimensionState state = ChamferDimensionState;
+				return state != null ? (GdtChamferDimensionType)state.ChamferType : GdtChamferDimensionType.LinearDistance1;
+			}
+			set
+			{
+				global::GDTAnalysis.ChamferDimensionState state = ChamferDimensionState;
+				if (state != null)
+					state.ChamferType = (int)value;
+			}
+		}
+
+		/// <summary>
+		/// The results of the last evaluation: each holds the measured value and the distance out of tolerance.
+		/// </summary>
+		[Description("The results of the last evaluation, one per evaluated feature.")]
+		public GdtChamferDimensionResultCollection GetResults()
+		{
+			GdtChamferDimensionResultCollection results = new GdtChamferDimensionResultCollection();
+			global::GDTAnalysis.ChamferDimensionState state = ChamferDimensionState;
+			if (state != null)
+			{
+				foreach (global::GDTAnalysis.ToleranceResult r in state.Results)
+					results.Add(new GdtChamferDimensionResult(global::GDTAnalysis.ResultValues.Feature(r), global::GDTAnalysis.ResultValues.Value(r, 0), global::GDTAnalysis.ResultValues.Value(r, 1)));
+			}
+			return results;
 		}
 		/// <summary>
 		///  Gets the version number of the object.  used internally by the system
@@ -243,6 +282,16 @@ namespace MidaVex.GdtAnalysis
 		private void ReleaseResources()
 		{
 			FreeUnmanagedResources();
+		}
+
+		/// <summary>
+		/// Releases the native chamfer dimension with the size it was allocated with.
+		/// </summary>
+		private unsafe void FreeUnmanagedResources()
+		{
+			CGDTChamferDimension* p = m_pCGDTChamferDimension;
+			m_pCGDTChamferDimension = null;
+			Module1.ReleaseObject(p, 384ul);
 		}
  
 		#region IDisposable Members

@@ -24,7 +24,7 @@ namespace MidaVex.GdtAnalysis
 		 /// </summary>
 		 static int m_version = 1;
 		/// <summary>
-		/// Native circle built in place in the AllocateNative block. It stays null when allocation
+		/// Native circle built in place in the Module1.@new block. It stays null when allocation
 		/// returned null, and IsThreaded checks for that case.
 		/// </summary>
 		private unsafe CGDTCircle* m_pCGDTCircle;
@@ -110,7 +110,7 @@ namespace MidaVex.GdtAnalysis
 			{
 				// The 992-byte size must match the size given to Module1.delete below. Both
 				// literals change together.
-				CGDTCircle* pMemory = (CGDTCircle*)Module1.AllocateNative( 992ul );
+				CGDTCircle* pMemory = (CGDTCircle*)Module1.@new( 992ul );
 				try
 				{
 					// A null block skips construction and leaves the native pointer null.
@@ -154,6 +154,12 @@ namespace MidaVex.GdtAnalysis
 				if(pc != null)
 				bres = Module1.IsCircleThreaded( (IGDTCircle*)pc );
 				return(bres);
+			}
+			set
+			{
+				CGDTCircle* pc = m_pCGDTCircle;
+				if(pc != null)
+				Module1.SetCircleThreaded( (IGDTCircle*)pc, value );
 			}
 		}
 
@@ -571,6 +577,75 @@ namespace MidaVex.GdtAnalysis
 		private void ReleaseResources()
 		{
 			FreeUnmanagedResources();
+		}
+
+		/// <summary>
+		///   The method used to compute the feature.
+		/// </summary>
+		[Description("The method used to compute the feature.")]
+		public unsafe GdtCircleEvalTech DesiredComputationTechnique
+		{
+			get { return m_pCGDTCircle != null ? (GdtCircleEvalTech)m_pCGDTCircle->EvalTech : GdtCircleEvalTech.LeastSquares; }
+			set { if (m_pCGDTCircle != null) m_pCGDTCircle->EvalTech = (int)value; }
+		}
+
+		/// <summary>
+		///   The geometry the feature is required to be solved as.
+		/// </summary>
+		[Description("The geometry the feature is required to be solved as.")]
+		public unsafe GdtFeatureSolvedAs RequiredSolvedAs
+		{
+			get { return m_pCGDTCircle != null ? (GdtFeatureSolvedAs)m_pCGDTCircle->RequiredSolvedAs : GdtFeatureSolvedAs.NotSolved; }
+			set { if (m_pCGDTCircle != null) m_pCGDTCircle->RequiredSolvedAs = (int)value; }
+		}
+
+		/// <summary>
+		///   True if the circle is a hole, false if pin.
+		/// </summary>
+		[Description("True if the circle is a hole, false if pin.")]
+		public unsafe bool IsInner
+		{
+			[return: MarshalAs(UnmanagedType.VariantBool)]
+			get { return m_pCGDTCircle != null ? m_pCGDTCircle->IsInner : true; }
+			set { if (m_pCGDTCircle != null) m_pCGDTCircle->IsInner = value; }
+		}
+
+		/// <summary>
+		///   The thread designation of a threaded circle.
+		/// </summary>
+		[Description("The thread designation of a threaded circle.")]
+		public unsafe string ThreadDesignation
+		{
+			get { return m_pCGDTCircle != null ? m_pCGDTCircle->ThreadDesignation : string.Empty; }
+			set { if (m_pCGDTCircle != null) m_pCGDTCircle->ThreadDesignation = value; }
+		}
+
+		[Description("Returns the nominal projection plane.")]
+		public unsafe MidaVex.Geometry.GeoPlane GetNomProjectionPlane()
+		{
+			double[] v = m_pCGDTCircle != null ? m_pCGDTCircle->NomProjectionPlane : new double[6];
+			MidaVex.Geometry.GeoPlane result = new MidaVex.Geometry.GeoPlane();
+			result.XYZIJK(v[0], v[1], v[2], v[3], v[4], v[5]);
+			return result;
+		}
+
+		[Description("Sets the nominal projection plane.")]
+		public unsafe void SetNomProjectionPlane(MidaVex.Geometry.GeoPlane value)
+		{
+			if (m_pCGDTCircle != null)
+				m_pCGDTCircle->NomProjectionPlane = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+		}
+
+		/// <summary>
+		///   Destroys the native circle and frees its 992-byte block.
+		/// </summary>
+		private unsafe void FreeUnmanagedResources()
+		{
+			if (m_pCGDTCircle != null)
+			{
+				Module1.ReleaseObject(m_pCGDTCircle, 992UL);
+				m_pCGDTCircle = null;
+			}
 		}
  
 		#region IDisposable Members

@@ -32,7 +32,7 @@ namespace MidaVex.GdtAnalysis {
 			try {
 				CGDTClosedSlot3D* pnew = null;
 				// The block size passed here must match the size passed to Module1.delete below.
-				CGDTClosedSlot3D* memory = (CGDTClosedSlot3D*)Module1.AllocateNative( 1560ul );
+				CGDTClosedSlot3D* memory = (CGDTClosedSlot3D*)Module1.@new( 1560ul );
 				bool initialized = false;
 				try {
 					if ( memory != null ) {
@@ -62,6 +62,69 @@ namespace MidaVex.GdtAnalysis {
 		}
 
 		private unsafe CGDTClosedSlot3D* m_pCGDTClosedSlot3D;
+
+		/// <summary>
+		///   The method used to compute the feature.
+		/// </summary>
+		[Description("The method used to compute the feature.")]
+		public unsafe GdtClosedSlot3DEvalTech DesiredComputationTechnique
+		{
+			get { return m_pCGDTClosedSlot3D != null ? (GdtClosedSlot3DEvalTech)m_pCGDTClosedSlot3D->EvalTech : GdtClosedSlot3DEvalTech.LeastSquares; }
+			set { if (m_pCGDTClosedSlot3D != null) m_pCGDTClosedSlot3D->EvalTech = (int)value; }
+		}
+
+		/// <summary>
+		///   The geometry the feature is required to be solved as.
+		/// </summary>
+		[Description("The geometry the feature is required to be solved as.")]
+		public unsafe GdtFeatureSolvedAs RequiredSolvedAs
+		{
+			get { return m_pCGDTClosedSlot3D != null ? (GdtFeatureSolvedAs)m_pCGDTClosedSlot3D->RequiredSolvedAs : GdtFeatureSolvedAs.NotSolved; }
+			set { if (m_pCGDTClosedSlot3D != null) m_pCGDTClosedSlot3D->RequiredSolvedAs = (int)value; }
+		}
+
+		/// <summary>
+		///   True if the slot is a hole, false if pin.
+		/// </summary>
+		[Description("True if the slot is a hole, false if pin.")]
+		public unsafe bool IsInner
+		{
+			[return: MarshalAs(UnmanagedType.VariantBool)]
+			get { return m_pCGDTClosedSlot3D != null ? m_pCGDTClosedSlot3D->IsInner : true; }
+			set { if (m_pCGDTClosedSlot3D != null) m_pCGDTClosedSlot3D->IsInner = value; }
+		}
+
+		[Description("Returns the nominal top plane.")]
+		public unsafe GeoPlane GetNomTop()
+		{
+			double[] v = m_pCGDTClosedSlot3D != null ? m_pCGDTClosedSlot3D->NomTop : new double[6];
+			GeoPlane result = new GeoPlane();
+			result.XYZIJK(v[0], v[1], v[2], v[3], v[4], v[5]);
+			return result;
+		}
+
+		[Description("Sets the nominal top plane.")]
+		public unsafe void SetNomTop(GeoPlane value)
+		{
+			if (m_pCGDTClosedSlot3D != null)
+				m_pCGDTClosedSlot3D->NomTop = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+		}
+
+		[Description("Returns the nominal bottom plane.")]
+		public unsafe GeoPlane GetNomBottom()
+		{
+			double[] v = m_pCGDTClosedSlot3D != null ? m_pCGDTClosedSlot3D->NomBottom : new double[6];
+			GeoPlane result = new GeoPlane();
+			result.XYZIJK(v[0], v[1], v[2], v[3], v[4], v[5]);
+			return result;
+		}
+
+		[Description("Sets the nominal bottom plane.")]
+		public unsafe void SetNomBottom(GeoPlane value)
+		{
+			if (m_pCGDTClosedSlot3D != null)
+				m_pCGDTClosedSlot3D->NomBottom = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+		}
 
 		/// <summary>
 		/// The method used to evaluate the feature.
@@ -397,6 +460,18 @@ namespace MidaVex.GdtAnalysis {
 		private void DestroyManaged ()
 		{
 			ReleaseNative();
+		}
+
+		/// <summary>
+		///   Destroys the native 3D closed slot and frees its 1560-byte block.
+		/// </summary>
+		private unsafe void ReleaseNative()
+		{
+			if (m_pCGDTClosedSlot3D != null)
+			{
+				Module1.ReleaseObject(m_pCGDTClosedSlot3D, 1560UL);
+				m_pCGDTClosedSlot3D = null;
+			}
 		}
 	}
 }

@@ -21,7 +21,7 @@ namespace MidaVex.GdtAnalysis
         /// Owned native object; it stays null when the allocator returns null, and every
         /// native-backed member checks for null before use.
         /// </summary>
-        private unsafe GDTAnalysis.CGDTCompositeDistanceBetween* m_pCGDTCompositeDistanceBetween;
+        private unsafe global::GDTAnalysis.CGDTCompositeDistanceBetween* m_pCGDTCompositeDistanceBetween;
         private GdtFeature m_pGdtFeature;
         private GdtFeature m_pGdtFeatureOriginIntraFeature;
         private GdtBlockTolerances m_pGdtBlockTolerancesIntraFeature;
@@ -38,10 +38,10 @@ namespace MidaVex.GdtAnalysis
                 m_pGdtFeature = null;
                 m_pGdtFeatureOriginIntraFeature = null;
                 m_pGdtBlockTolerancesIntraFeature = null;
-                GDTAnalysis.CGDTCompositeDistanceBetween* pNative = null;
+                global::GDTAnalysis.CGDTCompositeDistanceBetween* pNative = null;
                 // The native constructor builds the object in place in this raw block, so the size
                 // passed to delete below must stay equal to this one.
-                GDTAnalysis.CGDTCompositeDistanceBetween* pMemory = (GDTAnalysis.CGDTCompositeDistanceBetween*)Module1.AllocateNative(776ul);
+                global::GDTAnalysis.CGDTCompositeDistanceBetween* pMemory = (global::GDTAnalysis.CGDTCompositeDistanceBetween*)Module1.@new(776ul);
                 if (pMemory != null)
                 {
                     try
@@ -59,7 +59,7 @@ namespace MidaVex.GdtAnalysis
                 m_pCGDTCompositeDistanceBetween = pNative;
                 // The base receives the same pointer through its dimension tolerance interface; it
                 // may be null if allocation failed.
-                SetDimensionTolerance((GDTAnalysis.IGDTDimensionTolerance*)pNative);
+                SetDimensionTolerance((global::GDTAnalysis.IGDTDimensionTolerance*)pNative);
                 constructed = true;
             }
             finally
@@ -75,11 +75,20 @@ namespace MidaVex.GdtAnalysis
         /// The origin feature for the tolerance.
         /// </summary>
         [Description("The origin feature for the tolerance.")]
-        public GdtFeature OriginFeature
+        public unsafe GdtFeature OriginFeature
         {
             get
             {
                 return m_pGdtFeature;
+            }
+            set
+            {
+                // The native object gets the feature's native object too, so evaluation uses the
+                // same feature.
+                m_pGdtFeature = value;
+                global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
+                if (state != null)
+                    state.OriginFeature = value != null ? Module1.GetState<global::GDTAnalysis.FeatureState>(value.GetNativePointer()) : null;
             }
         }
 
@@ -97,9 +106,16 @@ namespace MidaVex.GdtAnalysis
                 unsafe
                 {
                     if (m_pCGDTCompositeDistanceBetween != null)
-                        retVal = Module1.GetNormalTo((GDTAnalysis.IGDTDistanceBetween*)m_pCGDTCompositeDistanceBetween);
+                        retVal = Module1.GetNormalTo((global::GDTAnalysis.IGDTDistanceBetween*)m_pCGDTCompositeDistanceBetween);
                 }
                 return retVal;
+            }
+            [param: MarshalAs(UnmanagedType.VariantBool)]
+            set
+            {
+                global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
+                if (state != null)
+                    state.NormalTo = value;
             }
         }
 
@@ -107,11 +123,268 @@ namespace MidaVex.GdtAnalysis
         /// The origin feature for the feature locating portion of the tolerance.
         /// </summary>
         [Description("The origin feature for the feature locating portion of the tolerance.")]
-        public GdtFeature OriginFeatureIntraFeature
+        public unsafe GdtFeature OriginFeatureIntraFeature
         {
             get
             {
                 return m_pGdtFeatureOriginIntraFeature;
+            }
+            set
+            {
+                // The native object gets the feature's native object too, so evaluation uses the
+                // same feature.
+                m_pGdtFeatureOriginIntraFeature = value;
+                global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
+                if (state != null)
+                    state.OriginFeatureIntraFeature = value != null ? Module1.GetState<global::GDTAnalysis.FeatureState>(value.GetNativePointer()) : null;
+            }
+        }
+
+        /// <summary>
+        /// The state of the attached native composite distance between, null while detached.
+        /// </summary>
+        private unsafe global::GDTAnalysis.CompositeDistanceBetweenState CompositeDistanceBetweenState
+        {
+            get { return Module1.GetState<global::GDTAnalysis.CompositeDistanceBetweenState>(m_pCGDTCompositeDistanceBetween); }
+        }
+
+        [Description("The direction of the dimension tolerance.")]
+        public GdtDistanceBetween.GdtDistanceBetweenDirection Direction
+        {
+            get
+            {
+                global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
+                return state != null ? (GdtDistanceBetween.GdtDistanceBetweenDirection)state.Direction : GdtDistanceBetween.GdtDistanceBetweenDirection.None;
+            }
+            set
+            {
+                global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
+                if (state != null)
+                    state.Direction = (int)value;
+            }
+        }
+
+        [Description("The direction/method used to compute the dimension.")]
+        public GdtDistanceBetween.GdtDistanceDimension Dimension
+        {
+            get
+            {
+                global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
+                return state != null ? (GdtDistanceBetween.GdtDistanceDimension)state.Dimension : GdtDistanceBetween.GdtDistanceDimension.Dimension1D;
+            }
+            set
+            {
+                global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
+                if (state != null)
+                    state.Dimension = (int)value;
+            }
+        }
+
+        [Description("The method used to compute the result.")]
+        public GdtDistanceBetween.GdtDistanceComputeAnswerBy ComputeAnswerBy
+        {
+            get
+            {
+                global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
+                return state != null ? (GdtDistanceBetween.GdtDistanceComputeAnswerBy)state.ComputeAnswerBy : GdtDistanceBetween.GdtDistanceComputeAnswerBy.Centroid;
+            }
+            set
+            {
+                global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
+                if (state != null)
+                    state.ComputeAnswerBy = (int)value;
+            }
+        }
+
+        [Description("For an origin feature of size is the dimension the minimum, center or maximum distance.")]
+        public GdtDistanceBetween.GdtDistanceFeatureOfSizeUsage OriginFeatureFosUsage
+        {
+            get
+            {
+                global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
+                return state != null ? (GdtDistanceBetween.GdtDistanceFeatureOfSizeUsage)state.OriginFeatureFosUsage : GdtDistanceBetween.GdtDistanceFeatureOfSizeUsage.Center;
+            }
+            set
+            {
+                global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
+                if (state != null)
+                    state.OriginFeatureFosUsage = (int)value;
+            }
+        }
+
+        [Description("For a feature of size is the dimension the minimum, center or maximum distance.")]
+        public GdtDistanceBetween.GdtDistanceFeatureOfSizeUsage FeatureFosUsage
+        {
+            get
+            {
+                global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
+                return state != null ? (GdtDistanceBetween.GdtDistanceFeatureOfSizeUsage)state.FeatureFosUsage : GdtDistanceBetween.GdtDistanceFeatureOfSizeUsage.Center;
+            }
+            set
+            {
+                global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
+                if (state != null)
+                    state.FeatureFosUsage = (int)value;
+            }
+        }
+
+        [Description("For the feature locating origin feature of size is the dimension the minimum, center or maximum distance.")]
+        public GdtDistanceBetween.GdtDistanceFeatureOfSizeUsage OriginFeatureFosUsageIntraFeature
+        {
+            get
+            {
+                global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
+                return state != null ? (GdtDistanceBetween.GdtDistanceFeatureOfSizeUsage)state.OriginFeatureFosUsageIntraFeature : GdtDistanceBetween.GdtDistanceFeatureOfSizeUsage.Center;
+            }
+            set
+            {
+                global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
+                if (state != null)
+                    state.OriginFeatureFosUsageIntraFeature = (int)value;
+            }
+        }
+
+        [Description("For the feature locating feature of size is the dimension the minimum, center or maximum distance.")]
+        public GdtDistanceBetween.GdtDistanceFeatureOfSizeUsage FeatureFosUsageIntraFeature
+        {
+            get
+            {
+                global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
+                return state != null ? (GdtDistanceBetween.GdtDistanceFeatureOfSizeUsage)state.FeatureFosUsageIntraFeature : GdtDistanceBetween.GdtDistanceFeatureOfSizeUsage.Center;
+            }
+            set
+            {
+                global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
+                if (state != null)
+                    state.FeatureFosUsageIntraFeature = (int)value;
+            }
+        }
+
+        [Description("The type of dimension tolerance for the feature locating portion.")]
+        public GdtDimensionType TypeIntraFeature
+        {
+            get
+            {
+                global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
+                return state != null ? (GdtDimensionType)state.IntraFeature.Type : GdtDimensionType.NoTolerance;
+            }
+            set
+            {
+                global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
+                if (state != null)
+                    state.IntraFeature.Type = (int)value;
+            }
+        }
+
+        [Description("The number of decimal places that selects the block tolerance for the feature locating portion.")]
+        public int BlockToleranceDecimalPlacesIntraFeature
+        {
+            get
+            {
+                global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
+                return state != null ? state.IntraFeature.BlockToleranceDecimalPlaces : 0;
+            }
+            set
+            {
+                global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
+                if (state != null)
+                    state.IntraFeature.BlockToleranceDecimalPlaces = value;
+            }
+        }
+
+        [Description("The nominal value of the feature locating portion.")]
+        public double NominalIntraFeature
+        {
+            get
+            {
+                global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
+                return state != null ? state.IntraFeature.Nominal : 0.0;
+            }
+            set
+            {
+                global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
+                if (state != null)
+                    state.IntraFeature.Nominal = value;
+            }
+        }
+
+        [Description("The minus tolerance of the feature locating portion.")]
+        public double MinusToleranceIntraFeature
+        {
+            get
+            {
+                global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
+                return state != null ? state.IntraFeature.MinusTolerance : 0.0;
+            }
+            set
+            {
+                global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
+                if (state != null)
+                    state.IntraFeature.MinusTolerance = value;
+            }
+        }
+
+        [Description("The plus tolerance of the feature locating portion.")]
+        public double PlusToleranceIntraFeature
+        {
+            get
+            {
+                global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
+                return state != null ? state.IntraFeature.PlusTolerance : 0.0;
+            }
+            set
+            {
+                global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
+                if (state != null)
+                    state.IntraFeature.PlusTolerance = value;
+            }
+        }
+
+        [Description("The upper limit of the feature locating portion.")]
+        public double UpperLimitIntraFeature
+        {
+            get
+            {
+                global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
+                return state != null ? state.IntraFeature.UpperLimit : 0.0;
+            }
+            set
+            {
+                global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
+                if (state != null)
+                    state.IntraFeature.UpperLimit = value;
+            }
+        }
+
+        [Description("The lower limit of the feature locating portion.")]
+        public double LowerLimitIntraFeature
+        {
+            get
+            {
+                global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
+                return state != null ? state.IntraFeature.LowerLimit : 0.0;
+            }
+            set
+            {
+                global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
+                if (state != null)
+                    state.IntraFeature.LowerLimit = value;
+            }
+        }
+
+        [Description("The ISO limits and fits code of the feature locating portion.")]
+        public string LimitsAndFitsCodeIntraFeature
+        {
+            get
+            {
+                global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
+                return state != null ? state.IntraFeature.LimitsAndFitsCode : string.Empty;
+            }
+            set
+            {
+                global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
+                if (state != null)
+                    state.IntraFeature.LimitsAndFitsCode = value ?? string.Empty;
             }
         }
 
@@ -163,7 +436,7 @@ namespace MidaVex.GdtAnalysis
             if (m_pCGDTCompositeDistanceBetween != null)
             {
                 retVal = new GdtDistanceBetween();
-                Module1.PatternLocatingDistanceBetween((GDTAnalysis.IGDTCompositeDistanceBetween*)m_pCGDTCompositeDistanceBetween, retVal.m_pCGDTDistanceBetween);
+                Module1.PatternLocatingDistanceBetween((global::GDTAnalysis.IGDTCompositeDistanceBetween*)m_pCGDTCompositeDistanceBetween, retVal.m_pCGDTDistanceBetween);
             }
             return retVal;
         }
@@ -180,7 +453,7 @@ namespace MidaVex.GdtAnalysis
             if (m_pCGDTCompositeDistanceBetween != null)
             {
                 retVal = new GdtDistanceBetween();
-                Module1.FeatureLocatingDistanceBetween((GDTAnalysis.IGDTCompositeDistanceBetween*)m_pCGDTCompositeDistanceBetween, retVal.m_pCGDTDistanceBetween);
+                Module1.FeatureLocatingDistanceBetween((global::GDTAnalysis.IGDTCompositeDistanceBetween*)m_pCGDTCompositeDistanceBetween, retVal.m_pCGDTDistanceBetween);
             }
             return retVal;
         }
@@ -498,6 +771,16 @@ namespace MidaVex.GdtAnalysis
         private void Destroy()
         {
             ReleaseNative();
+        }
+
+        /// <summary>
+        /// Releases the native composite distance between with the size it was allocated with.
+        /// </summary>
+        private unsafe void ReleaseNative()
+        {
+            global::GDTAnalysis.CGDTCompositeDistanceBetween* p = m_pCGDTCompositeDistanceBetween;
+            m_pCGDTCompositeDistanceBetween = null;
+            Module1.ReleaseObject(p, 776ul);
         }
 
         /// <summary>

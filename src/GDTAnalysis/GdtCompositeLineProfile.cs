@@ -33,7 +33,7 @@ namespace MidaVex.GdtAnalysis
 			try  
 			{
 				//Allocate and construct the native instance: 
-				void* pMemory = New1(1760);
+				void* pMemory = Module1.@new(1760);
 
 				global::GDTAnalysis.CGDTCompositeLineProfile* pProfile = null;
 
@@ -54,7 +54,7 @@ namespace MidaVex.GdtAnalysis
 				finally
 				{
 					//Free the allocation if the native constructor failed: 
-					if( !bConstructed) Delete1(pMemory, 1760);
+					if( !bConstructed) Module1.delete(pMemory, 1760);
 				}
 
 				m_pCGDTCompositeLineProfile = pProfile;
@@ -120,6 +120,14 @@ namespace MidaVex.GdtAnalysis
 
 				return bRetVal;
 			}
+
+			[param: MarshalAs(UnmanagedType.VariantBool)]
+			set
+			{
+				global::GDTAnalysis.CompositeLineProfileState state = CompositeLineProfileState;
+				if( state != null)
+					state.LowerTier.Primary = value;
+			}
 		}
 
 		/// <summary>
@@ -140,6 +148,14 @@ namespace MidaVex.GdtAnalysis
 					bRetVal = CGDTCompositeLineProfile->get_SecondaryInLowerTier();
 
 				return bRetVal;
+			}
+
+			[param: MarshalAs(UnmanagedType.VariantBool)]
+			set
+			{
+				global::GDTAnalysis.CompositeLineProfileState state = CompositeLineProfileState;
+				if( state != null)
+					state.LowerTier.Secondary = value;
 			}
 
 		}
@@ -164,6 +180,14 @@ namespace MidaVex.GdtAnalysis
 				return bRetVal;
 			}
 
+			[param: MarshalAs(UnmanagedType.VariantBool)]
+			set
+			{
+				global::GDTAnalysis.CompositeLineProfileState state = CompositeLineProfileState;
+				if( state != null)
+					state.LowerTier.Tertiary = value;
+			}
+
 		}
 
 		/// <summary>
@@ -186,6 +210,14 @@ namespace MidaVex.GdtAnalysis
 
 				return bRetVal;
 			}
+
+			[param: MarshalAs(UnmanagedType.VariantBool)]
+			set
+			{
+				global::GDTAnalysis.CompositeLineProfileState state = CompositeLineProfileState;
+				if( state != null)
+					state.LowerTier.IsStatistical = value;
+			}
 		}
 
 		/// <summary>
@@ -206,6 +238,14 @@ namespace MidaVex.GdtAnalysis
 					bRetVal = CGDTCompositeLineProfile->get_IsDynamicProfileLowerTier();
 
 				return bRetVal;
+			}
+
+			[param: MarshalAs(UnmanagedType.VariantBool)]
+			set
+			{
+				global::GDTAnalysis.CompositeLineProfileState state = CompositeLineProfileState;
+				if( state != null)
+					state.LowerTier.IsDynamicProfile = value;
 			}
 
 		}
@@ -230,6 +270,40 @@ namespace MidaVex.GdtAnalysis
 				return bRetVal;
 			}
 
+			[param: MarshalAs(UnmanagedType.VariantBool)]
+			set
+			{
+				global::GDTAnalysis.CompositeLineProfileState state = CompositeLineProfileState;
+				if( state != null)
+					state.LowerTier.IsTangentPlane = value;
+			}
+
+		}
+
+		/// <summary>
+		/// The state of the attached native composite line profile, null while detached.
+		/// </summary>
+		private unsafe global::GDTAnalysis.CompositeLineProfileState CompositeLineProfileState
+		{
+			get { return Module1.GetState<global::GDTAnalysis.CompositeLineProfileState>(m_pCGDTCompositeLineProfile); }
+		}
+
+		/// <summary>
+		///Method to set the subsequent lower tiers, null to clear them.
+		///</summary>
+		[Description("Method to set the subsequent lower tiers, null to clear them.")]
+		public void SetSubsequentLowerTier(CompositeLineProfileSubsequentTierCollection tiers)
+		{
+			m_pSubsequentTierCollection = tiers;
+			global::GDTAnalysis.CompositeLineProfileState state = CompositeLineProfileState;
+			if( state == null) return;
+			// The native composite profile gets the tiers' native objects, in order.
+			state.SubsequentTiers.Clear();
+			for( int i = 0; (tiers != null) && (i < tiers.Count); i++)
+			{
+				global::GDTAnalysis.ProfileTierState tier = (tiers[i] != null) ? tiers[i].TierState : null;
+				if( tier != null) state.SubsequentTiers.Add(tier);
+			}
 		}
 
 		/* method */
@@ -257,7 +331,7 @@ namespace MidaVex.GdtAnalysis
 		[Description("A string describing the object type")]
 		public override string ToString()
 		{
-			return ResourceString("IDS_COMPOSITELINEPROFILE");
+			return Module1.ResourceString("IDS_COMPOSITELINEPROFILE");
 		}
 
 		/* IGdtPersistance support */
@@ -500,6 +574,16 @@ namespace MidaVex.GdtAnalysis
 		}
 
 		/// <summary>
+		/// Releases the native composite line profile with the size it was allocated with.
+		/// </summary>
+		private unsafe void ReleaseNative()
+		{
+			global::GDTAnalysis.CGDTCompositeLineProfile* p = m_pCGDTCompositeLineProfile;
+			m_pCGDTCompositeLineProfile = null;
+			Module1.ReleaseObject(p, 1760);
+		}
+
+		/// <summary>
 		/// Both paths release the native object before the base class runs its own cleanup; the
 		/// finally blocks make sure base cleanup still runs if releasing fails.
 		/// </summary>
@@ -671,6 +755,21 @@ namespace MidaVex.GdtAnalysis
 		public virtual GdtPersistancePairCollection GetAnnotations()
 		{
 			return new GdtPersistancePairCollection();
+		}
+
+		/// <summary>
+		/// The tiers are saved as related objects, in list order, which is where LoadObject reads
+		/// them.
+		/// </summary>
+		[ComVisible(false)]
+		public virtual GdtPersistancePairCollection GetRelatedObjects()
+		{
+			GdtPersistancePairCollection pairs = new GdtPersistancePairCollection();
+			for( int i = 0; i < Count; i++)
+			{
+				pairs.Add(new GdtPersistancePair("SubsequentTier", this[i]));
+			}
+			return pairs;
 		}
 
 		[ComVisible(false)]

@@ -18,7 +18,7 @@ namespace MidaVex.GdtAnalysis
             {
                 // The block is fixed at 2080 bytes, and the same size is passed to delete below,
                 // so the two numbers must always change together.
-                GDTAnalysis.CGDTCompositePosition* pNative = (GDTAnalysis.CGDTCompositePosition*) Module1.@new(2080ul);
+                global::GDTAnalysis.CGDTCompositePosition* pNative = (global::GDTAnalysis.CGDTCompositePosition*) Module1.@new(2080ul);
                 try
                 {
                     // lgi runs on the raw block. If it throws, the block is freed and the
@@ -37,7 +37,7 @@ namespace MidaVex.GdtAnalysis
                 m_pSubsequentTierCollection = null;
                 // The base class gets the same native object through its datum interface. It must
                 // be set after the native object exists, so both layers refer to one instance.
-                SetWithDatums((GDTAnalysis.IGDTWithDatums*) m_pCGDTCompositePosition);
+                SetWithDatums((global::GDTAnalysis.IGDTWithDatums*) m_pCGDTCompositePosition);
             }
 		}
 
@@ -48,6 +48,22 @@ namespace MidaVex.GdtAnalysis
         private void ReleaseObject()
         {
             NativeDispose();
+        }
+
+        /// <summary>
+        /// Releases the native composite position with the size it was allocated with.
+        /// </summary>
+        private void NativeDispose()
+        {
+            unsafe
+            {
+                global::GDTAnalysis.CGDTCompositePosition* pNative = m_pCGDTCompositePosition;
+                if (pNative != null)
+                {
+                    m_pCGDTCompositePosition = null;
+                    Module1.ReleaseObject(pNative, 2080ul);
+                }
+            }
         }
 
 	    /// <summary>
@@ -89,9 +105,17 @@ namespace MidaVex.GdtAnalysis
                 unsafe
                 {
                     if (m_pCGDTCompositePosition != null)
-                        projectedZoneEnabled = Module1.lhr((GDTAnalysis.IGDTPosition*) m_pCGDTCompositePosition);
+                        projectedZoneEnabled = Module1.IGDTPosition_ProjectedZoneEnabled((global::GDTAnalysis.IGDTPosition*) m_pCGDTCompositePosition);
                 }
 		        return projectedZoneEnabled;
+			}
+			set
+			{
+			    unsafe
+			    {
+			        if (m_pCGDTCompositePosition != null)
+			            ((global::GDTAnalysis.IGDTWithDatums*) m_pCGDTCompositePosition)->SetProjectedZoneEnabled(value);
+			    }
 			}
 			
 		}
@@ -106,9 +130,17 @@ namespace MidaVex.GdtAnalysis
                 unsafe
                 {
                     if (m_pCGDTCompositePosition != null)
-                        primaryInLowerTier = Module1.lhg((GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition);
+                        primaryInLowerTier = Module1.lhg((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition);
                 }
 		        return primaryInLowerTier;
+			}
+			set
+			{
+			    unsafe
+			    {
+			        if (m_pCGDTCompositePosition != null)
+			            ((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition)->SetLowerTierFlag(global::GDTAnalysis.CompositePositionState.LowerTierFlag.PrimaryInLowerTier, value);
+			    }
 			}
 			
 		}
@@ -124,9 +156,17 @@ namespace MidaVex.GdtAnalysis
                 unsafe
                 {
                     if (m_pCGDTCompositePosition != null)
-                        secondaryInLowerTier = Module1.lhf((GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition);
+                        secondaryInLowerTier = Module1.lhf((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition);
                 }
                 return secondaryInLowerTier;
+            }
+            set
+            {
+                unsafe
+                {
+                    if (m_pCGDTCompositePosition != null)
+                        ((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition)->SetLowerTierFlag(global::GDTAnalysis.CompositePositionState.LowerTierFlag.SecondaryInLowerTier, value);
+                }
             }
             
         }
@@ -141,9 +181,17 @@ namespace MidaVex.GdtAnalysis
                 unsafe
                 {
                     if (m_pCGDTCompositePosition != null)
-                        tertiaryInLowerTier = Module1.lhe((GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition);
+                        tertiaryInLowerTier = Module1.lhe((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition);
                 }
 		        return tertiaryInLowerTier;
+			}
+			set
+			{
+			    unsafe
+			    {
+			        if (m_pCGDTCompositePosition != null)
+			            ((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition)->SetLowerTierFlag(global::GDTAnalysis.CompositePositionState.LowerTierFlag.TertiaryInLowerTier, value);
+			    }
 			}
 			
 		}
@@ -161,9 +209,17 @@ namespace MidaVex.GdtAnalysis
                 unsafe
                 {
                     if (m_pCGDTCompositePosition != null)
-                        isMaxTolerance = Module1.lho((GDTAnalysis.IGDTPosition*) m_pCGDTCompositePosition);
+                        isMaxTolerance = Module1.IGDTPosition_IsMaxTolerance((global::GDTAnalysis.IGDTPosition*) m_pCGDTCompositePosition);
                 }
 		        return isMaxTolerance;
+			}
+			set
+			{
+			    unsafe
+			    {
+			        if (m_pCGDTCompositePosition != null)
+			            ((global::GDTAnalysis.IGDTWithDatums*) m_pCGDTCompositePosition)->SetIsMaxTolerance(value);
+			    }
 			}
 			
 		}
@@ -179,9 +235,17 @@ namespace MidaVex.GdtAnalysis
                 unsafe
                 {
                     if (m_pCGDTCompositePosition != null)
-                        isMaxToleranceLowerTier = Module1.lhn((GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition);
+                        isMaxToleranceLowerTier = Module1.lhn((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition);
                 }
 		        return isMaxToleranceLowerTier;
+			}
+			set
+			{
+			    unsafe
+			    {
+			        if (m_pCGDTCompositePosition != null)
+			            ((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition)->SetLowerTierFlag(global::GDTAnalysis.CompositePositionState.LowerTierFlag.IsMaxToleranceLowerTier, value);
+			    }
 			}
 			
 		}
@@ -197,9 +261,17 @@ namespace MidaVex.GdtAnalysis
                 unsafe
                 {
                     if (m_pCGDTCompositePosition != null)
-                        projectedZoneEnabledLowerTier = Module1.lhq((GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition);
+                        projectedZoneEnabledLowerTier = Module1.lhq((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition);
                 }
                 return projectedZoneEnabledLowerTier;
+            }
+            set
+            {
+                unsafe
+                {
+                    if (m_pCGDTCompositePosition != null)
+                        ((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition)->SetLowerTierFlag(global::GDTAnalysis.CompositePositionState.LowerTierFlag.ProjectedZoneEnabledLowerTier, value);
+                }
             }
 
         }
@@ -215,9 +287,17 @@ namespace MidaVex.GdtAnalysis
                 unsafe
                 {
                     if (m_pCGDTCompositePosition != null)
-                        projectedZoneFromTop = Module1.lhm((GDTAnalysis.IGDTPosition*) m_pCGDTCompositePosition);
+                        projectedZoneFromTop = Module1.IGDTPosition_ProjectedZoneFromTop((global::GDTAnalysis.IGDTPosition*) m_pCGDTCompositePosition);
                 }
 		        return projectedZoneFromTop;
+			}
+			set
+			{
+			    unsafe
+			    {
+			        if (m_pCGDTCompositePosition != null)
+			            ((global::GDTAnalysis.IGDTWithDatums*) m_pCGDTCompositePosition)->SetProjectedZoneFromTop(value);
+			    }
 			}
 			
 		}
@@ -232,9 +312,17 @@ namespace MidaVex.GdtAnalysis
                 unsafe
                 {
                     if (m_pCGDTCompositePosition != null)
-                        projectedZoneFromTopLowerTier = Module1.lhp((GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition);
+                        projectedZoneFromTopLowerTier = Module1.lhp((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition);
                 }
 		        return projectedZoneFromTopLowerTier;
+			}
+			set
+			{
+			    unsafe
+			    {
+			        if (m_pCGDTCompositePosition != null)
+			            ((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition)->SetLowerTierFlag(global::GDTAnalysis.CompositePositionState.LowerTierFlag.ProjectedZoneFromTopLowerTier, value);
+			    }
 			}
 		}
 
@@ -249,9 +337,17 @@ namespace MidaVex.GdtAnalysis
                 unsafe
                 {
                     if (m_pCGDTCompositePosition != null)
-                        isStatisticalLowerTier = Module1.lhl((GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition);
+                        isStatisticalLowerTier = Module1.lhl((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition);
                 }
 		        return isStatisticalLowerTier;
+			}
+			set
+			{
+			    unsafe
+			    {
+			        if (m_pCGDTCompositePosition != null)
+			            ((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition)->SetLowerTierFlag(global::GDTAnalysis.CompositePositionState.LowerTierFlag.IsStatisticalLowerTier, value);
+			    }
 			}
 			
 		}
@@ -266,7 +362,7 @@ namespace MidaVex.GdtAnalysis
                 unsafe
                 {
                     if (m_pCGDTCompositePosition != null)
-                        invalidCrossSectionFound = Module1.lhk((GDTAnalysis.IGDTPosition*) m_pCGDTCompositePosition);
+                        invalidCrossSectionFound = Module1.IGDTPosition_InvalidCrossSectionFound((global::GDTAnalysis.IGDTPosition*) m_pCGDTCompositePosition);
                 }
 		        return invalidCrossSectionFound;
 			}
@@ -283,9 +379,17 @@ namespace MidaVex.GdtAnalysis
                 unsafe
                 {
                     if (m_pCGDTCompositePosition != null)
-                        isTangentPlaneLowerTier = Module1.lhh((GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition);
+                        isTangentPlaneLowerTier = Module1.lhh((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition);
                 }
 		        return isTangentPlaneLowerTier;
+			}
+			set
+			{
+			    unsafe
+			    {
+			        if (m_pCGDTCompositePosition != null)
+			            ((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition)->SetLowerTierFlag(global::GDTAnalysis.CompositePositionState.LowerTierFlag.IsTangentPlaneLowerTier, value);
+			    }
 			}
 			
 		}
@@ -300,9 +404,17 @@ namespace MidaVex.GdtAnalysis
                 unsafe
                 {
                     if (m_pCGDTCompositePosition != null)
-                        uzTolZoneEnabled = Module1.lhj((GDTAnalysis.IGDTPosition*) m_pCGDTCompositePosition);
+                        uzTolZoneEnabled = Module1.IGDTPosition_UzTolZoneEnabled((global::GDTAnalysis.IGDTPosition*) m_pCGDTCompositePosition);
                 }
 		        return uzTolZoneEnabled;
+			}
+			set
+			{
+			    unsafe
+			    {
+			        if (m_pCGDTCompositePosition != null)
+			            ((global::GDTAnalysis.IGDTPosition*) m_pCGDTCompositePosition)->SetUzTolZoneEnabled(value);
+			    }
 			}
 			
 		}
@@ -317,10 +429,18 @@ namespace MidaVex.GdtAnalysis
                 unsafe
                 {
                     if (m_pCGDTCompositePosition != null)
-                        uzTolZoneEnabledLowerTier = Module1.lhi((GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition);
+                        uzTolZoneEnabledLowerTier = Module1.lhi((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition);
                 }
 		        return uzTolZoneEnabledLowerTier;
                 
+			}
+			set
+			{
+			    unsafe
+			    {
+			        if (m_pCGDTCompositePosition != null)
+			            ((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition)->SetLowerTierFlag(global::GDTAnalysis.CompositePositionState.LowerTierFlag.UzTolZoneEnabledLowerTier, value);
+			    }
 			}
 			
 		}
@@ -340,6 +460,242 @@ namespace MidaVex.GdtAnalysis
             return (GdtAnnotation.GdtDirectionVectorSpecification) result;
 		    
 		}
+		/// <summary>The tolerance zone type by shape.</summary>
+        [System.ComponentModel.Description("The tolerance zone type by shape.")]
+        public GdtPosition.GdtPositionZoneType ZoneType
+		{
+			get
+			{
+			    unsafe
+			    {
+			        if (m_pCGDTCompositePosition != null)
+			            return (GdtPosition.GdtPositionZoneType) ((global::GDTAnalysis.IGDTPosition*) m_pCGDTCompositePosition)->ZoneType;
+			    }
+			    return GdtPosition.GdtPositionZoneType.CylindricalPosition;
+			}
+			set
+			{
+			    unsafe
+			    {
+			        if (m_pCGDTCompositePosition != null)
+			            ((global::GDTAnalysis.IGDTPosition*) m_pCGDTCompositePosition)->ZoneType = (int) value;
+			    }
+			}
+		}
+
+		/// <summary>The technique used to evaluate plane features.</summary>
+        [System.ComponentModel.Description("The technique used to evaluate plane features.")]
+        public GdtPosition.GdtPositionPlaneEvalTech DesiredPlaneEvalTech
+		{
+			get
+			{
+			    unsafe
+			    {
+			        if (m_pCGDTCompositePosition != null)
+			            return (GdtPosition.GdtPositionPlaneEvalTech) ((global::GDTAnalysis.IGDTPosition*) m_pCGDTCompositePosition)->DesiredPlaneEvalTech;
+			    }
+			    return GdtPosition.GdtPositionPlaneEvalTech.ActualPlane;
+			}
+			set
+			{
+			    unsafe
+			    {
+			        if (m_pCGDTCompositePosition != null)
+			            ((global::GDTAnalysis.IGDTPosition*) m_pCGDTCompositePosition)->DesiredPlaneEvalTech = (int) value;
+			    }
+			}
+		}
+
+		/// <summary>The unequally disposed tolerance zone offset for the upper tier.</summary>
+        [System.ComponentModel.Description("The unequally disposed tolerance zone offset for the upper tier.")]
+        public double UzTolZoneOffset
+		{
+			get
+			{
+			    unsafe
+			    {
+			        if (m_pCGDTCompositePosition != null)
+			            return ((global::GDTAnalysis.IGDTPosition*) m_pCGDTCompositePosition)->UzTolZoneOffset;
+			    }
+			    return 0.0;
+			}
+			set
+			{
+			    unsafe
+			    {
+			        if (m_pCGDTCompositePosition != null)
+			            ((global::GDTAnalysis.IGDTPosition*) m_pCGDTCompositePosition)->UzTolZoneOffset = value;
+			    }
+			}
+		}
+
+		/// <summary>The material condition modifier for the lower tier.</summary>
+        [System.ComponentModel.Description("The material condition modifier for the lower tier.")]
+        public GdtMCM ModifierLowerTier
+		{
+			get
+			{
+			    unsafe
+			    {
+			        if (m_pCGDTCompositePosition != null)
+			            return (GdtMCM) ((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition)->ModifierLowerTier;
+			    }
+			    return (GdtMCM) 0;
+			}
+			set
+			{
+			    unsafe
+			    {
+			        if (m_pCGDTCompositePosition != null)
+			            ((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition)->ModifierLowerTier = (int) value;
+			    }
+			}
+		}
+
+		/// <summary>The projected tolerance zone value for the lower tier.</summary>
+        [System.ComponentModel.Description("The projected tolerance zone value for the lower tier.")]
+        public double ProjectedZoneValueLowerTier
+		{
+			get
+			{
+			    unsafe
+			    {
+			        if (m_pCGDTCompositePosition != null)
+			            return ((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition)->ProjectedZoneValueLowerTier;
+			    }
+			    return 0.0;
+			}
+			set
+			{
+			    unsafe
+			    {
+			        if (m_pCGDTCompositePosition != null)
+			            ((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition)->ProjectedZoneValueLowerTier = value;
+			    }
+			}
+		}
+
+		/// <summary>The MAX tolerance value for the lower tier.</summary>
+        [System.ComponentModel.Description("The MAX tolerance value for the lower tier.")]
+        public double MaxToleranceLowerTier
+		{
+			get
+			{
+			    unsafe
+			    {
+			        if (m_pCGDTCompositePosition != null)
+			            return ((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition)->MaxToleranceLowerTier;
+			    }
+			    return 0.0;
+			}
+			set
+			{
+			    unsafe
+			    {
+			        if (m_pCGDTCompositePosition != null)
+			            ((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition)->MaxToleranceLowerTier = value;
+			    }
+			}
+		}
+
+		/// <summary>The unequally disposed tolerance zone offset for the lower tier.</summary>
+        [System.ComponentModel.Description("The unequally disposed tolerance zone offset for the lower tier.")]
+        public double UzTolZoneOffsetLowerTier
+		{
+			get
+			{
+			    unsafe
+			    {
+			        if (m_pCGDTCompositePosition != null)
+			            return ((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition)->UzTolZoneOffsetLowerTier;
+			    }
+			    return 0.0;
+			}
+			set
+			{
+			    unsafe
+			    {
+			        if (m_pCGDTCompositePosition != null)
+			            ((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition)->UzTolZoneOffsetLowerTier = value;
+			    }
+			}
+		}
+
+		/// <summary>True if the near side projected tolerance zone is enabled for the lower tier.</summary>
+        [System.ComponentModel.Description("True if the near side projected tolerance zone is enabled for the lower tier.")]
+        public bool NearSideProjectedZoneEnabledLowerTier
+		{
+			get
+			{
+			    unsafe
+			    {
+			        if (m_pCGDTCompositePosition != null)
+			            return ((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition)->NearSideProjectedZoneEnabledLowerTier;
+			    }
+			    return false;
+			}
+			set
+			{
+			    unsafe
+			    {
+			        if (m_pCGDTCompositePosition != null)
+			            ((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition)->NearSideProjectedZoneEnabledLowerTier = value;
+			    }
+			}
+		}
+
+		/// <summary>The near side projected tolerance zone value for the lower tier.</summary>
+        [System.ComponentModel.Description("The near side projected tolerance zone value for the lower tier.")]
+        public double NearSideProjectedZoneValueLowerTier
+		{
+			get
+			{
+			    unsafe
+			    {
+			        if (m_pCGDTCompositePosition != null)
+			            return ((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition)->NearSideProjectedZoneValueLowerTier;
+			    }
+			    return 0.0;
+			}
+			set
+			{
+			    unsafe
+			    {
+			        if (m_pCGDTCompositePosition != null)
+			            ((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition)->NearSideProjectedZoneValueLowerTier = value;
+			    }
+			}
+		}
+
+		/// <summary>Method to get the planar zone vector, null if not set.</summary>
+        [System.ComponentModel.Description("Method to get the planar zone vector, null if not set.")]
+        public new MidaVex.Geometry.GeoVector GetPlanarZoneVector()
+		{
+            MidaVex.Geometry.GeoUnitVector vector = base.GetPlanarZoneVector();
+            return (vector != null) ? new MidaVex.Geometry.GeoVector(vector.ComponentI, vector.ComponentJ, vector.ComponentK) : null;
+		}
+
+		/// <summary>Method to set the subsequent lower tiers, null to clear them.</summary>
+        [System.ComponentModel.Description("Method to set the subsequent lower tiers, null to clear them.")]
+        public void SetSubsequentLowerTier(CompositePositionSubsequentTierCollection tiers)
+		{
+            m_pSubsequentTierCollection = tiers;
+            unsafe
+            {
+                if (m_pCGDTCompositePosition == null)
+                    return;
+                // The native composite position gets the tiers' native objects, in order.
+                System.Collections.Generic.List<global::GDTAnalysis.CompositePositionTierState> states = new System.Collections.Generic.List<global::GDTAnalysis.CompositePositionTierState>();
+                for (int cnt = 0; (tiers != null) && (cnt < tiers.Count); cnt++)
+                {
+                    global::GDTAnalysis.CompositePositionTierState state = (tiers[cnt] != null) ? Module1.GetState<global::GDTAnalysis.CompositePositionTierState>(tiers[cnt].GetInternalObject()) : null;
+                    if (state != null)
+                        states.Add(state);
+                }
+                ((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition)->SetSubsequentTiers(states);
+            }
+		}
+
 		#endregion
 		
 		#region IGdtPersistance
@@ -688,7 +1044,7 @@ namespace MidaVex.GdtAnalysis
 		#endregion
 			
 		#region Private data members
-        private unsafe GDTAnalysis.CGDTCompositePosition* m_pCGDTCompositePosition;
+        private unsafe global::GDTAnalysis.CGDTCompositePosition* m_pCGDTCompositePosition;
 		private static int m_version = 1; 
 	    private CompositePositionSubsequentTierCollection m_pSubsequentTierCollection;
 		#endregion
@@ -836,6 +1192,15 @@ System.ComponentModel.Description("A collection of CompositePositionSubsequentTi
 		public virtual GdtPersistancePairCollection GetAnnotations()
 		{ 
 			return new GdtPersistancePairCollection();
+		}
+        [ComVisibleAttribute(false)]
+		public virtual GdtPersistancePairCollection GetRelatedObjects()
+		{
+			// The tiers are saved as related objects, which is where LoadObject reads them.
+			GdtPersistancePairCollection pairs = new GdtPersistancePairCollection();
+			for (int cnt = 0; cnt < Count; cnt++)
+				pairs.Add(new GdtPersistancePair("SubsequentTier", this[cnt]));
+			return pairs;
 		}
         [ComVisibleAttribute(false)]
 		public virtual GdtPersistancePairCollection ReferencedFeatures(GdtPersistancePairCollection current)

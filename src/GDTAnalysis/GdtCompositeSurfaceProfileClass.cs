@@ -5,7 +5,6 @@ using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
 using GDTAnalysis;
 using MidaVex.Geometry;
-using MidaVex.Properties;
 
 namespace MidaVex.GdtAnalysis
 {
@@ -56,7 +55,7 @@ namespace MidaVex.GdtAnalysis
                 m_pSubsequentTierCollection = null;
                 // The base profile works through this interface pointer, so it has to be set
                 // before any inherited member reads the profile.
-                SetProfile((GDTAnalysis.IGDTProfile*)m_pCGDTCompositeSurfaceProfile);
+                SetProfile((global::GDTAnalysis.IGDTProfile*)m_pCGDTCompositeSurfaceProfile);
                 bCreatedProfile = true;
             }
             finally
@@ -84,6 +83,14 @@ namespace MidaVex.GdtAnalysis
                         pCGDTCompositeSurfaceProfile);
                 return bOutput;
             }
+            [param: MarshalAs(UnmanagedType.VariantBool)]
+            set
+            {
+                global::GDTAnalysis.CompositeSurfaceProfileState state =
+                    CompositeSurfaceProfileState;
+                if (state != null)
+                    state.LowerTier.Primary = value;
+            }
         }
 
         [Description("True if the secondary datum is repeated in the lower " +
@@ -103,6 +110,14 @@ namespace MidaVex.GdtAnalysis
                         CGDTCompositeSurfaceProfile.GetSecondaryInLowerTier(
                         pCGDTCompositeSurfaceProfile);
                 return bOutput;
+            }
+            [param: MarshalAs(UnmanagedType.VariantBool)]
+            set
+            {
+                global::GDTAnalysis.CompositeSurfaceProfileState state =
+                    CompositeSurfaceProfileState;
+                if (state != null)
+                    state.LowerTier.Secondary = value;
             }
         }
 
@@ -124,6 +139,14 @@ namespace MidaVex.GdtAnalysis
                         pCGDTCompositeSurfaceProfile);
                 return bOutput;
             }
+            [param: MarshalAs(UnmanagedType.VariantBool)]
+            set
+            {
+                global::GDTAnalysis.CompositeSurfaceProfileState state =
+                    CompositeSurfaceProfileState;
+                if (state != null)
+                    state.LowerTier.Tertiary = value;
+            }
         }
 
         [Description("True if the tolerance value for the lower tier is " +
@@ -144,6 +167,14 @@ namespace MidaVex.GdtAnalysis
                         pCGDTCompositeSurfaceProfile);
                 return bOutput;
             }
+            [param: MarshalAs(UnmanagedType.VariantBool)]
+            set
+            {
+                global::GDTAnalysis.CompositeSurfaceProfileState state =
+                    CompositeSurfaceProfileState;
+                if (state != null)
+                    state.LowerTier.IsStatistical = value;
+            }
         }
 
         [Description("True if the tolerance value for the lower tier is " +
@@ -163,6 +194,14 @@ namespace MidaVex.GdtAnalysis
                             (
                             pCGDTCompositeSurfaceProfile);
                 return bOutput;
+            }
+            [param: MarshalAs(UnmanagedType.VariantBool)]
+            set
+            {
+                global::GDTAnalysis.CompositeSurfaceProfileState state =
+                    CompositeSurfaceProfileState;
+                if (state != null)
+                    state.LowerTier.IsPerUnitLength = value;
             }
         }
 
@@ -206,6 +245,14 @@ namespace MidaVex.GdtAnalysis
                             pCGDTCompositeSurfaceProfile);
                 return bOutput;
             }
+            [param: MarshalAs(UnmanagedType.VariantBool)]
+            set
+            {
+                global::GDTAnalysis.CompositeSurfaceProfileState state =
+                    CompositeSurfaceProfileState;
+                if (state != null)
+                    state.LowerTier.IsDynamicProfile = value;
+            }
         }
 
         [Description("True if tangent plane is specified for lower tier.")]
@@ -224,6 +271,74 @@ namespace MidaVex.GdtAnalysis
                             (
                             pCGDTCompositeSurfaceProfile);
                 return bOutput;
+            }
+            [param: MarshalAs(UnmanagedType.VariantBool)]
+            set
+            {
+                global::GDTAnalysis.CompositeSurfaceProfileState state =
+                    CompositeSurfaceProfileState;
+                if (state != null)
+                    state.LowerTier.IsTangentPlane = value;
+            }
+        }
+
+        /// <summary>
+        /// The state of the attached native composite surface profile, null while detached.
+        /// </summary>
+        private unsafe global::GDTAnalysis.CompositeSurfaceProfileState CompositeSurfaceProfileState
+        {
+            get { return Module1.GetState<global::GDTAnalysis.CompositeSurfaceProfileState>(m_pCGDTCompositeSurfaceProfile); }
+        }
+
+        [Description("The length of each unit of the per unit length tolerance of the lower tier.")]
+        public double PerUnitLengthDistanceLowerTier
+        {
+            get
+            {
+                global::GDTAnalysis.CompositeSurfaceProfileState state = CompositeSurfaceProfileState;
+                return state != null ? state.LowerTier.PerUnitLengthDistance : 0.0;
+            }
+            set
+            {
+                global::GDTAnalysis.CompositeSurfaceProfileState state = CompositeSurfaceProfileState;
+                if (state != null)
+                    state.LowerTier.PerUnitLengthDistance = value;
+            }
+        }
+
+        [Description("The step over, in percent of the unit length, between units of the per unit length tolerance of the lower tier.")]
+        public double PerUnitLengthStepOverPercentLowerTier
+        {
+            get
+            {
+                global::GDTAnalysis.CompositeSurfaceProfileState state = CompositeSurfaceProfileState;
+                return state != null ? state.LowerTier.PerUnitLengthStepOverPercent : 0.0;
+            }
+            set
+            {
+                global::GDTAnalysis.CompositeSurfaceProfileState state = CompositeSurfaceProfileState;
+                if (state != null)
+                    state.LowerTier.PerUnitLengthStepOverPercent = value;
+            }
+        }
+
+        [Description("Method to set the subsequent lower tiers, null to clear them.")]
+        public void SetSubsequentLowerTier(
+            CompositeSurfaceProfileSubsequentTierCollection tiers)
+        {
+            m_pSubsequentTierCollection = tiers;
+            global::GDTAnalysis.CompositeSurfaceProfileState state =
+                CompositeSurfaceProfileState;
+            if (state == null)
+                return;
+            // The native composite profile gets the tiers' native objects, in order.
+            state.SubsequentTiers.Clear();
+            for (int i = 0; (tiers != null) && (i < tiers.Count); i++)
+            {
+                global::GDTAnalysis.ProfileTierState tier =
+                    (tiers[i] != null) ? tiers[i].TierState : null;
+                if (tier != null)
+                    state.SubsequentTiers.Add(tier);
             }
         }
 
@@ -742,13 +857,23 @@ namespace MidaVex.GdtAnalysis
         {
             // The display name comes from the resource table, so it follows the resource language
             // rather than the class name.
-            return GdtResources.ResourceString("IDS_COMPOSITESURFACEPROFILE");
+            return Module1.ResourceString("IDS_COMPOSITESURFACEPROFILE");
         }
         #endregion
 
         private void DestroyObject()
         {
             ReleaseNativeObject();
+        }
+
+        /// <summary>
+        /// Releases the native composite surface profile with the size it was allocated with.
+        /// </summary>
+        private unsafe void ReleaseNativeObject()
+        {
+            CGDTCompositeSurfaceProfile* p = m_pCGDTCompositeSurfaceProfile;
+            m_pCGDTCompositeSurfaceProfile = null;
+            Module1.ReleaseObject(p, Module1.CompositeSurfaceProfileSize);
         }
 
         /// <summary>

@@ -52,6 +52,15 @@ namespace MidaVex.GdtAnalysis
         }
 
         /// <summary>
+        /// Releases the native notch with the 944 bytes it was allocated with.
+        /// </summary>
+        unsafe void compound_notch_finalizer()
+        {
+            Module1.ReleaseObject(this.m_pCGDTCompoundNotch, 944ul);
+            this.m_pCGDTCompoundNotch = null;
+        }
+
+        /// <summary>
         /// Explicit disposal and finalization release the native object through the same routine.
         /// </summary>
         void compound_notch_dtor()
@@ -84,10 +93,10 @@ namespace MidaVex.GdtAnalysis
             try
             {
                 global::GDTAnalysis.CGDTCompoundNotch* pCGDTCompoundNotch;
-                // The native object is built in place in 944 bytes from AllocateNative. If
+                // The native object is built in place in 944 bytes from Module1.@new. If
                 // CreateNativeNotch throws, constructed stays false and the finally frees that
                 // block, so nothing leaks.
-                global::GDTAnalysis.CGDTCompoundNotch* pMemory = (global::GDTAnalysis.CGDTCompoundNotch*)Module1.AllocateNative(944ul);
+                global::GDTAnalysis.CGDTCompoundNotch* pMemory = (global::GDTAnalysis.CGDTCompoundNotch*)Module1.@new(944ul);
                 bool constructed = false;
                 try
                 {
@@ -154,6 +163,188 @@ namespace MidaVex.GdtAnalysis
                 // getter reads back.
                 this.SetIsBlind(value);
             }
+        }
+
+        /// <summary>
+        /// The method used to compute the feature.
+        /// </summary>
+        [Description("The method used to compute the feature.")]
+        unsafe public GdtCompoundNotchEvalTech DesiredComputationTechnique
+        {
+            get
+            {
+                GdtCompoundNotchEvalTech technique = GdtCompoundNotchEvalTech.LeastSquares;
+                global::GDTAnalysis.CGDTCompoundNotch* pCGDTCompoundNotch = this.m_pCGDTCompoundNotch;
+
+                if (pCGDTCompoundNotch != null)
+                    technique = (GdtCompoundNotchEvalTech)pCGDTCompoundNotch->EvalTech;
+
+                return technique;
+            }
+            set
+            {
+                global::GDTAnalysis.CGDTCompoundNotch* pCGDTCompoundNotch = this.m_pCGDTCompoundNotch;
+
+                if (pCGDTCompoundNotch != null)
+                    pCGDTCompoundNotch->EvalTech = (int)value;
+            }
+        }
+
+        /// <summary>
+        /// The geometry the feature is required to be solved as.
+        /// </summary>
+        [Description("The geometry the feature is required to be solved as.")]
+        unsafe public GdtFeature.GdtFeatureSolvedAs RequiredSolvedAs
+        {
+            get
+            {
+                GdtFeature.GdtFeatureSolvedAs solvedAs = GdtFeature.GdtFeatureSolvedAs.NotSolved;
+                global::GDTAnalysis.CGDTCompoundNotch* pCGDTCompoundNotch = this.m_pCGDTCompoundNotch;
+
+                if (pCGDTCompoundNotch != null)
+                    solvedAs = (GdtFeature.GdtFeatureSolvedAs)pCGDTCompoundNotch->RequiredSolvedAs;
+
+                return solvedAs;
+            }
+            set
+            {
+                global::GDTAnalysis.CGDTCompoundNotch* pCGDTCompoundNotch = this.m_pCGDTCompoundNotch;
+
+                if (pCGDTCompoundNotch != null)
+                    pCGDTCompoundNotch->RequiredSolvedAs = (int)value;
+            }
+        }
+
+        /// <summary>
+        /// True if internal feature, false if external.
+        /// </summary>
+        [Description("True if internal feature, false if external.")]
+        unsafe public bool IsInner
+        {
+            [return: MarshalAs(UnmanagedType.VariantBool)]
+            get
+            {
+                // Reports internal when there is no native object.
+                bool isInner = true;
+                global::GDTAnalysis.CGDTCompoundNotch* pCGDTCompoundNotch = this.m_pCGDTCompoundNotch;
+
+                if (pCGDTCompoundNotch != null)
+                    isInner = pCGDTCompoundNotch->IsInner;
+
+                return isInner;
+            }
+            set
+            {
+                global::GDTAnalysis.CGDTCompoundNotch* pCGDTCompoundNotch = this.m_pCGDTCompoundNotch;
+
+                if (pCGDTCompoundNotch != null)
+                    pCGDTCompoundNotch->IsInner = value;
+            }
+        }
+
+        /// <summary>
+        /// Hands the blind flag to the native notch.
+        /// </summary>
+        unsafe private void SetIsBlind(bool value)
+        {
+            global::GDTAnalysis.CGDTCompoundNotch* pCGDTCompoundNotch = this.m_pCGDTCompoundNotch;
+
+            if (pCGDTCompoundNotch != null)
+                Module1.SetNativeBlind((global::GDTAnalysis.IGDTCompoundNotch*)pCGDTCompoundNotch, value);
+        }
+
+        [Description("Returns the nominal bottom plane.")]
+        public unsafe MidaVex.Geometry.GeoPlane GetNomBottom()
+        {
+            double[] v = this.m_pCGDTCompoundNotch != null ? this.m_pCGDTCompoundNotch->NomBottom : new double[6];
+            MidaVex.Geometry.GeoPlane result = new MidaVex.Geometry.GeoPlane();
+            result.XYZIJK(v[0], v[1], v[2], v[3], v[4], v[5]);
+            return result;
+        }
+
+        [Description("Sets the nominal bottom plane.")]
+        public unsafe void SetNomBottom(MidaVex.Geometry.GeoPlane value)
+        {
+            if (this.m_pCGDTCompoundNotch != null)
+                this.m_pCGDTCompoundNotch->NomBottom = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+        }
+
+        /// <summary>
+        /// Sets the top reference feature of the notch.
+        /// </summary>
+        [Description("Method to set the top reference feature of the notch.")]
+        unsafe public void SetTopReferenceFeature(GdtFeature feature)
+        {
+            this.m_pGdtTopReferenceFeature = feature;
+            global::GDTAnalysis.CGDTCompoundNotch* pCGDTCompoundNotch = this.m_pCGDTCompoundNotch;
+
+            if (pCGDTCompoundNotch != null)
+                pCGDTCompoundNotch->SetTopReferenceFeature(Module1.FeaturePointer(feature));
+        }
+
+        /// <summary>
+        /// Sets the open side reference feature of the notch.
+        /// </summary>
+        [Description("Method to set the open side reference feature of the notch.")]
+        unsafe public void SetOpenSideReferenceFeature(GdtFeature feature)
+        {
+            this.m_pGdtOpenSideReferenceFeature = feature;
+            global::GDTAnalysis.CGDTCompoundNotch* pCGDTCompoundNotch = this.m_pCGDTCompoundNotch;
+
+            if (pCGDTCompoundNotch != null)
+                pCGDTCompoundNotch->SetOpenSideReferenceFeature(Module1.FeaturePointer(feature));
+        }
+
+        /// <summary>
+        /// Sets the first side plane feature of the notch.
+        /// </summary>
+        [Description("Method to set the first side plane feature of the notch.")]
+        unsafe public void SetPlaneFeature1(GdtPlane feature)
+        {
+            this.m_pGdtPlaneFeature1 = feature;
+            global::GDTAnalysis.CGDTCompoundNotch* pCGDTCompoundNotch = this.m_pCGDTCompoundNotch;
+
+            if (pCGDTCompoundNotch != null)
+                pCGDTCompoundNotch->SetPlaneFeature1(Module1.FeaturePointer(feature));
+        }
+
+        /// <summary>
+        /// Sets the second side plane feature of the notch.
+        /// </summary>
+        [Description("Method to set the second side plane feature of the notch.")]
+        unsafe public void SetPlaneFeature2(GdtPlane feature)
+        {
+            this.m_pGdtPlaneFeature2 = feature;
+            global::GDTAnalysis.CGDTCompoundNotch* pCGDTCompoundNotch = this.m_pCGDTCompoundNotch;
+
+            if (pCGDTCompoundNotch != null)
+                pCGDTCompoundNotch->SetPlaneFeature2(Module1.FeaturePointer(feature));
+        }
+
+        /// <summary>
+        /// Sets the closed end feature of the notch.
+        /// </summary>
+        [Description("Method to set the closed end feature of the notch.")]
+        unsafe public void SetClosedEndFeature(IMeasurePoints feature)
+        {
+            this.m_pGdtClosedEndFeature = feature;
+            global::GDTAnalysis.CGDTCompoundNotch* pCGDTCompoundNotch = this.m_pCGDTCompoundNotch;
+
+            if (pCGDTCompoundNotch != null)
+                pCGDTCompoundNotch->SetClosedEndFeature(Module1.FeaturePointer(feature as GdtFeature));
+        }
+
+        /// <summary>
+        /// Sets the bottom feature of a blind notch.
+        /// </summary>
+        [Description("Method to set the bottom feature of a blind notch.")]
+        unsafe public void SetBottomFeature(GdtFeature feature)
+        {
+            this.m_pGdtBottomFeature = feature;
+            global::GDTAnalysis.CGDTCompoundNotch* pCGDTCompoundNotch = this.m_pCGDTCompoundNotch;
+
+            if (pCGDTCompoundNotch != null)
+                pCGDTCompoundNotch->SetBottomFeature(Module1.FeaturePointer(feature));
         }
 
         /// <summary>

@@ -51,8 +51,8 @@ namespace MidaVex.GdtAnalysis
 				// Setup the handle members
 				unsafe
 				{
-					// The 816 bytes must match the size passed to FreeNative below.
-					CGDTCompoundWedge* pMemory = (CGDTCompoundWedge*)Module1.AllocateNative(816ul);
+					// The 816 bytes must match the size passed to Module1.delete below.
+					CGDTCompoundWedge* pMemory = (CGDTCompoundWedge*)Module1.@new(816ul);
 					CGDTCompoundWedge* pPCompoundWedge = null;
 					if (pMemory != null)
 					{
@@ -65,7 +65,7 @@ namespace MidaVex.GdtAnalysis
 						finally
 						{
 							if (!initialized)
-								Module1.FreeNative(pMemory, 816ul);
+								Module1.delete(pMemory, 816ul);
 						}
 					}
 					m_pCGDTCompoundWedge = pPCompoundWedge;
@@ -146,6 +146,202 @@ namespace MidaVex.GdtAnalysis
     /// <summary>
     /// Method to release features referenced by this object.
     /// </summary>
+    [Description("The method used to compute the feature.")]
+    public GdtCompoundWedgeEvalTech DesiredComputationTechnique
+    {
+      get {
+        unsafe {
+          CGDTCompoundWedge* h = this.m_pCGDTCompoundWedge;
+          return h != null ? (GdtCompoundWedgeEvalTech)h->EvalTech : GdtCompoundWedgeEvalTech.LeastSquares;
+        }
+      }
+      set {
+        unsafe {
+          CGDTCompoundWedge* h = this.m_pCGDTCompoundWedge;
+          if (h != null)
+            h->EvalTech = (int)value;
+        }
+      }
+    }
+
+    [Description("The method used to compute the width dimension.")]
+    public GdtCompoundWedgeWidthTech WidthTechnique
+    {
+      get {
+        unsafe {
+          CGDTCompoundWedge* h = this.m_pCGDTCompoundWedge;
+          return h != null ? (GdtCompoundWedgeWidthTech)h->WidthTechnique : GdtCompoundWedgeWidthTech.MidPlaneAtPoint;
+        }
+      }
+      set {
+        unsafe {
+          CGDTCompoundWedge* h = this.m_pCGDTCompoundWedge;
+          if (h != null)
+            h->WidthTechnique = (int)value;
+        }
+      }
+    }
+
+    [Description("The geometry the feature is required to be solved as.")]
+    public GdtFeatureSolvedAs RequiredSolvedAs
+    {
+      get {
+        unsafe {
+          CGDTCompoundWedge* h = this.m_pCGDTCompoundWedge;
+          return h != null ? (GdtFeatureSolvedAs)h->RequiredSolvedAs : GdtFeatureSolvedAs.NotSolved;
+        }
+      }
+      set {
+        unsafe {
+          CGDTCompoundWedge* h = this.m_pCGDTCompoundWedge;
+          if (h != null)
+            h->RequiredSolvedAs = (int)value;
+        }
+      }
+    }
+
+    [Description("The nominal length of the wedge.")]
+    public double NomLength
+    {
+      get {
+        unsafe {
+          CGDTCompoundWedge* h = this.m_pCGDTCompoundWedge;
+          return h != null ? h->NomLength : 0.0;
+        }
+      }
+      set {
+        unsafe {
+          CGDTCompoundWedge* h = this.m_pCGDTCompoundWedge;
+          if (h != null)
+            h->NomLength = value;
+        }
+      }
+    }
+
+    [Description("The nominal height of the wedge.")]
+    public double NomHeight
+    {
+      get {
+        unsafe {
+          CGDTCompoundWedge* h = this.m_pCGDTCompoundWedge;
+          return h != null ? h->NomHeight : 0.0;
+        }
+      }
+      set {
+        unsafe {
+          CGDTCompoundWedge* h = this.m_pCGDTCompoundWedge;
+          if (h != null)
+            h->NomHeight = value;
+        }
+      }
+    }
+
+    private void SetIsInner(bool value)
+    {
+      unsafe {
+        CGDTCompoundWedge* h = this.m_pCGDTCompoundWedge;
+        if (h != null)
+          Module1.SetCompoundWedgeIsInner(h, value);
+      }
+    }
+
+    [Description("Returns the nominal origin.")]
+    public unsafe MidaVex.Geometry.GeoPoint GetNomOrigin()
+    {
+      double[] v = this.m_pCGDTCompoundWedge != null ? this.m_pCGDTCompoundWedge->NomOrigin : new double[3];
+      return new MidaVex.Geometry.GeoPoint(v[0], v[1], v[2]);
+    }
+
+    [Description("Sets the nominal origin.")]
+    public unsafe void SetNomOrigin(MidaVex.Geometry.GeoPoint value)
+    {
+      if (this.m_pCGDTCompoundWedge != null)
+        this.m_pCGDTCompoundWedge->NomOrigin = value != null ? new double[] { value.X, value.Y, value.Z } : new double[3];
+    }
+
+    [Description("Method to set the nominal compound wedge.")]
+    public void SetNomCompoundWedge(GeoWedge wedge)
+    {
+      unsafe {
+        CGDTCompoundWedge* h = this.m_pCGDTCompoundWedge;
+        // A null wedge clears the nominal.
+        if (h != null)
+          h->NomCompoundWedge = wedge == null ? null : new double[] { wedge.X, wedge.Y, wedge.Z, wedge.I, wedge.J, wedge.K, wedge.DirectionI, wedge.DirectionJ, wedge.DirectionK, wedge.Angle };
+      }
+    }
+
+    [Description("Method to return the nominal compound wedge.")]
+    public GeoWedge GetNomCompoundWedge()
+    {
+      GeoWedge wedge = new GeoWedge();
+      unsafe {
+        CGDTCompoundWedge* h = this.m_pCGDTCompoundWedge;
+        double[] v = h != null ? h->NomCompoundWedge : null;
+        // An unset nominal returns a default wedge.
+        if (v != null)
+          wedge.XYZIJK(v[0], v[1], v[2], v[3], v[4], v[5], v[6], v[7], v[8], v[9]);
+      }
+      return wedge;
+    }
+
+    [Description("Method to set the nominal location at which the width is measured.")]
+    public void SetNomWidthLocation(GeoPoint location)
+    {
+      unsafe {
+        CGDTCompoundWedge* h = this.m_pCGDTCompoundWedge;
+        // A null point clears the nominal.
+        if (h != null)
+          h->NomWidthLocation = location == null ? null : new double[] { location.X, location.Y, location.Z };
+      }
+    }
+
+    [Description("Method to return the nominal location at which the width is measured.")]
+    public GeoPoint GetNomWidthLocation()
+    {
+      GeoPoint location = new GeoPoint();
+      unsafe {
+        CGDTCompoundWedge* h = this.m_pCGDTCompoundWedge;
+        double[] v = h != null ? h->NomWidthLocation : null;
+        // An unset nominal returns a default point.
+        if (v != null)
+          location.XYZ(v[0], v[1], v[2]);
+      }
+      return location;
+    }
+
+    [Description("Method to set the first plane feature of the wedge.")]
+    public void SetPlaneFeature1(GdtFeature feature)
+    {
+      m_pGdtPlaneFeature1 = feature;
+      unsafe {
+        CGDTCompoundWedge* h = this.m_pCGDTCompoundWedge;
+        if (h != null)
+          h->SetPlaneFeature1(Module1.FeaturePointer(feature));
+      }
+    }
+
+    [Description("Method to set the second plane feature of the wedge.")]
+    public void SetPlaneFeature2(GdtFeature feature)
+    {
+      m_pGdtPlaneFeature2 = feature;
+      unsafe {
+        CGDTCompoundWedge* h = this.m_pCGDTCompoundWedge;
+        if (h != null)
+          h->SetPlaneFeature2(Module1.FeaturePointer(feature));
+      }
+    }
+
+    [Description("Method to set the plane feature that intersects the wedge.")]
+    public void SetIntersectPlaneFeature(GdtFeature feature)
+    {
+      m_pGdtIntersectPlaneFeature = feature;
+      unsafe {
+        CGDTCompoundWedge* h = this.m_pCGDTCompoundWedge;
+        if (h != null)
+          h->SetIntersectPlaneFeature(Module1.FeaturePointer(feature));
+      }
+    }
+
     [ComVisible(false)]
     [Description("Method to release features referenced by this object.")]
     public override void ReleaseFeatureReferences()
@@ -484,6 +680,13 @@ namespace MidaVex.GdtAnalysis
     #endregion
 
 		#region Dispose
+
+    // Releases the native wedge with the 816 bytes it was allocated with.
+    private unsafe void ReleaseNative()
+    {
+      Module1.ReleaseObject(this.m_pCGDTCompoundWedge, 816ul);
+      this.m_pCGDTCompoundWedge = null;
+    }
 
     private void InternalDispose()
     {

@@ -41,19 +41,19 @@ namespace MidaVex.GdtAnalysis
     {
       try
       {
-        // The byte count must match the one passed to DeleteMemory below, because the block is
+        // The byte count must match the one passed to Module1.delete below, because the block is
         // freed by size if construction throws.
-        CGDTCompoundWidth *pCGDTCompoundWidth = (CGDTCompoundWidth *) Utilities.AllocateNative(784UL); 
+        CGDTCompoundWidth *pCGDTCompoundWidth = (CGDTCompoundWidth *) Module1.@new(784UL); 
         try
         {
           // Construction only runs on a non-null allocation.
-          this.m_pCGDTCompoundWidth = (pCGDTCompoundWidth != null) ? Utilities.ConstructCompoundWidth(pCGDTCompoundWidth) : null; 
+          this.m_pCGDTCompoundWidth = (pCGDTCompoundWidth != null) ? Module1.ConstructCompoundWidth(pCGDTCompoundWidth) : null; 
         }
         catch (Exception)
         {
           // Construction failed, so the raw block is freed here and the error is rethrown to the
           // outer handler.
-          Utilities.DeleteMemory((void *)pCGDTCompoundWidth, 784UL);
+          Module1.delete((void *)pCGDTCompoundWidth, 784UL);
           throw; 
         }
       
@@ -78,7 +78,7 @@ namespace MidaVex.GdtAnalysis
       // A null collection passes a null queue, so native errors are not reported back.
       CCommandErrorQueue *    pmsgs  = (msgs != null) ? msgs.m_pCCommandErrorQueue: null;
       CCommandConfiguration * pmyAnn = (m_commandConfiguration != null) ? m_commandConfiguration.m_pCCommandConfiguration : null;
-      bool status                    = Utilities.IGDTCompoundWidth_Compute((IGDTCompoundWidth *) this.m_pCGDTCompoundWidth, (GDTActualNominal) which,  pmsgs, pmyAnn);
+      bool status                    = Module1.IGDTCompoundWidth_Compute((IGDTCompoundWidth *) this.m_pCGDTCompoundWidth, (GDTActualNominal) which,  pmsgs, pmyAnn);
       
       // Refreshes the managed collection after the native call filled its queue.
       if (msgs != null)
@@ -92,7 +92,169 @@ namespace MidaVex.GdtAnalysis
     public unsafe bool Compute(GdtActualNominal which)
     {
       CCommandConfiguration * pmyAnn = (m_commandConfiguration != null) ? m_commandConfiguration.m_pCCommandConfiguration : null;
-      return Utilities.IGDTCompoundWidth_Compute((IGDTCompoundWidth *) this.m_pCGDTCompoundWidth, (GDTActualNominal) which,  null, pmyAnn);
+      return Module1.IGDTCompoundWidth_Compute((IGDTCompoundWidth *) this.m_pCGDTCompoundWidth, (GDTActualNominal) which,  null, pmyAnn);
+    }
+
+    [Description("The method used to compute the feature.")]
+    public unsafe GdtCompoundWidthEvalTech DesiredComputationTechnique
+    {
+      get
+      {
+        CGDTCompoundWidth * pCGDTCompoundWidth = this.m_pCGDTCompoundWidth;
+        return (pCGDTCompoundWidth != null) ? (GdtCompoundWidthEvalTech) pCGDTCompoundWidth->EvalTech : GdtCompoundWidthEvalTech.LeastSquares;
+      }
+      set
+      {
+        CGDTCompoundWidth * pCGDTCompoundWidth = this.m_pCGDTCompoundWidth;
+        if (pCGDTCompoundWidth != null)
+          pCGDTCompoundWidth->EvalTech = (int) value;
+      }
+    }
+
+    [Description("The geometry the feature is required to be solved as.")]
+    public unsafe GdtFeatureSolvedAs RequiredSolvedAs
+    {
+      get
+      {
+        CGDTCompoundWidth * pCGDTCompoundWidth = this.m_pCGDTCompoundWidth;
+        return (pCGDTCompoundWidth != null) ? (GdtFeatureSolvedAs) pCGDTCompoundWidth->RequiredSolvedAs : GdtFeatureSolvedAs.NotSolved;
+      }
+      set
+      {
+        CGDTCompoundWidth * pCGDTCompoundWidth = this.m_pCGDTCompoundWidth;
+        if (pCGDTCompoundWidth != null)
+          pCGDTCompoundWidth->RequiredSolvedAs = (int) value;
+      }
+    }
+
+    [Description("True if internal feature, false if external.")]
+    public unsafe bool IsInner
+    {
+      [return : MarshalAs(UnmanagedType.VariantBool)]
+      get
+      {
+        CGDTCompoundWidth * pCGDTCompoundWidth = this.m_pCGDTCompoundWidth;
+        return (pCGDTCompoundWidth != null) ? pCGDTCompoundWidth->IsInner : true;
+      }
+      set
+      {
+        CGDTCompoundWidth * pCGDTCompoundWidth = this.m_pCGDTCompoundWidth;
+        if (pCGDTCompoundWidth != null)
+          pCGDTCompoundWidth->IsInner = value;
+      }
+    }
+
+    [Description("The nominal length of the width feature.")]
+    public unsafe double NomLength
+    {
+      get
+      {
+        CGDTCompoundWidth * pCGDTCompoundWidth = this.m_pCGDTCompoundWidth;
+        return (pCGDTCompoundWidth != null) ? pCGDTCompoundWidth->NomLength : 0.0;
+      }
+      set
+      {
+        CGDTCompoundWidth * pCGDTCompoundWidth = this.m_pCGDTCompoundWidth;
+        if (pCGDTCompoundWidth != null)
+          pCGDTCompoundWidth->NomLength = value;
+      }
+    }
+
+    [Description("The nominal height of the width feature.")]
+    public unsafe double NomHeight
+    {
+      get
+      {
+        CGDTCompoundWidth * pCGDTCompoundWidth = this.m_pCGDTCompoundWidth;
+        return (pCGDTCompoundWidth != null) ? pCGDTCompoundWidth->NomHeight : 0.0;
+      }
+      set
+      {
+        CGDTCompoundWidth * pCGDTCompoundWidth = this.m_pCGDTCompoundWidth;
+        if (pCGDTCompoundWidth != null)
+          pCGDTCompoundWidth->NomHeight = value;
+      }
+    }
+
+    [Description("Returns the nominal origin.")]
+    public unsafe MidaVex.Geometry.GeoPoint GetNomOrigin()
+    {
+      double[] v = this.m_pCGDTCompoundWidth != null ? this.m_pCGDTCompoundWidth->NomOrigin : new double[3];
+      return new MidaVex.Geometry.GeoPoint(v[0], v[1], v[2]);
+    }
+
+    [Description("Sets the nominal origin.")]
+    public unsafe void SetNomOrigin(MidaVex.Geometry.GeoPoint value)
+    {
+      if (this.m_pCGDTCompoundWidth != null)
+        this.m_pCGDTCompoundWidth->NomOrigin = value != null ? new double[] { value.X, value.Y, value.Z } : new double[3];
+    }
+
+    [Description("Returns the nominal longitude.")]
+    public unsafe MidaVex.Geometry.GeoUnitVector GetNomLongitude()
+    {
+      double[] v = this.m_pCGDTCompoundWidth != null ? this.m_pCGDTCompoundWidth->NomLongitude : new double[3];
+      return new MidaVex.Geometry.GeoUnitVector(v[0], v[1], v[2]);
+    }
+
+    [Description("Sets the nominal longitude.")]
+    public unsafe void SetNomLongitude(MidaVex.Geometry.GeoUnitVector value)
+    {
+      if (this.m_pCGDTCompoundWidth != null)
+        this.m_pCGDTCompoundWidth->NomLongitude = value != null ? new double[] { value.ComponentI, value.ComponentJ, value.ComponentK } : new double[3];
+    }
+
+    [Description("Returns the nominal projected zone direction.")]
+    public unsafe MidaVex.Geometry.GeoUnitVector GetNomProjectedZoneDirection()
+    {
+      double[] v = this.m_pCGDTCompoundWidth != null ? this.m_pCGDTCompoundWidth->NomProjectedZoneDirection : new double[3];
+      return new MidaVex.Geometry.GeoUnitVector(v[0], v[1], v[2]);
+    }
+
+    [Description("Sets the nominal projected zone direction.")]
+    public unsafe void SetNomProjectedZoneDirection(MidaVex.Geometry.GeoUnitVector value)
+    {
+      if (this.m_pCGDTCompoundWidth != null)
+        this.m_pCGDTCompoundWidth->NomProjectedZoneDirection = value != null ? new double[] { value.ComponentI, value.ComponentJ, value.ComponentK } : new double[3];
+    }
+
+    [Description("Method to set the nominal compound width.")]
+    public unsafe void SetNomCompoundWidth(GeoOpenSlot slot)
+    {
+      CGDTCompoundWidth * pCGDTCompoundWidth = this.m_pCGDTCompoundWidth;
+      // A null slot clears the nominal.
+      if (pCGDTCompoundWidth != null)
+        pCGDTCompoundWidth->NomCompoundWidth = (slot == null) ? null : new double[] { slot.X, slot.Y, slot.Z, slot.VectorI, slot.VectorJ, slot.VectorK, slot.Width };
+    }
+
+    [Description("Method to return the nominal compound width.")]
+    public unsafe GeoOpenSlot GetNomCompoundWidth()
+    {
+      GeoOpenSlot slot = new GeoOpenSlot();
+      CGDTCompoundWidth * pCGDTCompoundWidth = this.m_pCGDTCompoundWidth;
+      double[] v = (pCGDTCompoundWidth != null) ? pCGDTCompoundWidth->NomCompoundWidth : null;
+      // An unset nominal returns a default slot.
+      if (v != null)
+        slot.XYZIJK(v[0], v[1], v[2], v[3], v[4], v[5], v[6]);
+      return slot;
+    }
+
+    [Description("Method to set the first plane feature of the width.")]
+    public unsafe void SetPlaneFeature1(GdtFeature feature)
+    {
+      this.m_pGdtPlaneFeature1 = feature;
+      CGDTCompoundWidth * pCGDTCompoundWidth = this.m_pCGDTCompoundWidth;
+      if (pCGDTCompoundWidth != null)
+        pCGDTCompoundWidth->SetPlaneFeature1(Module1.FeaturePointer(feature));
+    }
+
+    [Description("Method to set the second plane feature of the width.")]
+    public unsafe void SetPlaneFeature2(GdtFeature feature)
+    {
+      this.m_pGdtPlaneFeature2 = feature;
+      CGDTCompoundWidth * pCGDTCompoundWidth = this.m_pCGDTCompoundWidth;
+      if (pCGDTCompoundWidth != null)
+        pCGDTCompoundWidth->SetPlaneFeature2(Module1.FeaturePointer(feature));
     }
 
     [ComVisible(false)]
@@ -394,7 +556,7 @@ namespace MidaVex.GdtAnalysis
     [Description("A string describing the object type")]
     public override string ToString()
     {
-      return Utilities.ResourceString("IDS_COMPOUNDWIDTH"); 
+      return Module1.ResourceString("IDS_COMPOUNDWIDTH"); 
     }
 
     /// <summary>
@@ -425,6 +587,13 @@ namespace MidaVex.GdtAnalysis
       {
         base.Dispose(managed);
       }
+    }
+
+    // Releases the native width with the 784 bytes it was allocated with.
+    private unsafe void DisposeMembers()
+    {
+      Module1.ReleaseObject(this.m_pCGDTCompoundWidth, 784UL);
+      this.m_pCGDTCompoundWidth = null;
     }
 
     private void AbandonMembers()

@@ -27,7 +27,7 @@ namespace MidaVex.GdtAnalysis
             try
             {
                 // initialize the unmanaged cpp object
-                CGDTConcentricity* pMemory = (CGDTConcentricity*)Module1.AllocateNative(1496UL);
+                CGDTConcentricity* pMemory = (CGDTConcentricity*)Module1.@new(1496UL);
                 // Stays null if the allocation returns null. Every property getter then returns a
                 // fixed default instead of calling native code.
                 CGDTConcentricity* pObject = null;
@@ -46,7 +46,7 @@ namespace MidaVex.GdtAnalysis
                 {
                     if (!initialized)
                     {
-                        // The size must match the 1496 bytes passed to AllocateNative.
+                        // The size must match the 1496 bytes passed to @new.
                         Module1.delete(pMemory, 1496UL);
                     }
                 }
@@ -76,6 +76,7 @@ namespace MidaVex.GdtAnalysis
         {
             [return: MarshalAs(UnmanagedType.VariantBool)]
             get { return m_pCGDTConcentricity == null ? false : m_pCGDTConcentricity->GetProjectedZoneEnabled();}
+            set { if (m_pCGDTConcentricity != null) ((IGDTWithDatums*)m_pCGDTConcentricity)->SetProjectedZoneEnabled(value); }
         }
 
         [Description("True if the projected tolerance zone extends from the top of the feature.")]
@@ -83,6 +84,7 @@ namespace MidaVex.GdtAnalysis
         {
             [return: MarshalAs(UnmanagedType.VariantBool)]
             get { return m_pCGDTConcentricity == null ? true : m_pCGDTConcentricity->GetProjectedZoneFromTop(); }
+            set { if (m_pCGDTConcentricity != null) ((IGDTWithDatums*)m_pCGDTConcentricity)->SetProjectedZoneFromTop(value); }
         }
 
 		[Description("An invalid cross secton found.")]
@@ -97,11 +99,39 @@ namespace MidaVex.GdtAnalysis
         {
             [return: MarshalAs(UnmanagedType.VariantBool)]
             get { return m_pCGDTConcentricity == null ? true : m_pCGDTConcentricity->GetIsMaxTolerance(); }
+            set { if (m_pCGDTConcentricity != null) ((IGDTWithDatums*)m_pCGDTConcentricity)->SetIsMaxTolerance(value); }
         }
 
         /// <summary>
         /// The concentricity evaluation technique for axes.
         /// </summary>
+        [Description("The concentricity zone type.")]
+        public unsafe GdtConcentricityZoneType ZoneType
+        {
+            get { return m_pCGDTConcentricity == null ? GdtConcentricityZoneType.CylindricalConcentricity : (GdtConcentricityZoneType)m_pCGDTConcentricity->ZoneType; }
+            set { if (m_pCGDTConcentricity != null) m_pCGDTConcentricity->ZoneType = (int)value; }
+        }
+
+        [Description("The concentricity evaluation technique for axes.")]
+        public unsafe GdtConcentricityAxisEvalTech DesiredAxisEvalTech
+        {
+            get { return m_pCGDTConcentricity == null ? GdtConcentricityAxisEvalTech.MeasurePointsConcentricity : (GdtConcentricityAxisEvalTech)m_pCGDTConcentricity->DesiredAxisEvalTech; }
+            set { if (m_pCGDTConcentricity != null) m_pCGDTConcentricity->DesiredAxisEvalTech = (int)value; }
+        }
+
+        [Description("The results of the last evaluation, one per evaluated feature.")]
+        public GdtConcentricityResultCollection GetResults()
+        {
+            GdtConcentricityResultCollection results = new GdtConcentricityResultCollection();
+            for (int i = 0; i < ResultCount; i++)
+            {
+                // Each result holds the measured deviation, the distance out of tolerance and the
+                // tolerance zone size, in that order.
+                results.Add(new GdtConcentricityResult(GetResultFeature(i), GetResultValue(i, 0), GetResultValue(i, 1), GetResultValue(i, 2), GetResultPoints(i)));
+            }
+            return results;
+        }
+
         [Guid("12E6A2D1-5965-429a-886E-E89D79323E10")]
         [ComVisible(true)]
         [Description("The concentricity evaluation technique for axes.")]
@@ -402,6 +432,19 @@ namespace MidaVex.GdtAnalysis
 		private void InternalDispose()
 		{
 			ReleaseNativeObject();
+		}
+
+		/// <summary>
+		/// Releases the native concentricity with the size it was allocated with.
+		/// </summary>
+		private unsafe void ReleaseNativeObject()
+		{
+			CGDTConcentricity* pObject = m_pCGDTConcentricity;
+			if (pObject != null)
+			{
+				m_pCGDTConcentricity = null;
+				Module1.ReleaseObject(pObject, 1496UL);
+			}
 		}
 
 		#endregion

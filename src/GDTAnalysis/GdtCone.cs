@@ -4,8 +4,6 @@ using System.Security.Permissions;
 using System.ComponentModel;
 
 using MidaVex.Geometry;
-using MidaVex.MathStatistics;
-using MidaVex.BasicAlgorithms;
 
 
 namespace MidaVex.GdtAnalysis
@@ -23,7 +21,7 @@ namespace MidaVex.GdtAnalysis
 		/// <summary>
 		/// The unmanaged cone object
 		/// </summary>
-		private unsafe GDTAnalysis.CGDTCone* m_pCGDTCone;
+		private unsafe global::GDTAnalysis.CGDTCone* m_pCGDTCone;
 
 		/// <summary>
 		/// The cone evaluation techniques
@@ -87,17 +85,17 @@ namespace MidaVex.GdtAnalysis
 			{
 				unsafe
 				{
-					GDTAnalysis.CGDTCone* pCon;
+					global::GDTAnalysis.CGDTCone* pCon;
 					// Raw storage for the native cone comes from the native allocator, sized for
 					// CGDTCone. It is constructed in place below, and the matching delete must use
 					// the same size.
-					GDTAnalysis.CGDTCone* pMem = (GDTAnalysis.CGDTCone*)Module1.@new(1208);
+					global::GDTAnalysis.CGDTCone* pMem = (global::GDTAnalysis.CGDTCone*)Module1.@new(1208);
 					bool allocated = false;
 					try
 					{
 						// A null allocation leaves pCon null instead of throwing. The getters
 						// below then return their defaults.
-						pCon = (pMem != null) ? GDTAnalysis.CGDTCone.Construct(pMem) : null;
+						pCon = (pMem != null) ? global::GDTAnalysis.CGDTCone.Construct(pMem) : null;
 						// This is reached only if Construct returned. If it throws, allocated
 						// stays false and the finally block frees the raw memory, so no half-built
 						// block leaks.
@@ -113,7 +111,7 @@ namespace MidaVex.GdtAnalysis
 					// the base class through its simple-cone interface. Both refer to one
 					// allocation, so it must be released exactly once.
 					m_pCGDTCone = pCon;
-					SetSimpleCone((GDTAnalysis.IGDTSimpleCone*)pCon);
+					SetSimpleCone((global::GDTAnalysis.IGDTSimpleCone*)pCon);
 				}
 				// This is set only after the native object is attached. Any earlier exception
 				// makes the finally block dispose the base, so a failed constructor releases what
@@ -140,12 +138,21 @@ namespace MidaVex.GdtAnalysis
 				bool ret = true;
 				unsafe
 				{
-					GDTAnalysis.CGDTCone* pCon;
+					global::GDTAnalysis.CGDTCone* pCon;
 pCon = m_pCGDTCone;
 					if (pCon != null)
 					ret = pCon->IsInner();
 				}
 				return ret;
+			}
+			set
+			{
+				unsafe
+				{
+					global::GDTAnalysis.CGDTCone* pCon = m_pCGDTCone;
+					if (pCon != null)
+					pCon->SetIsInner(value);
+				}
 			}
 		}
 
@@ -162,12 +169,21 @@ pCon = m_pCGDTCone;
 				bool ret = true;
 				unsafe
 				{
-					GDTAnalysis.CGDTCone* pCon;
+					global::GDTAnalysis.CGDTCone* pCon;
 pCon = m_pCGDTCone;
 					if (pCon != null)
 					ret = pCon->IsAxisExtrapolated();
 				}
 				return ret;
+			}
+			set
+			{
+				unsafe
+				{
+					global::GDTAnalysis.CGDTCone* pCon = m_pCGDTCone;
+					if (pCon != null)
+					pCon->SetIsAxisExtrapolated(value);
+				}
 			}
 		}
 
@@ -184,12 +200,21 @@ pCon = m_pCGDTCone;
 				bool ret = true;
 				unsafe
 				{
-					GDTAnalysis.CGDTCone* pCon;
+					global::GDTAnalysis.CGDTCone* pCon;
 pCon = m_pCGDTCone;
 					if (pCon != null)
 					ret = pCon->IsThreaded();
 				}
 				return ret;
+			}
+			set
+			{
+				unsafe
+				{
+					global::GDTAnalysis.CGDTCone* pCon = m_pCGDTCone;
+					if (pCon != null)
+					pCon->SetIsThreaded(value);
+				}
 			}
 		}
 
@@ -332,7 +357,7 @@ pCon = m_pCGDTCone;
 		/// Set the measurement and compensation point i/o interface.
 		/// </summary>
 		[ComVisible(false)]
-		public virtual unsafe void SetExternalSource(GDTAnalysis.IProbeAndCompPointExternalSource* probeAndCompPoints)
+		public virtual unsafe void SetExternalSource(global::GDTAnalysis.IProbeAndCompPointExternalSource* probeAndCompPoints)
 		{
 			InternalSetExternalSource(probeAndCompPoints);
 		}
@@ -506,14 +531,13 @@ pCon = m_pCGDTCone;
 				else if (thePair.Name.CompareTo("IsInner") == 0)
 				{
 					count++;
-					// This class exposes IsInner only as a getter, so the value is set through the
-					// base member. Any nonzero int loads as true.
-					base.IsInner = Convert.ToBoolean((int)thePair.NamedObject);
+					// Any nonzero int loads as true.
+					IsInner = Convert.ToBoolean((int)thePair.NamedObject);
 				}
 				else if (thePair.Name.CompareTo("IsAxisExtrapolated") == 0)
 				{
 					count++;
-					base.IsAxisExtrapolated = Convert.ToBoolean((int)thePair.NamedObject);
+					IsAxisExtrapolated = Convert.ToBoolean((int)thePair.NamedObject);
 				}
 				else if (thePair.Name.CompareTo("RequiredSolvedAs") == 0)
 				{
@@ -524,7 +548,7 @@ pCon = m_pCGDTCone;
 				else if (thePair.Name.CompareTo("IsThreaded") == 0)
 				{
 					count++;
-					base.IsThreaded = Convert.ToBoolean((int)thePair.NamedObject);
+					IsThreaded = Convert.ToBoolean((int)thePair.NamedObject);
 				}
 
 				// Names not listed above are skipped without counting.
@@ -594,13 +618,97 @@ pCon = m_pCGDTCone;
 		{
 			// The display name comes from resources, so it follows the UI language rather than the
 			// type name.
-			return Res.ResourceString("IDS_CONE");
+			return Module1.ResourceString("IDS_CONE");
 		}
 
 		private void DisposeManaged()
 		{
 			// Managed disposal does nothing of its own here. It only runs the native release.
 			DisposeUnmanaged();
+		}
+
+		/// <summary>
+		///   The method used to compute the feature.
+		/// </summary>
+		[Description("The method used to compute the feature.")]
+		public unsafe GdtConeEvalTech DesiredComputationTechnique
+		{
+			get { return m_pCGDTCone != null ? (GdtConeEvalTech)m_pCGDTCone->EvalTech : GdtConeEvalTech.LeastSquares; }
+			set { if (m_pCGDTCone != null) m_pCGDTCone->EvalTech = (int)value; }
+		}
+
+		/// <summary>
+		///   The geometry the feature is required to be solved as.
+		/// </summary>
+		[Description("The geometry the feature is required to be solved as.")]
+		public unsafe GdtFeatureSolvedAs RequiredSolvedAs
+		{
+			get { return m_pCGDTCone != null ? (GdtFeatureSolvedAs)m_pCGDTCone->RequiredSolvedAs : GdtFeatureSolvedAs.NotSolved; }
+			set { if (m_pCGDTCone != null) m_pCGDTCone->RequiredSolvedAs = (int)value; }
+		}
+
+		/// <summary>
+		///   The thread depth of a threaded cone.
+		/// </summary>
+		[Description("The thread depth of a threaded cone.")]
+		public unsafe double ThreadDepth
+		{
+			get { return m_pCGDTCone != null ? m_pCGDTCone->ThreadDepth : 0.0; }
+			set { if (m_pCGDTCone != null) m_pCGDTCone->ThreadDepth = value; }
+		}
+
+		/// <summary>
+		///   The thread designation of a threaded cone.
+		/// </summary>
+		[Description("The thread designation of a threaded cone.")]
+		public unsafe string ThreadDesignation
+		{
+			get { return m_pCGDTCone != null ? m_pCGDTCone->ThreadDesignation : string.Empty; }
+			set { if (m_pCGDTCone != null) m_pCGDTCone->ThreadDesignation = value; }
+		}
+
+		[Description("Returns the nominal top plane.")]
+		public unsafe GeoPlane GetNomTop()
+		{
+			double[] v = m_pCGDTCone != null ? m_pCGDTCone->NomTop : new double[6];
+			GeoPlane result = new GeoPlane();
+			result.XYZIJK(v[0], v[1], v[2], v[3], v[4], v[5]);
+			return result;
+		}
+
+		[Description("Sets the nominal top plane.")]
+		public unsafe void SetNomTop(GeoPlane value)
+		{
+			if (m_pCGDTCone != null)
+				m_pCGDTCone->NomTop = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+		}
+
+		[Description("Returns the nominal bottom plane.")]
+		public unsafe GeoPlane GetNomBottom()
+		{
+			double[] v = m_pCGDTCone != null ? m_pCGDTCone->NomBottom : new double[6];
+			GeoPlane result = new GeoPlane();
+			result.XYZIJK(v[0], v[1], v[2], v[3], v[4], v[5]);
+			return result;
+		}
+
+		[Description("Sets the nominal bottom plane.")]
+		public unsafe void SetNomBottom(GeoPlane value)
+		{
+			if (m_pCGDTCone != null)
+				m_pCGDTCone->NomBottom = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+		}
+
+		/// <summary>
+		///   Destroys the native cone and frees its 1208-byte block.
+		/// </summary>
+		private unsafe void DisposeUnmanaged()
+		{
+			if (m_pCGDTCone != null)
+			{
+				Module1.ReleaseObject(m_pCGDTCone, 1208UL);
+				m_pCGDTCone = null;
+			}
 		}
 
 

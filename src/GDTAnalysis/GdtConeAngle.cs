@@ -33,7 +33,19 @@ namespace MidaVex.GdtAnalysis
                 m_pCGDTConeAngle = (CGDTConeAngle*)IntPtr.Zero;
                 try
                 {
-                    m_pCGDTConeAngle = new CGDTConeAngle();
+                    CGDTConeAngle* memory = (CGDTConeAngle*)Module1.@new(Module1.ConeAngleSize);
+                    bool constructed = false;
+                    try
+                    {
+                        m_pCGDTConeAngle = memory != null ? Module1.ConstructConeAngle(memory) : null;
+                        constructed = true;
+                    }
+                    finally
+                    {
+                        // The block is freed here only when the construction threw.
+                        if (!constructed)
+                            Module1.delete(memory, Module1.ConeAngleSize);
+                    }
                     if (m_pCGDTConeAngle != (CGDTConeAngle*)IntPtr.Zero)
                         m_pCGDTConeAngle->AddRef();
 
@@ -51,6 +63,52 @@ namespace MidaVex.GdtAnalysis
                         (this as IDisposable).Dispose();
                 }
             }
+		}
+
+		/// <summary>
+		/// The state of the attached native coneangle, null while detached.
+		/// </summary>
+		private unsafe ConeAngleState ConeAngleState
+		{
+			get { return Module1.GetState<ConeAngleState>(m_pCGDTConeAngle); }
+		}
+
+		/// <summary>
+		/// True if the half angle of the cone is toleranced rather than the full angle.
+		/// </summary>
+		[Description("True if the half angle of the cone is toleranced rather than the full angle.")]
+		public bool IsHalfAngle
+		{
+			[return: MarshalAs(UnmanagedType.VariantBool)]
+			get
+			{
+				ConeAngleState state = ConeAngleState;
+				return (state != null && state.IsHalfAngle);
+			}
+			[param: MarshalAs(UnmanagedType.VariantBool)]
+			set
+			{
+				ConeAngleState state = ConeAngleState;
+				if (state != null)
+					state.IsHalfAngle = value;
+			}
+		}
+
+		/// <summary>
+		/// The results of the last evaluation: each holds the measured angle and the angle out of
+		/// tolerance.
+		/// </summary>
+		[Description("The results of the last evaluation, one per evaluated feature.")]
+		public GdtConeAngleResultCollection GetResults()
+		{
+			GdtConeAngleResultCollection results = new GdtConeAngleResultCollection();
+			ConeAngleState state = ConeAngleState;
+			if (state != null)
+			{
+				foreach (ToleranceResult r in state.Results)
+					results.Add(new GdtConeAngleResult(ResultValues.Feature(r), ResultValues.Value(r, 0), ResultValues.Value(r, 1)));
+			}
+			return (results);
 		}
 
 		/// <summary>
@@ -190,13 +248,25 @@ namespace MidaVex.GdtAnalysis
 		[Description("A string describing the object type")]
 		public override string ToString()
 		{
-			return (Strings.ResourceManager.GetString("IDS_CONEANGLE"));
+			return (Module1.ResourceString("IDS_CONEANGLE"));
 		}
 
 		/// <summary>
 		/// Releases the native cone angle object.
 		/// </summary>
 		/// <param name="disposing">Specifies a value indicating whether the method was called by the IDisposable.Dispose method.</param>
+		/// <summary>
+		/// Drops the reference taken in the constructor; the last reference frees the native
+		/// object with the size it was allocated with.
+		/// </summary>
+		private unsafe void ReleaseNativeObject()
+		{
+			CGDTConeAngle* p = m_pCGDTConeAngle;
+			m_pCGDTConeAngle = null;
+			if (p != null)
+				p->Release();
+		}
+
 		protected override void Dispose(bool disposing)
 		{
 			// The native cone angle is released in the try so that base.Dispose still runs if the

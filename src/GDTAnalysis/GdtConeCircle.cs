@@ -64,7 +64,17 @@ namespace MidaVex.GdtAnalysis
                 m_pCGDTConeCircle = (CGDTConeCircle*)IntPtr.Zero;
                 try
                 {
-                    m_pCGDTConeCircle = new CGDTConeCircle();
+                    CGDTConeCircle* pMemory = (CGDTConeCircle*)Module1.@new(480ul);
+                    try
+                    {
+                        m_pCGDTConeCircle = (pMemory != null) ? Module1.ConstructConeCircle(pMemory) : (CGDTConeCircle*)IntPtr.Zero;
+                    }
+                    catch
+                    {
+                        // The size must match the allocation above and the release in ReleaseNativeObject.
+                        Module1.delete(pMemory, 480ul);
+                        throw;
+                    }
                     if (m_pCGDTConeCircle != (CGDTConeCircle*)IntPtr.Zero)
                         m_pCGDTConeCircle->AddRef();
 
@@ -79,6 +89,47 @@ namespace MidaVex.GdtAnalysis
                         (this as IDisposable).Dispose();
                 }
             }
+        }
+
+        /// <summary>
+        /// Sets the cone the feature is constructed on.
+        /// </summary>
+        [Description("Method to set the cone feature.")]
+        public unsafe void SetConeFeature(GdtSimpleCone cone)
+        {
+            m_pGdtSimpleCone = cone;
+            if (m_pCGDTConeCircle != (CGDTConeCircle*)IntPtr.Zero)
+                m_pCGDTConeCircle->SetConeFeature(cone != null ? (IGDTFeature*)cone.GetNativePointer() : (IGDTFeature*)IntPtr.Zero);
+        }
+
+        /// <summary>
+        /// The gage diameter.
+        /// </summary>
+        [Description("The gage diameter.")]
+        public unsafe double Diameter
+        {
+            get { return m_pCGDTConeCircle != (CGDTConeCircle*)IntPtr.Zero ? m_pCGDTConeCircle->Diameter : 0.0; }
+            set { if (m_pCGDTConeCircle != (CGDTConeCircle*)IntPtr.Zero) m_pCGDTConeCircle->Diameter = value; }
+        }
+
+        /// <summary>
+        /// The gage distance.
+        /// </summary>
+        [Description("The gage distance.")]
+        public unsafe double Distance
+        {
+            get { return m_pCGDTConeCircle != (CGDTConeCircle*)IntPtr.Zero ? m_pCGDTConeCircle->Distance : 0.0; }
+            set { if (m_pCGDTConeCircle != (CGDTConeCircle*)IntPtr.Zero) m_pCGDTConeCircle->Distance = value; }
+        }
+
+        /// <summary>
+        /// The type or method used to compute the circle.
+        /// </summary>
+        [Description("The type or method used to compute the circle at a cones cross section.")]
+        public unsafe GdtConeCircleType Type
+        {
+            get { return m_pCGDTConeCircle != (CGDTConeCircle*)IntPtr.Zero ? (GdtConeCircleType)m_pCGDTConeCircle->Type : GdtConeCircleType.DiameterType; }
+            set { if (m_pCGDTConeCircle != (CGDTConeCircle*)IntPtr.Zero) m_pCGDTConeCircle->Type = (int)value; }
         }
 
         /// <summary>
@@ -322,13 +373,25 @@ namespace MidaVex.GdtAnalysis
         [Description("A string describing the object type")]
         public override string ToString()
         {
-            return (Strings.ResourceManager.GetString("IDS_CONECIRCLE"));
+            return (Module1.ResourceString("IDS_CONECIRCLE"));
         }
 
         /// <summary>
         /// Releases the native cone circle object.
         /// </summary>
         /// <param name="disposing">Specifies a value indicating whether the method was called by the IDisposable.Dispose method.</param>
+        /// <summary>
+        /// Releases the native object with the size it was allocated with.
+        /// </summary>
+        private unsafe void ReleaseNativeObject()
+        {
+            if (m_pCGDTConeCircle != (CGDTConeCircle*)IntPtr.Zero)
+            {
+                Module1.ReleaseObject(m_pCGDTConeCircle, 480ul);
+                m_pCGDTConeCircle = (CGDTConeCircle*)IntPtr.Zero;
+            }
+        }
+
         protected override void Dispose(bool disposing)
         {
             try

@@ -37,7 +37,17 @@ namespace MidaVex.GdtAnalysis
                 m_pCGDTConeSphere = (CGDTConeSphere*)IntPtr.Zero;
                 try
                 {
-                    m_pCGDTConeSphere = new CGDTConeSphere();
+                    CGDTConeSphere* pMemory = (CGDTConeSphere*)Module1.@new(464ul);
+                    try
+                    {
+                        m_pCGDTConeSphere = (pMemory != null) ? Module1.ConstructConeSphere(pMemory) : (CGDTConeSphere*)IntPtr.Zero;
+                    }
+                    catch
+                    {
+                        // The size must match the allocation above and the release in ReleaseNativeObject.
+                        Module1.delete(pMemory, 464ul);
+                        throw;
+                    }
                     if (m_pCGDTConeSphere != (CGDTConeSphere*)IntPtr.Zero)
                         m_pCGDTConeSphere->AddRef();
 
@@ -52,6 +62,27 @@ namespace MidaVex.GdtAnalysis
                         (this as IDisposable).Dispose();
                 }
             }
+        }
+
+        /// <summary>
+        /// Sets the cone the feature is constructed on.
+        /// </summary>
+        [Description("Method to set the cone feature.")]
+        public unsafe void SetConeFeature(GdtSimpleCone cone)
+        {
+            m_pGdtSimpleCone = cone;
+            if (m_pCGDTConeSphere != (CGDTConeSphere*)IntPtr.Zero)
+                m_pCGDTConeSphere->SetConeFeature(cone != null ? (IGDTFeature*)cone.GetNativePointer() : (IGDTFeature*)IntPtr.Zero);
+        }
+
+        /// <summary>
+        /// The gage diameter.
+        /// </summary>
+        [Description("The gage diameter.")]
+        public unsafe double Diameter
+        {
+            get { return m_pCGDTConeSphere != (CGDTConeSphere*)IntPtr.Zero ? m_pCGDTConeSphere->Diameter : 0.0; }
+            set { if (m_pCGDTConeSphere != (CGDTConeSphere*)IntPtr.Zero) m_pCGDTConeSphere->Diameter = value; }
         }
 
         /// <summary>
@@ -265,13 +296,25 @@ namespace MidaVex.GdtAnalysis
         [Description("A string describing the object type")]
         public override string ToString()
         {
-            return (Strings.ResourceManager.GetString("IDS_CONESPHERE"));
+            return (Module1.ResourceString("IDS_CONESPHERE"));
         }
 
         /// <summary>
         /// Releases the native cone sphere object.
         /// </summary>
         /// <param name="disposing">Specifies a value indicating whether the method was called by the IDisposable.Dispose method.</param>
+        /// <summary>
+        /// Releases the native object with the size it was allocated with.
+        /// </summary>
+        private unsafe void ReleaseNativeObject()
+        {
+            if (m_pCGDTConeSphere != (CGDTConeSphere*)IntPtr.Zero)
+            {
+                Module1.ReleaseObject(m_pCGDTConeSphere, 464ul);
+                m_pCGDTConeSphere = (CGDTConeSphere*)IntPtr.Zero;
+            }
+        }
+
         protected override void Dispose(bool disposing)
         {
             try

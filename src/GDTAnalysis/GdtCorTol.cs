@@ -51,7 +51,7 @@ namespace MidaVex.GdtAnalysis
 			bool constructed = false;
 			try
 			{
-				CGDTCorTol* p = (CGDTCorTol*)Module1.AllocateNative(592UL);
+				CGDTCorTol* p = (CGDTCorTol*)Module1.@new(592UL);
 				CGDTCorTol* pCorTol;
 				// This is set only after the native constructor returns, so a throwing constructor
 				// frees the raw block here. The size passed to delete must match the allocation
@@ -78,6 +78,46 @@ namespace MidaVex.GdtAnalysis
 				if (!constructed)
 					base.Dispose(true);
 			}
+		}
+
+		/// <summary>
+		/// The state of the attached native coordinate tolerance, null while detached.
+		/// </summary>
+		private unsafe global::GDTAnalysis.CorTolState CorTolState
+		{
+			get { return Module1.GetState<global::GDTAnalysis.CorTolState>(m_pCGDTCorTol); }
+		}
+
+		[Description("The direction to apply the CORTOL tolerance.")]
+		public GdtCorTolDirection Direction
+		{
+			get
+			{
+				global::GDTAnalysis.CorTolState state = CorTolState;
+				return state != null ? (GdtCorTolDirection)state.Direction : GdtCorTolDirection.XAxis;
+			}
+			set
+			{
+				global::GDTAnalysis.CorTolState state = CorTolState;
+				if (state != null)
+					state.Direction = (int)value;
+			}
+		}
+
+		/// <summary>
+		/// The results of the last evaluation: each holds the nominal, the measured value and the distance out of tolerance.
+		/// </summary>
+		[Description("The results of the last evaluation, one per evaluated feature.")]
+		public GdtCorTolResultCollection GetResults()
+		{
+			GdtCorTolResultCollection results = new GdtCorTolResultCollection();
+			global::GDTAnalysis.CorTolState state = CorTolState;
+			if (state != null)
+			{
+				foreach (global::GDTAnalysis.ToleranceResult r in state.Results)
+					results.Add(new GdtCorTolResult(global::GDTAnalysis.ResultValues.Feature(r), global::GDTAnalysis.ResultValues.Value(r, 0), global::GDTAnalysis.ResultValues.Value(r, 1), global::GDTAnalysis.ResultValues.Value(r, 2)));
+			}
+			return results;
 		}
 
 		#region IGdtPersistance Members
@@ -233,6 +273,16 @@ namespace MidaVex.GdtAnalysis
 		private void		DisposeTenga()
 		{
 			DisposeUnmanaged();
+		}
+
+		/// <summary>
+		/// Releases the native coordinate tolerance with the size it was allocated with.
+		/// </summary>
+		private unsafe void DisposeUnmanaged()
+		{
+			CGDTCorTol* p = m_pCGDTCorTol;
+			m_pCGDTCorTol = null;
+			Module1.ReleaseObject(p, 592UL);
 		}
 
 		[HandleProcessCorruptedStateExceptions]

@@ -97,6 +97,51 @@ namespace MidaVex.GdtAnalysis
             return result;
         }
 
+        [System.ComponentModel.Description("Method to set plane feature 1.")]
+        public unsafe void SetPlaneFeature1(GdtAppliedFeature feature)
+        {
+            m_pGdtAppliedFeature1 = feature;
+            if (m_pCGDTCornerPoint != null)
+                m_pCGDTCornerPoint->SetPlaneFeature(1, (feature != null && feature.Feature != null) ? (IGDTFeature*)feature.Feature.GetNativePointer() : null,
+                    (feature != null) ? (GDTActualNominal)feature.ActualNominal : GDTActualNominal.GDT_ACTUAL);
+        }
+
+        [System.ComponentModel.Description("Method to get plane feature 1.")]
+        public GdtAppliedFeature GetPlaneFeature1()
+        {
+            return m_pGdtAppliedFeature1;
+        }
+
+        [System.ComponentModel.Description("Method to set plane feature 2.")]
+        public unsafe void SetPlaneFeature2(GdtAppliedFeature feature)
+        {
+            m_pGdtAppliedFeature2 = feature;
+            if (m_pCGDTCornerPoint != null)
+                m_pCGDTCornerPoint->SetPlaneFeature(2, (feature != null && feature.Feature != null) ? (IGDTFeature*)feature.Feature.GetNativePointer() : null,
+                    (feature != null) ? (GDTActualNominal)feature.ActualNominal : GDTActualNominal.GDT_ACTUAL);
+        }
+
+        [System.ComponentModel.Description("Method to get plane feature 2.")]
+        public GdtAppliedFeature GetPlaneFeature2()
+        {
+            return m_pGdtAppliedFeature2;
+        }
+
+        [System.ComponentModel.Description("Method to set plane feature 3.")]
+        public unsafe void SetPlaneFeature3(GdtAppliedFeature feature)
+        {
+            m_pGdtAppliedFeature3 = feature;
+            if (m_pCGDTCornerPoint != null)
+                m_pCGDTCornerPoint->SetPlaneFeature(3, (feature != null && feature.Feature != null) ? (IGDTFeature*)feature.Feature.GetNativePointer() : null,
+                    (feature != null) ? (GDTActualNominal)feature.ActualNominal : GDTActualNominal.GDT_ACTUAL);
+        }
+
+        [System.ComponentModel.Description("Method to get plane feature 3.")]
+        public GdtAppliedFeature GetPlaneFeature3()
+        {
+            return m_pGdtAppliedFeature3;
+        }
+
         /// <summary>
         /// Computes the actal or nominal rendition of feature (Evaluate computes actual).
         /// </summary>
@@ -299,6 +344,18 @@ namespace MidaVex.GdtAnalysis
         private void DisposeManagedResources()
         {
             nxb();
+        }
+
+        /// <summary>
+        /// Releases the native corner point with the 432 bytes it was allocated with.
+        /// </summary>
+        private unsafe void nxb()
+        {
+            if (m_pCGDTCornerPoint != null)
+            {
+                Module1.ReleaseObject(m_pCGDTCornerPoint, 432ul);
+                m_pCGDTCornerPoint = null;
+            }
         }
 
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]

@@ -69,10 +69,65 @@ namespace MidaVex.GdtAnalysis
         /// The reference sub feature for the tolerance.
         /// </summary>
         [System.ComponentModel.Description("The reference sub feature for the tolerance.")]
-        public GdtFeature ReferenceFeature
+        public unsafe GdtFeature ReferenceFeature
         {
             get { return m_pGdtReferenceFeature; }
-            private set { m_pGdtReferenceFeature = value; }
+            private set
+            {
+                // The native counterbore gets the feature's native object too.
+                m_pGdtReferenceFeature = value;
+                global::GDTAnalysis.CounterBoreState state = CounterBoreState;
+                if (state != null)
+                    state.ReferenceFeature = value != null ? Module1.GetState<global::GDTAnalysis.FeatureState>(value.GetNativePointer()) : null;
+            }
+        }
+
+        /// <summary>
+        /// The state of the attached native counterbore, null while detached.
+        /// </summary>
+        private unsafe global::GDTAnalysis.CounterBoreState CounterBoreState
+        {
+            get { return Module1.GetState<global::GDTAnalysis.CounterBoreState>(m_pCGDTCounterBore); }
+        }
+
+        [System.ComponentModel.Description("Method to get the ISO lower size characteristics.")]
+        public GdtSizeCharacteristicCollection GetIsoLowerCharacteristics()
+        {
+            return m_pGdtLowerSizeCharacteristicCollection;
+        }
+
+        [System.ComponentModel.Description("Method to set the ISO lower size characteristics.")]
+        public void SetIsoLowerCharacteristics(GdtSizeCharacteristicCollection characteristics)
+        {
+            m_pGdtLowerSizeCharacteristicCollection = characteristics;
+        }
+
+        [System.ComponentModel.Description("Method to get the ISO upper size characteristics.")]
+        public GdtSizeCharacteristicCollection GetIsoUpperCharacteristics()
+        {
+            return m_pGdtUpperSizeCharacteristicCollection;
+        }
+
+        [System.ComponentModel.Description("Method to set the ISO upper size characteristics.")]
+        public void SetIsoUpperCharacteristics(GdtSizeCharacteristicCollection characteristics)
+        {
+            m_pGdtUpperSizeCharacteristicCollection = characteristics;
+        }
+
+        /// <summary>
+        /// The results of the last evaluation: each holds the measured value and the distance out of tolerance.
+        /// </summary>
+        [System.ComponentModel.Description("The results of the last evaluation, one per evaluated feature.")]
+        public GdtCounterBoreResultCollection GetResults()
+        {
+            GdtCounterBoreResultCollection results = new GdtCounterBoreResultCollection();
+            global::GDTAnalysis.CounterBoreState state = CounterBoreState;
+            if (state != null)
+            {
+                foreach (global::GDTAnalysis.ToleranceResult r in state.Results)
+                    results.Add(new GdtCounterBoreResult(global::GDTAnalysis.ResultValues.Feature(r), global::GDTAnalysis.ResultValues.Value(r, 0), global::GDTAnalysis.ResultValues.Value(r, 1)));
+            }
+            return results;
         }
 
         /// <summary>
@@ -286,6 +341,16 @@ namespace MidaVex.GdtAnalysis
         private void DisposeManagedResources()
         {
             nxp();
+        }
+
+        /// <summary>
+        /// Releases the native counterbore with the size it was allocated with.
+        /// </summary>
+        private unsafe void nxp()
+        {
+            CGDTCounterBore* p = m_pCGDTCounterBore;
+            m_pCGDTCounterBore = null;
+            Module1.ReleaseObject(p, 448ul);
         }
 
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]

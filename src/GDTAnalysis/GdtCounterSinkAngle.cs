@@ -35,12 +35,12 @@ namespace MidaVex.GdtAnalysis
 					// Raw storage of 384 bytes is allocated first and the native object is
 					// constructed in place; if construction throws, the finally block frees the
 					// same 384 bytes so nothing leaks.
-					CGDTCounterSinkAngle* p_ptr2 = (CGDTCounterSinkAngle*)Globals.New(384); bool save2 = false;
+					CGDTCounterSinkAngle* p_ptr2 = (CGDTCounterSinkAngle*)Module1.@new(384); bool save2 = false;
 					try {
 						// A null allocation leaves the pointer null rather than calling the
 						// constructor on it.
-						m_pCGDTCounterSinkAngle = p_ptr2 != null ? Globals.ConstructCounterSinkAngle(p_ptr2) : null; save2 = true;
-					} finally { if (!save2) DeleteOp.Delete((void*)p_ptr2, 384); }
+						m_pCGDTCounterSinkAngle = p_ptr2 != null ? Module1.ConstructCounterSinkAngle(p_ptr2) : null; save2 = true;
+					} finally { if (!save2) Module1.delete((void*)p_ptr2, 384); }
 				}
 				// The base class must receive the native tolerance before the object is usable;
 				// only after this succeeds is init set.
@@ -55,6 +55,29 @@ namespace MidaVex.GdtAnalysis
 			}
 		}
 		#endregion //Constructors
+		/// <summary>
+		/// The state of the attached native countersink angle, null while detached.
+		/// </summary>
+		private unsafe global::GDTAnalysis.CounterSinkAngleState CounterSinkAngleState
+		{
+			get { return Module1.GetState<global::GDTAnalysis.CounterSinkAngleState>(m_pCGDTCounterSinkAngle); }
+		}
+
+		/// <summary>
+		/// The results of the last evaluation: each holds the measured value and the distance out of tolerance.
+		/// </summary>
+		[Description("The results of the last evaluation, one per evaluated feature.")]
+		public GdtCounterSinkAngleResultCollection GetResults()
+		{
+			GdtCounterSinkAngleResultCollection results = new GdtCounterSinkAngleResultCollection();
+			global::GDTAnalysis.CounterSinkAngleState state = CounterSinkAngleState;
+			if (state != null)
+			{
+				foreach (global::GDTAnalysis.ToleranceResult r in state.Results)
+					results.Add(new GdtCounterSinkAngleResult(global::GDTAnalysis.ResultValues.Feature(r), global::GDTAnalysis.ResultValues.Value(r, 0), global::GDTAnalysis.ResultValues.Value(r, 1)));
+			}
+			return results;
+		}
 		/// <summary>
 		/// The reference subfeature for the tolerance.
 		/// </summary>
@@ -177,12 +200,22 @@ namespace MidaVex.GdtAnalysis
 		#endregion Methods
 		[Description("A string describing the object type")]
 		public override string ToString() {
-			return Globals.ResourceString("IDS_COUNTERSINKANGLE");
+			return Module1.ResourceString("IDS_COUNTERSINKANGLE");
 		}
 		#region IDisposable Implementation
 		private void InternalDispose() 
 		{
 			this.InternalFinalize();
+		}
+
+		/// <summary>
+		/// Releases the native countersink angle with the size it was allocated with.
+		/// </summary>
+		private unsafe void InternalFinalize()
+		{
+			CGDTCounterSinkAngle* p = m_pCGDTCounterSinkAngle;
+			m_pCGDTCounterSinkAngle = null;
+			Module1.ReleaseObject(p, 384);
 		}
 
 		/// <summary>

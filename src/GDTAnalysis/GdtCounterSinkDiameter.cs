@@ -34,12 +34,12 @@ namespace MidaVex.GdtAnalysis
 				unsafe {
 					// Allocates 384 bytes and constructs the native object in them; on a
 					// construction failure the finally block frees those 384 bytes.
-					CGDTCounterSinkDiameter* p_ptr2 = (CGDTCounterSinkDiameter*)Globals.New(384); bool save2 = false;
+					CGDTCounterSinkDiameter* p_ptr2 = (CGDTCounterSinkDiameter*)Module1.@new(384); bool save2 = false;
 					try {
 						// Construction is skipped when allocation returns null, leaving the
 						// pointer null.
-						m_pCGDTCounterSinkDiameter = p_ptr2 != null ? Globals.ConstructCounterSinkDiameter(p_ptr2) : null; save2 = true;
-					} finally { if (!save2) DeleteOp.Delete((void*)p_ptr2, 384); }
+						m_pCGDTCounterSinkDiameter = p_ptr2 != null ? Module1.ConstructCounterSinkDiameter(p_ptr2) : null; save2 = true;
+					} finally { if (!save2) Module1.delete((void*)p_ptr2, 384); }
 				}
 				// The base class needs the native tolerance before init is set; a throw here leads
 				// to base disposal below.
@@ -53,6 +53,29 @@ namespace MidaVex.GdtAnalysis
 			}
 		}
 		#endregion //Constructors
+		/// <summary>
+		/// The state of the attached native countersink diameter, null while detached.
+		/// </summary>
+		private unsafe global::GDTAnalysis.CounterSinkDiameterState CounterSinkDiameterState
+		{
+			get { return Module1.GetState<global::GDTAnalysis.CounterSinkDiameterState>(m_pCGDTCounterSinkDiameter); }
+		}
+
+		/// <summary>
+		/// The results of the last evaluation: each holds the measured value and the distance out of tolerance.
+		/// </summary>
+		[Description("The results of the last evaluation, one per evaluated feature.")]
+		public GdtCounterSinkDiameterResultCollection GetResults()
+		{
+			GdtCounterSinkDiameterResultCollection results = new GdtCounterSinkDiameterResultCollection();
+			global::GDTAnalysis.CounterSinkDiameterState state = CounterSinkDiameterState;
+			if (state != null)
+			{
+				foreach (global::GDTAnalysis.ToleranceResult r in state.Results)
+					results.Add(new GdtCounterSinkDiameterResult(global::GDTAnalysis.ResultValues.Feature(r), global::GDTAnalysis.ResultValues.Value(r, 0), global::GDTAnalysis.ResultValues.Value(r, 1)));
+			}
+			return results;
+		}
 		/// <summary>
 		/// The reference subfeature for the tolerance.
 		/// </summary>
@@ -175,12 +198,22 @@ namespace MidaVex.GdtAnalysis
 		#endregion //Methods
 		[Description("A string describing the object type")]
 		public override string ToString() {
-			return Globals.ResourceString("IDS_COUNTERSINKDIAMETER");
+			return Module1.ResourceString("IDS_COUNTERSINKDIAMETER");
 		}
 		#region IDisposable Implementation
 		private void InternalDispose() 
 		{
 			this.InternalFinalize();
+		}
+
+		/// <summary>
+		/// Releases the native countersink diameter with the size it was allocated with.
+		/// </summary>
+		private unsafe void InternalFinalize()
+		{
+			CGDTCounterSinkDiameter* p = m_pCGDTCounterSinkDiameter;
+			m_pCGDTCounterSinkDiameter = null;
+			Module1.ReleaseObject(p, 384);
 		}
 
 		/// <summary>

@@ -34,12 +34,12 @@ namespace MidaVex.GdtAnalysis
 				unsafe {
 					// The native curve needs 600 bytes; the same size must be passed to Delete
 					// when construction fails.
-					CGDTCurve* p_ptr2 = (CGDTCurve*)Globals.New(600); bool save2 = false;
+					CGDTCurve* p_ptr2 = (CGDTCurve*)Module1.@new(600); bool save2 = false;
 					try {
 						// A failed allocation leaves the pointer null instead of constructing into
 						// it.
-						m_pCGDTCurve = p_ptr2 != null ? Globals.ConstructCurve(p_ptr2) : null; save2 = true;
-					} finally { if (!save2) DeleteOp.Delete((void*)p_ptr2, 600); }
+						m_pCGDTCurve = p_ptr2 != null ? Module1.ConstructCurve(p_ptr2) : null; save2 = true;
+					} finally { if (!save2) Module1.delete((void*)p_ptr2, 600); }
 				}
 				// The base feature takes the native curve; both projector fields are reset to null
 				// afterwards.
@@ -236,12 +236,40 @@ namespace MidaVex.GdtAnalysis
 		}
 		[Description("A string describing the object type")]
 		public override string ToString() {
-			return Globals.ResourceString("IDS_CURVE");
+			return Module1.ResourceString("IDS_CURVE");
 		}
 		#region IDisposable Implementation
 		private void InternalDispose() 
 		{
 			this.InternalFinalize();
+		}
+
+		[Description("Returns the nominal projection plane.")]
+		public unsafe GeoPlane GetNomProjectionPlane()
+		{
+			double[] v = m_pCGDTCurve != null ? m_pCGDTCurve->NomProjectionPlane : new double[6];
+			GeoPlane result = new GeoPlane();
+			result.XYZIJK(v[0], v[1], v[2], v[3], v[4], v[5]);
+			return result;
+		}
+
+		[Description("Sets the nominal projection plane.")]
+		public unsafe void SetNomProjectionPlane(GeoPlane value)
+		{
+			if (m_pCGDTCurve != null)
+				m_pCGDTCurve->NomProjectionPlane = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+		}
+
+		/// <summary>
+		///   Destroys the native curve and frees its 600-byte block.
+		/// </summary>
+		private unsafe void InternalFinalize()
+		{
+			if (m_pCGDTCurve != null)
+			{
+				Module1.ReleaseObject(m_pCGDTCurve, 600UL);
+				m_pCGDTCurve = null;
+			}
 		}
 
 		/// <summary>

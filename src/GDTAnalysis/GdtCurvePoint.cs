@@ -21,13 +21,13 @@ namespace MidaVex.GdtAnalysis
 				global::GDTAnalysis.CGDTCurvePoint* ptr3;
 				// The 0x198 size passed here must match the size passed to delete below, or the
 				// failure path frees the wrong amount.
-				global::GDTAnalysis.CGDTCurvePoint* memory = (global::GDTAnalysis.CGDTCurvePoint*) global::MidaVex.GdtAnalysis.Module1.@new(0x198);
+				global::GDTAnalysis.CGDTCurvePoint* memory = (global::GDTAnalysis.CGDTCurvePoint*) Module1.@new(0x198);
 				bool initialized = false;
 				try
 				{
 					if (memory != null)
 					{
-						ptr3 = global::MidaVex.GdtAnalysis.Module1.lob(memory);
+						ptr3 = Module1.lob(memory);
 					}
 					else
 					{
@@ -41,7 +41,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					if (!initialized)
 					{
-						global::MidaVex.GdtAnalysis.Module1.delete((void*) memory, 0x198);
+						Module1.delete((void*) memory, 0x198);
 					}
 				}
 				// The same pointer is kept here and handed to the base, so both views address one
@@ -87,7 +87,7 @@ namespace MidaVex.GdtAnalysis
 			{
 				ptr = null;
 			}
-			bool flag = global::MidaVex.GdtAnalysis.Module1.loc((global::GDTAnalysis.IGDTCurvePoint*) this.m_pCGDTCurvePoint, (global::GDTAnalysis.GDTActualNominal) which, ptr, ptr2);
+			bool flag = Module1.loc((global::GDTAnalysis.IGDTCurvePoint*) this.m_pCGDTCurvePoint, (global::GDTAnalysis.GDTActualNominal) which, ptr, ptr2);
 			// The message collection is refreshed only after the native call, so it reflects
 			// whatever that call queued.
 			if (msgs != null)
@@ -116,7 +116,41 @@ namespace MidaVex.GdtAnalysis
 			}
 			// With no message collection, the native call gets a null error queue and any messages
 			// it raises are not kept.
-			return global::MidaVex.GdtAnalysis.Module1.loc((global::GDTAnalysis.IGDTCurvePoint*) this.m_pCGDTCurvePoint, (global::GDTAnalysis.GDTActualNominal) which, null, ptr2);
+			return Module1.loc((global::GDTAnalysis.IGDTCurvePoint*) this.m_pCGDTCurvePoint, (global::GDTAnalysis.GDTActualNominal) which, null, ptr2);
+		}
+
+		[Description("Method to set the first point feature.")]
+		unsafe public void SetPointFeature1(GdtAppliedFeature feature)
+		{
+			this.m_pGdtAppliedFeature1 = feature;
+			if (this.m_pCGDTCurvePoint != null)
+			{
+				this.m_pCGDTCurvePoint->SetPointFeature1((feature != null && feature.Feature != null) ? (global::GDTAnalysis.IGDTFeature*)feature.Feature.GetNativePointer() : null,
+					(feature != null) ? (global::GDTAnalysis.GDTActualNominal) feature.ActualNominal : global::GDTAnalysis.GDTActualNominal.GDT_ACTUAL);
+			}
+		}
+
+		[Description("Method to get the first point feature.")]
+		public GdtAppliedFeature GetPointFeature1()
+		{
+			return this.m_pGdtAppliedFeature1;
+		}
+
+		[Description("Method to set the second point feature.")]
+		unsafe public void SetPointFeature2(GdtAppliedFeature feature)
+		{
+			this.m_pGdtAppliedFeature2 = feature;
+			if (this.m_pCGDTCurvePoint != null)
+			{
+				this.m_pCGDTCurvePoint->SetPointFeature2((feature != null && feature.Feature != null) ? (global::GDTAnalysis.IGDTFeature*)feature.Feature.GetNativePointer() : null,
+					(feature != null) ? (global::GDTAnalysis.GDTActualNominal) feature.ActualNominal : global::GDTAnalysis.GDTActualNominal.GDT_ACTUAL);
+			}
+		}
+
+		[Description("Method to get the second point feature.")]
+		public GdtAppliedFeature GetPointFeature2()
+		{
+			return this.m_pGdtAppliedFeature2;
 		}
 
 		[Description("Method to release features referenced by this object."), ComVisible(false)]
@@ -264,7 +298,7 @@ namespace MidaVex.GdtAnalysis
 		[Description("A string describing the object type")]
 		public override string ToString()
 		{
-			return global::MidaVex.GdtAnalysis.Module1.ResourceString("IDS_CURVEPOINT");
+			return Module1.ResourceString("IDS_CURVEPOINT");
 		}
 
 
@@ -300,6 +334,18 @@ namespace MidaVex.GdtAnalysis
 		private void DisposeManaged()
 		{
 			this.nyk();
+		}
+
+		/// <summary>
+		/// Releases the native curve point with the 0x198 (408) bytes it was allocated with.
+		/// </summary>
+		unsafe private void nyk()
+		{
+			if (this.m_pCGDTCurvePoint != null)
+			{
+				Module1.ReleaseObject(this.m_pCGDTCurvePoint, 0x198);
+				this.m_pCGDTCurvePoint = null;
+			}
 		}
 
 

@@ -22,13 +22,13 @@ namespace MidaVex.GdtAnalysis
 				global::GDTAnalysis.CGDTCylinder* ptr3;
 				// The 0x4d0 size here must stay equal to the size given to delete on the failure
 				// path.
-				global::GDTAnalysis.CGDTCylinder* memory = (global::GDTAnalysis.CGDTCylinder*) global::MidaVex.GdtAnalysis.Module1.@new(0x4d0);
+				global::GDTAnalysis.CGDTCylinder* memory = (global::GDTAnalysis.CGDTCylinder*) Module1.@new(0x4d0);
 				bool initialized = false;
 				try
 				{
 					if (memory != null)
 					{
-						ptr3 = global::MidaVex.GdtAnalysis.Module1.log(memory);
+						ptr3 = Module1.log(memory);
 					}
 					else
 					{
@@ -40,7 +40,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					if (!initialized)
 					{
-						global::MidaVex.GdtAnalysis.Module1.delete((void*) memory, 0x4d0);
+						Module1.delete((void*) memory, 0x4d0);
 					}
 				}
 				// The pointer kept here and the one passed to the base address the same native
@@ -74,9 +74,17 @@ namespace MidaVex.GdtAnalysis
 				global::GDTAnalysis.CGDTCylinder* ptr = this.m_pCGDTCylinder;
 				if (ptr != null)
 				{
-					flag = global::MidaVex.GdtAnalysis.Module1.loj((global::GDTAnalysis.IGDTCylinder*) ptr);
+					flag = Module1.loj((global::GDTAnalysis.IGDTCylinder*) ptr);
 				}
 				return flag;
+			}
+			set
+			{
+				global::GDTAnalysis.CGDTCylinder* ptr = this.m_pCGDTCylinder;
+				if (ptr != null)
+				{
+					Module1.SetCylinderAxisExtrapolated((global::GDTAnalysis.IGDTCylinder*) ptr, value);
+				}
 			}
 		}
 
@@ -93,9 +101,17 @@ namespace MidaVex.GdtAnalysis
 				global::GDTAnalysis.CGDTCylinder* ptr = this.m_pCGDTCylinder;
 				if (ptr != null)
 				{
-					flag = global::MidaVex.GdtAnalysis.Module1.loi((global::GDTAnalysis.IGDTCylinder*) ptr);
+					flag = Module1.loi((global::GDTAnalysis.IGDTCylinder*) ptr);
 				}
 				return flag;
+			}
+			set
+			{
+				global::GDTAnalysis.CGDTCylinder* ptr = this.m_pCGDTCylinder;
+				if (ptr != null)
+				{
+					Module1.SetCylinderThreaded((global::GDTAnalysis.IGDTCylinder*) ptr, value);
+				}
 			}
 		}
 
@@ -112,9 +128,17 @@ namespace MidaVex.GdtAnalysis
 				global::GDTAnalysis.CGDTCylinder* ptr = this.m_pCGDTCylinder;
 				if (ptr != null)
 				{
-					flag = global::MidaVex.GdtAnalysis.Module1.lok((global::GDTAnalysis.IGDTCylinder*) ptr);
+					flag = Module1.lok((global::GDTAnalysis.IGDTCylinder*) ptr);
 				}
 				return flag;
+			}
+			set
+			{
+				global::GDTAnalysis.CGDTCylinder* ptr = this.m_pCGDTCylinder;
+				if (ptr != null)
+				{
+					Module1.SetCylinderBlind((global::GDTAnalysis.IGDTCylinder*) ptr, value);
+				}
 			}
 		}
 
@@ -393,7 +417,7 @@ namespace MidaVex.GdtAnalysis
 		[Description("A string describing the object type")]
 		public override string ToString()
 		{
-			return global::MidaVex.GdtAnalysis.Module1.ResourceString("IDS_CYLINDER");
+			return Module1.ResourceString("IDS_CYLINDER");
 		}
 
         /// <summary>
@@ -448,6 +472,101 @@ namespace MidaVex.GdtAnalysis
 		private void DisposeManaged()
 		{
 			this.nyo();
+		}
+
+		/// <summary>
+		///   The method used to compute the feature.
+		/// </summary>
+		[Description("The method used to compute the feature.")]
+		public unsafe GdtCylinderEvalTech DesiredComputationTechnique
+		{
+			get { return m_pCGDTCylinder != null ? (GdtCylinderEvalTech)m_pCGDTCylinder->EvalTech : GdtCylinderEvalTech.LeastSquares; }
+			set { if (m_pCGDTCylinder != null) m_pCGDTCylinder->EvalTech = (int)value; }
+		}
+
+		/// <summary>
+		///   The geometry the feature is required to be solved as.
+		/// </summary>
+		[Description("The geometry the feature is required to be solved as.")]
+		public unsafe GdtFeatureSolvedAs RequiredSolvedAs
+		{
+			get { return m_pCGDTCylinder != null ? (GdtFeatureSolvedAs)m_pCGDTCylinder->RequiredSolvedAs : GdtFeatureSolvedAs.NotSolved; }
+			set { if (m_pCGDTCylinder != null) m_pCGDTCylinder->RequiredSolvedAs = (int)value; }
+		}
+
+		/// <summary>
+		///   True if the cylinder is a hole, false if pin.
+		/// </summary>
+		[Description("True if the cylinder is a hole, false if pin.")]
+		public unsafe bool IsInner
+		{
+			[return: MarshalAs(UnmanagedType.VariantBool)]
+			get { return m_pCGDTCylinder != null ? m_pCGDTCylinder->IsInner : true; }
+			set { if (m_pCGDTCylinder != null) m_pCGDTCylinder->IsInner = value; }
+		}
+
+		/// <summary>
+		///   The thread depth of a threaded cylinder.
+		/// </summary>
+		[Description("The thread depth of a threaded cylinder.")]
+		public unsafe double ThreadDepth
+		{
+			get { return m_pCGDTCylinder != null ? m_pCGDTCylinder->ThreadDepth : 0.0; }
+			set { if (m_pCGDTCylinder != null) m_pCGDTCylinder->ThreadDepth = value; }
+		}
+
+		/// <summary>
+		///   The thread designation of a threaded cylinder.
+		/// </summary>
+		[Description("The thread designation of a threaded cylinder.")]
+		public unsafe string ThreadDesignation
+		{
+			get { return m_pCGDTCylinder != null ? m_pCGDTCylinder->ThreadDesignation : string.Empty; }
+			set { if (m_pCGDTCylinder != null) m_pCGDTCylinder->ThreadDesignation = value; }
+		}
+
+		[Description("Returns the nominal top plane.")]
+		public unsafe GeoPlane GetNomTop()
+		{
+			double[] v = m_pCGDTCylinder != null ? m_pCGDTCylinder->NomTop : new double[6];
+			GeoPlane result = new GeoPlane();
+			result.XYZIJK(v[0], v[1], v[2], v[3], v[4], v[5]);
+			return result;
+		}
+
+		[Description("Sets the nominal top plane.")]
+		public unsafe void SetNomTop(GeoPlane value)
+		{
+			if (m_pCGDTCylinder != null)
+				m_pCGDTCylinder->NomTop = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+		}
+
+		[Description("Returns the nominal bottom plane.")]
+		public unsafe GeoPlane GetNomBottom()
+		{
+			double[] v = m_pCGDTCylinder != null ? m_pCGDTCylinder->NomBottom : new double[6];
+			GeoPlane result = new GeoPlane();
+			result.XYZIJK(v[0], v[1], v[2], v[3], v[4], v[5]);
+			return result;
+		}
+
+		[Description("Sets the nominal bottom plane.")]
+		public unsafe void SetNomBottom(GeoPlane value)
+		{
+			if (m_pCGDTCylinder != null)
+				m_pCGDTCylinder->NomBottom = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+		}
+
+		/// <summary>
+		///   Destroys the native cylinder and frees its 1232-byte block.
+		/// </summary>
+		private unsafe void nyo()
+		{
+			if (m_pCGDTCylinder != null)
+			{
+				Module1.ReleaseObject(m_pCGDTCylinder, 1232UL);
+				m_pCGDTCylinder = null;
+			}
 		}
 
 

@@ -67,6 +67,50 @@ namespace MidaVex.GdtAnalysis
             }
         }
 
+        /// <summary>
+        /// The datum identifier, for example "A".
+        /// </summary>
+        [Description("The datum identifier.")]
+        public unsafe string DatumIdentifier
+        {
+            get
+            {
+                CGDTDatum* datum = m_pCGDTDatum;
+                return datum != null ? datum->DatumIdentifier : string.Empty;
+            }
+            set
+            {
+                CGDTDatum* datum = m_pCGDTDatum;
+                if (datum != null)
+                    datum->DatumIdentifier = value;
+            }
+        }
+
+        /// <summary>
+        /// Sets the datum targets that define this datum; null clears them.
+        /// </summary>
+        /// <param name="targets">The datum targets.</param>
+        [Description("Method to set the datum targets that define this datum.")]
+        public unsafe void SetDatumTargets(GdtDatumTargetCollection targets)
+        {
+            m_pDatumTargetCollection = targets;
+            CGDTDatum* datum = m_pCGDTDatum;
+            if (datum == null)
+                return;
+            // The native datum gets the targets' native objects, in the same order.
+            System.Collections.Generic.List<DatumTargetState> states = new System.Collections.Generic.List<DatumTargetState>();
+            if (targets != null)
+            {
+                for (int i = 0; i < targets.Count; i++)
+                {
+                    DatumTargetState state = targets[i] != null ? Module1.GetState<DatumTargetState>(targets[i].GetInternalObject()) : null;
+                    if (state != null)
+                        states.Add(state);
+                }
+            }
+            datum->SetTargets(states);
+        }
+
         #region IGdtPersist
 
         /// <summary>
@@ -265,6 +309,20 @@ namespace MidaVex.GdtAnalysis
         private void DisposeManaged()
         {
             DisposeUnmanaged();
+        }
+
+        /// <summary>
+        /// Releases the native datum with the size it was allocated with.
+        /// </summary>
+        private unsafe void DisposeUnmanaged()
+        {
+            CGDTDatum* datum = m_pCGDTDatum;
+            if (datum != null)
+            {
+                m_pCGDTDatum = null;
+                Module1.ReleaseObject(datum, 248ul);
+            }
+            m_pDatumTargetCollection = null;
         }
 
         /// <summary>

@@ -25,7 +25,7 @@ namespace MidaVex.GdtAnalysis
 		/// </summary>
 		unsafe public GdtDatumTarget() 
 		{ 
-			GDTAnalysis.CDatumTarget* po = (GDTAnalysis.CDatumTarget*)Module1.@new(120);	
+			global::GDTAnalysis.CDatumTarget* po = (global::GDTAnalysis.CDatumTarget*)Module1.@new(120);	
 			bool constructed = false;
 			try 
 			{ 
@@ -55,7 +55,7 @@ namespace MidaVex.GdtAnalysis
 			bool isMovable) 
 		{ 
 			// Same allocation and cleanup as the default constructor.
-			GDTAnalysis.CDatumTarget* po = (GDTAnalysis.CDatumTarget*)Module1.@new(120);	
+			global::GDTAnalysis.CDatumTarget* po = (global::GDTAnalysis.CDatumTarget*)Module1.@new(120);	
 			bool constructed = false;
 			try 
 			{ 
@@ -105,6 +105,32 @@ namespace MidaVex.GdtAnalysis
 		#region Public Properties
 
 		/// <summary>
+		/// TargetIdentifier property.
+		/// </summary>
+		[Description("The target identifier, for example \"A1\".")]
+		public unsafe string TargetIdentifier
+		{
+			get
+			{
+				string value = string.Empty;
+				var ptr = m_pCDatumTarget;
+				if (ptr != null)
+				{
+					value = ptr->TargetIdentifier;
+				}
+				return value;
+			}
+			set
+			{
+				var ptr = m_pCDatumTarget;
+				if (ptr != null)
+				{
+					ptr->TargetIdentifier = value;
+				}
+			}
+		}
+
+		/// <summary>
 		/// AreaType property.
 		/// </summary>
 		[Description("The target area type.")]
@@ -130,6 +156,14 @@ namespace MidaVex.GdtAnalysis
 
 				return (GdtDatumTargetAreaType)value; 			
 			} 
+			set
+			{
+				var ptr = m_pCDatumTarget;
+				if (ptr != null)
+				{
+					ptr->SetAreaType((int)value);
+				}
+			}
 		}
 
 		/// <summary>
@@ -157,6 +191,14 @@ namespace MidaVex.GdtAnalysis
 
 				return value; 			
 			} 
+			set
+			{
+				var ptr = m_pCDatumTarget;
+				if (ptr != null)
+				{
+					ptr->SetCircularAreaDiameter(value);
+				}
+			}
 		}
 
 		/// <summary>
@@ -183,6 +225,14 @@ namespace MidaVex.GdtAnalysis
 
 				return value; 			
 			} 
+			set
+			{
+				var ptr = m_pCDatumTarget;
+				if (ptr != null)
+				{
+					ptr->SetRectangularAreaLength(value);
+				}
+			}
 		}
 
 		/// <summary>
@@ -209,6 +259,14 @@ namespace MidaVex.GdtAnalysis
 
 				return value; 			
 			} 
+			set
+			{
+				var ptr = m_pCDatumTarget;
+				if (ptr != null)
+				{
+					ptr->SetRectangularAreaWidth(value);
+				}
+			}
 		}
 
 		/// <summary>
@@ -235,6 +293,14 @@ namespace MidaVex.GdtAnalysis
 
 				return value; 			
 			} 
+			set
+			{
+				var ptr = m_pCDatumTarget;
+				if (ptr != null)
+				{
+					ptr->SetSquareAreaLength(value);
+				}
+			}
 		}
 
 		/// <summary>
@@ -262,6 +328,14 @@ namespace MidaVex.GdtAnalysis
 
 				return value; 			
 			} 
+			set
+			{
+				var ptr = m_pCDatumTarget;
+				if (ptr != null)
+				{
+					ptr->SetIsMovable(value);
+				}
+			}
 		}
 
 		/// <summary>
@@ -289,6 +363,14 @@ namespace MidaVex.GdtAnalysis
 
 				return value; 			
 			} 
+			set
+			{
+				var ptr = m_pCDatumTarget;
+				if (ptr != null)
+				{
+					ptr->SetIsSuppressed(value);
+				}
+			}
 		}
 
 		/// <summary>
@@ -315,6 +397,14 @@ namespace MidaVex.GdtAnalysis
 
 				return value; 			
 			} 
+			set
+			{
+				var ptr = m_pCDatumTarget;
+				if (ptr != null)
+				{
+					ptr->SetUserAttribute(value);
+				}
+			}
 		}
 
 		#endregion
@@ -571,7 +661,7 @@ namespace MidaVex.GdtAnalysis
 		/// </summary>
 		/// <returns>GDT object.</returns>
 		[ComVisible(false)]
-		unsafe public GDTAnalysis.CDatumTarget* GetInternalObject()
+		unsafe public global::GDTAnalysis.CDatumTarget* GetInternalObject()
 		{
 			// The pointer is still owned by this wrapper and becomes invalid after Dispose;
 			// callers must not free it.
@@ -639,7 +729,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					// The string held by the native object is freed before the block itself, since
 					// the block must still be valid while it is read.
-					Module1.DestroyNativeString((GDTAnalysis.CMyString*)ptr);
+					Module1.DestroyNativeString((global::GDTAnalysis.CMyString*)ptr);
 					Module1.@delete(ptr, 120); 
 				}
 			}
@@ -661,7 +751,7 @@ namespace MidaVex.GdtAnalysis
 		/// <summary>
 		/// GDT datum target.
 		/// </summary>
-		unsafe GDTAnalysis.CDatumTarget* m_pCDatumTarget;
+		unsafe global::GDTAnalysis.CDatumTarget* m_pCDatumTarget;
 
 		#endregion
 	}

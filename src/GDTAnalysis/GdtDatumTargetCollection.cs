@@ -152,6 +152,16 @@ namespace MidaVex.GdtAnalysis
 		}
 
 		[ComVisible(false)]
+		public virtual GdtPersistancePairCollection GetRelatedObjects()
+		{
+			// The targets are saved as related objects, which is where LoadObject reads them.
+			GdtPersistancePairCollection pairs = new GdtPersistancePairCollection();
+			for( int i=0; i<Count; i++ )
+				pairs.Add(new GdtPersistancePair("DatumTarget", this[i]));
+			return pairs;
+		}
+
+		[ComVisible(false)]
 		public virtual GdtPersistancePairCollection ReferencedFeatures(GdtPersistancePairCollection current)
 		{
 			// Nothing is referenced here, so the incoming set is returned unchanged.

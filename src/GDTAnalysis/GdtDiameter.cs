@@ -26,10 +26,22 @@ namespace MidaVex.GdtAnalysis
 			bool bConstructed = false;
 			try
 			{
-				m_pCGDTDiameter = new GDTAnalysis.CGDTDiameter();
+				CGDTDiameter* pMemory = (CGDTDiameter*)Module1.@new(Module1.DiameterSize);
+				bool bAllocated = false;
+				try
+				{
+					m_pCGDTDiameter = pMemory != null ? Module1.ConstructDiameter(pMemory) : null;
+					bAllocated = true;
+				}
+				finally
+				{
+					// The block is freed here only when the construction threw.
+					if(!bAllocated)
+						Module1.delete(pMemory, Module1.DiameterSize);
+				}
 
 				// Set the low level object
-				SetDimensionTolerance(m_pCGDTDiameter);
+				SetDimensionTolerance((IGDTDimensionTolerance*)m_pCGDTDiameter);
 				bConstructed = true;
 			}
 			finally
@@ -54,7 +66,7 @@ namespace MidaVex.GdtAnalysis
                 bool bRetVal = false;
                 // Returns false instead of throwing when there is no native object.
                 if(m_pCGDTDiameter != null)
-                    bRetVal = m_pCGDTDiameter.IsIndependencyRequirement;
+                    bRetVal = m_pCGDTDiameter->IsIndependencyRequirement;
                 return bRetVal;
             }
         }
@@ -71,7 +83,7 @@ namespace MidaVex.GdtAnalysis
             { 
                 bool bRetVal = false;
                 if(m_pCGDTDiameter != null)
-                    bRetVal = m_pCGDTDiameter.IsEnvelopeRequirement;
+                    bRetVal = m_pCGDTDiameter->IsEnvelopeRequirement;
                 return bRetVal;
             }
         }
@@ -89,11 +101,59 @@ namespace MidaVex.GdtAnalysis
                 bool bRetVal = false;
 
                 if(m_pCGDTDiameter != null)
-                    bRetVal = m_pCGDTDiameter.OpposedPointsNotFound;
+                    bRetVal = m_pCGDTDiameter->OpposedPointsNotFound;
 
                 return bRetVal;
             }
         }
+
+		/// <summary>
+		/// The state of the attached native diameter, null while detached.
+		/// </summary>
+		private unsafe global::GDTAnalysis.DiameterState DiameterState
+		{
+			get { return Module1.GetState<global::GDTAnalysis.DiameterState>(m_pCGDTDiameter); }
+		}
+
+		[Description("Method to get the ISO lower size characteristics.")]
+		public GdtSizeCharacteristicCollection GetIsoLowerCharacteristics()
+		{
+			return m_pGdtLowerSizeCharacteristicCollection;
+		}
+
+		[Description("Method to set the ISO lower size characteristics.")]
+		public void SetIsoLowerCharacteristics(GdtSizeCharacteristicCollection characteristics)
+		{
+			m_pGdtLowerSizeCharacteristicCollection = characteristics;
+		}
+
+		[Description("Method to get the ISO upper size characteristics.")]
+		public GdtSizeCharacteristicCollection GetIsoUpperCharacteristics()
+		{
+			return m_pGdtUpperSizeCharacteristicCollection;
+		}
+
+		[Description("Method to set the ISO upper size characteristics.")]
+		public void SetIsoUpperCharacteristics(GdtSizeCharacteristicCollection characteristics)
+		{
+			m_pGdtUpperSizeCharacteristicCollection = characteristics;
+		}
+
+		/// <summary>
+		/// The results of the last evaluation: each holds the measured diameter, the distance out of tolerance and the nominal diameter.
+		/// </summary>
+		[Description("The results of the last evaluation, one per evaluated feature.")]
+		public GdtDiameterResultCollection GetResults()
+		{
+			GdtDiameterResultCollection results = new GdtDiameterResultCollection();
+			global::GDTAnalysis.DiameterState state = DiameterState;
+			if (state != null)
+			{
+				foreach (global::GDTAnalysis.ToleranceResult r in state.Results)
+					results.Add(new GdtDiameterResult(global::GDTAnalysis.ResultValues.Feature(r), global::GDTAnalysis.ResultValues.Value(r, 0), global::GDTAnalysis.ResultValues.Value(r, 1), global::GDTAnalysis.ResultValues.Value(r, 2)));
+			}
+			return results;
+		}
 
 		#endregion Properties
 
@@ -225,13 +285,13 @@ namespace MidaVex.GdtAnalysis
 					iCountLoaded++;
 					// Set directly on the native object because the property here has only a
 					// getter. The native object must exist.
-					m_pCGDTDiameter.IsIndependencyRequirement = ((int)oPersistancePair.NamedObject == 0 ? false : true);
+					m_pCGDTDiameter->IsIndependencyRequirement = ((int)oPersistancePair.NamedObject == 0 ? false : true);
 				}
 
  				if(oPersistancePair.Name.CompareTo("IsEnvelopeRequirement") == 0)
 				{
 					iCountLoaded++;
-					m_pCGDTDiameter.IsEnvelopeRequirement = ((int)oPersistancePair.NamedObject == 0 ? false : true);
+					m_pCGDTDiameter->IsEnvelopeRequirement = ((int)oPersistancePair.NamedObject == 0 ? false : true);
 				}
 
 				if(oPersistancePair.Name.CompareTo("TorusDimensionType") == 0)
@@ -320,13 +380,23 @@ namespace MidaVex.GdtAnalysis
 		/// Shared by all instances. Saved data with a different number fails in LoadObject.
 		/// </summary>
 		private static int m_version = 1; 
-		unsafe private CGDTDiameter m_pCGDTDiameter;
+		unsafe private CGDTDiameter* m_pCGDTDiameter;
 		private GdtSizeCharacteristicCollection m_pGdtUpperSizeCharacteristicCollection;
 		private GdtSizeCharacteristicCollection m_pGdtLowerSizeCharacteristicCollection;
 
 		private void ReleaseResources()
 		{
 			ReleaseNativeResources();
+		}
+
+		/// <summary>
+		/// Releases the native diameter with the size it was allocated with.
+		/// </summary>
+		private unsafe void ReleaseNativeResources()
+		{
+			CGDTDiameter* p = m_pCGDTDiameter;
+			m_pCGDTDiameter = null;
+			Module1.ReleaseObject(p, Module1.DiameterSize);
 		}
 
 		override unsafe protected void Dispose(bool disposing) 

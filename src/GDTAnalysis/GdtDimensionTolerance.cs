@@ -4,6 +4,7 @@ using System.Runtime.InteropServices;
 using System.Security;
 using System.Security.Permissions;
 using System.ComponentModel;
+using MidaVex.Geometry;
 
 namespace MidaVex.GdtAnalysis
 {
@@ -107,6 +108,74 @@ namespace MidaVex.GdtAnalysis
             return base.ReferencedAnnotations(current);
         }
         #endregion
+        #region Load
+        /// <summary>
+        /// Reads back what GetStrings, GetIntegers and GetDoubles wrote; the version passed in
+        /// belongs to the subclass, so this layer reads its own keys by name.
+        /// </summary>
+        [ComVisible(false)]
+        [return: MarshalAs(UnmanagedType.U1)]
+        public override bool LoadObject(int version, GdtPersistancePairCollection integers, GdtPersistancePairCollection doubles, GdtPersistancePairCollection strings, GdtPersistancePairCollection features, GdtPersistancePairCollection annotations, GdtPersistancePairCollection relatedobjects)
+        {
+            if (!base.LoadObject(version, integers, doubles, strings, features, annotations, relatedobjects))
+            {
+                return false;
+            }
+            for (int i = 0; strings != null && i < strings.Count; i++)
+            {
+                GdtPersistancePair pair = strings[i];
+                if (pair.Name.CompareTo("LimitsAndFitsCode") == 0)
+                {
+                    LimitsAndFitsCode = pair.NamedObject as string;
+                }
+                else if (pair.Name.CompareTo("LimitsAndFitsIdCode") == 0)
+                {
+                    LimitsAndFitsIdCode = pair.NamedObject as string;
+                }
+                else if (pair.Name.CompareTo("LimitsAndFitsOdCode") == 0)
+                {
+                    LimitsAndFitsOdCode = pair.NamedObject as string;
+                }
+            }
+            for (int i = 0; integers != null && i < integers.Count; i++)
+            {
+                GdtPersistancePair pair = integers[i];
+                if (pair.Name.CompareTo("Type") == 0)
+                {
+                    Type = (GdtDimensionType)(int)pair.NamedObject;
+                }
+                else if (pair.Name.CompareTo("BlockToleranceDecimalPlaces") == 0)
+                {
+                    BlockToleranceDecimalPlaces = (int)pair.NamedObject;
+                }
+            }
+            for (int i = 0; doubles != null && i < doubles.Count; i++)
+            {
+                GdtPersistancePair pair = doubles[i];
+                if (pair.Name.CompareTo("Nominal") == 0)
+                {
+                    Nominal = (double)pair.NamedObject;
+                }
+                else if (pair.Name.CompareTo("MinusTolerance") == 0)
+                {
+                    MinusTolerance = (double)pair.NamedObject;
+                }
+                else if (pair.Name.CompareTo("PlusTolerance") == 0)
+                {
+                    PlusTolerance = (double)pair.NamedObject;
+                }
+                else if (pair.Name.CompareTo("UpperLimit") == 0)
+                {
+                    UpperLimit = (double)pair.NamedObject;
+                }
+                else if (pair.Name.CompareTo("LowerLimit") == 0)
+                {
+                    LowerLimit = (double)pair.NamedObject;
+                }
+            }
+            return true;
+        }
+        #endregion
         #region Construction
 
         /// <summary>
@@ -200,6 +269,275 @@ namespace MidaVex.GdtAnalysis
         {
             // This starts null and may still be null, so callers must check before use.
             get { return m_pGdtBlockTolerances; }
+        }
+
+        /// <summary>
+        /// The state of the attached native dimension tolerance, null while detached.
+        /// </summary>
+        private unsafe global::GDTAnalysis.DimensionToleranceState DimensionToleranceState
+        {
+            get { return Module1.GetState<global::GDTAnalysis.DimensionToleranceState>(m_pGDTDimensionTolerance); }
+        }
+
+        [Description("The type of dimension tolerance.")]
+        public GdtDimensionType Type
+        {
+            get
+            {
+                global::GDTAnalysis.DimensionToleranceState state = DimensionToleranceState;
+                return state != null ? (GdtDimensionType)state.Values.Type : GdtDimensionType.NoTolerance;
+            }
+            set
+            {
+                global::GDTAnalysis.DimensionToleranceState state = DimensionToleranceState;
+                if (state != null)
+                {
+                    state.Values.Type = (int)value;
+                }
+            }
+        }
+
+        [Description("The number of decimal places that selects the block tolerance.")]
+        public int BlockToleranceDecimalPlaces
+        {
+            get
+            {
+                global::GDTAnalysis.DimensionToleranceState state = DimensionToleranceState;
+                return state != null ? state.Values.BlockToleranceDecimalPlaces : 0;
+            }
+            set
+            {
+                global::GDTAnalysis.DimensionToleranceState state = DimensionToleranceState;
+                if (state != null)
+                {
+                    state.Values.BlockToleranceDecimalPlaces = value;
+                }
+            }
+        }
+
+        [Description("The nominal value of the dimension.")]
+        public double Nominal
+        {
+            get
+            {
+                global::GDTAnalysis.DimensionToleranceState state = DimensionToleranceState;
+                return state != null ? state.Values.Nominal : 0.0;
+            }
+            set
+            {
+                global::GDTAnalysis.DimensionToleranceState state = DimensionToleranceState;
+                if (state != null)
+                {
+                    state.Values.Nominal = value;
+                }
+            }
+        }
+
+        [Description("The plus tolerance of the dimension.")]
+        public double PlusTolerance
+        {
+            get
+            {
+                global::GDTAnalysis.DimensionToleranceState state = DimensionToleranceState;
+                return state != null ? state.Values.PlusTolerance : 0.0;
+            }
+            set
+            {
+                global::GDTAnalysis.DimensionToleranceState state = DimensionToleranceState;
+                if (state != null)
+                {
+                    state.Values.PlusTolerance = value;
+                }
+            }
+        }
+
+        [Description("The minus tolerance of the dimension.")]
+        public double MinusTolerance
+        {
+            get
+            {
+                global::GDTAnalysis.DimensionToleranceState state = DimensionToleranceState;
+                return state != null ? state.Values.MinusTolerance : 0.0;
+            }
+            set
+            {
+                global::GDTAnalysis.DimensionToleranceState state = DimensionToleranceState;
+                if (state != null)
+                {
+                    state.Values.MinusTolerance = value;
+                }
+            }
+        }
+
+        [Description("The upper limit of the dimension.")]
+        public double UpperLimit
+        {
+            get
+            {
+                global::GDTAnalysis.DimensionToleranceState state = DimensionToleranceState;
+                return state != null ? state.Values.UpperLimit : 0.0;
+            }
+            set
+            {
+                global::GDTAnalysis.DimensionToleranceState state = DimensionToleranceState;
+                if (state != null)
+                {
+                    state.Values.UpperLimit = value;
+                }
+            }
+        }
+
+        [Description("The lower limit of the dimension.")]
+        public double LowerLimit
+        {
+            get
+            {
+                global::GDTAnalysis.DimensionToleranceState state = DimensionToleranceState;
+                return state != null ? state.Values.LowerLimit : 0.0;
+            }
+            set
+            {
+                global::GDTAnalysis.DimensionToleranceState state = DimensionToleranceState;
+                if (state != null)
+                {
+                    state.Values.LowerLimit = value;
+                }
+            }
+        }
+
+        [Description("The ISO limits and fits code.")]
+        public string LimitsAndFitsCode
+        {
+            get
+            {
+                global::GDTAnalysis.DimensionToleranceState state = DimensionToleranceState;
+                return state != null ? state.Values.LimitsAndFitsCode : string.Empty;
+            }
+            set
+            {
+                global::GDTAnalysis.DimensionToleranceState state = DimensionToleranceState;
+                if (state != null)
+                {
+                    state.Values.LimitsAndFitsCode = value ?? string.Empty;
+                }
+            }
+        }
+
+        [Description("The ISO limits and fits code of the inner (hole) feature.")]
+        public string LimitsAndFitsIdCode
+        {
+            get
+            {
+                global::GDTAnalysis.DimensionToleranceState state = DimensionToleranceState;
+                return state != null ? state.Values.LimitsAndFitsIdCode : string.Empty;
+            }
+            set
+            {
+                global::GDTAnalysis.DimensionToleranceState state = DimensionToleranceState;
+                if (state != null)
+                {
+                    state.Values.LimitsAndFitsIdCode = value ?? string.Empty;
+                }
+            }
+        }
+
+        [Description("The ISO limits and fits code of the outer (shaft) feature.")]
+        public string LimitsAndFitsOdCode
+        {
+            get
+            {
+                global::GDTAnalysis.DimensionToleranceState state = DimensionToleranceState;
+                return state != null ? state.Values.LimitsAndFitsOdCode : string.Empty;
+            }
+            set
+            {
+                global::GDTAnalysis.DimensionToleranceState state = DimensionToleranceState;
+                if (state != null)
+                {
+                    state.Values.LimitsAndFitsOdCode = value ?? string.Empty;
+                }
+            }
+        }
+
+        [Description("Specifies how pattern features should be treated for dimensions; individually or collectively.")]
+        public GdtPatternTreatmentType PatternTreatment
+        {
+            get
+            {
+                global::GDTAnalysis.DimensionToleranceState state = DimensionToleranceState;
+                return state != null ? (GdtPatternTreatmentType)state.PatternTreatment : GdtPatternTreatmentType.IndividualFeatures;
+            }
+            set
+            {
+                global::GDTAnalysis.DimensionToleranceState state = DimensionToleranceState;
+                if (state != null)
+                {
+                    state.PatternTreatment = (int)value;
+                }
+            }
+        }
+
+        [Description("Specifies the parameter of the torus to be toleranced.")]
+        public GdtTorusDimensionType TorusDimensionType
+        {
+            get
+            {
+                global::GDTAnalysis.DimensionToleranceState state = DimensionToleranceState;
+                return state != null ? (GdtTorusDimensionType)state.TorusDimensionType : GdtTorusDimensionType.MajorDiameter;
+            }
+            set
+            {
+                global::GDTAnalysis.DimensionToleranceState state = DimensionToleranceState;
+                if (state != null)
+                {
+                    state.TorusDimensionType = (int)value;
+                }
+            }
+        }
+
+        [Description("Method to get the nominal transform of the dimension.")]
+        public GeoTransform GetNominalTransform()
+        {
+            global::GDTAnalysis.DimensionToleranceState state = DimensionToleranceState;
+            double[] t = state != null ? state.NominalTransform : null;
+            if (t == null)
+            {
+                return null;
+            }
+            return new GeoTransform(t[0], t[1], t[2], t[3], t[4], t[5], t[6], t[7], t[8], t[9], t[10], t[11]);
+        }
+
+        [Description("Method to set the nominal transform of the dimension.")]
+        public void SetNominalTransform(GeoTransform transform)
+        {
+            global::GDTAnalysis.DimensionToleranceState state = DimensionToleranceState;
+            if (state != null)
+            {
+                state.NominalTransform = transform == null ? null : new double[]
+                {
+                    transform.R1C1, transform.R1C2, transform.R1C3,
+                    transform.R2C1, transform.R2C2, transform.R2C3,
+                    transform.R3C1, transform.R3C2, transform.R3C3,
+                    transform.X, transform.Y, transform.Z
+                };
+            }
+        }
+
+        [Description("Method to get the direction vector of the dimension.")]
+        public GeoUnitVector GetDirectionVector()
+        {
+            global::GDTAnalysis.DimensionToleranceState state = DimensionToleranceState;
+            return state != null ? global::GDTAnalysis.StateVector.To(state.DirectionVector) : null;
+        }
+
+        [Description("Method to set the direction vector of the dimension.")]
+        public void SetDirectionVector(GeoUnitVector vector)
+        {
+            global::GDTAnalysis.DimensionToleranceState state = DimensionToleranceState;
+            if (state != null)
+            {
+                state.DirectionVector = global::GDTAnalysis.StateVector.From(vector);
+            }
         }
 
         #endregion

@@ -5,7 +5,7 @@ namespace MidaVex.GdtAnalysis
     using System.Runtime.InteropServices;
     using System.Security;
     using System.ComponentModel;
-    using GDTAnalysis;
+    using global::GDTAnalysis;
     using MidaVex.Geometry;
 
     [ComVisible(true)]
@@ -34,7 +34,7 @@ namespace MidaVex.GdtAnalysis
                 this.m_pGdtFeature = null;
                 // The 672-byte size must match the size passed to delete in the finally block
                 // below.
-                CGDTDistanceBetween* z = (CGDTDistanceBetween*)Module1.AllocateNative(672UL);
+                CGDTDistanceBetween* z = (CGDTDistanceBetween*)Module1.@new(672UL);
                 bool ex = false;
                 try
                 {
@@ -87,15 +87,135 @@ namespace MidaVex.GdtAnalysis
                 }
                 return flag;
             }
+            [param: MarshalAs(UnmanagedType.VariantBool)]
+            set
+            {
+                global::GDTAnalysis.DistanceBetweenState state = DistanceBetweenState;
+                if (state != null)
+                    state.NormalTo = value;
+            }
         }
 
         [Description("The origin feature for the tolerance.")]
-        public GdtFeature OriginFeature
+        public unsafe GdtFeature OriginFeature
         {
             get
             {
                 return this.m_pGdtFeature;
             }
+            set
+            {
+                // The native object gets the feature's native object too, so evaluation uses the
+                // same feature.
+                this.m_pGdtFeature = value;
+                global::GDTAnalysis.DistanceBetweenState state = DistanceBetweenState;
+                if (state != null)
+                    state.OriginFeature = value != null ? Module1.GetState<global::GDTAnalysis.FeatureState>(value.GetNativePointer()) : null;
+            }
+        }
+
+        /// <summary>
+        /// The state of the attached native distance between, null while detached.
+        /// </summary>
+        private unsafe global::GDTAnalysis.DistanceBetweenState DistanceBetweenState
+        {
+            get { return Module1.GetState<global::GDTAnalysis.DistanceBetweenState>(this.m_pCGDTDistanceBetween); }
+        }
+
+        [Description("The direction of the dimension tolerance.")]
+        public GdtDistanceBetweenDirection Direction
+        {
+            get
+            {
+                global::GDTAnalysis.DistanceBetweenState state = DistanceBetweenState;
+                return state != null ? (GdtDistanceBetweenDirection)state.Direction : GdtDistanceBetweenDirection.None;
+            }
+            set
+            {
+                global::GDTAnalysis.DistanceBetweenState state = DistanceBetweenState;
+                if (state != null)
+                    state.Direction = (int)value;
+            }
+        }
+
+        [Description("The direction/method used to compute the dimension.")]
+        public GdtDistanceDimension Dimension
+        {
+            get
+            {
+                global::GDTAnalysis.DistanceBetweenState state = DistanceBetweenState;
+                return state != null ? (GdtDistanceDimension)state.Dimension : GdtDistanceDimension.Dimension1D;
+            }
+            set
+            {
+                global::GDTAnalysis.DistanceBetweenState state = DistanceBetweenState;
+                if (state != null)
+                    state.Dimension = (int)value;
+            }
+        }
+
+        [Description("The method used to compute the result.")]
+        public GdtDistanceComputeAnswerBy ComputeAnswerBy
+        {
+            get
+            {
+                global::GDTAnalysis.DistanceBetweenState state = DistanceBetweenState;
+                return state != null ? (GdtDistanceComputeAnswerBy)state.ComputeAnswerBy : GdtDistanceComputeAnswerBy.Centroid;
+            }
+            set
+            {
+                global::GDTAnalysis.DistanceBetweenState state = DistanceBetweenState;
+                if (state != null)
+                    state.ComputeAnswerBy = (int)value;
+            }
+        }
+
+        [Description("For an origin feature of size is the dimension the minimum, center or maximum distance.")]
+        public GdtDistanceFeatureOfSizeUsage OriginFeatureFosUsage
+        {
+            get
+            {
+                global::GDTAnalysis.DistanceBetweenState state = DistanceBetweenState;
+                return state != null ? (GdtDistanceFeatureOfSizeUsage)state.OriginFeatureFosUsage : GdtDistanceFeatureOfSizeUsage.Center;
+            }
+            set
+            {
+                global::GDTAnalysis.DistanceBetweenState state = DistanceBetweenState;
+                if (state != null)
+                    state.OriginFeatureFosUsage = (int)value;
+            }
+        }
+
+        [Description("For a feature of size is the dimension the minimum, center or maximum distance.")]
+        public GdtDistanceFeatureOfSizeUsage FeatureFosUsage
+        {
+            get
+            {
+                global::GDTAnalysis.DistanceBetweenState state = DistanceBetweenState;
+                return state != null ? (GdtDistanceFeatureOfSizeUsage)state.FeatureFosUsage : GdtDistanceFeatureOfSizeUsage.Center;
+            }
+            set
+            {
+                global::GDTAnalysis.DistanceBetweenState state = DistanceBetweenState;
+                if (state != null)
+                    state.FeatureFosUsage = (int)value;
+            }
+        }
+
+        /// <summary>
+        /// The results of the last evaluation: each holds the nominal, the measured distance, the distance out of tolerance, the nominal point x, y, z and the actual point x, y, z.
+        /// </summary>
+        [Description("The results of the last evaluation, one per evaluated feature.")]
+        public GdtDistanceBetweenResultCollection GetResults()
+        {
+            GdtDistanceBetweenResultCollection results = new GdtDistanceBetweenResultCollection();
+            global::GDTAnalysis.DistanceBetweenState state = DistanceBetweenState;
+            if (state != null)
+            {
+                foreach (global::GDTAnalysis.ToleranceResult r in state.Results)
+                    results.Add(new GdtDistanceBetweenResult(global::GDTAnalysis.ResultValues.Feature(r), global::GDTAnalysis.ResultValues.Value(r, 0), global::GDTAnalysis.ResultValues.Value(r, 1), global::GDTAnalysis.ResultValues.Value(r, 2), global::GDTAnalysis.ResultValues.Point(r, 3), global::GDTAnalysis.ResultValues.Point(r, 6)));
+            }
+            return results;
         }
 
         [Description("A string describing the object type")]
@@ -441,6 +561,16 @@ namespace MidaVex.GdtAnalysis
             {
                 base.Dispose(false);
             }
+        }
+
+        /// <summary>
+        /// Releases the native distance between with the size it was allocated with.
+        /// </summary>
+        private unsafe void ReleaseResources()
+        {
+            CGDTDistanceBetween* p = this.m_pCGDTDistanceBetween;
+            this.m_pCGDTDistanceBetween = null;
+            Module1.ReleaseObject(p, 672UL);
         }
 
         private void DisposeManaged()

@@ -5,7 +5,7 @@ namespace MidaVex.GdtAnalysis
     using System.Runtime.InteropServices;
     using System.Security;
     using System.ComponentModel;
-    using GDTAnalysis;
+    using global::GDTAnalysis;
     using MidaVex.Geometry;
 
     /// <summary>

@@ -6,7 +6,7 @@ namespace MidaVex.GdtAnalysis
     using System.Runtime.InteropServices;
     using System.Security;
     using System.ComponentModel;
-    using GDTAnalysis;
+    using global::GDTAnalysis;
 
     /// <summary>
     /// Typed wrapper over CollectionBase that holds distance-between results added through Add.

@@ -5,9 +5,7 @@ using System.ComponentModel;
 using System.IO;
 
 using MidaVex.Geometry;
-using MidaVex.Core;
 using MidaVex.GdtAnalysis;
-using MidaVex.FinishLoadSupport;
 
 namespace MidaVex.GdtAnalysis
 {
@@ -42,6 +40,68 @@ namespace MidaVex.GdtAnalysis
 		private global::GDTAnalysis.CGDTEdgePoint* m_pCGDTEdgePoint;
 
 		/// <summary>
+		///   The method used to compute the feature.
+		/// </summary>
+		[Description("The method used to compute the feature.")]
+		public unsafe GdtEdgePointEvalTech DesiredComputationTechnique
+		{
+			get { return m_pCGDTEdgePoint != null ? (GdtEdgePointEvalTech)m_pCGDTEdgePoint->EvalTech : GdtEdgePointEvalTech.LeastSquares; }
+			set { if (m_pCGDTEdgePoint != null) m_pCGDTEdgePoint->EvalTech = (int)value; }
+		}
+
+		/// <summary>
+		///   The geometry the feature is required to be solved as.
+		/// </summary>
+		[Description("The geometry the feature is required to be solved as.")]
+		public unsafe GdtFeatureSolvedAs RequiredSolvedAs
+		{
+			get { return m_pCGDTEdgePoint != null ? (GdtFeatureSolvedAs)m_pCGDTEdgePoint->RequiredSolvedAs : GdtFeatureSolvedAs.NotSolved; }
+			set { if (m_pCGDTEdgePoint != null) m_pCGDTEdgePoint->RequiredSolvedAs = (int)value; }
+		}
+
+		[Description("Returns the nominal point.")]
+		public unsafe GeoPoint GetNomPoint()
+		{
+			double[] v = m_pCGDTEdgePoint != null ? m_pCGDTEdgePoint->NomPoint : new double[3];
+			return new GeoPoint(v[0], v[1], v[2]);
+		}
+
+		[Description("Sets the nominal point.")]
+		public unsafe void SetNomPoint(GeoPoint value)
+		{
+			if (m_pCGDTEdgePoint != null)
+				m_pCGDTEdgePoint->NomPoint = value != null ? new double[] { value.X, value.Y, value.Z } : new double[3];
+		}
+
+		[Description("Returns the nominal vector.")]
+		public unsafe GeoUnitVector GetNomVector()
+		{
+			double[] v = m_pCGDTEdgePoint != null ? m_pCGDTEdgePoint->NomVector : new double[3];
+			return new GeoUnitVector(v[0], v[1], v[2]);
+		}
+
+		[Description("Sets the nominal vector.")]
+		public unsafe void SetNomVector(GeoUnitVector value)
+		{
+			if (m_pCGDTEdgePoint != null)
+				m_pCGDTEdgePoint->NomVector = value != null ? new double[] { value.ComponentI, value.ComponentJ, value.ComponentK } : new double[3];
+		}
+
+		[Description("Returns the nominal vector of the adjacent surface.")]
+		public unsafe GeoUnitVector GetNomAdjacentSurfaceVector()
+		{
+			double[] v = m_pCGDTEdgePoint != null ? m_pCGDTEdgePoint->NomAdjacentSurfaceVector : new double[3];
+			return new GeoUnitVector(v[0], v[1], v[2]);
+		}
+
+		[Description("Sets the nominal vector of the adjacent surface.")]
+		public unsafe void SetNomAdjacentSurfaceVector(GeoUnitVector value)
+		{
+			if (m_pCGDTEdgePoint != null)
+				m_pCGDTEdgePoint->NomAdjacentSurfaceVector = value != null ? new double[] { value.ComponentI, value.ComponentJ, value.ComponentK } : new double[3];
+		}
+
+		/// <summary>
 		/// Constructor.
 		/// </summary>
 		public GdtEdgePoint() : base()
@@ -49,7 +109,19 @@ namespace MidaVex.GdtAnalysis
 			bool constructed = false;
 			try
 			{
-				m_pCGDTEdgePoint = CGDTEdgePointNative.Create();
+				// The 648-byte size must match the size ReleaseNativeGdtEdgePoint frees.
+				global::GDTAnalysis.CGDTEdgePoint* memory = (global::GDTAnalysis.CGDTEdgePoint*)Module1.@new(648UL);
+				bool initialized = false;
+				try
+				{
+					m_pCGDTEdgePoint = (memory != null) ? Module1.ConstructEdgePoint(memory) : null;
+					initialized = true;
+				}
+				finally
+				{
+					if (!initialized)
+						Module1.delete((void*)memory, 648UL);
+				}
 				SetFeature((global::GDTAnalysis.IGDTFeature*) m_pCGDTEdgePoint);
 				constructed = true;
 			}
@@ -402,12 +474,24 @@ namespace MidaVex.GdtAnalysis
 		[Description("A string describing the object type")]
 		override public string ToString()
 		{
-			return Resource.ResourceString("IDS_EDGEPOINT");
+			return Module1.ResourceString("IDS_EDGEPOINT");
 		}
 
 		private void CleanupGdtEdgePoint()
 		{
 			ReleaseNativeGdtEdgePoint();
+		}
+
+		/// <summary>
+		///   Destroys the native edge point and frees its 648-byte block.
+		/// </summary>
+		private unsafe void ReleaseNativeGdtEdgePoint()
+		{
+			if (m_pCGDTEdgePoint != null)
+			{
+				Module1.ReleaseObject(m_pCGDTEdgePoint, 648UL);
+				m_pCGDTEdgePoint = null;
+			}
 		}
 
         [HandleProcessCorruptedStateExceptions]

@@ -5,7 +5,6 @@ using System.ComponentModel;
 
 using MidaVex.Geometry;
 using MidaVex.GdtAnalysis;
-using MidaVex.FinishLoadSupport;
 
 namespace MidaVex.GdtAnalysis
 {
@@ -87,7 +86,19 @@ namespace MidaVex.GdtAnalysis
 			bool constructed = false;
 			try
 			{
-				m_pCGDTEllipse = CGDTEllipseNative.Create();
+				// The 1128-byte size must match the size ReleaseNativeGdtEllipse frees.
+				global::GDTAnalysis.CGDTEllipse* memory = (global::GDTAnalysis.CGDTEllipse*)Module1.@new(1128UL);
+				bool initialized = false;
+				try
+				{
+					m_pCGDTEllipse = (memory != null) ? Module1.ConstructEllipse(memory) : null;
+					initialized = true;
+				}
+				finally
+				{
+					if (!initialized)
+						Module1.delete((void*)memory, 1128UL);
+				}
 				SetSimpleEllipse((global::GDTAnalysis.IGDTSimpleEllipse*) m_pCGDTEllipse);
 				constructed = true;
 			}
@@ -418,12 +429,55 @@ namespace MidaVex.GdtAnalysis
 		[Description("A string describing the object type")]
 		override public string ToString()
 		{
-			return Resource.ResourceString("IDS_ELLIPSE");
+			return Module1.ResourceString("IDS_ELLIPSE");
 		}
 
 		private void CleanupGdtEllipse()
 		{
 			ReleaseNativeGdtEllipse();
+		}
+
+		/// <summary>
+		///   The method used to compute the feature.
+		/// </summary>
+		[Description("The method used to compute the feature.")]
+		public unsafe GdtEllipseEvalTech DesiredComputationTechnique
+		{
+			get { return m_pCGDTEllipse != null ? (GdtEllipseEvalTech)m_pCGDTEllipse->EvalTech : GdtEllipseEvalTech.LeastSquares; }
+			set { if (m_pCGDTEllipse != null) m_pCGDTEllipse->EvalTech = (int)value; }
+		}
+
+		/// <summary>
+		///   The geometry the feature is required to be solved as.
+		/// </summary>
+		[Description("The geometry the feature is required to be solved as.")]
+		public unsafe GdtFeatureSolvedAs RequiredSolvedAs
+		{
+			get { return m_pCGDTEllipse != null ? (GdtFeatureSolvedAs)m_pCGDTEllipse->RequiredSolvedAs : GdtFeatureSolvedAs.NotSolved; }
+			set { if (m_pCGDTEllipse != null) m_pCGDTEllipse->RequiredSolvedAs = (int)value; }
+		}
+
+		/// <summary>
+		///   True if the ellipse is a hole, false if pin.
+		/// </summary>
+		[Description("True if the ellipse is a hole, false if pin.")]
+		public unsafe bool IsInner
+		{
+			[return: MarshalAs(UnmanagedType.VariantBool)]
+			get { return m_pCGDTEllipse != null ? m_pCGDTEllipse->IsInner : true; }
+			set { if (m_pCGDTEllipse != null) m_pCGDTEllipse->IsInner = value; }
+		}
+
+		/// <summary>
+		///   Destroys the native ellipse and frees its 1128-byte block.
+		/// </summary>
+		private unsafe void ReleaseNativeGdtEllipse()
+		{
+			if (m_pCGDTEllipse != null)
+			{
+				Module1.ReleaseObject(m_pCGDTEllipse, 1128UL);
+				m_pCGDTEllipse = null;
+			}
 		}
 
         [HandleProcessCorruptedStateExceptions]

@@ -116,7 +116,7 @@ namespace MidaVex.GdtAnalysis
             {
                 // Raw native storage of 664 bytes. It still belongs to this constructor until
                 // ConstructExtremePoint returns.
-                CGDTExtremePoint* pNew = (CGDTExtremePoint*)Module1.AllocateNative(664UL);
+                CGDTExtremePoint* pNew = (CGDTExtremePoint*)Module1.@new(664UL);
                 bool constructed = false;
                 try
                 {
@@ -181,6 +181,85 @@ namespace MidaVex.GdtAnalysis
             // No error queue is supplied in this overload, so compute messages are not collected.
             return m_pCGDTExtremePoint->Compute((GDTActualNominal)which, null, pCCommandConfiguration);
         }
+        [Description("The direction to use to compute the extreme point.")]
+        public unsafe GdtExtremeDirection Direction
+        {
+            get
+            {
+                return m_pCGDTExtremePoint != null ? (GdtExtremeDirection)m_pCGDTExtremePoint->Direction : GdtExtremeDirection.XAxis;
+            }
+            set
+            {
+                if (m_pCGDTExtremePoint != null) { m_pCGDTExtremePoint->Direction = (int)value; }
+            }
+        }
+
+        [Description("The type of extreme point.")]
+        public unsafe GdtExtremeType ExtremeType
+        {
+            get
+            {
+                return m_pCGDTExtremePoint != null ? (GdtExtremeType)m_pCGDTExtremePoint->ExtremeType : GdtExtremeType.Min;
+            }
+            set
+            {
+                if (m_pCGDTExtremePoint != null) { m_pCGDTExtremePoint->ExtremeType = (int)value; }
+            }
+        }
+
+        [Description("Method to set the feature the extreme point is found on.")]
+        public unsafe void SetFeature(GdtAppliedFeature feature)
+        {
+            m_pGdtAppliedFeature = feature;
+            if (m_pCGDTExtremePoint != null)
+            {
+                m_pCGDTExtremePoint->SetFeature((feature != null && feature.Feature != null) ? (IGDTFeature*)feature.Feature.GetNativePointer() : null,
+                    (feature != null) ? (GDTActualNominal)feature.ActualNominal : GDTActualNominal.GDT_ACTUAL);
+            }
+        }
+
+        [Description("Method to get the feature the extreme point is found on.")]
+        public GdtAppliedFeature GetFeature()
+        {
+            return m_pGdtAppliedFeature;
+        }
+
+        [Description("Method to set the direction vector used with the SetVector direction.")]
+        public unsafe void SetDirectionVector(MidaVex.Geometry.GeoUnitVector vector)
+        {
+            if (m_pCGDTExtremePoint != null)
+            {
+                m_pCGDTExtremePoint->SetDirectionVector(vector != null ? vector.GetNativePointer() : null);
+            }
+        }
+
+        [Description("Method to get the direction vector used with the SetVector direction.")]
+        public unsafe MidaVex.Geometry.GeoUnitVector GetDirectionVector()
+        {
+            if (m_pCGDTExtremePoint == null || !m_pCGDTExtremePoint->HasDirectionVector) { return null; }
+            MidaVex.Geometry.GeoUnitVector vector = new MidaVex.Geometry.GeoUnitVector();
+            m_pCGDTExtremePoint->GetDirectionVector(vector.GetNativePointer());
+            return vector;
+        }
+
+        [Description("Method to set the nominal transform.")]
+        public unsafe void SetNominalTransform(MidaVex.Geometry.GeoTransform transform)
+        {
+            if (m_pCGDTExtremePoint != null)
+            {
+                m_pCGDTExtremePoint->SetNominalTransform(transform != null ? transform.GetNativePointer() : null);
+            }
+        }
+
+        [Description("Method to get the nominal transform.")]
+        public unsafe MidaVex.Geometry.GeoTransform GetNominalTransform()
+        {
+            if (m_pCGDTExtremePoint == null || !m_pCGDTExtremePoint->HasNominalTransform) { return null; }
+            MidaVex.Geometry.GeoTransform transform = new MidaVex.Geometry.GeoTransform();
+            m_pCGDTExtremePoint->GetNominalTransform(transform.GetNativePointer());
+            return transform;
+        }
+
         [ComVisible(false)]
         [Description("Method to release features referenced by this object.")]
         /// <summary>
@@ -190,7 +269,7 @@ namespace MidaVex.GdtAnalysis
         public override unsafe void ReleaseFeatureReferences()
         {
             // Clears this object's own feature link before the base releases its references.
-            base.SetFeature(null);
+            SetFeature(null);
             base.ReleaseFeatureReferences();
         }
         [ComVisible(false)]
@@ -350,6 +429,17 @@ namespace MidaVex.GdtAnalysis
         {
             // The type name comes from the resources, so it follows the resource culture.
             return Module1.ResourceString("IDS_EXTREMEPOINT");
+        }
+        /// <summary>
+        /// Releases the native extreme point with the 664 bytes it was allocated with.
+        /// </summary>
+        private unsafe void DestroyObject()
+        {
+            if (m_pCGDTExtremePoint != null)
+            {
+                Module1.ReleaseObject(m_pCGDTExtremePoint, 664UL);
+                m_pCGDTExtremePoint = null;
+            }
         }
         protected override void Dispose(bool disposing)
         {

@@ -3,7 +3,7 @@ namespace MidaVex.GdtAnalysis {
     using System.ComponentModel;
     using System.Runtime;
     using System.Runtime.InteropServices;
-    using GDTAnalysis;
+    using global::GDTAnalysis;
 
     /// <summary>
     /// Extrude Feature Object.
@@ -119,6 +119,68 @@ namespace MidaVex.GdtAnalysis {
             }
 
             return (result);
+        }
+
+        /// <summary>
+        /// Method to return the nominal direction of the extrusion
+        /// </summary>
+        [Description("Returns the nominal direction.")]
+        public MidaVex.Geometry.GeoUnitVector GetNomNormal() {
+            double[] v = m_pCGDTExtrude != null ? m_pCGDTExtrude->NomNormal : new double[3];
+            return new MidaVex.Geometry.GeoUnitVector(v[0], v[1], v[2]);
+        }
+
+        /// <summary>
+        /// Method to set the nominal direction of the extrusion
+        /// </summary>
+        [Description("Sets the nominal direction.")]
+        public void SetNomNormal(MidaVex.Geometry.GeoUnitVector value) {
+            if (m_pCGDTExtrude != null)
+                m_pCGDTExtrude->NomNormal = value != null ? new double[] { value.ComponentI, value.ComponentJ, value.ComponentK } : new double[3];
+        }
+
+        /// <summary>
+        /// Method to set the reference feature the pocket is measured from
+        /// </summary>
+        /// <param name="feature">the feature, or null to clear it</param>
+        [Description("Method to set the reference feature the pocket is measured from.")]
+        public void SetReferenceFeature(GdtFeature feature) {
+            m_pGdtReferenceFeature = feature;
+            if (m_pCGDTExtrude != null)
+                m_pCGDTExtrude->SetSpecifiedFeature(SPECIFIEDFEATURES.FEAT_REFERENCE, Module1.FeaturePointer(feature));
+        }
+
+        /// <summary>
+        /// Method to set the bottom feature of a blind pocket
+        /// </summary>
+        /// <param name="feature">the feature, or null to clear it</param>
+        [Description("Method to set the bottom feature of a blind pocket.")]
+        public void SetBottomFeature(GdtFeature feature) {
+            m_pGdtBottomFeature = feature;
+            if (m_pCGDTExtrude != null)
+                m_pCGDTExtrude->SetSpecifiedFeature(SPECIFIEDFEATURES.FEAT_BOTTOM, Module1.FeaturePointer(feature));
+        }
+
+        /// <summary>
+        /// Method to set the blend features at the top of the pocket
+        /// </summary>
+        /// <param name="feature">the feature, or null to clear it</param>
+        [Description("Method to set the blend features at the top of the pocket.")]
+        public void SetTopBlends(GdtFeature feature) {
+            m_pGdtTopBlends = feature;
+            if (m_pCGDTExtrude != null)
+                m_pCGDTExtrude->SetSpecifiedFeature(SPECIFIEDFEATURES.FEAT_TOPBLENDS, Module1.FeaturePointer(feature));
+        }
+
+        /// <summary>
+        /// Method to set the blend features at the bottom of the pocket
+        /// </summary>
+        /// <param name="feature">the feature, or null to clear it</param>
+        [Description("Method to set the blend features at the bottom of the pocket.")]
+        public void SetBottomBlends(GdtFeature feature) {
+            m_pGdtBottomBlends = feature;
+            if (m_pCGDTExtrude != null)
+                m_pCGDTExtrude->SetSpecifiedFeature(SPECIFIEDFEATURES.FEAT_BOTTOMBLENDS, Module1.FeaturePointer(feature));
         }
 
         /// <summary>
@@ -484,7 +546,15 @@ namespace MidaVex.GdtAnalysis {
         public override string ToString() {
             // The displayed text comes from a resource, so it follows the resource strings and not
             // the type name.
-            return (ResourceString("IDS_EXTRUDE"));
+            return (Module1.ResourceString("IDS_EXTRUDE"));
+        }
+
+        /// <summary>
+        /// Releases the native extrude with the size CGDTExtrude.Create allocated it with.
+        /// </summary>
+        private void DisposeFinalizeCleanup() {
+            Module1.ReleaseObject(m_pCGDTExtrude, CGDTExtrude.Size);
+            m_pCGDTExtrude = null;
         }
 
         private void DisposeCleanup() {

@@ -486,6 +486,378 @@ namespace MidaVex.GdtAnalysis
       this.msj();
     }
 
+    /// <summary>
+    /// The feature's own cleanup: leaves the feature map, releases the native wrapper of the
+    /// external source and forgets the managed source. The native feature itself is released by
+    /// the derived class that allocated it.
+    /// </summary>
+    private unsafe void msj()
+    {
+      this.ClearFromMap();
+      this.ReleaseExternalSource();
+    }
+
+    private unsafe void ReleaseExternalSource()
+    {
+      MeasureDataExternalSource* externalSourceUnmanaged = m_externalSourceUnmanaged;
+      m_externalSourceUnmanaged = null;
+      m_externalSource = null;
+      if (externalSourceUnmanaged != null)
+      {
+        Module1.ReleaseObject(externalSourceUnmanaged, ExternalSourceSize);
+      }
+    }
+
+    /// <summary>
+    /// Size of the native MeasureDataExternalSource that wraps a managed external source.
+    /// </summary>
+    private const ulong ExternalSourceSize = 16ul;
+
+    #endregion
+
+    #region Probe and compensated points
+
+    [System.ComponentModel.Description("Returns the number of probe points.")]
+    [ComVisible(false)]
+    public unsafe int GetNbProbePoints()
+    {
+      return m_pGDTFeature != null ? m_pGDTFeature->GetNbProbePoints() : 0;
+    }
+
+    [System.ComponentModel.Description("Returns the number of compensated points.")]
+    [ComVisible(false)]
+    public unsafe int GetNbCompPoints()
+    {
+      return m_pGDTFeature != null ? m_pGDTFeature->GetNbCompPoints() : 0;
+    }
+
+    /// <summary>
+    /// A copy of the probe points (those of the external source when one is set).
+    /// </summary>
+    private protected unsafe ProbePointCollection InternalGetProbePoints()
+    {
+      ProbePointCollection pts = new ProbePointCollection();
+      int count = GetNbProbePoints();
+      for (int i = 0; i < count; i++)
+      {
+        ProbePoint pt = new ProbePoint();
+        m_pGDTFeature->GetProbePoint(i, pt.GetInternalObject());
+        pts.Add(pt);
+      }
+      return pts;
+    }
+
+    /// <summary>
+    /// Replaces the probe points (and drops the compensated points and the external source).
+    /// </summary>
+    private protected unsafe void InternalSetProbePoints(ProbePointCollection pts)
+    {
+      if (m_pGDTFeature == null)
+      {
+        return;
+      }
+      ReleaseExternalSource();
+      m_pGDTFeature->ClearProbePoints();
+      for (int i = 0; pts != null && i < pts.Count; i++)
+      {
+        if (pts[i] != null && pts[i].GetInternalObject() != null)
+        {
+          m_pGDTFeature->AddProbePoint(pts[i].GetInternalObject());
+        }
+      }
+    }
+
+    private protected unsafe void InternalSetProbePoints(IProbePointAccess source)
+    {
+      if (m_pGDTFeature == null)
+      {
+        return;
+      }
+      ReleaseExternalSource();
+      m_pGDTFeature->ClearProbePoints();
+      int count = source != null ? source.GetNbProbePoints() : 0;
+      if (count <= 0)
+      {
+        return;
+      }
+      CProbePoint* pt = Module1.ConstructProbePoint((CProbePoint*)Module1.@new(136ul));
+      try
+      {
+        for (int i = 0; i < count; i++)
+        {
+          double nx = 0, ny = 0, nz = 0, ni = 0, nj = 0, nk = 0, ax = 0, ay = 0, az = 0, ai = 0, aj = 0, ak = 0, r = 0;
+          source.GetProbePoint(i, ref nx, ref ny, ref nz, ref ni, ref nj, ref nk, ref ax, ref ay, ref az, ref ai, ref aj, ref ak, ref r);
+          Module1.SetPoint(Module1.GetNomPoint(pt), nx, ny, nz);
+          Module1.SetVector(Module1.GetNomNormal(pt), ni, nj, nk);
+          Module1.SetPoint(Module1.GetActPoint(pt), ax, ay, az);
+          Module1.SetVector(Module1.GetActNormal(pt), ai, aj, ak);
+          Module1.SetProbeRadius(pt, r);
+          m_pGDTFeature->AddProbePoint(pt);
+        }
+      }
+      finally
+      {
+        Module1.delete(pt, 136ul);
+      }
+    }
+
+    /// <summary>
+    /// A copy of the compensated points: the external source's, the ones set, or else the probe
+    /// points compensated.
+    /// </summary>
+    private protected unsafe CompPtCollection InternalGetCompPts()
+    {
+      CompPtCollection pts = new CompPtCollection();
+      int count = GetNbCompPoints();
+      for (int i = 0; i < count; i++)
+      {
+        CompPt pt = new CompPt();
+        m_pGDTFeature->GetCompPoint(i, pt.GetInternalObject());
+        pts.Add(pt);
+      }
+      return pts;
+    }
+
+    private protected unsafe double[] InternalGetCompPts(int startIndex, int count, CompPtFlags flags)
+    {
+      if (m_pGDTFeature == null)
+      {
+        return new double[0];
+      }
+      return m_pGDTFeature->GetCompPointDoubles(startIndex, count, (int)flags);
+    }
+
+    /// <summary>
+    /// Replaces the compensated points (and drops the external source); the probe points stay.
+    /// </summary>
+    private protected unsafe void InternalSetCompPoints(CompPtCollection pts)
+    {
+      if (m_pGDTFeature == null)
+      {
+        return;
+      }
+      ReleaseExternalSource();
+      m_pGDTFeature->ClearCompPoints();
+      for (int i = 0; pts != null && i < pts.Count; i++)
+      {
+        if (pts[i] != null && pts[i].GetInternalObject() != null)
+        {
+          m_pGDTFeature->AddCompPoint(pts[i].GetInternalObject());
+        }
+      }
+    }
+
+    private protected unsafe void InternalSetCompPoints(ICompPointAccess source)
+    {
+      if (m_pGDTFeature == null)
+      {
+        return;
+      }
+      ReleaseExternalSource();
+      m_pGDTFeature->ClearCompPoints();
+      int count = source != null ? source.GetNbCompPoints() : 0;
+      if (count <= 0)
+      {
+        return;
+      }
+      CCompPt* pt = Module1.krw((CCompPt*)Module1.@new(144ul));
+      try
+      {
+        for (int i = 0; i < count; i++)
+        {
+          double nx = 0, ny = 0, nz = 0, ni = 0, nj = 0, nk = 0, ax = 0, ay = 0, az = 0, ai = 0, aj = 0, ak = 0;
+          source.GetCompPoint(i, ref nx, ref ny, ref nz, ref ni, ref nj, ref nk, ref ax, ref ay, ref az, ref ai, ref aj, ref ak);
+          Module1.SetPoint(Module1.kru(pt), nx, ny, nz);
+          Module1.SetUnitVector(Module1.krp(pt), ni, nj, nk);
+          Module1.SetPoint(Module1.krr(pt), ax, ay, az);
+          Module1.SetUnitVector(Module1.krm(pt), ai, aj, ak);
+          m_pGDTFeature->AddCompPoint(pt);
+        }
+      }
+      finally
+      {
+        Module1.delete(pt, 144ul);
+      }
+    }
+
+    private protected unsafe void InternalGetProbePoint(int index, ref double nomPointX, ref double nomPointY, ref double nomPointZ, ref double nomNormalI, ref double nomNormalJ, ref double nomNormalK, ref double actPointX, ref double actPointY, ref double actPointZ, ref double actNormalI, ref double actNormalJ, ref double actNormalK, ref double rubyRadius)
+    {
+      if (m_pGDTFeature == null)
+      {
+        return;
+      }
+      CProbePoint* pt = Module1.ConstructProbePoint((CProbePoint*)Module1.@new(136ul));
+      try
+      {
+        if (m_pGDTFeature->GetProbePoint(index, pt))
+        {
+          nomPointX = *Module1.PointX(Module1.GetNomPoint(pt));
+          nomPointY = *Module1.PointY(Module1.GetNomPoint(pt));
+          nomPointZ = *Module1.PointZ(Module1.GetNomPoint(pt));
+          nomNormalI = *Module1.VectorI(Module1.GetNomNormal(pt));
+          nomNormalJ = *Module1.VectorJ(Module1.GetNomNormal(pt));
+          nomNormalK = *Module1.VectorK(Module1.GetNomNormal(pt));
+          actPointX = *Module1.PointX(Module1.GetActPoint(pt));
+          actPointY = *Module1.PointY(Module1.GetActPoint(pt));
+          actPointZ = *Module1.PointZ(Module1.GetActPoint(pt));
+          actNormalI = *Module1.VectorI(Module1.GetActNormal(pt));
+          actNormalJ = *Module1.VectorJ(Module1.GetActNormal(pt));
+          actNormalK = *Module1.VectorK(Module1.GetActNormal(pt));
+          rubyRadius = Module1.GetProbeRadius(pt);
+        }
+      }
+      finally
+      {
+        Module1.delete(pt, 136ul);
+      }
+    }
+
+    private protected unsafe void InternalGetCompPoint(int index, ref double nomPointX, ref double nomPointY, ref double nomPointZ, ref double nomNormalI, ref double nomNormalJ, ref double nomNormalK, ref double actPointX, ref double actPointY, ref double actPointZ, ref double actNormalI, ref double actNormalJ, ref double actNormalK)
+    {
+      if (m_pGDTFeature == null)
+      {
+        return;
+      }
+      CCompPt* pt = Module1.krw((CCompPt*)Module1.@new(144ul));
+      try
+      {
+        if (m_pGDTFeature->GetCompPoint(index, pt))
+        {
+          nomPointX = *Module1.PointX(Module1.kru(pt));
+          nomPointY = *Module1.PointY(Module1.kru(pt));
+          nomPointZ = *Module1.PointZ(Module1.kru(pt));
+          nomNormalI = *Module1.VectorI((CVector*)Module1.krp(pt));
+          nomNormalJ = *Module1.VectorJ((CVector*)Module1.krp(pt));
+          nomNormalK = *Module1.VectorK((CVector*)Module1.krp(pt));
+          actPointX = *Module1.PointX(Module1.krr(pt));
+          actPointY = *Module1.PointY(Module1.krr(pt));
+          actPointZ = *Module1.PointZ(Module1.krr(pt));
+          actNormalI = *Module1.VectorI((CVector*)Module1.krm(pt));
+          actNormalJ = *Module1.VectorJ((CVector*)Module1.krm(pt));
+          actNormalK = *Module1.VectorK((CVector*)Module1.krm(pt));
+        }
+      }
+      finally
+      {
+        Module1.delete(pt, 144ul);
+      }
+    }
+
+    /// <summary>
+    /// Takes the points from a native source held outside the feature; null goes back to the
+    /// points set on the feature.
+    /// </summary>
+    private protected unsafe void InternalSetExternalSource(global::GDTAnalysis.IProbeAndCompPointExternalSource* probeAndCompPoints)
+    {
+      ReleaseExternalSource();
+      if (m_pGDTFeature != null)
+      {
+        m_pGDTFeature->SetExternalSource(probeAndCompPoints);
+      }
+    }
+
+    /// <summary>
+    /// Takes the points from a managed source held outside the feature; null goes back to the
+    /// points set on the feature.
+    /// </summary>
+    private protected unsafe void InternalSetExternalSource(IGdtProbeAndCompPointExternalSource probeAndCompPoints)
+    {
+      ReleaseExternalSource();
+      if (m_pGDTFeature == null)
+      {
+        return;
+      }
+      if (probeAndCompPoints == null)
+      {
+        m_pGDTFeature->SetExternalSource(null);
+        return;
+      }
+      MeasureDataExternalSource* allocated = (MeasureDataExternalSource*)Module1.@new(ExternalSourceSize);
+      bool constructed = false;
+      try
+      {
+        m_externalSourceUnmanaged = Module1.ConstructMeasureDataExternalSource(allocated, probeAndCompPoints);
+        constructed = true;
+      }
+      finally
+      {
+        if (!constructed)
+        {
+          Module1.delete(allocated, ExternalSourceSize);
+        }
+      }
+      m_externalSource = probeAndCompPoints;
+      m_pGDTFeature->SetExternalSource((global::GDTAnalysis.IProbeAndCompPointExternalSource*)m_externalSourceUnmanaged);
+    }
+
+    #endregion
+
+    #region Constructions
+
+    /// <summary>
+    /// Method to return the points this feature offers to a construction
+    /// </summary>
+    [System.ComponentModel.Description("Returns the collection of points that would be used in a construction.")]
+    [return: MarshalAs(UnmanagedType.U1)]
+    public virtual unsafe bool GetConstructPoints(GdtActualNominal which, MidaVex.Geometry.GeoPointCollection pts)
+    {
+      if (m_pGDTFeature == null || pts == null)
+      {
+        return false;
+      }
+      double[] xyz = m_pGDTFeature->GetConstructPoints((GDTActualNominal)which);
+      if (xyz == null)
+      {
+        return false;
+      }
+      for (int i = 0; i + 2 < xyz.Length; i += 3)
+      {
+        pts.Add(new MidaVex.Geometry.GeoPoint(xyz[i], xyz[i + 1], xyz[i + 2]));
+      }
+      return true;
+    }
+
+    /// <summary>
+    /// Method to return the sub-features of a construction
+    /// </summary>
+    [System.ComponentModel.Description("Returns the collection of sub-features.")]
+    public virtual unsafe GdtAppliedFeatureCollection GetSubFeatures()
+    {
+      GdtAppliedFeatureCollection feats = new GdtAppliedFeatureCollection();
+      int count = m_pGDTFeature != null ? m_pGDTFeature->GetNbSubFeatures() : 0;
+      for (int i = 0; i < count; i++)
+      {
+        GDTActualNominal which = GDTActualNominal.GDT_ACTUAL;
+        GdtFeature feature = GetFeatureWrapper(m_pGDTFeature->GetSubFeature(i, &which));
+        if (feature != null)
+        {
+          feats.Add(new GdtAppliedFeature(feature, (GdtActualNominal)which));
+        }
+      }
+      return feats;
+    }
+
+    /// <summary>
+    /// Method to set the sub-features of a construction
+    /// </summary>
+    [System.ComponentModel.Description("Method to set the sub-features.")]
+    public virtual unsafe void SetSubFeatures(GdtAppliedFeatureCollection feats)
+    {
+      if (m_pGDTFeature == null)
+      {
+        return;
+      }
+      m_pGDTFeature->ClearSubFeatures();
+      for (int i = 0; feats != null && i < feats.Count; i++)
+      {
+        GdtAppliedFeature applied = feats[i];
+        if (applied != null && applied.Feature != null)
+        {
+          m_pGDTFeature->AddSubFeature((IGDTFeature*)applied.Feature.GetNativePointer(), (GDTActualNominal)applied.ActualNominal);
+        }
+      }
+    }
+
     #endregion
   }
 }

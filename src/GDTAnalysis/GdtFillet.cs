@@ -26,9 +26,9 @@ namespace MidaVex.GdtAnalysis
                 unsafe
                 {
                     CGDTFillet* pFillet = null;
-                    // The same 328-byte size must be used in NativeHeap.Delete; change both
+                    // The same 328-byte size must be used in Module1.delete; change both
                     // together.
-                    CGDTFillet* meas = (CGDTFillet*)NativeHeap.New(328);
+                    CGDTFillet* meas = (CGDTFillet*)Module1.@new(328);
                     bool constructed = false;
                     try
                     {
@@ -41,7 +41,7 @@ namespace MidaVex.GdtAnalysis
                     finally
                     {
                         if (!constructed)
-                            NativeHeap.Delete(meas, 328);
+                            Module1.delete(meas, 328);
                     }
  
                     m_pCGDTFillet = pFillet;
@@ -73,6 +73,14 @@ namespace MidaVex.GdtAnalysis
                 }
                 return bRet;
             }
+            set
+            {
+                unsafe
+                {
+                    IGDTFillet* pFillet = (IGDTFillet*)m_pCGDTFillet;
+                    if (pFillet != null) pFillet->SetIsInner(value);
+                }
+            }
         }
 
         /// <summary>
@@ -91,6 +99,14 @@ namespace MidaVex.GdtAnalysis
                     if (pFillet != null) dRet = pFillet->Radius();
                 }
                 return dRet;
+            }
+            set
+            {
+                unsafe
+                {
+                    IGDTFillet* pFillet = (IGDTFillet*)m_pCGDTFillet;
+                    if (pFillet != null) pFillet->SetRadius(value);
+                }
             }
         }
         #endregion
@@ -309,7 +325,7 @@ namespace MidaVex.GdtAnalysis
         [Description("A string describing the object type")]
         public override string ToString()
         {
-            return GdtAnalysis.Resources.GdtResources.ResourceString("IDS_FILLET");
+            return Module1.ResourceString("IDS_FILLET");
         }
         #endregion
 
@@ -318,6 +334,18 @@ namespace MidaVex.GdtAnalysis
         private void InternalDispose()
         {
             InternalReleaseReferences();
+        }
+
+        /// <summary>
+        ///   Destroys the native fillet and frees its 328-byte block.
+        /// </summary>
+        private unsafe void InternalReleaseReferences()
+        {
+            if (m_pCGDTFillet != null)
+            {
+                Module1.ReleaseObject(m_pCGDTFillet, 328UL);
+                m_pCGDTFillet = null;
+            }
         }
 
         #endregion

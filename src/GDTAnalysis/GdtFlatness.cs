@@ -1,6 +1,6 @@
 namespace MidaVex.GdtAnalysis
 {
-    using GDTAnalysis;
+    using global::GDTAnalysis;
     using MidaVex.Geometry;
     using System;
     using System.ComponentModel;
@@ -30,7 +30,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.CGDTFlatness* rdtflatnessPtr2;
                 // The byte size passed here must match the size passed to delete below; the two
                 // literals are kept in step by hand.
-                global::GDTAnalysis.CGDTFlatness* objA = (global::GDTAnalysis.CGDTFlatness*) NativeModule.@new(0x278UL);
+                global::GDTAnalysis.CGDTFlatness* objA = (global::GDTAnalysis.CGDTFlatness*) Module1.@new(0x278UL);
                 bool flag2 = false;
                 try
                 {
@@ -38,7 +38,7 @@ namespace MidaVex.GdtAnalysis
                     // and the getters below then return false instead of calling native code.
                     if (!(((void*) objA) == null))
                     {
-                        rdtflatnessPtr2 = NativeModule.ConstructFlatness(objA);
+                        rdtflatnessPtr2 = Module1.ConstructFlatness(objA);
                         flag2 = true;
                     }
                     else
@@ -54,7 +54,7 @@ namespace MidaVex.GdtAnalysis
                     // instance.
                     if (!flag2)
                     {
-                        NativeModule.delete((void*) objA, 0x278UL);
+                        Module1.delete((void*) objA, 0x278UL);
                     }
                 }
                 this.m_pCGDTFlatness = rdtflatnessPtr2;
@@ -86,9 +86,18 @@ namespace MidaVex.GdtAnalysis
                 // after failed allocation.
                 if ((rdtflatnessPtr1 = this.m_pCGDTFlatness) != null)
                 {
-                    flag = NativeModule.GetPerUnitArea((global::GDTAnalysis.IGDTFlatness*) rdtflatnessPtr1);
+                    flag = Module1.GetPerUnitArea((global::GDTAnalysis.IGDTFlatness*) rdtflatnessPtr1);
                 }
                 return flag;
+            }
+            [param: MarshalAs(UnmanagedType.VariantBool)]
+            set
+            {
+                global::GDTAnalysis.FlatnessState state = this.FlatnessState;
+                if (state != null)
+                {
+                    state.PerUnitArea = value;
+                }
             }
         }
 
@@ -104,10 +113,201 @@ namespace MidaVex.GdtAnalysis
                 // object.
                 if ((rdtflatnessPtr1 = this.m_pCGDTFlatness) != null)
                 {
-                    flag = NativeModule.GetOpposedPointsNotFound((global::GDTAnalysis.IGDTFlatness*) rdtflatnessPtr1);
+                    flag = Module1.GetOpposedPointsNotFound((global::GDTAnalysis.IGDTFlatness*) rdtflatnessPtr1);
                 }
                 return flag;
             }
+        }
+
+        /// <summary>
+        /// The state of the attached native flatness, null while detached.
+        /// </summary>
+        private unsafe global::GDTAnalysis.FlatnessState FlatnessState
+        {
+            get
+            {
+                return Module1.GetState<global::GDTAnalysis.FlatnessState>(this.m_pCGDTFlatness);
+            }
+        }
+
+        [Description("The flatness zone type.")]
+        public GdtFlatnessZoneType ZoneType
+        {
+            get
+            {
+                global::GDTAnalysis.FlatnessState state = this.FlatnessState;
+                return state != null ? (GdtFlatnessZoneType) state.ZoneType : GdtFlatnessZoneType.SurfaceFlatness;
+            }
+            set
+            {
+                global::GDTAnalysis.FlatnessState state = this.FlatnessState;
+                if (state != null)
+                {
+                    state.ZoneType = (int) value;
+                }
+            }
+        }
+
+        [Description("The method used to evaluate the tolerance.")]
+        public GdtFlatnessEvalTech FlatnessEvaluationTechnique
+        {
+            get
+            {
+                global::GDTAnalysis.FlatnessState state = this.FlatnessState;
+                return state != null ? (GdtFlatnessEvalTech) state.EvaluationTechnique : GdtFlatnessEvalTech.MinimumSeparation;
+            }
+            set
+            {
+                global::GDTAnalysis.FlatnessState state = this.FlatnessState;
+                if (state != null)
+                {
+                    state.EvaluationTechnique = (int) value;
+                }
+            }
+        }
+
+        [Description("The flatness unit area type.")]
+        public GdtPerUnitAreaType PerUnitAreaType
+        {
+            get
+            {
+                global::GDTAnalysis.FlatnessState state = this.FlatnessState;
+                return state != null ? (GdtPerUnitAreaType) state.PerUnitAreaType : GdtPerUnitAreaType.RectangularArea;
+            }
+            set
+            {
+                global::GDTAnalysis.FlatnessState state = this.FlatnessState;
+                if (state != null)
+                {
+                    state.PerUnitAreaType = (int) value;
+                }
+            }
+        }
+
+        [Description("The length of the rectangular unit area.")]
+        public double PerUnitAreaLength
+        {
+            get
+            {
+                global::GDTAnalysis.FlatnessState state = this.FlatnessState;
+                return state != null ? state.PerUnitAreaLength : 0.0;
+            }
+            set
+            {
+                global::GDTAnalysis.FlatnessState state = this.FlatnessState;
+                if (state != null)
+                {
+                    state.PerUnitAreaLength = value;
+                }
+            }
+        }
+
+        [Description("The step over, in percent of the length, between rectangular unit areas.")]
+        public double PerUnitAreaLengthStepOverPercent
+        {
+            get
+            {
+                global::GDTAnalysis.FlatnessState state = this.FlatnessState;
+                return state != null ? state.PerUnitAreaLengthStepOverPercent : 0.0;
+            }
+            set
+            {
+                global::GDTAnalysis.FlatnessState state = this.FlatnessState;
+                if (state != null)
+                {
+                    state.PerUnitAreaLengthStepOverPercent = value;
+                }
+            }
+        }
+
+        [Description("The width of the rectangular unit area.")]
+        public double PerUnitAreaWidth
+        {
+            get
+            {
+                global::GDTAnalysis.FlatnessState state = this.FlatnessState;
+                return state != null ? state.PerUnitAreaWidth : 0.0;
+            }
+            set
+            {
+                global::GDTAnalysis.FlatnessState state = this.FlatnessState;
+                if (state != null)
+                {
+                    state.PerUnitAreaWidth = value;
+                }
+            }
+        }
+
+        [Description("The step over, in percent of the width, between rectangular unit areas.")]
+        public double PerUnitAreaWidthStepOverPercent
+        {
+            get
+            {
+                global::GDTAnalysis.FlatnessState state = this.FlatnessState;
+                return state != null ? state.PerUnitAreaWidthStepOverPercent : 0.0;
+            }
+            set
+            {
+                global::GDTAnalysis.FlatnessState state = this.FlatnessState;
+                if (state != null)
+                {
+                    state.PerUnitAreaWidthStepOverPercent = value;
+                }
+            }
+        }
+
+        [Description("The diameter of the circular unit area.")]
+        public double PerUnitAreaDiameter
+        {
+            get
+            {
+                global::GDTAnalysis.FlatnessState state = this.FlatnessState;
+                return state != null ? state.PerUnitAreaDiameter : 0.0;
+            }
+            set
+            {
+                global::GDTAnalysis.FlatnessState state = this.FlatnessState;
+                if (state != null)
+                {
+                    state.PerUnitAreaDiameter = value;
+                }
+            }
+        }
+
+        [Description("Method to get the direction of the length of the rectangular unit area.")]
+        public GeoUnitVector GetPerUnitAreaLengthDirection()
+        {
+            global::GDTAnalysis.FlatnessState state = this.FlatnessState;
+            return state != null ? global::GDTAnalysis.StateVector.To(state.PerUnitAreaLengthDirection) : null;
+        }
+
+        [Description("Method to set the direction of the length of the rectangular unit area.")]
+        public void SetPerUnitAreaLengthDirection(GeoUnitVector vec)
+        {
+            global::GDTAnalysis.FlatnessState state = this.FlatnessState;
+            if (state != null)
+            {
+                state.PerUnitAreaLengthDirection = global::GDTAnalysis.StateVector.From(vec);
+            }
+        }
+
+        /// <summary>
+        /// Each result holds the measured deviation, the distance out of tolerance, the tolerance
+        /// zone size and the solved plane x, y, z, i, j, k, with the solved points.
+        /// </summary>
+        [Description("The results of the last evaluation, one per evaluated feature.")]
+        public GdtFlatnessResultCollection GetResults()
+        {
+            GdtFlatnessResultCollection results = new GdtFlatnessResultCollection();
+            global::GDTAnalysis.FlatnessState state = this.FlatnessState;
+            if (state != null)
+            {
+                foreach (global::GDTAnalysis.ToleranceResult r in state.Results)
+                {
+                    results.Add(new GdtFlatnessResult(ResultValues.Feature(r), ResultValues.Plane(r, 3), ResultValues.Value(r, 0), ResultValues.Value(r, 1), ResultValues.Value(r, 2), ResultValues.Points(r, 0, -1)));
+                }
+            }
+            return results;
         }
 
         [ComVisible(false)]
@@ -340,12 +540,22 @@ namespace MidaVex.GdtAnalysis
         [Description("A string describing the object type")]
         public override string ToString()
         {
-            return NativeModule.ResourceString("IDS_FLATNESS");
+            return Module1.ResourceString("IDS_FLATNESS");
         }
 
         private void OnDispose()
         {
             this.OnFinalize();
+        }
+
+        /// <summary>
+        /// Releases the native flatness with the size it was allocated with.
+        /// </summary>
+        private unsafe void OnFinalize()
+        {
+            global::GDTAnalysis.CGDTFlatness* p = this.m_pCGDTFlatness;
+            this.m_pCGDTFlatness = null;
+            Module1.ReleaseObject(p, 0x278UL);
         }
 
         /// <summary>

@@ -18,7 +18,7 @@ namespace MidaVex.GdtAnalysis
     public partial class GdtGageDistanceLine : GdtSimpleLine, IConstructPoints, ICloneable, IGdtPersistance
     {
         //----------------------------------------------------------------------------
-        unsafe private GDTAnalysis.CGDTGageDistanceLine* m_pCGDTGageDistanceLine;
+        unsafe private global::GDTAnalysis.CGDTGageDistanceLine* m_pCGDTGageDistanceLine;
 
         private GdtAppliedFeature m_pGdtAppliedFeature1;
         private GdtAppliedFeature m_pGdtAppliedFeature2;
@@ -29,7 +29,7 @@ namespace MidaVex.GdtAnalysis
             {
                 // The native object is allocated raw and then constructed in place by the call
                 // below; the byte count passed to delete must match the one passed to new.
-                GDTAnalysis.CGDTGageDistanceLine* pNew = (GDTAnalysis.CGDTGageDistanceLine*)Module1.@new(560ul);
+                global::GDTAnalysis.CGDTGageDistanceLine* pNew = (global::GDTAnalysis.CGDTGageDistanceLine*)Module1.@new(560ul);
                 try
                 {
                     // A null allocation leaves the pointer null, and every getter then falls back
@@ -45,7 +45,7 @@ namespace MidaVex.GdtAnalysis
                     throw;
                 }
                 // Sets the read-only simple line property.
-                SetSimpleLine((GDTAnalysis.IGDTSimpleLine*)m_pCGDTGageDistanceLine);
+                SetSimpleLine((global::GDTAnalysis.IGDTSimpleLine*)m_pCGDTGageDistanceLine);
 
             }
             catch
@@ -69,19 +69,104 @@ namespace MidaVex.GdtAnalysis
                 bool bLastLocation = true;
                 if (m_pCGDTGageDistanceLine != null)
                 {
-                    bLastLocation = Module1.ltx((GDTAnalysis.IGDTGageDistanceLine*)m_pCGDTGageDistanceLine);
+                    bLastLocation = Module1.ltx((global::GDTAnalysis.IGDTGageDistanceLine*)m_pCGDTGageDistanceLine);
                 }
                 return bLastLocation;
             }
+            set
+            {
+                if (m_pCGDTGageDistanceLine != null)
+                {
+                    Module1.GageDistanceLineSetLastLocation((global::GDTAnalysis.IGDTGageDistanceLine*)m_pCGDTGageDistanceLine, value);
+                }
+            }
 
+        }
+        //----------------------------------------------------------------------------
+        [Description("The nominal length of the line.")]
+        public unsafe double NomLength
+        {
+            get
+            {
+                return (m_pCGDTGageDistanceLine != null) ? m_pCGDTGageDistanceLine->NomLength : 0.0;
+            }
+            set
+            {
+                if (m_pCGDTGageDistanceLine != null)
+                    m_pCGDTGageDistanceLine->NomLength = value;
+            }
+        }
+
+        //----------------------------------------------------------------------------
+        [Description("Returns the nominal origin.")]
+        public unsafe MidaVex.Geometry.GeoPoint GetNomOrigin()
+        {
+            double[] v = m_pCGDTGageDistanceLine != null ? m_pCGDTGageDistanceLine->NomOrigin : new double[3];
+            return new MidaVex.Geometry.GeoPoint(v[0], v[1], v[2]);
+        }
+
+        [Description("Sets the nominal origin.")]
+        public unsafe void SetNomOrigin(MidaVex.Geometry.GeoPoint value)
+        {
+            if (m_pCGDTGageDistanceLine != null)
+                m_pCGDTGageDistanceLine->NomOrigin = value != null ? new double[] { value.X, value.Y, value.Z } : new double[3];
+        }
+
+        [Description("Returns the nominal direction.")]
+        public unsafe MidaVex.Geometry.GeoUnitVector GetNomNormal()
+        {
+            double[] v = m_pCGDTGageDistanceLine != null ? m_pCGDTGageDistanceLine->NomNormal : new double[3];
+            return new MidaVex.Geometry.GeoUnitVector(v[0], v[1], v[2]);
+        }
+
+        [Description("Sets the nominal direction.")]
+        public unsafe void SetNomNormal(MidaVex.Geometry.GeoUnitVector value)
+        {
+            if (m_pCGDTGageDistanceLine != null)
+                m_pCGDTGageDistanceLine->NomNormal = value != null ? new double[] { value.ComponentI, value.ComponentJ, value.ComponentK } : new double[3];
+        }
+
+        //----------------------------------------------------------------------------
+        [Description("Method to set the first feature.")]
+        unsafe public void SetFeature1(GdtAppliedFeature feature)
+        {
+            m_pGdtAppliedFeature1 = feature;
+            if (m_pCGDTGageDistanceLine != null)
+            {
+                m_pCGDTGageDistanceLine->SetFeature1((feature != null && feature.Feature != null) ? (global::GDTAnalysis.IGDTFeature*)feature.Feature.GetNativePointer() : null,
+                    (feature != null) ? (global::GDTAnalysis.GDTActualNominal)feature.ActualNominal : global::GDTAnalysis.GDTActualNominal.GDT_ACTUAL);
+            }
+        }
+        //----------------------------------------------------------------------------
+        [Description("Method to get the first feature.")]
+        public GdtAppliedFeature GetFeature1()
+        {
+            return m_pGdtAppliedFeature1;
+        }
+        //----------------------------------------------------------------------------
+        [Description("Method to set the second feature.")]
+        unsafe public void SetFeature2(GdtAppliedFeature feature)
+        {
+            m_pGdtAppliedFeature2 = feature;
+            if (m_pCGDTGageDistanceLine != null)
+            {
+                m_pCGDTGageDistanceLine->SetFeature2((feature != null && feature.Feature != null) ? (global::GDTAnalysis.IGDTFeature*)feature.Feature.GetNativePointer() : null,
+                    (feature != null) ? (global::GDTAnalysis.GDTActualNominal)feature.ActualNominal : global::GDTAnalysis.GDTActualNominal.GDT_ACTUAL);
+            }
+        }
+        //----------------------------------------------------------------------------
+        [Description("Method to get the second feature.")]
+        public GdtAppliedFeature GetFeature2()
+        {
+            return m_pGdtAppliedFeature2;
         }
         //----------------------------------------------------------------------------
         [Description("Computes the actual or nominal rendition of feature (Evaluate computes actual).")]
         [return: MarshalAs(UnmanagedType.VariantBool)]
         unsafe public bool Compute(GdtActualNominal which, CommandErrorMessageCollection msgs)
         {
-            GDTAnalysis.CCommandErrorQueue* pCCommandErrorQueue;
-            GDTAnalysis.CCommandConfiguration* pCCommandConfiguration;
+            global::GDTAnalysis.CCommandErrorQueue* pCCommandErrorQueue;
+            global::GDTAnalysis.CCommandConfiguration* pCCommandConfiguration;
 
             // A missing configuration or message collection is passed on as a null pointer rather
             // than raising an error here.
@@ -103,7 +188,7 @@ namespace MidaVex.GdtAnalysis
                 pCCommandErrorQueue = null;
             }
 
-            bool retval = Module1.ltu((GDTAnalysis.IGDTGageDistanceLine*)m_pCGDTGageDistanceLine, (GDTAnalysis.GDTActualNominal)which, pCCommandErrorQueue, pCCommandConfiguration);
+            bool retval = Module1.ltu((global::GDTAnalysis.IGDTGageDistanceLine*)m_pCGDTGageDistanceLine, (global::GDTAnalysis.GDTActualNominal)which, pCCommandErrorQueue, pCCommandConfiguration);
 
             // The collection is refreshed only after the native call, so it reflects the messages
             // queued during this computation.
@@ -119,7 +204,7 @@ namespace MidaVex.GdtAnalysis
         [return: MarshalAs(UnmanagedType.VariantBool)]
         unsafe public bool Compute(GdtActualNominal which)
         {
-            GDTAnalysis.CCommandConfiguration* pCCommandConfiguration;
+            global::GDTAnalysis.CCommandConfiguration* pCCommandConfiguration;
 
             if (m_commandConfiguration != null)
             {
@@ -132,7 +217,7 @@ namespace MidaVex.GdtAnalysis
 
             // No message queue is passed, so errors raised during the computation are not reported
             // to the caller.
-            return Module1.ltu((GDTAnalysis.IGDTGageDistanceLine*)m_pCGDTGageDistanceLine, (GDTAnalysis.GDTActualNominal)which, null, pCCommandConfiguration);
+            return Module1.ltu((global::GDTAnalysis.IGDTGageDistanceLine*)m_pCGDTGageDistanceLine, (global::GDTAnalysis.GDTActualNominal)which, null, pCCommandConfiguration);
         }
         //----------------------------------------------------------------------------
         [ComVisible(false)]
@@ -378,6 +463,16 @@ namespace MidaVex.GdtAnalysis
         override public String ToString()
         {
             return Module1.ResourceString("IDS_GAGEDISTANCELINE");
+        }
+        //----------------------------------------------------------------------------
+        unsafe private void ReleaseNativeObject()
+        {
+            // The size must match the 560 bytes allocated in the constructor.
+            if (m_pCGDTGageDistanceLine != null)
+            {
+                Module1.ReleaseObject(m_pCGDTGageDistanceLine, 560ul);
+                m_pCGDTGageDistanceLine = null;
+            }
         }
         //----------------------------------------------------------------------------
         protected override void Dispose(bool disposing)

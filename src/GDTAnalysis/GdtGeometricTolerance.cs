@@ -63,6 +63,14 @@ namespace MidaVex.GdtAnalysis
 				}
 				return result;
 			}
+			set
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				if (geometricTolerance != null)
+				{
+					geometricTolerance->SetIsoFlag(global::GDTAnalysis.GDTIsoFlag.TangentPlane, value);
+				}
+			}
 
 		}
 
@@ -84,7 +92,883 @@ namespace MidaVex.GdtAnalysis
 				}
 				return result;
 			}
+			set
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				if (geometricTolerance != null)
+				{
+					geometricTolerance->SetIsoFlag(global::GDTAnalysis.GDTIsoFlag.OrientationOnly, value);
+				}
+			}
 
+		}
+
+		/// <summary>Tolerance = the tolerance value.</summary>
+		/// <returns>double</returns>
+		[System.ComponentModel.Description("The tolerance value.")]
+		public unsafe double Tolerance
+		{
+			get
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				double result = 0.0;
+				if (geometricTolerance != null)
+				{
+					result = geometricTolerance->Tolerance;
+				}
+				return result;
+			}
+			set
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				if (geometricTolerance != null)
+				{
+					geometricTolerance->Tolerance = value;
+				}
+			}
+		}
+
+		/// <summary>Modifier = the material condition modifier.</summary>
+		/// <returns>GdtMCM</returns>
+		[System.ComponentModel.Description("The material condition modifier.")]
+		public unsafe GdtMCM Modifier
+		{
+			get
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				GdtMCM result = (GdtMCM)0;
+				if (geometricTolerance != null)
+				{
+					result = (GdtMCM)geometricTolerance->Modifier;
+				}
+				return result;
+			}
+			set
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				if (geometricTolerance != null)
+				{
+					geometricTolerance->Modifier = (int)value;
+				}
+			}
+		}
+
+		/// <summary>MaxTolerance = the MAX tolerance value.</summary>
+		/// <returns>double</returns>
+		[System.ComponentModel.Description("The MAX tolerance value.")]
+		public unsafe double MaxTolerance
+		{
+			get
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				double result = 0.0;
+				if (geometricTolerance != null)
+				{
+					result = geometricTolerance->MaxTolerance;
+				}
+				return result;
+			}
+			set
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				if (geometricTolerance != null)
+				{
+					geometricTolerance->MaxTolerance = value;
+				}
+			}
+		}
+
+		/// <summary>CrossSectionCriteria = the criteria used to group the points into cross sections.</summary>
+		/// <returns>double</returns>
+		[System.ComponentModel.Description("The criteria used to group the points into cross sections.")]
+		public unsafe double CrossSectionCriteria
+		{
+			get
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				double result = 0.0;
+				if (geometricTolerance != null)
+				{
+					result = geometricTolerance->CrossSectionCriteria;
+				}
+				return result;
+			}
+			set
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				if (geometricTolerance != null)
+				{
+					geometricTolerance->CrossSectionCriteria = value;
+				}
+			}
+		}
+
+		/// <summary>SecondTolerance = the second tolerance value.</summary>
+		/// <returns>double</returns>
+		[System.ComponentModel.Description("The second tolerance value.")]
+		public unsafe double SecondTolerance
+		{
+			get
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				double result = 0.0;
+				if (geometricTolerance != null)
+				{
+					result = geometricTolerance->SecondTolerance;
+				}
+				return result;
+			}
+			set
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				if (geometricTolerance != null)
+				{
+					geometricTolerance->SecondTolerance = value;
+				}
+			}
+		}
+
+		/// <summary>IsoIntersectPlaneIndicator = true if the intersection plane indicator is specified.</summary>
+		/// <returns>bool</returns>
+		[System.ComponentModel.Description("True if the intersection plane indicator is specified.")]
+		public unsafe bool IsoIntersectPlaneIndicator
+		{
+			[return: MarshalAs(UnmanagedType.VariantBool)]
+			get
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				bool result = false;
+				if (geometricTolerance != null)
+				{
+					result = geometricTolerance->GetIsoFlag(global::GDTAnalysis.GDTIsoFlag.IntersectPlaneIndicator);
+				}
+				return result;
+			}
+			set
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				if (geometricTolerance != null)
+				{
+					geometricTolerance->SetIsoFlag(global::GDTAnalysis.GDTIsoFlag.IntersectPlaneIndicator, value);
+				}
+			}
+		}
+
+		/// <summary>IsoOrientationPlaneIndicator = true if the orientation plane indicator is specified.</summary>
+		/// <returns>bool</returns>
+		[System.ComponentModel.Description("True if the orientation plane indicator is specified.")]
+		public unsafe bool IsoOrientationPlaneIndicator
+		{
+			[return: MarshalAs(UnmanagedType.VariantBool)]
+			get
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				bool result = false;
+				if (geometricTolerance != null)
+				{
+					result = geometricTolerance->GetIsoFlag(global::GDTAnalysis.GDTIsoFlag.OrientationPlaneIndicator);
+				}
+				return result;
+			}
+			set
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				if (geometricTolerance != null)
+				{
+					geometricTolerance->SetIsoFlag(global::GDTAnalysis.GDTIsoFlag.OrientationPlaneIndicator, value);
+				}
+			}
+		}
+
+		/// <summary>IsoDirectionFeatureIndicator = true if the direction feature indicator is specified.</summary>
+		/// <returns>bool</returns>
+		[System.ComponentModel.Description("True if the direction feature indicator is specified.")]
+		public unsafe bool IsoDirectionFeatureIndicator
+		{
+			[return: MarshalAs(UnmanagedType.VariantBool)]
+			get
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				bool result = false;
+				if (geometricTolerance != null)
+				{
+					result = geometricTolerance->GetIsoFlag(global::GDTAnalysis.GDTIsoFlag.DirectionFeatureIndicator);
+				}
+				return result;
+			}
+			set
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				if (geometricTolerance != null)
+				{
+					geometricTolerance->SetIsoFlag(global::GDTAnalysis.GDTIsoFlag.DirectionFeatureIndicator, value);
+				}
+			}
+		}
+
+		/// <summary>IsoCollectionPlaneIndicator = true if the collection plane indicator is specified.</summary>
+		/// <returns>bool</returns>
+		[System.ComponentModel.Description("True if the collection plane indicator is specified.")]
+		public unsafe bool IsoCollectionPlaneIndicator
+		{
+			[return: MarshalAs(UnmanagedType.VariantBool)]
+			get
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				bool result = false;
+				if (geometricTolerance != null)
+				{
+					result = geometricTolerance->GetIsoFlag(global::GDTAnalysis.GDTIsoFlag.CollectionPlaneIndicator);
+				}
+				return result;
+			}
+			set
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				if (geometricTolerance != null)
+				{
+					geometricTolerance->SetIsoFlag(global::GDTAnalysis.GDTIsoFlag.CollectionPlaneIndicator, value);
+				}
+			}
+		}
+
+		/// <summary>IsoAssociatedToleranceSpec = true if the associated tolerance feature specification is specified.</summary>
+		/// <returns>bool</returns>
+		[System.ComponentModel.Description("True if the associated tolerance feature specification is specified.")]
+		public unsafe bool IsoAssociatedToleranceSpec
+		{
+			[return: MarshalAs(UnmanagedType.VariantBool)]
+			get
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				bool result = false;
+				if (geometricTolerance != null)
+				{
+					result = geometricTolerance->GetIsoFlag(global::GDTAnalysis.GDTIsoFlag.AssociatedToleranceSpec);
+				}
+				return result;
+			}
+			set
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				if (geometricTolerance != null)
+				{
+					geometricTolerance->SetIsoFlag(global::GDTAnalysis.GDTIsoFlag.AssociatedToleranceSpec, value);
+				}
+			}
+		}
+
+		/// <summary>IsoReferenceToleranceSpec = true if the reference feature specification is specified.</summary>
+		/// <returns>bool</returns>
+		[System.ComponentModel.Description("True if the reference feature specification is specified.")]
+		public unsafe bool IsoReferenceToleranceSpec
+		{
+			[return: MarshalAs(UnmanagedType.VariantBool)]
+			get
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				bool result = false;
+				if (geometricTolerance != null)
+				{
+					result = geometricTolerance->GetIsoFlag(global::GDTAnalysis.GDTIsoFlag.ReferenceToleranceSpec);
+				}
+				return result;
+			}
+			set
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				if (geometricTolerance != null)
+				{
+					geometricTolerance->SetIsoFlag(global::GDTAnalysis.GDTIsoFlag.ReferenceToleranceSpec, value);
+				}
+			}
+		}
+
+		/// <summary>IsoDerivedFeature = true if the derived feature is specified.</summary>
+		/// <returns>bool</returns>
+		[System.ComponentModel.Description("True if the derived feature is specified.")]
+		public unsafe bool IsoDerivedFeature
+		{
+			[return: MarshalAs(UnmanagedType.VariantBool)]
+			get
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				bool result = false;
+				if (geometricTolerance != null)
+				{
+					result = geometricTolerance->GetIsoFlag(global::GDTAnalysis.GDTIsoFlag.DerivedFeature);
+				}
+				return result;
+			}
+			set
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				if (geometricTolerance != null)
+				{
+					geometricTolerance->SetIsoFlag(global::GDTAnalysis.GDTIsoFlag.DerivedFeature, value);
+				}
+			}
+		}
+
+		/// <summary>IsoParameterSpec = true if the parameter specification is specified.</summary>
+		/// <returns>bool</returns>
+		[System.ComponentModel.Description("True if the parameter specification is specified.")]
+		public unsafe bool IsoParameterSpec
+		{
+			[return: MarshalAs(UnmanagedType.VariantBool)]
+			get
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				bool result = false;
+				if (geometricTolerance != null)
+				{
+					result = geometricTolerance->GetIsoFlag(global::GDTAnalysis.GDTIsoFlag.ParameterSpec);
+				}
+				return result;
+			}
+			set
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				if (geometricTolerance != null)
+				{
+					geometricTolerance->SetIsoFlag(global::GDTAnalysis.GDTIsoFlag.ParameterSpec, value);
+				}
+			}
+		}
+
+		/// <summary>IsoThreadedFeatureIdentifier = true if the threaded feature identifier is specified.</summary>
+		/// <returns>bool</returns>
+		[System.ComponentModel.Description("True if the threaded feature identifier is specified.")]
+		public unsafe bool IsoThreadedFeatureIdentifier
+		{
+			[return: MarshalAs(UnmanagedType.VariantBool)]
+			get
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				bool result = false;
+				if (geometricTolerance != null)
+				{
+					result = geometricTolerance->GetIsoFlag(global::GDTAnalysis.GDTIsoFlag.ThreadedFeatureIdentifier);
+				}
+				return result;
+			}
+			set
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				if (geometricTolerance != null)
+				{
+					geometricTolerance->SetIsoFlag(global::GDTAnalysis.GDTIsoFlag.ThreadedFeatureIdentifier, value);
+				}
+			}
+		}
+
+		/// <summary>IsoAnyCrossSection = true if any cross section (ACS) is specified.</summary>
+		/// <returns>bool</returns>
+		[System.ComponentModel.Description("True if any cross section (ACS) is specified.")]
+		public unsafe bool IsoAnyCrossSection
+		{
+			[return: MarshalAs(UnmanagedType.VariantBool)]
+			get
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				bool result = false;
+				if (geometricTolerance != null)
+				{
+					result = geometricTolerance->GetIsoFlag(global::GDTAnalysis.GDTIsoFlag.AnyCrossSection);
+				}
+				return result;
+			}
+			set
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				if (geometricTolerance != null)
+				{
+					geometricTolerance->SetIsoFlag(global::GDTAnalysis.GDTIsoFlag.AnyCrossSection, value);
+				}
+			}
+		}
+
+		/// <summary>IsoAnyLongitudinalSection = true if any longitudinal section (ALS) is specified.</summary>
+		/// <returns>bool</returns>
+		[System.ComponentModel.Description("True if any longitudinal section (ALS) is specified.")]
+		public unsafe bool IsoAnyLongitudinalSection
+		{
+			[return: MarshalAs(UnmanagedType.VariantBool)]
+			get
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				bool result = false;
+				if (geometricTolerance != null)
+				{
+					result = geometricTolerance->GetIsoFlag(global::GDTAnalysis.GDTIsoFlag.AnyLongitudinalSection);
+				}
+				return result;
+			}
+			set
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				if (geometricTolerance != null)
+				{
+					geometricTolerance->SetIsoFlag(global::GDTAnalysis.GDTIsoFlag.AnyLongitudinalSection, value);
+				}
+			}
+		}
+
+		/// <summary>IsoReciprocity = true if the reciprocity requirement is specified.</summary>
+		/// <returns>bool</returns>
+		[System.ComponentModel.Description("True if the reciprocity requirement is specified.")]
+		public unsafe bool IsoReciprocity
+		{
+			[return: MarshalAs(UnmanagedType.VariantBool)]
+			get
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				bool result = false;
+				if (geometricTolerance != null)
+				{
+					result = geometricTolerance->GetIsoFlag(global::GDTAnalysis.GDTIsoFlag.Reciprocity);
+				}
+				return result;
+			}
+			set
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				if (geometricTolerance != null)
+				{
+					geometricTolerance->SetIsoFlag(global::GDTAnalysis.GDTIsoFlag.Reciprocity, value);
+				}
+			}
+		}
+
+		/// <summary>HasSecondTolerance = true if a second tolerance is specified.</summary>
+		/// <returns>bool</returns>
+		[System.ComponentModel.Description("True if a second tolerance is specified.")]
+		public unsafe bool HasSecondTolerance
+		{
+			[return: MarshalAs(UnmanagedType.VariantBool)]
+			get
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				bool result = false;
+				if (geometricTolerance != null)
+				{
+					result = geometricTolerance->GetIsoFlag(global::GDTAnalysis.GDTIsoFlag.SecondTolerance);
+				}
+				return result;
+			}
+			set
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				if (geometricTolerance != null)
+				{
+					geometricTolerance->SetIsoFlag(global::GDTAnalysis.GDTIsoFlag.SecondTolerance, value);
+				}
+			}
+		}
+
+		/// <summary>IsoIntersectPlaneIndicatorSymbol = the intersection plane indicator symbol.</summary>
+		/// <returns>GdtIsoIndicatorSymbol</returns>
+		[System.ComponentModel.Description("The intersection plane indicator symbol.")]
+		public unsafe GdtIsoIndicatorSymbol IsoIntersectPlaneIndicatorSymbol
+		{
+			get
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				GdtIsoIndicatorSymbol result = GdtIsoIndicatorSymbol.NoSymbol;
+				if (geometricTolerance != null)
+				{
+					result = (GdtIsoIndicatorSymbol)geometricTolerance->GetIsoSymbol(global::GDTAnalysis.GDTIsoSymbol.IntersectPlaneIndicator);
+				}
+				return result;
+			}
+			set
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				if (geometricTolerance != null)
+				{
+					geometricTolerance->SetIsoSymbol(global::GDTAnalysis.GDTIsoSymbol.IntersectPlaneIndicator, (int)value);
+				}
+			}
+		}
+
+		/// <summary>IsoOrientationPlaneIndicatorSymbol = the orientation plane indicator symbol.</summary>
+		/// <returns>GdtIsoIndicatorSymbol</returns>
+		[System.ComponentModel.Description("The orientation plane indicator symbol.")]
+		public unsafe GdtIsoIndicatorSymbol IsoOrientationPlaneIndicatorSymbol
+		{
+			get
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				GdtIsoIndicatorSymbol result = GdtIsoIndicatorSymbol.NoSymbol;
+				if (geometricTolerance != null)
+				{
+					result = (GdtIsoIndicatorSymbol)geometricTolerance->GetIsoSymbol(global::GDTAnalysis.GDTIsoSymbol.OrientationPlaneIndicator);
+				}
+				return result;
+			}
+			set
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				if (geometricTolerance != null)
+				{
+					geometricTolerance->SetIsoSymbol(global::GDTAnalysis.GDTIsoSymbol.OrientationPlaneIndicator, (int)value);
+				}
+			}
+		}
+
+		/// <summary>IsoDirectionFeatureIndicatorSymbol = the direction feature indicator symbol.</summary>
+		/// <returns>GdtIsoIndicatorSymbol</returns>
+		[System.ComponentModel.Description("The direction feature indicator symbol.")]
+		public unsafe GdtIsoIndicatorSymbol IsoDirectionFeatureIndicatorSymbol
+		{
+			get
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				GdtIsoIndicatorSymbol result = GdtIsoIndicatorSymbol.NoSymbol;
+				if (geometricTolerance != null)
+				{
+					result = (GdtIsoIndicatorSymbol)geometricTolerance->GetIsoSymbol(global::GDTAnalysis.GDTIsoSymbol.DirectionFeatureIndicator);
+				}
+				return result;
+			}
+			set
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				if (geometricTolerance != null)
+				{
+					geometricTolerance->SetIsoSymbol(global::GDTAnalysis.GDTIsoSymbol.DirectionFeatureIndicator, (int)value);
+				}
+			}
+		}
+
+		/// <summary>IsoCollectionPlaneIndicatorSymbol = the collection plane indicator symbol.</summary>
+		/// <returns>GdtIsoIndicatorSymbol</returns>
+		[System.ComponentModel.Description("The collection plane indicator symbol.")]
+		public unsafe GdtIsoIndicatorSymbol IsoCollectionPlaneIndicatorSymbol
+		{
+			get
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				GdtIsoIndicatorSymbol result = GdtIsoIndicatorSymbol.NoSymbol;
+				if (geometricTolerance != null)
+				{
+					result = (GdtIsoIndicatorSymbol)geometricTolerance->GetIsoSymbol(global::GDTAnalysis.GDTIsoSymbol.CollectionPlaneIndicator);
+				}
+				return result;
+			}
+			set
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				if (geometricTolerance != null)
+				{
+					geometricTolerance->SetIsoSymbol(global::GDTAnalysis.GDTIsoSymbol.CollectionPlaneIndicator, (int)value);
+				}
+			}
+		}
+
+		/// <summary>IsoAssociatedToleranceSpecSymbol = the associated tolerance feature specification symbol.</summary>
+		/// <returns>GdtIsoAssociatedSpec</returns>
+		[System.ComponentModel.Description("The associated tolerance feature specification symbol.")]
+		public unsafe GdtIsoAssociatedSpec IsoAssociatedToleranceSpecSymbol
+		{
+			get
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				GdtIsoAssociatedSpec result = GdtIsoAssociatedSpec.NoAssoc;
+				if (geometricTolerance != null)
+				{
+					result = (GdtIsoAssociatedSpec)geometricTolerance->GetIsoSymbol(global::GDTAnalysis.GDTIsoSymbol.AssociatedToleranceSpec);
+				}
+				return result;
+			}
+			set
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				if (geometricTolerance != null)
+				{
+					geometricTolerance->SetIsoSymbol(global::GDTAnalysis.GDTIsoSymbol.AssociatedToleranceSpec, (int)value);
+				}
+			}
+		}
+
+		/// <summary>IsoReferenceToleranceSpecSymbol = the reference feature specification symbol.</summary>
+		/// <returns>GdtIsoReferenceSpec</returns>
+		[System.ComponentModel.Description("The reference feature specification symbol.")]
+		public unsafe GdtIsoReferenceSpec IsoReferenceToleranceSpecSymbol
+		{
+			get
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				GdtIsoReferenceSpec result = GdtIsoReferenceSpec.NoRef;
+				if (geometricTolerance != null)
+				{
+					result = (GdtIsoReferenceSpec)geometricTolerance->GetIsoSymbol(global::GDTAnalysis.GDTIsoSymbol.ReferenceToleranceSpec);
+				}
+				return result;
+			}
+			set
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				if (geometricTolerance != null)
+				{
+					geometricTolerance->SetIsoSymbol(global::GDTAnalysis.GDTIsoSymbol.ReferenceToleranceSpec, (int)value);
+				}
+			}
+		}
+
+		/// <summary>IsoParameterSpecSymbol = the parameter specification symbol.</summary>
+		/// <returns>GdtIsoParameterSpec</returns>
+		[System.ComponentModel.Description("The parameter specification symbol.")]
+		public unsafe GdtIsoParameterSpec IsoParameterSpecSymbol
+		{
+			get
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				GdtIsoParameterSpec result = GdtIsoParameterSpec.TotalRangeOfDeviations;
+				if (geometricTolerance != null)
+				{
+					result = (GdtIsoParameterSpec)geometricTolerance->GetIsoSymbol(global::GDTAnalysis.GDTIsoSymbol.ParameterSpec);
+				}
+				return result;
+			}
+			set
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				if (geometricTolerance != null)
+				{
+					geometricTolerance->SetIsoSymbol(global::GDTAnalysis.GDTIsoSymbol.ParameterSpec, (int)value);
+				}
+			}
+		}
+
+		/// <summary>IsoThreadedFeatureIdentifierSymbol = the threaded feature identifier symbol.</summary>
+		/// <returns>GdtIsoThreadedFeatureIdentifier</returns>
+		[System.ComponentModel.Description("The threaded feature identifier symbol.")]
+		public unsafe GdtIsoThreadedFeatureIdentifier IsoThreadedFeatureIdentifierSymbol
+		{
+			get
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				GdtIsoThreadedFeatureIdentifier result = GdtIsoThreadedFeatureIdentifier.NoThread;
+				if (geometricTolerance != null)
+				{
+					result = (GdtIsoThreadedFeatureIdentifier)geometricTolerance->GetIsoSymbol(global::GDTAnalysis.GDTIsoSymbol.ThreadedFeatureIdentifier);
+				}
+				return result;
+			}
+			set
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				if (geometricTolerance != null)
+				{
+					geometricTolerance->SetIsoSymbol(global::GDTAnalysis.GDTIsoSymbol.ThreadedFeatureIdentifier, (int)value);
+				}
+			}
+		}
+
+		/// <summary>IsoFilterDefinition = the ISO filter definition.</summary>
+		/// <returns>string</returns>
+		[System.ComponentModel.Description("The ISO filter definition.")]
+		public unsafe string IsoFilterDefinition
+		{
+			get
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				string result = string.Empty;
+				if (geometricTolerance != null)
+				{
+					result = geometricTolerance->IsoFilterDefinition;
+				}
+				return result;
+			}
+			set
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				if (geometricTolerance != null)
+				{
+					geometricTolerance->IsoFilterDefinition = value ?? string.Empty;
+				}
+			}
+		}
+
+		/// <summary>GetTolerance1Identifier() = method to get the identifier of tolerance 1.</summary>
+		/// <returns>string</returns>
+		[System.ComponentModel.Description("Method to get the identifier of tolerance 1.")]
+		public unsafe string GetTolerance1Identifier()
+		{
+			global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+			string result = string.Empty;
+			if (geometricTolerance != null)
+			{
+				result = geometricTolerance->GetToleranceIdentifier(0);
+			}
+			return result;
+		}
+
+		/// <summary>SetTolerance1Identifier() = method to set the identifier of tolerance 1.</summary>
+		[System.ComponentModel.Description("Method to set the identifier of tolerance 1.")]
+		public unsafe void SetTolerance1Identifier(string identifier)
+		{
+			global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+			if (geometricTolerance != null)
+			{
+				geometricTolerance->SetToleranceIdentifier(0, identifier ?? string.Empty);
+			}
+		}
+
+		/// <summary>GetTolerance1Location() = method to get the location of tolerance 1, null if not set.</summary>
+		/// <returns>GeoPoint</returns>
+		[System.ComponentModel.Description("Method to get the location of tolerance 1, null if not set.")]
+		public unsafe MidaVex.Geometry.GeoPoint GetTolerance1Location()
+		{
+			global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+			MidaVex.Geometry.GeoPoint result = null;
+			double x, y, z;
+			if (geometricTolerance != null && geometricTolerance->GetToleranceLocation(0, out x, out y, out z))
+			{
+				result = new MidaVex.Geometry.GeoPoint(x, y, z);
+			}
+			return result;
+		}
+
+		/// <summary>SetTolerance1Location() = method to set the location of tolerance 1, null to clear it.</summary>
+		[System.ComponentModel.Description("Method to set the location of tolerance 1, null to clear it.")]
+		public unsafe void SetTolerance1Location(MidaVex.Geometry.GeoPoint location)
+		{
+			global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+			if (geometricTolerance != null)
+			{
+				if (location != null)
+					geometricTolerance->SetToleranceLocation(0, true, location.X, location.Y, location.Z);
+				else
+					geometricTolerance->SetToleranceLocation(0, false, 0.0, 0.0, 0.0);
+			}
+		}
+
+		/// <summary>GetTolerance2Identifier() = method to get the identifier of tolerance 2.</summary>
+		/// <returns>string</returns>
+		[System.ComponentModel.Description("Method to get the identifier of tolerance 2.")]
+		public unsafe string GetTolerance2Identifier()
+		{
+			global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+			string result = string.Empty;
+			if (geometricTolerance != null)
+			{
+				result = geometricTolerance->GetToleranceIdentifier(1);
+			}
+			return result;
+		}
+
+		/// <summary>SetTolerance2Identifier() = method to set the identifier of tolerance 2.</summary>
+		[System.ComponentModel.Description("Method to set the identifier of tolerance 2.")]
+		public unsafe void SetTolerance2Identifier(string identifier)
+		{
+			global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+			if (geometricTolerance != null)
+			{
+				geometricTolerance->SetToleranceIdentifier(1, identifier ?? string.Empty);
+			}
+		}
+
+		/// <summary>GetTolerance2Location() = method to get the location of tolerance 2, null if not set.</summary>
+		/// <returns>GeoPoint</returns>
+		[System.ComponentModel.Description("Method to get the location of tolerance 2, null if not set.")]
+		public unsafe MidaVex.Geometry.GeoPoint GetTolerance2Location()
+		{
+			global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+			MidaVex.Geometry.GeoPoint result = null;
+			double x, y, z;
+			if (geometricTolerance != null && geometricTolerance->GetToleranceLocation(1, out x, out y, out z))
+			{
+				result = new MidaVex.Geometry.GeoPoint(x, y, z);
+			}
+			return result;
+		}
+
+		/// <summary>SetTolerance2Location() = method to set the location of tolerance 2, null to clear it.</summary>
+		[System.ComponentModel.Description("Method to set the location of tolerance 2, null to clear it.")]
+		public unsafe void SetTolerance2Location(MidaVex.Geometry.GeoPoint location)
+		{
+			global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+			if (geometricTolerance != null)
+			{
+				if (location != null)
+					geometricTolerance->SetToleranceLocation(1, true, location.X, location.Y, location.Z);
+				else
+					geometricTolerance->SetToleranceLocation(1, false, 0.0, 0.0, 0.0);
+			}
+		}
+
+		/// <summary>GetPlanarZoneVector() = method to get the planar zone vector, null if not set.</summary>
+		/// <returns>GeoUnitVector</returns>
+		[System.ComponentModel.Description("Method to get the planar zone vector, null if not set.")]
+		public unsafe MidaVex.Geometry.GeoUnitVector GetPlanarZoneVector()
+		{
+			global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+			MidaVex.Geometry.GeoUnitVector result = null;
+			double i, j, k;
+			if (geometricTolerance != null && geometricTolerance->GetPlanarZoneVector(out i, out j, out k))
+			{
+				result = new MidaVex.Geometry.GeoUnitVector(i, j, k);
+			}
+			return result;
+		}
+
+		/// <summary>SetPlanarZoneVector() = method to set the planar zone vector, null to clear it.</summary>
+		[System.ComponentModel.Description("Method to set the planar zone vector, null to clear it.")]
+		public unsafe void SetPlanarZoneVector(MidaVex.Geometry.GeoUnitVector vector)
+		{
+			global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+			if (geometricTolerance != null)
+			{
+				if (vector != null)
+					geometricTolerance->SetPlanarZoneVector(true, vector.ComponentI, vector.ComponentJ, vector.ComponentK);
+				else
+					geometricTolerance->SetPlanarZoneVector(false, 0.0, 0.0, 0.0);
+			}
+		}
+
+		/// <summary>SetPlanarZoneVector() = method to set the planar zone vector from a vector, null to clear it.</summary>
+		[System.ComponentModel.Description("Method to set the planar zone vector from a vector, null to clear it.")]
+		public unsafe void SetPlanarZoneVector(MidaVex.Geometry.GeoVector vector)
+		{
+			global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+			if (geometricTolerance != null)
+			{
+				if (vector != null)
+					geometricTolerance->SetPlanarZoneVector(true, vector.I, vector.J, vector.K);
+				else
+					geometricTolerance->SetPlanarZoneVector(false, 0.0, 0.0, 0.0);
+			}
+		}
+
+		/// <summary>GetNonSurfaceNormalEvaluationVector() = method to get the non surface normal evaluation vector, null if not set.</summary>
+		/// <returns>GeoUnitVector</returns>
+		[System.ComponentModel.Description("Method to get the non surface normal evaluation vector, null if not set.")]
+		public unsafe MidaVex.Geometry.GeoUnitVector GetNonSurfaceNormalEvaluationVector()
+		{
+			global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+			MidaVex.Geometry.GeoUnitVector result = null;
+			double i, j, k;
+			if (geometricTolerance != null && geometricTolerance->GetNonSurfaceNormalEvaluationVector(out i, out j, out k))
+			{
+				result = new MidaVex.Geometry.GeoUnitVector(i, j, k);
+			}
+			return result;
+		}
+
+		/// <summary>SetNonSurfaceNormalEvaluationVector() = method to set the non surface normal evaluation vector, null to clear it.</summary>
+		[System.ComponentModel.Description("Method to set the non surface normal evaluation vector, null to clear it.")]
+		public unsafe void SetNonSurfaceNormalEvaluationVector(MidaVex.Geometry.GeoUnitVector vector)
+		{
+			global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+			if (geometricTolerance != null)
+			{
+				if (vector != null)
+					geometricTolerance->SetNonSurfaceNormalEvaluationVector(true, vector.ComponentI, vector.ComponentJ, vector.ComponentK);
+				else
+					geometricTolerance->SetNonSurfaceNormalEvaluationVector(false, 0.0, 0.0, 0.0);
+			}
 		}
 
 		#endregion
@@ -290,6 +1174,99 @@ namespace MidaVex.GdtAnalysis
 		}
 
 
+		/// <summary>LoadObject() = reads back what the Get* methods of this class wrote.</summary>
+		/// <returns>bool</returns>
+		[System.Runtime.InteropServices.ComVisible(false)]
+		[return: MarshalAs(UnmanagedType.U1)]
+		public override bool LoadObject(int version, GdtPersistancePairCollection integers, GdtPersistancePairCollection doubles, GdtPersistancePairCollection strings, GdtPersistancePairCollection features, GdtPersistancePairCollection annotations, GdtPersistancePairCollection relatedobjects)
+		{
+			// The version belongs to the derived class, which has checked it.
+			if (!base.LoadObject(version, integers, doubles, strings, features, annotations, relatedobjects))
+			{
+				return false;
+			}
+			int specifiedDatums = 0;
+			for (int i = 0; strings != null && i < strings.Count; i++)
+			{
+				GdtPersistancePair pair = strings[i];
+				if (pair.Name.CompareTo("Tolerance1Identifier") == 0)
+					SetTolerance1Identifier(pair.NamedObject as string);
+				else if (pair.Name.CompareTo("Tolerance2Identifier") == 0)
+					SetTolerance2Identifier(pair.NamedObject as string);
+				else if (pair.Name.CompareTo("IsoFilterDefinition") == 0)
+					IsoFilterDefinition = pair.NamedObject as string;
+			}
+			for (int i = 0; integers != null && i < integers.Count; i++)
+			{
+				GdtPersistancePair pair = integers[i];
+				string name = pair.Name;
+				int value = (int)pair.NamedObject;
+				if (name.CompareTo("IsoIntersectPlaneIndicator") == 0) IsoIntersectPlaneIndicator = value != 0;
+				else if (name.CompareTo("IsoIntersectPlaneIndicatorSymbol") == 0) IsoIntersectPlaneIndicatorSymbol = (GdtIsoIndicatorSymbol)value;
+				else if (name.CompareTo("IsoOrientationPlaneIndicator") == 0) IsoOrientationPlaneIndicator = value != 0;
+				else if (name.CompareTo("IsoOrientationPlaneIndicatorSymbol") == 0) IsoOrientationPlaneIndicatorSymbol = (GdtIsoIndicatorSymbol)value;
+				else if (name.CompareTo("IsoDirectionFeatureIndicator") == 0) IsoDirectionFeatureIndicator = value != 0;
+				else if (name.CompareTo("IsoDirectionFeatureIndicatorSymbol") == 0) IsoDirectionFeatureIndicatorSymbol = (GdtIsoIndicatorSymbol)value;
+				else if (name.CompareTo("IsoCollectionPlaneIndicator") == 0) IsoCollectionPlaneIndicator = value != 0;
+				else if (name.CompareTo("IsoCollectionPlaneIndicatorSymbol") == 0) IsoCollectionPlaneIndicatorSymbol = (GdtIsoIndicatorSymbol)value;
+				else if (name.CompareTo("SpecifiedDatums") == 0) specifiedDatums = value;
+				else if (name.CompareTo("IsoAssociatedToleranceSpec") == 0) IsoAssociatedToleranceSpec = value != 0;
+				else if (name.CompareTo("IsoAssociatedToleranceSpecSymbol") == 0) IsoAssociatedToleranceSpecSymbol = (GdtIsoAssociatedSpec)value;
+				else if (name.CompareTo("IsoReferenceToleranceSpec") == 0) IsoReferenceToleranceSpec = value != 0;
+				else if (name.CompareTo("IsoReferenceToleranceSpecSymbol") == 0) IsoReferenceToleranceSpecSymbol = (GdtIsoReferenceSpec)value;
+				else if (name.CompareTo("IsoDerivedFeature") == 0) IsoDerivedFeature = value != 0;
+				else if (name.CompareTo("IsoParameterSpec") == 0) IsoParameterSpec = value != 0;
+				else if (name.CompareTo("IsoParameterSpecSymbol") == 0) IsoParameterSpecSymbol = (GdtIsoParameterSpec)value;
+				else if (name.CompareTo("IsoUnitedFeature") == 0) IsoUnitedFeature = value != 0;
+				else if (name.CompareTo("IsoThreadedFeatureIdentifier") == 0) IsoThreadedFeatureIdentifier = value != 0;
+				else if (name.CompareTo("IsoThreadedFeatureIdentifierSymbol") == 0) IsoThreadedFeatureIdentifierSymbol = (GdtIsoThreadedFeatureIdentifier)value;
+				else if (name.CompareTo("IsoAnyCrossSection") == 0) IsoAnyCrossSection = value != 0;
+				else if (name.CompareTo("IsoAnyLongitudinalSection") == 0) IsoAnyLongitudinalSection = value != 0;
+				else if (name.CompareTo("IsoReciprocity") == 0) IsoReciprocity = value != 0;
+				else if (name.CompareTo("HasSecondTolerance") == 0) HasSecondTolerance = value != 0;
+				else if (name.CompareTo("IsTangentPlane") == 0) IsTangentPlane = value != 0;
+				else if (name.CompareTo("IsoOrientationOnly") == 0) IsoOrientationOnly = value != 0;
+			}
+			for (int i = 0; doubles != null && i < doubles.Count; i++)
+			{
+				GdtPersistancePair pair = doubles[i];
+				if (pair.Name.CompareTo("SecondTolerance") == 0)
+				{
+					SecondTolerance = (double)pair.NamedObject;
+					break;
+				}
+			}
+			// GetAnnotations writes the datums that are set, in the order of the SpecifiedDatums
+			// bits (intersect 1, orientation 2, direction 4, collection 8).
+			int next = 0;
+			for (int bit = 0; bit < 4; bit++)
+			{
+				if ((specifiedDatums & (1 << bit)) == 0)
+					continue;
+				GdtDatum datum = null;
+				if (annotations != null && next < annotations.Count)
+					datum = annotations[next].NamedObject as GdtDatum;
+				next++;
+				switch (bit)
+				{
+					case 0: IsoIntersectPlaneIndicatorDatum = datum; break;
+					case 1: IsoOrientationPlaneIndicatorDatum = datum; break;
+					case 2: IsoDirectionFeatureIndicatorDatum = datum; break;
+					default: IsoCollectionPlaneIndicatorDatum = datum; break;
+				}
+			}
+			for (int i = 0; relatedobjects != null && i < relatedobjects.Count; i++)
+			{
+				GdtPersistancePair pair = relatedobjects[i];
+				if (pair.Name.CompareTo("Tolerance1Location") == 0)
+					SetTolerance1Location(pair.NamedObject as MidaVex.Geometry.GeoPoint);
+				else if (pair.Name.CompareTo("Tolerance2Location") == 0)
+					SetTolerance2Location(pair.NamedObject as MidaVex.Geometry.GeoPoint);
+			}
+			return true;
+		}
+
+
 		#endregion
 		/// <remarks>Invoked from derived classes.</remarks>
 		protected unsafe GdtGeometricTolerance() : base()
@@ -323,6 +1300,46 @@ namespace MidaVex.GdtAnalysis
 		{
 			m_pGDTGeometricTolerance = obj;
 			SetAnnotation((global::GDTAnalysis.IGDTAnnotation*)obj);
+		}
+
+		/// <summary>
+		/// The number of results the last Evaluate kept; the derived classes build their result
+		/// collections from them.
+		/// </summary>
+		private protected unsafe int ResultCount
+		{
+			get
+			{
+				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+				return geometricTolerance != null ? geometricTolerance->ResultCount : 0;
+			}
+		}
+
+		/// <summary>The feature of one result (null when it has none).</summary>
+		private protected unsafe GdtFeature GetResultFeature(int index)
+		{
+			return GdtFeature.GetFeatureWrapper(m_pGDTGeometricTolerance->GetResultFeature(index));
+		}
+
+		/// <summary>One number of one result; which numbers a result holds depends on the tolerance.</summary>
+		private protected unsafe double GetResultValue(int index, int which)
+		{
+			return m_pGDTGeometricTolerance->GetResultValue(index, which);
+		}
+
+		/// <summary>The solved points of one result.</summary>
+		private protected unsafe MidaVex.Geometry.GeoPointCollection GetResultPoints(int index)
+		{
+			MidaVex.Geometry.GeoPointCollection points = new MidaVex.Geometry.GeoPointCollection();
+			global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
+			int count = geometricTolerance->GetResultPointCount(index);
+			for (int i = 0; i < count; i++)
+			{
+				double x, y, z;
+				geometricTolerance->GetResultPoint(index, i, out x, out y, out z);
+				points.Add(new MidaVex.Geometry.GeoPoint(x, y, z));
+			}
+			return points;
 		}
 
 

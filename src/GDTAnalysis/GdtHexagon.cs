@@ -55,6 +55,37 @@ namespace MidaVex.GdtAnalysis
 			MinimumSeparationLowPoint = 9,
 		}
 
+		/// <summary>
+		///   The method used to compute the feature.
+		/// </summary>
+		[Description("The method used to compute the feature.")]
+		public unsafe GdtHexagonEvalTech DesiredComputationTechnique
+		{
+			get { return m_pCGDTHexagon != null ? (GdtHexagonEvalTech)m_pCGDTHexagon->EvalTech : GdtHexagonEvalTech.LeastSquares; }
+			set { if (m_pCGDTHexagon != null) m_pCGDTHexagon->EvalTech = (int)value; }
+		}
+
+		/// <summary>
+		///   The geometry the feature is required to be solved as.
+		/// </summary>
+		[Description("The geometry the feature is required to be solved as.")]
+		public unsafe GdtFeatureSolvedAs RequiredSolvedAs
+		{
+			get { return m_pCGDTHexagon != null ? (GdtFeatureSolvedAs)m_pCGDTHexagon->RequiredSolvedAs : GdtFeatureSolvedAs.NotSolved; }
+			set { if (m_pCGDTHexagon != null) m_pCGDTHexagon->RequiredSolvedAs = (int)value; }
+		}
+
+		/// <summary>
+		///   True if the hexagon is a hole, false if pin.
+		/// </summary>
+		[Description("True if the hexagon is a hole, false if pin.")]
+		public unsafe bool IsInner
+		{
+			[return: MarshalAs(UnmanagedType.VariantBool)]
+			get { return m_pCGDTHexagon != null ? m_pCGDTHexagon->IsInner : true; }
+			set { if (m_pCGDTHexagon != null) m_pCGDTHexagon->IsInner = value; }
+		}
+
 //---end eval tech support.
 
 		/// <summary>
@@ -71,7 +102,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					// The size passed to New must match the size passed to Delete below, so the
 					// two 1872 literals have to change together.
-					CGDTHexagon*	pMemory = (CGDTHexagon*)NativeMethods.New(1872);
+					CGDTHexagon*	pMemory = (CGDTHexagon*)Module1.@new(1872);
 					CGDTHexagon*	pCGDTHexagon = null;
 					bool			constructed = false;
 					try
@@ -88,7 +119,7 @@ namespace MidaVex.GdtAnalysis
 					finally
 					{
 						if (!constructed)
-							NativeMethods.Delete(pMemory, 1872);
+							Module1.delete(pMemory, 1872);
 					}
 					// The field is assigned only after construction succeeds, so it never holds
 					// memory that the finally block has already freed.
@@ -506,13 +537,25 @@ namespace MidaVex.GdtAnalysis
 		[Description("A string describing the object type")]
 		public override string ToString()
 		{
-			return Resources.ResourceString("IDS_HEXAGON");
+			return Module1.ResourceString("IDS_HEXAGON");
 		}
 
         //+++start Dispose support.
 		private void ManagedDispose()
 		{
 			this.UnmanagedDispose();
+		}
+
+		/// <summary>
+		///   Destroys the native hexagon and frees its 1872-byte block.
+		/// </summary>
+		private unsafe void UnmanagedDispose()
+		{
+			if (m_pCGDTHexagon != null)
+			{
+				Module1.ReleaseObject(m_pCGDTHexagon, 1872UL);
+				m_pCGDTHexagon = null;
+			}
 		}
 
         /// <summary>

@@ -97,6 +97,37 @@ namespace MidaVex.GdtAnalysis
 			base.ReleaseFeatureReferences();
 		}
 
+		/// <summary>
+		/// Sets the plane feature that is intersected.
+		/// </summary>
+		[Description("Method to set the plane feature that is intersected.")]
+		public unsafe void SetPlaneFeature(GdtFeature feature)
+		{
+			m_pGdtFeature = feature;
+			if (m_pCGDTIntersectCircle != null)
+				m_pCGDTIntersectCircle->SetPlaneFeature(Module1.FeaturePointer(feature));
+		}
+
+		/// <summary>
+		/// Sets the feature that is intersected with the plane.
+		/// </summary>
+		[Description("Method to set the feature that is intersected with the plane.")]
+		public unsafe void SetIntersectFeature(GdtAppliedFeature feature)
+		{
+			m_pGdtAppliedFeature = feature;
+			if (m_pCGDTIntersectCircle != null)
+				m_pCGDTIntersectCircle->SetIntersectFeature(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
+		}
+
+		/// <summary>
+		/// Returns the feature that is intersected with the plane.
+		/// </summary>
+		[Description("Method to return the feature that is intersected with the plane.")]
+		public GdtAppliedFeature GetIntersectFeature()
+		{
+			return m_pGdtAppliedFeature;
+		}
+
 		private static int m_version = 1;
 
 		/// <summary>
@@ -110,7 +141,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					// The 480 here and in Delete must stay equal, because they describe the same
 					// native block.
-					CGDTIntersectCircle*	pMemory = (CGDTIntersectCircle*)NativeMethods.New(480);
+					CGDTIntersectCircle*	pMemory = (CGDTIntersectCircle*)Module1.@new(480);
 					CGDTIntersectCircle*	pCGDTIntersectCircle = null;
 					bool					constructed = false;
 					try
@@ -122,7 +153,7 @@ namespace MidaVex.GdtAnalysis
 					finally
 					{
 						if (!constructed)
-							NativeMethods.Delete(pMemory, 480);
+							Module1.delete(pMemory, 480);
 					}
 					m_pCGDTIntersectCircle = pCGDTIntersectCircle;
 					this.SetSimpleCircle((IGDTSimpleCircle*)pCGDTIntersectCircle); 
@@ -388,10 +419,19 @@ namespace MidaVex.GdtAnalysis
 		[Description("A string describing the object type")]
 		public override string ToString()
 		{
-			return Resources.ResourceString("IDS_INTERSECTCIRCLE");
+			return Module1.ResourceString("IDS_INTERSECTCIRCLE");
 		}
 
         //+++start Dispose support.
+		/// <summary>
+		/// Releases the native circle with the 480 bytes it was allocated with.
+		/// </summary>
+		private unsafe void UnmanagedDispose()
+		{
+			Module1.ReleaseObject(m_pCGDTIntersectCircle, 480);
+			m_pCGDTIntersectCircle = null;
+		}
+
 		private void ManagedDispose()
 		{
 			this.UnmanagedDispose();

@@ -68,6 +68,91 @@ namespace MidaVex.GdtAnalysis
 			base.ReleaseFeatureReferences();
 		}
 
+		/// <summary>
+		/// The nominal length of the feature.
+		/// </summary>
+		[Description("The nominal length of the feature.")]
+		public unsafe double NomLength
+		{
+			get
+			{
+				return m_pCGDTIntersectLine != null ? m_pCGDTIntersectLine->NomLength : 0.0;
+			}
+			set
+			{
+				if (m_pCGDTIntersectLine != null)
+					m_pCGDTIntersectLine->NomLength = value;
+			}
+		}
+
+		[Description("Returns the nominal origin.")]
+		public unsafe MidaVex.Geometry.GeoPoint GetNomOrigin()
+		{
+			double[] v = m_pCGDTIntersectLine != null ? m_pCGDTIntersectLine->NomOrigin : new double[3];
+			return new MidaVex.Geometry.GeoPoint(v[0], v[1], v[2]);
+		}
+
+		[Description("Sets the nominal origin.")]
+		public unsafe void SetNomOrigin(MidaVex.Geometry.GeoPoint value)
+		{
+			if (m_pCGDTIntersectLine != null)
+				m_pCGDTIntersectLine->NomOrigin = value != null ? new double[] { value.X, value.Y, value.Z } : new double[3];
+		}
+
+		[Description("Returns the nominal direction.")]
+		public unsafe MidaVex.Geometry.GeoUnitVector GetNomNormal()
+		{
+			double[] v = m_pCGDTIntersectLine != null ? m_pCGDTIntersectLine->NomNormal : new double[3];
+			return new MidaVex.Geometry.GeoUnitVector(v[0], v[1], v[2]);
+		}
+
+		[Description("Sets the nominal direction.")]
+		public unsafe void SetNomNormal(MidaVex.Geometry.GeoUnitVector value)
+		{
+			if (m_pCGDTIntersectLine != null)
+				m_pCGDTIntersectLine->NomNormal = value != null ? new double[] { value.ComponentI, value.ComponentJ, value.ComponentK } : new double[3];
+		}
+
+		/// <summary>
+		/// Sets the first plane feature of the intersection.
+		/// </summary>
+		[Description("Method to set the first plane feature of the intersection.")]
+		public unsafe void SetPlaneFeature1(GdtAppliedFeature feature)
+		{
+			m_pGdtAppliedFeature1 = feature;
+			if (m_pCGDTIntersectLine != null)
+				m_pCGDTIntersectLine->SetPlaneFeature1(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
+		}
+
+		/// <summary>
+		/// Returns the first plane feature of the intersection.
+		/// </summary>
+		[Description("Method to return the first plane feature of the intersection.")]
+		public GdtAppliedFeature GetPlaneFeature1()
+		{
+			return m_pGdtAppliedFeature1;
+		}
+
+		/// <summary>
+		/// Sets the second plane feature of the intersection.
+		/// </summary>
+		[Description("Method to set the second plane feature of the intersection.")]
+		public unsafe void SetPlaneFeature2(GdtAppliedFeature feature)
+		{
+			m_pGdtAppliedFeature2 = feature;
+			if (m_pCGDTIntersectLine != null)
+				m_pCGDTIntersectLine->SetPlaneFeature2(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
+		}
+
+		/// <summary>
+		/// Returns the second plane feature of the intersection.
+		/// </summary>
+		[Description("Method to return the second plane feature of the intersection.")]
+		public GdtAppliedFeature GetPlaneFeature2()
+		{
+			return m_pGdtAppliedFeature2;
+		}
+
 		private static int m_version = 1;
 
 		/// <summary>
@@ -81,7 +166,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					// The 560 here and in Delete must stay equal, because they describe the same
 					// native block.
-					CGDTIntersectLine*	pMemory = (CGDTIntersectLine*)NativeMethods.New(560);
+					CGDTIntersectLine*	pMemory = (CGDTIntersectLine*)Module1.@new(560);
 					CGDTIntersectLine*	pCGDTIntersectLine = null;
 					bool				constructed = false;
 					try
@@ -93,7 +178,7 @@ namespace MidaVex.GdtAnalysis
 					finally
 					{
 						if (!constructed)
-							NativeMethods.Delete(pMemory, 560);
+							Module1.delete(pMemory, 560);
 					}
 					m_pCGDTIntersectLine = pCGDTIntersectLine;
 					SetSimpleLine((IGDTSimpleLine*)pCGDTIntersectLine); 
@@ -356,10 +441,19 @@ namespace MidaVex.GdtAnalysis
 		[Description("A string describing the object type")]
 		public override string ToString()
 		{
-			return Resources.ResourceString("IDS_INTERSECTLINE");
+			return Module1.ResourceString("IDS_INTERSECTLINE");
 		}
 
         //+++start Dispose support.
+		/// <summary>
+		/// Releases the native line with the 560 bytes it was allocated with.
+		/// </summary>
+		private unsafe void UnmanagedDispose()
+		{
+			Module1.ReleaseObject(m_pCGDTIntersectLine, 560);
+			m_pCGDTIntersectLine = null;
+		}
+
 		private void ManagedDispose()
 		{
 			this.UnmanagedDispose();

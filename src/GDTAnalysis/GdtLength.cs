@@ -36,6 +36,49 @@ namespace MidaVex.GdtAnalysis
 		}
 		#endregion
 
+		#region Properties
+		/// <summary>
+		/// The state of the attached native length, null while detached.
+		/// </summary>
+		private unsafe global::GDTAnalysis.LengthState LengthState
+		{
+			get { return Module1.GetState<global::GDTAnalysis.LengthState>((CGDTLength*)m_pCGDTLength); }
+		}
+
+		[Description("Defines the type of dimension.")]
+		public GdtLengthType LengthType
+		{
+			get
+			{
+				global::GDTAnalysis.LengthState state = LengthState;
+				return state != null ? (GdtLengthType)state.LengthType : GdtLengthType.EndToEnd;
+			}
+			set
+			{
+				global::GDTAnalysis.LengthState state = LengthState;
+				if (state != null)
+					state.LengthType = (int)value;
+			}
+		}
+
+		/// <summary>
+		/// The results of the last evaluation: each holds the measured length and the distance out of tolerance.
+		/// </summary>
+		[Description("The results of the last evaluation, one per evaluated feature.")]
+		public GdtLengthResultCollection GetResults()
+		{
+			GdtLengthResultCollection results = new GdtLengthResultCollection();
+			global::GDTAnalysis.LengthState state = LengthState;
+			if (state != null)
+			{
+				foreach (global::GDTAnalysis.ToleranceResult r in state.Results)
+					results.Add(new GdtLengthResult(global::GDTAnalysis.ResultValues.Feature(r), global::GDTAnalysis.ResultValues.Value(r, 0), global::GDTAnalysis.ResultValues.Value(r, 1)));
+			}
+			return results;
+		}
+
+		#endregion
+
 
 		#region Private Data Members
 		
@@ -314,6 +357,16 @@ namespace MidaVex.GdtAnalysis
 		private void DisposeObject()
 		{
 			ReleaseObject();
+		}
+
+		/// <summary>
+		/// Releases the native length with the size it was allocated with.
+		/// </summary>
+		private unsafe void ReleaseObject()
+		{
+			CGDTLength* p = (CGDTLength*)m_pCGDTLength;
+			m_pCGDTLength = IntPtr.Zero;
+			Module1.ReleaseObject(p, 392ul);
 		}
 
 		[HandleProcessCorruptedStateExceptions]

@@ -23,13 +23,13 @@ namespace MidaVex.GdtAnalysis
                     // The 1040-byte size passed to @new must match the one passed to delete below;
                     // the native object is allocated and constructed in two steps so a throwing
                     // constructor does not leak the raw block.
-                    global::GDTAnalysis.CGDTLine* line = (global::GDTAnalysis.CGDTLine*)Resources.@new(1040ul);
+                    global::GDTAnalysis.CGDTLine* line = (global::GDTAnalysis.CGDTLine*)Module1.@new(1040ul);
                     bool constructed = false;
                     try
                     {
                         // A null allocation is carried through as a null pointer rather than
                         // constructed, so m_pCGDTLine can end up null.
-                        line = (null != line) ? Resources.ConstructLine(line) : null;
+                        line = (null != line) ? Module1.ConstructLine(line) : null;
                         constructed = true;
                     }
                     finally
@@ -38,7 +38,7 @@ namespace MidaVex.GdtAnalysis
                         // ownership passes to m_pCGDTLine and is released through FreeNative on
                         // dispose.
                         if (!constructed)
-                            Resources.delete((void*)line, 1040ul);
+                            Module1.delete((void*)line, 1040ul);
                     }
                     m_pCGDTLine = line;
                     // The base class sees the same native object through its simple-line
@@ -338,13 +338,99 @@ namespace MidaVex.GdtAnalysis
         {
             // The display name comes from the resource table, so it follows the current resource
             // language rather than the type name.
-            return Resources.ResourceString("IDS_LINE");
+            return Module1.ResourceString("IDS_LINE");
 
         }
 
         private void Destroy()
         {
             FreeNative();
+        }
+
+        /// <summary>
+        ///   The method used to compute the feature.
+        /// </summary>
+        [Description("The method used to compute the feature.")]
+        public unsafe GdtLineEvalTech DesiredComputationTechnique
+        {
+            get { return m_pCGDTLine != null ? (GdtLineEvalTech)m_pCGDTLine->EvalTech : GdtLineEvalTech.LeastSquares; }
+            set { if (m_pCGDTLine != null) m_pCGDTLine->EvalTech = (int)value; }
+        }
+
+        /// <summary>
+        ///   The geometry the feature is required to be solved as.
+        /// </summary>
+        [Description("The geometry the feature is required to be solved as.")]
+        public unsafe GdtFeatureSolvedAs RequiredSolvedAs
+        {
+            get { return m_pCGDTLine != null ? (GdtFeatureSolvedAs)m_pCGDTLine->RequiredSolvedAs : GdtFeatureSolvedAs.NotSolved; }
+            set { if (m_pCGDTLine != null) m_pCGDTLine->RequiredSolvedAs = (int)value; }
+        }
+
+        /// <summary>
+        ///   The nominal length of the line.
+        /// </summary>
+        [Description("The nominal length of the line.")]
+        public unsafe double NomLength
+        {
+            get { return m_pCGDTLine != null ? m_pCGDTLine->NomLength : 0.0; }
+            set { if (m_pCGDTLine != null) m_pCGDTLine->NomLength = value; }
+        }
+
+        [Description("Returns the nominal origin.")]
+        public unsafe MidaVex.Geometry.GeoPoint GetNomOrigin()
+        {
+            double[] v = m_pCGDTLine != null ? m_pCGDTLine->NomOrigin : new double[3];
+            return new MidaVex.Geometry.GeoPoint(v[0], v[1], v[2]);
+        }
+
+        [Description("Sets the nominal origin.")]
+        public unsafe void SetNomOrigin(MidaVex.Geometry.GeoPoint value)
+        {
+            if (m_pCGDTLine != null)
+                m_pCGDTLine->NomOrigin = value != null ? new double[] { value.X, value.Y, value.Z } : new double[3];
+        }
+
+        [Description("Returns the nominal direction.")]
+        public unsafe MidaVex.Geometry.GeoUnitVector GetNomNormal()
+        {
+            double[] v = m_pCGDTLine != null ? m_pCGDTLine->NomNormal : new double[3];
+            return new MidaVex.Geometry.GeoUnitVector(v[0], v[1], v[2]);
+        }
+
+        [Description("Sets the nominal direction.")]
+        public unsafe void SetNomNormal(MidaVex.Geometry.GeoUnitVector value)
+        {
+            if (m_pCGDTLine != null)
+                m_pCGDTLine->NomNormal = value != null ? new double[] { value.ComponentI, value.ComponentJ, value.ComponentK } : new double[3];
+        }
+
+        [Description("Returns the nominal projection plane.")]
+        public unsafe MidaVex.Geometry.GeoPlane GetNomProjectionPlane()
+        {
+            double[] v = m_pCGDTLine != null ? m_pCGDTLine->NomProjectionPlane : new double[6];
+            MidaVex.Geometry.GeoPlane result = new MidaVex.Geometry.GeoPlane();
+            result.XYZIJK(v[0], v[1], v[2], v[3], v[4], v[5]);
+            return result;
+        }
+
+        [Description("Sets the nominal projection plane.")]
+        public unsafe void SetNomProjectionPlane(MidaVex.Geometry.GeoPlane value)
+        {
+            if (m_pCGDTLine != null)
+                m_pCGDTLine->NomProjectionPlane = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+        }
+
+        /// <summary>
+        ///   Destroys the native line and frees its 1040-byte block.
+        /// </summary>
+        private unsafe void FreeNative()
+        {
+            if (m_pCGDTLine != null)
+            {
+                Module1.ReleaseObject(m_pCGDTLine, 1040UL);
+                m_pCGDTLine = null;
+            }
         }
 
         /// <summary>

@@ -23,7 +23,7 @@ namespace MidaVex.GdtAnalysis
 			{
 				// The native object needs 1576 bytes. A null allocation leaves the pointer null,
 				// and the getters then return their defaults.
-				CGDTLineProfile* memory = (CGDTLineProfile*)Module1.AllocateNative(1576ul);
+				CGDTLineProfile* memory = (CGDTLineProfile*)Module1.@new(1576ul);
 				CGDTLineProfile* native = null;
 				bool initialized = false;
 				try
@@ -239,6 +239,15 @@ namespace MidaVex.GdtAnalysis
 	private void DestroyManaged()
 	{
 		DestroyNative();
+	}
+	/// <summary>
+	/// Releases the native line profile with the size it was allocated with.
+	/// </summary>
+	unsafe private void DestroyNative()
+	{
+		CGDTLineProfile* p = m_pCGDTLineProfile;
+		m_pCGDTLineProfile = null;
+		Module1.ReleaseObject(p, 1576ul);
 	}
 	unsafe protected override void Dispose([MarshalAs(UnmanagedType.U1)]bool disposing)
 	{

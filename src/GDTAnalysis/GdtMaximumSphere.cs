@@ -4,7 +4,6 @@ using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
 using GDTAnalysis;
 using MidaVex.Geometry;
-using MidaVex.Mathematics;
 using MidaVex;
 using MidaVex.GdtAnalysis;
 
@@ -29,13 +28,13 @@ namespace MidaVex.GdtAnalysis
         {
             try
             {
-                // The byte count passed here must match the one passed to NativeHeap.Delete below
+                // The byte count passed here must match the one passed to Module1.delete below
                 // and must be large enough for the native CGDTMaximumSphere.
-                CGDTMaximumSphere* pMemory = (CGDTMaximumSphere*)NativeHeap.New(464);
+                CGDTMaximumSphere* pMemory = (CGDTMaximumSphere*)Module1.@new(464);
                 bool constructed = false;
                 try
                 {
-                    // Construct runs in place on the block from NativeHeap.New; a null block
+                    // Construct runs in place on the block from Module1.@new; a null block
                     // leaves the pointer null instead of throwing here.
                     m_pCGDTMaximumSphere = (pMemory != null) ? CGDTMaximumSphere.Construct(pMemory) : null;
                     constructed = true;
@@ -45,7 +44,7 @@ namespace MidaVex.GdtAnalysis
                     // The block is freed only when Construct threw, so a half-built object never
                     // leaks its memory; once constructed, Dispose owns it.
                     if (!constructed)
-                        NativeHeap.Delete(pMemory, 464);
+                        Module1.delete(pMemory, 464);
                 }
 
                 /* set the base class pointer */
@@ -81,7 +80,7 @@ namespace MidaVex.GdtAnalysis
 
             // The pointer is used without a null check, so Compute must not be called after
             // Dispose or when the native allocation returned null.
-            bool feature_result = pCGDTMaximumSphere->Compute((GDTAnalysis.GDTActualNominal)which, pCCommandErrorQueue, pCCommandConfiguration);
+            bool feature_result = pCGDTMaximumSphere->Compute((global::GDTAnalysis.GDTActualNominal)which, pCCommandErrorQueue, pCCommandConfiguration);
 
             // Update refreshes the managed collection from the native queue; it must run after
             // Compute so the messages raised by this call are visible.
@@ -108,9 +107,41 @@ namespace MidaVex.GdtAnalysis
             if (commandConfiguration != null)
                 pCCommandConfiguration = commandConfiguration.m_pCCommandConfiguration;
 
-            bool feature_result = pCGDTMaximumSphere->Compute((GDTAnalysis.GDTActualNominal)which, pCCommandErrorQueue, pCCommandConfiguration);
+            bool feature_result = pCGDTMaximumSphere->Compute((global::GDTAnalysis.GDTActualNominal)which, pCCommandErrorQueue, pCCommandConfiguration);
 
             return feature_result;
+        }
+
+        [Description("Method to set the first feature.")]
+        unsafe public void SetFeature1(GdtAppliedFeature feature)
+        {
+            m_pGdtAppliedFeature1 = feature;
+            CGDTMaximumSphere* pCGDTMaximumSphere = (CGDTMaximumSphere*)m_pCGDTMaximumSphere;
+            if (pCGDTMaximumSphere != null)
+                pCGDTMaximumSphere->SetFeature1((feature != null && feature.Feature != null) ? (IGDTFeature*)feature.Feature.GetNativePointer() : null,
+                    (feature != null) ? (global::GDTAnalysis.GDTActualNominal)feature.ActualNominal : global::GDTAnalysis.GDTActualNominal.GDT_ACTUAL);
+        }
+
+        [Description("Method to get the first feature.")]
+        public GdtAppliedFeature GetFeature1()
+        {
+            return m_pGdtAppliedFeature1;
+        }
+
+        [Description("Method to set the second feature.")]
+        unsafe public void SetFeature2(GdtAppliedFeature feature)
+        {
+            m_pGdtAppliedFeature2 = feature;
+            CGDTMaximumSphere* pCGDTMaximumSphere = (CGDTMaximumSphere*)m_pCGDTMaximumSphere;
+            if (pCGDTMaximumSphere != null)
+                pCGDTMaximumSphere->SetFeature2((feature != null && feature.Feature != null) ? (IGDTFeature*)feature.Feature.GetNativePointer() : null,
+                    (feature != null) ? (global::GDTAnalysis.GDTActualNominal)feature.ActualNominal : global::GDTAnalysis.GDTActualNominal.GDT_ACTUAL);
+        }
+
+        [Description("Method to get the second feature.")]
+        public GdtAppliedFeature GetFeature2()
+        {
+            return m_pGdtAppliedFeature2;
         }
 
         [ComVisible(false)]
@@ -269,12 +300,22 @@ namespace MidaVex.GdtAnalysis
         [Description("A string describing the object type")]
         public override String ToString()
         {
-            return MidaVex.GdtAnalysis.Resources.ResourceString("IDS_MAXIMUMSPHERE");
+            return Module1.ResourceString("IDS_MAXIMUMSPHERE");
         }
 
         private void Destruct()
         {
             DestructMarshaledObject();
+        }
+
+        unsafe private void DestructMarshaledObject()
+        {
+            /* release the native object with the 464 bytes it was allocated with */
+            if (m_pCGDTMaximumSphere != null)
+            {
+                Module1.ReleaseObject(m_pCGDTMaximumSphere, 464);
+                m_pCGDTMaximumSphere = null;
+            }
         }
 
         [HandleProcessCorruptedStateExceptions]

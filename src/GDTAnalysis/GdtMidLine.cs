@@ -46,6 +46,84 @@ namespace MidaVex.GdtAnalysis
             }
         }
 
+        [Description("The nominal length of the line.")]
+        public unsafe double NomLength
+        {
+            get
+            {
+                return (m_pCGDTMidLine != null) ? m_pCGDTMidLine->NomLength : 0.0;
+            }
+            set
+            {
+                if (m_pCGDTMidLine != null)
+                    m_pCGDTMidLine->NomLength = value;
+            }
+        }
+
+        [Description("Returns the nominal origin.")]
+        public unsafe MidaVex.Geometry.GeoPoint GetNomOrigin()
+        {
+            double[] v = m_pCGDTMidLine != null ? m_pCGDTMidLine->NomOrigin : new double[3];
+            return new MidaVex.Geometry.GeoPoint(v[0], v[1], v[2]);
+        }
+
+        [Description("Sets the nominal origin.")]
+        public unsafe void SetNomOrigin(MidaVex.Geometry.GeoPoint value)
+        {
+            if (m_pCGDTMidLine != null)
+                m_pCGDTMidLine->NomOrigin = value != null ? new double[] { value.X, value.Y, value.Z } : new double[3];
+        }
+
+        [Description("Returns the nominal direction.")]
+        public unsafe MidaVex.Geometry.GeoUnitVector GetNomNormal()
+        {
+            double[] v = m_pCGDTMidLine != null ? m_pCGDTMidLine->NomNormal : new double[3];
+            return new MidaVex.Geometry.GeoUnitVector(v[0], v[1], v[2]);
+        }
+
+        [Description("Sets the nominal direction.")]
+        public unsafe void SetNomNormal(MidaVex.Geometry.GeoUnitVector value)
+        {
+            if (m_pCGDTMidLine != null)
+                m_pCGDTMidLine->NomNormal = value != null ? new double[] { value.ComponentI, value.ComponentJ, value.ComponentK } : new double[3];
+        }
+
+        unsafe private void SetMaximumAngle(bool value)
+        {
+            if (m_pCGDTMidLine != null)
+                Module1.IGDTMidLine_set_MaximumAngle((IGDTMidLine*)m_pCGDTMidLine, value);
+        }
+
+        [Description("Method to set the first feature.")]
+        unsafe public void SetFeature1(GdtAppliedFeature feature)
+        {
+            m_pGdtAppliedFeature1 = feature;
+            if (m_pCGDTMidLine != null)
+                m_pCGDTMidLine->SetFeature1((feature != null && feature.Feature != null) ? (global::GDTAnalysis.IGDTFeature*)feature.Feature.GetNativePointer() : null,
+                    (feature != null) ? (global::GDTAnalysis.GDTActualNominal)feature.ActualNominal : global::GDTAnalysis.GDTActualNominal.GDT_ACTUAL);
+        }
+
+        [Description("Method to get the first feature.")]
+        public GdtAppliedFeature GetFeature1()
+        {
+            return m_pGdtAppliedFeature1;
+        }
+
+        [Description("Method to set the second feature.")]
+        unsafe public void SetFeature2(GdtAppliedFeature feature)
+        {
+            m_pGdtAppliedFeature2 = feature;
+            if (m_pCGDTMidLine != null)
+                m_pCGDTMidLine->SetFeature2((feature != null && feature.Feature != null) ? (global::GDTAnalysis.IGDTFeature*)feature.Feature.GetNativePointer() : null,
+                    (feature != null) ? (global::GDTAnalysis.GDTActualNominal)feature.ActualNominal : global::GDTAnalysis.GDTActualNominal.GDT_ACTUAL);
+        }
+
+        [Description("Method to get the second feature.")]
+        public GdtAppliedFeature GetFeature2()
+        {
+            return m_pGdtAppliedFeature2;
+        }
+
         unsafe public GdtMidLine()
         {
             Boolean failed = true;
@@ -53,7 +131,7 @@ namespace MidaVex.GdtAnalysis
             try
             {
                 {
-                    CGDTMidLine* newMem = (CGDTMidLine*)Module1.AllocateNative(560ul);
+                    CGDTMidLine* newMem = (CGDTMidLine*)Module1.@new(560ul);
                     CGDTMidLine* constructed;
                     Boolean constructedOk = false;
                     try
@@ -101,7 +179,7 @@ namespace MidaVex.GdtAnalysis
 
             // The cast through int requires GdtActualNominal and the native enum to share numeric
             // values.
-            bool result = Module1.IGDTMidLine_Compute((IGDTMidLine*)m_pCGDTMidLine, (GDTAnalysis.GDTActualNominal)(int)which, _msgs, _cc);
+            bool result = Module1.IGDTMidLine_Compute((IGDTMidLine*)m_pCGDTMidLine, (global::GDTAnalysis.GDTActualNominal)(int)which, _msgs, _cc);
 
             // Refreshes the managed collection after the native call has had the chance to add to
             // its queue.
@@ -119,7 +197,7 @@ namespace MidaVex.GdtAnalysis
             CCommandConfiguration* _cc = (m_commandConfiguration == null) ? null : m_commandConfiguration.m_pCCommandConfiguration;
 
             // No error queue is passed, so native messages from this overload are not collected.
-            return Module1.IGDTMidLine_Compute((IGDTMidLine*)m_pCGDTMidLine, (GDTAnalysis.GDTActualNominal)(int)which, null, _cc);
+            return Module1.IGDTMidLine_Compute((IGDTMidLine*)m_pCGDTMidLine, (global::GDTAnalysis.GDTActualNominal)(int)which, null, _cc);
         }
 
 
@@ -337,6 +415,16 @@ namespace MidaVex.GdtAnalysis
         unsafe private void _Dispose()
         {
             _FinalDispose();
+        }
+
+        unsafe private void _FinalDispose()
+        {
+            // The size must match the 560 bytes allocated in the constructor.
+            if (m_pCGDTMidLine != null)
+            {
+                Module1.ReleaseObject(m_pCGDTMidLine, 560ul);
+                m_pCGDTMidLine = null;
+            }
         }
 
 

@@ -4,7 +4,6 @@ using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
 using GDTAnalysis;
 using MidaVex.Geometry;
-using MidaVex.Mathematics;
 using MidaVex;
 using MidaVex.GdtAnalysis;
 
@@ -29,13 +28,13 @@ namespace MidaVex.GdtAnalysis
         {
             try
             {
-                // The byte count passed here must match the one passed to NativeHeap.Delete below
+                // The byte count passed here must match the one passed to Module1.delete below
                 // and must be large enough for the native CGDTMidPlane.
-                CGDTMidPlane* pMemory = (CGDTMidPlane*)NativeHeap.New(544);
+                CGDTMidPlane* pMemory = (CGDTMidPlane*)Module1.@new(544);
                 bool constructed = false;
                 try
                 {
-                    // Construct runs in place on the block from NativeHeap.New; a null block
+                    // Construct runs in place on the block from Module1.@new; a null block
                     // leaves the pointer null instead of throwing here.
                     m_pCGDTMidPlane = (pMemory != null) ? CGDTMidPlane.Construct(pMemory) : null;
                     constructed = true;
@@ -45,7 +44,7 @@ namespace MidaVex.GdtAnalysis
                     // The block is freed only when Construct threw, so a half-built object never
                     // leaks; once constructed, Dispose owns it.
                     if (!constructed)
-                        NativeHeap.Delete(pMemory, 544);
+                        Module1.delete(pMemory, 544);
                 }
 
                 /* set the base class pointer */
@@ -106,7 +105,7 @@ namespace MidaVex.GdtAnalysis
 
             // The pointer is used without a null check, so Compute must not be called after
             // Dispose or when the native allocation returned null.
-            bool feature_result = pCGDTMidPlane->Compute((GDTAnalysis.GDTActualNominal)which, pCCommandErrorQueue, pCCommandConfiguration);
+            bool feature_result = pCGDTMidPlane->Compute((global::GDTAnalysis.GDTActualNominal)which, pCCommandErrorQueue, pCCommandConfiguration);
 
             // Update refreshes the managed collection from the native queue after Compute, so this
             // call's messages become visible.
@@ -131,9 +130,97 @@ namespace MidaVex.GdtAnalysis
             if (commandConfiguration != null)
                 pCCommandConfiguration = commandConfiguration.m_pCCommandConfiguration;
 
-            bool feature_result = pCGDTMidPlane->Compute((GDTAnalysis.GDTActualNominal)which, pCCommandErrorQueue, pCCommandConfiguration);
+            bool feature_result = pCGDTMidPlane->Compute((global::GDTAnalysis.GDTActualNominal)which, pCCommandErrorQueue, pCCommandConfiguration);
 
             return feature_result;
+        }
+
+        [Description("The nominal length of the plane.")]
+        public unsafe double NomLength
+        {
+            get
+            {
+                return (m_pCGDTMidPlane != null) ? m_pCGDTMidPlane->NomLength : 0.0;
+            }
+            set
+            {
+                if (m_pCGDTMidPlane != null)
+                    m_pCGDTMidPlane->NomLength = value;
+            }
+        }
+
+        [Description("The nominal width of the plane.")]
+        public unsafe double NomWidth
+        {
+            get
+            {
+                return (m_pCGDTMidPlane != null) ? m_pCGDTMidPlane->NomWidth : 0.0;
+            }
+            set
+            {
+                if (m_pCGDTMidPlane != null)
+                    m_pCGDTMidPlane->NomWidth = value;
+            }
+        }
+
+        [Description("Returns the nominal origin.")]
+        public unsafe MidaVex.Geometry.GeoPoint GetNomOrigin()
+        {
+            double[] v = m_pCGDTMidPlane != null ? m_pCGDTMidPlane->NomOrigin : new double[3];
+            return new MidaVex.Geometry.GeoPoint(v[0], v[1], v[2]);
+        }
+
+        [Description("Sets the nominal origin.")]
+        public unsafe void SetNomOrigin(MidaVex.Geometry.GeoPoint value)
+        {
+            if (m_pCGDTMidPlane != null)
+                m_pCGDTMidPlane->NomOrigin = value != null ? new double[] { value.X, value.Y, value.Z } : new double[3];
+        }
+
+        [Description("Returns the nominal longitude.")]
+        public unsafe MidaVex.Geometry.GeoUnitVector GetNomLongitude()
+        {
+            double[] v = m_pCGDTMidPlane != null ? m_pCGDTMidPlane->NomLongitude : new double[3];
+            return new MidaVex.Geometry.GeoUnitVector(v[0], v[1], v[2]);
+        }
+
+        [Description("Sets the nominal longitude.")]
+        public unsafe void SetNomLongitude(MidaVex.Geometry.GeoUnitVector value)
+        {
+            if (m_pCGDTMidPlane != null)
+                m_pCGDTMidPlane->NomLongitude = value != null ? new double[] { value.ComponentI, value.ComponentJ, value.ComponentK } : new double[3];
+        }
+
+        [Description("Method to set the first feature.")]
+        unsafe public void SetFeature1(GdtAppliedFeature feature)
+        {
+            m_pGdtAppliedFeature1 = feature;
+            CGDTMidPlane* pCGDTMidPlane = (CGDTMidPlane*)m_pCGDTMidPlane;
+            if (pCGDTMidPlane != null)
+                pCGDTMidPlane->SetFeature1((feature != null && feature.Feature != null) ? (IGDTFeature*)feature.Feature.GetNativePointer() : null,
+                    (feature != null) ? (global::GDTAnalysis.GDTActualNominal)feature.ActualNominal : global::GDTAnalysis.GDTActualNominal.GDT_ACTUAL);
+        }
+
+        [Description("Method to get the first feature.")]
+        public GdtAppliedFeature GetFeature1()
+        {
+            return m_pGdtAppliedFeature1;
+        }
+
+        [Description("Method to set the second feature.")]
+        unsafe public void SetFeature2(GdtAppliedFeature feature)
+        {
+            m_pGdtAppliedFeature2 = feature;
+            CGDTMidPlane* pCGDTMidPlane = (CGDTMidPlane*)m_pCGDTMidPlane;
+            if (pCGDTMidPlane != null)
+                pCGDTMidPlane->SetFeature2((feature != null && feature.Feature != null) ? (IGDTFeature*)feature.Feature.GetNativePointer() : null,
+                    (feature != null) ? (global::GDTAnalysis.GDTActualNominal)feature.ActualNominal : global::GDTAnalysis.GDTActualNominal.GDT_ACTUAL);
+        }
+
+        [Description("Method to get the second feature.")]
+        public GdtAppliedFeature GetFeature2()
+        {
+            return m_pGdtAppliedFeature2;
         }
 
         [ComVisible(false)]
@@ -369,12 +456,22 @@ namespace MidaVex.GdtAnalysis
         [Description("A string describing the object type")]
         public override String ToString()
         {
-            return MidaVex.GdtAnalysis.Resources.ResourceString("IDS_MIDPLANE");
+            return Module1.ResourceString("IDS_MIDPLANE");
         }
 
         private void Destruct()
         {
             DestructMarshaledObject();
+        }
+
+        unsafe private void DestructMarshaledObject()
+        {
+            /* release the native object with the 544 bytes it was allocated with */
+            if (m_pCGDTMidPlane != null)
+            {
+                Module1.ReleaseObject(m_pCGDTMidPlane, 544);
+                m_pCGDTMidPlane = null;
+            }
         }
 
         [HandleProcessCorruptedStateExceptions]

@@ -78,6 +78,40 @@ namespace MidaVex.GdtAnalysis
 				}
 				return result;
 			}
+			set
+			{
+				IGDTObject* pGDTObject = this.m_pGDTObject;
+				if (pGDTObject != null)
+				{
+					pGDTObject->nativeSetSuppressed(value);
+				}
+			}
+		}
+		[Description("The name of the object.")]
+		public string Name
+		{
+			get
+			{
+				return this.m_name;
+			}
+			set
+			{
+				string name = value ?? string.Empty;
+				if (name != this.m_name)
+				{
+					this.m_name = name;
+					this.raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.NameChange));
+				}
+			}
+		}
+		[Description("Returns the CAD references of the object.")]
+		public CadRefCollection GetCadReferences()
+		{
+			if (this.m_pCadRefCollection == null)
+			{
+				this.m_pCadRefCollection = new CadRefCollection();
+			}
+			return this.m_pCadRefCollection;
 		}
 		[Description("Arbitrary object associated with object.")]
 		public object Tag
@@ -169,6 +203,57 @@ namespace MidaVex.GdtAnalysis
 		{
 			return current;
 		}
+		/// <summary>
+		/// Reads back what GetIntegers, GetStrings and GetRelatedObjects wrote. Each level of the
+		/// hierarchy checks its own version before calling down here.
+		/// </summary>
+		[ComVisible(false)]
+		[return: MarshalAs(UnmanagedType.U1)]
+		public virtual bool LoadObject(int version, GdtPersistancePairCollection integers, GdtPersistancePairCollection doubles, GdtPersistancePairCollection strings, GdtPersistancePairCollection features, GdtPersistancePairCollection annotations, GdtPersistancePairCollection relatedobjects)
+		{
+			for (int i = 0; integers != null && i < integers.Count; i++)
+			{
+				GdtPersistancePair pair = integers[i];
+				if (pair.Name.CompareTo("UserAttribute") == 0)
+				{
+					this.m_userattribute = Convert.ToInt32(pair.NamedObject);
+				}
+				else if (pair.Name.CompareTo("IsSuppressed") == 0)
+				{
+					this.IsSuppressed = Convert.ToInt32(pair.NamedObject) != 0;
+				}
+			}
+			for (int i = 0; strings != null && i < strings.Count; i++)
+			{
+				GdtPersistancePair pair = strings[i];
+				if (pair.Name.CompareTo("ObjectName") == 0)
+				{
+					this.Name = (string)pair.NamedObject;
+				}
+			}
+			for (int i = 0; relatedobjects != null && i < relatedobjects.Count; i++)
+			{
+				GdtPersistancePair pair = relatedobjects[i];
+				if (pair.Name.CompareTo("CadReferences") == 0)
+				{
+					this.m_pCadRefCollection = pair.NamedObject as CadRefCollection;
+				}
+			}
+			return true;
+		}
+		/// <summary>
+		/// Makes an object of the same class and copies this one into it through its own Get* and
+		/// LoadObject; referenced features and annotations are shared, not copied.
+		/// </summary>
+		[Description("Method to clone the object.")]
+		public virtual object Clone()
+		{
+			GdtObject copy = (GdtObject)Activator.CreateInstance(this.GetType(), true);
+			copy.LoadObject(this.GetVersion(), this.GetIntegers(), this.GetDoubles(), this.GetStrings(), this.GetFeatures(), this.GetAnnotations(), this.GetRelatedObjects());
+			copy.Tag = this.Tag;
+			copy.Configuration = this.Configuration;
+			return copy;
+		}
 		[ComVisible(false)]
 		[Description("Method to get the native pointer.")]
 		public unsafe IGDTObject* GetNativePointer()
@@ -181,7 +266,7 @@ namespace MidaVex.GdtAnalysis
 			this.m_userattribute = 0;
 			this.m_pTag = null;
 			// Runs on every construction, before any native object is attached through SetObject.
-			NativeModule.Initialize(1);
+			Module1.Initialize(1);
 			this.m_commandConfiguration = null;
 			this.m_pCadRefCollection = null;
 		}
@@ -195,7 +280,8 @@ namespace MidaVex.GdtAnalysis
 			ASME09,
 			ISO12,
 			ISO17,
-			ASME18
+			ASME18,
+			GdtAny
 		}
 		/// <summary>
 		/// The caller keeps ownership of the native object; this class only stores the pointer.
@@ -246,5 +332,6 @@ namespace MidaVex.GdtAnalysis
 		private unsafe IGDTObject* m_pGDTObject;
 		private object m_pTag;
 		private int m_userattribute;
+		private string m_name = string.Empty;
 	}
 }

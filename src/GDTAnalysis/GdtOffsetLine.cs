@@ -4,7 +4,6 @@ using System.Runtime.InteropServices;
 using System.Runtime.ExceptionServices;
 
 using MidaVex.Geometry;
-using MidaVex.GdtBase;
 using GDTAnalysis;
 
 using System.Security.Permissions;
@@ -71,6 +70,76 @@ namespace MidaVex.GdtAnalysis
                 base.Dispose(true);
                 throw;
             }
+        }
+
+        [Description("The method used to compute the feature.")]
+        public unsafe GdtOffsetLineEvalTech DesiredComputationTechnique
+        {
+            get
+            {
+                return this.m_pCGDTOffsetLine != null ? (GdtOffsetLineEvalTech)this.m_pCGDTOffsetLine->EvalTech : GdtOffsetLineEvalTech.LeastSquares;
+            }
+            set
+            {
+                if (this.m_pCGDTOffsetLine != null)
+                    this.m_pCGDTOffsetLine->EvalTech = (int)value;
+            }
+        }
+
+        [Description("The geometry the feature is required to be solved as.")]
+        public unsafe GdtFeature.GdtFeatureSolvedAs RequiredSolvedAs
+        {
+            get
+            {
+                return this.m_pCGDTOffsetLine != null ? (GdtFeature.GdtFeatureSolvedAs)this.m_pCGDTOffsetLine->RequiredSolvedAs : GdtFeature.GdtFeatureSolvedAs.NotSolved;
+            }
+            set
+            {
+                if (this.m_pCGDTOffsetLine != null)
+                    this.m_pCGDTOffsetLine->RequiredSolvedAs = (int)value;
+            }
+        }
+
+        [Description("The nominal length of the feature.")]
+        public unsafe double NomLength
+        {
+            get
+            {
+                return this.m_pCGDTOffsetLine != null ? this.m_pCGDTOffsetLine->NomLength : 0.0;
+            }
+            set
+            {
+                if (this.m_pCGDTOffsetLine != null)
+                    this.m_pCGDTOffsetLine->NomLength = value;
+            }
+        }
+
+        [Description("Returns the nominal origin.")]
+        public unsafe MidaVex.Geometry.GeoPoint GetNomOrigin()
+        {
+            double[] v = m_pCGDTOffsetLine != null ? m_pCGDTOffsetLine->NomOrigin : new double[3];
+            return new MidaVex.Geometry.GeoPoint(v[0], v[1], v[2]);
+        }
+
+        [Description("Sets the nominal origin.")]
+        public unsafe void SetNomOrigin(MidaVex.Geometry.GeoPoint value)
+        {
+            if (m_pCGDTOffsetLine != null)
+                m_pCGDTOffsetLine->NomOrigin = value != null ? new double[] { value.X, value.Y, value.Z } : new double[3];
+        }
+
+        [Description("Returns the nominal direction.")]
+        public unsafe MidaVex.Geometry.GeoUnitVector GetNomNormal()
+        {
+            double[] v = m_pCGDTOffsetLine != null ? m_pCGDTOffsetLine->NomNormal : new double[3];
+            return new MidaVex.Geometry.GeoUnitVector(v[0], v[1], v[2]);
+        }
+
+        [Description("Sets the nominal direction.")]
+        public unsafe void SetNomNormal(MidaVex.Geometry.GeoUnitVector value)
+        {
+            if (m_pCGDTOffsetLine != null)
+                m_pCGDTOffsetLine->NomNormal = value != null ? new double[] { value.ComponentI, value.ComponentJ, value.ComponentK } : new double[3];
         }
 
         [Description("Computes the actual or nominal rendition of feature (Evaluate computes actual).") ]
@@ -293,6 +362,15 @@ namespace MidaVex.GdtAnalysis
         }
 
         // IDisposable methods
+        /// <summary>
+        /// Releases the native line with the 696 bytes it was allocated with.
+        /// </summary>
+        private unsafe void ReleaseUnmanaged()
+        {
+            Module1.ReleaseObject(this.m_pCGDTOffsetLine, 696);
+            this.m_pCGDTOffsetLine = null;
+        }
+
         /// <summary>
         /// Non-managed code cleanup.
         /// </summary>

@@ -18,7 +18,7 @@ namespace MidaVex.GdtAnalysis
 		/// Native engine object for this feature. The same pointer is handed to the base as its
 		/// simple plane, so both refer to one allocation.
 		/// </summary>
-		private unsafe GDTAnalysis.CGDTOffsetPlane* m_pCGDTOffsetPlane;
+		private unsafe global::GDTAnalysis.CGDTOffsetPlane* m_pCGDTOffsetPlane;
 
 		private GdtAppliedFeatureCollection m_pGdtAppliedFeatureCollection;
 
@@ -55,8 +55,8 @@ namespace MidaVex.GdtAnalysis
 
 			try
 			{
-				GDTAnalysis.CGDTOffsetPlane* ptr;
-				GDTAnalysis.CGDTOffsetPlane* memory = (GDTAnalysis.CGDTOffsetPlane*)Module1.AllocateNative((ulong)736u);
+				global::GDTAnalysis.CGDTOffsetPlane* ptr;
+				global::GDTAnalysis.CGDTOffsetPlane* memory = (global::GDTAnalysis.CGDTOffsetPlane*)Module1.@new((ulong)736u);
 
 				// Stays false only if the call below throws, and the finally then frees the block
 				// so it does not leak.
@@ -64,7 +64,7 @@ namespace MidaVex.GdtAnalysis
 
 				try
 				{
-					if (memory != (GDTAnalysis.CGDTOffsetPlane*)null)
+					if (memory != (global::GDTAnalysis.CGDTOffsetPlane*)null)
 					{
 						ptr = Module1.lwm(memory);
 						flag2 = true;
@@ -73,7 +73,7 @@ namespace MidaVex.GdtAnalysis
 					{
 						// A null allocation is not an error here: this wrapper and the base both
 						// receive a null pointer.
-						ptr = (GDTAnalysis.CGDTOffsetPlane*)null;
+						ptr = (global::GDTAnalysis.CGDTOffsetPlane*)null;
 						flag2 = true;
 					}
 				}
@@ -87,7 +87,7 @@ namespace MidaVex.GdtAnalysis
 
 				this.m_pCGDTOffsetPlane = ptr;
 
-				base.SetSimplePlane((GDTAnalysis.IGDTSimplePlane*)ptr);
+				base.SetSimplePlane((global::GDTAnalysis.IGDTSimplePlane*)ptr);
 
 				flag = true;
 			}
@@ -104,13 +104,69 @@ namespace MidaVex.GdtAnalysis
 		#endregion
 		#region methods
 
+		[Description("The method used to compute the feature.")]
+		public unsafe GdtOffsetPlaneEvalTech DesiredComputationTechnique
+		{
+			get
+			{
+				return this.m_pCGDTOffsetPlane != null ? (GdtOffsetPlaneEvalTech)this.m_pCGDTOffsetPlane->EvalTech : GdtOffsetPlaneEvalTech.LeastSquares;
+			}
+			set
+			{
+				if (this.m_pCGDTOffsetPlane != null)
+					this.m_pCGDTOffsetPlane->EvalTech = (int)value;
+			}
+		}
+
+		[Description("The geometry the feature is required to be solved as.")]
+		public unsafe GdtFeature.GdtFeatureSolvedAs RequiredSolvedAs
+		{
+			get
+			{
+				return this.m_pCGDTOffsetPlane != null ? (GdtFeature.GdtFeatureSolvedAs)this.m_pCGDTOffsetPlane->RequiredSolvedAs : GdtFeature.GdtFeatureSolvedAs.NotSolved;
+			}
+			set
+			{
+				if (this.m_pCGDTOffsetPlane != null)
+					this.m_pCGDTOffsetPlane->RequiredSolvedAs = (int)value;
+			}
+		}
+
+		[Description("The nominal length of the feature.")]
+		public unsafe double NomLength
+		{
+			get
+			{
+				return this.m_pCGDTOffsetPlane != null ? this.m_pCGDTOffsetPlane->NomLength : 0.0;
+			}
+			set
+			{
+				if (this.m_pCGDTOffsetPlane != null)
+					this.m_pCGDTOffsetPlane->NomLength = value;
+			}
+		}
+
+		[Description("The nominal width of the feature.")]
+		public unsafe double NomWidth
+		{
+			get
+			{
+				return this.m_pCGDTOffsetPlane != null ? this.m_pCGDTOffsetPlane->NomWidth : 0.0;
+			}
+			set
+			{
+				if (this.m_pCGDTOffsetPlane != null)
+					this.m_pCGDTOffsetPlane->NomWidth = value;
+			}
+		}
+
 		[Description("Computes the actual or nominal rendition of feature (Evaluate computes actual).")]
 		[return: MarshalAs(UnmanagedType.VariantBool)]
 		public unsafe bool Compute(GdtActualNominal which, CommandErrorMessageCollection msgs)
 		{
-			GDTAnalysis.CCommandErrorQueue* errorQueue;
+			global::GDTAnalysis.CCommandErrorQueue* errorQueue;
 
-			GDTAnalysis.CCommandConfiguration* configuration;
+			global::GDTAnalysis.CCommandConfiguration* configuration;
 
 			// Without a command configuration the native call receives a null configuration.
 			if (base.m_commandConfiguration != null)
@@ -119,7 +175,7 @@ namespace MidaVex.GdtAnalysis
 			}
 			else
 			{
-				configuration = (GDTAnalysis.CCommandConfiguration*)null;
+				configuration = (global::GDTAnalysis.CCommandConfiguration*)null;
 			}
 
 			// A null msgs passes a null error queue, so no errors are collected.
@@ -129,10 +185,10 @@ namespace MidaVex.GdtAnalysis
 			}
 			else
 			{
-				errorQueue = (GDTAnalysis.CCommandErrorQueue*)null;
+				errorQueue = (global::GDTAnalysis.CCommandErrorQueue*)null;
 			}
 
-			bool result = Module1.lwn((GDTAnalysis.IGDTOffsetPlane*)this.m_pCGDTOffsetPlane, (GDTAnalysis.GDTActualNominal)which, errorQueue, configuration);
+			bool result = Module1.lwn((global::GDTAnalysis.IGDTOffsetPlane*)this.m_pCGDTOffsetPlane, (global::GDTAnalysis.GDTActualNominal)which, errorQueue, configuration);
 
 			// Refreshed only after the native call has returned.
 			if (msgs != null)
@@ -147,7 +203,7 @@ namespace MidaVex.GdtAnalysis
 		[return: MarshalAs(UnmanagedType.VariantBool)]
 		public unsafe bool Compute(GdtActualNominal which)
 		{
-			GDTAnalysis.CCommandConfiguration* configuration;
+			global::GDTAnalysis.CCommandConfiguration* configuration;
 
 			if (base.m_commandConfiguration != null)
 			{
@@ -155,11 +211,11 @@ namespace MidaVex.GdtAnalysis
 			}
 			else
 			{
-				configuration = (GDTAnalysis.CCommandConfiguration*)null;
+				configuration = (global::GDTAnalysis.CCommandConfiguration*)null;
 			}
 
 			// Behaves like the two-argument overload with null msgs: errors are not reported back.
-			return Module1.lwn((GDTAnalysis.IGDTOffsetPlane*)this.m_pCGDTOffsetPlane, (GDTAnalysis.GDTActualNominal)which, (GDTAnalysis.CCommandErrorQueue*)null, configuration);
+			return Module1.lwn((global::GDTAnalysis.IGDTOffsetPlane*)this.m_pCGDTOffsetPlane, (global::GDTAnalysis.GDTActualNominal)which, (global::GDTAnalysis.CCommandErrorQueue*)null, configuration);
 		}
 
 		[Description("Method to release features referenced by this object.")]
@@ -372,6 +428,15 @@ namespace MidaVex.GdtAnalysis
 
 		#endregion
 		#region destructors and finalizers
+
+		/// <summary>
+		/// Releases the native plane with the 736 bytes it was allocated with.
+		/// </summary>
+		private unsafe void ReleaseNative()
+		{
+			Module1.ReleaseObject(this.m_pCGDTOffsetPlane, 736UL);
+			this.m_pCGDTOffsetPlane = null;
+		}
 
 		private void Destruct()
 		{

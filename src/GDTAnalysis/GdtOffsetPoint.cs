@@ -18,7 +18,7 @@ namespace MidaVex.GdtAnalysis
 		/// Native engine object for this feature. The same pointer is registered with the base as
 		/// its simple point.
 		/// </summary>
-		private unsafe GDTAnalysis.CGDTOffsetPoint* m_pCGDTOffsetPoint;
+		private unsafe global::GDTAnalysis.CGDTOffsetPoint* m_pCGDTOffsetPoint;
 
 		/// <summary>
 		/// Read by ReferencedFeatures and ReferencedAnnotations. When it is null, nothing is added.
@@ -45,8 +45,8 @@ namespace MidaVex.GdtAnalysis
 
 			try
 			{
-				GDTAnalysis.CGDTOffsetPoint* ptr;
-				GDTAnalysis.CGDTOffsetPoint* memory = (GDTAnalysis.CGDTOffsetPoint*)Module1.AllocateNative((ulong)400u);
+				global::GDTAnalysis.CGDTOffsetPoint* ptr;
+				global::GDTAnalysis.CGDTOffsetPoint* memory = (global::GDTAnalysis.CGDTOffsetPoint*)Module1.@new((ulong)400u);
 
 				// Stays false only if the call below throws, and the finally then frees the block
 				// so it does not leak.
@@ -54,7 +54,7 @@ namespace MidaVex.GdtAnalysis
 
 				try
 				{
-					if (memory != (GDTAnalysis.CGDTOffsetPoint*)null)
+					if (memory != (global::GDTAnalysis.CGDTOffsetPoint*)null)
 					{
 						ptr = Module1.lwt(memory);
 						flag2 = true;
@@ -63,7 +63,7 @@ namespace MidaVex.GdtAnalysis
 					{
 						// A null allocation does not throw: this wrapper and the base both receive
 						// a null pointer.
-						ptr = (GDTAnalysis.CGDTOffsetPoint*)null;
+						ptr = (global::GDTAnalysis.CGDTOffsetPoint*)null;
 						flag2 = true;
 					}
 				}
@@ -77,7 +77,7 @@ namespace MidaVex.GdtAnalysis
 
 				this.m_pCGDTOffsetPoint = ptr;
 
-				base.SetSimplePoint((GDTAnalysis.IGDTSimplePoint*)ptr);
+				base.SetSimplePoint((global::GDTAnalysis.IGDTSimplePoint*)ptr);
 
 				flag = true;
 			}
@@ -98,9 +98,9 @@ namespace MidaVex.GdtAnalysis
 		[return: MarshalAs(UnmanagedType.VariantBool)]
 		public unsafe bool Compute(GdtActualNominal which, CommandErrorMessageCollection msgs)
 		{
-			GDTAnalysis.CCommandErrorQueue* errorQueue;
+			global::GDTAnalysis.CCommandErrorQueue* errorQueue;
 
-			GDTAnalysis.CCommandConfiguration* configuration;
+			global::GDTAnalysis.CCommandConfiguration* configuration;
 
 			if (base.m_commandConfiguration != null)
 			{
@@ -108,7 +108,7 @@ namespace MidaVex.GdtAnalysis
 			}
 			else
 			{
-				configuration = (GDTAnalysis.CCommandConfiguration*)null;
+				configuration = (global::GDTAnalysis.CCommandConfiguration*)null;
 			}
 
 			// A null msgs passes a null error queue, so no errors are collected.
@@ -118,10 +118,10 @@ namespace MidaVex.GdtAnalysis
 			}
 			else
 			{
-				errorQueue = (GDTAnalysis.CCommandErrorQueue*)null;
+				errorQueue = (global::GDTAnalysis.CCommandErrorQueue*)null;
 			}
 
-			bool result = Module1.lwu((GDTAnalysis.IGDTOffsetPoint*)this.m_pCGDTOffsetPoint, (GDTAnalysis.GDTActualNominal)which, errorQueue, configuration);
+			bool result = Module1.lwu((global::GDTAnalysis.IGDTOffsetPoint*)this.m_pCGDTOffsetPoint, (global::GDTAnalysis.GDTActualNominal)which, errorQueue, configuration);
 
 			// Refreshed only after the native call has returned.
 			if (msgs != null)
@@ -136,7 +136,7 @@ namespace MidaVex.GdtAnalysis
 		[return: MarshalAs(UnmanagedType.VariantBool)]
 		public unsafe bool Compute(GdtActualNominal which)
 		{
-			GDTAnalysis.CCommandConfiguration* configuration;
+			global::GDTAnalysis.CCommandConfiguration* configuration;
 
 			if (base.m_commandConfiguration != null)
 			{
@@ -144,11 +144,27 @@ namespace MidaVex.GdtAnalysis
 			}
 			else
 			{
-				configuration = (GDTAnalysis.CCommandConfiguration*)null;
+				configuration = (global::GDTAnalysis.CCommandConfiguration*)null;
 			}
 
 			// Behaves like the two-argument overload with null msgs: errors are not reported back.
-			return Module1.lwu((GDTAnalysis.IGDTOffsetPoint*)this.m_pCGDTOffsetPoint, (GDTAnalysis.GDTActualNominal)which, (GDTAnalysis.CCommandErrorQueue*)null, configuration);
+			return Module1.lwu((global::GDTAnalysis.IGDTOffsetPoint*)this.m_pCGDTOffsetPoint, (global::GDTAnalysis.GDTActualNominal)which, (global::GDTAnalysis.CCommandErrorQueue*)null, configuration);
+		}
+
+		[Description("Method to set the point feature that is offset.")]
+		public unsafe void SetPointFeature(GdtAppliedFeature feature)
+		{
+			this.m_pGdtAppliedFeature = feature;
+			if (this.m_pCGDTOffsetPoint != null)
+			{
+				this.m_pCGDTOffsetPoint->SetPointFeature(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
+			}
+		}
+
+		[Description("Method to return the point feature that is offset.")]
+		public GdtAppliedFeature GetPointFeature()
+		{
+			return this.m_pGdtAppliedFeature;
 		}
 
 		[ComVisible(false)]
@@ -269,6 +285,15 @@ namespace MidaVex.GdtAnalysis
 
 		#endregion
 		#region destructors and finalizers
+
+		/// <summary>
+		/// Releases the native point with the 400 bytes it was allocated with.
+		/// </summary>
+		private unsafe void ReleaseNative()
+		{
+			Module1.ReleaseObject(this.m_pCGDTOffsetPoint, 400UL);
+			this.m_pCGDTOffsetPoint = null;
+		}
 
 		private void Destruct()
 		{

@@ -9,7 +9,7 @@ namespace MidaVex.GdtAnalysis {
     /// Native orientation object, attached by a subclass through SetOrientation; it stays null
     /// until then, and every getter falls back to a default while it is null.
     /// </summary>
-    private unsafe GDTAnalysis.IGDTOrientation* m_pGDTOrientation;
+    private unsafe global::GDTAnalysis.IGDTOrientation* m_pGDTOrientation;
     /// <summary>
     /// Saved as "OrientationVersion" in the integer values; it is separate from the version of any
     /// subclass.
@@ -19,29 +19,39 @@ namespace MidaVex.GdtAnalysis {
     public unsafe bool ProjectedZoneEnabled {
       [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.VariantBool)]
       get {
-        GDTAnalysis.IGDTOrientation* obj;
+        global::GDTAnalysis.IGDTOrientation* obj;
         bool retVal = false;
         obj = m_pGDTOrientation;
         if (obj != null) retVal = Module1.lxi(obj);
         return retVal;
+      }
+      [param: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.VariantBool)]
+      set {
+        global::GDTAnalysis.OrientationState state = OrientationState;
+        if (state != null) state.ProjectedZoneEnabled = value;
       }
     }
     [System.ComponentModel.Description("True if the projected tolerance zone extends from the top of the feature.")]
     public unsafe bool ProjectedZoneFromTop {
       [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.VariantBool)]
       get {
-        GDTAnalysis.IGDTOrientation* obj;
+        global::GDTAnalysis.IGDTOrientation* obj;
         bool retVal = false;
         obj = m_pGDTOrientation;
         if (obj != null) retVal = Module1.lxh(obj);
         return retVal;
+      }
+      [param: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.VariantBool)]
+      set {
+        global::GDTAnalysis.OrientationState state = OrientationState;
+        if (state != null) state.ProjectedZoneFromTop = value;
       }
     }
     [System.ComponentModel.Description("True if MAX tolerance is set.")]
     public unsafe bool IsMaxTolerance {
       [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.VariantBool)]
       get {
-        GDTAnalysis.IGDTOrientation* obj;
+        global::GDTAnalysis.IGDTOrientation* obj;
         // Unlike the other flags this defaults to true when no native object is attached, so a
         // detached object reports and saves IsMaxTolerance as 1.
         bool retVal = true;
@@ -49,17 +59,90 @@ namespace MidaVex.GdtAnalysis {
         if (obj != null) retVal = Module1.lxg(obj);
         return retVal;
       }
+      [param: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.VariantBool)]
+      set {
+        global::GDTAnalysis.OrientationState state = OrientationState;
+        if (state != null) state.IsMaxTolerance = value;
+      }
     }
     [System.ComponentModel.Description("An invalid cross secton found.")]
     public unsafe bool InvalidCrossSectionFound {
       [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.VariantBool)]
       get {
-        GDTAnalysis.IGDTOrientation* obj;
+        global::GDTAnalysis.IGDTOrientation* obj;
         bool retVal = false;
         obj = m_pGDTOrientation;
         if (obj != null) retVal = Module1.lxf(obj);
         return retVal;
       }
+    }
+    /// <summary>
+    /// The state of the attached native orientation, null while detached.
+    /// </summary>
+    private unsafe global::GDTAnalysis.OrientationState OrientationState {
+      get { return Module1.GetState<global::GDTAnalysis.OrientationState>(m_pGDTOrientation); }
+    }
+    [System.ComponentModel.Description("The orientation zone type.")]
+    public GdtOrientationZoneType ZoneType {
+      get {
+        global::GDTAnalysis.OrientationState state = OrientationState;
+        return state != null ? (GdtOrientationZoneType) state.ZoneType : GdtOrientationZoneType.CylindricalOrientation;
+      }
+      set {
+        global::GDTAnalysis.OrientationState state = OrientationState;
+        if (state != null) state.ZoneType = (int) value;
+      }
+    }
+    [System.ComponentModel.Description("The orientation evaluation technique for planes.")]
+    public GdtOrientationPlaneEvalTech DesiredPlaneEvalTech {
+      get {
+        global::GDTAnalysis.OrientationState state = OrientationState;
+        return state != null ? (GdtOrientationPlaneEvalTech) state.DesiredPlaneEvalTech : GdtOrientationPlaneEvalTech.ActualPlaneOrientation;
+      }
+      set {
+        global::GDTAnalysis.OrientationState state = OrientationState;
+        if (state != null) state.DesiredPlaneEvalTech = (int) value;
+      }
+    }
+    [System.ComponentModel.Description("True if each line element of the feature is toleranced.")]
+    public bool IsEachElement {
+      [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.VariantBool)]
+      get {
+        global::GDTAnalysis.OrientationState state = OrientationState;
+        return state != null && state.IsEachElement;
+      }
+      [param: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.VariantBool)]
+      set {
+        global::GDTAnalysis.OrientationState state = OrientationState;
+        if (state != null) state.IsEachElement = value;
+      }
+    }
+    [System.ComponentModel.Description("Method to get the normal of the planes that cut each line element.")]
+    public MidaVex.Geometry.GeoUnitVector GetEachElementPlaneNormal() {
+      global::GDTAnalysis.OrientationState state = OrientationState;
+      return state != null ? global::GDTAnalysis.StateVector.To(state.EachElementPlaneNormal) : null;
+    }
+    /// <summary>
+    /// Sets the normal of the planes that cut each line element (read back by LoadObject).
+    /// </summary>
+    private void SetEachElementPlaneNormal(MidaVex.Geometry.GeoUnitVector vec) {
+      global::GDTAnalysis.OrientationState state = OrientationState;
+      if (state != null) state.EachElementPlaneNormal = global::GDTAnalysis.StateVector.From(vec);
+    }
+    /// <summary>
+    /// Each result holds the measured deviation, the distance out of tolerance, the tolerance zone
+    /// size and the error vector i, j, k, with the solved points.
+    /// </summary>
+    [System.ComponentModel.Description("The results of the last evaluation, one per evaluated feature.")]
+    public MidaVex.GdtAnalysis.GdtOrientationResultCollection GetResults() {
+      MidaVex.GdtAnalysis.GdtOrientationResultCollection results = new MidaVex.GdtAnalysis.GdtOrientationResultCollection();
+      global::GDTAnalysis.OrientationState state = OrientationState;
+      if (state != null) {
+        foreach (global::GDTAnalysis.ToleranceResult r in state.Results) {
+          results.Add(new MidaVex.GdtAnalysis.GdtOrientationResult(global::GDTAnalysis.ResultValues.Feature(r), global::GDTAnalysis.ResultValues.Value(r, 0), global::GDTAnalysis.ResultValues.Value(r, 1), global::GDTAnalysis.ResultValues.Value(r, 2), global::GDTAnalysis.ResultValues.Vector(r, 3), global::GDTAnalysis.ResultValues.Points(r, 0, -1)));
+        }
+      }
+      return results;
     }
     [System.Runtime.InteropServices.ComVisible(false)]
     public override int GetVersion() {
@@ -130,6 +213,39 @@ namespace MidaVex.GdtAnalysis {
     public override MidaVex.GdtAnalysis.GdtPersistancePairCollection ReferencedAnnotations(MidaVex.GdtAnalysis.GdtPersistancePairCollection current) {
       return base.ReferencedAnnotations(current);
     }
+    [System.Runtime.InteropServices.ComVisible(false)]
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    public override bool LoadObject(int version, MidaVex.GdtAnalysis.GdtPersistancePairCollection integers, MidaVex.GdtAnalysis.GdtPersistancePairCollection doubles, MidaVex.GdtAnalysis.GdtPersistancePairCollection strings, MidaVex.GdtAnalysis.GdtPersistancePairCollection features, MidaVex.GdtAnalysis.GdtPersistancePairCollection annotations, MidaVex.GdtAnalysis.GdtPersistancePairCollection relatedobjects) {
+      // Reads back what GetIntegers, GetDoubles and GetRelatedObjects wrote; the version passed in
+      // belongs to the subclass, so the orientation layer reads its own keys by name.
+      if (!base.LoadObject(version, integers, doubles, strings, features, annotations, relatedobjects)) return false;
+      for (int i = 0; integers != null && i < integers.Count; i++) {
+        MidaVex.GdtAnalysis.GdtPersistancePair pair = integers[i];
+        if (pair.Name.CompareTo("Modifier") == 0) Modifier = (MidaVex.GdtAnalysis.GdtMCM) (int) pair.NamedObject;
+        else if (pair.Name.CompareTo("ProjectedZoneEnabled") == 0) ProjectedZoneEnabled = (int) pair.NamedObject != 0;
+        else if (pair.Name.CompareTo("ProjectedZoneFromTop") == 0) ProjectedZoneFromTop = (int) pair.NamedObject != 0;
+        else if (pair.Name.CompareTo("ZoneType") == 0) ZoneType = (GdtOrientationZoneType) (int) pair.NamedObject;
+        else if (pair.Name.CompareTo("IsMaxTolerance") == 0) IsMaxTolerance = (int) pair.NamedObject != 0;
+        else if (pair.Name.CompareTo("DesiredAxialEvalTech") == 0) DesiredAxialEvalTech = (MidaVex.GdtAnalysis.GdtAnnotation.GdtAxialTechnique) (int) pair.NamedObject;
+        else if (pair.Name.CompareTo("DesiredPlaneEvalTech") == 0) DesiredPlaneEvalTech = (GdtOrientationPlaneEvalTech) (int) pair.NamedObject;
+        else if (pair.Name.CompareTo("NearSideProjectedZoneEnabled") == 0) NearSideProjectedZoneEnabled = (int) pair.NamedObject != 0;
+        else if (pair.Name.CompareTo("IsEachElement") == 0) IsEachElement = (int) pair.NamedObject != 0;
+      }
+      for (int i = 0; doubles != null && i < doubles.Count; i++) {
+        MidaVex.GdtAnalysis.GdtPersistancePair pair = doubles[i];
+        if (pair.Name.CompareTo("Tolerance") == 0) Tolerance = (double) pair.NamedObject;
+        else if (pair.Name.CompareTo("ProjectedZoneValue") == 0) ProjectedZoneValue = (double) pair.NamedObject;
+        else if (pair.Name.CompareTo("MaxTolerance") == 0) MaxTolerance = (double) pair.NamedObject;
+        else if (pair.Name.CompareTo("CrossSectionCriteria") == 0) CrossSectionCriteria = (double) pair.NamedObject;
+        else if (pair.Name.CompareTo("NearSideProjectedZoneValue") == 0) NearSideProjectedZoneValue = (double) pair.NamedObject;
+      }
+      for (int i = 0; relatedobjects != null && i < relatedobjects.Count; i++) {
+        MidaVex.GdtAnalysis.GdtPersistancePair pair = relatedobjects[i];
+        if (pair.Name.CompareTo("PlanarZoneVector") == 0) SetPlanarZoneVector(pair.NamedObject as MidaVex.Geometry.GeoUnitVector);
+        else if (pair.Name.CompareTo("EachElementPlaneNormal") == 0) SetEachElementPlaneNormal(pair.NamedObject as MidaVex.Geometry.GeoUnitVector);
+      }
+      return true;
+    }
     /// <summary>
     /// Subclasses must call SetOrientation after building their native object; until then the
     /// object behaves as detached.
@@ -168,9 +284,9 @@ namespace MidaVex.GdtAnalysis {
     /// Sets both this class's pointer and the base pointer to the same native object, so both
     /// layers work on one object.
     /// </summary>
-    private protected unsafe void SetOrientation(GDTAnalysis.IGDTOrientation* obj) {
+    private protected unsafe void SetOrientation(global::GDTAnalysis.IGDTOrientation* obj) {
       m_pGDTOrientation = obj;
-      SetWithDatums((GDTAnalysis.IGDTWithDatums*) obj);
+      SetWithDatums((global::GDTAnalysis.IGDTWithDatums*) obj);
     }
     private void __dtor() {
       __dtor__impl();

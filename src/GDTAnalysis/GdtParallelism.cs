@@ -14,7 +14,7 @@ namespace MidaVex.GdtAnalysis
   public partial class GdtParallelism : MidaVex.GdtAnalysis.GdtOrientation, System.ICloneable, IGdtPersistance
   {
 
-    private unsafe GDTAnalysis.CGDTParallelism* m_pCGDTParallelism;
+    private unsafe global::GDTAnalysis.CGDTParallelism* m_pCGDTParallelism;
 
     private static int m_version = 1; 
     // constructor
@@ -27,10 +27,10 @@ namespace MidaVex.GdtAnalysis
 
         unsafe
         {
-          GDTAnalysis.CGDTParallelism* nativeObject;
+          global::GDTAnalysis.CGDTParallelism* nativeObject;
           // The 1640-byte native block is allocated first. If ConstructParallelism throws, the
           // finally below frees it with the same size to avoid a leak.
-          GDTAnalysis.CGDTParallelism* memory = (GDTAnalysis.CGDTParallelism*)Module1.AllocateNative(1640ul);
+          global::GDTAnalysis.CGDTParallelism* memory = (global::GDTAnalysis.CGDTParallelism*)Module1.@new(1640ul);
           bool constructionSucceeded = false;
           try
           {
@@ -50,7 +50,7 @@ namespace MidaVex.GdtAnalysis
           m_pCGDTParallelism = nativeObject;
           // The base class gets the same native object as its orientation interface, so both
           // fields point at one allocation.
-          this.SetOrientation((GDTAnalysis.IGDTOrientation*)nativeObject);
+          this.SetOrientation((global::GDTAnalysis.IGDTOrientation*)nativeObject);
         }
         succeeded = true;
       }
@@ -74,11 +74,11 @@ namespace MidaVex.GdtAnalysis
       unsafe
       {
         int returnValue = 0;
-        GDTAnalysis.CGDTParallelism* p = this.m_pCGDTParallelism;
+        global::GDTAnalysis.CGDTParallelism* p = this.m_pCGDTParallelism;
         // Without a native object the result stays 0 and is cast to the enum as is.
         if (p != null)
         {
-          returnValue = (int)Module1.ParallelismIsPlanarZoneVectorRequired(p);
+          returnValue = (int)Module1.IsPlanarZoneVectorRequired(p);
         }
         return (MidaVex.GdtAnalysis.GdtAnnotation.GdtDirectionVectorSpecification)returnValue;
 
@@ -168,6 +168,17 @@ namespace MidaVex.GdtAnalysis
     private void clean_up()
     {
       cleanup_native();
+    }
+
+    /// <summary>
+    /// Releases the native parallelism with the size it was allocated with.
+    /// </summary>
+    unsafe
+    private void cleanup_native()
+    {
+      global::GDTAnalysis.CGDTParallelism* p = this.m_pCGDTParallelism;
+      this.m_pCGDTParallelism = null;
+      Module1.ReleaseObject(p, 1640ul);
     }
     #endregion
 

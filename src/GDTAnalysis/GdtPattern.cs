@@ -268,10 +268,17 @@ namespace MidaVex.GdtAnalysis
 		[Description("A string describing the object type")]
 		override public String ToString()
 		{
-			return Resources.ResourceString("IDS_PATTERN");
+			return Module1.ResourceString("IDS_PATTERN");
 		}
 
         #region CleanUp Methods
+
+		// Releases the native pattern with the size CGDTPattern.@new allocated it with.
+		unsafe private void CleanUpUnmanaged()
+		{
+			Module1.ReleaseObject(m_pCGDTPattern, CGDTPattern.Size);
+			m_pCGDTPattern = null;
+		}
 
 		private void CleanUpManaged()
 		{

@@ -31,22 +31,22 @@ namespace MidaVex.GdtAnalysis
 				{
 					// Native storage is allocated with a fixed size of 376 bytes; the same size
 					// must be passed to Delete if construction fails.
-					CGDTPatternAngleBetween* pAllocated = (CGDTPatternAngleBetween*)NativeModule.New(376ul);
+					CGDTPatternAngleBetween* pAllocated = (CGDTPatternAngleBetween*)Module1.@new(376ul);
 					CGDTPatternAngleBetween* pConstructed;
 					bool blnConstructed = false;
 					try
 					{
 						// A null allocation leaves the pointer null rather than constructing into
 						// it.
-						pConstructed = pAllocated != null ? NativeModule.ConstructPatternAngleBetween(pAllocated) : null;
+						pConstructed = pAllocated != null ? Module1.ConstructPatternAngleBetween(pAllocated) : null;
 						blnConstructed = true;
 					}
 					finally
 					{
 						// Frees the raw allocation only when the native constructor throws, so
-						// memory obtained from New is not leaked before ownership passes to this
+						// memory obtained from @new is not leaked before ownership passes to this
 						// object.
-						if (!blnConstructed) NativeModule.Delete((void*)pAllocated, 376ul);
+						if (!blnConstructed) Module1.delete((void*)pAllocated, 376ul);
 					}
 					m_pCGDTPatternAngleBetween = pConstructed;
 					// Registers the native object with the base class under its tolerance
@@ -130,12 +130,22 @@ namespace MidaVex.GdtAnalysis
 		[Description("A string describing the object type")]
 		public override string ToString()
 		{
-			return NativeModule.ResourceString("IDS_PATTERNANGLEBETWEEN");
+			return Module1.ResourceString("IDS_PATTERNANGLEBETWEEN");
 		}
 
 		private void DisposeUnmanagedResources()
 		{
 			DeleteNativeObject();
+		}
+
+		/// <summary>
+		/// Releases the native pattern angle between with the size it was allocated with.
+		/// </summary>
+		private unsafe void DeleteNativeObject()
+		{
+			CGDTPatternAngleBetween* p = m_pCGDTPatternAngleBetween;
+			m_pCGDTPatternAngleBetween = null;
+			Module1.ReleaseObject(p, 376ul);
 		}
 
 		/// <summary>Disposes the GdtPatternAngleBetween object</summary>

@@ -92,6 +92,91 @@ namespace MidaVex.GdtAnalysis
 		}
 
 		/// <summary>
+		/// The nominal length of the feature.
+		/// </summary>
+		[Description("The nominal length of the feature.")]
+		public unsafe double NomLength
+		{
+			get
+			{
+				return m_pCGDTPerpendicularLine != null ? m_pCGDTPerpendicularLine->NomLength : 0.0;
+			}
+			set
+			{
+				if (m_pCGDTPerpendicularLine != null)
+					m_pCGDTPerpendicularLine->NomLength = value;
+			}
+		}
+
+		[Description("Returns the nominal origin.")]
+		public unsafe MidaVex.Geometry.GeoPoint GetNomOrigin()
+		{
+			double[] v = m_pCGDTPerpendicularLine != null ? m_pCGDTPerpendicularLine->NomOrigin : new double[3];
+			return new MidaVex.Geometry.GeoPoint(v[0], v[1], v[2]);
+		}
+
+		[Description("Sets the nominal origin.")]
+		public unsafe void SetNomOrigin(MidaVex.Geometry.GeoPoint value)
+		{
+			if (m_pCGDTPerpendicularLine != null)
+				m_pCGDTPerpendicularLine->NomOrigin = value != null ? new double[] { value.X, value.Y, value.Z } : new double[3];
+		}
+
+		[Description("Returns the nominal direction.")]
+		public unsafe MidaVex.Geometry.GeoUnitVector GetNomNormal()
+		{
+			double[] v = m_pCGDTPerpendicularLine != null ? m_pCGDTPerpendicularLine->NomNormal : new double[3];
+			return new MidaVex.Geometry.GeoUnitVector(v[0], v[1], v[2]);
+		}
+
+		[Description("Sets the nominal direction.")]
+		public unsafe void SetNomNormal(MidaVex.Geometry.GeoUnitVector value)
+		{
+			if (m_pCGDTPerpendicularLine != null)
+				m_pCGDTPerpendicularLine->NomNormal = value != null ? new double[] { value.ComponentI, value.ComponentJ, value.ComponentK } : new double[3];
+		}
+
+		/// <summary>
+		/// Sets the line feature the line is perpendicular to.
+		/// </summary>
+		[Description("Method to set the line feature the line is perpendicular to.")]
+		unsafe public void SetLineFeature(GdtAppliedFeature feature)
+		{
+			m_pGdtAppliedFeature1 = feature;
+			if ( m_pCGDTPerpendicularLine != null )
+				m_pCGDTPerpendicularLine->SetLineFeature(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
+		}
+
+		/// <summary>
+		/// Returns the line feature the line is perpendicular to.
+		/// </summary>
+		[Description("Method to return the line feature the line is perpendicular to.")]
+		public GdtAppliedFeature GetLineFeature()
+		{
+			return m_pGdtAppliedFeature1;
+		}
+
+		/// <summary>
+		/// Sets the point feature the line passes through.
+		/// </summary>
+		[Description("Method to set the point feature the line passes through.")]
+		unsafe public void SetPointFeature(GdtAppliedFeature feature)
+		{
+			m_pGdtAppliedFeature2 = feature;
+			if ( m_pCGDTPerpendicularLine != null )
+				m_pCGDTPerpendicularLine->SetPointFeature(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
+		}
+
+		/// <summary>
+		/// Returns the point feature the line passes through.
+		/// </summary>
+		[Description("Method to return the point feature the line passes through.")]
+		public GdtAppliedFeature GetPointFeature()
+		{
+			return m_pGdtAppliedFeature2;
+		}
+
+		/// <summary>
 		/// Method to release features referenced by this object.
 		/// </summary>
 		[ComVisible(false), Description("Method to release features referenced by this object.")]
@@ -285,10 +370,17 @@ namespace MidaVex.GdtAnalysis
 		[Description("A string describing the object type")]
 		override public String ToString()
 		{
-			return Resources.ResourceString("IDS_PERPENDICULARLINE");
+			return Module1.ResourceString("IDS_PERPENDICULARLINE");
 		}
 
 		#region CleanUp Methods
+
+		// Releases the native line with the size CGDTPerpendicularLine.@new allocated it with.
+		unsafe private void CleanUpUnmanaged()
+		{
+			Module1.ReleaseObject(m_pCGDTPerpendicularLine, CGDTPerpendicularLine.Size);
+			m_pCGDTPerpendicularLine = null;
+		}
 
 		private void CleanUpManaged()
 		{

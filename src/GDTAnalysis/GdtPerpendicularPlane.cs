@@ -53,7 +53,7 @@ namespace MidaVex.GdtAnalysis
 			{
 				// The 544-byte native block is later handed to the native plane; the same size is
 				// given to delete if setup fails before ownership passes.
-				CGDTPerpendicularPlane* pCObject = (CGDTPerpendicularPlane*) Module1.AllocateNative(544UL);
+				CGDTPerpendicularPlane* pCObject = (CGDTPerpendicularPlane*) Module1.@new(544UL);
 				CGDTPerpendicularPlane* pPlane = null;
 				bool initialized = false;
 				try
@@ -152,6 +152,84 @@ namespace MidaVex.GdtAnalysis
 		#endregion public methods
 
 		#region IGdtPersistance members
+
+		/// <summary>
+		/// The nominal length of the feature.
+		/// </summary>
+		[Description("The nominal length of the feature.")]
+		public unsafe double NomLength
+		{
+			get
+			{
+				return m_pCGDTPerpendicularPlane != null ? m_pCGDTPerpendicularPlane->NomLength : 0.0;
+			}
+			set
+			{
+				if (m_pCGDTPerpendicularPlane != null)
+					m_pCGDTPerpendicularPlane->NomLength = value;
+			}
+		}
+
+		/// <summary>
+		/// The nominal width of the feature.
+		/// </summary>
+		[Description("The nominal width of the feature.")]
+		public unsafe double NomWidth
+		{
+			get
+			{
+				return m_pCGDTPerpendicularPlane != null ? m_pCGDTPerpendicularPlane->NomWidth : 0.0;
+			}
+			set
+			{
+				if (m_pCGDTPerpendicularPlane != null)
+					m_pCGDTPerpendicularPlane->NomWidth = value;
+			}
+		}
+
+		/// <summary>
+		/// Sets the line feature the plane is perpendicular to.
+		/// </summary>
+		/// <param name="feature">The applied feature, or <c>null</c> to clear it.</param>
+		[Description("Method to set the line feature the plane is perpendicular to.")]
+		public unsafe void SetLineFeature(GdtAppliedFeature feature)
+		{
+			m_pGdtAppliedFeature1 = feature;
+			if (m_pCGDTPerpendicularPlane != null)
+				m_pCGDTPerpendicularPlane->SetLineFeature(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
+		}
+
+		/// <summary>
+		/// Returns the line feature the plane is perpendicular to.
+		/// </summary>
+		/// <returns>The applied feature, or <c>null</c>.</returns>
+		[Description("Method to return the line feature the plane is perpendicular to.")]
+		public GdtAppliedFeature GetLineFeature()
+		{
+			return m_pGdtAppliedFeature1;
+		}
+
+		/// <summary>
+		/// Sets the point feature the plane passes through.
+		/// </summary>
+		/// <param name="feature">The applied feature, or <c>null</c> to clear it.</param>
+		[Description("Method to set the point feature the plane passes through.")]
+		public unsafe void SetPointFeature(GdtAppliedFeature feature)
+		{
+			m_pGdtAppliedFeature2 = feature;
+			if (m_pCGDTPerpendicularPlane != null)
+				m_pCGDTPerpendicularPlane->SetPointFeature(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
+		}
+
+		/// <summary>
+		/// Returns the point feature the plane passes through.
+		/// </summary>
+		/// <returns>The applied feature, or <c>null</c>.</returns>
+		[Description("Method to return the point feature the plane passes through.")]
+		public GdtAppliedFeature GetPointFeature()
+		{
+			return m_pGdtAppliedFeature2;
+		}
 
 		/// <summary>
 		/// Method to release features referenced by this object.
@@ -391,6 +469,15 @@ namespace MidaVex.GdtAnalysis
 			return (Module1.ResourceString("IDS_PERPENDICULARPLANE"));
 		}
 		#endregion object overrides
+
+		/// <summary>
+		/// Releases the native plane with the 544 bytes it was allocated with.
+		/// </summary>
+		private unsafe void MyRealFinalize()
+		{
+			Module1.ReleaseObject(m_pCGDTPerpendicularPlane, 544UL);
+			m_pCGDTPerpendicularPlane = null;
+		}
 
 		private void MyRealDispose()
 		{

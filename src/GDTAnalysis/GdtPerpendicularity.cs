@@ -14,7 +14,7 @@ namespace MidaVex.GdtAnalysis
   public partial class GdtPerpendicularity : MidaVex.GdtAnalysis.GdtOrientation, System.ICloneable, IGdtPersistance
   {
 
-    private unsafe GDTAnalysis.CGDTPerpendicularity* m_pCGDTPerpendicularity;
+    private unsafe global::GDTAnalysis.CGDTPerpendicularity* m_pCGDTPerpendicularity;
 
     private static int m_version = 1; 
     // constructor
@@ -27,11 +27,11 @@ namespace MidaVex.GdtAnalysis
 
         unsafe
         {
-          GDTAnalysis.CGDTPerpendicularity* nativeObject;
+          global::GDTAnalysis.CGDTPerpendicularity* nativeObject;
           // The 1640-byte native block is allocated before construction. If
           // ConstructPerpendicularity throws, the finally below frees it with the same size, so
           // the block is not leaked.
-          GDTAnalysis.CGDTPerpendicularity* memory = (GDTAnalysis.CGDTPerpendicularity*)Module1.AllocateNative(1640ul);
+          global::GDTAnalysis.CGDTPerpendicularity* memory = (global::GDTAnalysis.CGDTPerpendicularity*)Module1.@new(1640ul);
           bool constructionSucceeded = false;
           try
           {
@@ -51,7 +51,7 @@ namespace MidaVex.GdtAnalysis
           m_pCGDTPerpendicularity = nativeObject;
           // The base class receives the same native object through its orientation interface, so
           // both fields refer to one allocation.
-          this.SetOrientation((GDTAnalysis.IGDTOrientation*)nativeObject);
+          this.SetOrientation((global::GDTAnalysis.IGDTOrientation*)nativeObject);
         }
         succeeded = true;
       }
@@ -75,11 +75,11 @@ namespace MidaVex.GdtAnalysis
       unsafe
       {
         int returnValue = 0;
-        GDTAnalysis.CGDTPerpendicularity* p = this.m_pCGDTPerpendicularity;
+        global::GDTAnalysis.CGDTPerpendicularity* p = this.m_pCGDTPerpendicularity;
         // With no native object, the result stays 0 and is cast to the enum unchanged.
         if (p != null)
         {
-          returnValue = (int)Module1.PerpendicularityIsPlanarZoneVectorRequired(p);
+          returnValue = (int)Module1.IsPlanarZoneVectorRequired(p);
         }
         return (MidaVex.GdtAnalysis.GdtAnnotation.GdtDirectionVectorSpecification)returnValue;
 
@@ -169,6 +169,17 @@ namespace MidaVex.GdtAnalysis
     private void clean_up()
     {
       cleanup_native();
+    }
+
+    /// <summary>
+    /// Releases the native perpendicularity with the size it was allocated with.
+    /// </summary>
+    unsafe
+    private void cleanup_native()
+    {
+      global::GDTAnalysis.CGDTPerpendicularity* p = this.m_pCGDTPerpendicularity;
+      this.m_pCGDTPerpendicularity = null;
+      Module1.ReleaseObject(p, 1640ul);
     }
     #endregion
 

@@ -15,7 +15,7 @@ namespace MidaVex.GdtAnalysis
 		/// Native engine object created in the constructor. The same pointer is also handed to the
 		/// base class through SetSimplePoint, so both refer to one native object.
 		/// </summary>
-		private unsafe GDTAnalysis.CGDTPiercePoint* m_pCGDTPiercePoint;
+		private unsafe global::GDTAnalysis.CGDTPiercePoint* m_pCGDTPiercePoint;
 
 		/// <summary>
 		///   Default newable constructor.
@@ -31,8 +31,8 @@ namespace MidaVex.GdtAnalysis
 				unsafe
 				{
 					// The size passed to delete below must stay equal to this allocation size.
-					GDTAnalysis.CGDTPiercePoint* memory = (GDTAnalysis.CGDTPiercePoint*)Module1.AllocateNative(408UL);
-					GDTAnalysis.CGDTPiercePoint* native = null;
+					global::GDTAnalysis.CGDTPiercePoint* memory = (global::GDTAnalysis.CGDTPiercePoint*)Module1.@new(408UL);
+					global::GDTAnalysis.CGDTPiercePoint* native = null;
 					bool initialized = false;
 					try
 					{
@@ -54,7 +54,7 @@ namespace MidaVex.GdtAnalysis
 					m_pCGDTPiercePoint = native;
 
 					// forward the shadow pointer to our m_pCGDTSimplePoint...
-					SetSimplePoint((GDTAnalysis.IGDTSimplePoint*)native);
+					SetSimplePoint((global::GDTAnalysis.IGDTSimplePoint*)native);
 				}
 				// Any exception before this point, including from SetSimplePoint, makes the
 				// finally block dispose the base.
@@ -80,7 +80,7 @@ namespace MidaVex.GdtAnalysis
 			{
 				// A null message collection or null configuration is passed to the engine as a
 				// null pointer, not as an empty object.
-				retval = Module1.ComputePiercePoint((GDTAnalysis.IGDTPiercePoint*)m_pCGDTPiercePoint, (GDTAnalysis.GDTActualNominal)which, msgs == null ? (GDTAnalysis.CCommandErrorQueue*)0 : msgs.m_pCCommandErrorQueue, m_commandConfiguration == null ? (GDTAnalysis.CCommandConfiguration*)0 : m_commandConfiguration.m_pCCommandConfiguration);
+				retval = Module1.ComputePiercePoint((global::GDTAnalysis.IGDTPiercePoint*)m_pCGDTPiercePoint, (global::GDTAnalysis.GDTActualNominal)which, msgs == null ? (global::GDTAnalysis.CCommandErrorQueue*)0 : msgs.m_pCCommandErrorQueue, m_commandConfiguration == null ? (global::GDTAnalysis.CCommandConfiguration*)0 : m_commandConfiguration.m_pCCommandConfiguration);
 			}
 			// Runs after the engine call so the managed collection reflects errors the engine
 			// queued during this compute.
@@ -100,7 +100,49 @@ namespace MidaVex.GdtAnalysis
 			// Passes a null error queue, so engine errors from this overload are not collected
 			// anywhere.
 			unsafe
-			{	return Module1.ComputePiercePoint((GDTAnalysis.IGDTPiercePoint*)m_pCGDTPiercePoint, (GDTAnalysis.GDTActualNominal)which, (GDTAnalysis.CCommandErrorQueue*)0, m_commandConfiguration == null ? (GDTAnalysis.CCommandConfiguration*)0 : m_commandConfiguration.m_pCCommandConfiguration);		}
+			{	return Module1.ComputePiercePoint((global::GDTAnalysis.IGDTPiercePoint*)m_pCGDTPiercePoint, (global::GDTAnalysis.GDTActualNominal)which, (global::GDTAnalysis.CCommandErrorQueue*)0, m_commandConfiguration == null ? (global::GDTAnalysis.CCommandConfiguration*)0 : m_commandConfiguration.m_pCCommandConfiguration);		}
+		}
+		/// <summary>
+		///   Sets the line feature that pierces the surface.
+		/// </summary>
+		[Description("Method to set the line feature that pierces the surface.")]
+		public void SetLineFeature(GdtAppliedFeature feature)
+		{
+			m_pGdtAppliedFeature1 = feature;
+			unsafe
+			{
+				if ( m_pCGDTPiercePoint != null )
+					m_pCGDTPiercePoint->SetLineFeature(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
+			}
+		}
+		/// <summary>
+		///   Returns the line feature that pierces the surface.
+		/// </summary>
+		[Description("Method to return the line feature that pierces the surface.")]
+		public GdtAppliedFeature GetLineFeature()
+		{
+			return m_pGdtAppliedFeature1;
+		}
+		/// <summary>
+		///   Sets the feature the line pierces.
+		/// </summary>
+		[Description("Method to set the feature the line pierces.")]
+		public void SetFeature(GdtAppliedFeature feature)
+		{
+			m_pGdtAppliedFeature2 = feature;
+			unsafe
+			{
+				if ( m_pCGDTPiercePoint != null )
+					m_pCGDTPiercePoint->SetFeature(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
+			}
+		}
+		/// <summary>
+		///   Returns the feature the line pierces.
+		/// </summary>
+		[Description("Method to return the feature the line pierces.")]
+		public GdtAppliedFeature GetFeature()
+		{
+			return m_pGdtAppliedFeature2;
 		}
 		/// <summary>
 		///   Method to release features referenced by this object.
@@ -121,7 +163,7 @@ namespace MidaVex.GdtAnalysis
 		/// </summary>
 		static private int m_version = 1;
 		/// <summary>
-		/// Only read here, null-checked, by ReferencedFeatures and ReferencedAnnotations.
+		/// Set by SetLineFeature and SetFeature; read, null-checked, by the Get and Referenced methods.
 		/// </summary>
 		private GdtAppliedFeature m_pGdtAppliedFeature1;
 		private GdtAppliedFeature m_pGdtAppliedFeature2;
@@ -299,6 +341,14 @@ namespace MidaVex.GdtAnalysis
 		/// <summary>
 		///   Releases any resources used by this object.
 		/// </summary>
+		/// <summary>
+		///   Releases the native point with the 408 bytes it was allocated with.
+		/// </summary>
+		private unsafe void ReleaseNativeObject()
+		{
+			Module1.ReleaseObject(m_pCGDTPiercePoint, 408UL);
+			m_pCGDTPiercePoint = null;
+		}
 		private void CustomDispose()
 		{
 			ReleaseNativeObject();

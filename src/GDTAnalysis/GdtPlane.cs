@@ -380,6 +380,100 @@ namespace MidaVex.GdtAnalysis
 			ReleaseUnmanaged();
 		}
 
+		/// <summary>
+		///   The method used to compute the feature.
+		/// </summary>
+		[Description("The method used to compute the feature.")]
+		public unsafe GdtPlaneEvalTech DesiredComputationTechnique
+		{
+			get { return m_pCGDTPlane != null ? (GdtPlaneEvalTech)m_pCGDTPlane->EvalTech : GdtPlaneEvalTech.LeastSquares; }
+			set { if (m_pCGDTPlane != null) m_pCGDTPlane->EvalTech = (int)value; }
+		}
+
+		/// <summary>
+		///   The geometry the feature is required to be solved as.
+		/// </summary>
+		[Description("The geometry the feature is required to be solved as.")]
+		public unsafe GdtFeatureSolvedAs RequiredSolvedAs
+		{
+			get { return m_pCGDTPlane != null ? (GdtFeatureSolvedAs)m_pCGDTPlane->RequiredSolvedAs : GdtFeatureSolvedAs.NotSolved; }
+			set { if (m_pCGDTPlane != null) m_pCGDTPlane->RequiredSolvedAs = (int)value; }
+		}
+
+		/// <summary>
+		///   The nominal length of the plane.
+		/// </summary>
+		[Description("The nominal length of the plane.")]
+		public unsafe double NomLength
+		{
+			get { return m_pCGDTPlane != null ? m_pCGDTPlane->NomLength : 0.0; }
+			set { if (m_pCGDTPlane != null) m_pCGDTPlane->NomLength = value; }
+		}
+
+		/// <summary>
+		///   The nominal width of the plane.
+		/// </summary>
+		[Description("The nominal width of the plane.")]
+		public unsafe double NomWidth
+		{
+			get { return m_pCGDTPlane != null ? m_pCGDTPlane->NomWidth : 0.0; }
+			set { if (m_pCGDTPlane != null) m_pCGDTPlane->NomWidth = value; }
+		}
+
+		[Description("Returns the nominal origin.")]
+		public unsafe GeoPoint GetNomOrigin()
+		{
+			double[] v = m_pCGDTPlane != null ? m_pCGDTPlane->NomOrigin : new double[3];
+			return new GeoPoint(v[0], v[1], v[2]);
+		}
+
+		[Description("Sets the nominal origin.")]
+		public unsafe void SetNomOrigin(GeoPoint value)
+		{
+			if (m_pCGDTPlane != null)
+				m_pCGDTPlane->NomOrigin = value != null ? new double[] { value.X, value.Y, value.Z } : new double[3];
+		}
+
+		[Description("Returns the nominal longitude direction.")]
+		public unsafe GeoUnitVector GetNomLongitude()
+		{
+			double[] v = m_pCGDTPlane != null ? m_pCGDTPlane->NomLongitude : new double[3];
+			return new GeoUnitVector(v[0], v[1], v[2]);
+		}
+
+		[Description("Sets the nominal longitude direction.")]
+		public unsafe void SetNomLongitude(GeoUnitVector value)
+		{
+			if (m_pCGDTPlane != null)
+				m_pCGDTPlane->NomLongitude = value != null ? new double[] { value.ComponentI, value.ComponentJ, value.ComponentK } : new double[3];
+		}
+
+		[Description("Returns the nominal projected zone direction.")]
+		public unsafe GeoUnitVector GetNomProjectedZoneDirection()
+		{
+			double[] v = m_pCGDTPlane != null ? m_pCGDTPlane->NomProjectedZoneDirection : new double[3];
+			return new GeoUnitVector(v[0], v[1], v[2]);
+		}
+
+		[Description("Sets the nominal projected zone direction.")]
+		public unsafe void SetNomProjectedZoneDirection(GeoUnitVector value)
+		{
+			if (m_pCGDTPlane != null)
+				m_pCGDTPlane->NomProjectedZoneDirection = value != null ? new double[] { value.ComponentI, value.ComponentJ, value.ComponentK } : new double[3];
+		}
+
+		/// <summary>
+		///   Destroys the native plane and frees its 904-byte block.
+		/// </summary>
+		private unsafe void ReleaseUnmanaged()
+		{
+			if (m_pCGDTPlane != null)
+			{
+				Module1.ReleaseObject(m_pCGDTPlane, 904UL);
+				m_pCGDTPlane = null;
+			}
+		}
+
 		[HandleProcessCorruptedStateExceptions]
 		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{

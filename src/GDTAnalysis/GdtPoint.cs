@@ -15,7 +15,7 @@ namespace MidaVex.GdtAnalysis
 		/// Native engine object. The same pointer is forwarded to the base class through
 		/// SetSimplePoint, so both refer to one native object.
 		/// </summary>
-		private unsafe GDTAnalysis.CGDTPoint* m_pCGDTPoint;
+		private unsafe global::GDTAnalysis.CGDTPoint* m_pCGDTPoint;
 
 		/// <summary>
 		///   Default newable constructor.
@@ -29,8 +29,8 @@ namespace MidaVex.GdtAnalysis
 				unsafe
 				{
 					// The delete below must use this same byte count.
-					GDTAnalysis.CGDTPoint* memory = (GDTAnalysis.CGDTPoint*)Module1.AllocateNative(648UL);
-					GDTAnalysis.CGDTPoint* native = null;
+					global::GDTAnalysis.CGDTPoint* memory = (global::GDTAnalysis.CGDTPoint*)Module1.@new(648UL);
+					global::GDTAnalysis.CGDTPoint* native = null;
 					bool initialized = false;
 					try
 					{
@@ -50,7 +50,7 @@ namespace MidaVex.GdtAnalysis
 					m_pCGDTPoint = native;
 
 					// forward the shadow pointer to our m_pCGDTSimplePoint...
-					SetSimplePoint((GDTAnalysis.IGDTSimplePoint*)native);
+					SetSimplePoint((global::GDTAnalysis.IGDTSimplePoint*)native);
 				}
 				constructed = true;
 			}
@@ -82,6 +82,26 @@ namespace MidaVex.GdtAnalysis
 			MinimumSeparation = 6,
 			MinimumSeparationHighPoint = 7,
 			MinimumSeparationLowPoint = 8,
+		}
+
+		/// <summary>
+		///   The method used to compute the feature.
+		/// </summary>
+		[Description("The method used to compute the feature.")]
+		public unsafe GdtPointEvalTech DesiredComputationTechnique
+		{
+			get { return m_pCGDTPoint != null ? (GdtPointEvalTech)m_pCGDTPoint->EvalTech : GdtPointEvalTech.LeastSquares; }
+			set { if ( m_pCGDTPoint != null ) m_pCGDTPoint->EvalTech = (int)value; }
+		}
+
+		/// <summary>
+		///   The geometry the feature is required to be solved as.
+		/// </summary>
+		[Description("The geometry the feature is required to be solved as.")]
+		public unsafe GdtFeatureSolvedAs RequiredSolvedAs
+		{
+			get { return m_pCGDTPoint != null ? (GdtFeatureSolvedAs)m_pCGDTPoint->RequiredSolvedAs : GdtFeatureSolvedAs.NotSolved; }
+			set { if ( m_pCGDTPoint != null ) m_pCGDTPoint->RequiredSolvedAs = (int)value; }
 		}
 
 		/// <summary>
@@ -162,7 +182,7 @@ namespace MidaVex.GdtAnalysis
 		/// Takes a raw native pointer, so it is hidden from COM and needs an unsafe caller.
 		/// </summary>
 		[ComVisible(false)]
-		public unsafe virtual void SetExternalSource(GDTAnalysis.IProbeAndCompPointExternalSource* probeAndCompPoints)
+		public unsafe virtual void SetExternalSource(global::GDTAnalysis.IProbeAndCompPointExternalSource* probeAndCompPoints)
 		{
 			InternalSetExternalSource(probeAndCompPoints);
 		}
@@ -337,6 +357,17 @@ namespace MidaVex.GdtAnalysis
 		private void CustomDispose()
 		{
 			ReleaseNativeObject();
+		}
+		/// <summary>
+		///   Destroys the native point and frees its 648-byte block.
+		/// </summary>
+		private unsafe void ReleaseNativeObject()
+		{
+			if ( m_pCGDTPoint != null )
+			{
+				Module1.ReleaseObject(m_pCGDTPoint, 648UL);
+				m_pCGDTPoint = null;
+			}
 		}
 		/// <summary>
 		///   Releases any resources used by this object.

@@ -78,6 +78,14 @@ namespace MidaVex.GdtAnalysis {
                     return fRetVal;
                 }
             }
+            set {
+                unsafe {
+                    CGDTPosition* pPos = m_pCGDTPosition;
+                    if (pPos != null) {
+                        ((IGDTWithDatums*)pPos)->SetProjectedZoneEnabled(value);
+                    }
+                }
+            }
         }
         #endregion
 
@@ -100,6 +108,14 @@ namespace MidaVex.GdtAnalysis {
                     return fRetVal;
                 }
             }
+            set {
+                unsafe {
+                    CGDTPosition* pPos = m_pCGDTPosition;
+                    if (pPos != null) {
+                        ((IGDTWithDatums*)pPos)->SetProjectedZoneFromTop(value);
+                    }
+                }
+            }
         }
         #endregion
 
@@ -120,6 +136,14 @@ namespace MidaVex.GdtAnalysis {
                         fRetVal = Module1.IGDTPosition_IsMaxTolerance((IGDTPosition*)pPos);
                     }
                     return fRetVal;
+                }
+            }
+            set {
+                unsafe {
+                    CGDTPosition* pPos = m_pCGDTPosition;
+                    if (pPos != null) {
+                        ((IGDTWithDatums*)pPos)->SetIsMaxTolerance(value);
+                    }
                 }
             }
         }
@@ -204,6 +228,14 @@ namespace MidaVex.GdtAnalysis {
                     return fRetVal;
                 }
 			}
+			set {
+                unsafe {
+                    CGDTPosition* pPos = m_pCGDTPosition;
+                    if (pPos != null) {
+                        ((IGDTPosition*)pPos)->SetUzTolZoneEnabled(value);
+                    }
+                }
+			}
 		}
 		#endregion
 
@@ -223,6 +255,147 @@ namespace MidaVex.GdtAnalysis {
                 }
             }
 			return (GdtAnnotation.GdtDirectionVectorSpecification)nVal;
+		}
+		#endregion
+
+		#region Position values
+		/// <summary>
+		/// The tolerance zone type by shape.
+		/// </summary>
+		[Description("The tolerance zone type by shape.")]
+		public GdtPositionZoneType ZoneType {
+			get {
+				unsafe {
+					CGDTPosition* pPos = m_pCGDTPosition;
+					return pPos != null ? (GdtPositionZoneType)((IGDTPosition*)pPos)->ZoneType : GdtPositionZoneType.CylindricalPosition;
+				}
+			}
+			set {
+				unsafe {
+					CGDTPosition* pPos = m_pCGDTPosition;
+					if (pPos != null) {
+						((IGDTPosition*)pPos)->ZoneType = (int)value;
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// The technique used to evaluate plane features.
+		/// </summary>
+		[Description("The technique used to evaluate plane features.")]
+		public GdtPositionPlaneEvalTech DesiredPlaneEvalTech {
+			get {
+				unsafe {
+					CGDTPosition* pPos = m_pCGDTPosition;
+					return pPos != null ? (GdtPositionPlaneEvalTech)((IGDTPosition*)pPos)->DesiredPlaneEvalTech : GdtPositionPlaneEvalTech.ActualPlane;
+				}
+			}
+			set {
+				unsafe {
+					CGDTPosition* pPos = m_pCGDTPosition;
+					if (pPos != null) {
+						((IGDTPosition*)pPos)->DesiredPlaneEvalTech = (int)value;
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// The technique used to compute the position tolerance at MMC.
+		/// </summary>
+		[Description("The technique used to compute the position tolerance at MMC, the center line, plane or point of the feature or the individual measurement points.")]
+		public GdtPositionAtMCMTech DesiredMCMTech {
+			get {
+				unsafe {
+					CGDTPosition* pPos = m_pCGDTPosition;
+					return pPos != null ? (GdtPositionAtMCMTech)pPos->DesiredMCMTech : GdtPositionAtMCMTech.ResolvedCenter;
+				}
+			}
+			set {
+				unsafe {
+					CGDTPosition* pPos = m_pCGDTPosition;
+					if (pPos != null) {
+						pPos->DesiredMCMTech = (int)value;
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// The unequally disposed tolerance zone offset.
+		/// </summary>
+		[Description("The unequally disposed tolerance zone offset.")]
+		public double UzTolZoneOffset {
+			get {
+				unsafe {
+					CGDTPosition* pPos = m_pCGDTPosition;
+					return pPos != null ? ((IGDTPosition*)pPos)->UzTolZoneOffset : 0.0;
+				}
+			}
+			set {
+				unsafe {
+					CGDTPosition* pPos = m_pCGDTPosition;
+					if (pPos != null) {
+						((IGDTPosition*)pPos)->UzTolZoneOffset = value;
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// Method to get the planar zone vector, null if not set.
+		/// </summary>
+		[Description("Method to get the planar zone vector, null if not set.")]
+		public new MidaVex.Geometry.GeoVector GetPlanarZoneVector() {
+			MidaVex.Geometry.GeoUnitVector vector = base.GetPlanarZoneVector();
+			return vector != null ? new MidaVex.Geometry.GeoVector(vector.ComponentI, vector.ComponentJ, vector.ComponentK) : null;
+		}
+
+		/// <summary>
+		/// Method to get the vector overriding the axis of a cylindrical zone, null if not set.
+		/// </summary>
+		[Description("Method to get the vector overriding the axis of a cylindrical zone, null if not set.")]
+		public MidaVex.Geometry.GeoVector GetOverrideCylindricalZoneVector() {
+			unsafe {
+				CGDTPosition* pPos = m_pCGDTPosition;
+				double i, j, k;
+				if (pPos != null && pPos->GetOverrideCylindricalZoneVector(out i, out j, out k)) {
+					return new MidaVex.Geometry.GeoVector(i, j, k);
+				}
+				return null;
+			}
+		}
+
+		/// <summary>
+		/// Method to set the vector overriding the axis of a cylindrical zone, null to clear it.
+		/// </summary>
+		[Description("Method to set the vector overriding the axis of a cylindrical zone, null to clear it.")]
+		public void SetOverrideCylindricalZoneVector(MidaVex.Geometry.GeoVector vector) {
+			unsafe {
+				CGDTPosition* pPos = m_pCGDTPosition;
+				if (pPos != null) {
+					if (vector != null) {
+						pPos->SetOverrideCylindricalZoneVector(true, vector.I, vector.J, vector.K);
+					} else {
+						pPos->SetOverrideCylindricalZoneVector(false, 0.0, 0.0, 0.0);
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// The results of the last evaluation, one per evaluated feature.
+		/// </summary>
+		[Description("The results of the last evaluation, one per evaluated feature.")]
+		public GdtPositionResultCollection GetResults() {
+			GdtPositionResultCollection results = new GdtPositionResultCollection();
+			for (int i = 0; i < ResultCount; i++) {
+				// Each result holds the measured deviation, the distance out of tolerance and the
+				// tolerance zone size, in that order.
+				results.Add(new GdtPositionResult(GetResultFeature(i), GetResultValue(i, 0), GetResultValue(i, 1), GetResultValue(i, 2), GetResultPoints(i)));
+			}
+			return results;
 		}
 		#endregion
 
@@ -489,6 +662,19 @@ namespace MidaVex.GdtAnalysis {
 		#region Dispose
 		private void DisposeNative() {
 			ReleaseNative();
+		}
+
+		/// <summary>
+		/// Releases the native position with the size it was allocated with.
+		/// </summary>
+		private void ReleaseNative() {
+			unsafe {
+				CGDTPosition* pPos = m_pCGDTPosition;
+				if (pPos != null) {
+					m_pCGDTPosition = null;
+					Module1.ReleaseObject(pPos, 1632ul);
+				}
+			}
 		}
 
 		/// <summary>

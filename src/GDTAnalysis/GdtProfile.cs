@@ -58,6 +58,195 @@ namespace MidaVex.GdtAnalysis
             Spherical
         }
 
+        /// <summary>
+        /// The state of the attached native profile, null while detached.
+        /// </summary>
+        private unsafe global::GDTAnalysis.ProfileState ProfileState
+        {
+            get { return Module1.GetState<global::GDTAnalysis.ProfileState>(m_pGDTProfile); }
+        }
+
+        [Description("The method used to compute results for edge points")]
+        public GdtProfileEdgePointEvalTech EdgePointEvalution
+        {
+            get
+            {
+                global::GDTAnalysis.ProfileState state = ProfileState;
+                return state != null ? (GdtProfileEdgePointEvalTech)state.EdgePointEvalution : GdtProfileEdgePointEvalTech.Normal;
+            }
+            set
+            {
+                global::GDTAnalysis.ProfileState state = ProfileState;
+                if (state != null)
+                    state.EdgePointEvalution = (int)value;
+            }
+        }
+
+        [Description("The method used to evaluate the profile tolerance.")]
+        public GdtProfileEvaluationTechnique ProfileEvaluationTechnique
+        {
+            get
+            {
+                global::GDTAnalysis.ProfileState state = ProfileState;
+                return state != null ? (GdtProfileEvaluationTechnique)state.ProfileEvaluationTechnique : GdtProfileEvaluationTechnique.MinimumDeviation;
+            }
+            set
+            {
+                global::GDTAnalysis.ProfileState state = ProfileState;
+                if (state != null)
+                    state.ProfileEvaluationTechnique = (int)value;
+            }
+        }
+
+        [Description("Control the zone shape for evaluation.")]
+        public GdtProfileZoneType ProfileZoneType
+        {
+            get
+            {
+                global::GDTAnalysis.ProfileState state = ProfileState;
+                return state != null ? (GdtProfileZoneType)state.ProfileZoneType : GdtProfileZoneType.Standard;
+            }
+            set
+            {
+                global::GDTAnalysis.ProfileState state = ProfileState;
+                if (state != null)
+                    state.ProfileZoneType = (int)value;
+            }
+        }
+
+        [Description("True if the tolerance zone is offset from the nominal profile.")]
+        public bool OffsetZone
+        {
+            [return: MarshalAs(UnmanagedType.VariantBool)]
+            get
+            {
+                global::GDTAnalysis.ProfileState state = ProfileState;
+                return state != null && state.OffsetZone;
+            }
+            [param: MarshalAs(UnmanagedType.VariantBool)]
+            set
+            {
+                global::GDTAnalysis.ProfileState state = ProfileState;
+                if (state != null)
+                    state.OffsetZone = value;
+            }
+        }
+
+        [Description("True if the profile has a variable angle zone.")]
+        public bool VariableAngle
+        {
+            [return: MarshalAs(UnmanagedType.VariantBool)]
+            get
+            {
+                global::GDTAnalysis.ProfileState state = ProfileState;
+                return state != null && state.VariableAngle;
+            }
+            [param: MarshalAs(UnmanagedType.VariantBool)]
+            set
+            {
+                global::GDTAnalysis.ProfileState state = ProfileState;
+                if (state != null)
+                    state.VariableAngle = value;
+            }
+        }
+
+        [Description("True if the profile is a dynamic profile.")]
+        public bool IsDynamicProfile
+        {
+            [return: MarshalAs(UnmanagedType.VariantBool)]
+            get
+            {
+                global::GDTAnalysis.ProfileState state = ProfileState;
+                return state != null && state.IsDynamicProfile;
+            }
+            [param: MarshalAs(UnmanagedType.VariantBool)]
+            set
+            {
+                global::GDTAnalysis.ProfileState state = ProfileState;
+                if (state != null)
+                    state.IsDynamicProfile = value;
+            }
+        }
+
+        [Description("The outer (unequally disposed) tolerance value of the profile zone.")]
+        public double OuterToleranceValue
+        {
+            get
+            {
+                global::GDTAnalysis.ProfileState state = ProfileState;
+                return state != null ? state.OuterToleranceValue : 0.0;
+            }
+            set
+            {
+                global::GDTAnalysis.ProfileState state = ProfileState;
+                if (state != null)
+                    state.OuterToleranceValue = value;
+            }
+        }
+
+        [Description("The outer (unequally disposed) tolerance value of the lower tier profile zone.")]
+        public double OuterToleranceValueLowerTier
+        {
+            get
+            {
+                global::GDTAnalysis.ProfileState state = ProfileState;
+                return state != null ? state.OuterToleranceValueLowerTier : 0.0;
+            }
+            set
+            {
+                global::GDTAnalysis.ProfileState state = ProfileState;
+                if (state != null)
+                    state.OuterToleranceValueLowerTier = value;
+            }
+        }
+
+        [Description("The method used to cross sections")]
+        public GdtLineProfile.GdtLineProfileCrossSectionTech CrossSectionTechnique
+        {
+            get
+            {
+                global::GDTAnalysis.ProfileState state = ProfileState;
+                return state != null ? (GdtLineProfile.GdtLineProfileCrossSectionTech)state.CrossSectionTechnique : GdtLineProfile.GdtLineProfileCrossSectionTech.Standard;
+            }
+            set
+            {
+                global::GDTAnalysis.ProfileState state = ProfileState;
+                if (state != null)
+                    state.CrossSectionTechnique = (int)value;
+            }
+        }
+
+        [Description("Method to get the point on the axis the cross sections revolve about.")]
+        public MidaVex.Geometry.GeoPoint GetAxisPoint()
+        {
+            global::GDTAnalysis.ProfileState state = ProfileState;
+            return state != null ? global::GDTAnalysis.StateVector.ToPoint(state.AxisPoint) : null;
+        }
+
+        [Description("Method to set the point on the axis the cross sections revolve about.")]
+        public void SetAxisPoint(MidaVex.Geometry.GeoPoint point)
+        {
+            global::GDTAnalysis.ProfileState state = ProfileState;
+            if (state != null)
+                state.AxisPoint = global::GDTAnalysis.StateVector.From(point);
+        }
+
+        /// <summary>
+        /// The results of the last evaluation, one per evaluated comp point: each holds the measured deviation, the distance from nominal, the comp point index, the analysis group index and the comp point (actual x, y, z, i, j, k, nominal x, y, z, i, j, k).
+        /// </summary>
+        [Description("The results of the last evaluation, one per evaluated feature.")]
+        public GdtProfileResultCollection GetResults()
+        {
+            GdtProfileResultCollection results = new GdtProfileResultCollection();
+            global::GDTAnalysis.ProfileState state = ProfileState;
+            if (state != null)
+            {
+                foreach (global::GDTAnalysis.ToleranceResult r in state.Results)
+                    results.Add(new GdtProfileResult(global::GDTAnalysis.ResultValues.Feature(r), global::GDTAnalysis.ResultValues.CompPoint(r, 4), global::GDTAnalysis.ResultValues.Count(r, 2), global::GDTAnalysis.ResultValues.Count(r, 3), global::GDTAnalysis.ResultValues.Value(r, 0), global::GDTAnalysis.ResultValues.Value(r, 1)));
+            }
+            return results;
+        }
+
         [ComVisible(false)]
         public override int GetVersion()
         {
@@ -135,6 +324,47 @@ namespace MidaVex.GdtAnalysis
         }
 
         /// <summary>
+        /// Reads back what GetIntegers and GetDoubles wrote; the version passed in belongs to the
+        /// subclass, so the profile layer reads its own keys by name.
+        /// </summary>
+        [ComVisible(false)]
+        [return: MarshalAs(UnmanagedType.U1)]
+        public override bool LoadObject(int version, GdtPersistancePairCollection integers, GdtPersistancePairCollection doubles, GdtPersistancePairCollection strings, GdtPersistancePairCollection features, GdtPersistancePairCollection annotations, GdtPersistancePairCollection relatedobjects)
+        {
+            if (!base.LoadObject(version, integers, doubles, strings, features, annotations, relatedobjects))
+                return false;
+            for (int i = 0; integers != null && i < integers.Count; i++)
+            {
+                GdtPersistancePair pair = integers[i];
+                if (pair.Name.CompareTo("EdgePointEvalution") == 0)
+                    EdgePointEvalution = (GdtProfileEdgePointEvalTech)(int)pair.NamedObject;
+                else if (pair.Name.CompareTo("ProfileEvaluationTechnique") == 0)
+                    ProfileEvaluationTechnique = (GdtProfileEvaluationTechnique)(int)pair.NamedObject;
+                else if (pair.Name.CompareTo("ProfileZoneType") == 0)
+                    ProfileZoneType = (GdtProfileZoneType)(int)pair.NamedObject;
+                else if (pair.Name.CompareTo("OffsetZone") == 0)
+                    OffsetZone = (int)pair.NamedObject != 0;
+                else if (pair.Name.CompareTo("VariableAngle") == 0)
+                    VariableAngle = (int)pair.NamedObject != 0;
+                else if (pair.Name.CompareTo("UzTolZone2Enabled") == 0)
+                    UzTolZone2Enabled = (int)pair.NamedObject != 0;
+                else if (pair.Name.CompareTo("IsDynamicProfile") == 0)
+                    IsDynamicProfile = (int)pair.NamedObject != 0;
+            }
+            for (int i = 0; doubles != null && i < doubles.Count; i++)
+            {
+                GdtPersistancePair pair = doubles[i];
+                if (pair.Name.CompareTo("Tolerance") == 0)
+                    Tolerance = (double)pair.NamedObject;
+                else if (pair.Name.CompareTo("OuterToleranceValue") == 0)
+                    OuterToleranceValue = (double)pair.NamedObject;
+                else if (pair.Name.CompareTo("UzTolZone2Offset") == 0)
+                    UzTolZone2Offset = (double)pair.NamedObject;
+            }
+            return true;
+        }
+
+        /// <summary>
         /// All native pointers stay null until a derived class calls SetProfile.
         /// </summary>
         protected unsafe GdtProfile()
@@ -164,7 +394,18 @@ namespace MidaVex.GdtAnalysis
         private unsafe global::GDTAnalysis.IGDTProfile* m_pGDTProfile;
 
         private IProfileExtProject m_externalProfile;
-        private unsafe ProfileProjector* m_pProjector;
+        private unsafe global::GDTAnalysis.ProfileProjector* m_pProjector;
+
+        /// <summary>
+        /// Only the pointers are cleared here; the subclass that allocated the native profile
+        /// releases it with its size.
+        /// </summary>
+        private unsafe void ReleaseProfile()
+        {
+            m_pGDTProfile = null;
+            m_externalProfile = null;
+            m_pProjector = null;
+        }
 
         // dispose components
         [HandleProcessCorruptedStateExceptions]

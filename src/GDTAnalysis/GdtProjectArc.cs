@@ -144,6 +144,48 @@ namespace MidaVex.GdtAnalysis
 
 
 
+        // Sets the feature that is projected.
+        [Description("Method to set the feature that is projected.")]
+        public void SetProjectFeature(GdtAppliedFeature feature)
+        {
+            m_pGdtAppliedFeature1 = feature;
+            unsafe
+            {
+                if(null != m_pCGDTProjectArc)
+                {
+                    m_pCGDTProjectArc->SetProjectFeature(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
+                }
+            }
+        }
+
+        // Returns the feature that is projected.
+        [Description("Method to return the feature that is projected.")]
+        public GdtAppliedFeature GetProjectFeature()
+        {
+            return(m_pGdtAppliedFeature1);
+        }
+
+        // Sets the plane the feature is projected onto.
+        [Description("Method to set the plane feature the feature is projected onto.")]
+        public void SetProjectPlaneFeature(GdtAppliedFeature feature)
+        {
+            m_pGdtAppliedFeature2 = feature;
+            unsafe
+            {
+                if(null != m_pCGDTProjectArc)
+                {
+                    m_pCGDTProjectArc->SetProjectPlaneFeature(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
+                }
+            }
+        }
+
+        // Returns the plane the feature is projected onto.
+        [Description("Method to return the plane feature the feature is projected onto.")]
+        public GdtAppliedFeature GetProjectPlaneFeature()
+        {
+            return(m_pGdtAppliedFeature2);
+        }
+
         [Description("Method to release features referenced by this object.")]
         [ComVisible(false)]
         public override void ReleaseFeatureReferences()
@@ -290,7 +332,14 @@ namespace MidaVex.GdtAnalysis
         [Description("A string describing the object type")]
         public override String ToString()
         {
-            return(global::MidaVex.GdtAnalysis.Module1.ResourceString("IDS_PROJECTARC"));
+            return(Module1.ResourceString("IDS_PROJECTARC"));
+        }
+
+        // Unmanaged clean-up: releases the native arc with the 480 bytes it was allocated with.
+        private unsafe void DisposeUnmanagedObject()
+        {
+            Module1.ReleaseObject(m_pCGDTProjectArc, 480ul);
+            m_pCGDTProjectArc = null;
         }
 
         // Managed clean-up; also releases the unmanaged object.

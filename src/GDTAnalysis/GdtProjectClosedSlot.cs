@@ -32,7 +32,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.CGDTProjectClosedSlot* pNative;
                 // Raw native allocation of 912 bytes. The same size must be passed to Delete
                 // below, so change both together if the native layout changes.
-                global::GDTAnalysis.CGDTProjectClosedSlot* pMemory = (global::GDTAnalysis.CGDTProjectClosedSlot*)global::GDTAnalysis.GlobalVariables.New(912UL);
+                global::GDTAnalysis.CGDTProjectClosedSlot* pMemory = (global::GDTAnalysis.CGDTProjectClosedSlot*)Module1.@new(912UL);
                 bool initialized = false;
                 // Inner guard: if ConstructProjectClosedSlot throws, initialized stays false and
                 // the raw block is freed here. Once construction succeeds, ownership moves to the
@@ -42,7 +42,7 @@ namespace MidaVex.GdtAnalysis
                     // A null allocation is not an error at this point: pNative stays null and is
                     // still handed to the base.
                     if (pMemory != null)
-                        pNative = global::GDTAnalysis.GlobalVariables.ConstructProjectClosedSlot(pMemory);
+                        pNative = Module1.ConstructProjectClosedSlot(pMemory);
                     else
                         pNative = null;
                     // Set only after native construction returns, so a block that was constructed
@@ -52,7 +52,7 @@ namespace MidaVex.GdtAnalysis
                 finally
                 {
                     if (!initialized)
-                        global::GDTAnalysis.GlobalVariables.Delete(pMemory, 912UL);
+                        Module1.delete(pMemory, 912UL);
                 }
                 // The same native object is kept both as the derived type here and as the base
                 // interface in the next line. Both refer to one instance, not two copies.
@@ -129,6 +129,50 @@ namespace MidaVex.GdtAnalysis
                 return m_pCGDTProjectClosedSlot->Compute((global::GDTAnalysis.GDTActualNominal)which, null, pConfiguration);
             }
         }
+        #endregion
+
+        #region Referenced Features
+
+        /// <summary>
+        /// Sets the feature that is projected.
+        /// </summary>
+        [System.ComponentModel.Description("Method to set the feature that is projected.")]
+        public unsafe void SetProjectFeature(GdtAppliedFeature feature)
+        {
+            m_pGdtAppliedFeature1 = feature;
+            if (m_pCGDTProjectClosedSlot != null)
+                m_pCGDTProjectClosedSlot->SetProjectFeature(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
+        }
+
+        /// <summary>
+        /// Returns the feature that is projected.
+        /// </summary>
+        [System.ComponentModel.Description("Method to return the feature that is projected.")]
+        public GdtAppliedFeature GetProjectFeature()
+        {
+            return m_pGdtAppliedFeature1;
+        }
+
+        /// <summary>
+        /// Sets the plane feature the feature is projected onto.
+        /// </summary>
+        [System.ComponentModel.Description("Method to set the plane feature the feature is projected onto.")]
+        public unsafe void SetProjectPlaneFeature(GdtAppliedFeature feature)
+        {
+            m_pGdtAppliedFeature2 = feature;
+            if (m_pCGDTProjectClosedSlot != null)
+                m_pCGDTProjectClosedSlot->SetProjectPlaneFeature(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
+        }
+
+        /// <summary>
+        /// Returns the plane feature the feature is projected onto.
+        /// </summary>
+        [System.ComponentModel.Description("Method to return the plane feature the feature is projected onto.")]
+        public GdtAppliedFeature GetProjectPlaneFeature()
+        {
+            return m_pGdtAppliedFeature2;
+        }
+
         #endregion
 
         #region Other Overridden Methods
@@ -269,9 +313,18 @@ namespace MidaVex.GdtAnalysis
         public override string ToString()
         {
             // Looked up from resources, so the text depends on the loaded resource strings.
-            return global::GDTAnalysis.GlobalVariables.ResourceString("IDS_PROJECTCLOSEDSLOT");
+            return Module1.ResourceString("IDS_PROJECTCLOSEDSLOT");
         }
         #endregion
+
+        /// <summary>
+        /// Releases the native closed slot with the 912 bytes it was allocated with.
+        /// </summary>
+        private unsafe void ReleaseNative()
+        {
+            Module1.ReleaseObject(m_pCGDTProjectClosedSlot, 912UL);
+            m_pCGDTProjectClosedSlot = null;
+        }
 
         private void Destroy()
         {

@@ -31,7 +31,7 @@ namespace MidaVex.GdtAnalysis
             {
                 global::GDTAnalysis.CGDTProjectEllipse* pNative;
                 // Raw native allocation of 800 bytes. The Delete below must use the same size.
-                global::GDTAnalysis.CGDTProjectEllipse* pMemory = (global::GDTAnalysis.CGDTProjectEllipse*)global::GDTAnalysis.GlobalVariables.New(800UL);
+                global::GDTAnalysis.CGDTProjectEllipse* pMemory = (global::GDTAnalysis.CGDTProjectEllipse*)Module1.@new(800UL);
                 bool initialized = false;
                 // If ConstructProjectEllipse throws, initialized stays false and the raw block is
                 // freed. After success the wrapper owns it.
@@ -40,7 +40,7 @@ namespace MidaVex.GdtAnalysis
                     // A failed allocation gives a null pNative, which is still passed on to the
                     // base.
                     if (pMemory != null)
-                        pNative = global::GDTAnalysis.GlobalVariables.ConstructProjectEllipse(pMemory);
+                        pNative = Module1.ConstructProjectEllipse(pMemory);
                     else
                         pNative = null;
                     initialized = true;
@@ -48,7 +48,7 @@ namespace MidaVex.GdtAnalysis
                 finally
                 {
                     if (!initialized)
-                        global::GDTAnalysis.GlobalVariables.Delete(pMemory, 800UL);
+                        Module1.delete(pMemory, 800UL);
                 }
                 // One native instance is stored both as the derived pointer and, in the next line,
                 // as the base interface.
@@ -123,6 +123,50 @@ namespace MidaVex.GdtAnalysis
                 return m_pCGDTProjectEllipse->Compute((global::GDTAnalysis.GDTActualNominal)which, null, pConfiguration);
             }
         }
+        #endregion
+
+        #region Referenced Features
+
+        /// <summary>
+        /// Sets the feature that is projected.
+        /// </summary>
+        [System.ComponentModel.Description("Method to set the feature that is projected.")]
+        public unsafe void SetProjectFeature(GdtAppliedFeature feature)
+        {
+            m_pGdtAppliedFeature1 = feature;
+            if (m_pCGDTProjectEllipse != null)
+                m_pCGDTProjectEllipse->SetProjectFeature(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
+        }
+
+        /// <summary>
+        /// Returns the feature that is projected.
+        /// </summary>
+        [System.ComponentModel.Description("Method to return the feature that is projected.")]
+        public GdtAppliedFeature GetProjectFeature()
+        {
+            return m_pGdtAppliedFeature1;
+        }
+
+        /// <summary>
+        /// Sets the plane feature the feature is projected onto.
+        /// </summary>
+        [System.ComponentModel.Description("Method to set the plane feature the feature is projected onto.")]
+        public unsafe void SetProjectPlaneFeature(GdtAppliedFeature feature)
+        {
+            m_pGdtAppliedFeature2 = feature;
+            if (m_pCGDTProjectEllipse != null)
+                m_pCGDTProjectEllipse->SetProjectPlaneFeature(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
+        }
+
+        /// <summary>
+        /// Returns the plane feature the feature is projected onto.
+        /// </summary>
+        [System.ComponentModel.Description("Method to return the plane feature the feature is projected onto.")]
+        public GdtAppliedFeature GetProjectPlaneFeature()
+        {
+            return m_pGdtAppliedFeature2;
+        }
+
         #endregion
 
         #region Other Overridden Methods
@@ -259,9 +303,18 @@ namespace MidaVex.GdtAnalysis
         public override string ToString()
         {
             // Display name taken from resources.
-            return global::GDTAnalysis.GlobalVariables.ResourceString("IDS_PROJECTELLIPSE");
+            return Module1.ResourceString("IDS_PROJECTELLIPSE");
         }
         #endregion
+
+        /// <summary>
+        /// Releases the native ellipse with the 800 bytes it was allocated with.
+        /// </summary>
+        private unsafe void ReleaseNative()
+        {
+            Module1.ReleaseObject(m_pCGDTProjectEllipse, 800UL);
+            m_pCGDTProjectEllipse = null;
+        }
 
         private void Destroy()
         {

@@ -32,7 +32,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.CGDTProjectLine* pNative;
                 // Raw native allocation of 560 bytes. It must match the size given to Delete
                 // below.
-                global::GDTAnalysis.CGDTProjectLine* pMemory = (global::GDTAnalysis.CGDTProjectLine*)global::GDTAnalysis.GlobalVariables.New(560UL);
+                global::GDTAnalysis.CGDTProjectLine* pMemory = (global::GDTAnalysis.CGDTProjectLine*)Module1.@new(560UL);
                 bool initialized = false;
                 // Frees the raw block only if ConstructProjectLine throws. After success the
                 // wrapper owns it.
@@ -40,7 +40,7 @@ namespace MidaVex.GdtAnalysis
                 {
                     // A null allocation leaves pNative null, which is still passed to the base.
                     if (pMemory != null)
-                        pNative = global::GDTAnalysis.GlobalVariables.ConstructProjectLine(pMemory);
+                        pNative = Module1.ConstructProjectLine(pMemory);
                     else
                         pNative = null;
                     initialized = true;
@@ -48,7 +48,7 @@ namespace MidaVex.GdtAnalysis
                 finally
                 {
                     if (!initialized)
-                        global::GDTAnalysis.GlobalVariables.Delete(pMemory, 560UL);
+                        Module1.delete(pMemory, 560UL);
                 }
                 // The derived pointer and the base interface set next refer to the same native
                 // instance.
@@ -120,6 +120,95 @@ namespace MidaVex.GdtAnalysis
                 return m_pCGDTProjectLine->Compute((global::GDTAnalysis.GDTActualNominal)which, null, pConfiguration);
             }
         }
+        #endregion
+
+        #region Referenced Features
+
+        /// <summary>
+        /// The nominal length of the feature.
+        /// </summary>
+        [System.ComponentModel.Description("The nominal length of the feature.")]
+        public unsafe double NomLength
+        {
+            get
+            {
+                return m_pCGDTProjectLine != null ? m_pCGDTProjectLine->NomLength : 0.0;
+            }
+            set
+            {
+                if (m_pCGDTProjectLine != null)
+                    m_pCGDTProjectLine->NomLength = value;
+            }
+        }
+
+        [System.ComponentModel.Description("Returns the nominal origin.")]
+        public unsafe MidaVex.Geometry.GeoPoint GetNomOrigin()
+        {
+            double[] v = m_pCGDTProjectLine != null ? m_pCGDTProjectLine->NomOrigin : new double[3];
+            return new MidaVex.Geometry.GeoPoint(v[0], v[1], v[2]);
+        }
+
+        [System.ComponentModel.Description("Sets the nominal origin.")]
+        public unsafe void SetNomOrigin(MidaVex.Geometry.GeoPoint value)
+        {
+            if (m_pCGDTProjectLine != null)
+                m_pCGDTProjectLine->NomOrigin = value != null ? new double[] { value.X, value.Y, value.Z } : new double[3];
+        }
+
+        [System.ComponentModel.Description("Returns the nominal direction.")]
+        public unsafe MidaVex.Geometry.GeoUnitVector GetNomNormal()
+        {
+            double[] v = m_pCGDTProjectLine != null ? m_pCGDTProjectLine->NomNormal : new double[3];
+            return new MidaVex.Geometry.GeoUnitVector(v[0], v[1], v[2]);
+        }
+
+        [System.ComponentModel.Description("Sets the nominal direction.")]
+        public unsafe void SetNomNormal(MidaVex.Geometry.GeoUnitVector value)
+        {
+            if (m_pCGDTProjectLine != null)
+                m_pCGDTProjectLine->NomNormal = value != null ? new double[] { value.ComponentI, value.ComponentJ, value.ComponentK } : new double[3];
+        }
+
+        /// <summary>
+        /// Sets the line feature that is projected.
+        /// </summary>
+        [System.ComponentModel.Description("Method to set the line feature that is projected.")]
+        public unsafe void SetLineFeature(GdtAppliedFeature feature)
+        {
+            m_pGdtAppliedFeature1 = feature;
+            if (m_pCGDTProjectLine != null)
+                m_pCGDTProjectLine->SetLineFeature(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
+        }
+
+        /// <summary>
+        /// Returns the line feature that is projected.
+        /// </summary>
+        [System.ComponentModel.Description("Method to return the line feature that is projected.")]
+        public GdtAppliedFeature GetLineFeature()
+        {
+            return m_pGdtAppliedFeature1;
+        }
+
+        /// <summary>
+        /// Sets the plane feature the line is projected onto.
+        /// </summary>
+        [System.ComponentModel.Description("Method to set the plane feature the line is projected onto.")]
+        public unsafe void SetPlaneFeature(GdtAppliedFeature feature)
+        {
+            m_pGdtAppliedFeature2 = feature;
+            if (m_pCGDTProjectLine != null)
+                m_pCGDTProjectLine->SetPlaneFeature(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
+        }
+
+        /// <summary>
+        /// Returns the plane feature the line is projected onto.
+        /// </summary>
+        [System.ComponentModel.Description("Method to return the plane feature the line is projected onto.")]
+        public GdtAppliedFeature GetPlaneFeature()
+        {
+            return m_pGdtAppliedFeature2;
+        }
+
         #endregion
 
         #region Other Overridden Methods
@@ -292,9 +381,18 @@ namespace MidaVex.GdtAnalysis
         public override string ToString()
         {
             // Display name taken from resources.
-            return global::GDTAnalysis.GlobalVariables.ResourceString("IDS_PROJECTLINE");
+            return Module1.ResourceString("IDS_PROJECTLINE");
         }
         #endregion
+
+        /// <summary>
+        /// Releases the native line with the 560 bytes it was allocated with.
+        /// </summary>
+        private unsafe void ReleaseNative()
+        {
+            Module1.ReleaseObject(m_pCGDTProjectLine, 560UL);
+            m_pCGDTProjectLine = null;
+        }
 
         private void Destroy()
         {

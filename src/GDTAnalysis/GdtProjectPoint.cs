@@ -62,7 +62,7 @@ namespace MidaVex.GdtAnalysis {
                 global::GDTAnalysis.CGDTProjectPoint* pCGDTProjectPoint;
 
                 // allocate the native object
-                global::GDTAnalysis.CGDTProjectPoint* pMemory = (global::GDTAnalysis.CGDTProjectPoint *) Module1.AllocateNative(408ul);
+                global::GDTAnalysis.CGDTProjectPoint* pMemory = (global::GDTAnalysis.CGDTProjectPoint *) Module1.@new(408ul);
                 // Set only after the native constructor returns. If ConstructProjectPoint throws,
                 // the finally block frees the 408 bytes so the allocation does not leak.
                 bool bInitialized = false;
@@ -89,7 +89,7 @@ namespace MidaVex.GdtAnalysis {
                     // free the memory if the native constructor failed
                     if (!bInitialized)
                     {
-                        // The size must match the 408 passed to AllocateNative above.
+                        // The size must match the 408 passed to @new above.
                         Module1.delete((void*)pMemory, 408ul);
                     }
                 }
@@ -201,6 +201,58 @@ namespace MidaVex.GdtAnalysis {
             // call the CGDT wrapper method, not an error
             return Module1.ComputeProjectPoint((global::GDTAnalysis.IGDTProjectPoint*) this.m_pCGDTProjectPoint, (global::GDTAnalysis.GDTActualNominal) which, null, pCCommandConfiguration);
 	    }
+
+
+        /// <summary>
+        /// Sets the point feature that is projected.
+        /// </summary>
+        /// <param name="feature"> The applied feature, or null to clear it.</param>
+        [Description("Method to set the point feature that is projected.")]
+        unsafe public void SetPointFeature(GdtAppliedFeature feature)
+        {
+            m_pGdtAppliedFeature1 = feature;
+            if (m_pCGDTProjectPoint != null)
+            {
+                m_pCGDTProjectPoint->SetPointFeature(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
+            }
+        }
+
+
+        /// <summary>
+        /// Returns the point feature that is projected.
+        /// </summary>
+        /// <returns> The applied feature, or null.</returns>
+        [Description("Method to return the point feature that is projected.")]
+        public GdtAppliedFeature GetPointFeature()
+        {
+            return m_pGdtAppliedFeature1;
+        }
+
+
+        /// <summary>
+        /// Sets the feature the point is projected onto.
+        /// </summary>
+        /// <param name="feature"> The applied feature, or null to clear it.</param>
+        [Description("Method to set the feature the point is projected onto.")]
+        unsafe public void SetProjectFeature(GdtAppliedFeature feature)
+        {
+            m_pGdtAppliedFeature2 = feature;
+            if (m_pCGDTProjectPoint != null)
+            {
+                m_pCGDTProjectPoint->SetProjectFeature(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
+            }
+        }
+
+
+        /// <summary>
+        /// Returns the feature the point is projected onto.
+        /// </summary>
+        /// <returns> The applied feature, or null.</returns>
+        [Description("Method to return the feature the point is projected onto.")]
+        public GdtAppliedFeature GetProjectFeature()
+        {
+            return m_pGdtAppliedFeature2;
+        }
 
 
         /// <summary>
@@ -537,6 +589,13 @@ namespace MidaVex.GdtAnalysis {
 
 
         // @cond INTERNALDOCS
+
+        // release code: frees the native point with the 408 bytes it was allocated with
+        unsafe private void OPENGDT_DESTRUCTOR_BODY()
+        {
+            Module1.ReleaseObject(m_pCGDTProjectPoint, 408ul);
+            m_pCGDTProjectPoint = null;
+        }
 
         // complex dot net release code
         private void OPENGDT_DESTRUCTOR_BODYImp()

@@ -1,6 +1,6 @@
 namespace MidaVex.GdtAnalysis
 {
-    using GDTAnalysis;
+    using global::GDTAnalysis;
     using System;
     using System.ComponentModel;
     using System.Runtime.ExceptionServices;
@@ -26,13 +26,13 @@ namespace MidaVex.GdtAnalysis
             {
                 global::GDTAnalysis.CGDTRadius* rdtradiusPtr2;
                 // The size literal must match the one passed to delete in the finally block.
-                global::GDTAnalysis.CGDTRadius* objA = (global::GDTAnalysis.CGDTRadius*) NativeModule.@new(0x188UL);
+                global::GDTAnalysis.CGDTRadius* objA = (global::GDTAnalysis.CGDTRadius*) Module1.@new(0x188UL);
                 bool flag2 = false;
                 try
                 {
                     if (!(((void*) objA) == null))
                     {
-                        rdtradiusPtr2 = NativeModule.ConstructRadius(objA);
+                        rdtradiusPtr2 = Module1.ConstructRadius(objA);
                         flag2 = true;
                     }
                     else
@@ -48,7 +48,7 @@ namespace MidaVex.GdtAnalysis
                     // once construction succeeds.
                     if (!flag2)
                     {
-                        NativeModule.delete((void*) objA, 0x188UL);
+                        Module1.delete((void*) objA, 0x188UL);
                     }
                 }
                 this.m_pCGDTRadius = rdtradiusPtr2;
@@ -64,6 +64,30 @@ namespace MidaVex.GdtAnalysis
                     base.Dispose(true);
                 }
             }
+        }
+
+        /// <summary>
+        /// The state of the attached native radius, null while detached.
+        /// </summary>
+        private unsafe global::GDTAnalysis.RadiusState RadiusState
+        {
+            get { return Module1.GetState<global::GDTAnalysis.RadiusState>(this.m_pCGDTRadius); }
+        }
+
+        /// <summary>
+        /// The results of the last evaluation: each holds the measured radius, the distance out of tolerance and the nominal radius.
+        /// </summary>
+        [Description("The results of the last evaluation, one per evaluated feature.")]
+        public GdtRadiusResultCollection GetResults()
+        {
+            GdtRadiusResultCollection results = new GdtRadiusResultCollection();
+            global::GDTAnalysis.RadiusState state = RadiusState;
+            if (state != null)
+            {
+                foreach (global::GDTAnalysis.ToleranceResult r in state.Results)
+                    results.Add(new GdtRadiusResult(global::GDTAnalysis.ResultValues.Feature(r), global::GDTAnalysis.ResultValues.Value(r, 0), global::GDTAnalysis.ResultValues.Value(r, 1), global::GDTAnalysis.ResultValues.Value(r, 2)));
+            }
+            return results;
         }
 
         [ComVisible(false)]
@@ -172,12 +196,22 @@ namespace MidaVex.GdtAnalysis
         [Description("A string describing the object type")]
         public override string ToString()
         {
-            return NativeModule.ResourceString("IDS_RADIUS");
+            return Module1.ResourceString("IDS_RADIUS");
         }
 
         private void OnDispose()
         {
             this.OnFinalize();
+        }
+
+        /// <summary>
+        /// Releases the native radius with the size it was allocated with.
+        /// </summary>
+        private unsafe void OnFinalize()
+        {
+            global::GDTAnalysis.CGDTRadius* p = this.m_pCGDTRadius;
+            this.m_pCGDTRadius = null;
+            Module1.ReleaseObject(p, 0x188UL);
         }
 
         /// <summary>

@@ -27,9 +27,9 @@ namespace MidaVex.GdtAnalysis
                 unsafe
                 {
                     CGDTRoughness* pRoughness = null;
-                    // The same 272-byte size must be passed to NativeHeap.Delete; the two numbers
+                    // The same 272-byte size must be passed to Module1.delete; the two numbers
                     // must match.
-                    CGDTRoughness* meas = (CGDTRoughness*)NativeHeap.New(272);
+                    CGDTRoughness* meas = (CGDTRoughness*)Module1.@new(272);
                     bool constructed = false;
                     try
                     {
@@ -42,7 +42,7 @@ namespace MidaVex.GdtAnalysis
                     finally
                     {
                         if (!constructed)
-                            NativeHeap.Delete(meas, 272);
+                            Module1.delete(meas, 272);
                     }
 
                     m_pCGDTRoughness = pRoughness;
@@ -72,6 +72,109 @@ namespace MidaVex.GdtAnalysis
                 return bRet;
             }
         }
+        /// <summary>
+        /// The state of the attached native roughness, null while detached.
+        /// </summary>
+        private unsafe global::GDTAnalysis.RoughnessState RoughnessState
+        {
+            get { return Module1.GetState<global::GDTAnalysis.RoughnessState>(m_pCGDTRoughness); }
+        }
+
+        [Description("The roughness tolerance value.")]
+        public double Tolerance
+        {
+            get
+            {
+                global::GDTAnalysis.RoughnessState state = RoughnessState;
+                return state != null ? state.Tolerance : 0.0;
+            }
+            set
+            {
+                global::GDTAnalysis.RoughnessState state = RoughnessState;
+                if (state != null)
+                    state.Tolerance = value;
+            }
+        }
+
+        [Description("The roughness type.")]
+        public GdtRoughnessType RoughnessType
+        {
+            get
+            {
+                global::GDTAnalysis.RoughnessState state = RoughnessState;
+                return state != null ? (GdtRoughnessType)state.RoughnessType : GdtRoughnessType.Ra;
+            }
+            set
+            {
+                global::GDTAnalysis.RoughnessState state = RoughnessState;
+                if (state != null)
+                    state.RoughnessType = (int)value;
+            }
+        }
+
+        [Description("The number of peaks and valleys averaged for Rz.")]
+        public int RzNbPeaksValleys
+        {
+            get
+            {
+                global::GDTAnalysis.RoughnessState state = RoughnessState;
+                return state != null ? state.RzNbPeaksValleys : 0;
+            }
+            set
+            {
+                global::GDTAnalysis.RoughnessState state = RoughnessState;
+                if (state != null)
+                    state.RzNbPeaksValleys = value;
+            }
+        }
+
+        [Description("The evaluation length.")]
+        public double EvaluationLength
+        {
+            get
+            {
+                global::GDTAnalysis.RoughnessState state = RoughnessState;
+                return state != null ? state.EvaluationLength : 0.0;
+            }
+            set
+            {
+                global::GDTAnalysis.RoughnessState state = RoughnessState;
+                if (state != null)
+                    state.EvaluationLength = value;
+            }
+        }
+
+        [Description("The travel length.")]
+        public double TravelLength
+        {
+            get
+            {
+                global::GDTAnalysis.RoughnessState state = RoughnessState;
+                return state != null ? state.TravelLength : 0.0;
+            }
+            set
+            {
+                global::GDTAnalysis.RoughnessState state = RoughnessState;
+                if (state != null)
+                    state.TravelLength = value;
+            }
+        }
+
+        [Description("The maximum probe tip radius.")]
+        public double MaxProbeTipRadius
+        {
+            get
+            {
+                global::GDTAnalysis.RoughnessState state = RoughnessState;
+                return state != null ? state.MaxProbeTipRadius : 0.0;
+            }
+            set
+            {
+                global::GDTAnalysis.RoughnessState state = RoughnessState;
+                if (state != null)
+                    state.MaxProbeTipRadius = value;
+            }
+        }
         #endregion
 
         #region "Public Methods"
@@ -88,6 +191,59 @@ namespace MidaVex.GdtAnalysis
         {
            // Leaves out the leading and trailing point accessors by passing null for both.
            return GetResult(index, ref feature, ref resultPlane, ref measuredDeviation, solvedPtAccess, null, null);
+        }
+
+        /// <summary>
+        /// Provides access to the results without creation of result objects or point data. Each
+        /// result of the last evaluation holds the measured deviation, the result plane x, y, z,
+        /// i, j, k and the numbers of solved, leading and trailing points, with those points in
+        /// that order.
+        /// </summary>
+        [Description("Provides access to the results without creation of result objects or point data.")]
+        public bool GetResult(uint index,
+                              ref GdtFeature feature,
+                              ref GeoPlane resultPlane,
+                              ref double measuredDeviation,
+                              IPointAccessor solvedPtAccess,
+                              IPointAccessor leadingPtAccess,
+                              IPointAccessor trailingPtAccess)
+        {
+            global::GDTAnalysis.RoughnessState state = RoughnessState;
+            if (state == null || index >= (uint)state.Results.Count)
+                return false;
+            global::GDTAnalysis.ToleranceResult r = state.Results[(int)index];
+            int nbSolved = global::GDTAnalysis.ResultValues.Count(r, 7);
+            int nbLeading = global::GDTAnalysis.ResultValues.Count(r, 8);
+            int nbTrailing = global::GDTAnalysis.ResultValues.Count(r, 9);
+            feature = global::GDTAnalysis.ResultValues.Feature(r);
+            resultPlane = global::GDTAnalysis.ResultValues.Plane(r, 1);
+            measuredDeviation = global::GDTAnalysis.ResultValues.Value(r, 0);
+            global::GDTAnalysis.ResultValues.Points(r, 0, nbSolved, solvedPtAccess);
+            global::GDTAnalysis.ResultValues.Points(r, nbSolved, nbLeading, leadingPtAccess);
+            global::GDTAnalysis.ResultValues.Points(r, nbSolved + nbLeading, nbTrailing, trailingPtAccess);
+            return true;
+        }
+
+        /// <summary>
+        /// The results of the last evaluation, one per evaluated section (see GetResult).
+        /// </summary>
+        [Description("The results of the last evaluation, one per evaluated section.")]
+        public GdtRoughnessResultCollection GetResults()
+        {
+            GdtRoughnessResultCollection results = new GdtRoughnessResultCollection();
+            global::GDTAnalysis.RoughnessState state = RoughnessState;
+            if (state != null)
+            {
+                foreach (global::GDTAnalysis.ToleranceResult r in state.Results)
+                {
+                    int nbSolved = global::GDTAnalysis.ResultValues.Count(r, 7);
+                    int nbLeading = global::GDTAnalysis.ResultValues.Count(r, 8);
+                    int nbTrailing = global::GDTAnalysis.ResultValues.Count(r, 9);
+                    results.Add(new GdtRoughnessResult(global::GDTAnalysis.ResultValues.Feature(r), global::GDTAnalysis.ResultValues.Plane(r, 1), global::GDTAnalysis.ResultValues.Value(r, 0),
+                        global::GDTAnalysis.ResultValues.Points(r, 0, nbSolved), global::GDTAnalysis.ResultValues.Points(r, nbSolved, nbLeading), global::GDTAnalysis.ResultValues.Points(r, nbSolved + nbLeading, nbTrailing)));
+                }
+            }
+            return results;
         }
         #endregion
         #region "IGDTPersistance Interface"
@@ -249,7 +405,7 @@ namespace MidaVex.GdtAnalysis
         [Description("A string describing the object type")]
         public override string ToString()
         {
-            return GdtAnalysis.Resources.GdtResources.ResourceString("IDS_ROUGHNESS");
+            return Module1.ResourceString("IDS_ROUGHNESS");
         }
         private static int m_version = 1;
         #endregion
@@ -259,6 +415,16 @@ namespace MidaVex.GdtAnalysis
         private void InternalDispose()
         {
             InternalReleaseReferences();
+        }
+
+        /// <summary>
+        /// Releases the native roughness with the size it was allocated with.
+        /// </summary>
+        private unsafe void InternalReleaseReferences()
+        {
+            CGDTRoughness* p = m_pCGDTRoughness;
+            m_pCGDTRoughness = null;
+            Module1.ReleaseObject(p, 272);
         }
 
         #endregion

@@ -17,6 +17,64 @@ namespace MidaVex.GdtAnalysis {
         /// </summary>
         private static int m_version = 1;
         unsafe private IGDTSimpleClosedSlot* m_pGDTSimpleClosedSlot = default(IGDTSimpleClosedSlot*);
+
+        [Description("Returns the nominal closed slot.")]
+        public unsafe MidaVex.Geometry.GeoClosedSlot GetNomClosedSlot()
+        {
+            MidaVex.Geometry.GeoClosedSlot result = new MidaVex.Geometry.GeoClosedSlot();
+            if (m_pGDTSimpleClosedSlot != null)
+            {
+                m_pGDTSimpleClosedSlot->GetNomClosedSlot((global::GDTAnalysis.CClosedSlot*)result.GetNativePointer());
+            }
+            return result;
+        }
+
+        [Description("Sets the nominal closed slot.")]
+        public unsafe void SetNomClosedSlot(MidaVex.Geometry.GeoClosedSlot value)
+        {
+            if (m_pGDTSimpleClosedSlot != null && value != null && value.GetNativePointer() != null)
+            {
+                m_pGDTSimpleClosedSlot->SetNomClosedSlot((global::GDTAnalysis.CClosedSlot*)value.GetNativePointer());
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
+            }
+        }
+
+        [Description("Returns the actual (fitted) closed slot after Compute, null before.")]
+        public unsafe MidaVex.Geometry.GeoClosedSlot GetActClosedSlot()
+        {
+            if (m_pGDTSimpleClosedSlot == null)
+            {
+                return null;
+            }
+            MidaVex.Geometry.GeoClosedSlot result = new MidaVex.Geometry.GeoClosedSlot();
+            if (!m_pGDTSimpleClosedSlot->GetActClosedSlot((global::GDTAnalysis.CClosedSlot*)result.GetNativePointer()))
+            {
+                result.Dispose();
+                return null;
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Reads back the nominal closed slot saved by GetRelatedObjects, after the base levels.
+        /// </summary>
+        [ComVisible(false)]
+        public override bool LoadObject(int version, GdtPersistancePairCollection integers, GdtPersistancePairCollection doubles, GdtPersistancePairCollection strings, GdtPersistancePairCollection features, GdtPersistancePairCollection annotations, GdtPersistancePairCollection relatedobjects)
+        {
+            if (!base.LoadObject(version, integers, doubles, strings, features, annotations, relatedobjects))
+            {
+                return false;
+            }
+            for (int i = 0; relatedobjects != null && i < relatedobjects.Count; i++)
+            {
+                GdtPersistancePair pair = relatedobjects[i];
+                if (pair.Name.CompareTo("NomClosedSlot") == 0 && pair.NamedObject is MidaVex.Geometry.GeoClosedSlot)
+                {
+                    SetNomClosedSlot((MidaVex.Geometry.GeoClosedSlot)pair.NamedObject);
+                }
+            }
+            return true;
+        }
         #region "Persistance"
         [ComVisible(false)]
         public override int GetVersion() {

@@ -5,8 +5,6 @@ using System.Runtime.ExceptionServices;
 using System.Security.Permissions;
 using System.CodeDom.Compiler;
 using MidaVex.Geometry;
-using MidaVex.Features;
-using MidaVex.MeasurementData;
 using GDTAnalysis;
 #pragma warning disable 1591
 
@@ -21,6 +19,64 @@ namespace MidaVex.GdtAnalysis {
 		/// base feature, so the two always refer to one native object.
 		/// </summary>
 		unsafe private global::GDTAnalysis.IGDTSimpleCone* m_pGDTSimpleCone;
+
+		[Description("Returns the nominal cone.")]
+		public unsafe MidaVex.Geometry.GeoCone GetNomCone()
+		{
+			MidaVex.Geometry.GeoCone result = new MidaVex.Geometry.GeoCone();
+			if (m_pGDTSimpleCone != null)
+			{
+				m_pGDTSimpleCone->GetNomCone((global::GDTAnalysis.CCone*)result.GetNativePointer());
+			}
+			return result;
+		}
+
+		[Description("Sets the nominal cone.")]
+		public unsafe void SetNomCone(MidaVex.Geometry.GeoCone value)
+		{
+			if (m_pGDTSimpleCone != null && value != null && value.GetNativePointer() != null)
+			{
+				m_pGDTSimpleCone->SetNomCone((global::GDTAnalysis.CCone*)value.GetNativePointer());
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
+			}
+		}
+
+		[Description("Returns the actual (fitted) cone after Compute, null before.")]
+		public unsafe MidaVex.Geometry.GeoCone GetActCone()
+		{
+			if (m_pGDTSimpleCone == null)
+			{
+				return null;
+			}
+			MidaVex.Geometry.GeoCone result = new MidaVex.Geometry.GeoCone();
+			if (!m_pGDTSimpleCone->GetActCone((global::GDTAnalysis.CCone*)result.GetNativePointer()))
+			{
+				result.Dispose();
+				return null;
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// Reads back the nominal cone saved by GetRelatedObjects, after the base levels.
+		/// </summary>
+		[ComVisible(false)]
+		public override bool LoadObject(int version, GdtPersistancePairCollection integers, GdtPersistancePairCollection doubles, GdtPersistancePairCollection strings, GdtPersistancePairCollection features, GdtPersistancePairCollection annotations, GdtPersistancePairCollection relatedobjects)
+		{
+			if (!base.LoadObject(version, integers, doubles, strings, features, annotations, relatedobjects))
+			{
+				return false;
+			}
+			for (int i = 0; relatedobjects != null && i < relatedobjects.Count; i++)
+			{
+				GdtPersistancePair pair = relatedobjects[i];
+				if (pair.Name.CompareTo("NomCone") == 0 && pair.NamedObject is MidaVex.Geometry.GeoCone)
+				{
+					SetNomCone((MidaVex.Geometry.GeoCone)pair.NamedObject);
+				}
+			}
+			return true;
+		}
 		private static int m_version = 1;
 
 

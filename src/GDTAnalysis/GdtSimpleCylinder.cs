@@ -28,6 +28,64 @@ namespace MidaVex.GdtAnalysis
         /// </summary>
         unsafe private global::GDTAnalysis.IGDTSimpleCylinder* m_pGDTSimpleCylinder;
 
+        [Description("Returns the nominal cylinder.")]
+        public unsafe MidaVex.Geometry.GeoCylinder GetNomCylinder()
+        {
+            MidaVex.Geometry.GeoCylinder result = new MidaVex.Geometry.GeoCylinder();
+            if (m_pGDTSimpleCylinder != null)
+            {
+                m_pGDTSimpleCylinder->GetNomCylinder((global::GDTAnalysis.CCylinder*)result.GetNativePointer());
+            }
+            return result;
+        }
+
+        [Description("Sets the nominal cylinder.")]
+        public unsafe void SetNomCylinder(MidaVex.Geometry.GeoCylinder value)
+        {
+            if (m_pGDTSimpleCylinder != null && value != null && value.GetNativePointer() != null)
+            {
+                m_pGDTSimpleCylinder->SetNomCylinder((global::GDTAnalysis.CCylinder*)value.GetNativePointer());
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
+            }
+        }
+
+        [Description("Returns the actual (fitted) cylinder after Compute, null before.")]
+        public unsafe MidaVex.Geometry.GeoCylinder GetActCylinder()
+        {
+            if (m_pGDTSimpleCylinder == null)
+            {
+                return null;
+            }
+            MidaVex.Geometry.GeoCylinder result = new MidaVex.Geometry.GeoCylinder();
+            if (!m_pGDTSimpleCylinder->GetActCylinder((global::GDTAnalysis.CCylinder*)result.GetNativePointer()))
+            {
+                result.Dispose();
+                return null;
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Reads back the nominal cylinder saved by GetRelatedObjects, after the base levels.
+        /// </summary>
+        [ComVisible(false)]
+        public override bool LoadObject(int version, GdtPersistancePairCollection integers, GdtPersistancePairCollection doubles, GdtPersistancePairCollection strings, GdtPersistancePairCollection features, GdtPersistancePairCollection annotations, GdtPersistancePairCollection relatedobjects)
+        {
+            if (!base.LoadObject(version, integers, doubles, strings, features, annotations, relatedobjects))
+            {
+                return false;
+            }
+            for (int i = 0; relatedobjects != null && i < relatedobjects.Count; i++)
+            {
+                GdtPersistancePair pair = relatedobjects[i];
+                if (pair.Name.CompareTo("NomCylinder") == 0 && pair.NamedObject is MidaVex.Geometry.GeoCylinder)
+                {
+                    SetNomCylinder((MidaVex.Geometry.GeoCylinder)pair.NamedObject);
+                }
+            }
+            return true;
+        }
+
         /// <summary>
         /// Version number, increment when changing the structure of objects.
         /// </summary>

@@ -129,6 +129,64 @@ namespace MidaVex.GdtAnalysis
 
         unsafe private IGDTSimpleHexagon* m_pGDTSimpleHexagon;
 
+        [Description("Returns the nominal hexagon.")]
+        public unsafe MidaVex.Geometry.GeoHexagon GetNomHexagon()
+        {
+            MidaVex.Geometry.GeoHexagon result = new MidaVex.Geometry.GeoHexagon();
+            if (m_pGDTSimpleHexagon != null)
+            {
+                m_pGDTSimpleHexagon->GetNomHexagon((global::GDTAnalysis.CHexagon*)result.GetNativePointer());
+            }
+            return result;
+        }
+
+        [Description("Sets the nominal hexagon.")]
+        public unsafe void SetNomHexagon(MidaVex.Geometry.GeoHexagon value)
+        {
+            if (m_pGDTSimpleHexagon != null && value != null && value.GetNativePointer() != null)
+            {
+                m_pGDTSimpleHexagon->SetNomHexagon((global::GDTAnalysis.CHexagon*)value.GetNativePointer());
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
+            }
+        }
+
+        [Description("Returns the actual (fitted) hexagon after Compute, null before.")]
+        public unsafe MidaVex.Geometry.GeoHexagon GetActHexagon()
+        {
+            if (m_pGDTSimpleHexagon == null)
+            {
+                return null;
+            }
+            MidaVex.Geometry.GeoHexagon result = new MidaVex.Geometry.GeoHexagon();
+            if (!m_pGDTSimpleHexagon->GetActHexagon((global::GDTAnalysis.CHexagon*)result.GetNativePointer()))
+            {
+                result.Dispose();
+                return null;
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Reads back the nominal hexagon saved by GetRelatedObjects, after the base levels.
+        /// </summary>
+        [ComVisible(false)]
+        public override bool LoadObject(int version, GdtPersistancePairCollection integers, GdtPersistancePairCollection doubles, GdtPersistancePairCollection strings, GdtPersistancePairCollection features, GdtPersistancePairCollection annotations, GdtPersistancePairCollection relatedobjects)
+        {
+            if (!base.LoadObject(version, integers, doubles, strings, features, annotations, relatedobjects))
+            {
+                return false;
+            }
+            for (int i = 0; relatedobjects != null && i < relatedobjects.Count; i++)
+            {
+                GdtPersistancePair pair = relatedobjects[i];
+                if (pair.Name.CompareTo("NomHexagon") == 0 && pair.NamedObject is MidaVex.Geometry.GeoHexagon)
+                {
+                    SetNomHexagon((MidaVex.Geometry.GeoHexagon)pair.NamedObject);
+                }
+            }
+            return true;
+        }
+
 #region IDisposable Members
 
         /// <summary>

@@ -8,7 +8,65 @@ namespace MidaVex.GdtAnalysis
     ]
     public abstract partial class GdtSimpleLine : GdtFeature, IGdtPersistance
     {
-        unsafe private GDTAnalysis.IGDTSimpleLine* m_pGDTSimpleLine; // The corresponding data exchange structure in the DLL.
+        unsafe private global::GDTAnalysis.IGDTSimpleLine* m_pGDTSimpleLine; // The corresponding data exchange structure in the DLL.
+
+        [System.ComponentModel.Description("Returns the nominal line.")]
+        public unsafe MidaVex.Geometry.GeoLine GetNomLine()
+        {
+            MidaVex.Geometry.GeoLine result = new MidaVex.Geometry.GeoLine();
+            if (m_pGDTSimpleLine != null)
+            {
+                m_pGDTSimpleLine->GetNomLine((global::GDTAnalysis.CLine*)result.GetNativePointer());
+            }
+            return result;
+        }
+
+        [System.ComponentModel.Description("Sets the nominal line.")]
+        public unsafe void SetNomLine(MidaVex.Geometry.GeoLine value)
+        {
+            if (m_pGDTSimpleLine != null && value != null && value.GetNativePointer() != null)
+            {
+                m_pGDTSimpleLine->SetNomLine((global::GDTAnalysis.CLine*)value.GetNativePointer());
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
+            }
+        }
+
+        [System.ComponentModel.Description("Returns the actual (fitted) line after Compute, null before.")]
+        public unsafe MidaVex.Geometry.GeoLine GetActLine()
+        {
+            if (m_pGDTSimpleLine == null)
+            {
+                return null;
+            }
+            MidaVex.Geometry.GeoLine result = new MidaVex.Geometry.GeoLine();
+            if (!m_pGDTSimpleLine->GetActLine((global::GDTAnalysis.CLine*)result.GetNativePointer()))
+            {
+                result.Dispose();
+                return null;
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Reads back the nominal line saved by GetRelatedObjects, after the base levels.
+        /// </summary>
+        [System.Runtime.InteropServices.ComVisible(false)]
+        public override bool LoadObject(int version, GdtPersistancePairCollection integers, GdtPersistancePairCollection doubles, GdtPersistancePairCollection strings, GdtPersistancePairCollection features, GdtPersistancePairCollection annotations, GdtPersistancePairCollection relatedobjects)
+        {
+            if (!base.LoadObject(version, integers, doubles, strings, features, annotations, relatedobjects))
+            {
+                return false;
+            }
+            for (int i = 0; relatedobjects != null && i < relatedobjects.Count; i++)
+            {
+                GdtPersistancePair pair = relatedobjects[i];
+                if (pair.Name.CompareTo("NomLine") == 0 && pair.NamedObject is MidaVex.Geometry.GeoLine)
+                {
+                    SetNomLine((MidaVex.Geometry.GeoLine)pair.NamedObject);
+                }
+            }
+            return true;
+        }
         static private int m_version = 1;
 
         // Persistance
@@ -82,7 +140,7 @@ namespace MidaVex.GdtAnalysis
         unsafe protected GdtSimpleLine() {
             bool fail = true;
             try{
-                m_pGDTSimpleLine = (GDTAnalysis.IGDTSimpleLine*)0;
+                m_pGDTSimpleLine = (global::GDTAnalysis.IGDTSimpleLine*)0;
                 fail = false;
             }
             finally {
@@ -93,9 +151,9 @@ namespace MidaVex.GdtAnalysis
         }
 
         // Sets the simple line structure
-        unsafe private protected void SetSimpleLine(GDTAnalysis.IGDTSimpleLine* obj) {
+        unsafe private protected void SetSimpleLine(global::GDTAnalysis.IGDTSimpleLine* obj) {
             m_pGDTSimpleLine = obj;
-            SetFeature((GDTAnalysis.IGDTFeature*)obj);
+            SetFeature((global::GDTAnalysis.IGDTFeature*)obj);
         }
 
         private void my_dispose() {
@@ -107,7 +165,7 @@ namespace MidaVex.GdtAnalysis
         /// deleted from this class.
         /// </summary>
         unsafe private void my_dispose_unmanaged() {
-            m_pGDTSimpleLine = (GDTAnalysis.IGDTSimpleLine*)0;
+            m_pGDTSimpleLine = (global::GDTAnalysis.IGDTSimpleLine*)0;
         }
 
         /// <summary>

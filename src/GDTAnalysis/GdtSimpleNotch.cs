@@ -16,6 +16,64 @@ namespace MidaVex.GdtAnalysis
 		/// </summary>
 		private unsafe global::GDTAnalysis.IGDTSimpleNotch* m_pGDTSimpleNotch;
 
+		[Description("Returns the nominal notch.")]
+		public unsafe MidaVex.Geometry.GeoNotch GetNomNotch()
+		{
+			MidaVex.Geometry.GeoNotch result = new MidaVex.Geometry.GeoNotch();
+			if (m_pGDTSimpleNotch != null)
+			{
+				m_pGDTSimpleNotch->GetNomNotch((global::GDTAnalysis.CNotch*)result.GetNativePointer());
+			}
+			return result;
+		}
+
+		[Description("Sets the nominal notch.")]
+		public unsafe void SetNomNotch(MidaVex.Geometry.GeoNotch value)
+		{
+			if (m_pGDTSimpleNotch != null && value != null && value.GetNativePointer() != null)
+			{
+				m_pGDTSimpleNotch->SetNomNotch((global::GDTAnalysis.CNotch*)value.GetNativePointer());
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
+			}
+		}
+
+		[Description("Returns the actual (fitted) notch after Compute, null before.")]
+		public unsafe MidaVex.Geometry.GeoNotch GetActNotch()
+		{
+			if (m_pGDTSimpleNotch == null)
+			{
+				return null;
+			}
+			MidaVex.Geometry.GeoNotch result = new MidaVex.Geometry.GeoNotch();
+			if (!m_pGDTSimpleNotch->GetActNotch((global::GDTAnalysis.CNotch*)result.GetNativePointer()))
+			{
+				result.Dispose();
+				return null;
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// Reads back the nominal notch saved by GetRelatedObjects, after the base levels.
+		/// </summary>
+		[ComVisible(false)]
+		public override bool LoadObject(int version, GdtPersistancePairCollection integers, GdtPersistancePairCollection doubles, GdtPersistancePairCollection strings, GdtPersistancePairCollection features, GdtPersistancePairCollection annotations, GdtPersistancePairCollection relatedobjects)
+		{
+			if (!base.LoadObject(version, integers, doubles, strings, features, annotations, relatedobjects))
+			{
+				return false;
+			}
+			for (int i = 0; relatedobjects != null && i < relatedobjects.Count; i++)
+			{
+				GdtPersistancePair pair = relatedobjects[i];
+				if (pair.Name.CompareTo("NomNotch") == 0 && pair.NamedObject is MidaVex.Geometry.GeoNotch)
+				{
+					SetNomNotch((MidaVex.Geometry.GeoNotch)pair.NamedObject);
+				}
+			}
+			return true;
+		}
+
 		static GdtSimpleNotch()
 		{
 			m_version = 1;

@@ -23,6 +23,106 @@ namespace MidaVex.GdtAnalysis
         /// </summary>
         private unsafe global::GDTAnalysis.IGDTSimplePlane* m_pGDTSimplePlane;
 
+        [Description("Returns the nominal plane.")]
+        public unsafe MidaVex.Geometry.GeoPlane GetNomPlane()
+        {
+            MidaVex.Geometry.GeoPlane result = new MidaVex.Geometry.GeoPlane();
+            if (m_pGDTSimplePlane != null)
+            {
+                m_pGDTSimplePlane->GetNomPlane((global::GDTAnalysis.CPlane*)result.GetNativePointer());
+            }
+            return result;
+        }
+
+        [Description("Sets the nominal plane.")]
+        public unsafe void SetNomPlane(MidaVex.Geometry.GeoPlane value)
+        {
+            if (m_pGDTSimplePlane != null && value != null && value.GetNativePointer() != null)
+            {
+                m_pGDTSimplePlane->SetNomPlane((global::GDTAnalysis.CPlane*)value.GetNativePointer());
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
+            }
+        }
+
+
+        [Description("Returns the nominal origin of the plane.")]
+        public unsafe MidaVex.Geometry.GeoPoint GetNomOrigin()
+        {
+            MidaVex.Geometry.GeoPoint result = new MidaVex.Geometry.GeoPoint();
+            if (m_pGDTSimplePlane != null)
+            {
+                *(global::GDTAnalysis.CPoint*)result.GetNativePointer() = *m_pGDTSimplePlane->GetNomOrigin();
+            }
+            return result;
+        }
+
+        [Description("Sets the nominal origin of the plane.")]
+        public unsafe void SetNomOrigin(MidaVex.Geometry.GeoPoint value)
+        {
+            if (m_pGDTSimplePlane != null && value != null && value.GetNativePointer() != null)
+            {
+                *m_pGDTSimplePlane->GetNomOrigin() = *(global::GDTAnalysis.CPoint*)value.GetNativePointer();
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
+            }
+        }
+
+        [Description("Returns the nominal longitude (in-plane direction) of the plane.")]
+        public unsafe MidaVex.Geometry.GeoUnitVector GetNomLongitude()
+        {
+            MidaVex.Geometry.GeoUnitVector result = new MidaVex.Geometry.GeoUnitVector();
+            if (m_pGDTSimplePlane != null)
+            {
+                *(global::GDTAnalysis.CUnitVector*)result.GetNativePointer() = *m_pGDTSimplePlane->GetNomLongitude();
+            }
+            return result;
+        }
+
+        [Description("Sets the nominal longitude (in-plane direction) of the plane.")]
+        public unsafe void SetNomLongitude(MidaVex.Geometry.GeoUnitVector value)
+        {
+            if (m_pGDTSimplePlane != null && value != null && value.GetNativePointer() != null)
+            {
+                *m_pGDTSimplePlane->GetNomLongitude() = *(global::GDTAnalysis.CUnitVector*)value.GetNativePointer();
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
+            }
+        }
+        [Description("Returns the actual (fitted) plane after Compute, null before.")]
+        public unsafe MidaVex.Geometry.GeoPlane GetActPlane()
+        {
+            if (m_pGDTSimplePlane == null)
+            {
+                return null;
+            }
+            MidaVex.Geometry.GeoPlane result = new MidaVex.Geometry.GeoPlane();
+            if (!m_pGDTSimplePlane->GetActPlane((global::GDTAnalysis.CPlane*)result.GetNativePointer()))
+            {
+                result.Dispose();
+                return null;
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Reads back the nominal plane saved by GetRelatedObjects, after the base levels.
+        /// </summary>
+        [ComVisible(false)]
+        public override bool LoadObject(int version, GdtPersistancePairCollection integers, GdtPersistancePairCollection doubles, GdtPersistancePairCollection strings, GdtPersistancePairCollection features, GdtPersistancePairCollection annotations, GdtPersistancePairCollection relatedobjects)
+        {
+            if (!base.LoadObject(version, integers, doubles, strings, features, annotations, relatedobjects))
+            {
+                return false;
+            }
+            for (int i = 0; relatedobjects != null && i < relatedobjects.Count; i++)
+            {
+                GdtPersistancePair pair = relatedobjects[i];
+                if (pair.Name.CompareTo("NomPlane") == 0 && pair.NamedObject is MidaVex.Geometry.GeoPlane)
+                {
+                    SetNomPlane((MidaVex.Geometry.GeoPlane)pair.NamedObject);
+                }
+            }
+            return true;
+        }
+
         #region IGdtPersistance
 
         /// <summary>

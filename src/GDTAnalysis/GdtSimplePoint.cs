@@ -157,5 +157,92 @@ namespace MidaVex.GdtAnalysis
 
 		// tell me about unmanaged things
 		unsafe private global::GDTAnalysis.IGDTSimplePoint * m_pGDTSimplePoint;
+
+		[Description("Returns the nominal point.")]
+		public unsafe MidaVex.Geometry.GeoPoint GetNomPoint()
+		{
+			MidaVex.Geometry.GeoPoint result = new MidaVex.Geometry.GeoPoint();
+			if (m_pGDTSimplePoint != null)
+			{
+				m_pGDTSimplePoint->GetNomPoint((global::GDTAnalysis.CPoint*)result.GetNativePointer());
+			}
+			return result;
+		}
+
+		[Description("Sets the nominal point.")]
+		public unsafe void SetNomPoint(MidaVex.Geometry.GeoPoint value)
+		{
+			if (m_pGDTSimplePoint != null && value != null && value.GetNativePointer() != null)
+			{
+				m_pGDTSimplePoint->SetNomPoint((global::GDTAnalysis.CPoint*)value.GetNativePointer());
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
+			}
+		}
+
+		[Description("Returns the nominal vector of the point.")]
+		public unsafe MidaVex.Geometry.GeoUnitVector GetNomVector()
+		{
+			MidaVex.Geometry.GeoUnitVector result = new MidaVex.Geometry.GeoUnitVector();
+			if (m_pGDTSimplePoint != null)
+			{
+				global::GDTAnalysis.CUnitVector* v = m_pGDTSimplePoint->GetNomVector();
+				if (Module1.CUnitVectorIsValid(v))
+				{
+					result.IJK(v->I, v->J, v->K);
+				}
+			}
+			return result;
+		}
+
+		[Description("Sets the nominal vector of the point.")]
+		public unsafe void SetNomVector(MidaVex.Geometry.GeoUnitVector value)
+		{
+			if (m_pGDTSimplePoint != null && value != null)
+			{
+				m_pGDTSimplePoint->SetNomVector(value.ComponentI, value.ComponentJ, value.ComponentK);
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
+			}
+		}
+
+		[Description("Returns the actual (computed) point after Compute, null before.")]
+		public unsafe MidaVex.Geometry.GeoPoint GetActPoint()
+		{
+			if (m_pGDTSimplePoint == null)
+			{
+				return null;
+			}
+			MidaVex.Geometry.GeoPoint result = new MidaVex.Geometry.GeoPoint();
+			if (!m_pGDTSimplePoint->GetActPoint((global::GDTAnalysis.CPoint*)result.GetNativePointer()))
+			{
+				result.Dispose();
+				return null;
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// Reads back the nominal point and vector saved by GetRelatedObjects, after the base levels.
+		/// </summary>
+		[ComVisible(false)]
+		public override bool LoadObject(int version, GdtPersistancePairCollection integers, GdtPersistancePairCollection doubles, GdtPersistancePairCollection strings, GdtPersistancePairCollection features, GdtPersistancePairCollection annotations, GdtPersistancePairCollection relatedobjects)
+		{
+			if (!base.LoadObject(version, integers, doubles, strings, features, annotations, relatedobjects))
+			{
+				return false;
+			}
+			for (int i = 0; relatedobjects != null && i < relatedobjects.Count; i++)
+			{
+				GdtPersistancePair pair = relatedobjects[i];
+				if (pair.Name.CompareTo("NomPoint") == 0 && pair.NamedObject is MidaVex.Geometry.GeoPoint)
+				{
+					SetNomPoint((MidaVex.Geometry.GeoPoint)pair.NamedObject);
+				}
+				else if (pair.Name.CompareTo("NomVector") == 0 && pair.NamedObject is MidaVex.Geometry.GeoUnitVector)
+				{
+					SetNomVector((MidaVex.Geometry.GeoUnitVector)pair.NamedObject);
+				}
+			}
+			return true;
+		}
 	}
 }

@@ -20,6 +20,64 @@ namespace MidaVex.GdtAnalysis
         /// </summary>
         unsafe global::GDTAnalysis.IGDTSimpleSphere * m_pGDTSimpleSphere;
 
+        [System.ComponentModel.Description("Returns the nominal sphere.")]
+        public unsafe MidaVex.Geometry.GeoSphere GetNomSphere()
+        {
+            MidaVex.Geometry.GeoSphere result = new MidaVex.Geometry.GeoSphere();
+            if (m_pGDTSimpleSphere != null)
+            {
+                m_pGDTSimpleSphere->GetNomSphere((global::GDTAnalysis.CSphere*)result.GetNativePointer());
+            }
+            return result;
+        }
+
+        [System.ComponentModel.Description("Sets the nominal sphere.")]
+        public unsafe void SetNomSphere(MidaVex.Geometry.GeoSphere value)
+        {
+            if (m_pGDTSimpleSphere != null && value != null && value.GetNativePointer() != null)
+            {
+                m_pGDTSimpleSphere->SetNomSphere((global::GDTAnalysis.CSphere*)value.GetNativePointer());
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
+            }
+        }
+
+        [System.ComponentModel.Description("Returns the actual (fitted) sphere after Compute, null before.")]
+        public unsafe MidaVex.Geometry.GeoSphere GetActSphere()
+        {
+            if (m_pGDTSimpleSphere == null)
+            {
+                return null;
+            }
+            MidaVex.Geometry.GeoSphere result = new MidaVex.Geometry.GeoSphere();
+            if (!m_pGDTSimpleSphere->GetActSphere((global::GDTAnalysis.CSphere*)result.GetNativePointer()))
+            {
+                result.Dispose();
+                return null;
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Reads back the nominal sphere saved by GetRelatedObjects, after the base levels.
+        /// </summary>
+        [ComVisible(false)]
+        public override bool LoadObject(int version, GdtPersistancePairCollection integers, GdtPersistancePairCollection doubles, GdtPersistancePairCollection strings, GdtPersistancePairCollection features, GdtPersistancePairCollection annotations, GdtPersistancePairCollection relatedobjects)
+        {
+            if (!base.LoadObject(version, integers, doubles, strings, features, annotations, relatedobjects))
+            {
+                return false;
+            }
+            for (int i = 0; relatedobjects != null && i < relatedobjects.Count; i++)
+            {
+                GdtPersistancePair pair = relatedobjects[i];
+                if (pair.Name.CompareTo("NomSphere") == 0 && pair.NamedObject is MidaVex.Geometry.GeoSphere)
+                {
+                    SetNomSphere((MidaVex.Geometry.GeoSphere)pair.NamedObject);
+                }
+            }
+            return true;
+        }
+
         [ComVisible(false)]
         public override int GetVersion()
         {

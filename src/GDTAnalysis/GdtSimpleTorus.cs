@@ -19,6 +19,64 @@ namespace MidaVex.GdtAnalysis
 		/// </summary>
 		private unsafe IGDTSimpleTorus* m_pGDTSimpleTorus;
 
+		[Description("Returns the nominal torus.")]
+		public unsafe MidaVex.Geometry.GeoTorus GetNomTorus()
+		{
+			MidaVex.Geometry.GeoTorus result = new MidaVex.Geometry.GeoTorus();
+			if (m_pGDTSimpleTorus != null)
+			{
+				m_pGDTSimpleTorus->GetNomTorus((global::GDTAnalysis.CTorus*)result.GetNativePointer());
+			}
+			return result;
+		}
+
+		[Description("Sets the nominal torus.")]
+		public unsafe void SetNomTorus(MidaVex.Geometry.GeoTorus value)
+		{
+			if (m_pGDTSimpleTorus != null && value != null && value.GetNativePointer() != null)
+			{
+				m_pGDTSimpleTorus->SetNomTorus((global::GDTAnalysis.CTorus*)value.GetNativePointer());
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
+			}
+		}
+
+		[Description("Returns the actual (fitted) torus after Compute, null before.")]
+		public unsafe MidaVex.Geometry.GeoTorus GetActTorus()
+		{
+			if (m_pGDTSimpleTorus == null)
+			{
+				return null;
+			}
+			MidaVex.Geometry.GeoTorus result = new MidaVex.Geometry.GeoTorus();
+			if (!m_pGDTSimpleTorus->GetActTorus((global::GDTAnalysis.CTorus*)result.GetNativePointer()))
+			{
+				result.Dispose();
+				return null;
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// Reads back the nominal torus saved by GetRelatedObjects, after the base levels.
+		/// </summary>
+		[ComVisible(false)]
+		public override bool LoadObject(int version, GdtPersistancePairCollection integers, GdtPersistancePairCollection doubles, GdtPersistancePairCollection strings, GdtPersistancePairCollection features, GdtPersistancePairCollection annotations, GdtPersistancePairCollection relatedobjects)
+		{
+			if (!base.LoadObject(version, integers, doubles, strings, features, annotations, relatedobjects))
+			{
+				return false;
+			}
+			for (int i = 0; relatedobjects != null && i < relatedobjects.Count; i++)
+			{
+				GdtPersistancePair pair = relatedobjects[i];
+				if (pair.Name.CompareTo("NomTorus") == 0 && pair.NamedObject is MidaVex.Geometry.GeoTorus)
+				{
+					SetNomTorus((MidaVex.Geometry.GeoTorus)pair.NamedObject);
+				}
+			}
+			return true;
+		}
+
 		#region Constructors
 		/// <summary>
 		/// protected constructor.

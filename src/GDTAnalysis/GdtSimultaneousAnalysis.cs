@@ -36,7 +36,7 @@ namespace MidaVex.GdtAnalysis
         {
             // 128 bytes must match the count passed to delete below. There is no outer catch here
             // because no base state needs releasing.
-            CSimultaneousEvaluator* pMemory = (CSimultaneousEvaluator*)Module1.AllocateNative(128UL);
+            CSimultaneousEvaluator* pMemory = (CSimultaneousEvaluator*)Module1.@new(128UL);
             CSimultaneousEvaluator* pEvaluator = null;
             bool constructed = false;
             try
@@ -126,6 +126,20 @@ namespace MidaVex.GdtAnalysis
         private unsafe void Destroy()
         {
             this.ReleaseNative();
+        }
+
+        /// <summary>
+        /// Releases the native evaluator with the size it was allocated with.
+        /// </summary>
+        private unsafe void ReleaseNative()
+        {
+            CSimultaneousEvaluator* pEvaluator = m_pCSimultaneousEvaluator;
+            if (pEvaluator != null)
+            {
+                m_pCSimultaneousEvaluator = null;
+                Module1.ReleaseObject(pEvaluator, 128UL);
+            }
+            m_commandConfiguration = null;
         }
 
         [HandleProcessCorruptedStateExceptions]

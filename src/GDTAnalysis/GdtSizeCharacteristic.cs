@@ -1,7 +1,6 @@
 using System;
 using be = System.Runtime.InteropServices;
 using System.ComponentModel;
-using GeometricTolerance.Utility_Functions;
 using System.Runtime.ExceptionServices;
 
 namespace MidaVex.GdtAnalysis

@@ -1,4 +1,3 @@
-using GeometricTolerance.Utility_Functions;
 using System;
 using System.Collections;
 using System.ComponentModel;
@@ -91,6 +90,21 @@ namespace MidaVex.GdtAnalysis
 		public virtual GdtPersistancePairCollection GetAnnotations()
 		{
 			return new GdtPersistancePairCollection();
+		}
+
+		/// <summary>
+		/// The members are saved as related objects, in list order, which is where LoadObject reads
+		/// them.
+		/// </summary>
+		[be::ComVisible(false)]
+		public virtual GdtPersistancePairCollection GetRelatedObjects()
+		{
+			GdtPersistancePairCollection pairs = new GdtPersistancePairCollection();
+			for (int i = 0; i < this.InnerList.Count; i++)
+			{
+				pairs.Add(new GdtPersistancePair("SizeCharacteristic", this.InnerList[i]));
+			}
+			return pairs;
 		}
 
 		/// <summary>

@@ -89,6 +89,74 @@ namespace MidaVex.GdtAnalysis
             }
         }
 
+        /// <summary>
+        /// The state of the attached native size constraint, null while detached.
+        /// </summary>
+        private unsafe global::GDTAnalysis.SizeConstraintState SizeConstraintState
+        {
+            get { return Module1.GetState<global::GDTAnalysis.SizeConstraintState>(m_pCGDTSizeConstraint); }
+        }
+
+        [Description("Specifies the type of size constraint")]
+        public GdtSizeConstraintType ConstraintType
+        {
+            get
+            {
+                global::GDTAnalysis.SizeConstraintState state = SizeConstraintState;
+                return state != null ? (GdtSizeConstraintType)state.ConstraintType : GdtSizeConstraintType.StandardDeviationOfSizes;
+            }
+            set
+            {
+                global::GDTAnalysis.SizeConstraintState state = SizeConstraintState;
+                if (state != null)
+                    state.ConstraintType = (int)value;
+            }
+        }
+
+        [Description("The size constraint tolerance value.")]
+        public double Tolerance
+        {
+            get
+            {
+                global::GDTAnalysis.SizeConstraintState state = SizeConstraintState;
+                return state != null ? state.Tolerance : 0.0;
+            }
+            set
+            {
+                global::GDTAnalysis.SizeConstraintState state = SizeConstraintState;
+                if (state != null)
+                    state.Tolerance = value;
+            }
+        }
+
+        [Description("Method to get the size characteristics the constraint applies to.")]
+        public GdtSizeCharacteristicCollection GetCharacteristics()
+        {
+            return m_pGdtSizeCharacteristicCollection;
+        }
+
+        [Description("Method to set the size characteristics the constraint applies to.")]
+        public void SetCharacteristics(GdtSizeCharacteristicCollection characteristics)
+        {
+            m_pGdtSizeCharacteristicCollection = characteristics;
+        }
+
+        /// <summary>
+        /// The results of the last evaluation: each holds the measured value and the distance out of tolerance.
+        /// </summary>
+        [Description("The results of the last evaluation, one per evaluated feature.")]
+        public GdtSizeConstraintResultCollection GetResults()
+        {
+            GdtSizeConstraintResultCollection results = new GdtSizeConstraintResultCollection();
+            global::GDTAnalysis.SizeConstraintState state = SizeConstraintState;
+            if (state != null)
+            {
+                foreach (global::GDTAnalysis.ToleranceResult r in state.Results)
+                    results.Add(new GdtSizeConstraintResult(global::GDTAnalysis.ResultValues.Feature(r), global::GDTAnalysis.ResultValues.Value(r, 0), global::GDTAnalysis.ResultValues.Value(r, 1)));
+            }
+            return results;
+        }
+
         #region //Overrides
 
         [
@@ -96,7 +164,7 @@ namespace MidaVex.GdtAnalysis
         ]
         public override string ToString()
         {
-            return GdtResources.ResourceString("IDS_SIZE_CONSTRAINT");
+            return Module1.ResourceString("IDS_SIZE_CONSTRAINT");
         }
 
         #region //Persistance overrides
@@ -314,6 +382,16 @@ namespace MidaVex.GdtAnalysis
         private void CleanupObject()
         {
             Cleanup1Attempt3();
+        }
+
+        /// <summary>
+        /// Releases the native size constraint with the size it was allocated with.
+        /// </summary>
+        private unsafe void Cleanup1Attempt3()
+        {
+            global::GDTAnalysis.CGDTSizeConstraint* p = m_pCGDTSizeConstraint;
+            m_pCGDTSizeConstraint = null;
+            Module1.ReleaseObject(p, Module1.SizeConstraintSize);
         }
 
         //The bulk of the clean-up code is implemented in Dispose(bool disposing)

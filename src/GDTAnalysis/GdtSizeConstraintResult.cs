@@ -1,4 +1,3 @@
-using GeometricTolerance.Utility_Functions;
 using System;
 using be = System.Runtime.InteropServices;
 using System.ComponentModel;

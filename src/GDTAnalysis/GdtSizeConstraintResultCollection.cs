@@ -1,4 +1,3 @@
-using GeometricTolerance.Utility_Functions;
 using System;
 using System.Collections;
 using System.ComponentModel;

@@ -68,7 +68,7 @@ namespace MidaVex.GdtAnalysis
 		/// </summary>
 		static int m_version = 1;
 
-		unsafe GDTAnalysis.CGDTSphere* m_pCGDTSphere;
+		unsafe global::GDTAnalysis.CGDTSphere* m_pCGDTSphere;
 
 		/// <summary>
 		/// A sphere feature object
@@ -80,8 +80,8 @@ namespace MidaVex.GdtAnalysis
 			try
 			{
 				// XYZ sphere
-				GDTAnalysis.CGDTSphere* memory = (GDTAnalysis.CGDTSphere*)Module1.@new(768ul);
-				GDTAnalysis.CGDTSphere* temp4;
+				global::GDTAnalysis.CGDTSphere* memory = (global::GDTAnalysis.CGDTSphere*)Module1.@new(768ul);
+				global::GDTAnalysis.CGDTSphere* temp4;
 				bool initialized = false;
 				try
 				{
@@ -103,7 +103,7 @@ namespace MidaVex.GdtAnalysis
 				// simple-sphere interface. Both references point at one object, which
 				// DestroySphere or ojg release during disposal.
 				m_pCGDTSphere = temp4;
-				SetSimpleSphere((GDTAnalysis.IGDTSimpleSphere*)temp4);
+				SetSimpleSphere((global::GDTAnalysis.IGDTSimpleSphere*)temp4);
 
 			}
 			catch
@@ -309,7 +309,7 @@ namespace MidaVex.GdtAnalysis
 		/// </summary>
 		/// <param name="probeAndCompPoints">The post processor queue object.</param>
 		[ComVisible(false)]
-		public virtual unsafe void SetExternalSource(GDTAnalysis.IProbeAndCompPointExternalSource *probeAndCompPoints)
+		public virtual unsafe void SetExternalSource(global::GDTAnalysis.IProbeAndCompPointExternalSource *probeAndCompPoints)
 		{
 			InternalSetExternalSource(probeAndCompPoints);
 		}
@@ -519,6 +519,49 @@ namespace MidaVex.GdtAnalysis
 		private void DestroySphere()
 		{
 			ojg();
+		}
+
+		/// <summary>
+		///   The method used to compute the feature.
+		/// </summary>
+		[Description("The method used to compute the feature.")]
+		public unsafe GdtSphereEvalTech DesiredComputationTechnique
+		{
+			get { return m_pCGDTSphere != null ? (GdtSphereEvalTech)m_pCGDTSphere->EvalTech : GdtSphereEvalTech.LeastSquares; }
+			set { if (m_pCGDTSphere != null) m_pCGDTSphere->EvalTech = (int)value; }
+		}
+
+		/// <summary>
+		///   The geometry the feature is required to be solved as.
+		/// </summary>
+		[Description("The geometry the feature is required to be solved as.")]
+		public unsafe GdtFeatureSolvedAs RequiredSolvedAs
+		{
+			get { return m_pCGDTSphere != null ? (GdtFeatureSolvedAs)m_pCGDTSphere->RequiredSolvedAs : GdtFeatureSolvedAs.NotSolved; }
+			set { if (m_pCGDTSphere != null) m_pCGDTSphere->RequiredSolvedAs = (int)value; }
+		}
+
+		/// <summary>
+		///   True if the sphere is a hole, false if pin.
+		/// </summary>
+		[Description("True if the sphere is a hole, false if pin.")]
+		public unsafe bool IsInner
+		{
+			[return: MarshalAs(UnmanagedType.VariantBool)]
+			get { return m_pCGDTSphere != null ? m_pCGDTSphere->IsInner : true; }
+			set { if (m_pCGDTSphere != null) m_pCGDTSphere->IsInner = value; }
+		}
+
+		/// <summary>
+		///   Destroys the native sphere and frees its 768-byte block.
+		/// </summary>
+		private unsafe void ojg()
+		{
+			if (m_pCGDTSphere != null)
+			{
+				Module1.ReleaseObject(m_pCGDTSphere, 768UL);
+				m_pCGDTSphere = null;
+			}
 		}
 
 		/// <summary>

@@ -49,8 +49,20 @@ namespace MidaVex.GdtAnalysis
             {
                 // The native object must exist before it is handed to the base class, which works
                 // through the same pointer.
-                m_pCGDTStraightness = new CGDTStraightness();
-                SetGeometricTolerance(m_pCGDTStraightness);
+                CGDTStraightness* memory = (CGDTStraightness*)Module1.@new(Module1.StraightnessSize);
+                bool constructed = false;
+                try
+                {
+                    m_pCGDTStraightness = memory != null ? Module1.ConstructStraightness(memory) : null;
+                    constructed = true;
+                }
+                finally
+                {
+                    // The block is freed here only when ConstructStraightness threw.
+                    if (!constructed)
+                        Module1.delete(memory, Module1.StraightnessSize);
+                }
+                SetGeometricTolerance((IGDTGeometricTolerance*)m_pCGDTStraightness);
             }
             catch
             {
@@ -85,6 +97,13 @@ namespace MidaVex.GdtAnalysis
                     ret = (Boolean)m_pCGDTStraightness->PerUnitLength();
 
                 return ret;
+            }
+            [param: MarshalAs(UnmanagedType.VariantBool)]
+            set
+            {
+                StraightnessState state = StraightnessState;
+                if (state != null)
+                    state.PerUnitLength = value;
             }
         }
 
@@ -125,6 +144,13 @@ namespace MidaVex.GdtAnalysis
 
                 return ret;
             }
+            [param: MarshalAs(UnmanagedType.VariantBool)]
+            set
+            {
+                StraightnessState state = StraightnessState;
+                if (state != null)
+                    state.IsMaxTolerance = value;
+            }
         }
 
         /// <summary>
@@ -142,6 +168,108 @@ namespace MidaVex.GdtAnalysis
             return (GdtAnnotation.GdtDirectionVectorSpecification)ret;
         }
 
+
+        /// <summary>
+        /// The state of the attached native straightness, null while detached.
+        /// </summary>
+        private unsafe StraightnessState StraightnessState
+        {
+            get { return Module1.GetState<StraightnessState>(m_pCGDTStraightness); }
+        }
+
+        /// <summary>
+        /// The straightness zone type by shape.
+        /// </summary>
+        [Description("The straightness zone type by shape.")]
+        public GdtStraightnessZoneType ZoneType
+        {
+            get
+            {
+                StraightnessState state = StraightnessState;
+                return state != null ? (GdtStraightnessZoneType)state.ZoneType : GdtStraightnessZoneType.CylindricalStraightness;
+            }
+            set
+            {
+                StraightnessState state = StraightnessState;
+                if (state != null)
+                    state.ZoneType = (Int32)value;
+            }
+        }
+
+        /// <summary>
+        /// The method used to evaluate the tolerance.
+        /// </summary>
+        [Description("The method used to evaluate the tolerance.")]
+        public GdtStraightnessEvalTech StraightnessEvaluationTechnique
+        {
+            get
+            {
+                StraightnessState state = StraightnessState;
+                return state != null ? (GdtStraightnessEvalTech)state.EvaluationTechnique : GdtStraightnessEvalTech.MinimumSeparation;
+            }
+            set
+            {
+                StraightnessState state = StraightnessState;
+                if (state != null)
+                    state.EvaluationTechnique = (Int32)value;
+            }
+        }
+
+        /// <summary>
+        /// The length of each unit of the per unit length tolerance.
+        /// </summary>
+        [Description("The length of each unit of the per unit length tolerance.")]
+        public Double PerUnitLengthDistance
+        {
+            get
+            {
+                StraightnessState state = StraightnessState;
+                return state != null ? state.PerUnitLengthDistance : 0.0;
+            }
+            set
+            {
+                StraightnessState state = StraightnessState;
+                if (state != null)
+                    state.PerUnitLengthDistance = value;
+            }
+        }
+
+        /// <summary>
+        /// The step over, in percent of the unit length, between units of the per unit length tolerance.
+        /// </summary>
+        [Description("The step over, in percent of the unit length, between units of the per unit length tolerance.")]
+        public Double PerUnitLengthStepOverPercent
+        {
+            get
+            {
+                StraightnessState state = StraightnessState;
+                return state != null ? state.PerUnitLengthStepOverPercent : 0.0;
+            }
+            set
+            {
+                StraightnessState state = StraightnessState;
+                if (state != null)
+                    state.PerUnitLengthStepOverPercent = value;
+            }
+        }
+
+        /// <summary>
+        /// The results of the last evaluation, one per evaluated feature or line element: each
+        /// holds the measured deviation, the distance out of tolerance, the tolerance zone size and
+        /// the solved line x, y, z, i, j, k, with the solved points.
+        /// </summary>
+        [Description("The results of the last evaluation, one per evaluated feature or line element.")]
+        public GdtStraightnessResultCollection GetResults()
+        {
+            GdtStraightnessResultCollection results = new GdtStraightnessResultCollection();
+            StraightnessState state = StraightnessState;
+            if (state != null)
+            {
+                foreach (ToleranceResult r in state.Results)
+                    results.Add(new GdtStraightnessResult(ResultValues.Feature(r), ResultValues.Line(r, 3), ResultValues.Value(r, 0), ResultValues.Value(r, 1), ResultValues.Value(r, 2), ResultValues.Points(r, 0, -1)));
+            }
+            return results;
+        }
 
         [ComVisible(false)]
         public override Int32 GetVersion()
@@ -239,7 +367,7 @@ namespace MidaVex.GdtAnalysis
                     // NamedObject must hold a boxed Int32, otherwise the unboxing cast throws
                     // InvalidCastException. Out-of-range numbers are not rejected by the enum
                     // cast.
-                    Modifier = (GdtGeometricTolerance.GdtMCM)(Int32)obj.NamedObject;
+                    Modifier = (GdtMCM)(Int32)obj.NamedObject;
                 }
                 else if (obj.Name.CompareTo("PerUnitLength") == 0)
                 {
@@ -343,6 +471,16 @@ namespace MidaVex.GdtAnalysis
         private void DisposeObjects()
         {
             DisposeManagedObjects(); //Dispose any managed objects
+        }
+
+        /// <summary>
+        /// Releases the native straightness with the size it was allocated with.
+        /// </summary>
+        private unsafe void DisposeManagedObjects()
+        {
+            CGDTStraightness* p = m_pCGDTStraightness;
+            m_pCGDTStraightness = null;
+            Module1.ReleaseObject(p, Module1.StraightnessSize);
         }
 
 

@@ -31,7 +31,7 @@ namespace MidaVex.GdtAnalysis
             {
                 // Reserves 760 bytes of native memory for the surface object; the same size must
                 // be passed to Module1.delete below.
-                CGDTSurface* pMemory = (CGDTSurface*)Module1.AllocateNative(760ul);
+                CGDTSurface* pMemory = (CGDTSurface*)Module1.@new(760ul);
                 CGDTSurface* pCGDTSurface = null;
                 bool initialized = false;
                 // If Module1.men throws, initialized stays false and the finally block frees
@@ -488,6 +488,76 @@ namespace MidaVex.GdtAnalysis
         private void ReleaseSurface()
         {
             ojj();
+        }
+
+        /// <summary>
+        ///   The method used to evaluate the surface datum.
+        /// </summary>
+        [Description("The method used to evaluate the surface datum.")]
+        public unsafe GdtDatumSurfaceEvaluationTech DatumSurfaceEvaluationTechnique
+        {
+            get { return m_pCGDTSurface != null ? (GdtDatumSurfaceEvaluationTech)m_pCGDTSurface->DatumSurfaceEvaluationTechnique : GdtDatumSurfaceEvaluationTech.MinimumDeviation; }
+            set { if (m_pCGDTSurface != null) m_pCGDTSurface->DatumSurfaceEvaluationTechnique = (int)value; }
+        }
+
+        [Description("Returns the nominal datum plane.")]
+        public unsafe GeoPlane GetNominalDatumPlane()
+        {
+            double[] v = m_pCGDTSurface != null ? m_pCGDTSurface->NominalDatumPlane : new double[6];
+            GeoPlane result = new GeoPlane();
+            result.XYZIJK(v[0], v[1], v[2], v[3], v[4], v[5]);
+            return result;
+        }
+
+        [Description("Sets the nominal datum plane.")]
+        public unsafe void SetNominalDatumPlane(GeoPlane value)
+        {
+            if (m_pCGDTSurface != null)
+                m_pCGDTSurface->NominalDatumPlane = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+        }
+
+        [Description("Returns the nominal datum line.")]
+        public unsafe GeoLine GetNominalDatumLine()
+        {
+            double[] v = m_pCGDTSurface != null ? m_pCGDTSurface->NominalDatumLine : new double[6];
+            GeoLine result = new GeoLine();
+            result.XYZIJK(v[0], v[1], v[2], v[3], v[4], v[5]);
+            return result;
+        }
+
+        [Description("Sets the nominal datum line.")]
+        public unsafe void SetNominalDatumLine(GeoLine value)
+        {
+            if (m_pCGDTSurface != null)
+                m_pCGDTSurface->NominalDatumLine = value != null ? new double[] { value.X, value.Y, value.Z, value.DirectionI, value.DirectionJ, value.DirectionK } : new double[6];
+        }
+
+        [DescriptionAttribute("Returns the transform of the datum definition.")]
+        public unsafe GeoTransform GetDatumDefinitionTransform()
+        {
+            double[] v = m_pCGDTSurface != null ? m_pCGDTSurface->DatumDefinitionTransform : new double[] { 1, 0, 0, 0, 1, 0, 0, 0, 1, 0, 0, 0 };
+            return new GeoTransform(v[0], v[1], v[2], v[3], v[4], v[5], v[6], v[7], v[8], v[9], v[10], v[11]);
+        }
+
+        [DescriptionAttribute("Sets the datum definition type and its transform.")]
+        public unsafe void SetDatumDefinition(GdtDatumDefinitionType type, GeoTransform transform)
+        {
+            if (m_pCGDTSurface != null)
+                m_pCGDTSurface->SetDatumDefinition((int)type, transform != null
+                    ? new double[] { transform.R1C1, transform.R1C2, transform.R1C3, transform.R2C1, transform.R2C2, transform.R2C3, transform.R3C1, transform.R3C2, transform.R3C3, transform.X, transform.Y, transform.Z }
+                    : new double[] { 1, 0, 0, 0, 1, 0, 0, 0, 1, 0, 0, 0 });
+        }
+
+        /// <summary>
+        ///   Destroys the native surface and frees its 760-byte block.
+        /// </summary>
+        private unsafe void ojj()
+        {
+            if (m_pCGDTSurface != null)
+            {
+                Module1.ReleaseObject(m_pCGDTSurface, 760UL);
+                m_pCGDTSurface = null;
+            }
         }
 
         /// <summary>

@@ -31,7 +31,7 @@ namespace MidaVex.GdtAnalysis
             {
                 // Allocates a raw 232-byte block. The same byte count is passed to delete below,
                 // so the two values must change together.
-                global::GDTAnalysis.CGDTSurfaceFinish* pNative = (global::GDTAnalysis.CGDTSurfaceFinish*)Module1.AllocateNative(232ul);
+                global::GDTAnalysis.CGDTSurfaceFinish* pNative = (global::GDTAnalysis.CGDTSurfaceFinish*)Module1.@new(232ul);
                 global::GDTAnalysis.CGDTSurfaceFinish* pCGDTSurfaceFinish = null;
                 bool initialized = false;
                 // The block is freed here only when ConstructSurfaceFinish throws.
@@ -60,6 +60,46 @@ namespace MidaVex.GdtAnalysis
                     base.Dispose(true);
             }
 
+        }
+
+        /// <summary>
+        /// The state of the attached native surface finish, null while detached.
+        /// </summary>
+        private unsafe global::GDTAnalysis.SurfaceFinishState SurfaceFinishState
+        {
+            get { return Module1.GetState<global::GDTAnalysis.SurfaceFinishState>(m_pCGDTSurfaceFinish); }
+        }
+
+        [System.ComponentModel.Description("The surface finish tolerance value.")]
+        public double Tolerance
+        {
+            get
+            {
+                global::GDTAnalysis.SurfaceFinishState state = SurfaceFinishState;
+                return state != null ? state.Tolerance : 0.0;
+            }
+            set
+            {
+                global::GDTAnalysis.SurfaceFinishState state = SurfaceFinishState;
+                if (state != null)
+                    state.Tolerance = value;
+            }
+        }
+
+        /// <summary>
+        /// The results of the last evaluation: each holds the measured value and the distance out of tolerance.
+        /// </summary>
+        [System.ComponentModel.Description("The results of the last evaluation, one per evaluated feature.")]
+        public GdtSurfaceFinishResultCollection GetResults()
+        {
+            GdtSurfaceFinishResultCollection results = new GdtSurfaceFinishResultCollection();
+            global::GDTAnalysis.SurfaceFinishState state = SurfaceFinishState;
+            if (state != null)
+            {
+                foreach (global::GDTAnalysis.ToleranceResult r in state.Results)
+                    results.Add(new GdtSurfaceFinishResult(global::GDTAnalysis.ResultValues.Feature(r), global::GDTAnalysis.ResultValues.Value(r, 0), global::GDTAnalysis.ResultValues.Value(r, 1)));
+            }
+            return results;
         }
 
         /// <summary>
@@ -228,6 +268,16 @@ namespace MidaVex.GdtAnalysis
             {
                 ReleaseNative();
             }
+        }
+
+        /// <summary>
+        /// Releases the native surface finish with the size it was allocated with.
+        /// </summary>
+        private unsafe void ReleaseNative()
+        {
+            global::GDTAnalysis.CGDTSurfaceFinish* p = m_pCGDTSurfaceFinish;
+            m_pCGDTSurfaceFinish = null;
+            Module1.ReleaseObject(p, 232ul);
         }
 
 

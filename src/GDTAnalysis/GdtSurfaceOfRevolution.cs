@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Runtime.InteropServices;
 using System.Runtime.CompilerServices;
 using GDTAnalysis;
-using XMEMLib;
 using MidaVex.Geometry;
 
 namespace MidaVex.GdtAnalysis
@@ -112,11 +111,39 @@ namespace MidaVex.GdtAnalysis
             DisposeUnmanaged();
         }
 
+        /// <summary>
+        ///   Destroys the native surface of revolution and frees its 536-byte block.
+        /// </summary>
+        private unsafe void DisposeUnmanaged()
+        {
+            if (m_pCGDTSurfaceOfRevolution != null)
+            {
+                Module1.ReleaseObject(m_pCGDTSurfaceOfRevolution, 536UL);
+                m_pCGDTSurfaceOfRevolution = null;
+            }
+        }
+
         #endregion // Dispose
 
         #region GdtObj
         private unsafe CGDTSurfaceOfRevolution* m_pCGDTSurfaceOfRevolution;
         #endregion // GdtObj
+
+        [Description("Returns the nominal axis.")]
+        public unsafe GeoLine GetNomAxis()
+        {
+            double[] v = m_pCGDTSurfaceOfRevolution != null ? m_pCGDTSurfaceOfRevolution->NomAxis : new double[6];
+            GeoLine result = new GeoLine();
+            result.XYZIJK(v[0], v[1], v[2], v[3], v[4], v[5]);
+            return result;
+        }
+
+        [Description("Sets the nominal axis.")]
+        public unsafe void SetNomAxis(GeoLine value)
+        {
+            if (m_pCGDTSurfaceOfRevolution != null)
+                m_pCGDTSurfaceOfRevolution->NomAxis = value != null ? new double[] { value.X, value.Y, value.Z, value.DirectionI, value.DirectionJ, value.DirectionK } : new double[6];
+        }
 
         #region interface IGdtProbeAndCompPointAccess
 

@@ -32,7 +32,7 @@ namespace MidaVex.GdtAnalysis
             {
                 // Allocates a raw 1496-byte block. The same byte count is passed to delete below,
                 // so the two values must change together.
-                global::GDTAnalysis.CGDTSurfaceProfile* pNative = (global::GDTAnalysis.CGDTSurfaceProfile*)Module1.AllocateNative(1496ul);
+                global::GDTAnalysis.CGDTSurfaceProfile* pNative = (global::GDTAnalysis.CGDTSurfaceProfile*)Module1.@new(1496ul);
                 global::GDTAnalysis.CGDTSurfaceProfile* pCGDTSurfaceProfile = null;
                 bool initialized = false;
                 // The block is freed here only when ConstructSurfaceProfile throws.
@@ -199,6 +199,16 @@ namespace MidaVex.GdtAnalysis
             {
                 ReleaseNative();
             }
+        }
+
+        /// <summary>
+        /// Releases the native surface profile with the size it was allocated with.
+        /// </summary>
+        private unsafe void ReleaseNative()
+        {
+            global::GDTAnalysis.CGDTSurfaceProfile* p = m_pCGDTSurfaceProfile;
+            m_pCGDTSurfaceProfile = null;
+            Module1.ReleaseObject(p, 1496ul);
         }
 
 

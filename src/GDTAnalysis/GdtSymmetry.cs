@@ -33,7 +33,7 @@ namespace MidaVex.GdtAnalysis
             {
                 // Allocates a raw 1504-byte block for the native evaluator. The same byte count is
                 // passed to delete below, so the two values must change together.
-                global::GDTAnalysis.CGDTSymmetry* pNative = (global::GDTAnalysis.CGDTSymmetry*)Module1.AllocateNative(1504ul);
+                global::GDTAnalysis.CGDTSymmetry* pNative = (global::GDTAnalysis.CGDTSymmetry*)Module1.@new(1504ul);
                 global::GDTAnalysis.CGDTSymmetry* pCGDTSymmetry = null;
                 bool initialized = false;
                 // The block is freed here only when ConstructSymmetry throws. After a normal
@@ -429,12 +429,143 @@ namespace MidaVex.GdtAnalysis
         }
 
         /// <summary>
+        /// The symmetry evaluation technique for planes.
+        /// </summary>
+        [System.ComponentModel.Description("The symmetry evaluation technique for planes.")]
+        public GdtSymmetryPlaneEvalTech DesiredPlaneEvalTech
+        {
+            get
+            {
+                unsafe
+                {
+                    global::GDTAnalysis.CGDTSymmetry* pCGDTSymmetry = m_pCGDTSymmetry;
+                    return pCGDTSymmetry != null ? (GdtSymmetryPlaneEvalTech)pCGDTSymmetry->DesiredPlaneEvalTech : GdtSymmetryPlaneEvalTech.ActualPlaneSymmetry;
+                }
+            }
+            set
+            {
+                unsafe
+                {
+                    global::GDTAnalysis.CGDTSymmetry* pCGDTSymmetry = m_pCGDTSymmetry;
+                    if (pCGDTSymmetry != null)
+                        pCGDTSymmetry->DesiredPlaneEvalTech = (int)value;
+                }
+            }
+        }
+
+        /// <summary>
+        /// The symmetry evaluation technique for widths.
+        /// </summary>
+        [System.ComponentModel.Description("The symmetry evaluation technique for widths.")]
+        public GdtSymmetryWidthEvalTech DesiredWidthEvalTech
+        {
+            get
+            {
+                unsafe
+                {
+                    global::GDTAnalysis.CGDTSymmetry* pCGDTSymmetry = m_pCGDTSymmetry;
+                    return pCGDTSymmetry != null ? (GdtSymmetryWidthEvalTech)pCGDTSymmetry->DesiredWidthEvalTech : GdtSymmetryWidthEvalTech.OpposedPointsSymmetry;
+                }
+            }
+            set
+            {
+                unsafe
+                {
+                    global::GDTAnalysis.CGDTSymmetry* pCGDTSymmetry = m_pCGDTSymmetry;
+                    if (pCGDTSymmetry != null)
+                        pCGDTSymmetry->DesiredWidthEvalTech = (int)value;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Sets or clears the MAX tolerance flag.
+        /// </summary>
+        [System.ComponentModel.Description("Method to set or clear the MAX tolerance flag.")]
+        public void SetMaxToleranceFlag(bool isMaxTolerance)
+        {
+            unsafe
+            {
+                global::GDTAnalysis.CGDTSymmetry* pCGDTSymmetry = m_pCGDTSymmetry;
+                if (pCGDTSymmetry != null)
+                    ((global::GDTAnalysis.IGDTWithDatums*)pCGDTSymmetry)->SetIsMaxTolerance(isMaxTolerance);
+            }
+        }
+
+        /// <summary>
+        /// Gets the direction of the tolerance zone, null if not set.
+        /// </summary>
+        [System.ComponentModel.Description("Method to get the direction of the tolerance zone, null if not set.")]
+        public MidaVex.Geometry.GeoUnitVector GetZoneDirection()
+        {
+            unsafe
+            {
+                global::GDTAnalysis.CGDTSymmetry* pCGDTSymmetry = m_pCGDTSymmetry;
+                double i, j, k;
+                if (pCGDTSymmetry != null && pCGDTSymmetry->GetZoneDirection(out i, out j, out k))
+                    return new MidaVex.Geometry.GeoUnitVector(i, j, k);
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// Sets the direction of the tolerance zone; null clears it.
+        /// </summary>
+        [System.ComponentModel.Description("Method to set the direction of the tolerance zone, null to clear it.")]
+        public void SetZoneDirection(MidaVex.Geometry.GeoUnitVector direction)
+        {
+            unsafe
+            {
+                global::GDTAnalysis.CGDTSymmetry* pCGDTSymmetry = m_pCGDTSymmetry;
+                if (pCGDTSymmetry != null)
+                {
+                    if (direction != null)
+                        pCGDTSymmetry->SetZoneDirection(true, direction.ComponentI, direction.ComponentJ, direction.ComponentK);
+                    else
+                        pCGDTSymmetry->SetZoneDirection(false, 0.0, 0.0, 0.0);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The results of the last evaluation, one per evaluated feature.
+        /// </summary>
+        [System.ComponentModel.Description("The results of the last evaluation, one per evaluated feature.")]
+        public GdtSymmetryResultCollection GetResults()
+        {
+            GdtSymmetryResultCollection results = new GdtSymmetryResultCollection();
+            for (int i = 0; i < ResultCount; i++)
+            {
+                // Each result holds the measured deviation, the distance out of tolerance and the
+                // tolerance zone size, in that order.
+                results.Add(new GdtSymmetryResult(GetResultFeature(i), GetResultValue(i, 0), GetResultValue(i, 1), GetResultValue(i, 2), GetResultPoints(i)));
+            }
+            return results;
+        }
+
+        /// <summary>
         /// Releases the resources when the object is disposed explicitly.
         /// </summary>
         private void Destroy()
         {
             {
                 ReleaseNative();
+            }
+        }
+
+        /// <summary>
+        /// Releases the native symmetry with the size it was allocated with.
+        /// </summary>
+        private void ReleaseNative()
+        {
+            unsafe
+            {
+                global::GDTAnalysis.CGDTSymmetry* pCGDTSymmetry = m_pCGDTSymmetry;
+                if (pCGDTSymmetry != null)
+                {
+                    m_pCGDTSymmetry = null;
+                    Module1.ReleaseObject(pCGDTSymmetry, 1504ul);
+                }
             }
         }
 

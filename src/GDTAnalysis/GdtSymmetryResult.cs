@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using System.ComponentModel;
-using MidaVex.Collections;
 using MidaVex.Geometry;
 
 

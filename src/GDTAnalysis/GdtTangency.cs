@@ -32,9 +32,9 @@ namespace MidaVex.GdtAnalysis
                 unsafe
                 {
                     CGDTTangency* pTangency = null;
-                    // The same 200-byte size must be passed to NativeHeap.Delete below; the two
+                    // The same 200-byte size must be passed to Module1.delete below; the two
                     // numbers have to change together.
-                    CGDTTangency* tang = (CGDTTangency*)NativeHeap.New(200);
+                    CGDTTangency* tang = (CGDTTangency*)Module1.@new(200);
                     bool constructed = false;
                     try
                     {
@@ -49,7 +49,7 @@ namespace MidaVex.GdtAnalysis
                     finally
                     {
                         if (!constructed)
-                            NativeHeap.Delete(tang, 200);
+                            Module1.delete(tang, 200);
                     }
 
                     m_pCGDTTangency = pTangency;
@@ -67,9 +67,29 @@ namespace MidaVex.GdtAnalysis
         /// The origin feature for the tolerance.
         /// </summary>
         [Description("The origin feature for the tolerance.")]
-        public GdtFeature OriginFeature
+        public unsafe GdtFeature OriginFeature
         {
-            get { return m_pGdtFeature; }
+            get
+            {
+                return m_pGdtFeature;
+            }
+            set
+            {
+                // The native object gets the feature's native object too, so evaluation uses the
+                // same feature.
+                m_pGdtFeature = value;
+                global::GDTAnalysis.TangencyState state = TangencyState;
+                if (state != null)
+                    state.OriginFeature = value != null ? Module1.GetState<global::GDTAnalysis.FeatureState>(value.GetNativePointer()) : null;
+            }
+        }
+
+        /// <summary>
+        /// The state of the attached native tangency, null while detached.
+        /// </summary>
+        private unsafe global::GDTAnalysis.TangencyState TangencyState
+        {
+            get { return Module1.GetState<global::GDTAnalysis.TangencyState>(m_pCGDTTangency); }
         }
 
         #endregion
@@ -231,7 +251,7 @@ namespace MidaVex.GdtAnalysis
         /// </summary>
         public override string ToString()
         {
-            return GdtAnalysis.Resources.GdtResources.ResourceString("IDS_TANGENCY");
+            return Module1.ResourceString("IDS_TANGENCY");
         }
         private static int m_version = 1;
         #endregion
@@ -241,6 +261,16 @@ namespace MidaVex.GdtAnalysis
         private void InternalDispose()
         {
             InternalReleaseReferences();
+        }
+
+        /// <summary>
+        /// Releases the native tangency with the size it was allocated with.
+        /// </summary>
+        private unsafe void InternalReleaseReferences()
+        {
+            CGDTTangency* p = m_pCGDTTangency;
+            m_pCGDTTangency = null;
+            Module1.ReleaseObject(p, 200);
         }
 
         #endregion

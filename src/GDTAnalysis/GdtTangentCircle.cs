@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Runtime.InteropServices;
 using System.Runtime.CompilerServices;
 using GDTAnalysis;
-using XMEMLib;
 
 namespace MidaVex.GdtAnalysis
 {
@@ -84,6 +83,15 @@ namespace MidaVex.GdtAnalysis
 					base.Dispose(false);
 				}
 			}
+		}
+
+		/// <summary>
+		/// Releases the native tangent circle with the 488 bytes it was allocated with.
+		/// </summary>
+		private unsafe void DisposeUnmanaged()
+		{
+			Module1.ReleaseObject(m_pCGDTTangentCircle, 488);
+			m_pCGDTTangentCircle = null;
 		}
 
 		private void DisposeManaged()
@@ -179,6 +187,59 @@ namespace MidaVex.GdtAnalysis
 					(GDTActualNominal)(which), q, pCommandConfiguration);
 		}
 		#endregion // Compute GdtCmdMgr Interface Member Functions
+
+		#region Referenced Features
+		/// <summary>
+		/// Sets whether the tangent circle passes through the point.
+		/// </summary>
+		private unsafe void SetThruPoint(Boolean value)
+		{
+			CGDTTangentCircle* pGDTTangentCircle = m_pCGDTTangentCircle;
+			if (pGDTTangentCircle != null)
+				Module1.SetTangentCircleThruPoint((IGDTTangentCircle*)(pGDTTangentCircle), value);
+		}
+
+		/// <summary>
+		/// Sets the first feature the circle is tangent to.
+		/// </summary>
+		[Description("Method to set the first feature the circle is tangent to.")]
+		public unsafe void SetFeature1(GdtAppliedFeature feature)
+		{
+			m_pGdtAppliedFeature1 = feature;
+			if (m_pCGDTTangentCircle != null)
+				Module1.SetTangentCircleFeature1((IGDTTangentCircle*)(m_pCGDTTangentCircle), Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
+		}
+
+		/// <summary>
+		/// Returns the first feature the circle is tangent to.
+		/// </summary>
+		[Description("Method to return the first feature the circle is tangent to.")]
+		public GdtAppliedFeature GetFeature1()
+		{
+			return m_pGdtAppliedFeature1;
+		}
+
+		/// <summary>
+		/// Sets the second feature the circle is tangent to.
+		/// </summary>
+		[Description("Method to set the second feature the circle is tangent to.")]
+		public unsafe void SetFeature2(GdtAppliedFeature feature)
+		{
+			m_pGdtAppliedFeature2 = feature;
+			if (m_pCGDTTangentCircle != null)
+				Module1.SetTangentCircleFeature2((IGDTTangentCircle*)(m_pCGDTTangentCircle), Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
+		}
+
+		/// <summary>
+		/// Returns the second feature the circle is tangent to.
+		/// </summary>
+		[Description("Method to return the second feature the circle is tangent to.")]
+		public GdtAppliedFeature GetFeature2()
+		{
+			return m_pGdtAppliedFeature2;
+		}
+
+		#endregion // Referenced Features
 
 		#region interface IGdtFeatureReferences
 		/// <summary>

@@ -36,8 +36,8 @@ namespace MidaVex.GdtAnalysis
             try
             {
                 // The native object is allocated with a fixed byte size, and the same size must be
-                // passed to NativeHeap.Delete below.
-                CGDTTangentLine* pLine = (CGDTTangentLine*)NativeHeap.New(568);
+                // passed to Module1.delete below.
+                CGDTTangentLine* pLine = (CGDTTangentLine*)Module1.@new(568);
 
                 if (pLine != null)
                     try
@@ -49,7 +49,7 @@ namespace MidaVex.GdtAnalysis
                         // Construct returns the object pointer; if it yields null or throws, the
                         // raw block is freed here so it is not leaked.
                         if (m_pCGDTTangentLine == null)
-                            NativeHeap.Delete(pLine, 568);
+                            Module1.delete(pLine, 568);
                     }
                 else
                     m_pCGDTTangentLine = null;
@@ -150,6 +150,91 @@ namespace MidaVex.GdtAnalysis
             return m_pCGDTTangentLine->Compute((GDTActualNominal)which, null, pConfig);
         }
         
+        /// <summary>
+        /// The nominal length of the feature.
+        /// </summary>
+        [Description("The nominal length of the feature.")]
+        public unsafe double NomLength
+        {
+            get
+            {
+                return m_pCGDTTangentLine != null ? m_pCGDTTangentLine->NomLength : 0.0;
+            }
+            set
+            {
+                if (m_pCGDTTangentLine != null)
+                    m_pCGDTTangentLine->NomLength = value;
+            }
+        }
+
+        [Description("Returns the nominal origin.")]
+        public unsafe MidaVex.Geometry.GeoPoint GetNomOrigin()
+        {
+            double[] v = m_pCGDTTangentLine != null ? m_pCGDTTangentLine->NomOrigin : new double[3];
+            return new MidaVex.Geometry.GeoPoint(v[0], v[1], v[2]);
+        }
+
+        [Description("Sets the nominal origin.")]
+        public unsafe void SetNomOrigin(MidaVex.Geometry.GeoPoint value)
+        {
+            if (m_pCGDTTangentLine != null)
+                m_pCGDTTangentLine->NomOrigin = value != null ? new double[] { value.X, value.Y, value.Z } : new double[3];
+        }
+
+        [Description("Returns the nominal direction.")]
+        public unsafe MidaVex.Geometry.GeoUnitVector GetNomNormal()
+        {
+            double[] v = m_pCGDTTangentLine != null ? m_pCGDTTangentLine->NomNormal : new double[3];
+            return new MidaVex.Geometry.GeoUnitVector(v[0], v[1], v[2]);
+        }
+
+        [Description("Sets the nominal direction.")]
+        public unsafe void SetNomNormal(MidaVex.Geometry.GeoUnitVector value)
+        {
+            if (m_pCGDTTangentLine != null)
+                m_pCGDTTangentLine->NomNormal = value != null ? new double[] { value.ComponentI, value.ComponentJ, value.ComponentK } : new double[3];
+        }
+
+        /// <summary>
+        /// Sets the first feature the line is tangent to.
+        /// </summary>
+        [Description("Method to set the first feature the line is tangent to.")]
+        public unsafe void SetFeature1(GdtAppliedFeature feature)
+        {
+            m_pGdtAppliedFeature1 = feature;
+            if (m_pCGDTTangentLine != null)
+                m_pCGDTTangentLine->SetFeature1(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
+        }
+
+        /// <summary>
+        /// Returns the first feature the line is tangent to.
+        /// </summary>
+        [Description("Method to return the first feature the line is tangent to.")]
+        public GdtAppliedFeature GetFeature1()
+        {
+            return m_pGdtAppliedFeature1;
+        }
+
+        /// <summary>
+        /// Sets the second feature the line is tangent to.
+        /// </summary>
+        [Description("Method to set the second feature the line is tangent to.")]
+        public unsafe void SetFeature2(GdtAppliedFeature feature)
+        {
+            m_pGdtAppliedFeature2 = feature;
+            if (m_pCGDTTangentLine != null)
+                m_pCGDTTangentLine->SetFeature2(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
+        }
+
+        /// <summary>
+        /// Returns the second feature the line is tangent to.
+        /// </summary>
+        [Description("Method to return the second feature the line is tangent to.")]
+        public GdtAppliedFeature GetFeature2()
+        {
+            return m_pGdtAppliedFeature2;
+        }
+
         /// <summary>
         /// Method to release features referenced by this object.
         /// </summary>
@@ -349,7 +434,14 @@ namespace MidaVex.GdtAnalysis
         [Description("A string describing the object type")]
         public override string ToString()
         {
-            return Resources.IDS_TANGENTLINE;
+            return Module1.ResourceString("IDS_TANGENTLINE");
+        }
+
+        // Releases the native line with the 568 bytes it was allocated with.
+        private unsafe void Dispose_False()
+        {
+            Module1.ReleaseObject(m_pCGDTTangentLine, 568);
+            m_pCGDTTangentLine = null;
         }
 
         private void Dispose_True()

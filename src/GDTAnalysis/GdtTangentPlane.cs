@@ -32,8 +32,8 @@ namespace MidaVex.GdtAnalysis
             try
             {
                 // Fixed native allocation size, which must match the size passed to
-                // NativeHeap.Delete below.
-                CGDTTangentPlane* pPlane = (CGDTTangentPlane*)NativeHeap.New(544);
+                // Module1.delete below.
+                CGDTTangentPlane* pPlane = (CGDTTangentPlane*)Module1.@new(544);
 
                 if (pPlane != null)
                     try
@@ -44,7 +44,7 @@ namespace MidaVex.GdtAnalysis
                     {
                         // Frees the raw block if Construct did not produce an object.
                         if (m_pCGDTTangentPlane == null)
-                            NativeHeap.Delete(pPlane, 544);
+                            Module1.delete(pPlane, 544);
                     }
                 else
                     m_pCGDTTangentPlane = null;
@@ -143,6 +143,80 @@ namespace MidaVex.GdtAnalysis
             return m_pCGDTTangentPlane->Compute((GDTActualNominal)which, null, pConfig);
         }
         
+        /// <summary>
+        /// The nominal length of the feature.
+        /// </summary>
+        [Description("The nominal length of the feature.")]
+        public unsafe double NomLength
+        {
+            get
+            {
+                return m_pCGDTTangentPlane != null ? m_pCGDTTangentPlane->NomLength : 0.0;
+            }
+            set
+            {
+                if (m_pCGDTTangentPlane != null)
+                    m_pCGDTTangentPlane->NomLength = value;
+            }
+        }
+
+        /// <summary>
+        /// The nominal width of the feature.
+        /// </summary>
+        [Description("The nominal width of the feature.")]
+        public unsafe double NomWidth
+        {
+            get
+            {
+                return m_pCGDTTangentPlane != null ? m_pCGDTTangentPlane->NomWidth : 0.0;
+            }
+            set
+            {
+                if (m_pCGDTTangentPlane != null)
+                    m_pCGDTTangentPlane->NomWidth = value;
+            }
+        }
+
+        /// <summary>
+        /// Sets the circle feature the plane is tangent to.
+        /// </summary>
+        [Description("Method to set the circle feature the plane is tangent to.")]
+        public unsafe void SetCircleFeature(GdtAppliedFeature feature)
+        {
+            m_pGdtAppliedFeature1 = feature;
+            if (m_pCGDTTangentPlane != null)
+                m_pCGDTTangentPlane->SetCircleFeature(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
+        }
+
+        /// <summary>
+        /// Returns the circle feature the plane is tangent to.
+        /// </summary>
+        [Description("Method to return the circle feature the plane is tangent to.")]
+        public GdtAppliedFeature GetCircleFeature()
+        {
+            return m_pGdtAppliedFeature1;
+        }
+
+        /// <summary>
+        /// Sets the point feature the plane passes through.
+        /// </summary>
+        [Description("Method to set the point feature the plane passes through.")]
+        public unsafe void SetPointFeature(GdtAppliedFeature feature)
+        {
+            m_pGdtAppliedFeature2 = feature;
+            if (m_pCGDTTangentPlane != null)
+                m_pCGDTTangentPlane->SetPointFeature(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
+        }
+
+        /// <summary>
+        /// Returns the point feature the plane passes through.
+        /// </summary>
+        [Description("Method to return the point feature the plane passes through.")]
+        public GdtAppliedFeature GetPointFeature()
+        {
+            return m_pGdtAppliedFeature2;
+        }
+
         /// <summary>
         /// Method to release features referenced by this object.
         /// </summary>
@@ -343,7 +417,14 @@ namespace MidaVex.GdtAnalysis
         [Description("A string describing the object type")]
         public override string ToString()
         {
-            return Resources.IDS_TANGENTPLANE;
+            return Module1.ResourceString("IDS_TANGENTPLANE");
+        }
+
+        // Releases the native plane with the 544 bytes it was allocated with.
+        private unsafe void Dispose_False()
+        {
+            Module1.ReleaseObject(m_pCGDTTangentPlane, 544);
+            m_pCGDTTangentPlane = null;
         }
 
         private void Dispose_True()

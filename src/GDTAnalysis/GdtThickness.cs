@@ -35,8 +35,8 @@ namespace MidaVex.GdtAnalysis
             try
             {
                 // Fixed native allocation size, which must match the size passed to
-                // NativeHeap.Delete below.
-                CGDTThickness* pDim = (CGDTThickness*)NativeHeap.New(384);
+                // Module1.delete below.
+                CGDTThickness* pDim = (CGDTThickness*)Module1.@new(384);
 
                 if (pDim != null)
                 {
@@ -48,7 +48,7 @@ namespace MidaVex.GdtAnalysis
                     {
                         // Frees the raw block when Construct gives no object.
                         if (m_pCGDTThickness == null)
-                            NativeHeap.Delete(pDim, 384);
+                            Module1.delete(pDim, 384);
                     }
                 }
                 else
@@ -69,7 +69,7 @@ namespace MidaVex.GdtAnalysis
         /// The origin sub feature for the tolerance.
         /// </summary>
         [Description("The origin sub feature for the tolerance.")]
-        public GdtFeature OriginFeature
+        public unsafe GdtFeature OriginFeature
         {
             get
             {
@@ -77,9 +77,37 @@ namespace MidaVex.GdtAnalysis
             }
             set
             {
-                // Managed only; the native thickness object is not told about the change.
+                // The native thickness gets the feature's native object too, so evaluation
+                // measures from the same origin.
                 m_pGdtOriginFeature = value;
+                global::GDTAnalysis.ThicknessState state = ThicknessState;
+                if (state != null)
+                    state.OriginFeature = value != null ? Module1.GetState<global::GDTAnalysis.FeatureState>(value.GetNativePointer()) : null;
             }
+        }
+
+        /// <summary>
+        /// The state of the attached native thickness, null while detached.
+        /// </summary>
+        private unsafe global::GDTAnalysis.ThicknessState ThicknessState
+        {
+            get { return Module1.GetState<global::GDTAnalysis.ThicknessState>(m_pCGDTThickness); }
+        }
+
+        /// <summary>
+        /// The results of the last evaluation: each holds the measured thickness and the distance out of tolerance.
+        /// </summary>
+        [Description("The results of the last evaluation, one per evaluated feature.")]
+        public GdtThicknessResultCollection GetResults()
+        {
+            GdtThicknessResultCollection results = new GdtThicknessResultCollection();
+            global::GDTAnalysis.ThicknessState state = ThicknessState;
+            if (state != null)
+            {
+                foreach (global::GDTAnalysis.ToleranceResult r in state.Results)
+                    results.Add(new GdtThicknessResult(global::GDTAnalysis.ResultValues.Feature(r), global::GDTAnalysis.ResultValues.Value(r, 0), global::GDTAnalysis.ResultValues.Value(r, 1)));
+            }
+            return results;
         }
 
         /// <summary>
@@ -218,12 +246,22 @@ namespace MidaVex.GdtAnalysis
         [Description("A string describing the object type")]
         public override string ToString()
         {
-            return Resources.IDS_THICKNESS;
+            return Module1.ResourceString("IDS_THICKNESS");
         }
 
         private void Dispose_True()
         {
             Dispose_False();
+        }
+
+        /// <summary>
+        /// Releases the native thickness with the size it was allocated with.
+        /// </summary>
+        private unsafe void Dispose_False()
+        {
+            CGDTThickness* p = m_pCGDTThickness;
+            m_pCGDTThickness = null;
+            Module1.ReleaseObject(p, 384);
         }
 
         [HandleProcessCorruptedStateExceptions]

@@ -65,6 +65,26 @@ namespace MidaVex.GdtAnalysis
 		private unsafe CGDTTorus* m_pCGDTTorus;
 
 		/// <summary>
+		///   The method used to compute the feature.
+		/// </summary>
+		[Description("The method used to compute the feature.")]
+		public unsafe GdtTorusEvalTech DesiredComputationTechnique
+		{
+			get { return m_pCGDTTorus != null ? (GdtTorusEvalTech)m_pCGDTTorus->EvalTech : GdtTorusEvalTech.LeastSquares; }
+			set { if (m_pCGDTTorus != null) m_pCGDTTorus->EvalTech = (int)value; }
+		}
+
+		/// <summary>
+		///   The geometry the feature is required to be solved as.
+		/// </summary>
+		[Description("The geometry the feature is required to be solved as.")]
+		public unsafe GdtFeatureSolvedAs RequiredSolvedAs
+		{
+			get { return m_pCGDTTorus != null ? (GdtFeatureSolvedAs)m_pCGDTTorus->RequiredSolvedAs : GdtFeatureSolvedAs.NotSolved; }
+			set { if (m_pCGDTTorus != null) m_pCGDTTorus->RequiredSolvedAs = (int)value; }
+		}
+
+		/// <summary>
 		/// True if the torus is a hole, false if pin.
 		/// </summary>
         [Description("True if the torus is a hole, false if pin.")]
@@ -80,6 +100,13 @@ namespace MidaVex.GdtAnalysis
 					ret = m_pCGDTTorus->IsInner();
 				}
 				return ret;
+			}
+			set
+			{
+				if (m_pCGDTTorus != null)
+				{
+					m_pCGDTTorus->SetIsInner(value);
+				}
 			}
 		}
 
@@ -318,7 +345,7 @@ namespace MidaVex.GdtAnalysis
 		[Description("A string describing the object type")]
 		public override string ToString()
 		{
-			return ResourceString("IDS_TORUS");
+			return Module1.ResourceString("IDS_TORUS");
 		}
 		#endregion
 

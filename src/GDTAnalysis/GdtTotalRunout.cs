@@ -22,8 +22,17 @@ namespace MidaVex.GdtAnalysis
             {
                 // The native object must exist before SetWithDatums receives it. On failure,
                 // Dispose(true) releases any partial state and the original exception is rethrown.
-                m_pCGDTTotalRunout = new CGDTTotalRunout();
-                SetWithDatums(m_pCGDTTotalRunout);
+                CGDTTotalRunout* pNative = (CGDTTotalRunout*)Module1.@new(1496ul);
+                try
+                {
+                    m_pCGDTTotalRunout = (pNative != null) ? Module1.ConstructTotalRunout(pNative) : null;
+                }
+                catch
+                {
+                    Module1.delete(pNative, 1496ul);
+                    throw;
+                }
+                SetWithDatums((IGDTWithDatums*)m_pCGDTTotalRunout);
             }
             catch
             {
@@ -128,6 +137,21 @@ namespace MidaVex.GdtAnalysis
         }
 
         /// <summary>
+        /// The results of the last evaluation, one per evaluated feature.
+        /// </summary>
+        [Description("The results of the last evaluation, one per evaluated feature.")]
+        public GdtTotalRunoutResultCollection GetResults()
+        {
+            GdtTotalRunoutResultCollection results = new GdtTotalRunoutResultCollection();
+            for (int i = 0; i < ResultCount; i++)
+            {
+                // Each result holds the measured deviation.
+                results.Add(new GdtTotalRunoutResult(GetResultFeature(i), GetResultValue(i, 0), GetResultPoints(i)));
+            }
+            return results;
+        }
+
+        /// <summary>
         /// A string describing the object type
         /// </summary>
         [Description("A string describing the object type")]
@@ -141,6 +165,19 @@ namespace MidaVex.GdtAnalysis
         private void DisposeObjects()
         {
             DisposeManagedObjects(); //Dispose any managed objects
+        }
+
+        /// <summary>
+        /// Releases the native total runout with the size it was allocated with.
+        /// </summary>
+        private unsafe void DisposeManagedObjects()
+        {
+            CGDTTotalRunout* pNative = m_pCGDTTotalRunout;
+            if (pNative != null)
+            {
+                m_pCGDTTotalRunout = null;
+                Module1.ReleaseObject(pNative, 1496ul);
+            }
         }
 
 

@@ -75,6 +75,25 @@ namespace MidaVex.GdtAnalysis
 		}
 
 		/// <summary>
+		/// Sets the cone whose vertex is the point.
+		/// </summary>
+		[Description("Method to set the cone feature.")]
+		public unsafe void SetConeFeature(GdtAppliedFeature feature)
+		{
+			m_pGdtAppliedFeature = feature;
+			if (m_pCGDTVertexPoint != null)
+				m_pCGDTVertexPoint->SetConeFeature((feature != null && feature.Feature != null) ? (IGDTFeature*)feature.Feature.GetNativePointer() : null,
+					(feature != null) ? (GDTActualNominal)feature.ActualNominal : GDTActualNominal.GDT_ACTUAL);
+		}
+		/// <summary>
+		/// Returns the cone whose vertex is the point.
+		/// </summary>
+		[Description("Method to get the cone feature.")]
+		public GdtAppliedFeature GetConeFeature()
+		{
+			return m_pGdtAppliedFeature;
+		}
+		/// <summary>
 		/// Method to release features referenced by this object.
 		/// </summary>
 		[Description("Method to release features referenced by this object.")]
@@ -194,17 +213,22 @@ namespace MidaVex.GdtAnalysis
 		[Description("A string describing the object type")]
 		public override string ToString()
 		{
-			return ResourceString("IDS_VERTEXPOINT");
+			return Module1.ResourceString("IDS_VERTEXPOINT");
 		}
 		#endregion
 
 		#region AddRef/Release 
 		/// <summary>
-		/// Nothing to release here; the native object was handed to the base class, and
-		/// base.Dispose handles its release.
+		/// Releases the native vertex point with the 400 bytes it was allocated with; the base
+		/// class only drops its copy of the pointer.
 		/// </summary>
-		private void _ReleaseICOMObject()
+		private unsafe void _ReleaseICOMObject()
 		{
+			if (m_pCGDTVertexPoint != null)
+			{
+				Module1.ReleaseObject(m_pCGDTVertexPoint, 400u);
+				m_pCGDTVertexPoint = null;
+			}
 		}
 
 		[HandleProcessCorruptedStateExceptions]

@@ -120,6 +120,13 @@ namespace MidaVex.GdtAnalysis
 					return bRetVal;
 				}
 			}
+			[param: MarshalAs(UnmanagedType.VariantBool)]
+			set
+			{
+				global::GDTAnalysis.WidthState state = WidthState;
+				if (state != null)
+					state.IsIndependencyRequirement = value;
+			}
 		}
 
 		/// <summary>
@@ -144,6 +151,13 @@ namespace MidaVex.GdtAnalysis
 
 					return bRetVal;
 				}
+			}
+			[param: MarshalAs(UnmanagedType.VariantBool)]
+			set
+			{
+				global::GDTAnalysis.WidthState state = WidthState;
+				if (state != null)
+					state.IsEnvelopeRequirement = value;
 			}
 		}
 
@@ -170,6 +184,54 @@ namespace MidaVex.GdtAnalysis
 					return bRetVal;
 				}
 			}
+		}
+
+		/// <summary>
+		/// The state of the attached native width, null while detached.
+		/// </summary>
+		private unsafe global::GDTAnalysis.WidthState WidthState
+		{
+			get { return Module1.GetState<global::GDTAnalysis.WidthState>((CGDTWidth*)m_pCGDTWidth); }
+		}
+
+		[Description("Method to get the ISO lower size characteristics.")]
+		public GdtSizeCharacteristicCollection GetIsoLowerCharacteristics()
+		{
+			return m_pGdtLowerSizeCharacteristicCollection;
+		}
+
+		[Description("Method to set the ISO lower size characteristics.")]
+		public void SetIsoLowerCharacteristics(GdtSizeCharacteristicCollection characteristics)
+		{
+			m_pGdtLowerSizeCharacteristicCollection = characteristics;
+		}
+
+		[Description("Method to get the ISO upper size characteristics.")]
+		public GdtSizeCharacteristicCollection GetIsoUpperCharacteristics()
+		{
+			return m_pGdtUpperSizeCharacteristicCollection;
+		}
+
+		[Description("Method to set the ISO upper size characteristics.")]
+		public void SetIsoUpperCharacteristics(GdtSizeCharacteristicCollection characteristics)
+		{
+			m_pGdtUpperSizeCharacteristicCollection = characteristics;
+		}
+
+		/// <summary>
+		/// The results of the last evaluation: each holds the measured width and the distance out of tolerance.
+		/// </summary>
+		[Description("The results of the last evaluation, one per evaluated feature.")]
+		public GdtWidthResultCollection GetResults()
+		{
+			GdtWidthResultCollection results = new GdtWidthResultCollection();
+			global::GDTAnalysis.WidthState state = WidthState;
+			if (state != null)
+			{
+				foreach (global::GDTAnalysis.ToleranceResult r in state.Results)
+					results.Add(new GdtWidthResult(global::GDTAnalysis.ResultValues.Feature(r), global::GDTAnalysis.ResultValues.Value(r, 0), global::GDTAnalysis.ResultValues.Value(r, 1)));
+			}
+			return results;
 		}
 
 		#endregion
@@ -465,6 +527,16 @@ namespace MidaVex.GdtAnalysis
 		private void DisposeObject()
 		{
 			ReleaseObject();
+		}
+
+		/// <summary>
+		/// Releases the native width with the size it was allocated with.
+		/// </summary>
+		private unsafe void ReleaseObject()
+		{
+			CGDTWidth* p = (CGDTWidth*)m_pCGDTWidth;
+			m_pCGDTWidth = IntPtr.Zero;
+			Module1.ReleaseObject(p, 456ul);
 		}
 
 		[HandleProcessCorruptedStateExceptions]

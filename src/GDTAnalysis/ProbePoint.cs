@@ -14,13 +14,13 @@ namespace MidaVex.GdtAnalysis {
     [CLSCompliant(true)]
     public partial class ProbePoint : ICloneable, IDisposable {
         
-        private unsafe GDTAnalysis.CProbePoint* m_pCProbePoint;
+        private unsafe global::GDTAnalysis.CProbePoint* m_pCProbePoint;
         
         public unsafe ProbePoint() {
-            GDTAnalysis.CProbePoint* ptr;
+            global::GDTAnalysis.CProbePoint* ptr;
             // The native probe point is 136 bytes; every new and delete in this class must use
             // that same size.
-            GDTAnalysis.CProbePoint* ptr2 = ((GDTAnalysis.CProbePoint*)(Module1.@new(136ul)));
+            global::GDTAnalysis.CProbePoint* ptr2 = ((global::GDTAnalysis.CProbePoint*)(Module1.@new(136ul)));
             bool flag = false;
             try {
                 if ((ptr2 != null)) {
@@ -46,8 +46,8 @@ namespace MidaVex.GdtAnalysis {
         /// null each setter does nothing and the values are lost.
         /// </summary>
         public unsafe ProbePoint(GeoPoint actpt, GeoVector actvec, GeoPoint nompt, GeoVector nomvec, double proberadius) {
-            GDTAnalysis.CProbePoint* ptr;
-            GDTAnalysis.CProbePoint* ptr2 = ((GDTAnalysis.CProbePoint*)(Module1.@new(136ul)));
+            global::GDTAnalysis.CProbePoint* ptr;
+            global::GDTAnalysis.CProbePoint* ptr2 = ((global::GDTAnalysis.CProbePoint*)(Module1.@new(136ul)));
             bool flag = false;
             try {
                 if ((ptr2 != null)) {
@@ -73,7 +73,7 @@ namespace MidaVex.GdtAnalysis {
         
         public unsafe double ProbeRadius {
             get {
-                GDTAnalysis.CProbePoint* ptr;
+                global::GDTAnalysis.CProbePoint* ptr;
                 // With no native object the radius reads as 0 and writes are dropped.
                 double result = 0;
                 ptr = this.m_pCProbePoint;
@@ -83,7 +83,7 @@ namespace MidaVex.GdtAnalysis {
                 return result;
             }
             set {
-                GDTAnalysis.CProbePoint* ptr = this.m_pCProbePoint;
+                global::GDTAnalysis.CProbePoint* ptr = this.m_pCProbePoint;
                 if ((ptr != null)) {
                     Module1.SetProbeRadius(ptr, value);
                 }
@@ -92,7 +92,7 @@ namespace MidaVex.GdtAnalysis {
         
         [Description("Returns the nominal point.")]
         public unsafe GeoPoint GetNomPoint() {
-            GDTAnalysis.CProbePoint* ptr;
+            global::GDTAnalysis.CProbePoint* ptr;
             // A default point is returned when there is no native object, so callers cannot tell
             // an empty probe point from one at the default position.
             GeoPoint result = new GeoPoint();
@@ -110,7 +110,7 @@ namespace MidaVex.GdtAnalysis {
         
         [Description("Returns the actual point.")]
         public unsafe GeoPoint GetActPoint() {
-            GDTAnalysis.CProbePoint* ptr;
+            global::GDTAnalysis.CProbePoint* ptr;
             GeoPoint result = new GeoPoint();
             ptr = this.m_pCProbePoint;
             if ((ptr != null)) {
@@ -124,7 +124,7 @@ namespace MidaVex.GdtAnalysis {
         
         [Description("Returns the nominal point normal.")]
         public unsafe GeoVector GetNomNormal() {
-            GDTAnalysis.CProbePoint* ptr;
+            global::GDTAnalysis.CProbePoint* ptr;
             GeoVector result = new GeoVector();
             ptr = this.m_pCProbePoint;
             if ((ptr != null)) {
@@ -138,7 +138,7 @@ namespace MidaVex.GdtAnalysis {
         
         [Description("Returns the actual point normal.")]
         public unsafe GeoVector GetActNormal() {
-            GDTAnalysis.CProbePoint* ptr;
+            global::GDTAnalysis.CProbePoint* ptr;
             GeoVector result = new GeoVector();
             ptr = this.m_pCProbePoint;
             if ((ptr != null)) {
@@ -150,14 +150,53 @@ namespace MidaVex.GdtAnalysis {
             return result;
         }
         
+        [Description("Sets the nominal point.")]
+        public unsafe void SetNomPoint(GeoPoint pt) {
+            global::GDTAnalysis.CProbePoint* ptr = this.m_pCProbePoint;
+            if ((ptr != null) && (pt != null)) {
+                Module1.SetPoint(Module1.GetNomPoint(ptr), pt.X, pt.Y, pt.Z);
+            }
+        }
+        
+        [Description("Sets the actual point.")]
+        public unsafe void SetActPoint(GeoPoint pt) {
+            global::GDTAnalysis.CProbePoint* ptr = this.m_pCProbePoint;
+            if ((ptr != null) && (pt != null)) {
+                Module1.SetPoint(Module1.GetActPoint(ptr), pt.X, pt.Y, pt.Z);
+            }
+        }
+        
+        [Description("Sets the nominal point normal.")]
+        public unsafe void SetNomNormal(GeoVector vec) {
+            global::GDTAnalysis.CProbePoint* ptr = this.m_pCProbePoint;
+            if ((ptr != null) && (vec != null)) {
+                Module1.SetVector(Module1.GetNomNormal(ptr), vec.I, vec.J, vec.K);
+            }
+        }
+        
+        [Description("Sets the actual point normal.")]
+        public unsafe void SetActNormal(GeoVector vec) {
+            global::GDTAnalysis.CProbePoint* ptr = this.m_pCProbePoint;
+            if ((ptr != null) && (vec != null)) {
+                Module1.SetVector(Module1.GetActNormal(ptr), vec.I, vec.J, vec.K);
+            }
+        }
+        
+        /// <summary>
+        /// The native probe point, for the features that copy it.
+        /// </summary>
+        internal unsafe global::GDTAnalysis.CProbePoint* GetInternalObject() {
+            return this.m_pCProbePoint;
+        }
+        
         [Description("Method to clone the object.")]
         public virtual unsafe object Clone() {
             ProbePoint copy = new ProbePoint();
             // The block built by the default constructor is freed first so that it can be replaced
             // by a copy of this object's native data.
             Module1.delete(((void*)(copy.m_pCProbePoint)), 136ul);
-            GDTAnalysis.CProbePoint* ptr;
-            GDTAnalysis.CProbePoint* ptr2 = ((GDTAnalysis.CProbePoint*)(Module1.@new(136ul)));
+            global::GDTAnalysis.CProbePoint* ptr;
+            global::GDTAnalysis.CProbePoint* ptr2 = ((global::GDTAnalysis.CProbePoint*)(Module1.@new(136ul)));
             bool flag = false;
             try {
                 if ((ptr2 != null)) {

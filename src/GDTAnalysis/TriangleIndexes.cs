@@ -37,11 +37,25 @@ namespace MidaVex.GdtAnalysis
 			this.SetIndexes( index1, index2, index3 );
 		}
 
+		[Description("Sets the three indexes of the triangle.")]
+		unsafe public void SetIndexes( Int32 index1, Int32 index2, Int32 index3 )
+		{
+			if ( m_pCTriangleIndexes != null ) {
+				m_pCTriangleIndexes->SetIndexes( index1, index2, index3 );
+			}
+		}
+
 		#region CleanUp Methods
 
 		private void CleanUpManaged()
 		{
 			CleanUpUnmanaged();
+		}
+
+		unsafe private void CleanUpUnmanaged()
+		{
+			Module1.delete( m_pCTriangleIndexes, (ulong)sizeof( CTriangleIndexes ) );
+			m_pCTriangleIndexes = null;
 		}
  
 		/// <summary>

@@ -29,7 +29,13 @@ namespace MidaVex.GdtAnalysis {
 			// If the core object is created but SetWithDatums throws, Dispose(true) is run so the
 			// base can release what it was given before the exception is rethrown unchanged.
 			try {
-				m_pCGDTCircularRunout = CGDTCircularRunoutImpl.Create();
+				global::GDTAnalysis.CGDTCircularRunout* pNative = (global::GDTAnalysis.CGDTCircularRunout*)Module1.@new(1496ul);
+				try {
+					m_pCGDTCircularRunout = (pNative != null) ? Module1.ConstructCircularRunout(pNative) : null;
+				} catch {
+					Module1.delete(pNative, 1496ul);
+					throw;
+				}
 				SetWithDatums((global::GDTAnalysis.IGDTWithDatums*)m_pCGDTCircularRunout);
 			} catch {
 				this.Dispose(true);
@@ -180,6 +186,23 @@ namespace MidaVex.GdtAnalysis {
 		}
 		#endregion
 
+		#region Results
+		/// <summary>
+		/// The results of the last evaluation, one per evaluated section.
+		/// </summary>
+		[
+			Description("The results of the last evaluation, one per evaluated section.")
+		]
+		public GdtCircularRunoutResultCollection GetResults() {
+			GdtCircularRunoutResultCollection results = new GdtCircularRunoutResultCollection();
+			for(int i = 0; i < ResultCount; i++) {
+				// Each result holds the measured deviation of its section.
+				results.Add(new GdtCircularRunoutResult(GetResultFeature(i), GetResultValue(i, 0), GetResultPoints(i)));
+			}
+			return results;
+		}
+		#endregion
+
 		#region Non-interface methods
 		/// <summary>
 		///    <para>A string describing the object
@@ -195,7 +218,7 @@ namespace MidaVex.GdtAnalysis {
 			Description("A string describing the object type")
 		]
 		public override string ToString() {
-			return MidaVex.GdtAnalysis.Properties.Resources.IDS_CIRCULARRUNOUT;
+			return Module1.ResourceString("IDS_CIRCULARRUNOUT");
 		}
 		#endregion
 
@@ -203,6 +226,18 @@ namespace MidaVex.GdtAnalysis {
 		void Dispose_True_CompleteCase()
 		{
 			Dispose_True_NonObservingCase();
+		}
+
+		/// <summary>
+		/// Releases the native circular runout with the size it was allocated with.
+		/// </summary>
+		unsafe void Dispose_True_NonObservingCase()
+		{
+			global::GDTAnalysis.CGDTCircularRunout* pNative = m_pCGDTCircularRunout;
+			if (pNative != null) {
+				m_pCGDTCircularRunout = null;
+				Module1.ReleaseObject(pNative, 1496ul);
+			}
 		}
 
 		[

@@ -110,6 +110,56 @@ namespace MidaVex.GdtAnalysis {
 
 		#endregion
 
+		#region Properties
+		/// <summary>
+		///   The method used to compute the feature.
+		/// </summary>
+		[Description("The method used to compute the feature.")]
+		public unsafe GdtClosedSlotEvalTech DesiredComputationTechnique
+		{
+			get { return m_pCGDTClosedSlot != null ? (GdtClosedSlotEvalTech)m_pCGDTClosedSlot->EvalTech : GdtClosedSlotEvalTech.LeastSquares; }
+			set { if (m_pCGDTClosedSlot != null) m_pCGDTClosedSlot->EvalTech = (int)value; }
+		}
+
+		/// <summary>
+		///   The geometry the feature is required to be solved as.
+		/// </summary>
+		[Description("The geometry the feature is required to be solved as.")]
+		public unsafe GdtFeatureSolvedAs RequiredSolvedAs
+		{
+			get { return m_pCGDTClosedSlot != null ? (GdtFeatureSolvedAs)m_pCGDTClosedSlot->RequiredSolvedAs : GdtFeatureSolvedAs.NotSolved; }
+			set { if (m_pCGDTClosedSlot != null) m_pCGDTClosedSlot->RequiredSolvedAs = (int)value; }
+		}
+
+		/// <summary>
+		///   True if the slot is a hole, false if pin.
+		/// </summary>
+		[Description("True if the slot is a hole, false if pin.")]
+		public unsafe bool IsInner
+		{
+			[return: MarshalAs(UnmanagedType.VariantBool)]
+			get { return m_pCGDTClosedSlot != null ? m_pCGDTClosedSlot->IsInner : true; }
+			set { if (m_pCGDTClosedSlot != null) m_pCGDTClosedSlot->IsInner = value; }
+		}
+
+		[Description("Returns the nominal projection plane.")]
+		public unsafe Geometry.GeoPlane GetNomProjectionPlane()
+		{
+			double[] v = m_pCGDTClosedSlot != null ? m_pCGDTClosedSlot->NomProjectionPlane : new double[6];
+			Geometry.GeoPlane result = new Geometry.GeoPlane();
+			result.XYZIJK(v[0], v[1], v[2], v[3], v[4], v[5]);
+			return result;
+		}
+
+		[Description("Sets the nominal projection plane.")]
+		public unsafe void SetNomProjectionPlane(Geometry.GeoPlane value)
+		{
+			if (m_pCGDTClosedSlot != null)
+				m_pCGDTClosedSlot->NomProjectionPlane = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+		}
+
+		#endregion
+
 		#region Constructors
 		/// <summary>
 		/// <para>Default constructor</para>
@@ -118,7 +168,16 @@ namespace MidaVex.GdtAnalysis {
 			try {
 				// If creation succeeds but SetSimpleClosedSlot throws, Dispose(true) lets the base
 				// release what it holds before the exception is rethrown.
-				m_pCGDTClosedSlot = CGDTClosedSlotImpl.Create();
+				// The 912-byte size must match the size Dispose_True_NonObservingCase frees.
+				global::GDTAnalysis.CGDTClosedSlot *memory = (global::GDTAnalysis.CGDTClosedSlot*)Module1.@new(912UL);
+				bool initialized = false;
+				try {
+					m_pCGDTClosedSlot = (memory != null) ? Module1.ConstructClosedSlot(memory) : null;
+					initialized = true;
+				} finally {
+					if (!initialized)
+						Module1.delete((void*)memory, 912UL);
+				}
 				SetSimpleClosedSlot((global::GDTAnalysis.IGDTSimpleClosedSlot*)m_pCGDTClosedSlot);
 			} catch {
 				this.Dispose(true);
@@ -538,7 +597,7 @@ namespace MidaVex.GdtAnalysis {
 			Description("A string describing the object type")
 		]
 		public override string ToString() {
-			return MidaVex.GdtAnalysis.Properties.Resources.IDS_CLOSEDSLOT;
+			return Module1.ResourceString("IDS_CLOSEDSLOT");
 		}
 		#endregion
 
@@ -546,6 +605,18 @@ namespace MidaVex.GdtAnalysis {
 		void Dispose_True_CompleteCase()
 		{
 			Dispose_True_NonObservingCase();
+		}
+
+		/// <summary>
+		///   Destroys the native closed slot and frees its 912-byte block.
+		/// </summary>
+		private unsafe void Dispose_True_NonObservingCase()
+		{
+			if (m_pCGDTClosedSlot != null)
+			{
+				Module1.ReleaseObject(m_pCGDTClosedSlot, 912UL);
+				m_pCGDTClosedSlot = null;
+			}
 		}
 
 		[

@@ -47,7 +47,7 @@ namespace MidaVex.Geometry {
         obj = m_pCCircle;
         // Reads the center point's coordinate through the native accessor; a detached circle
         // reports 0.
-        if (obj != null) retVal = *Module1.krs(Module1.mbi(obj));
+        if (obj != null) retVal = *Module1.PointX(Module1.mbi(obj));
         return retVal;
       }
     }
@@ -57,7 +57,7 @@ namespace MidaVex.Geometry {
         GDTAnalysis.CCircle* obj;
         double retVal = 0;
         obj = m_pCCircle;
-        if (obj != null) retVal = *Module1.krt(Module1.mbi(obj));
+        if (obj != null) retVal = *Module1.PointY(Module1.mbi(obj));
         return retVal;
       }
     }
@@ -67,7 +67,7 @@ namespace MidaVex.Geometry {
         GDTAnalysis.CCircle* obj;
         double retVal = 0;
         obj = m_pCCircle;
-        if (obj != null) retVal = *Module1.krv(Module1.mbi(obj));
+        if (obj != null) retVal = *Module1.PointZ(Module1.mbi(obj));
         return retVal;
       }
     }
@@ -78,7 +78,7 @@ namespace MidaVex.Geometry {
         double retVal = 0;
         obj = m_pCCircle;
         // Vector components come from the circle's direction vector, not its center.
-        if (obj != null) retVal = *Module1.krn((GDTAnalysis.CVector*) Module1.mbj(obj));
+        if (obj != null) retVal = *Module1.VectorI((GDTAnalysis.CVector*) Module1.mbj(obj));
         return retVal;
       }
     }
@@ -88,7 +88,7 @@ namespace MidaVex.Geometry {
         GDTAnalysis.CCircle* obj;
         double retVal = 0;
         obj = m_pCCircle;
-        if (obj != null) retVal = *Module1.kro((GDTAnalysis.CVector*) Module1.mbj(obj));
+        if (obj != null) retVal = *Module1.VectorJ((GDTAnalysis.CVector*) Module1.mbj(obj));
         return retVal;
       }
     }
@@ -98,7 +98,7 @@ namespace MidaVex.Geometry {
         GDTAnalysis.CCircle* obj;
         double retVal = 0;
         obj = m_pCCircle;
-        if (obj != null) retVal = *Module1.krq((GDTAnalysis.CVector*) Module1.mbj(obj));
+        if (obj != null) retVal = *Module1.VectorK((GDTAnalysis.CVector*) Module1.mbj(obj));
         return retVal;
       }
     }
@@ -122,6 +122,17 @@ namespace MidaVex.Geometry {
         // A detached circle reports invalid, even though its coordinates read as 0.
         if (obj != null) retVal = Module1.mkt(obj);
         return retVal;
+      }
+    }
+    [System.ComponentModel.Description("Method to set the centre, the normal and the radius of the circle.")]
+    public unsafe void XYZIJKR(double x, double y, double z, double i, double j, double k, double r) {
+      GDTAnalysis.CCircle* obj;
+      obj = m_pCCircle;
+      // The normal is normalised; with no native circle there is nothing to set.
+      if (obj != null) {
+        Module1.SetPoint(Module1.mbi(obj), x, y, z);
+        Module1.SetUnitVector(Module1.mbj(obj), i, j, k);
+        *Module1.ldf(obj) = r;
       }
     }
     [System.ComponentModel.Description("Method to clone the object.")]
@@ -238,6 +249,14 @@ namespace MidaVex.Geometry {
       // geometry is kept and true is still returned.
       if (vals_found == 7) XYZIJKR(x, y, z, i, j, k, r);
       return true;
+    }
+    private unsafe void __dtor__impl() {
+      // Frees the 96 bytes allocated in the constructor; the null check and reset make a second
+      // call harmless.
+      if (m_pCCircle != null) {
+        Module1.delete(m_pCCircle, 96ul);
+        m_pCCircle = null;
+      }
     }
     private void __dtor() {
       __dtor__impl();

@@ -12,10 +12,10 @@ namespace MidaVex.Geometry
 	[CLSCompliant(true), Description("An object used to define the geometry of a closed slot.")]
 	[ComVisible(true)]
 	[Guid("D566DDB3-A40A-432C-9FEB-7E335B986267")]
-	public partial class GeoClosedSlot : GeoGeometry, System.ICloneable, GdtAnalysis.IGdtPersistance
+	public unsafe partial class GeoClosedSlot : GeoGeometry, System.ICloneable, GdtAnalysis.IGdtPersistance
 	{
-		// initalized by constructor, do not dispose of, GeoGeometry base class will do it, see Dispose below
-		private CClosedSlot pCClosedSlot;
+		// initalized by constructor, freed by FinalizeNative, see Dispose below
+		private CClosedSlot* pCClosedSlot;
 
 		/// <summary>
 		/// The constructor for the closed Slot object.
@@ -24,8 +24,10 @@ namespace MidaVex.Geometry
 		{
 			// The native slot is created here and handed to the base class, which disposes of it.
 			// Every getter still checks for null and falls back to a default.
-			pCClosedSlot = new CClosedSlot();
-			SetObject(pCClosedSlot);						// GeoGeometry base class handles disposing of pCClosedSlot object.
+			pCClosedSlot = (CClosedSlot*)Module1.@new((ulong)sizeof(CClosedSlot));
+			if (pCClosedSlot != null)
+				*pCClosedSlot = new CClosedSlot();
+			SetObject((CGeometry*)pCClosedSlot);			// FinalizeNative frees the native slot.
 		}
 
 		/// <summary>
@@ -61,7 +63,7 @@ namespace MidaVex.Geometry
 				{
 					// The value is converted through int, so the native type values must keep the
 					// same numbers as this enum (Round 0, Square 1).
-					retval = (GdtClosedSlotType)((int)pCClosedSlot.type);
+					retval = (GdtClosedSlotType)((int)pCClosedSlot->type);
 				}
 				return retval;
 			}
@@ -82,7 +84,7 @@ namespace MidaVex.Geometry
 				double retval = 0.0;
 				if (pCClosedSlot != null)
 				{
-					retval = pCClosedSlot.origin.x;
+					retval = pCClosedSlot->origin.x;
 				}
 				return retval;
 			}
@@ -101,7 +103,7 @@ namespace MidaVex.Geometry
 				double retval = 0.0;
 				if (pCClosedSlot != null)
 				{
-					retval = pCClosedSlot.origin.y;
+					retval = pCClosedSlot->origin.y;
 				}
 				return retval;
 			}
@@ -120,7 +122,7 @@ namespace MidaVex.Geometry
 				double retval = 0.0;
 				if (pCClosedSlot != null)
 				{
-					retval = pCClosedSlot.origin.z;
+					retval = pCClosedSlot->origin.z;
 				}
 				return retval;
 			}
@@ -139,7 +141,7 @@ namespace MidaVex.Geometry
 				double retval = 0.0;
 				if (pCClosedSlot != null)
 				{
-					retval = pCClosedSlot.vector.i;
+					retval = pCClosedSlot->vector.i;
 				}
 				return retval;
 			}
@@ -158,7 +160,7 @@ namespace MidaVex.Geometry
 				double retval = 0.0;
 				if (pCClosedSlot != null)
 				{
-					retval = pCClosedSlot.vector.j;
+					retval = pCClosedSlot->vector.j;
 				}
 				return retval;
 			}
@@ -177,7 +179,7 @@ namespace MidaVex.Geometry
 				double retval = 0.0;
 				if (pCClosedSlot != null)
 				{
-					retval = pCClosedSlot.vector.k;
+					retval = pCClosedSlot->vector.k;
 				}
 				return retval;
 			}
@@ -197,7 +199,7 @@ namespace MidaVex.Geometry
 				double retval = 0.0;
 				if (pCClosedSlot != null)
 				{
-					retval = pCClosedSlot.longaxis.i;
+					retval = pCClosedSlot->longaxis.i;
 				}
 				return retval;
 			}
@@ -216,7 +218,7 @@ namespace MidaVex.Geometry
 				double retval = 0.0;
 				if (pCClosedSlot != null)
 				{
-					retval = pCClosedSlot.longaxis.j;
+					retval = pCClosedSlot->longaxis.j;
 				}
 				return retval;
 			}
@@ -235,7 +237,7 @@ namespace MidaVex.Geometry
 				double retval = 0.0;
 				if (pCClosedSlot != null)
 				{
-					retval = pCClosedSlot.longaxis.k;
+					retval = pCClosedSlot->longaxis.k;
 				}
 				return retval;
 			}
@@ -254,7 +256,7 @@ namespace MidaVex.Geometry
 				double retval = 0.0;
 				if (pCClosedSlot != null)
 				{
-					retval = pCClosedSlot.length;
+					retval = pCClosedSlot->length;
 				}
 				return retval;
 			}
@@ -273,7 +275,7 @@ namespace MidaVex.Geometry
 				double retval = 0.0;
 				if (pCClosedSlot != null)
 				{
-					retval = pCClosedSlot.width;
+					retval = pCClosedSlot->width;
 				}
 				return retval;
 			}
@@ -295,11 +297,35 @@ namespace MidaVex.Geometry
 				bool retval = false;
 				if (pCClosedSlot != null)
 				{
-					retval = pCClosedSlot.is_valid();
+					retval = pCClosedSlot->is_valid();
 				}
 				return retval;
 			}
 		} // IsValid
+
+		/// <summary>
+		/// Sets the type, origin, vector, long axis, length and width of the closed slot.
+		/// </summary>
+		[Description("Method to set the type, origin, vectors, length and width of the closed slot.")]
+		public void XYZIJK(GdtClosedSlotType type, double x, double y, double z, double i, double j, double k,
+			double longitudeI, double longitudeJ, double longitudeK, double length, double width)
+		{
+			if (pCClosedSlot != null)
+			{
+				pCClosedSlot->type = (int)type;
+				pCClosedSlot->origin.x = x;
+				pCClosedSlot->origin.y = y;
+				pCClosedSlot->origin.z = z;
+				pCClosedSlot->vector.i = i;
+				pCClosedSlot->vector.j = j;
+				pCClosedSlot->vector.k = k;
+				pCClosedSlot->longaxis.i = longitudeI;
+				pCClosedSlot->longaxis.j = longitudeJ;
+				pCClosedSlot->longaxis.k = longitudeK;
+				pCClosedSlot->length = length;
+				pCClosedSlot->width = width;
+			}
+		} // XYZIJK
 
 		/// <summary>
 		/// The clone function is used to create a deep copy of the geometry object.
@@ -312,7 +338,7 @@ namespace MidaVex.Geometry
 			// on it with this object's native slot as the source, so the two instances never share
 			// one native object.
 			GeoClosedSlot retval = new GeoClosedSlot();
-			retval.pCClosedSlot._copy(pCClosedSlot);
+			retval.pCClosedSlot->_copy(pCClosedSlot);
 			return retval;
 		} // Clone
 
@@ -612,6 +638,18 @@ namespace MidaVex.Geometry
 		{
 			FinalizeNative();
 		} // Dispose
+
+		/// <summary>
+		/// Frees the native slot allocated in the constructor; the reset makes a second call harmless.
+		/// </summary>
+		private void FinalizeNative()
+		{
+			if (pCClosedSlot != null)
+			{
+				Module1.delete(pCClosedSlot, (ulong)sizeof(CClosedSlot));
+				pCClosedSlot = null;
+			}
+		} // FinalizeNative
 
 		/// <summary>
 		/// The disposer.

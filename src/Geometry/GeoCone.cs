@@ -161,6 +161,24 @@ namespace MidaVex.Geometry
 		}
 
 		/// <summary>
+		/// Sets the location, the vector and the full angle (radians) of the cone.
+		/// </summary>
+		[System.ComponentModel.Description("Method to set the location, the vector and the full angle of the cone.")]
+		public void XYZIJKA(double x, double y, double z, double i, double j, double k, double angle)
+		{
+			if( m_pCCone != null )
+			{
+				m_pCCone->mX = x;
+				m_pCCone->mY = y;
+				m_pCCone->mZ = z;
+				m_pCCone->mVector.mi = i;
+				m_pCCone->mVector.myy = j;
+				m_pCCone->mVector.mz = k;
+				m_pCCone->mFullAngle = angle;
+			}
+		}
+
+		/// <summary>
 		/// Method to clone the object.
 		/// </summary>
 		/// <returns>A GeoCone object that is an exact copy of the cone.</returns>
@@ -308,6 +326,19 @@ namespace MidaVex.Geometry
 		private void ReleaseCone()
 		{
 			this.FreeCone();
+		}
+
+		/// <summary>
+		/// Frees the block taken from AllocHGlobal in the constructor; the reset makes a second call
+		/// harmless.
+		/// </summary>
+		private void FreeCone()
+		{
+			if( m_pCCone != null )
+			{
+				Marshal.FreeHGlobal((IntPtr)m_pCCone);
+				m_pCCone = null;
+			}
 		}
 
 		protected override void Dispose(bool disposing)

@@ -34,7 +34,7 @@ namespace MidaVex.Geometry
                 GDTAnalysis.CCylinder* cylinder;
                 // Raw block of 96 bytes for the native cylinder. The same size is passed to delete
                 // below, so the two values must stay equal.
-                GDTAnalysis.CCylinder* handle = (GDTAnalysis.CCylinder*)Module1.AllocateNative(96);
+                GDTAnalysis.CCylinder* handle = (GDTAnalysis.CCylinder*)Module1.@new(96);
                 bool constructed = false;
                 try
                 {
@@ -81,7 +81,7 @@ namespace MidaVex.Geometry
                 GDTAnalysis.CCylinder* ptr = m_pCCylinder;
                 // With no native cylinder this returns 0, so a zero coordinate does not by itself
                 // show a cylinder at the origin.
-                if( ptr != null ) return *Module1.GetPointX(Module1.GetCylinderPoint(ptr));
+                if( ptr != null ) return *Module1.PointX(Module1.GetCylinderPoint(ptr));
                 return 0;
             }
         }
@@ -95,7 +95,7 @@ namespace MidaVex.Geometry
             get
             {
                 GDTAnalysis.CCylinder* ptr = m_pCCylinder;
-                if (ptr != null) return *Module1.GetPointY(Module1.GetCylinderPoint(ptr));
+                if (ptr != null) return *Module1.PointY(Module1.GetCylinderPoint(ptr));
                 return 0;
             }
         }
@@ -109,7 +109,7 @@ namespace MidaVex.Geometry
             get
             {
                 GDTAnalysis.CCylinder* ptr = m_pCCylinder;
-                if (ptr != null) return *Module1.GetPointZ(Module1.GetCylinderPoint(ptr));
+                if (ptr != null) return *Module1.PointZ(Module1.GetCylinderPoint(ptr));
                 return 0;
             }
         }
@@ -125,7 +125,7 @@ namespace MidaVex.Geometry
                 GDTAnalysis.CCylinder* ptr = m_pCCylinder;
                 // The cylinder's vector is read through the CVector accessors. The same cast is
                 // used for J and K.
-                if (ptr != null) return *Module1.GetVectorI((GDTAnalysis.CVector*)Module1.GetCylinderVector(ptr));
+                if (ptr != null) return *Module1.VectorI((GDTAnalysis.CVector*)Module1.GetCylinderVector(ptr));
                 return 0;
             }
         }
@@ -139,7 +139,7 @@ namespace MidaVex.Geometry
             get
             {
                 GDTAnalysis.CCylinder* ptr = m_pCCylinder;
-                if (ptr != null) return *Module1.GetVectorJ((GDTAnalysis.CVector*)Module1.GetCylinderVector(ptr));
+                if (ptr != null) return *Module1.VectorJ((GDTAnalysis.CVector*)Module1.GetCylinderVector(ptr));
                 return 0;
             }
         }
@@ -153,7 +153,7 @@ namespace MidaVex.Geometry
             get
             {
                 GDTAnalysis.CCylinder* ptr = m_pCCylinder;
-                if (ptr != null) return *Module1.GetVectorK((GDTAnalysis.CVector*)Module1.GetCylinderVector(ptr));
+                if (ptr != null) return *Module1.VectorK((GDTAnalysis.CVector*)Module1.GetCylinderVector(ptr));
                 return 0;
             }
         }
@@ -187,6 +187,21 @@ namespace MidaVex.Geometry
                 bool pRet = false;
                 if (ptr != null) pRet = Module1.IsCylinderValid(ptr);
                 return pRet;
+            }
+        }
+
+        /// <summary>
+        /// Sets the axis point, the axis vector and the radius; the vector is normalised.
+        /// </summary>
+        [Description("Method to set the axis point, the axis vector and the radius of the cylinder.")]
+        public unsafe void XYZIJKR(double x, double y, double z, double i, double j, double k, double r)
+        {
+            GDTAnalysis.CCylinder* ptr = m_pCCylinder;
+            if (ptr != null)
+            {
+                Module1.SetPoint(Module1.GetCylinderPoint(ptr), x, y, z);
+                Module1.SetUnitVector(Module1.GetCylinderVector(ptr), i, j, k);
+                *Module1.GetCylinderRadius(ptr) = r;
             }
         }
 
@@ -394,6 +409,18 @@ namespace MidaVex.Geometry
         private void Dispose()
         {
             ReleaseCylinder();
+        }
+
+        /// <summary>
+        /// Frees the 96 bytes allocated in the constructor; the reset makes a second call harmless.
+        /// </summary>
+        private unsafe void ReleaseCylinder()
+        {
+            if (m_pCCylinder != null)
+            {
+                Module1.delete(m_pCCylinder, 96);
+                m_pCCylinder = null;
+            }
         }
 
         /// <summary>

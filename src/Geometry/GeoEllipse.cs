@@ -28,7 +28,7 @@ namespace MidaVex.Geometry
             {
                 // The native ellipse is built in place in a 256-byte block from the native
                 // allocator, and the same size is passed back when the block is freed.
-                GDTAnalysis.CEllipse* l_pMemory = (GDTAnalysis.CEllipse*)Module1.AllocateNative(256ul);
+                GDTAnalysis.CEllipse* l_pMemory = (GDTAnalysis.CEllipse*)Module1.@new(256ul);
                 bool constructed = false;
                 try
                 {
@@ -215,6 +215,27 @@ namespace MidaVex.Geometry
                 if (l_pCObject != null)
                     result = (*l_pCObject).IsValid();
                 return result;
+            }
+        }
+
+        [System.ComponentModel.Description("Method to set the centre, the normal, the longitudinal vector, the length and the width of the ellipse.")]
+        unsafe public void XYZIJK(double x, double y, double z, double i, double j, double k,
+            double longitudeI, double longitudeJ, double longitudeK, double length, double width)
+        {
+            var l_pCObject = m_pCEllipse;
+            if (l_pCObject != null)
+            {
+                l_pCObject->m_dX = x;
+                l_pCObject->m_dY = y;
+                l_pCObject->m_dZ = z;
+                l_pCObject->m_dI = i;
+                l_pCObject->m_dJ = j;
+                l_pCObject->m_dK = k;
+                l_pCObject->m_vecLongitude.m_dI = longitudeI;
+                l_pCObject->m_vecLongitude.m_dJ = longitudeJ;
+                l_pCObject->m_vecLongitude.m_dK = longitudeK;
+                l_pCObject->m_dLength = length;
+                l_pCObject->m_dWidth = width;
             }
         }
 
@@ -437,6 +458,18 @@ namespace MidaVex.Geometry
         private void Destroy()
         {
             Cleanup();
+        }
+
+        /// <summary>
+        /// Frees the 256 bytes allocated in the constructor; the reset makes a second call harmless.
+        /// </summary>
+        unsafe private void Cleanup()
+        {
+            if (m_pCEllipse != null)
+            {
+                Module1.delete(m_pCEllipse, 256ul);
+                m_pCEllipse = null;
+            }
         }
 
         /// <summary>

@@ -62,7 +62,7 @@ namespace MidaVex.Geometry
                 double rval = 0.0;
                 if (m_pCHexagon != null)
                 {
-                    rval = *Module1.krs(Module1.mci(m_pCHexagon));
+                    rval = *Module1.PointX(Module1.mci(m_pCHexagon));
                 }
                 return rval;
             }
@@ -76,7 +76,7 @@ namespace MidaVex.Geometry
                 double rval = 0.0;
                 if (m_pCHexagon != null)
                 {
-                    rval = *Module1.krt(Module1.mci(m_pCHexagon));
+                    rval = *Module1.PointY(Module1.mci(m_pCHexagon));
                 }
                 return rval;
             }
@@ -90,7 +90,7 @@ namespace MidaVex.Geometry
                 double rval = 0.0;
                 if (m_pCHexagon != null)
                 {
-                    rval = *Module1.krv(Module1.mci(m_pCHexagon));
+                    rval = *Module1.PointZ(Module1.mci(m_pCHexagon));
                 }
                 return rval;
             }
@@ -106,7 +106,7 @@ namespace MidaVex.Geometry
                 {
                     // The same three component readers serve both the axis and longitudinal
                     // vectors; only the vector passed in differs.
-                    rval = *Module1.krn((GDTAnalysis.CVector*)Module1.mcj(m_pCHexagon));
+                    rval = *Module1.VectorI((GDTAnalysis.CVector*)Module1.mcj(m_pCHexagon));
                 }
                 return rval;
             }
@@ -120,7 +120,7 @@ namespace MidaVex.Geometry
                 double rval = 0.0;
                 if (m_pCHexagon != null)
                 {
-                    rval = *Module1.kro((GDTAnalysis.CVector*)Module1.mcj(m_pCHexagon));
+                    rval = *Module1.VectorJ((GDTAnalysis.CVector*)Module1.mcj(m_pCHexagon));
                 }
                 return rval;
             }
@@ -134,7 +134,7 @@ namespace MidaVex.Geometry
                 double rval = 0.0;
                 if (m_pCHexagon != null)
                 {
-                    rval = *Module1.krq((GDTAnalysis.CVector*)Module1.mcj(m_pCHexagon));
+                    rval = *Module1.VectorK((GDTAnalysis.CVector*)Module1.mcj(m_pCHexagon));
                 }
                 return rval;
             }
@@ -148,7 +148,7 @@ namespace MidaVex.Geometry
                 double rval = 0.0;
                 if (m_pCHexagon != null)
                 {
-                    rval = *Module1.krn((GDTAnalysis.CVector*)Module1.mck(m_pCHexagon));
+                    rval = *Module1.VectorI((GDTAnalysis.CVector*)Module1.mck(m_pCHexagon));
                 }
                 return rval;
             }
@@ -162,7 +162,7 @@ namespace MidaVex.Geometry
                 double rval = 0.0;
                 if (m_pCHexagon != null)
                 {
-                    rval = *Module1.kro((GDTAnalysis.CVector*)Module1.mck(m_pCHexagon));
+                    rval = *Module1.VectorJ((GDTAnalysis.CVector*)Module1.mck(m_pCHexagon));
                 }
                 return rval;
             }
@@ -176,7 +176,7 @@ namespace MidaVex.Geometry
                 double rval = 0.0;
                 if (m_pCHexagon != null)
                 {
-                    rval = *Module1.krq((GDTAnalysis.CVector*)Module1.mck(m_pCHexagon));
+                    rval = *Module1.VectorK((GDTAnalysis.CVector*)Module1.mck(m_pCHexagon));
                 }
                 return rval;
             }
@@ -208,6 +208,20 @@ namespace MidaVex.Geometry
                     retVal = Module1.mmg(m_pCHexagon);
                 }
                 return retVal;
+            }
+        }
+        //--------------------------------------------------------------------------
+        [Description("Method to set the centre, the normal, the longitudinal vector and the length of the hexagon.")]
+        unsafe public void XYZIJK(double x, double y, double z, double i, double j, double k,
+            double longitudeI, double longitudeJ, double longitudeK, double length)
+        {
+            // Both vectors are normalised; with no native hexagon there is nothing to set.
+            if (m_pCHexagon != null)
+            {
+                Module1.SetPoint(Module1.mci(m_pCHexagon), x, y, z);
+                Module1.SetUnitVector(Module1.mcj(m_pCHexagon), i, j, k);
+                Module1.SetUnitVector(Module1.mck(m_pCHexagon), longitudeI, longitudeJ, longitudeK);
+                *Module1.mcl(m_pCHexagon) = length;
             }
         }
         //--------------------------------------------------------------------------
@@ -420,6 +434,17 @@ namespace MidaVex.Geometry
             }
 
             return true;
+        }
+        //--------------------------------------------------------------------------
+        unsafe private void ReleaseNativeObject()
+        {
+            // Frees the 576 bytes allocated in the constructor; the reset makes a second call
+            // harmless.
+            if (m_pCHexagon != null)
+            {
+                Module1.delete((void*)m_pCHexagon, 576ul);
+                m_pCHexagon = null;
+            }
         }
         //--------------------------------------------------------------------------
         protected override void Dispose(bool disposing)

@@ -23,7 +23,7 @@ namespace MidaVex.Geometry
 		{
 			try
 			{
-				GDTAnalysis.CLine* pMemory = (GDTAnalysis.CLine*)Module1.AllocateNative(CLineSize);
+				GDTAnalysis.CLine* pMemory = (GDTAnalysis.CLine*)Module1.@new(CLineSize);
 				// If in-place construction throws, the raw block is freed here before rethrowing,
 				// since m_pCLine has not been set yet.
 				try
@@ -149,6 +149,17 @@ namespace MidaVex.Geometry
 				if (pCLine != null)
 					retVal = Module1.LineIsValid(pCLine);
 				return retVal;
+			}
+		}
+		/// Sets the start point and the direction of the line; the direction is normalised.
+		[Description("Method to set the start point and the direction of the line.")]
+		public unsafe void XYZIJK(double x, double y, double z, double i, double j, double k)
+		{
+			GDTAnalysis.CLine * pCLine = m_pCLine;
+			if (pCLine != null)
+			{
+				Module1.SetPoint(Module1.LineStart(pCLine), x, y, z);
+				Module1.SetUnitVector(Module1.LineDirection(pCLine), i, j, k);
 			}
 		}
 		/// Method to clone this object.

@@ -70,7 +70,7 @@ namespace MidaVex.Geometry
 				
 				if (tmp != null)
 				{
-					result = *Module1.krs(Module1.mcs(tmp));
+					result = *Module1.PointX(Module1.mcs(tmp));
 				}
 				else
 				{
@@ -90,7 +90,7 @@ namespace MidaVex.Geometry
 				
 				if (tmp != null)
 				{
-					result = *Module1.krt(Module1.mcs(tmp));
+					result = *Module1.PointY(Module1.mcs(tmp));
 				}
 				else
 				{
@@ -110,7 +110,7 @@ namespace MidaVex.Geometry
 				
 				if (tmp != null)
 				{
-					result = *Module1.krv(Module1.mcs(tmp));
+					result = *Module1.PointZ(Module1.mcs(tmp));
 				}
 				else
 				{
@@ -134,7 +134,7 @@ namespace MidaVex.Geometry
 				
 				if (tmp != null)
 				{
-					result = *Module1.krn((global::GDTAnalysis.CVector*)Module1.mct(tmp));
+					result = *Module1.VectorI((global::GDTAnalysis.CVector*)Module1.mct(tmp));
 				}
 				else
 				{
@@ -154,7 +154,7 @@ namespace MidaVex.Geometry
 				
 				if (tmp != null)
 				{
-					result = *Module1.kro((global::GDTAnalysis.CVector*)Module1.mct(tmp));
+					result = *Module1.VectorJ((global::GDTAnalysis.CVector*)Module1.mct(tmp));
 				}
 				else
 				{
@@ -174,7 +174,7 @@ namespace MidaVex.Geometry
 				
 				if (tmp != null)
 				{
-					result = *Module1.krq((global::GDTAnalysis.CVector*)Module1.mct(tmp));
+					result = *Module1.VectorK((global::GDTAnalysis.CVector*)Module1.mct(tmp));
 				}
 				else
 				{
@@ -194,7 +194,7 @@ namespace MidaVex.Geometry
 				
 				if (tmp != null)
 				{
-					result = *Module1.krn((global::GDTAnalysis.CVector*)Module1.mcu(tmp));
+					result = *Module1.VectorI((global::GDTAnalysis.CVector*)Module1.mcu(tmp));
 				}
 				else
 				{
@@ -214,7 +214,7 @@ namespace MidaVex.Geometry
 				
 				if (tmp != null)
 				{
-					result = *Module1.kro((global::GDTAnalysis.CVector*)Module1.mcu(tmp));
+					result = *Module1.VectorJ((global::GDTAnalysis.CVector*)Module1.mcu(tmp));
 				}
 				else
 				{
@@ -234,7 +234,7 @@ namespace MidaVex.Geometry
 				
 				if (tmp != null)
 				{
-					result = *Module1.krq((global::GDTAnalysis.CVector*)Module1.mcu(tmp));
+					result = *Module1.VectorK((global::GDTAnalysis.CVector*)Module1.mcu(tmp));
 				}
 				else
 				{
@@ -302,6 +302,25 @@ namespace MidaVex.Geometry
 				}
 				
 				return (GeoNotch.GdtNotchType)result;
+			}
+		}
+
+		/// <summary>
+		/// Sets the end type, location, normal, longitudinal vector, length and width. Both
+		/// vectors are normalised.
+		/// </summary>
+		[Description("Method to set the type, location, vectors, length and width of the notch.")]public unsafe void XYZIJK(GeoNotch.GdtNotchType type, double x, double y, double z, double i, double j, double k, double longitudeI, double longitudeJ, double longitudeK, double length, double width)
+		{
+			global::GDTAnalysis.CNotch* tmp = this.m_pCNotch;
+			
+			if (tmp != null)
+			{
+				tmp->m_type = (int)type;
+				Module1.SetPoint(Module1.mcs(tmp), x, y, z);
+				Module1.SetUnitVector(Module1.mct(tmp), i, j, k);
+				Module1.SetUnitVector(Module1.mcu(tmp), longitudeI, longitudeJ, longitudeK);
+				*Module1.mcv(tmp) = length;
+				*Module1.mcw(tmp) = width;
 			}
 		}
 
@@ -540,6 +559,18 @@ namespace MidaVex.Geometry
 		private void DisposeManaged()
 		{
 			nuz();
+		}
+
+		/// <summary>
+		/// Frees the 152 bytes allocated in the constructor; the reset makes a second call harmless.
+		/// </summary>
+		private unsafe void nuz()
+		{
+			if (this.m_pCNotch != null)
+			{
+				Module1.delete((void*)this.m_pCNotch, 152ul);
+				this.m_pCNotch = null;
+			}
 		}
 
 		/// <summary>

@@ -14,7 +14,7 @@ namespace MidaVex.Geometry
    [Description("An object used to define the geometry of an open slot.")]
    [CLSCompliant(true)]
    [ComVisible(true)]
-   public partial class GeoOpenSlot : GeoGeometry, ICloneable, MidaVex.GdtAnalysis.IGdtPersistance
+   public unsafe partial class GeoOpenSlot : GeoGeometry, ICloneable, MidaVex.GdtAnalysis.IGdtPersistance
    {
       #region Generic Members
       /// <summary>
@@ -25,7 +25,7 @@ namespace MidaVex.Geometry
       #endregion
 
       #region Member Variables
-      COpenSlot m_pCOpenSlot;
+      COpenSlot* m_pCOpenSlot;
       #endregion
 
       #region Constructors & Destructors
@@ -33,8 +33,10 @@ namespace MidaVex.Geometry
       {
          // The native slot is created here and handed to the base class through SetObject. Every
          // property below reads through this same instance.
-         m_pCOpenSlot = new COpenSlot();
-         SetObject(m_pCOpenSlot);
+         m_pCOpenSlot = (COpenSlot*)Module1.@new((ulong)sizeof(COpenSlot));
+         if (m_pCOpenSlot != null)
+            *m_pCOpenSlot = new COpenSlot();
+         SetObject((CGeometry*)m_pCOpenSlot);
       }
 
       protected override void Dispose(bool disposing)
@@ -48,6 +50,18 @@ namespace MidaVex.Geometry
          finally
          {
             base.Dispose(disposing);
+         }
+      }
+
+      /// <summary>
+      /// Frees the native slot allocated in the constructor; the reset makes a second call harmless.
+      /// </summary>
+      private void ReleaseNative()
+      {
+         if (m_pCOpenSlot != null)
+         {
+            Module1.delete(m_pCOpenSlot, (ulong)sizeof(COpenSlot));
+            m_pCOpenSlot = null;
          }
       }
       #endregion
@@ -66,7 +80,7 @@ namespace MidaVex.Geometry
             double x = 0.0;
             if (m_pCOpenSlot != null)
             {
-               x = m_pCOpenSlot.X();
+               x = m_pCOpenSlot->X();
             }
             return x;
          }
@@ -83,7 +97,7 @@ namespace MidaVex.Geometry
             double y = 0.0;
             if (m_pCOpenSlot != null)
             {
-               y = m_pCOpenSlot.Y();
+               y = m_pCOpenSlot->Y();
             }
             return y;
          }
@@ -100,7 +114,7 @@ namespace MidaVex.Geometry
             double z = 0.0;
             if (m_pCOpenSlot != null)
             {
-               z = m_pCOpenSlot.Z();
+               z = m_pCOpenSlot->Z();
             }
             return z;
          }
@@ -117,7 +131,7 @@ namespace MidaVex.Geometry
             double i = 0.0;
             if (m_pCOpenSlot != null)
             {
-               i = m_pCOpenSlot.I();
+               i = m_pCOpenSlot->I();
             }
             return i;
          }
@@ -134,7 +148,7 @@ namespace MidaVex.Geometry
             double j = 0.0;
             if (m_pCOpenSlot != null)
             {
-               j = m_pCOpenSlot.J();
+               j = m_pCOpenSlot->J();
             }
             return j;
          }
@@ -151,7 +165,7 @@ namespace MidaVex.Geometry
             double k = 0.0;
             if (m_pCOpenSlot != null)
             {
-               k = m_pCOpenSlot.K();
+               k = m_pCOpenSlot->K();
             }
             return k;
          }
@@ -168,7 +182,7 @@ namespace MidaVex.Geometry
             double width = 0.0;
             if (m_pCOpenSlot != null)
             {
-               width = m_pCOpenSlot.Width();
+               width = m_pCOpenSlot->Width();
             }
             return width;
          }
@@ -188,7 +202,7 @@ namespace MidaVex.Geometry
             bool isvalid = false;
             if (m_pCOpenSlot != null)
             {
-               isvalid = m_pCOpenSlot.IsValid();
+               isvalid = m_pCOpenSlot->IsValid();
             }
             return isvalid;
          }
@@ -196,6 +210,20 @@ namespace MidaVex.Geometry
       #endregion
 
       #region Methods
+      /// <summary>
+      /// Sets the origin, the vector and the width of the open slot; the vector is normalised.
+      /// </summary>
+      [Description("Method to set the origin, the vector and the width of the open slot.")]
+      public void XYZIJK(double x, double y, double z, double i, double j, double k, double width)
+      {
+         if (m_pCOpenSlot != null)
+         {
+            Module1.SetPoint(&m_pCOpenSlot->Origin, x, y, z);
+            Module1.SetUnitVector(&m_pCOpenSlot->Vector, i, j, k);
+            m_pCOpenSlot->m_width = width;
+         }
+      }
+
       /// <summary>
       /// Method to clone the object.
       /// </summary>
@@ -205,7 +233,7 @@ namespace MidaVex.Geometry
          GeoOpenSlot geoslot = new GeoOpenSlot();
          // The new instance already owns its own native slot from its constructor. Copying values
          // into it means the clone shares nothing with the source.
-         geoslot.m_pCOpenSlot.CopyFrom(m_pCOpenSlot);
+         geoslot.m_pCOpenSlot->CopyFrom(m_pCOpenSlot);
          return geoslot;
       }   
 

@@ -187,14 +187,14 @@ namespace MidaVex.Geometry
             {
                 //allocate memory for the CPlane object and 
                 //create the internal CPlane object
-                CPlane* pnew = (CPlane*)NativeMethods.New(80ul);
+                CPlane* pnew = (CPlane*)Module1.@new(80ul);
                 bool constructed = false;
                 try
                 {
                     // If allocation returns null, the wrapper keeps a null native pointer, and
                     // every getter then falls back to its default value.
                     if(pnew != null)
-                        m_pCPlane = NativeMethods.ConstructCPlane(pnew);
+                        m_pCPlane = Module1.ConstructCPlane(pnew);
                     else
                         m_pCPlane = null;
                     constructed = true;
@@ -204,7 +204,7 @@ namespace MidaVex.Geometry
                     // Frees the raw block only if construction threw, so a half-built native
                     // object is not leaked.
                     if (!constructed)
-                        NativeMethods.Delete((void*)pnew, 80ul);
+                        Module1.delete((void*)pnew, 80ul);
                 }
 
                 //set parent interface pointer
@@ -228,7 +228,7 @@ namespace MidaVex.Geometry
         {
             // Both the disposing and the finalizer paths come through here, and the pointer is
             // cleared afterwards so the getters see null.
-            NativeMethods.Delete((void*)m_pCPlane, 80ul);
+            Module1.delete((void*)m_pCPlane, 80ul);
             m_pCPlane = null;
         }
         [HandleProcessCorruptedStateExceptions]
@@ -275,7 +275,7 @@ namespace MidaVex.Geometry
                 double val = 0.0;
                 // A plane with no native object reports 0.0 for each coordinate and component.
                 if (m_pCPlane != null)
-                    val = *NativeMethods.GetX(NativeMethods.GetPlanePoint(m_pCPlane));
+                    val = *Module1.PointX(Module1.GetPlanePoint(m_pCPlane));
                 return val;
             }
         }
@@ -289,7 +289,7 @@ namespace MidaVex.Geometry
             {
                 double val = 0.0;
                 if (m_pCPlane != null)
-                    val = *NativeMethods.GetY(NativeMethods.GetPlanePoint(m_pCPlane));
+                    val = *Module1.PointY(Module1.GetPlanePoint(m_pCPlane));
                 return val;
             }
         }
@@ -303,7 +303,7 @@ namespace MidaVex.Geometry
             {
                 double val = 0.0;
                 if (m_pCPlane != null)
-                    val = *NativeMethods.GetZ(NativeMethods.GetPlanePoint(m_pCPlane));
+                    val = *Module1.PointZ(Module1.GetPlanePoint(m_pCPlane));
                 return val;
             }
         }
@@ -317,7 +317,7 @@ namespace MidaVex.Geometry
             {
                 double val = 0.0;
                 if (m_pCPlane != null)
-                    val = *NativeMethods.GetI((CVector*)NativeMethods.GetPlaneVector(m_pCPlane));
+                    val = *Module1.VectorI((CVector*)Module1.GetPlaneVector(m_pCPlane));
                 return val;
             }
         }
@@ -331,7 +331,7 @@ namespace MidaVex.Geometry
             {
                 double val = 0.0;
                 if (m_pCPlane != null)
-                    val = *NativeMethods.GetJ((CVector*)NativeMethods.GetPlaneVector(m_pCPlane));
+                    val = *Module1.VectorJ((CVector*)Module1.GetPlaneVector(m_pCPlane));
                 return val;
             }
         }
@@ -345,7 +345,7 @@ namespace MidaVex.Geometry
             {
                 double val = 0.0;
                 if (m_pCPlane != null)
-                    val = *NativeMethods.GetK((CVector*)NativeMethods.GetPlaneVector(m_pCPlane));
+                    val = *Module1.VectorK((CVector*)Module1.GetPlaneVector(m_pCPlane));
                 return val;
             }
         }
@@ -359,13 +359,25 @@ namespace MidaVex.Geometry
             get{
                 bool val = false;
                 if (m_pCPlane != null)
-                    val = NativeMethods.IsValidPlane(m_pCPlane);
+                    val = Module1.IsValidPlane(m_pCPlane);
                 return val;
             }
         }
         #endregion
 
         #region public methods
+        /// <summary>
+        /// Sets the point and the normal of the plane; the normal is normalised.
+        /// </summary>
+        [Description("Method to set the point and the normal of the plane.")]
+        public unsafe void XYZIJK(double x, double y, double z, double i, double j, double k)
+        {
+            if (m_pCPlane != null)
+            {
+                Module1.SetPoint(Module1.GetPlanePoint(m_pCPlane), x, y, z);
+                Module1.SetUnitVector(Module1.GetPlaneVector(m_pCPlane), i, j, k);
+            }
+        }
         /// <summary>
         /// creates a copy of the object.
         /// </summary>
@@ -374,7 +386,7 @@ namespace MidaVex.Geometry
         {
             // The copy gets its own native plane; CopyPlane then copies this plane's data into it.
             GeoPlane cpy = new GeoPlane();
-            NativeMethods.CopyPlane(cpy.m_pCPlane, this.m_pCPlane);
+            Module1.CopyPlane(cpy.m_pCPlane, this.m_pCPlane);
             return cpy;
         }
         #endregion

@@ -28,7 +28,7 @@ namespace MidaVex.Geometry {
       // the finally block.
       bool constructed = false;
       try {
-         GDTAnalysis.CPoint * allocated = (GDTAnalysis.CPoint *) Module1.AllocateNative((ulong) 32);
+         GDTAnalysis.CPoint * allocated = (GDTAnalysis.CPoint *) Module1.@new((ulong) 32);
          bool initialized = false;
          GDTAnalysis.CPoint * point = null;
          try {
@@ -70,7 +70,7 @@ namespace MidaVex.Geometry {
    public unsafe GeoPoint(double x, double y, double z) {
       bool constructed = false;
       try {
-         GDTAnalysis.CPoint * allocated = (GDTAnalysis.CPoint *) Module1.AllocateNative((ulong) 32);
+         GDTAnalysis.CPoint * allocated = (GDTAnalysis.CPoint *) Module1.@new((ulong) 32);
          bool initialized = false;
          GDTAnalysis.CPoint * point = null;
          try {
@@ -116,7 +116,7 @@ namespace MidaVex.Geometry {
          double result = 0;
          // With no native point, the coordinate reads as 0.
          if (thisack != null) {
-            result = *Module1.krs(thisack);
+            result = *Module1.PointX(thisack);
          }
          return result;
       }
@@ -132,7 +132,7 @@ namespace MidaVex.Geometry {
          GDTAnalysis.CPoint * thisack = m_pCPoint;
          double result = 0;
          if (thisack != null) {
-            result = *Module1.krt(thisack);
+            result = *Module1.PointY(thisack);
          }
          return result;
       }
@@ -148,9 +148,18 @@ namespace MidaVex.Geometry {
          GDTAnalysis.CPoint * thisack = m_pCPoint;
          double result = 0;
          if (thisack != null) {
-            result = *Module1.krv(thisack);
+            result = *Module1.PointZ(thisack);
          } 
          return result;
+      }
+   }
+
+   [System.ComponentModel.Description("Sets the X, Y and Z coordinates of the point.")]
+   public unsafe void XYZ(double x, double y, double z) {
+      GDTAnalysis.CPoint * thisack = m_pCPoint;
+      // With no native point there is nothing to set.
+      if (thisack != null) {
+         Module1.SetPoint(thisack, x, y, z);
       }
    }
 

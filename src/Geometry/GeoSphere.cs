@@ -118,6 +118,19 @@ namespace MidaVex.Geometry
 			}
 		}
 		/// <summary>
+		/// Sets the centre and the radius of the sphere.
+		/// </summary>
+		[Description("Method to set the centre and the radius of the sphere.")]
+		public unsafe void XYZR(double x, double y, double z, double r)
+		{
+			GDTAnalysis.CSphere* p = m_pCSphere;
+			if (p != null)
+			{
+				Module1.SetPoint(p->Location, x, y, z);
+				p->R = r;
+			}
+		}
+		/// <summary>
 		///Constructor 
 		///</summary>
 		public unsafe GeoSphere()
@@ -308,6 +321,17 @@ namespace MidaVex.Geometry
 		private void DisposeManagedResources()
 		{
 		ReleaseNativeResources();
+		}
+		/// <summary>
+		/// Frees the 56 bytes allocated in the constructor; the reset makes a second call harmless.
+		/// </summary>
+		private unsafe void ReleaseNativeResources()
+		{
+			if (m_pCSphere != null)
+			{
+				Module1.delete(m_pCSphere, 56);
+				m_pCSphere = null;
+			}
 		}
         [HandleProcessCorruptedStateExceptions]
         protected override void Dispose ([MarshalAs(UnmanagedType.U1)] bool disposing)

@@ -186,6 +186,22 @@ namespace MidaVex.Geometry
 			}
 		}
 		/// <summary>
+		/// Sets the centre, the axis vector and the major and minor radius of the torus; the
+		/// vector is normalised.
+		/// </summary>
+		[Description("Method to set the centre, the axis vector and the radii of the torus.")]
+		public unsafe void XYZIJK(double x, double y, double z, double i, double j, double k, double majorR, double minorR)
+		{
+			GDTAnalysis.CTorus* p = m_pCTorus;
+			if (p != null)
+			{
+				Module1.SetPoint(p->Location, x, y, z);
+				Module1.SetUnitVector(p->Direction, i, j, k);
+				p->MajorR = majorR;
+				p->MinorR = minorR;
+			}
+		}
+		/// <summary>
 		///Constructor 
 		///</summary>
 		public unsafe GeoTorus()
@@ -406,6 +422,17 @@ namespace MidaVex.Geometry
 		private void DisposeManagedResources()
 		{
 		ReleaseNativeResources();
+		}
+		/// <summary>
+		/// Frees the 104 bytes allocated in the constructor; the reset makes a second call harmless.
+		/// </summary>
+		private unsafe void ReleaseNativeResources()
+		{
+			if (m_pCTorus != null)
+			{
+				Module1.delete(m_pCTorus, 104);
+				m_pCTorus = null;
+			}
 		}
         [HandleProcessCorruptedStateExceptions]
         protected override void Dispose ([MarshalAs(UnmanagedType.U1)] bool disposing)

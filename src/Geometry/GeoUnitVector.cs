@@ -21,7 +21,7 @@ namespace MidaVex.Geometry
             bool constructed = false;
             try
             {
-                CUnitVector* mem = (CUnitVector*)Module1.AllocateNative(40ul);
+                CUnitVector* mem = (CUnitVector*)Module1.@new(40ul);
                 bool nativeBuilt = false;
                 CUnitVector* tmp = null;
                 try
@@ -54,7 +54,7 @@ namespace MidaVex.Geometry
             bool constructed = false;
             try
             {
-                CUnitVector* mem = (CUnitVector*)Module1.AllocateNative(40ul);
+                CUnitVector* mem = (CUnitVector*)Module1.@new(40ul);
                 bool nativeBuilt = false;
                 CUnitVector* tmp = null;
                 try
@@ -90,7 +90,7 @@ namespace MidaVex.Geometry
                 double dv = 0.0;
                 // The native getter returns a pointer that is dereferenced here. A missing native
                 // object reads as 0.0.
-                if (tmp != null) dv = *Module1.CVectorGetI((CVector*)tmp);
+                if (tmp != null) dv = *Module1.VectorI((CVector*)tmp);
                 return dv;
             }
         }
@@ -102,7 +102,7 @@ namespace MidaVex.Geometry
             {
                 CUnitVector* tmp = this.m_pCUnitVector;
                 double dv = 0.0;
-                if (tmp != null) dv = *Module1.CVectorGetJ((CVector*)tmp);
+                if (tmp != null) dv = *Module1.VectorJ((CVector*)tmp);
                 return dv;
             }
         }
@@ -114,7 +114,7 @@ namespace MidaVex.Geometry
             {
                 CUnitVector* tmp = this.m_pCUnitVector;
                 double dv = 0.0;
-                if (tmp != null) dv = *Module1.CVectorGetK((CVector*)tmp);
+                if (tmp != null) dv = *Module1.VectorK((CVector*)tmp);
                 return dv;
             }
         }
@@ -131,6 +131,14 @@ namespace MidaVex.Geometry
                 if (tmp != null) bv = Module1.CUnitVectorIsValid(tmp);
                 return bv;
             }
+        }
+
+        [Description("Sets the I, J and K components of the vector; they are normalised to unit length.")]
+        unsafe public void IJK(double i, double j, double k)
+        {
+            CUnitVector* tmp = this.m_pCUnitVector;
+            // A missing native object has nothing to set.
+            if (tmp != null) Module1.SetUnitVector(tmp, i, j, k);
         }
 
         [Description("Returns the dot product.")]

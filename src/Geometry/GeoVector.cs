@@ -75,7 +75,7 @@ namespace MidaVex.Geometry
                     double i = 0;
                     if (pCVector != null)
                     {
-                        i = *pCVector->I();
+                        i = *Module1.VectorI(pCVector);
                     }
                     return i;
                 }
@@ -95,7 +95,7 @@ namespace MidaVex.Geometry
                     double j = 0;
                     if (pCVector != null)
                     {
-                        j = *pCVector->J();
+                        j = *Module1.VectorJ(pCVector);
                     }
                     return j;
                 }
@@ -115,7 +115,7 @@ namespace MidaVex.Geometry
                     double k = 0;
                     if (pCVector != null)
                     {
-                        k = *pCVector->K();
+                        k = *Module1.VectorK(pCVector);
                     }
                     return k;
                 }
@@ -134,7 +134,7 @@ namespace MidaVex.Geometry
             {
                 if (pCVector != null)
                 {
-                    dot = vec.m_pCVector->Dot(pCVector);
+                    dot = Module1.CVectorDot(vec.m_pCVector, pCVector);
                 }
             }
 
@@ -156,6 +156,19 @@ namespace MidaVex.Geometry
                     l = pCVector->Length();
                 }
                 return l;
+            }
+        }
+
+        [
+        Description("Sets the I, J and K components of the vector.")
+        ]
+        public unsafe void IJK(double i, double j, double k)
+        {
+            // A disposed vector has nothing to set.
+            GDTAnalysis.CVector* pCVector = m_pCVector;
+            if (pCVector != null)
+            {
+                Module1.SetVector(pCVector, i, j, k);
             }
         }
 

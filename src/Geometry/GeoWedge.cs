@@ -45,9 +45,9 @@ namespace MidaVex.Geometry
         // Setup the handle members
         unsafe
         {
-          // The 136 bytes must match the size passed to FreeNative below, because the native block
+          // The 136 bytes must match the size passed to delete below, because the native block
           // is sized by hand.
-          CWedge* pMemory = (CWedge*)Module1.AllocateNative(136ul);
+          CWedge* pMemory = (CWedge*)Module1.@new(136ul);
           CWedge* pWedge = null;
           if (pMemory != null)
           {
@@ -62,7 +62,7 @@ namespace MidaVex.Geometry
             finally
             {
               if (!initialized)
-                Module1.FreeNative(pMemory, 136ul);
+                Module1.delete(pMemory, 136ul);
             }
           }
           // If allocation returned null, a null handle is stored and handed to the base. The
@@ -249,6 +249,31 @@ namespace MidaVex.Geometry
     #endregion
 
     #region Methods
+
+    /// <summary>
+    /// Sets the vertex, the vector, the mid vector and the angle (radians) of the wedge. The mid
+    /// vector is normalised.
+    /// </summary>
+    [Description("Method to set the vertex, the vectors and the angle of the wedge.")]
+    public void XYZIJK(double x, double y, double z, double i, double j, double k,
+                       double directionI, double directionJ, double directionK, double angle)
+    {
+      unsafe
+      {
+        CWedge* h = this.m_pCWedge;
+        if (h != null)
+        {
+          *Module1.WedgeX(h) = x;
+          *Module1.WedgeY(h) = y;
+          *Module1.WedgeZ(h) = z;
+          *Module1.WedgeI(h) = i;
+          *Module1.WedgeJ(h) = j;
+          *Module1.WedgeK(h) = k;
+          Module1.SetUnitVector(Module1.WedgeMidVector(h), directionI, directionJ, directionK);
+          *Module1.WedgeAngle(h) = angle;
+        }
+      }
+    }
 
     /// <summary>
     /// Method to clone the object.
@@ -449,6 +474,18 @@ namespace MidaVex.Geometry
     private void InternalDispose()
     {
       ReleaseNative();
+    }
+
+    /// <summary>
+    /// Frees the 136 bytes allocated in the constructor; the reset makes a second call harmless.
+    /// </summary>
+    private unsafe void ReleaseNative()
+    {
+      if (m_pCWedge != null)
+      {
+        Module1.delete(m_pCWedge, 136ul);
+        m_pCWedge = null;
+      }
     }
 
     /// <summary>

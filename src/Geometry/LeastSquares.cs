@@ -17,7 +17,7 @@ namespace MidaVex.Geometry
 		public unsafe LeastSquares()
 		{
 			// The size given here must match the one passed to delete in _ReleaseCCppInterface.
-			m_pCLeastSquares = (CLeastSquares*)CLeastSquares.@new(80u);
+			m_pCLeastSquares = (CLeastSquares*)Module1.@new(80u);
 		}
 
 		[Description("Method to compute least squares plane.")]
@@ -27,6 +27,28 @@ namespace MidaVex.Geometry
 			// Convenience overload that discards the fit error vector.
 			GeoVector error=new GeoVector();
 			return Plane(pts,pln,error);
+		}
+
+		/// <summary>
+		/// Fits the least squares plane through the points into pln. error receives the smallest
+		/// deviation (I), the largest deviation (J) and the standard deviation (K) of the points from
+		/// the plane; Statistics then describes the same deviations. False, with pln unchanged, for
+		/// fewer than three points, points on one line, or a null argument or point.
+		/// </summary>
+		[Description("Method to compute least squares plane and its error.")]
+		[return: MarshalAs(UnmanagedType.U1)]
+		public unsafe bool Plane(GeoPointCollection pts, GeoPlane pln, GeoVector error)
+		{
+			if (m_pCLeastSquares == null || pts == null || pln == null || error == null)
+				return false;
+			CPoint*[] points = new CPoint*[pts.Count];
+			for (int ix = 0; ix < pts.Count; ix++)
+			{
+				if (pts[ix] == null)
+					return false;
+				points[ix] = (CPoint*)pts[ix].GetNativePointer();
+			}
+			return Module1.FitLeastSquaresPlane(m_pCLeastSquares, points, (CPlane*)pln.GetNativePointer(), (CVector*)error.GetNativePointer());
 		}
 
 		[Description("The statistics from the fitting.")]
@@ -45,7 +67,7 @@ namespace MidaVex.Geometry
 		private unsafe void _ReleaseCCppInterface()
 		{
 			// Frees with the same size used at allocation; both dispose paths call this.
-			CLeastSquares.delete(m_pCLeastSquares, 80u);
+			Module1.delete(m_pCLeastSquares, 80u);
 			m_pCLeastSquares=null;
 		}
 

@@ -17,6 +17,25 @@ namespace MidaVex.Mapping {
 
         #region Constructor
         /// <summary>
+        /// Sets up both stores: the weak-reference dictionary and the native reference-counted map
+        /// (16 bytes, the size ReleaseFeatureMap frees).
+        /// </summary>
+        private unsafe CFeatureMap() {
+            m_weakRefMap = new Dictionary<IntPtr, WeakReference>();
+            CFeatureMapUnmanaged* mem = (CFeatureMapUnmanaged*)Module1.@new(16ul);
+            Boolean constructed = false;
+            CFeatureMapUnmanaged* tmp = null;
+            try {
+                if (mem!=null) tmp = Module1.InitFeatureMap(mem);
+                constructed = true;
+            }
+            finally {
+                if (!constructed) Module1.delete((void*)mem, 16ul);
+            }
+            m_refCountedMap = tmp;
+        }
+
+        /// <summary>
         /// This is a singleton class.
         /// </summary>
         protected internal static CFeatureMap TheInstance() {
@@ -49,13 +68,78 @@ namespace MidaVex.Mapping {
                     func = m_weakRefMap.Count>0;
                 }
                 else {
-                    func = Module1.lrx((Block16Record025*)m_refCountedMap)!=0;
+                    func = Module1.MapSize((Block16Record025*)m_refCountedMap)!=0;
                 }
             }
             finally {
                 Monitor.Exit(this);
             }
             return func;
+        }
+
+        /// <summary>
+        /// Registers wrapper as the managed object of the native feature obj, in the store the
+        /// weak-reference mode selects. A null obj is not registered.
+        /// </summary>
+        protected internal unsafe void Add(global::GDTAnalysis.IGDTFeature* obj, GdtFeature wrapper) {
+            if (obj==null) {
+                return;
+            }
+            Monitor.Enter(this);
+            try {
+                if (GDTAnalysis.IsUsingWeakReferences()) {
+                    m_weakRefMap[(IntPtr)obj] = new WeakReference(wrapper);
+                }
+                else if (m_refCountedMap!=null) {
+                    m_refCountedMap->Insert((IntPtr)obj, wrapper);
+                }
+            }
+            finally {
+                Monitor.Exit(this);
+            }
+        }
+
+        /// <summary>
+        /// Removes the entry of the native feature obj from both stores.
+        /// </summary>
+        protected internal unsafe void Erase(global::GDTAnalysis.IGDTFeature* obj) {
+            Monitor.Enter(this);
+            try {
+                m_weakRefMap.Remove((IntPtr)obj);
+                if (m_refCountedMap!=null) {
+                    m_refCountedMap->Erase((IntPtr)obj);
+                }
+            }
+            finally {
+                Monitor.Exit(this);
+            }
+        }
+
+        /// <summary>
+        /// Sets wrapper to the managed object registered for the native feature obj. wrapper is
+        /// left as it is when none is registered or a weak one has been collected.
+        /// </summary>
+        protected internal unsafe void GetWrapper(global::GDTAnalysis.IGDTFeature* obj, ref GdtFeature wrapper) {
+            Monitor.Enter(this);
+            try {
+                Object target = null;
+                WeakReference weak;
+                if (GDTAnalysis.IsUsingWeakReferences()) {
+                    if (m_weakRefMap.TryGetValue((IntPtr)obj, out weak)) {
+                        target = weak.Target;
+                    }
+                }
+                else if (m_refCountedMap!=null) {
+                    target = m_refCountedMap->Find((IntPtr)obj);
+                }
+                GdtFeature found = target as GdtFeature;
+                if (found!=null) {
+                    wrapper = found;
+                }
+            }
+            finally {
+                Monitor.Exit(this);
+            }
         }
 
         protected internal void OnBeforeSerialize() {
