@@ -7,16 +7,8 @@ namespace GdtAnalysis.Tests
 {
     public class GeometryTests
     {
-        private static T Reload<T>(T source) where T : IGdtPersistance, new()
-        {
-            T copy = new T();
-            Assert.True(copy.LoadObject(source.GetVersion(), source.GetIntegers(), source.GetDoubles(), source.GetStrings(),
-                source.GetFeatures(), source.GetAnnotations(), source.GetRelatedObjects()));
-            return copy;
-        }
-
         [Fact]
-        public void PointsMeasureDistanceCloneAndReload()
+        public void PointsMeasureDistanceCloneAndPersist.Reload()
         {
             GeoPoint p = new GeoPoint(1, 2, 3);
             GeoPoint q = new GeoPoint(4, 6, 3);
@@ -25,7 +17,7 @@ namespace GdtAnalysis.Tests
             GeoPoint clone = (GeoPoint)p.Clone();
             p.XYZ(7, 8, 9);
             Assert.Equal(2.0, clone.Y);
-            GeoPoint back = Reload(p);
+            GeoPoint back = Persist.Reload(p);
             Assert.Equal(new[] { 7.0, 8.0, 9.0 }, new[] { back.X, back.Y, back.Z });
         }
 
@@ -43,23 +35,23 @@ namespace GdtAnalysis.Tests
         }
 
         [Fact]
-        public void PrimitivesKeepTheirValuesThroughReload()
+        public void PrimitivesKeepTheirValuesThroughPersist.Reload()
         {
             GeoCircle circle = new GeoCircle();
             circle.XYZIJKR(1, 2, 3, 0, 0, 2, 5);
-            GeoCircle c2 = Reload(circle);
+            GeoCircle c2 = Persist.Reload(circle);
             Assert.True(c2.IsValid);
             Assert.Equal(new[] { 1.0, 2.0, 3.0, 0.0, 0.0, 1.0, 5.0 }, new[] { c2.X, c2.Y, c2.Z, c2.I, c2.J, c2.K, c2.R });
 
             GeoCylinder cyl = new GeoCylinder();
             cyl.XYZIJKR(0, 0, 1, 1, 0, 0, 2.5);
-            GeoCylinder cyl2 = (GeoCylinder)Reload(cyl).Clone();
+            GeoCylinder cyl2 = (GeoCylinder)Persist.Reload(cyl).Clone();
             Assert.Equal(2.5, cyl2.Radius);
             Assert.Equal(1.0, cyl2.VectorI);
 
             GeoSphere sphere = new GeoSphere();
             sphere.XYZR(4, 5, 6, 1.5);
-            GeoSphere s2 = Reload(sphere);
+            GeoSphere s2 = Persist.Reload(sphere);
             Assert.Equal(new[] { 4.0, 5.0, 6.0, 1.5 }, new[] { s2.X, s2.Y, s2.Z, s2.R });
             Assert.False(new GeoSphere().IsValid);
         }
@@ -72,7 +64,7 @@ namespace GdtAnalysis.Tests
             Assert.Equal(1.0, t.R2C1);
             Assert.Equal(20.0, t.Y);
             t.XYZ(1, 2, 3);
-            GeoTransform back = (GeoTransform)Reload(t).Clone();
+            GeoTransform back = (GeoTransform)Persist.Reload(t).Clone();
             Assert.Equal(new[] { 0.0, -1.0, 0.0, 1.0, 0.0, 0.0, 0.0, 0.0, 1.0, 1.0, 2.0, 3.0 },
                 new[] { back.R1C1, back.R1C2, back.R1C3, back.R2C1, back.R2C2, back.R2C3, back.R3C1, back.R3C2, back.R3C3, back.X, back.Y, back.Z });
         }
