@@ -8,7 +8,7 @@ namespace GdtAnalysis.Tests
     public class GeometryTests
     {
         [Fact]
-        public void PointsMeasureDistanceCloneAndPersist.Reload()
+        public void PointsMeasureDistanceCloneAndReload()
         {
             GeoPoint p = new GeoPoint(1, 2, 3);
             GeoPoint q = new GeoPoint(4, 6, 3);
@@ -35,7 +35,7 @@ namespace GdtAnalysis.Tests
         }
 
         [Fact]
-        public void PrimitivesKeepTheirValuesThroughPersist.Reload()
+        public void PrimitivesKeepTheirValuesThroughReload()
         {
             GeoCircle circle = new GeoCircle();
             circle.XYZIJKR(1, 2, 3, 0, 0, 2, 5);
