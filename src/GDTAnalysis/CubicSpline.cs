@@ -66,9 +66,31 @@ namespace MidaVex.GdtAnalysis
         /// normal there (IProfileCadProject).
         /// </summary>
         [Description("Projects a point on the spline and sets the nominal location and normal.")]
-        public void ProjectPoint(GdtFeature feature, MidaVex.Geometry.GeoPoint trfActPoint, MidaVex.Geometry.GeoPoint nominalLocation, MidaVex.Geometry.GeoUnitVector nominalNormal)
+        public unsafe void ProjectPoint(GdtFeature feature, MidaVex.Geometry.GeoPoint trfActPoint, MidaVex.Geometry.GeoPoint nominalLocation, MidaVex.Geometry.GeoUnitVector nominalNormal)
         {
-            throw new NotImplementedException("#9");
+            // The nearest point of the spline and the normal there; an invalid spline leaves the
+            // nominal as it was given.
+            double x, y, z, i, j, k;
+            if (trfActPoint == null || !Module1.ProjectOnCubicSpline(m_pCCubicSpline, trfActPoint.X, trfActPoint.Y, trfActPoint.Z, out x, out y, out z, out i, out j, out k))
+                return;
+            if (nominalLocation != null)
+                nominalLocation.XYZ(x, y, z);
+            if (nominalNormal != null)
+                nominalNormal.IJK(i, j, k);
+        }
+
+        /// <summary>
+        /// Makes the spline pass through the points (natural cubic spline, chord length parameter).
+        /// The spline is valid once it has two distinct points.
+        /// </summary>
+        [Description("Makes the spline pass through the points; valid with two distinct points.")]
+        public unsafe void SetPoints(MidaVex.Geometry.GeoPointCollection points)
+        {
+            System.Collections.Generic.List<double[]> pts = new System.Collections.Generic.List<double[]>();
+            for (int n = 0; points != null && n < points.Count; n++)
+                pts.Add(new double[] { points[n].X, points[n].Y, points[n].Z });
+            if (m_pCCubicSpline != null)
+                Module1.SetCubicSplinePoints(m_pCCubicSpline, pts);
         }
 
         private unsafe global::GDTAnalysis.CCubicSpline3D* m_pCCubicSpline;

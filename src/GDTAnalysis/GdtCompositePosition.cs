@@ -696,6 +696,23 @@ namespace MidaVex.GdtAnalysis
             }
 		}
 
+		/// <summary>
+		/// The results of the last evaluation: one per evaluated feature for the upper tier, then one
+		/// per feature for the lower tier, then for each subsequent lower tier.
+		/// </summary>
+        [System.ComponentModel.Description("The results of the last evaluation: one per evaluated feature for the upper tier, then one per feature for the lower tier, then for each subsequent lower tier.")]
+        public GdtPositionResultCollection GetResults()
+		{
+            GdtPositionResultCollection results = new GdtPositionResultCollection();
+            for (int i = 0; i < ResultCount; i++)
+            {
+                // Each result holds the measured deviation, the distance out of tolerance and the
+                // tolerance zone size, in that order.
+                results.Add(new GdtPositionResult(GetResultFeature(i), GetResultValue(i, 0), GetResultValue(i, 1), GetResultValue(i, 2), GetResultPoints(i)));
+            }
+            return results;
+		}
+
 		#endregion
 		
 		#region IGdtPersistance

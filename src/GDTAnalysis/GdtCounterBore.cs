@@ -100,6 +100,9 @@ namespace MidaVex.GdtAnalysis
         public void SetIsoLowerCharacteristics(GdtSizeCharacteristicCollection characteristics)
         {
             m_pGdtLowerSizeCharacteristicCollection = characteristics;
+            global::GDTAnalysis.CounterBoreState state = CounterBoreState;
+            if (state != null)
+                state.LowerCharacteristics = characteristics;
         }
 
         [System.ComponentModel.Description("Method to get the ISO upper size characteristics.")]
@@ -112,6 +115,9 @@ namespace MidaVex.GdtAnalysis
         public void SetIsoUpperCharacteristics(GdtSizeCharacteristicCollection characteristics)
         {
             m_pGdtUpperSizeCharacteristicCollection = characteristics;
+            global::GDTAnalysis.CounterBoreState state = CounterBoreState;
+            if (state != null)
+                state.UpperCharacteristics = characteristics;
         }
 
         /// <summary>

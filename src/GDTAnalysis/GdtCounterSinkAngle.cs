@@ -192,6 +192,11 @@ namespace MidaVex.GdtAnalysis
 				GdtPersistancePair pair = (GdtPersistancePair)features[i];
 				// A pair whose object is not a GdtFeature leaves the reference feature null.
 				m_pGdtReferenceFeature = pair.NamedObject as GdtFeature;
+				unsafe
+				{
+					if (CounterSinkAngleState != null)
+						CounterSinkAngleState.ReferenceFeature = m_pGdtReferenceFeature != null ? Module1.GetState<global::GDTAnalysis.FeatureState>(m_pGdtReferenceFeature.GetNativePointer()) : null;
+				}
 				count++;
 				if (count >= 1) break;
 			}

@@ -190,6 +190,11 @@ namespace MidaVex.GdtAnalysis
 				GdtPersistancePair pair = (GdtPersistancePair)features[i];
 				// A non-feature object yields a null reference feature.
 				m_pGdtReferenceFeature = pair.NamedObject as GdtFeature;
+				unsafe
+				{
+					if (CounterSinkDiameterState != null)
+						CounterSinkDiameterState.ReferenceFeature = m_pGdtReferenceFeature != null ? Module1.GetState<global::GDTAnalysis.FeatureState>(m_pGdtReferenceFeature.GetNativePointer()) : null;
+				}
 				count++;
 				if (count >= 1) break;
 			}

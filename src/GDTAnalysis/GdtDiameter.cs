@@ -125,6 +125,9 @@ namespace MidaVex.GdtAnalysis
 		public void SetIsoLowerCharacteristics(GdtSizeCharacteristicCollection characteristics)
 		{
 			m_pGdtLowerSizeCharacteristicCollection = characteristics;
+			global::GDTAnalysis.DiameterState state = DiameterState;
+			if (state != null)
+				state.LowerCharacteristics = characteristics;
 		}
 
 		[Description("Method to get the ISO upper size characteristics.")]
@@ -137,6 +140,9 @@ namespace MidaVex.GdtAnalysis
 		public void SetIsoUpperCharacteristics(GdtSizeCharacteristicCollection characteristics)
 		{
 			m_pGdtUpperSizeCharacteristicCollection = characteristics;
+			global::GDTAnalysis.DiameterState state = DiameterState;
+			if (state != null)
+				state.UpperCharacteristics = characteristics;
 		}
 
 		/// <summary>

@@ -267,8 +267,21 @@ namespace MidaVex.GdtAnalysis
         [Description("The block tolerance object.")]
         public GdtBlockTolerances BlockTolerances
         {
-            // This starts null and may still be null, so callers must check before use.
-            get { return m_pGdtBlockTolerances; }
+            // Made on first use and handed to the native dimension, which takes its tolerance from
+            // it when no explicit tolerance is given; null while no native dimension is attached.
+            get
+            {
+                global::GDTAnalysis.DimensionToleranceState state = DimensionToleranceState;
+                if (m_pGdtBlockTolerances == null && state != null)
+                {
+                    m_pGdtBlockTolerances = new GdtBlockTolerances();
+                    unsafe
+                    {
+                        state.BlockTolerances = Module1.GetState<global::GDTAnalysis.BlockTolerancesState>(m_pGdtBlockTolerances.m_pCGDTBlockTolerances);
+                    }
+                }
+                return m_pGdtBlockTolerances;
+            }
         }
 
         /// <summary>

@@ -79,6 +79,7 @@ namespace MidaVex.GdtAnalysis
         [return: MarshalAs(UnmanagedType.VariantBool)]
         public unsafe bool Evaluate()
         {
+            HandTolerances();
             // A null error queue means evaluation messages are discarded. EvaluateWithMsgs keeps
             // them.
             return Module1.EvaluateSimultaneous((ISimultaneousEvaluator*)this.m_pCSimultaneousEvaluator, (CCommandErrorQueue*)null, (m_commandConfiguration != null) ? m_commandConfiguration.m_pCCommandConfiguration : null);
@@ -88,6 +89,7 @@ namespace MidaVex.GdtAnalysis
         [return: MarshalAs(UnmanagedType.VariantBool)]
         public unsafe bool Check()
         {
+            HandTolerances();
             // A null error queue means check messages are discarded. CheckWithMsgs keeps them.
             return Module1.CheckSimultaneous((ISimultaneousEvaluator*)this.m_pCSimultaneousEvaluator, (CCommandErrorQueue*)null, (m_commandConfiguration != null) ? m_commandConfiguration.m_pCCommandConfiguration : null);
         }
@@ -96,6 +98,7 @@ namespace MidaVex.GdtAnalysis
         [return: MarshalAs(UnmanagedType.VariantBool)]
         public unsafe bool EvaluateWithMsgs(CommandErrorMessageCollection msgs)
         {
+            HandTolerances();
             bool flag = Module1.EvaluateSimultaneous((ISimultaneousEvaluator*)this.m_pCSimultaneousEvaluator, (msgs != null) ? msgs.m_pCCommandErrorQueue : null, (m_commandConfiguration != null) ? m_commandConfiguration.m_pCCommandConfiguration : null);
             // Update copies what the native queue received into the managed collection, so it must
             // follow the call. It is skipped when no collection was given.
@@ -111,6 +114,7 @@ namespace MidaVex.GdtAnalysis
         [return: MarshalAs(UnmanagedType.VariantBool)]
         public unsafe bool CheckWithMsgs(CommandErrorMessageCollection msgs)
         {
+            HandTolerances();
             bool flag = Module1.CheckSimultaneous((ISimultaneousEvaluator*)this.m_pCSimultaneousEvaluator, (msgs != null) ? msgs.m_pCCommandErrorQueue : null, (m_commandConfiguration != null) ? m_commandConfiguration.m_pCCommandConfiguration : null);
             if (msgs != null)
             {
@@ -121,6 +125,19 @@ namespace MidaVex.GdtAnalysis
         }
         #endregion
         #endregion
+
+        /// <summary>
+        /// Hands the tolerances to evaluate together to the native evaluator: the live tolerances
+        /// with datums that share this analysis's command configuration (with none, those that use
+        /// the global configuration).
+        /// </summary>
+        private unsafe void HandTolerances()
+        {
+            if (m_pCSimultaneousEvaluator != null)
+            {
+                m_pCSimultaneousEvaluator->SetAnnotations(GdtWithDatums.TolerancesSharing(m_commandConfiguration));
+            }
+        }
 
         #region Object Cleanup
         private unsafe void Destroy()

@@ -86,6 +86,12 @@ namespace MidaVex.GdtAnalysis
             private set
             {
                 m_pGdtReferenceFeature = value;
+                global::GDTAnalysis.SizeConstraintState state = SizeConstraintState;
+                unsafe
+                {
+                    if (state != null)
+                        state.ReferenceFeature = value != null ? Module1.GetState<global::GDTAnalysis.FeatureState>(value.GetNativePointer()) : null;
+                }
             }
         }
 
@@ -139,6 +145,9 @@ namespace MidaVex.GdtAnalysis
         public void SetCharacteristics(GdtSizeCharacteristicCollection characteristics)
         {
             m_pGdtSizeCharacteristicCollection = characteristics;
+            global::GDTAnalysis.SizeConstraintState state = SizeConstraintState;
+            if (state != null)
+                state.Characteristics = characteristics;
         }
 
         /// <summary>

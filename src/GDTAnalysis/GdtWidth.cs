@@ -204,6 +204,9 @@ namespace MidaVex.GdtAnalysis
 		public void SetIsoLowerCharacteristics(GdtSizeCharacteristicCollection characteristics)
 		{
 			m_pGdtLowerSizeCharacteristicCollection = characteristics;
+			global::GDTAnalysis.WidthState state = WidthState;
+			if (state != null)
+				state.LowerCharacteristics = characteristics;
 		}
 
 		[Description("Method to get the ISO upper size characteristics.")]
@@ -216,6 +219,9 @@ namespace MidaVex.GdtAnalysis
 		public void SetIsoUpperCharacteristics(GdtSizeCharacteristicCollection characteristics)
 		{
 			m_pGdtUpperSizeCharacteristicCollection = characteristics;
+			global::GDTAnalysis.WidthState state = WidthState;
+			if (state != null)
+				state.UpperCharacteristics = characteristics;
 		}
 
 		/// <summary>

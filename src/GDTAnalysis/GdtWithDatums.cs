@@ -1362,8 +1362,44 @@ namespace MidaVex.GdtAnalysis
         unsafe private protected void SetWithDatums(IGDTWithDatums *obj)
         {
             m_pGDTWithDatums = obj;
+            if (obj != null)
+                RegisterLiveTolerance(this);
             // Runs after the field is assigned, so both views are set when this method returns.
             SetGeometricTolerance((IGDTGeometricTolerance*)obj);
+        }
+
+        /// <summary>
+        /// The tolerances with datums made so far and still alive, in the order they were made.
+        /// </summary>
+        private static readonly System.Collections.Generic.List<WeakReference> s_liveTolerances = new System.Collections.Generic.List<WeakReference>();
+
+        private static void RegisterLiveTolerance(GdtWithDatums tolerance)
+        {
+            lock (s_liveTolerances)
+            {
+                s_liveTolerances.RemoveAll(w => !w.IsAlive);
+                s_liveTolerances.Add(new WeakReference(tolerance));
+            }
+        }
+
+        /// <summary>
+        /// The native states of the live tolerances with datums whose command configuration is the
+        /// given one (null: those that use the global configuration), in the order they were made:
+        /// the tolerances a GdtSimultaneousAnalysis with that configuration evaluates together.
+        /// </summary>
+        unsafe internal static System.Collections.Generic.List<AnnotationState> TolerancesSharing(CommandConfiguration configuration)
+        {
+            System.Collections.Generic.List<AnnotationState> states = new System.Collections.Generic.List<AnnotationState>();
+            lock (s_liveTolerances)
+            {
+                foreach (WeakReference w in s_liveTolerances)
+                {
+                    GdtWithDatums tolerance = w.Target as GdtWithDatums;
+                    if (tolerance != null && tolerance.m_pGDTWithDatums != null && tolerance.Configuration == configuration)
+                        states.Add(Module1.GetState<AnnotationState>(tolerance.m_pGDTWithDatums));
+                }
+            }
+            return states;
         }
 
         /// <summary>

@@ -9,7 +9,13 @@
 // inputs (sub-features, features, planes, cones) and options of a construction are kept in its
 // state; an input is kept as the state of the input feature together with the rendition (actual or
 // nominal) it is taken in.
+//
+// Compute(which) builds the geometry from the inputs with the fitting kernel (Kernel.cs) and stores it
+// as the actual (SetActual) or the nominal; see Construction1 for the shared rules. The mid point and
+// the minimum sphere, whose states live in MeasuredFeatures.cs, compute here too.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.InteropServices;
 using GDTAnalysis;
 
@@ -1190,6 +1196,606 @@ namespace GDTAnalysis
         }
     }
 
+    /// <summary>
+    /// What the constructions share: reading their inputs and storing their results.
+    ///
+    /// When the actual is computed, each input is taken in the rendition its applied feature names
+    /// (actual or nominal); when the nominal is computed, every input is taken in its nominal. An input
+    /// is made available with FeatureState.Ensure first (a measured input fits there). The result of
+    /// Compute(Actual) is stored with SetActual, the result of Compute(Nominal) in the nominal record.
+    /// A missing or unusable input makes Compute return false with a message on the queue.
+    /// </summary>
+    internal static unsafe class Construction1
+    {
+        internal const double Tiny = 1e-12;
+
+        internal static bool Fail(CCommandErrorQueue* errs, string text)
+        {
+            Module1.AddError(errs, text);
+            return false;
+        }
+
+        /// <summary>The rendition an input is taken in.</summary>
+        internal static GDTActualNominal RenditionOf(GDTActualNominal which, GDTActualNominal inputWhich)
+        {
+            return which == GDTActualNominal.GDT_NOMINAL ? GDTActualNominal.GDT_NOMINAL : inputWhich;
+        }
+
+        /// <summary>
+        /// Checks that the input is set (and not released) and makes its geometry available.
+        /// </summary>
+        internal static bool Input(string construction, string role, FeatureState f, GDTActualNominal w, CCommandErrorQueue* errs)
+        {
+            if (f == null || f.Self == IntPtr.Zero)
+            {
+                return Fail(errs, construction + ": the " + role + " is missing.");
+            }
+            if (!f.Ensure(w, errs))
+            {
+                return Fail(errs, construction + ": the " + role + " has no " + (w == GDTActualNominal.GDT_ACTUAL ? "actual" : "nominal") + " geometry.");
+            }
+            return true;
+        }
+
+        /// <summary>Input for an applied feature: its state in the rendition RenditionOf gives.</summary>
+        internal static bool Input(string construction, string role, AppliedFeatureData a, GDTActualNominal which, CCommandErrorQueue* errs, out GDTActualNominal w)
+        {
+            w = RenditionOf(which, a.Which);
+            return Input(construction, role, a.Feature, w, errs);
+        }
+
+        /// <summary>
+        /// The construction points of all sub-features of a best fit, after checking the required
+        /// solution (none, or the shape of the best fit).
+        /// </summary>
+        internal static bool SubFeaturePoints(FeatureState s, string construction, int requiredSolvedAs, int ownSolvedAs, GDTActualNominal which, CCommandErrorQueue* errs, out List<Vec3> pts)
+        {
+            pts = new List<Vec3>();
+            if (requiredSolvedAs != 0 && requiredSolvedAs != ownSolvedAs)
+            {
+                return Fail(errs, construction + ": the sub-features cannot be solved as the required geometry.");
+            }
+            if (s.SubFeatures.Count == 0)
+            {
+                return Fail(errs, construction + ": no sub-features are set.");
+            }
+            for (int i = 0; i < s.SubFeatures.Count; i++)
+            {
+                GDTActualNominal w;
+                string role = "sub-feature " + (i + 1);
+                if (!Input(construction, role, s.SubFeatures[i], which, errs, out w))
+                {
+                    return false;
+                }
+                if (!s.SubFeatures[i].Feature.GetConstructPoints(w, pts))
+                {
+                    return Fail(errs, construction + ": the " + role + " offers no points.");
+                }
+            }
+            return true;
+        }
+
+        /// <summary>The construction points of a feature.</summary>
+        internal static List<Vec3> ConstructPoints(FeatureState f, GDTActualNominal w)
+        {
+            List<Vec3> pts = new List<Vec3>();
+            f.GetConstructPoints(w, pts);
+            return pts;
+        }
+
+        /// <summary>The points of a feature: its compensated points, else its construction points.</summary>
+        internal static List<Vec3> FeaturePoints(FeatureState f, GDTActualNominal w)
+        {
+            List<Vec3> pts = f.GetCompPointPositions(w);
+            if (pts.Count == 0)
+            {
+                f.GetConstructPoints(w, pts);
+            }
+            return pts;
+        }
+
+        /// <summary>The location of a feature: the centroid of its construction points.</summary>
+        internal static bool Location(FeatureState f, GDTActualNominal w, out Vec3 p)
+        {
+            List<Vec3> pts = ConstructPoints(f, w);
+            p = FittingKernel.Centroid(pts);
+            return pts.Count > 0;
+        }
+
+        /// <summary>A 4-member technique (least squares, minimum circumscribed, maximum inscribed, minimum separation).</summary>
+        internal static FitTechnique? Technique4(int evalTech)
+        {
+            switch (evalTech)
+            {
+                case 0: return FitTechnique.LeastSquares;
+                case 1: return FitTechnique.MinimumCircumscribed;
+                case 2: return FitTechnique.MaximumInscribed;
+                case 3: return FitTechnique.MinimumZone;
+                default: return null;
+            }
+        }
+
+        /// <summary>A 2-member technique (least squares, minimum separation).</summary>
+        internal static FitTechnique? Technique2(int evalTech)
+        {
+            return evalTech == 0 ? FitTechnique.LeastSquares : evalTech == 1 ? FitTechnique.MinimumZone : (FitTechnique?)null;
+        }
+
+        internal static bool UnknownTechnique(CCommandErrorQueue* errs, string construction, int evalTech)
+        {
+            return Fail(errs, construction + ": the computation technique " + evalTech + " is not known.");
+        }
+
+        /// <summary>The points of two features together (each its compensated, else construction points).</summary>
+        internal static bool TwoFeaturePoints(string construction, AppliedFeatureData f1, AppliedFeatureData f2, GDTActualNominal which, CCommandErrorQueue* errs, out List<Vec3> pts)
+        {
+            pts = new List<Vec3>();
+            GDTActualNominal w1, w2;
+            if (!Input(construction, "first feature", f1, which, errs, out w1) || !Input(construction, "second feature", f2, which, errs, out w2))
+            {
+                return false;
+            }
+            pts.AddRange(FeaturePoints(f1.Feature, w1));
+            pts.AddRange(FeaturePoints(f2.Feature, w2));
+            return true;
+        }
+
+        /// <summary>The real roots of a t^2 + b t + c = 0, added to roots.</summary>
+        internal static void Quadratic(double a, double b, double c, List<double> roots)
+        {
+            if (Math.Abs(a) <= Tiny)
+            {
+                if (Math.Abs(b) > Tiny)
+                {
+                    roots.Add(-c / b);
+                }
+                return;
+            }
+            double disc = b * b - 4 * a * c;
+            if (disc < 0)
+            {
+                return;
+            }
+            roots.Add((-b - Math.Sqrt(disc)) / (2 * a));
+            roots.Add((-b + Math.Sqrt(disc)) / (2 * a));
+        }
+
+        // -- the constructions whose states live in MeasuredFeatures.cs
+
+        /// <summary>Mid point: midway between the locations of the two point features.</summary>
+        internal static bool ComputeMidPoint(MidPointState s, GDTActualNominal which, CCommandErrorQueue* errs)
+        {
+            const string name = "Mid point";
+            AppliedFeatureData f1 = new AppliedFeatureData { Feature = s.PointFeature1, Which = s.PointFeature1Which };
+            AppliedFeatureData f2 = new AppliedFeatureData { Feature = s.PointFeature2, Which = s.PointFeature2Which };
+            GDTActualNominal w1, w2;
+            Vec3 p1, p2;
+            if (!Input(name, "first point feature", f1, which, errs, out w1) || !Input(name, "second point feature", f2, which, errs, out w2))
+            {
+                return false;
+            }
+            if (!Location(f1.Feature, w1, out p1) || !Location(f2.Feature, w2, out p2))
+            {
+                return Fail(errs, name + ": the point features offer no points.");
+            }
+            SetPoint(s, which, (p1 + p2) * 0.5);
+            return true;
+        }
+
+        /// <summary>Minimum sphere: the smallest sphere holding the points of both features.</summary>
+        internal static bool ComputeMinimumSphere(MinimumSphereState s, GDTActualNominal which, CCommandErrorQueue* errs)
+        {
+            const string name = "Minimum sphere";
+            List<Vec3> pts;
+            if (!TwoFeaturePoints(name, new AppliedFeatureData { Feature = s.Feature1, Which = s.Feature1Which },
+                new AppliedFeatureData { Feature = s.Feature2, Which = s.Feature2Which }, which, errs, out pts))
+            {
+                return false;
+            }
+            Vec3 centre;
+            double radius;
+            if (!MinimumSphere(pts, out centre, out radius))
+            {
+                return Fail(errs, name + ": the points of the two features do not define a sphere.");
+            }
+            SetSphere(s, which, centre, radius);
+            return true;
+        }
+
+        // -- reading geometry records
+
+        internal static Vec3 V(CPoint* p) { return new Vec3(p->X, p->Y, p->Z); }
+
+        internal static Vec3 V(CUnitVector* v) { return new Vec3(v->I, v->J, v->K); }
+
+        /// <summary>v turned (if need be) to agree with the reference direction; unchanged without one.</summary>
+        internal static Vec3 Orient(Vec3 v, Vec3 reference)
+        {
+            return v.Dot(reference) < 0 ? -v : v;
+        }
+
+        /// <summary>A line: a line feature, or the axis of a cylinder or cone.</summary>
+        internal static bool LineOf(FeatureState f, GDTActualNominal w, out Vec3 origin, out Vec3 direction)
+        {
+            origin = direction = new Vec3();
+            SimpleLineState line = f as SimpleLineState;
+            SimpleCylinderState cylinder = f as SimpleCylinderState;
+            SimpleConeState cone = f as SimpleConeState;
+            if (line != null && line.Geometry(w) != null)
+            {
+                origin = V(&line.Geometry(w)->Start);
+                direction = V(&line.Geometry(w)->Direction);
+            }
+            else if (cylinder != null && cylinder.Geometry(w) != null)
+            {
+                origin = V(&cylinder.Geometry(w)->Point);
+                direction = V(&cylinder.Geometry(w)->Axis);
+            }
+            else if (cone != null && cone.Geometry(w) != null)
+            {
+                CCone* g = cone.Geometry(w);
+                origin = new Vec3(g->mX, g->mY, g->mZ);
+                direction = new Vec3(g->mVector.mi, g->mVector.myy, g->mVector.mz);
+            }
+            direction = direction.Normalized();
+            return direction.Length > Tiny;
+        }
+
+        internal static bool PlaneOf(FeatureState f, GDTActualNominal w, out Vec3 point, out Vec3 normal)
+        {
+            point = normal = new Vec3();
+            SimplePlaneState plane = f as SimplePlaneState;
+            if (plane == null || plane.Geometry(w) == null)
+            {
+                return false;
+            }
+            point = V(&plane.Geometry(w)->Point);
+            normal = V(&plane.Geometry(w)->Normal).Normalized();
+            return normal.Length > Tiny;
+        }
+
+        /// <summary>
+        /// A cone: its apex (the point of the CCone record), the unit axis from the apex into the
+        /// cone, and the half angle (half the full angle of the record).
+        /// </summary>
+        internal static bool ConeOf(FeatureState f, GDTActualNominal w, out Vec3 apex, out Vec3 axis, out double halfAngle)
+        {
+            apex = axis = new Vec3();
+            halfAngle = 0;
+            SimpleConeState cone = f as SimpleConeState;
+            if (cone == null || cone.Geometry(w) == null || !cone.Geometry(w)->IsValid())
+            {
+                return false;
+            }
+            CCone* g = cone.Geometry(w);
+            apex = new Vec3(g->mX, g->mY, g->mZ);
+            axis = new Vec3(g->mVector.mi, g->mVector.myy, g->mVector.mz).Normalized();
+            halfAngle = g->mFullAngle / 2;
+            return true;
+        }
+
+        /// <summary>
+        /// Reads nominal top and bottom planes (x, y, z, i, j, k); a zero normal means not set.
+        /// The axis is extrapolated when a set plane meets the axis beyond the span of the points
+        /// along it.
+        /// </summary>
+        internal static bool IsExtrapolated(IList<Vec3> pts, Vec3 origin, Vec3 direction, double[] top, double[] bottom)
+        {
+            double tmin = double.MaxValue, tmax = double.MinValue;
+            foreach (Vec3 p in pts)
+            {
+                double t = (p - origin).Dot(direction);
+                tmin = Math.Min(tmin, t);
+                tmax = Math.Max(tmax, t);
+            }
+            double span = Math.Max(tmax - tmin, 1.0);
+            foreach (double[] plane in new[] { top, bottom })
+            {
+                if (plane == null || plane.Length < 6)
+                {
+                    continue;
+                }
+                Vec3 n = new Vec3(plane[3], plane[4], plane[5]);
+                double dn = n.Dot(direction);
+                if (n.Length <= Tiny || Math.Abs(dn) <= Tiny)
+                {
+                    continue;
+                }
+                double t = (new Vec3(plane[0], plane[1], plane[2]) - origin).Dot(n) / dn;
+                if (t < tmin - 1e-9 * span || t > tmax + 1e-9 * span)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        // -- storing results
+
+        private static void Store<T>(SimpleFeatureState<T> s, GDTActualNominal which, T* record) where T : unmanaged
+        {
+            if (which == GDTActualNominal.GDT_ACTUAL)
+            {
+                s.SetActual(record);
+            }
+            else
+            {
+                s.SetNominal(record);
+            }
+        }
+
+        internal static void SetPoint(SimplePointState s, GDTActualNominal which, Vec3 p)
+        {
+            CPoint r;
+            Module1.krk(&r);
+            Module1.SetPoint(&r, p.X, p.Y, p.Z);
+            Store(s, which, &r);
+        }
+
+        internal static void SetLine(SimpleLineState s, GDTActualNominal which, Vec3 start, Vec3 direction)
+        {
+            CLine r;
+            Module1.ConstructLine(&r);
+            Module1.SetPoint(&r.Start, start.X, start.Y, start.Z);
+            Module1.SetUnitVector(&r.Direction, direction.X, direction.Y, direction.Z);
+            Store(s, which, &r);
+        }
+
+        internal static void SetPlane(SimplePlaneState s, GDTActualNominal which, Vec3 point, Vec3 normal)
+        {
+            CPlane r;
+            Module1.ConstructCPlane(&r);
+            Module1.SetPoint(&r.Point, point.X, point.Y, point.Z);
+            Module1.SetUnitVector(&r.Normal, normal.X, normal.Y, normal.Z);
+            Store(s, which, &r);
+        }
+
+        internal static void SetCircle(SimpleCircleState s, GDTActualNominal which, Vec3 centre, Vec3 normal, double radius)
+        {
+            CCircle r;
+            Module1.lyi(&r);
+            Module1.SetPoint(&r.Centre, centre.X, centre.Y, centre.Z);
+            Module1.SetUnitVector(&r.Normal, normal.X, normal.Y, normal.Z);
+            r.Radius = radius;
+            Store(s, which, &r);
+        }
+
+        internal static void SetCylinder(SimpleCylinderState s, GDTActualNominal which, Vec3 point, Vec3 axis, double radius)
+        {
+            CCylinder r;
+            Module1.ConstructCylinder(&r);
+            Module1.SetPoint(&r.Point, point.X, point.Y, point.Z);
+            Module1.SetUnitVector(&r.Axis, axis.X, axis.Y, axis.Z);
+            r.Radius = radius;
+            Store(s, which, &r);
+        }
+
+        internal static void SetCone(SimpleConeState s, GDTActualNominal which, Vec3 apex, Vec3 axis, double halfAngle)
+        {
+            CCone r = new CCone();
+            Vec3 a = axis.Normalized();
+            r.mX = apex.X;
+            r.mY = apex.Y;
+            r.mZ = apex.Z;
+            r.mVector.mi = a.X;
+            r.mVector.myy = a.Y;
+            r.mVector.mz = a.Z;
+            r.mFullAngle = 2 * halfAngle;
+            Store(s, which, &r);
+        }
+
+        internal static void SetSphere(SimpleSphereState s, GDTActualNominal which, Vec3 centre, double radius)
+        {
+            CSphere r;
+            CSphere.Construct(&r);
+            Module1.SetPoint(&r.m_location, centre.X, centre.Y, centre.Z);
+            r.R = radius;
+            Store(s, which, &r);
+        }
+
+        internal static void SetTorus(SimpleTorusState s, GDTActualNominal which, Vec3 centre, Vec3 axis, double major, double minor)
+        {
+            CTorus r;
+            CTorus.Construct(&r);
+            Module1.SetPoint(&r.m_location, centre.X, centre.Y, centre.Z);
+            Module1.SetUnitVector(&r.m_direction, axis.X, axis.Y, axis.Z);
+            r.MajorR = major;
+            r.MinorR = minor;
+            Store(s, which, &r);
+        }
+
+        internal static void SetEllipse(SimpleEllipseState s, GDTActualNominal which, Vec3 centre, Vec3 normal, Vec3 major, double length, double width)
+        {
+            CEllipse r = new CEllipse();
+            Vec3 n = normal.Normalized(), m = major.Normalized();
+            r.m_dX = centre.X;
+            r.m_dY = centre.Y;
+            r.m_dZ = centre.Z;
+            r.m_dI = n.X;
+            r.m_dJ = n.Y;
+            r.m_dK = n.Z;
+            r.m_vecLongitude.m_dI = m.X;
+            r.m_vecLongitude.m_dJ = m.Y;
+            r.m_vecLongitude.m_dK = m.Z;
+            r.m_dLength = length;
+            r.m_dWidth = width;
+            Store(s, which, &r);
+        }
+
+        internal static void SetClosedSlot(SimpleClosedSlotState s, GDTActualNominal which, int type, Vec3 centre, Vec3 normal, Vec3 longAxis, double length, double width)
+        {
+            CClosedSlot r = new CClosedSlot();
+            Vec3 n = normal.Normalized(), l = longAxis.Normalized();
+            r.type = type;
+            r.origin.x = centre.X;
+            r.origin.y = centre.Y;
+            r.origin.z = centre.Z;
+            r.vector.i = n.X;
+            r.vector.j = n.Y;
+            r.vector.k = n.Z;
+            r.longaxis.i = l.X;
+            r.longaxis.j = l.Y;
+            r.longaxis.k = l.Z;
+            r.length = length;
+            r.width = width;
+            Store(s, which, &r);
+        }
+
+        // -- fits the kernel has no function for
+
+        /// <summary>
+        /// The minimum separation line: the line that minimises the largest distance of the points
+        /// from it (the axis of the smallest cylinder holding them), from the least squares line.
+        /// </summary>
+        internal static void MinimumZoneLine(IList<Vec3> pts, ref Vec3 origin, ref Vec3 direction)
+        {
+            Vec3 o = origin, d0 = direction, u = d0.AnyPerpendicular(), v = d0.Cross(u);
+            double scale = Math.Max(FittingKernel.LineDistances(pts, o, d0).Max(), 1.0) * 1e-2;
+            Func<double[], Vec3> dirOf = q => (d0 + u * q[0] + v * q[1]).Normalized();
+            Func<double[], Vec3> pointOf = q => o + u * q[2] + v * q[3];
+            double[] best = FittingKernel.Minimize(q => FittingKernel.LineDistances(pts, pointOf(q), dirOf(q)).Max(), new double[4], scale);
+            origin = pointOf(best);
+            direction = dirOf(best);
+        }
+
+        /// <summary>The smallest sphere holding all the points (Nelder-Mead on its centre, from the centroid).</summary>
+        internal static bool MinimumSphere(IList<Vec3> pts, out Vec3 centre, out double radius)
+        {
+            centre = FittingKernel.Centroid(pts);
+            Vec3 c0 = centre;
+            radius = 0;
+            if (pts.Count < 2)
+            {
+                return false;
+            }
+            Func<double[], double> reach = q => pts.Max(p => (p - new Vec3(c0.X + q[0], c0.Y + q[1], c0.Z + q[2])).Length);
+            double r0 = reach(new double[3]);
+            double[] best = FittingKernel.Minimize(reach, new double[3], r0 * 0.1);
+            best = FittingKernel.Minimize(reach, best, r0 * 1e-4);
+            centre = new Vec3(c0.X + best[0], c0.Y + best[1], c0.Z + best[2]);
+            radius = reach(best);
+            return radius > Tiny;
+        }
+
+        /// <summary>
+        /// A closed slot in its plane (the given normal, else the least squares plane): the residual
+        /// of a point is its signed distance from the slot outline (round or square ends), solved by
+        /// Levenberg-Marquardt from the points' extents along their direction of largest spread.
+        /// </summary>
+        internal static bool FitClosedSlot(IList<Vec3> pts, bool square, Vec3? normalStart,
+            out Vec3 centre, out Vec3 normal, out Vec3 longAxis, out double length, out double width)
+        {
+            centre = normal = longAxis = new Vec3();
+            length = width = 0;
+            Vec3 origin;
+            if (pts.Count < 5)
+            {
+                return false;
+            }
+            if (normalStart.HasValue && normalStart.Value.Length > Tiny)
+            {
+                normal = normalStart.Value.Normalized();
+                origin = FittingKernel.Centroid(pts);
+            }
+            else if (!FittingKernel.FitPlane(pts, out origin, out normal))
+            {
+                return false;
+            }
+            Vec3 n = normal, o = origin, lineO, lineD;
+            FittingKernel.FitLine(pts, out lineO, out lineD);
+            Vec3 u = (lineD - n * lineD.Dot(n)).Normalized();
+            if (u.Length <= Tiny)
+            {
+                u = n.AnyPerpendicular();
+            }
+            Vec3 v = n.Cross(u);
+            double[] x = pts.Select(p => (p - o).Dot(u)).ToArray();
+            double[] y = pts.Select(p => (p - o).Dot(v)).ToArray();
+            double r0 = (y.Max() - y.Min()) / 2, h0 = Math.Max((x.Max() - x.Min()) / 2 - r0, 0.0);
+            double[] best = FittingKernel.LeastSquares(q =>
+            {
+                double c = Math.Cos(q[2]), s = Math.Sin(q[2]), h = Math.Abs(q[3]), r = Math.Abs(q[4]);
+                return x.Select((xi, i) =>
+                {
+                    double dx = xi - q[0], dy = y[i] - q[1];
+                    double a = dx * c + dy * s, b = -dx * s + dy * c;
+                    if (!square)
+                    {
+                        double t = Math.Max(-h, Math.Min(h, a));
+                        return Math.Sqrt((a - t) * (a - t) + b * b) - r;
+                    }
+                    double ex = Math.Abs(a) - (h + r), ey = Math.Abs(b) - r;
+                    double outside = Math.Sqrt(Math.Max(ex, 0) * Math.Max(ex, 0) + Math.Max(ey, 0) * Math.Max(ey, 0));
+                    return outside + Math.Min(Math.Max(ex, ey), 0.0);
+                }).ToArray();
+            }, new double[] { (x.Max() + x.Min()) / 2, (y.Max() + y.Min()) / 2, 0, h0, r0 });
+            if (best == null || Math.Abs(best[4]) <= Tiny)
+            {
+                return false;
+            }
+            centre = o + u * best[0] + v * best[1];
+            longAxis = (u * Math.Cos(best[2]) + v * Math.Sin(best[2])).Normalized();
+            width = 2 * Math.Abs(best[4]);
+            length = 2 * (Math.Abs(best[3]) + Math.Abs(best[4]));
+            return true;
+        }
+
+        /// <summary>
+        /// Moves a least squares torus to the objective of the other techniques: the axis, centre and
+        /// major radius minimise the objective of the tube distances, the minor radius follows from it.
+        /// </summary>
+        internal static void RefineTorus(IList<Vec3> pts, FitTechnique technique, ref FitAxis axis, ref double major, ref double minor)
+        {
+            FitAxis a0 = axis;
+            double R0 = major;
+            Vec3 u = a0.Direction.AnyPerpendicular(), v = a0.Direction.Cross(u);
+            Func<double[], FitAxis> axisOf = q => new FitAxis { Point = a0.Point + u * q[2] + v * q[3] + a0.Direction * q[4], Direction = (a0.Direction + u * q[0] + v * q[1]).Normalized() };
+            Func<double[], double[]> tube = q =>
+            {
+                FitAxis ax = axisOf(q);
+                return pts.Select(p =>
+                {
+                    Vec3 w = p - ax.Point;
+                    double z = w.Dot(ax.Direction), rho = (w - ax.Direction * z).Length;
+                    return Math.Sqrt((rho - (R0 + q[5])) * (rho - (R0 + q[5])) + z * z);
+                }).ToArray();
+            };
+            Func<double[], double> objective = q =>
+            {
+                double[] d = tube(q);
+                return technique == FitTechnique.MinimumCircumscribed ? d.Max() : technique == FitTechnique.MaximumInscribed ? -d.Min() : d.Max() - d.Min();
+            };
+            double[] best = FittingKernel.Minimize(objective, new double[6], Math.Max(minor, 1.0) * 1e-3);
+            double[] dist = tube(best);
+            axis = axisOf(best);
+            major = R0 + best[5];
+            minor = technique == FitTechnique.MinimumCircumscribed ? dist.Max() : technique == FitTechnique.MaximumInscribed ? dist.Min() : (dist.Max() + dist.Min()) / 2;
+        }
+
+        /// <summary>
+        /// The mid direction of two directions u1, u2 as given (line directions, plane normals):
+        /// u1 + u2 bisects the angle between them, u1 - u2 its supplement. With maximumAngle the
+        /// bisector of the larger of the two angles is taken, else of the smaller. Directions within
+        /// the configured parallel angle (or opposite) have only one mid direction: the one that does
+        /// not vanish. sign is +1 for u1 + u2, -1 for u1 - u2.
+        /// </summary>
+        internal static Vec3 MidDirection(Vec3 u1, Vec3 u2, bool maximumAngle, double parallelSine, out double sign)
+        {
+            double cos = u1.Dot(u2);
+            if (u1.Cross(u2).Length <= parallelSine)
+            {
+                sign = cos >= 0 ? 1 : -1;
+            }
+            else
+            {
+                // u1 + u2 bisects the angle between u1 and u2, the larger one when it is obtuse.
+                bool sumIsLarger = cos < 0;
+                sign = sumIsLarger == maximumAngle ? 1 : -1;
+            }
+            return (u1 + u2 * sign).Normalized();
+        }
+    }
+
     // ======================================================================================
     // States
     // ======================================================================================
@@ -1202,7 +1808,28 @@ namespace GDTAnalysis
 
         internal override unsafe bool Compute(GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            throw new NotImplementedException("#5");
+            const string name = "Bestfit circle";
+            List<Vec3> pts;
+            if (!Construction1.SubFeaturePoints(this, name, RequiredSolvedAs, 3, which, errs, out pts))
+            {
+                return false;
+            }
+            FitTechnique? technique = Construction1.Technique4(EvalTech);
+            if (!technique.HasValue)
+            {
+                return Construction1.UnknownTechnique(errs, name, EvalTech);
+            }
+            // The actual starts from the nominal circle (and lies in its plane) when one is given.
+            bool start = which == GDTActualNominal.GDT_ACTUAL && Module1.mkt(Nominal);
+            Vec3 centre, normal;
+            double radius;
+            if (!FittingKernel.FitCircle(pts, technique.Value, start ? Construction1.V(&Nominal->Normal) : (Vec3?)null,
+                start ? Construction1.V(&Nominal->Centre) : (Vec3?)null, start ? Nominal->Radius : (double?)null, out centre, out normal, out radius))
+            {
+                return Construction1.Fail(errs, name + ": the points of the sub-features do not define a circle.");
+            }
+            Construction1.SetCircle(this, which, centre, Construction1.Orient(normal, Construction1.V(&Nominal->Normal)), radius);
+            return true;
         }
     }
 
@@ -1223,7 +1850,36 @@ namespace GDTAnalysis
 
         internal override unsafe bool Compute(GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            throw new NotImplementedException("#5");
+            const string name = "Bestfit cone";
+            List<Vec3> pts;
+            if (!Construction1.SubFeaturePoints(this, name, RequiredSolvedAs, 7, which, errs, out pts))
+            {
+                return false;
+            }
+            FitTechnique? technique = Construction1.Technique2(EvalTech);
+            if (!technique.HasValue)
+            {
+                return Construction1.UnknownTechnique(errs, name, EvalTech);
+            }
+            FitAxis axis;
+            double radius, halfAngle;
+            // The actual starts from the nominal cone, taken at the station of the points' centroid.
+            bool start = which == GDTActualNominal.GDT_ACTUAL && Nominal->IsValid();
+            Vec3 nominalApex = new Vec3(Nominal->mX, Nominal->mY, Nominal->mZ);
+            Vec3 nominalAxis = new Vec3(Nominal->mVector.mi, Nominal->mVector.myy, Nominal->mVector.mz).Normalized();
+            double station = (FittingKernel.Centroid(pts) - nominalApex).Dot(nominalAxis);
+            FitAxis? axisStart = start ? new FitAxis { Point = nominalApex + nominalAxis * station, Direction = nominalAxis } : (FitAxis?)null;
+            if (!FittingKernel.FitCone(pts, technique.Value, axisStart, start ? station * Math.Tan(Nominal->mFullAngle / 2) : (double?)null,
+                start ? Nominal->mFullAngle / 2 : (double?)null, out axis, out radius, out halfAngle)
+                || halfAngle <= 1e-9 || halfAngle >= Math.PI / 2)
+            {
+                return Construction1.Fail(errs, name + ": the points of the sub-features do not define a cone.");
+            }
+            // The record holds the apex and the axis from the apex into the cone.
+            Vec3 apex = axis.Point - axis.Direction * (radius / Math.Tan(halfAngle));
+            IsAxisExtrapolated = Construction1.IsExtrapolated(pts, apex, axis.Direction, NomTop, NomBottom);
+            Construction1.SetCone(this, which, apex, axis.Direction, halfAngle);
+            return true;
         }
     }
 
@@ -1237,7 +1893,32 @@ namespace GDTAnalysis
 
         internal override unsafe bool Compute(GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            throw new NotImplementedException("#5");
+            const string name = "Bestfit cylinder";
+            List<Vec3> pts;
+            if (!Construction1.SubFeaturePoints(this, name, RequiredSolvedAs, 1, which, errs, out pts))
+            {
+                return false;
+            }
+            FitTechnique? technique = Construction1.Technique4(EvalTech);
+            if (!technique.HasValue)
+            {
+                return Construction1.UnknownTechnique(errs, name, EvalTech);
+            }
+            bool start = which == GDTActualNominal.GDT_ACTUAL && Module1.IsCylinderValid(Nominal);
+            FitAxis axis;
+            double radius;
+            if (!FittingKernel.FitCylinder(pts, technique.Value, start ? new FitAxis { Point = Construction1.V(&Nominal->Point), Direction = Construction1.V(&Nominal->Axis) } : (FitAxis?)null,
+                start ? Nominal->Radius : (double?)null, out axis, out radius))
+            {
+                return Construction1.Fail(errs, name + ": the points of the sub-features do not define a cylinder.");
+            }
+            // The axis runs along the nominal axis, else from the first sub-feature towards the last.
+            Vec3 direction = Construction1.V(&Nominal->Axis).Length > Construction1.Tiny
+                ? Construction1.Orient(axis.Direction, Construction1.V(&Nominal->Axis))
+                : Construction1.Orient(axis.Direction, pts[pts.Count - 1] - pts[0]);
+            IsAxisExtrapolated = Construction1.IsExtrapolated(pts, axis.Point, direction, NomTop, NomBottom);
+            Construction1.SetCylinder(this, which, axis.Point, direction, radius);
+            return true;
         }
     }
 
@@ -1255,7 +1936,33 @@ namespace GDTAnalysis
 
         internal override unsafe bool Compute(GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            throw new NotImplementedException("#5");
+            const string name = "Bestfit line";
+            List<Vec3> pts;
+            if (!Construction1.SubFeaturePoints(this, name, RequiredSolvedAs, 5, which, errs, out pts))
+            {
+                return false;
+            }
+            FitTechnique? technique = Construction1.Technique2(EvalTech);
+            if (!technique.HasValue)
+            {
+                return Construction1.UnknownTechnique(errs, name, EvalTech);
+            }
+            Vec3 origin, direction;
+            if (!FittingKernel.FitLine(pts, out origin, out direction))
+            {
+                return Construction1.Fail(errs, name + ": the points of the sub-features do not define a line.");
+            }
+            if (technique.Value == FitTechnique.MinimumZone)
+            {
+                Construction1.MinimumZoneLine(pts, ref origin, ref direction);
+            }
+            // The line runs along the nominal direction, else from the first sub-feature towards the last.
+            direction = Construction1.V(&Nominal->Direction).Length > Construction1.Tiny
+                ? Construction1.Orient(direction, Construction1.V(&Nominal->Direction))
+                : Construction1.Orient(direction, pts[pts.Count - 1] - pts[0]);
+            IsAxisExtrapolated = Construction1.IsExtrapolated(pts, origin, direction, NomTop, NomBottom);
+            Construction1.SetLine(this, which, origin, direction);
+            return true;
         }
     }
 
@@ -1269,7 +1976,44 @@ namespace GDTAnalysis
 
         internal override unsafe bool Compute(GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            throw new NotImplementedException("#5");
+            const string name = "Bestfit plane";
+            List<Vec3> pts;
+            if (!Construction1.SubFeaturePoints(this, name, RequiredSolvedAs, 4, which, errs, out pts))
+            {
+                return false;
+            }
+            // LeastSquares, MinimumSeparation, LeastSquaresHighPoint and LeastSquaresLowPoint (the
+            // least squares plane moved to the highest or lowest point along its normal), HighPoint
+            // and LowPoint (the minimum separation plane touching the highest or lowest point).
+            FitTechnique[] techniques = { FitTechnique.LeastSquares, FitTechnique.MinimumZone, FitTechnique.LeastSquares,
+                FitTechnique.LeastSquares, FitTechnique.MinimumCircumscribed, FitTechnique.MaximumInscribed };
+            if (EvalTech < 0 || EvalTech >= techniques.Length)
+            {
+                return Construction1.UnknownTechnique(errs, name, EvalTech);
+            }
+            Vec3 origin, normal;
+            if (!FittingKernel.FitPlane(pts, techniques[EvalTech], out origin, out normal))
+            {
+                return Construction1.Fail(errs, name + ": the points of the sub-features do not define a plane.");
+            }
+            // The high side is the side of the nominal normal when one is given.
+            Vec3 nominalNormal = Construction1.V(&Nominal->Normal);
+            if (normal.Dot(nominalNormal) < 0)
+            {
+                normal = -normal;
+                if (EvalTech >= 4)
+                {
+                    double[] d = FittingKernel.PlaneDistances(pts, origin, normal);
+                    origin = origin + normal * (EvalTech == 4 ? d.Max() : d.Min());
+                }
+            }
+            if (EvalTech == 2 || EvalTech == 3)
+            {
+                double[] d = FittingKernel.PlaneDistances(pts, origin, normal);
+                origin = origin + normal * (EvalTech == 2 ? d.Max() : d.Min());
+            }
+            Construction1.SetPlane(this, which, origin, normal);
+            return true;
         }
     }
 
@@ -1280,7 +2024,27 @@ namespace GDTAnalysis
 
         internal override unsafe bool Compute(GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            throw new NotImplementedException("#5");
+            const string name = "Bestfit sphere";
+            List<Vec3> pts;
+            if (!Construction1.SubFeaturePoints(this, name, RequiredSolvedAs, 2, which, errs, out pts))
+            {
+                return false;
+            }
+            FitTechnique? technique = Construction1.Technique4(EvalTech);
+            if (!technique.HasValue)
+            {
+                return Construction1.UnknownTechnique(errs, name, EvalTech);
+            }
+            bool start = which == GDTActualNominal.GDT_ACTUAL && Nominal->IsValid();
+            Vec3 centre;
+            double radius;
+            if (!FittingKernel.FitSphere(pts, technique.Value, start ? Construction1.V(&Nominal->m_location) : (Vec3?)null,
+                start ? Nominal->R : (double?)null, out centre, out radius))
+            {
+                return Construction1.Fail(errs, name + ": the points of the sub-features do not define a sphere.");
+            }
+            Construction1.SetSphere(this, which, centre, radius);
+            return true;
         }
     }
 
@@ -1291,7 +2055,32 @@ namespace GDTAnalysis
 
         internal override unsafe bool Compute(GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            throw new NotImplementedException("#5");
+            const string name = "Bestfit torus";
+            List<Vec3> pts;
+            if (!Construction1.SubFeaturePoints(this, name, RequiredSolvedAs, 11, which, errs, out pts))
+            {
+                return false;
+            }
+            FitTechnique? technique = Construction1.Technique4(EvalTech);
+            if (!technique.HasValue)
+            {
+                return Construction1.UnknownTechnique(errs, name, EvalTech);
+            }
+            bool start = which == GDTActualNominal.GDT_ACTUAL && Nominal->IsValid();
+            FitAxis axis;
+            double major, minor;
+            if (!FittingKernel.FitTorus(pts, start ? new FitAxis { Point = Construction1.V(&Nominal->m_location), Direction = Construction1.V(&Nominal->m_direction) } : (FitAxis?)null,
+                start ? Nominal->MajorR : (double?)null, start ? Nominal->MinorR : (double?)null, out axis, out major, out minor))
+            {
+                return Construction1.Fail(errs, name + ": the points of the sub-features do not define a torus.");
+            }
+            minor = Math.Abs(minor);
+            if (technique.Value != FitTechnique.LeastSquares)
+            {
+                Construction1.RefineTorus(pts, technique.Value, ref axis, ref major, ref minor);
+            }
+            Construction1.SetTorus(this, which, axis.Point, Construction1.Orient(axis.Direction, Construction1.V(&Nominal->m_direction)), major, minor);
+            return true;
         }
     }
 
@@ -1302,7 +2091,30 @@ namespace GDTAnalysis
 
         internal override unsafe bool Compute(GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            throw new NotImplementedException("#5");
+            const string name = "Bestfit ellipse";
+            List<Vec3> pts;
+            if (!Construction1.SubFeaturePoints(this, name, RequiredSolvedAs, 9, which, errs, out pts))
+            {
+                return false;
+            }
+            if (EvalTech != 0)
+            {
+                return Construction1.UnknownTechnique(errs, name, EvalTech);
+            }
+            CEllipse* nom = Nominal;
+            bool start = which == GDTActualNominal.GDT_ACTUAL && nom->IsValid();
+            Vec3 nominalNormal = new Vec3(nom->m_dI, nom->m_dJ, nom->m_dK);
+            Vec3 centre, normal, major;
+            double a, b;
+            if (!FittingKernel.FitEllipse(pts, start ? nominalNormal : (Vec3?)null, start ? new Vec3(nom->m_dX, nom->m_dY, nom->m_dZ) : (Vec3?)null,
+                start ? new Vec3(nom->m_vecLongitude.m_dI, nom->m_vecLongitude.m_dJ, nom->m_vecLongitude.m_dK) : (Vec3?)null,
+                start ? nom->m_dLength / 2 : (double?)null, start ? nom->m_dWidth / 2 : (double?)null, out centre, out normal, out major, out a, out b)
+                || b <= Construction1.Tiny)
+            {
+                return Construction1.Fail(errs, name + ": the points of the sub-features do not define an ellipse.");
+            }
+            Construction1.SetEllipse(this, which, centre, Construction1.Orient(normal, nominalNormal), major, 2 * a, 2 * b);
+            return true;
         }
     }
 
@@ -1313,18 +2125,56 @@ namespace GDTAnalysis
 
         internal override unsafe bool Compute(GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            throw new NotImplementedException("#5");
+            const string name = "Bestfit closed slot";
+            List<Vec3> pts;
+            if (!Construction1.SubFeaturePoints(this, name, RequiredSolvedAs, 8, which, errs, out pts))
+            {
+                return false;
+            }
+            if (EvalTech != 0)
+            {
+                return Construction1.UnknownTechnique(errs, name, EvalTech);
+            }
+            // The end type (round or square) is that of the nominal slot.
+            CClosedSlot* nom = Nominal;
+            Vec3 nominalNormal = new Vec3(nom->vector.i, nom->vector.j, nom->vector.k);
+            bool start = which == GDTActualNominal.GDT_ACTUAL && nom->is_valid();
+            Vec3 centre, normal, longAxis;
+            double length, width;
+            if (!Construction1.FitClosedSlot(pts, nom->type == 1, start ? nominalNormal : (Vec3?)null, out centre, out normal, out longAxis, out length, out width))
+            {
+                return Construction1.Fail(errs, name + ": the points of the sub-features do not define a closed slot.");
+            }
+            Vec3 nominalLong = new Vec3(nom->longaxis.i, nom->longaxis.j, nom->longaxis.k);
+            Construction1.SetClosedSlot(this, which, nom->type, centre, Construction1.Orient(normal, nominalNormal), Construction1.Orient(longAxis, nominalLong), length, width);
+            return true;
         }
     }
 
-    /// <summary>Centroid circle: the circle through the centroid of a feature's points.</summary>
+    /// <summary>Centroid circle: the circle about the centroid of a feature's points, in their plane.</summary>
     internal class CentroidCircleState : SimpleCircleState
     {
         internal AppliedFeatureData CentroidFeature;
 
         internal override unsafe bool Compute(GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            throw new NotImplementedException("#5");
+            const string name = "Centroid circle";
+            GDTActualNominal w;
+            if (!Construction1.Input(name, "centroid feature", CentroidFeature, which, errs, out w))
+            {
+                return false;
+            }
+            // Centre: the centroid of the feature's points; plane: their least squares plane;
+            // radius: the mean distance of the points from the centre within that plane.
+            List<Vec3> pts = Construction1.FeaturePoints(CentroidFeature.Feature, w);
+            Vec3 centre, normal;
+            if (!FittingKernel.FitPlane(pts, out centre, out normal))
+            {
+                return Construction1.Fail(errs, name + ": the points of the centroid feature do not span a plane.");
+            }
+            double radius = pts.Average(p => { Vec3 d = p - centre; return (d - normal * d.Dot(normal)).Length; });
+            Construction1.SetCircle(this, which, centre, Construction1.Orient(normal, Construction1.V(&Nominal->Normal)), radius);
+            return true;
         }
     }
 
@@ -1335,7 +2185,19 @@ namespace GDTAnalysis
 
         internal override unsafe bool Compute(GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            throw new NotImplementedException("#5");
+            const string name = "Centroid point";
+            GDTActualNominal w;
+            if (!Construction1.Input(name, "point feature", PointFeature, which, errs, out w))
+            {
+                return false;
+            }
+            List<Vec3> pts = Construction1.FeaturePoints(PointFeature.Feature, w);
+            if (pts.Count == 0)
+            {
+                return Construction1.Fail(errs, name + ": the point feature offers no points.");
+            }
+            Construction1.SetPoint(this, which, FittingKernel.Centroid(pts));
+            return true;
         }
     }
 
@@ -1349,7 +2211,34 @@ namespace GDTAnalysis
 
         internal override unsafe bool Compute(GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            throw new NotImplementedException("#5");
+            const string name = "Mid line";
+            GDTActualNominal w1, w2;
+            Vec3 p1, d1, p2, d2;
+            if (!Construction1.Input(name, "first feature", Feature1, which, errs, out w1)
+                || !Construction1.Input(name, "second feature", Feature2, which, errs, out w2))
+            {
+                return false;
+            }
+            if (!Construction1.LineOf(Feature1.Feature, w1, out p1, out d1) || !Construction1.LineOf(Feature2.Feature, w2, out p2, out d2))
+            {
+                return Construction1.Fail(errs, name + ": both features must be lines or axes.");
+            }
+            double sign;
+            double parallel = Module1.ConfigurationOf(cfg).CheckPerStandardParallel;
+            Vec3 direction = Construction1.MidDirection(d1, d2, MaximumAngle, parallel, out sign);
+            // The line passes midway between the closest points of the two lines (for parallel
+            // lines: between the first line's point and its foot on the second line).
+            Vec3 q1 = p1, q2 = p2 + d2 * (p1 - p2).Dot(d2);
+            double c = d1.Dot(d2), den = 1 - c * c;
+            if (d1.Cross(d2).Length > parallel)
+            {
+                Vec3 r = p1 - p2;
+                double t1 = (c * r.Dot(d2) - r.Dot(d1)) / den, t2 = (r.Dot(d2) - c * r.Dot(d1)) / den;
+                q1 = p1 + d1 * t1;
+                q2 = p2 + d2 * t2;
+            }
+            Construction1.SetLine(this, which, (q1 + q2) * 0.5, direction);
+            return true;
         }
     }
 
@@ -1365,7 +2254,28 @@ namespace GDTAnalysis
 
         internal override unsafe bool Compute(GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            throw new NotImplementedException("#5");
+            const string name = "Mid plane";
+            GDTActualNominal w1, w2;
+            Vec3 p1, n1, p2, n2;
+            if (!Construction1.Input(name, "first feature", Feature1, which, errs, out w1)
+                || !Construction1.Input(name, "second feature", Feature2, which, errs, out w2))
+            {
+                return false;
+            }
+            if (!Construction1.PlaneOf(Feature1.Feature, w1, out p1, out n1) || !Construction1.PlaneOf(Feature2.Feature, w2, out p2, out n2))
+            {
+                return Construction1.Fail(errs, name + ": both features must be planes.");
+            }
+            // The mid plane (n1 + sign n2) . x = n1 . p1 + sign n2 . p2 holds the points whose
+            // distances from the two planes are equal (sign -1) or opposite (sign +1); its point is
+            // the midpoint of the two plane points, moved onto it.
+            double sign;
+            Construction1.MidDirection(n1, n2, MaximumAngle, Module1.ConfigurationOf(cfg).CheckPerStandardParallel, out sign);
+            Vec3 m = n1 + n2 * sign;
+            Vec3 mid = (p1 + p2) * 0.5;
+            double offset = (m.Dot(mid) - (n1.Dot(p1) + sign * n2.Dot(p2))) / m.Dot(m);
+            Construction1.SetPlane(this, which, mid - m * offset, m.Normalized());
+            return true;
         }
     }
 
@@ -1380,7 +2290,47 @@ namespace GDTAnalysis
 
         internal override unsafe bool Compute(GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            throw new NotImplementedException("#5");
+            const string name = "Extreme point";
+            GDTActualNominal w;
+            if (!Construction1.Input(name, "feature", Feature, which, errs, out w))
+            {
+                return false;
+            }
+            List<Vec3> pts = Construction1.FeaturePoints(Feature.Feature, w);
+            if (pts.Count == 0)
+            {
+                return Construction1.Fail(errs, name + ": the feature offers no points.");
+            }
+            // The points are compared in the coordinates of the nominal transform (rotation R and
+            // offset t: R p + t) when one is set; the direction vector is given in those coordinates.
+            double[] m = NominalTransform != null ? Enumerable.Range(0, 12).Select(i => BitConverter.ToDouble(NominalTransform, 8 + 8 * i)).ToArray() : null;
+            Func<Vec3, Vec3> toNominal = p => m == null ? p : new Vec3(m[0] * p.X + m[1] * p.Y + m[2] * p.Z + m[9], m[3] * p.X + m[4] * p.Y + m[5] * p.Z + m[10], m[6] * p.X + m[7] * p.Y + m[8] * p.Z + m[11]);
+            Vec3 vector = DirectionVector != null ? new Vec3(BitConverter.ToDouble(DirectionVector, 8), BitConverter.ToDouble(DirectionVector, 16), BitConverter.ToDouble(DirectionVector, 24)).Normalized() : new Vec3();
+            if (Direction == 3 && vector.Length <= Construction1.Tiny)
+            {
+                return Construction1.Fail(errs, name + ": the SetVector direction needs a direction vector.");
+            }
+            // Radial: the distance from the axis through the origin along the direction vector (the
+            // Z axis when none is set).
+            Vec3 axis = vector.Length > Construction1.Tiny ? vector : new Vec3(0, 0, 1);
+            Func<Vec3, double> value;
+            switch (Direction)
+            {
+                case 0: value = q => q.X; break;
+                case 1: value = q => q.Y; break;
+                case 2: value = q => q.Z; break;
+                case 3: value = q => q.Dot(vector); break;
+                case 4: value = q => q.Cross(axis).Length; break;
+                case 5: value = q => q.Length; break;
+                case 6: value = q => Math.Sqrt(q.X * q.X + q.Y * q.Y); break;
+                case 7: value = q => Math.Sqrt(q.Y * q.Y + q.Z * q.Z); break;
+                case 8: value = q => Math.Sqrt(q.X * q.X + q.Z * q.Z); break;
+                default: return Construction1.Fail(errs, name + ": the direction " + Direction + " is not known.");
+            }
+            double[] values = pts.Select(p => value(toNominal(p))).ToArray();
+            double extreme = ExtremeType == 1 ? values.Max() : values.Min();
+            Construction1.SetPoint(this, which, pts[Array.IndexOf(values, extreme)]);
+            return true;
         }
     }
 
@@ -1391,7 +2341,30 @@ namespace GDTAnalysis
 
         internal override unsafe bool Compute(GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            throw new NotImplementedException("#5");
+            const string name = "Corner point";
+            Vec3[] p = new Vec3[3], n = new Vec3[3];
+            for (int i = 0; i < 3; i++)
+            {
+                GDTActualNominal w;
+                string role = "plane feature " + (i + 1);
+                if (!Construction1.Input(name, role, PlaneFeatures[i], which, errs, out w))
+                {
+                    return false;
+                }
+                if (!Construction1.PlaneOf(PlaneFeatures[i].Feature, w, out p[i], out n[i]))
+                {
+                    return Construction1.Fail(errs, name + ": the " + role + " is not a plane.");
+                }
+            }
+            // n_i . x = n_i . p_i for the three planes, by Cramer's rule.
+            double det = n[0].Dot(n[1].Cross(n[2]));
+            if (Math.Abs(det) <= 1e-9)
+            {
+                return Construction1.Fail(errs, name + ": the three planes do not meet in one point.");
+            }
+            Vec3 x = (n[1].Cross(n[2]) * n[0].Dot(p[0]) + n[2].Cross(n[0]) * n[1].Dot(p[1]) + n[0].Cross(n[1]) * n[2].Dot(p[2])) * (1.0 / det);
+            Construction1.SetPoint(this, which, x);
+            return true;
         }
     }
 
@@ -1402,11 +2375,24 @@ namespace GDTAnalysis
 
         internal override unsafe bool Compute(GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            throw new NotImplementedException("#5");
+            const string name = "Vertex point";
+            GDTActualNominal w;
+            Vec3 apex, axis;
+            double halfAngle;
+            if (!Construction1.Input(name, "cone feature", ConeFeature, which, errs, out w))
+            {
+                return false;
+            }
+            if (!Construction1.ConeOf(ConeFeature.Feature, w, out apex, out axis, out halfAngle))
+            {
+                return Construction1.Fail(errs, name + ": the cone feature is not a valid cone.");
+            }
+            Construction1.SetPoint(this, which, apex);
+            return true;
         }
     }
 
-    /// <summary>Curve point: the point of a curve between two points.</summary>
+    /// <summary>Curve point: the point of a curve (the first feature's points) nearest the second feature.</summary>
     internal class CurvePointState : SimplePointState
     {
         internal AppliedFeatureData PointFeature1;
@@ -1414,7 +2400,35 @@ namespace GDTAnalysis
 
         internal override unsafe bool Compute(GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            throw new NotImplementedException("#5");
+            const string name = "Curve point";
+            GDTActualNominal w1, w2;
+            Vec3 target;
+            if (!Construction1.Input(name, "first point feature", PointFeature1, which, errs, out w1)
+                || !Construction1.Input(name, "second point feature", PointFeature2, which, errs, out w2))
+            {
+                return false;
+            }
+            // The curve is the polyline through the points of the first feature, in their order;
+            // the curve point is its point nearest the location of the second feature.
+            List<Vec3> curve = Construction1.FeaturePoints(PointFeature1.Feature, w1);
+            if (curve.Count == 0 || !Construction1.Location(PointFeature2.Feature, w2, out target))
+            {
+                return Construction1.Fail(errs, name + ": the point features offer no points.");
+            }
+            Vec3 best = curve[0];
+            for (int i = 0; i + 1 < curve.Count; i++)
+            {
+                Vec3 seg = curve[i + 1] - curve[i];
+                double len2 = seg.Dot(seg);
+                double t = len2 > Construction1.Tiny ? Math.Max(0.0, Math.Min(1.0, (target - curve[i]).Dot(seg) / len2)) : 0.0;
+                Vec3 q = curve[i] + seg * t;
+                if ((q - target).Length < (best - target).Length)
+                {
+                    best = q;
+                }
+            }
+            Construction1.SetPoint(this, which, best);
+            return true;
         }
     }
 
@@ -1428,7 +2442,34 @@ namespace GDTAnalysis
 
         internal override unsafe bool Compute(GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            throw new NotImplementedException("#5");
+            const string name = "Cone circle";
+            Vec3 apex, axis;
+            double half;
+            if (!Construction1.Input(name, "cone feature", ConeFeature, which, errs))
+            {
+                return false;
+            }
+            if (!Construction1.ConeOf(ConeFeature, which, out apex, out axis, out half) || half >= Math.PI / 2)
+            {
+                return Construction1.Fail(errs, name + ": the cone feature is not a valid cone.");
+            }
+            // The circle lies across the axis at the distance h from the apex: where the cone's
+            // diameter is Diameter, at Distance, or where a gage ball of Diameter touches the cone
+            // (ball centre r / sin(half) from the apex, contact circle of radius r cos(half)).
+            double h;
+            switch (Type)
+            {
+                case 0: h = Diameter / 2 / Math.Tan(half); break;
+                case 1: h = Distance; break;
+                case 2: h = Diameter / 2 * Math.Cos(half) * Math.Cos(half) / Math.Sin(half); break;
+                default: return Construction1.Fail(errs, name + ": the type " + Type + " is not known.");
+            }
+            if (h <= 0 || (Type != 1 && Diameter <= 0))
+            {
+                return Construction1.Fail(errs, name + ": the gage diameter or distance must be positive.");
+            }
+            Construction1.SetCircle(this, which, apex + axis * h, axis, h * Math.Tan(half));
+            return true;
         }
     }
 
@@ -1440,11 +2481,29 @@ namespace GDTAnalysis
 
         internal override unsafe bool Compute(GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            throw new NotImplementedException("#5");
+            const string name = "Cone sphere";
+            Vec3 apex, axis;
+            double half;
+            if (!Construction1.Input(name, "cone feature", ConeFeature, which, errs))
+            {
+                return false;
+            }
+            if (!Construction1.ConeOf(ConeFeature, which, out apex, out axis, out half) || half >= Math.PI / 2)
+            {
+                return Construction1.Fail(errs, name + ": the cone feature is not a valid cone.");
+            }
+            if (Diameter <= 0)
+            {
+                return Construction1.Fail(errs, name + ": the gage diameter must be positive.");
+            }
+            // The ball touches the cone along a circle: its centre lies r / sin(half) from the apex.
+            double r = Diameter / 2;
+            Construction1.SetSphere(this, which, apex + axis * (r / Math.Sin(half)), r);
+            return true;
         }
     }
 
-    /// <summary>Gage distance line: the line between two features at a gage location.</summary>
+    /// <summary>Gage distance line: the first feature's line, started where it meets the second feature.</summary>
     internal class GageDistanceLineState : SimpleLineState
     {
         internal double NomLength;
@@ -1454,7 +2513,58 @@ namespace GDTAnalysis
 
         internal override unsafe bool Compute(GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            throw new NotImplementedException("#5");
+            const string name = "Gage distance line";
+            GDTActualNominal w1, w2;
+            Vec3 o, d;
+            if (!Construction1.Input(name, "first feature", Feature1, which, errs, out w1)
+                || !Construction1.Input(name, "second feature", Feature2, which, errs, out w2))
+            {
+                return false;
+            }
+            if (!Construction1.LineOf(Feature1.Feature, w1, out o, out d))
+            {
+                return Construction1.Fail(errs, name + ": the first feature must be a line or an axis.");
+            }
+            // The line of the first feature meets the surface of the second (sphere, cylinder or
+            // plane) at the parameters t (o + t d); the result starts at the first meeting point
+            // along d, or at the second one when LastLocation is set and there is one.
+            FeatureState f2 = Feature2.Feature;
+            List<double> roots = new List<double>();
+            SimpleSphereState sphere = f2 as SimpleSphereState;
+            SimpleCylinderState cylinder = f2 as SimpleCylinderState;
+            Vec3 p, n;
+            if (sphere != null && sphere.Geometry(w2) != null)
+            {
+                Vec3 w = o - Construction1.V(&sphere.Geometry(w2)->m_location);
+                Construction1.Quadratic(1, 2 * w.Dot(d), w.Dot(w) - sphere.Geometry(w2)->R * sphere.Geometry(w2)->R, roots);
+            }
+            else if (cylinder != null && cylinder.Geometry(w2) != null)
+            {
+                Vec3 a = Construction1.V(&cylinder.Geometry(w2)->Axis).Normalized();
+                Vec3 w = o - Construction1.V(&cylinder.Geometry(w2)->Point);
+                Vec3 wp = w - a * w.Dot(a), dp = d - a * d.Dot(a);
+                double radius = cylinder.Geometry(w2)->Radius;
+                Construction1.Quadratic(dp.Dot(dp), 2 * wp.Dot(dp), wp.Dot(wp) - radius * radius, roots);
+            }
+            else if (Construction1.PlaneOf(f2, w2, out p, out n))
+            {
+                if (Math.Abs(n.Dot(d)) > Construction1.Tiny)
+                {
+                    roots.Add((p - o).Dot(n) / n.Dot(d));
+                }
+            }
+            else
+            {
+                return Construction1.Fail(errs, name + ": the second feature must be a sphere, a cylinder or a plane.");
+            }
+            if (roots.Count == 0)
+            {
+                return Construction1.Fail(errs, name + ": the line of the first feature does not meet the second feature.");
+            }
+            roots.Sort();
+            double t = LastLocation && roots.Count > 1 ? roots[1] : roots[0];
+            Construction1.SetLine(this, which, o + d * t, d);
+            return true;
         }
     }
 
@@ -1466,7 +2576,21 @@ namespace GDTAnalysis
 
         internal override unsafe bool Compute(GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            throw new NotImplementedException("#5");
+            const string name = "Maximum sphere";
+            List<Vec3> pts;
+            if (!Construction1.TwoFeaturePoints(name, Feature1, Feature2, which, errs, out pts))
+            {
+                return false;
+            }
+            // The largest sphere inside the points of both features (maximum inscribed).
+            Vec3 centre;
+            double radius;
+            if (!FittingKernel.FitSphere(pts, FitTechnique.MaximumInscribed, null, null, out centre, out radius) || radius <= Construction1.Tiny)
+            {
+                return Construction1.Fail(errs, name + ": the points of the two features do not hold a sphere.");
+            }
+            Construction1.SetSphere(this, which, centre, radius);
+            return true;
         }
     }
 
@@ -1476,6 +2600,15 @@ namespace GDTAnalysis
         internal double[] NomLongitude = new double[3];
         internal double NomLength;
         internal double NomWidth;
+
+        /// <summary>
+        /// The nominal is the actual: a consumer asking for the actual gets the nominal as it is now.
+        /// </summary>
+        internal override unsafe bool Ensure(GDTActualNominal which, CCommandErrorQueue* errs)
+        {
+            SetActual(Nominal);
+            return true;
+        }
 
         /// <summary>
         /// A reference plane is given, not computed: its nominal is its actual, stored as such.
@@ -1492,6 +2625,15 @@ namespace GDTAnalysis
     {
 
         /// <summary>
+        /// The nominal is the actual: a consumer asking for the actual gets the nominal as it is now.
+        /// </summary>
+        internal override unsafe bool Ensure(GDTActualNominal which, CCommandErrorQueue* errs)
+        {
+            SetActual(Nominal);
+            return true;
+        }
+
+        /// <summary>
         /// A reference point is given, not computed: its nominal is its actual, stored as such.
         /// </summary>
         internal override unsafe bool Compute(GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
@@ -1505,6 +2647,15 @@ namespace GDTAnalysis
     internal class ReferenceLineState : SimpleLineState
     {
         internal double NomLength;
+
+        /// <summary>
+        /// The nominal is the actual: a consumer asking for the actual gets the nominal as it is now.
+        /// </summary>
+        internal override unsafe bool Ensure(GDTActualNominal which, CCommandErrorQueue* errs)
+        {
+            SetActual(Nominal);
+            return true;
+        }
 
         /// <summary>
         /// A reference line is given, not computed: its nominal is its actual, stored as such.

@@ -165,6 +165,7 @@ namespace GDTAnalysis
         internal abstract Vec3 GetActPoint(int index);
         internal abstract void PutActPoint(int index, Vec3 value);
         internal abstract Vec3 GetActNormal(int index);
+        internal abstract void PutActNormal(int index, Vec3 value);
         internal abstract bool GetNomPointVector(int index, out Vec3 point, out Vec3 vector);
         internal abstract CompPointData GetCompPoint(int index);
         internal abstract double GetRubyRadius(int index);
@@ -186,7 +187,10 @@ namespace GDTAnalysis
             return p;
         }
 
-        /// <summary>Compensates the points once: writes the compensated points back to the source.</summary>
+        /// <summary>
+        /// Compensates the points once: writes the compensated points and their unit normals back
+        /// to the source, then tells it that its points are compensated.
+        /// </summary>
         internal void EnsureCompensated()
         {
             if (IsCompensated)
@@ -198,6 +202,7 @@ namespace GDTAnalysis
             {
                 CompPointData c = GetProbePoint(i).Compensate();
                 PutActPoint(i, c.ActPoint);
+                PutActNormal(i, c.ActNormal);
             }
             IsCompensated = true;
         }
@@ -228,6 +233,12 @@ namespace GDTAnalysis
             double i = 0, j = 0, k = 0;
             Source.get_ActNormal(index, ref i, ref j, ref k);
             return new Vec3(i, j, k);
+        }
+
+        internal override void PutActNormal(int index, Vec3 value)
+        {
+            double i = value.X, j = value.Y, k = value.Z;
+            Source.put_ActNormal(index, ref i, ref j, ref k);
         }
 
         internal override bool GetNomPointVector(int index, out Vec3 point, out Vec3 vector)
@@ -387,6 +398,88 @@ namespace GDTAnalysis
         }
 
         /// <summary>
+        /// Bumped whenever the points or an option of the feature change, so that a feature that
+        /// fits its own points (a measured feature) fits again at its next Ensure.
+        /// </summary>
+        internal int InputVersion;
+
+        /// <summary>The number of fits made so far.</summary>
+        internal int FitCount;
+
+        /// <summary>FitStamp() of the inputs of the current fit; -1 when there is none.</summary>
+        private long m_fitStamp = -1;
+
+        internal void InputsChanged()
+        {
+            InputVersion++;
+        }
+
+        /// <summary>True for a feature that fits its own points in Ensure (the measured features).</summary>
+        internal virtual bool FitsOnDemand
+        {
+            get { return false; }
+        }
+
+        /// <summary>A number that changes whenever anything the fit reads changes.</summary>
+        internal virtual long FitStamp()
+        {
+            return InputVersion;
+        }
+
+        /// <summary>True when the actual geometry is there (always for features without one).</summary>
+        internal virtual bool HasActual
+        {
+            get { return true; }
+        }
+
+        /// <summary>Drops the actual geometry (an outdated or failed fit).</summary>
+        internal virtual void ClearActual()
+        {
+        }
+
+        /// <summary>True when the nominal geometry is there.</summary>
+        internal virtual bool HasNominal
+        {
+            get { return true; }
+        }
+
+        /// <summary>
+        /// Makes the geometry named by which available to a consumer (a construction, a datum, a
+        /// tolerance, a read-back). A measured feature fits its points here, when they or its options
+        /// changed since its last fit (always with an external source, whose points may change
+        /// unseen); a failed fit leaves no actual and its error message goes to errs (errs null: to
+        /// the process-wide queue that ErrorMessageCollection shows). Its missing nominal is built
+        /// from the nominal points (Compute(Nominal)). Other features answer whether their computed
+        /// geometry is there. True when the geometry is there.
+        /// </summary>
+        internal virtual unsafe bool Ensure(GDTActualNominal which, CCommandErrorQueue* errs)
+        {
+            if (!FitsOnDemand)
+            {
+                return which == GDTActualNominal.GDT_NOMINAL || HasActual;
+            }
+            if (which == GDTActualNominal.GDT_NOMINAL)
+            {
+                return HasNominal || Compute(which, errs, null);
+            }
+            long stamp = FitStamp();
+            if (HasActual && stamp == m_fitStamp && ExternalSource == null)
+            {
+                return true;
+            }
+            ClearActual();
+            m_fitStamp = -1;
+            if (!Compute(which, errs, null))
+            {
+                ClearActual();
+                return false;
+            }
+            m_fitStamp = stamp;
+            FitCount++;
+            return HasActual;
+        }
+
+        /// <summary>
         /// The points this feature offers to a construction: its compensated points. Features
         /// without points offer the location of their geometry (see the simple shapes).
         /// </summary>
@@ -409,6 +502,7 @@ namespace GDTAnalysis
 
         public void ClearProbePoints()
         {
+            FeatureBase.InputsChanged();
             FeatureBase.ProbePoints.Clear();
             FeatureBase.CompPoints.Clear();
             FeatureBase.ExternalSource = null;
@@ -417,6 +511,7 @@ namespace GDTAnalysis
         public void AddProbePoint(CProbePoint* p)
         {
             FeatureBase.ProbePoints.Add(Module1.ToProbePointData(p));
+            FeatureBase.InputsChanged();
         }
 
         public int GetNbProbePoints()
@@ -446,6 +541,7 @@ namespace GDTAnalysis
 
         public void ClearCompPoints()
         {
+            FeatureBase.InputsChanged();
             FeatureBase.CompPoints.Clear();
             FeatureBase.ExternalSource = null;
         }
@@ -453,6 +549,7 @@ namespace GDTAnalysis
         public void AddCompPoint(CCompPt* p)
         {
             FeatureBase.CompPoints.Add(Module1.ToCompPointData(p));
+            FeatureBase.InputsChanged();
         }
 
         public int GetNbCompPoints()
@@ -512,6 +609,7 @@ namespace GDTAnalysis
         public void SetExternalSource(IProbeAndCompPointExternalSource* source)
         {
             FeatureBase.ExternalSource = Module1.GetState<ExternalSourceState>(source);
+            FeatureBase.InputsChanged();
         }
 
         // -- construction
@@ -609,7 +707,29 @@ namespace GDTAnalysis
             if (src != null)
             {
                 *Nominal = *src;
+                InputsChanged();
             }
+        }
+
+        /// <summary>True when the record defines the shape (a nominal that was set or built).</summary>
+        internal virtual bool IsValidRecord(T* p)
+        {
+            return true;
+        }
+
+        internal override bool HasActual
+        {
+            get { return ActualValid; }
+        }
+
+        internal override void ClearActual()
+        {
+            ActualValid = false;
+        }
+
+        internal override bool HasNominal
+        {
+            get { return IsValidRecord(Nominal); }
         }
 
         internal bool GetNominal(T* dst)
@@ -629,6 +749,19 @@ namespace GDTAnalysis
             {
                 *Actual = *src;
                 ActualValid = true;
+            }
+        }
+
+        /// <summary>Stores a computed record as the actual (GDT_ACTUAL) or as the nominal.</summary>
+        internal void Store(GDTActualNominal which, T* rec)
+        {
+            if (which == GDTActualNominal.GDT_ACTUAL)
+            {
+                SetActual(rec);
+            }
+            else
+            {
+                SetNominal(rec);
             }
         }
 
@@ -655,19 +788,60 @@ namespace GDTAnalysis
             return which == GDTActualNominal.GDT_ACTUAL ? ActualOrNull : Nominal;
         }
 
+        /// <summary>
+        /// The construction points: by default the compensated points, else the location of the
+        /// geometry; the shapes with a centre or an axis offer those instead (see ConstructPoints).
+        /// </summary>
         internal override bool GetConstructPoints(GDTActualNominal which, List<Vec3> pts)
         {
-            if (base.GetConstructPoints(which, pts))
+            int before = pts.Count;
+            ConstructPoints(which, pts);
+            return pts.Count > before;
+        }
+
+        /// <summary>Adds the construction points of the shape to pts.</summary>
+        internal virtual void ConstructPoints(GDTActualNominal which, List<Vec3> pts)
+        {
+            if (!base.GetConstructPoints(which, pts) && Ensure(which, null))
             {
-                return true;
+                pts.Add(Location(Geometry(which)));
             }
-            T* g = Geometry(which);
-            if (g == null)
+        }
+
+        /// <summary>The centre (location) of the shape, once its geometry is there.</summary>
+        protected void CentreConstructPoint(GDTActualNominal which, List<Vec3> pts)
+        {
+            if (Ensure(which, null) && Geometry(which) != null)
             {
-                return false;
+                pts.Add(Location(Geometry(which)));
             }
-            pts.Add(Location(g));
-            return true;
+        }
+
+        /// <summary>
+        /// Points on an axis through p along d: at the lowest and highest station of the feature's
+        /// points (actual or nominal positions) along it, else p itself.
+        /// </summary>
+        protected void AxisConstructPoints(GDTActualNominal which, Vec3 p, Vec3 d, List<Vec3> pts)
+        {
+            List<Vec3> own = GetCompPointPositions(which);
+            if (own.Count == 0 || d.Length <= 0)
+            {
+                pts.Add(p);
+                return;
+            }
+            d = d.Normalized();
+            double lo = double.MaxValue, hi = double.MinValue;
+            foreach (Vec3 q in own)
+            {
+                double s = (q - p).Dot(d);
+                lo = Math.Min(lo, s);
+                hi = Math.Max(hi, s);
+            }
+            pts.Add(p + d * lo);
+            if (hi - lo > 1e-12)
+            {
+                pts.Add(p + d * hi);
+            }
         }
 
         internal override bool IsValidFor(GDTIdentifier id)
@@ -816,6 +990,8 @@ namespace GDTAnalysis
 
         internal override Vec3 Location(CPoint* p) { return new Vec3(p->X, p->Y, p->Z); }
 
+        internal override void ConstructPoints(GDTActualNominal which, List<Vec3> pts) { CentreConstructPoint(which, pts); }
+
         protected override GDTIdentifier[] ValidKinds { get { return SimpleKinds.Point; } }
     }
 
@@ -824,6 +1000,8 @@ namespace GDTAnalysis
         protected override void InitRecord(CLine* p) { Module1.ConstructLine(p); }
 
         internal override Vec3 Location(CLine* p) { return new Vec3(p->Start.X, p->Start.Y, p->Start.Z); }
+
+        internal override bool IsValidRecord(CLine* p) { return Module1.LineIsValid(p); }
 
         protected override GDTIdentifier[] ValidKinds { get { return SimpleKinds.Line; } }
     }
@@ -852,6 +1030,8 @@ namespace GDTAnalysis
 
         internal override Vec3 Location(CPlane* p) { return new Vec3(p->Point.X, p->Point.Y, p->Point.Z); }
 
+        internal override bool IsValidRecord(CPlane* p) { return Module1.IsValidPlane(p); }
+
         protected override GDTIdentifier[] ValidKinds { get { return SimpleKinds.Plane; } }
     }
 
@@ -860,6 +1040,10 @@ namespace GDTAnalysis
         protected override void InitRecord(CCircle* p) { Module1.lyi(p); }
 
         internal override Vec3 Location(CCircle* p) { return new Vec3(p->Centre.X, p->Centre.Y, p->Centre.Z); }
+
+        internal override bool IsValidRecord(CCircle* p) { return Module1.mkt(p); }
+
+        internal override void ConstructPoints(GDTActualNominal which, List<Vec3> pts) { CentreConstructPoint(which, pts); }
 
         protected override GDTIdentifier[] ValidKinds { get { return SimpleKinds.Circle; } }
     }
@@ -870,6 +1054,17 @@ namespace GDTAnalysis
 
         internal override Vec3 Location(CCylinder* p) { return new Vec3(p->Point.X, p->Point.Y, p->Point.Z); }
 
+        internal override bool IsValidRecord(CCylinder* p) { return Module1.IsCylinderValid(p); }
+
+        internal override void ConstructPoints(GDTActualNominal which, List<Vec3> pts)
+        {
+            if (Ensure(which, null) && Geometry(which) != null)
+            {
+                CCylinder* g = Geometry(which);
+                AxisConstructPoints(which, Location(g), new Vec3(g->Axis.I, g->Axis.J, g->Axis.K), pts);
+            }
+        }
+
         protected override GDTIdentifier[] ValidKinds { get { return SimpleKinds.Cylinder; } }
     }
 
@@ -878,6 +1073,17 @@ namespace GDTAnalysis
         protected override void InitRecord(CCone* p) { *p = new CCone(); }
 
         internal override Vec3 Location(CCone* p) { return new Vec3(p->mX, p->mY, p->mZ); }
+
+        internal override bool IsValidRecord(CCone* p) { return p->IsValid(); }
+
+        internal override void ConstructPoints(GDTActualNominal which, List<Vec3> pts)
+        {
+            if (Ensure(which, null) && Geometry(which) != null)
+            {
+                CCone* g = Geometry(which);
+                AxisConstructPoints(which, Location(g), new Vec3(g->mVector.mi, g->mVector.myy, g->mVector.mz), pts);
+            }
+        }
 
         protected override GDTIdentifier[] ValidKinds { get { return SimpleKinds.Cone; } }
     }
@@ -888,6 +1094,10 @@ namespace GDTAnalysis
 
         internal override Vec3 Location(CSphere* p) { return new Vec3(p->m_location.X, p->m_location.Y, p->m_location.Z); }
 
+        internal override bool IsValidRecord(CSphere* p) { return p->IsValid(); }
+
+        internal override void ConstructPoints(GDTActualNominal which, List<Vec3> pts) { CentreConstructPoint(which, pts); }
+
         protected override GDTIdentifier[] ValidKinds { get { return SimpleKinds.Sphere; } }
     }
 
@@ -896,6 +1106,10 @@ namespace GDTAnalysis
         protected override void InitRecord(CTorus* p) { CTorus.Construct(p); }
 
         internal override Vec3 Location(CTorus* p) { return new Vec3(p->m_location.X, p->m_location.Y, p->m_location.Z); }
+
+        internal override bool IsValidRecord(CTorus* p) { return p->IsValid(); }
+
+        internal override void ConstructPoints(GDTActualNominal which, List<Vec3> pts) { CentreConstructPoint(which, pts); }
 
         protected override GDTIdentifier[] ValidKinds { get { return SimpleKinds.Torus; } }
     }
@@ -906,6 +1120,10 @@ namespace GDTAnalysis
 
         internal override Vec3 Location(CEllipse* p) { return new Vec3(p->m_dX, p->m_dY, p->m_dZ); }
 
+        internal override bool IsValidRecord(CEllipse* p) { return p->IsValid(); }
+
+        internal override void ConstructPoints(GDTActualNominal which, List<Vec3> pts) { CentreConstructPoint(which, pts); }
+
         protected override GDTIdentifier[] ValidKinds { get { return SimpleKinds.Ellipse; } }
     }
 
@@ -914,6 +1132,10 @@ namespace GDTAnalysis
         protected override void InitRecord(CClosedSlot* p) { *p = new CClosedSlot(); }
 
         internal override Vec3 Location(CClosedSlot* p) { return new Vec3(p->origin.x, p->origin.y, p->origin.z); }
+
+        internal override bool IsValidRecord(CClosedSlot* p) { return p->is_valid(); }
+
+        internal override void ConstructPoints(GDTActualNominal which, List<Vec3> pts) { CentreConstructPoint(which, pts); }
 
         protected override GDTIdentifier[] ValidKinds { get { return SimpleKinds.ClosedSlot; } }
     }
@@ -924,6 +1146,10 @@ namespace GDTAnalysis
 
         internal override Vec3 Location(CHexagon* p) { return new Vec3(p->Centre.X, p->Centre.Y, p->Centre.Z); }
 
+        internal override bool IsValidRecord(CHexagon* p) { return Module1.mmg(p); }
+
+        internal override void ConstructPoints(GDTActualNominal which, List<Vec3> pts) { CentreConstructPoint(which, pts); }
+
         protected override GDTIdentifier[] ValidKinds { get { return SimpleKinds.Hexagon; } }
     }
 
@@ -933,11 +1159,14 @@ namespace GDTAnalysis
 
         internal override Vec3 Location(CNotch* p) { return new Vec3(p->Location.X, p->Location.Y, p->Location.Z); }
 
+        internal override bool IsValidRecord(CNotch* p) { return Module1.mmy(p); }
+
         protected override GDTIdentifier[] ValidKinds { get { return SimpleKinds.Notch; } }
     }
 
-    // IGDTSimple<Shape>: the nominal and actual geometry of the shape. GetAct* returns false (and
-    // leaves dst untouched) before a computation has set the actual.
+    // IGDTSimple<Shape>: the nominal and actual geometry of the shape. GetAct* makes the actual
+    // available first (Ensure: a measured feature fits its points, its error message going to the
+    // process-wide queue); it returns false (and leaves dst untouched) when there is no actual.
 
     public unsafe partial struct IGDTSimplePoint
     {
@@ -949,11 +1178,11 @@ namespace GDTAnalysis
 
         public void SetNomPoint(CPoint* src) { SimpleState.SetNominal(src); }
 
-        public bool GetActPoint(CPoint* dst) { return SimpleState.GetActual(dst); }
+        public bool GetActPoint(CPoint* dst) { SimpleState.Ensure(GDTActualNominal.GDT_ACTUAL, null); return SimpleState.GetActual(dst); }
 
         public CUnitVector* GetNomVector() { return SimpleState.NomVector; }
 
-        public void SetNomVector(double i, double j, double k) { Module1.SetUnitVector(SimpleState.NomVector, i, j, k); }
+        public void SetNomVector(double i, double j, double k) { Module1.SetUnitVector(SimpleState.NomVector, i, j, k); SimpleState.InputsChanged(); }
     }
 
     public unsafe partial struct IGDTSimpleLine
@@ -966,7 +1195,7 @@ namespace GDTAnalysis
 
         public void SetNomLine(CLine* src) { SimpleState.SetNominal(src); }
 
-        public bool GetActLine(CLine* dst) { return SimpleState.GetActual(dst); }
+        public bool GetActLine(CLine* dst) { SimpleState.Ensure(GDTActualNominal.GDT_ACTUAL, null); return SimpleState.GetActual(dst); }
     }
 
     public unsafe partial struct IGDTSimplePlane
@@ -979,7 +1208,7 @@ namespace GDTAnalysis
 
         public void SetNomPlane(CPlane* src) { SimpleState.SetNominal(src); }
 
-        public bool GetActPlane(CPlane* dst) { return SimpleState.GetActual(dst); }
+        public bool GetActPlane(CPlane* dst) { SimpleState.Ensure(GDTActualNominal.GDT_ACTUAL, null); return SimpleState.GetActual(dst); }
 
         public CPoint* GetNomOrigin() { return SimpleState.NomOrigin; }
 
@@ -996,7 +1225,7 @@ namespace GDTAnalysis
 
         public void SetNomCircle(CCircle* src) { SimpleState.SetNominal(src); }
 
-        public bool GetActCircle(CCircle* dst) { return SimpleState.GetActual(dst); }
+        public bool GetActCircle(CCircle* dst) { SimpleState.Ensure(GDTActualNominal.GDT_ACTUAL, null); return SimpleState.GetActual(dst); }
     }
 
     public unsafe partial struct IGDTSimpleCylinder
@@ -1009,7 +1238,7 @@ namespace GDTAnalysis
 
         public void SetNomCylinder(CCylinder* src) { SimpleState.SetNominal(src); }
 
-        public bool GetActCylinder(CCylinder* dst) { return SimpleState.GetActual(dst); }
+        public bool GetActCylinder(CCylinder* dst) { SimpleState.Ensure(GDTActualNominal.GDT_ACTUAL, null); return SimpleState.GetActual(dst); }
     }
 
     public unsafe partial struct IGDTSimpleCone
@@ -1022,7 +1251,7 @@ namespace GDTAnalysis
 
         public void SetNomCone(CCone* src) { SimpleState.SetNominal(src); }
 
-        public bool GetActCone(CCone* dst) { return SimpleState.GetActual(dst); }
+        public bool GetActCone(CCone* dst) { SimpleState.Ensure(GDTActualNominal.GDT_ACTUAL, null); return SimpleState.GetActual(dst); }
     }
 
     public unsafe partial struct IGDTSimpleSphere
@@ -1035,7 +1264,7 @@ namespace GDTAnalysis
 
         public void SetNomSphere(CSphere* src) { SimpleState.SetNominal(src); }
 
-        public bool GetActSphere(CSphere* dst) { return SimpleState.GetActual(dst); }
+        public bool GetActSphere(CSphere* dst) { SimpleState.Ensure(GDTActualNominal.GDT_ACTUAL, null); return SimpleState.GetActual(dst); }
     }
 
     public unsafe partial struct IGDTSimpleTorus
@@ -1048,7 +1277,7 @@ namespace GDTAnalysis
 
         public void SetNomTorus(CTorus* src) { SimpleState.SetNominal(src); }
 
-        public bool GetActTorus(CTorus* dst) { return SimpleState.GetActual(dst); }
+        public bool GetActTorus(CTorus* dst) { SimpleState.Ensure(GDTActualNominal.GDT_ACTUAL, null); return SimpleState.GetActual(dst); }
     }
 
     public unsafe partial struct IGDTSimpleEllipse
@@ -1061,7 +1290,7 @@ namespace GDTAnalysis
 
         public void SetNomEllipse(CEllipse* src) { SimpleState.SetNominal(src); }
 
-        public bool GetActEllipse(CEllipse* dst) { return SimpleState.GetActual(dst); }
+        public bool GetActEllipse(CEllipse* dst) { SimpleState.Ensure(GDTActualNominal.GDT_ACTUAL, null); return SimpleState.GetActual(dst); }
     }
 
     public unsafe partial struct IGDTSimpleClosedSlot
@@ -1074,7 +1303,7 @@ namespace GDTAnalysis
 
         public void SetNomClosedSlot(CClosedSlot* src) { SimpleState.SetNominal(src); }
 
-        public bool GetActClosedSlot(CClosedSlot* dst) { return SimpleState.GetActual(dst); }
+        public bool GetActClosedSlot(CClosedSlot* dst) { SimpleState.Ensure(GDTActualNominal.GDT_ACTUAL, null); return SimpleState.GetActual(dst); }
     }
 
     public unsafe partial struct IGDTSimpleHexagon
@@ -1087,7 +1316,7 @@ namespace GDTAnalysis
 
         public void SetNomHexagon(CHexagon* src) { SimpleState.SetNominal(src); }
 
-        public bool GetActHexagon(CHexagon* dst) { return SimpleState.GetActual(dst); }
+        public bool GetActHexagon(CHexagon* dst) { SimpleState.Ensure(GDTActualNominal.GDT_ACTUAL, null); return SimpleState.GetActual(dst); }
     }
 
     public unsafe partial struct IGDTSimpleNotch
@@ -1100,7 +1329,7 @@ namespace GDTAnalysis
 
         public void SetNomNotch(CNotch* src) { SimpleState.SetNominal(src); }
 
-        public bool GetActNotch(CNotch* dst) { return SimpleState.GetActual(dst); }
+        public bool GetActNotch(CNotch* dst) { SimpleState.Ensure(GDTActualNominal.GDT_ACTUAL, null); return SimpleState.GetActual(dst); }
     }
 }
 

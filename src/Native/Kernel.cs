@@ -5,7 +5,12 @@
 // when one is given, else from an algebraic fit. The other techniques minimise their own objective
 // with Nelder-Mead, started from the least squares answer: minimum circumscribed (largest outward
 // distance), maximum inscribed (smallest inward distance) and minimum zone (range of the distances).
-// High-point fits keep the points that lie beyond the mean by a number of standard deviations.
+// High-point fits keep the points that lie beyond the mean by a number of standard deviations. The
+// shapes whose points lie at a size from a locating element (circle, sphere, cylinder, torus, closed
+// slot, hexagon, notch, width) share FitSized; the minimum zone boundaries (MinimumZoneOuter/Inner)
+// size the minimum zone location to its largest or smallest distance. Wedges come from the planes of
+// their flanks; surfaces, curves and surfaces of revolution fit a motion or an axis by least squares
+// on the points' deviations from their nominals.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -62,7 +67,11 @@ namespace GDTAnalysis
         LeastSquares,
         MinimumCircumscribed,
         MaximumInscribed,
-        MinimumZone
+        MinimumZone,
+        /// <summary>The minimum zone location, sized to the largest distance (outer zone boundary).</summary>
+        MinimumZoneOuter,
+        /// <summary>The minimum zone location, sized to the smallest distance (inner zone boundary).</summary>
+        MinimumZoneInner
     }
 
     /// <summary>
@@ -178,8 +187,8 @@ namespace GDTAnalysis
             double[] best = Minimize(q => Range(PlaneDistances(pts, o, tilt(q))), new double[2], 1e-3);
             normal = tilt(best);
             double[] d = PlaneDistances(pts, o, normal);
-            double offset = technique == FitTechnique.MinimumCircumscribed ? d.Max()
-                : technique == FitTechnique.MaximumInscribed ? d.Min() : (d.Max() + d.Min()) / 2;
+            double offset = technique == FitTechnique.MinimumCircumscribed || technique == FitTechnique.MinimumZoneOuter ? d.Max()
+                : technique == FitTechnique.MaximumInscribed || technique == FitTechnique.MinimumZoneInner ? d.Min() : (d.Max() + d.Min()) / 2;
             origin = o + normal * offset;
             return true;
         }
@@ -312,31 +321,74 @@ namespace GDTAnalysis
             {
                 return false;
             }
-            FitAxis a0 = StartAxis(pts, axisStart);
-            Vec3 u = a0.Direction.AnyPerpendicular(), v = a0.Direction.Cross(u);
-            Func<double[], FitAxis> axisOf = q => new FitAxis { Point = a0.Point + u * q[2] + v * q[3], Direction = (a0.Direction + u * q[0] + v * q[1]).Normalized() };
-            // Radial distance at each point's station, less the cone's growth along the axis.
-            Func<double[], double, double[]> dist = (q, angle) =>
+            // Without a start, each principal direction of the points through their centroid is tried
+            // as the axis, with the radius and angle of the line of radial distance over station; the
+            // least squares cone with the smallest residual wins.
+            List<FitAxis> starts = new List<FitAxis>();
+            if (axisStart.HasValue && axisStart.Value.Direction.Length > Tiny)
             {
-                FitAxis ax = axisOf(q);
-                return pts.Select(p => (p - ax.Point).Cross(ax.Direction).Length - (p - ax.Point).Dot(ax.Direction) * Math.Tan(angle)).ToArray();
-            };
-            double t0 = halfAngleStart.HasValue ? halfAngleStart.Value : 0.1;
-            double r0 = radiusStart.HasValue && radiusStart.Value > 0 ? radiusStart.Value : dist(new double[4], t0).Average();
-            double[] p = LeastSquares(q => dist(q, q[5]).Select(d => (d - q[4]) * Math.Cos(q[5])).ToArray(), new double[] { 0, 0, 0, 0, r0, t0 });
+                starts.Add(StartAxis(pts, axisStart));
+            }
+            else
+            {
+                double[] spread;
+                Vec3 c = Centroid(pts);
+                starts.AddRange(PrincipalDirections(pts, c, out spread).Select(d => new FitAxis { Point = c, Direction = d }));
+            }
+            double[] p = null;
+            Func<double[], FitAxis> axisOf = null;
+            Func<double[], double, double[]> dist = null;
+            double best = double.MaxValue;
+            foreach (FitAxis a0 in starts)
+            {
+                Vec3 u = a0.Direction.AnyPerpendicular(), v = a0.Direction.Cross(u);
+                Func<double[], FitAxis> ax = q => new FitAxis { Point = a0.Point + u * q[2] + v * q[3], Direction = (a0.Direction + u * q[0] + v * q[1]).Normalized() };
+                // Radial distance at each point's station, less the cone's growth along the axis.
+                Func<double[], double, double[]> di = (q, angle) =>
+                {
+                    FitAxis fa = ax(q);
+                    return pts.Select(pt => (pt - fa.Point).Cross(fa.Direction).Length - (pt - fa.Point).Dot(fa.Direction) * Math.Tan(angle)).ToArray();
+                };
+                double t0, r0;
+                if (axisStart.HasValue && axisStart.Value.Direction.Length > Tiny)
+                {
+                    t0 = halfAngleStart.HasValue ? halfAngleStart.Value : 0.1;
+                    r0 = radiusStart.HasValue && radiusStart.Value > 0 ? radiusStart.Value : di(new double[4], t0).Average();
+                }
+                else
+                {
+                    double[] st = pts.Select(pt => (pt - a0.Point).Dot(a0.Direction)).ToArray();
+                    double[] rho = LineDistances(pts, a0.Point, a0.Direction);
+                    double ms = st.Average(), mr = rho.Average(), vs = st.Sum(x => (x - ms) * (x - ms));
+                    double slope = vs > Tiny ? st.Select((x, i) => (x - ms) * (rho[i] - mr)).Sum() / vs : 0;
+                    t0 = Math.Atan(slope);
+                    r0 = mr - slope * ms;
+                }
+                Func<double[], double[]> re = q => di(q, q[5]).Select(d => (d - q[4]) * Math.Cos(q[5])).ToArray();
+                double[] found = LeastSquares(re, new double[] { 0, 0, 0, 0, r0, t0 });
+                double ssr = found == null ? double.MaxValue : re(found).Sum(d => d * d);
+                if (ssr < best)
+                {
+                    best = ssr;
+                    p = found;
+                    axisOf = ax;
+                    dist = di;
+                }
+            }
             if (p == null)
             {
                 return false;
             }
             halfAngle = p[5];
-            double[] best = p;
+            double[] loc = p;
             if (technique != FitTechnique.LeastSquares)
             {
                 double angle = p[5];
-                best = Minimize(q => Objective(dist(q, angle), technique), p.Take(4).ToArray(), 1e-3);
-                p[4] = SizeFor(dist(best, angle), technique);
+                Func<double[], double, double[]> di = dist;
+                loc = Minimize(q => Objective(di(q, angle), technique), p.Take(4).ToArray(), 1e-3);
+                p[4] = SizeFor(di(loc, angle), technique);
             }
-            axis = axisOf(best);
+            axis = axisOf(loc);
             radius = p[4];
             if (halfAngle < 0)
             {
@@ -395,7 +447,7 @@ namespace GDTAnalysis
         /// <summary>
         /// Distance of p from the centre circle of a torus.
         /// </summary>
-        private static double TorusTube(Vec3 p, FitAxis axis, double major)
+        internal static double TorusTube(Vec3 p, FitAxis axis, double major)
         {
             Vec3 w = p - axis.Point;
             double z = w.Dot(axis.Direction);
@@ -530,7 +582,7 @@ namespace GDTAnalysis
         /// the size together; the other techniques then move the element to minimise their objective
         /// and take the size from it. Returns q (without the size), or null when the fit fails.
         /// </summary>
-        private static double[] FitSized(Func<double[], double[]> dist, double[] start, FitTechnique technique, out double size)
+        internal static double[] FitSized(Func<double[], double[]> dist, double[] start, FitTechnique technique, out double size)
         {
             size = 0;
             int m = start.Length - 1;
@@ -573,12 +625,16 @@ namespace GDTAnalysis
                     return d.Min();
                 case FitTechnique.MinimumZone:
                     return (d.Max() + d.Min()) / 2;
+                case FitTechnique.MinimumZoneOuter:
+                    return d.Max();
+                case FitTechnique.MinimumZoneInner:
+                    return d.Min();
                 default:
                     return d.Average();
             }
         }
 
-        private static double Range(double[] d)
+        internal static double Range(double[] d)
         {
             return d.Length == 0 ? 0 : d.Max() - d.Min();
         }
@@ -601,6 +657,532 @@ namespace GDTAnalysis
         {
             Vec3 c = Centroid(pts);
             return new FitAxis { Point = axis.Point + axis.Direction * (c - axis.Point).Dot(axis.Direction), Direction = axis.Direction };
+        }
+
+        /// <summary>
+        /// A plane fitted with the given technique whose normal points to the side of outward (when
+        /// outward is not zero): the outer boundary techniques then lie on that side of the points.
+        /// </summary>
+        internal static bool FitPlane(IList<Vec3> pts, FitTechnique technique, Vec3 outward, out Vec3 origin, out Vec3 normal)
+        {
+            if (!FitPlane(pts, out origin, out normal))
+            {
+                return false;
+            }
+            if (normal.Dot(outward) < 0)
+            {
+                normal = -normal;
+            }
+            if (technique == FitTechnique.LeastSquares)
+            {
+                return true;
+            }
+            Vec3 o = origin, n0 = normal, u = n0.AnyPerpendicular(), v = n0.Cross(u);
+            Func<double[], Vec3> tilt = q => (n0 + u * q[0] + v * q[1]).Normalized();
+            double[] best = Minimize(q => Objective(PlaneDistances(pts, o, tilt(q)), technique), new double[2], 1e-3);
+            normal = tilt(best);
+            origin = o + normal * SizeFor(PlaneDistances(pts, o, normal), technique);
+            return true;
+        }
+
+        /// <summary>
+        /// The tangent element on the high side of the points: q tilts the element and heights(q)
+        /// gives the points' heights above it; the element touches the highest point and q minimises
+        /// the sum (or, squared, the sum of squares) of the gaps between the element and the points.
+        /// Returns q, started at zero (the least squares element).
+        /// </summary>
+        internal static double[] FitTangent(Func<double[], double[]> heights, int dims, bool squared)
+        {
+            return Minimize(q =>
+            {
+                double[] h = heights(q);
+                double top = h.Max();
+                return h.Sum(d => squared ? (top - d) * (top - d) : top - d);
+            }, new double[dims], 1e-3);
+        }
+
+        /// <summary>
+        /// Coordinates of the points in the plane through origin with the given normal, along the
+        /// in-plane axes u and v (u = normal.AnyPerpendicular(), v = normal x u).
+        /// </summary>
+        internal static void PlaneCoordinates(IList<Vec3> pts, Vec3 origin, Vec3 normal, out Vec3 u, out Vec3 v, out double[] x, out double[] y)
+        {
+            Vec3 uu = normal.AnyPerpendicular(), vv = normal.Cross(uu);
+            x = pts.Select(p => (p - origin).Dot(uu)).ToArray();
+            y = pts.Select(p => (p - origin).Dot(vv)).ToArray();
+            u = uu;
+            v = vv;
+        }
+
+        /// <summary>
+        /// A torus fitted with the given technique: the least squares torus (see FitTorus), then for
+        /// the other techniques the centre circle moved to minimise the objective and the tube
+        /// radius taken from it.
+        /// </summary>
+        internal static bool FitTorus(IList<Vec3> pts, FitTechnique technique, FitAxis? axisStart, double? majorStart, double? minorStart,
+            out FitAxis axis, out double major, out double minor)
+        {
+            axis = new FitAxis();
+            major = minor = 0;
+            if (pts.Count < 7)
+            {
+                return false;
+            }
+            FitAxis a0;
+            double R0, r0;
+            if (axisStart.HasValue && axisStart.Value.Direction.Length > Tiny && majorStart.HasValue && majorStart.Value > 0 && minorStart.HasValue && minorStart.Value > 0)
+            {
+                a0 = new FitAxis { Point = axisStart.Value.Point, Direction = axisStart.Value.Direction.Normalized() };
+                R0 = majorStart.Value;
+                r0 = minorStart.Value;
+            }
+            else
+            {
+                Vec3 c, n;
+                double rc;
+                if (!FitCircle(pts, FitTechnique.LeastSquares, null, null, null, out c, out n, out rc))
+                {
+                    return false;
+                }
+                a0 = new FitAxis { Point = c, Direction = n };
+                R0 = rc;
+                r0 = Math.Sqrt(pts.Select(p => TorusTube(p, a0, R0)).Average(d => d * d));
+            }
+            Vec3 u = a0.Direction.AnyPerpendicular(), v = a0.Direction.Cross(u);
+            Func<double[], FitAxis> axisOf = q => new FitAxis { Point = a0.Point + u * q[2] + v * q[3] + a0.Direction * q[4], Direction = (a0.Direction + u * q[0] + v * q[1]).Normalized() };
+            double[] best = FitSized(q => pts.Select(p => TorusTube(p, axisOf(q), q[5])).ToArray(), new double[] { 0, 0, 0, 0, 0, R0, r0 }, technique, out minor);
+            if (best == null)
+            {
+                return false;
+            }
+            axis = axisOf(best);
+            major = best[5];
+            return major > Tiny && minor > Tiny;
+        }
+
+        /// <summary>
+        /// An ellipse fitted with the given technique: the least squares ellipse (see FitEllipse);
+        /// the other techniques move its centre and turn it in its plane to minimise their objective
+        /// on the radial residuals, then offset both semi-axes by the matching amount.
+        /// </summary>
+        internal static bool FitEllipse(IList<Vec3> pts, FitTechnique technique, Vec3? normalStart, Vec3? centreStart, Vec3? majorStart, double? aStart, double? bStart,
+            out Vec3 centre, out Vec3 normal, out Vec3 majorAxis, out double a, out double b)
+        {
+            if (!FitEllipse(pts, normalStart, centreStart, majorStart, aStart, bStart, out centre, out normal, out majorAxis, out a, out b))
+            {
+                return false;
+            }
+            if (technique == FitTechnique.LeastSquares)
+            {
+                return true;
+            }
+            Vec3 c0 = centre, n = normal, u = majorAxis, v = n.Cross(u);
+            double[] x = pts.Select(p => (p - c0).Dot(u)).ToArray();
+            double[] y = pts.Select(p => (p - c0).Dot(v)).ToArray();
+            double sa = a, sb = b;
+            Func<double[], double[]> res = q =>
+            {
+                double c = Math.Cos(q[2]), s = Math.Sin(q[2]);
+                return x.Select((xi, i) =>
+                {
+                    double dx = xi - q[0], dy = y[i] - q[1];
+                    return EllipseResidual(dx * c + dy * s, -dx * s + dy * c, sa, sb);
+                }).ToArray();
+            };
+            double[] best = Minimize(q => Objective(res(q), technique), new double[3], Math.Max(sb, 1.0) * 1e-3);
+            double delta = SizeFor(res(best), technique);
+            centre = c0 + u * best[0] + v * best[1];
+            majorAxis = (u * Math.Cos(best[2]) + v * Math.Sin(best[2])).Normalized();
+            a = sa + delta;
+            b = sb + delta;
+            return a > Tiny && b > Tiny;
+        }
+
+        /// <summary>
+        /// Distance of (xe, ye) from the centre of an ellipse with semi-axes a (along x) and b, less
+        /// the ellipse's radius in that direction.
+        /// </summary>
+        internal static double EllipseResidual(double xe, double ye, double a, double b)
+        {
+            double rho = Math.Sqrt(xe * xe + ye * ye);
+            if (rho < Tiny)
+            {
+                return -Math.Min(Math.Abs(a), Math.Abs(b));
+            }
+            double ct = xe / rho, st = ye / rho;
+            return rho - a * b / Math.Sqrt(b * b * ct * ct + a * a * st * st);
+        }
+
+        /// <summary>
+        /// A closed slot in its plane, from the points' plane coordinates: slot = centre x, y, angle
+        /// of the long axis, e and the half width w. Round ends: the points lie at w from the segment
+        /// of half length e along the long axis (e = length / 2 - w). Square ends: the rectangle of
+        /// half length e + w and half width w. Started from start, else from the points' extents
+        /// along their direction of largest spread. The other techniques keep the least squares e
+        /// and move the slot to minimise their objective, then take w from it.
+        /// </summary>
+        internal static bool FitClosedSlot2D(double[] x, double[] y, bool round, FitTechnique technique, double[] start, out double[] slot)
+        {
+            slot = null;
+            if (x.Length < 5)
+            {
+                return false;
+            }
+            double[] s0 = start ?? ExtentStart(x, y, true);
+            if (s0 == null)
+            {
+                return false;
+            }
+            double size;
+            double[] loc = FitSized(q => ClosedSlotDistances(x, y, round, q), new[] { s0[0], s0[1], s0[2], s0[3], s0[4] }, FitTechnique.LeastSquares, out size);
+            if (loc != null && technique != FitTechnique.LeastSquares)
+            {
+                double e = loc[3];
+                double[] moved = FitSized(q => ClosedSlotDistances(x, y, round, new[] { q[0], q[1], q[2], e }), new[] { loc[0], loc[1], loc[2], size }, technique, out size);
+                loc = moved == null ? null : new[] { moved[0], moved[1], moved[2], e };
+            }
+            if (loc == null || size <= Tiny)
+            {
+                return false;
+            }
+            slot = new[] { loc[0], loc[1], loc[2], Math.Max(loc[3], 0.0), size };
+            return true;
+        }
+
+        /// <summary>
+        /// Distances of plane points from the middle element of a closed slot (x, y, angle, e): the
+        /// segment of half length e (round ends) or the rectangle core (square ends).
+        /// </summary>
+        internal static double[] ClosedSlotDistances(double[] x, double[] y, bool round, double[] q)
+        {
+            double c = Math.Cos(q[2]), s = Math.Sin(q[2]);
+            return x.Select((xi, i) =>
+            {
+                double dx = xi - q[0], dy = y[i] - q[1];
+                double xl = Math.Abs(dx * c + dy * s) - q[3], yl = Math.Abs(-dx * s + dy * c);
+                return round ? Math.Sqrt(Math.Max(xl, 0) * Math.Max(xl, 0) + yl * yl) : Math.Max(yl, xl);
+            }).ToArray();
+        }
+
+        /// <summary>
+        /// Start of a slot: centre x, y in the middle of the extents along the direction of largest
+        /// spread (angle), half extent across (w) and half extent along less w (e).
+        /// </summary>
+        private static double[] ExtentStart(double[] x, double[] y, bool centred)
+        {
+            double mx = x.Average(), my = y.Average(), sxx = 0, sxy = 0, syy = 0;
+            for (int i = 0; i < x.Length; i++)
+            {
+                sxx += (x[i] - mx) * (x[i] - mx);
+                sxy += (x[i] - mx) * (y[i] - my);
+                syy += (y[i] - my) * (y[i] - my);
+            }
+            double theta = 0.5 * Math.Atan2(2 * sxy, sxx - syy), c = Math.Cos(theta), s = Math.Sin(theta);
+            double[] xl = x.Select((xi, i) => (xi - mx) * c + (y[i] - my) * s).ToArray();
+            double[] yl = x.Select((xi, i) => -(xi - mx) * s + (y[i] - my) * c).ToArray();
+            double w = (yl.Max() - yl.Min()) / 2, e = Math.Max((xl.Max() - xl.Min()) / 2 - w, 0.0);
+            if (w <= Tiny)
+            {
+                return null;
+            }
+            double xm = centred ? (xl.Max() + xl.Min()) / 2 : 0, ym = (yl.Max() + yl.Min()) / 2;
+            return new[] { mx + xm * c - ym * s, my + xm * s + ym * c, theta, e, w };
+        }
+
+        /// <summary>
+        /// A regular hexagon in its plane, from the points' plane coordinates: hexagon = centre x, y,
+        /// angle of the normal of one flat, and the apothem (half the distance across flats). The
+        /// distance of a point is its largest distance along the six flat normals. Started from start
+        /// (x, y, angle, apothem), else from the centroid and the best of a sweep of angles.
+        /// </summary>
+        internal static bool FitHexagon2D(double[] x, double[] y, FitTechnique technique, double[] start, out double[] hexagon)
+        {
+            hexagon = null;
+            if (x.Length < 4)
+            {
+                return false;
+            }
+            Func<double[], double[]> dist = q => HexagonDistances(x, y, q);
+            double[] s0 = start;
+            if (s0 == null)
+            {
+                double cx = x.Average(), cy = y.Average(), spread = double.MaxValue;
+                s0 = new double[4];
+                for (int k = 0; k < 60; k++)
+                {
+                    double[] d = dist(new[] { cx, cy, k * Math.PI / 180 });
+                    double mean = d.Average(), sd = d.Sum(di => (di - mean) * (di - mean));
+                    if (sd < spread)
+                    {
+                        spread = sd;
+                        s0 = new[] { cx, cy, k * Math.PI / 180, mean };
+                    }
+                }
+            }
+            double size;
+            double[] loc = FitSized(dist, new[] { s0[0], s0[1], s0[2], s0[3] }, technique, out size);
+            if (loc == null || size <= Tiny)
+            {
+                return false;
+            }
+            hexagon = new[] { loc[0], loc[1], loc[2], size };
+            return true;
+        }
+
+        /// <summary>
+        /// Largest distance of each plane point from the hexagon centre (x, y) along the six flat
+        /// normals (the first at the given angle).
+        /// </summary>
+        internal static double[] HexagonDistances(double[] x, double[] y, double[] q)
+        {
+            return x.Select((xi, i) =>
+            {
+                double best = double.MinValue;
+                for (int k = 0; k < 6; k++)
+                {
+                    double t = q[2] + k * Math.PI / 3;
+                    best = Math.Max(best, (xi - q[0]) * Math.Cos(t) + (y[i] - q[1]) * Math.Sin(t));
+                }
+                return best;
+            }).ToArray();
+        }
+
+        /// <summary>
+        /// Distances of plane points from the middle element of a notch (x, y of the closed end
+        /// centre, angle towards the open side): the half line (round end) or the square core.
+        /// </summary>
+        internal static double[] NotchDistances(double[] x, double[] y, bool round, double[] q)
+        {
+            double c = Math.Cos(q[2]), s = Math.Sin(q[2]);
+            return x.Select((xi, i) =>
+            {
+                double dx = xi - q[0], dy = y[i] - q[1];
+                double xl = dx * c + dy * s, yl = Math.Abs(-dx * s + dy * c);
+                return round ? (xl >= 0 ? yl : Math.Sqrt(xl * xl + yl * yl)) : Math.Max(yl, -xl);
+            }).ToArray();
+        }
+
+        /// <summary>
+        /// A notch (a slot closed at one end) in its plane, from the points' plane coordinates: notch =
+        /// x, y of the centre of the closed end, angle of the direction from the closed end towards
+        /// the open side, and the half width w. Round end: a half circle of radius w about the centre;
+        /// square end: a line w behind the centre. Started from start, else from the points'
+        /// extents along theta (the orientation must be known).
+        /// </summary>
+        internal static bool FitNotch2D(double[] x, double[] y, bool round, FitTechnique technique, double theta, double[] start, out double[] notch)
+        {
+            notch = null;
+            if (x.Length < 4)
+            {
+                return false;
+            }
+            double[] s0 = start;
+            if (s0 == null)
+            {
+                double c = Math.Cos(theta), s = Math.Sin(theta);
+                double[] xl = x.Select((xi, i) => xi * c + y[i] * s).ToArray();
+                double[] yl = x.Select((xi, i) => -xi * s + y[i] * c).ToArray();
+                double w = (yl.Max() - yl.Min()) / 2, xm = xl.Min() + w, ym = (yl.Max() + yl.Min()) / 2;
+                if (w <= Tiny)
+                {
+                    return false;
+                }
+                s0 = new[] { xm * c - ym * s, xm * s + ym * c, theta, w };
+            }
+            double size;
+            double[] loc = FitSized(q => NotchDistances(x, y, round, q), new[] { s0[0], s0[1], s0[2], s0[3] }, technique, out size);
+            if (loc == null || size <= Tiny)
+            {
+                return false;
+            }
+            notch = new[] { loc[0], loc[1], loc[2], size };
+            return true;
+        }
+
+        /// <summary>
+        /// A width: two parallel planes at half from the mid plane (origin, normal). Started from the
+        /// given normal through the points' centroid. With inPlaneAxis the normal only turns about
+        /// that axis (a width measured in one section).
+        /// </summary>
+        internal static bool FitWidth(IList<Vec3> pts, FitTechnique technique, Vec3 normalStart, Vec3? inPlaneAxis,
+            out Vec3 origin, out Vec3 normal, out double half)
+        {
+            origin = normal = new Vec3();
+            half = 0;
+            bool section = inPlaneAxis.HasValue && inPlaneAxis.Value.Length > Tiny;
+            if (pts.Count < (section ? 3 : 4) || normalStart.Length <= Tiny)
+            {
+                return false;
+            }
+            Vec3 o = Centroid(pts), n0 = normalStart.Normalized();
+            Vec3 u, v;
+            if (section)
+            {
+                Vec3 axis = inPlaneAxis.Value.Normalized();
+                n0 = (n0 - axis * n0.Dot(axis)).Normalized();
+                u = axis.Cross(n0);
+                v = new Vec3();
+            }
+            else
+            {
+                u = n0.AnyPerpendicular();
+                v = n0.Cross(u);
+            }
+            int m = section ? 1 : 2;
+            Func<double[], Vec3> normalOf = q => section ? (n0 * Math.Cos(q[0]) + u * Math.Sin(q[0])) : (n0 + u * q[0] + v * q[1]).Normalized();
+            Func<double[], double[]> dist = q =>
+            {
+                Vec3 n = normalOf(q), c = o + n * q[m];
+                return pts.Select(p => Math.Abs((p - c).Dot(n))).ToArray();
+            };
+            double h0 = pts.Average(p => Math.Abs((p - o).Dot(n0)));
+            double[] start = new double[m + 2];
+            start[m + 1] = h0;
+            double[] loc = FitSized(dist, start, technique, out half);
+            if (loc == null || half <= Tiny)
+            {
+                return false;
+            }
+            normal = normalOf(loc);
+            origin = o + normal * loc[m];
+            return true;
+        }
+
+        /// <summary>
+        /// A wedge from the points of its two flanks: the least squares plane of each flank, the
+        /// vertex (the point of their line of intersection nearest the centroid of all points), the
+        /// edge direction, the unit mid vector from the vertex between the flanks, and the angle
+        /// between the flanks (radians).
+        /// </summary>
+        internal static bool FitWedge(IList<Vec3> flank1, IList<Vec3> flank2, out Vec3 vertex, out Vec3 edge, out Vec3 mid, out double angle)
+        {
+            vertex = edge = mid = new Vec3();
+            angle = 0;
+            Vec3 o1, n1, o2, n2;
+            if (!FitPlane(flank1, out o1, out n1) || !FitPlane(flank2, out o2, out n2))
+            {
+                return false;
+            }
+            Vec3 e = n1.Cross(n2);
+            if (e.Length < 1e-9)
+            {
+                return false;
+            }
+            edge = e.Normalized();
+            Vec3 c = Centroid(flank1.Concat(flank2).ToList());
+            // The vertex: in both planes and in the plane through c perpendicular to the edge.
+            Matrix<double> m = Matrix<double>.Build.DenseOfArray(new double[,] { { n1.X, n1.Y, n1.Z }, { n2.X, n2.Y, n2.Z }, { edge.X, edge.Y, edge.Z } });
+            Vector<double> rhs = Vector<double>.Build.DenseOfArray(new[] { n1.Dot(o1), n2.Dot(o2), edge.Dot(c) });
+            Vector<double> s = m.Solve(rhs);
+            vertex = new Vec3(s[0], s[1], s[2]);
+            Vec3 f1 = Centroid(flank1) - vertex, f2 = Centroid(flank2) - vertex;
+            f1 = (f1 - edge * f1.Dot(edge)).Normalized();
+            f2 = (f2 - edge * f2.Dot(edge)).Normalized();
+            mid = (f1 + f2).Normalized();
+            angle = Math.Acos(Math.Max(-1.0, Math.Min(1.0, f1.Dot(f2))));
+            return mid.Length > Tiny;
+        }
+
+        /// <summary>
+        /// The rigid transform that moves the nominal points onto the actual points along their
+        /// nominal normals: the residual of a point is (actual - T(nominal)) . R(nominal normal).
+        /// The motion is expressed in a frame (12 numbers: the rows of its axes, then its origin):
+        /// translations tx, ty, tz along its axes and rotations rx, ry, rz about them; free says which
+        /// of the six move. Least squares (Levenberg-Marquardt), or with minimax the largest absolute
+        /// residual minimised (Nelder-Mead from the least squares answer). rotation is row by row;
+        /// a point moves to rotation * p + translation.
+        /// </summary>
+        internal static bool FitRigid(IList<Vec3> act, IList<Vec3> nom, IList<Vec3> nomNormals, bool[] free, double[] frame, bool minimax,
+            out double[] rotation, out Vec3 translation, out double[] residuals)
+        {
+            rotation = null;
+            translation = new Vec3();
+            residuals = null;
+            int[] index = Enumerable.Range(0, 6).Where(k => free[k]).ToArray();
+            if (act.Count < Math.Max(index.Length, 1) || act.Count != nom.Count || act.Count != nomNormals.Count)
+            {
+                return false;
+            }
+            Vec3 fx = new Vec3(frame[0], frame[1], frame[2]).Normalized(), fy = new Vec3(frame[3], frame[4], frame[5]).Normalized();
+            Vec3 fz = new Vec3(frame[6], frame[7], frame[8]).Normalized(), fo = new Vec3(frame[9], frame[10], frame[11]);
+            Vec3[] axes = { fx, fy, fz };
+            Func<double[], double[]> full = q =>
+            {
+                double[] p = new double[6];
+                for (int k = 0; k < index.Length; k++)
+                {
+                    p[index[k]] = q[k];
+                }
+                return p;
+            };
+            // Rotation about the frame axes (x, then y, then z), as a function on vectors.
+            Func<double[], Func<Vec3, Vec3>> rotOf = p => w =>
+            {
+                for (int k = 0; k < 3; k++)
+                {
+                    w = Rotate(w, axes[k], p[3 + k]);
+                }
+                return w;
+            };
+            Func<double[], double[]> res = q =>
+            {
+                double[] p = full(q);
+                Func<Vec3, Vec3> rot = rotOf(p);
+                Vec3 t = fx * p[0] + fy * p[1] + fz * p[2];
+                return act.Select((a, i) => (a - (fo + rot(nom[i] - fo) + t)).Dot(rot(nomNormals[i]))).ToArray();
+            };
+            double[] best = index.Length == 0 ? new double[0] : LeastSquares(res, new double[index.Length]);
+            if (best == null)
+            {
+                return false;
+            }
+            if (minimax && index.Length > 0)
+            {
+                best = Minimize(q => res(q).Max(r => Math.Abs(r)), best, 1e-4);
+            }
+            double[] pf = full(best);
+            Func<Vec3, Vec3> rf = rotOf(pf);
+            Vec3 cx = rf(new Vec3(1, 0, 0)), cy = rf(new Vec3(0, 1, 0)), cz = rf(new Vec3(0, 0, 1));
+            rotation = new[] { cx.X, cy.X, cz.X, cx.Y, cy.Y, cz.Y, cx.Z, cy.Z, cz.Z };
+            translation = fo - rf(fo) + fx * pf[0] + fy * pf[1] + fz * pf[2];
+            residuals = res(best);
+            return true;
+        }
+
+        /// <summary>
+        /// w turned by angle (radians) about the unit axis (Rodrigues).
+        /// </summary>
+        private static Vec3 Rotate(Vec3 w, Vec3 axis, double angle)
+        {
+            double c = Math.Cos(angle), s = Math.Sin(angle);
+            return w * c + axis.Cross(w) * s + axis * (axis.Dot(w) * (1 - c));
+        }
+
+        /// <summary>
+        /// The axis of a surface of revolution: each point's distance from the axis should equal its
+        /// nominal radius. Least squares from the given axis; the axis point stays at the station of
+        /// the start point. residuals are distance - nominal radius.
+        /// </summary>
+        internal static bool FitRevolution(IList<Vec3> pts, double[] nominalRadii, FitAxis axisStart, out FitAxis axis, out double[] residuals)
+        {
+            axis = new FitAxis();
+            residuals = null;
+            if (pts.Count < 4 || pts.Count != nominalRadii.Length || axisStart.Direction.Length <= Tiny)
+            {
+                return false;
+            }
+            FitAxis a0 = new FitAxis { Point = axisStart.Point, Direction = axisStart.Direction.Normalized() };
+            Vec3 u = a0.Direction.AnyPerpendicular(), v = a0.Direction.Cross(u);
+            Func<double[], FitAxis> axisOf = q => new FitAxis { Point = a0.Point + u * q[2] + v * q[3], Direction = (a0.Direction + u * q[0] + v * q[1]).Normalized() };
+            Func<double[], double[]> res = q => { FitAxis ax = axisOf(q); return LineDistances(pts, ax.Point, ax.Direction).Select((d, i) => d - nominalRadii[i]).ToArray(); };
+            double[] best = LeastSquares(res, new double[4]);
+            if (best == null)
+            {
+                return false;
+            }
+            axis = axisOf(best);
+            residuals = res(best);
+            return true;
         }
 
         /// <summary>

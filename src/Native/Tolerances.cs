@@ -5,10 +5,13 @@
 //
 // Each native struct holds only the GCHandle of its state (see Memory.cs). The state classes mirror
 // the C++ hierarchy AnnotationState -> GeometricToleranceState -> WithDatumsState -> PositionState ...
-// Getters and setters store their values in the state; Evaluate is the compute entry point whose
-// mathematics a later issue (#8) supplies.
+// Getters and setters store their values in the state. Evaluate locates the toleranced features
+// (the feature, or the features of a pattern) in the datum reference frame of Datums.cs and keeps
+// one result per feature or cross section: measured deviation, distance out of tolerance and zone
+// size (runout: the measured deviation), with the solved points in part coordinates.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace GDTAnalysis
 {
@@ -734,6 +737,801 @@ namespace GDTAnalysis
         internal double ToleranceLowerTier;
     }
 
+    /// <summary>
+    /// The zone settings of one tier of a position: tolerance, material condition modifier (GdtMCM
+    /// numbers), MAX tolerance, projected zone and unequally disposed zone.
+    /// </summary>
+    internal struct PositionZone
+    {
+        internal double Tolerance;
+        internal int Modifier;
+        internal bool IsMaxTolerance;
+        internal double MaxTolerance;
+        internal bool ProjectedZoneEnabled;
+        internal bool ProjectedZoneFromTop;
+        internal double ProjectedZoneValue;
+        internal bool NearSideProjectedZoneEnabled;
+        internal double NearSideProjectedZoneValue;
+        internal bool UzTolZoneEnabled;
+        internal double UzTolZoneOffset;
+    }
+
+    /// <summary>
+    /// A toleranced feature located in the datum reference frames: its nominal and actual elements
+    /// and measured points in frame coordinates, and its sizes.
+    /// </summary>
+    internal sealed class LocatedFeature
+    {
+        internal FeatureState Feature;
+        internal DatumElement Nominal;
+        internal DatumElement Actual;
+        internal double NominalSize;
+        internal double ActualSize;
+        internal bool IsInner;
+        /// <summary>The actual compensated points, in actual frame coordinates.</summary>
+        internal List<Vec3> Points = new List<Vec3>();
+        /// <summary>The actual compensated normals, in actual frame axes.</summary>
+        internal List<Vec3> Normals = new List<Vec3>();
+
+        internal bool HasAxis
+        {
+            get { return Nominal.Kind == DatumElementKind.Axis || Nominal.Kind == DatumElementKind.AxisPoint; }
+        }
+
+        /// <summary>
+        /// The points that locate the actual feature: the ends of its axis over the extent of its
+        /// points (or of the projected zone), its point, or for a plane its points or the corners of
+        /// the actual plane over them.
+        /// </summary>
+        internal List<Vec3> EvaluationPoints(PositionZone zone, bool planeMeasurePoints, DatumFrame nominal)
+        {
+            List<Vec3> pts = new List<Vec3>();
+            if (Nominal.Kind == DatumElementKind.Plane)
+            {
+                if (Points.Count == 0)
+                {
+                    pts.Add(Actual.Point);
+                }
+                else if (planeMeasurePoints)
+                {
+                    pts.AddRange(Points);
+                }
+                else
+                {
+                    Vec3 n = Actual.Direction, u = new Vec3(1, 0, 0) - n * n.X;
+                    if (u.Length < 1e-6) u = new Vec3(0, 1, 0) - n * n.Y;
+                    u = u.Normalized();
+                    Vec3 v = n.Cross(u);
+                    double[] su = Points.Select(p => (p - Actual.Point).Dot(u)).ToArray(), sv = Points.Select(p => (p - Actual.Point).Dot(v)).ToArray();
+                    foreach (double a in new[] { su.Min(), su.Max() })
+                    {
+                        foreach (double b in new[] { sv.Min(), sv.Max() })
+                        {
+                            pts.Add(Actual.Point + u * a + v * b);
+                        }
+                    }
+                }
+                return pts;
+            }
+            if (!HasAxis)
+            {
+                pts.Add(Actual.Point);
+                return pts;
+            }
+            Vec3 d = Actual.Direction;
+            double t0 = 0.0, t1 = 0.0;
+            if (Points.Count > 0)
+            {
+                t0 = Points.Min(p => (p - Actual.Point).Dot(d));
+                t1 = Points.Max(p => (p - Actual.Point).Dot(d));
+            }
+            if (zone.ProjectedZoneEnabled && zone.ProjectedZoneValue > 0.0)
+            {
+                double near = zone.NearSideProjectedZoneEnabled ? zone.NearSideProjectedZoneValue : 0.0;
+                double a = zone.ProjectedZoneFromTop ? t1 + near : t0 - near - zone.ProjectedZoneValue;
+                t0 = a;
+                t1 = a + zone.ProjectedZoneValue;
+            }
+            pts.Add(Actual.Point + d * t0);
+            if (t1 != t0)
+            {
+                pts.Add(Actual.Point + d * t1);
+            }
+            return pts;
+        }
+    }
+
+    internal abstract partial class WithDatumsState
+    {
+        /// <summary>
+        /// What every evaluation starts with: the results cleared, the feature there and valid for
+        /// the tolerance, the datums (where required) establishing their frames, and the toleranced
+        /// features (the feature, or the features of a pattern) located in them. False with a
+        /// message when the tolerance cannot be evaluated.
+        /// </summary>
+        internal unsafe bool BeginEvaluate(CCommandErrorQueue* errs, CCommandConfiguration* cfg, out DatumFrame nominal, out DatumFrame actual, out List<LocatedFeature> features)
+        {
+            Results.Clear();
+            InvalidCrossSectionFound = false;
+            nominal = actual = null;
+            features = null;
+            if (Feature == null)
+            {
+                Module1.AddError(errs, "The tolerance has no feature.");
+                return false;
+            }
+            if (Identifier.HasValue && !Feature.IsValidFor(Identifier.Value))
+            {
+                Module1.AddError(errs, "The feature is not valid for this tolerance.");
+                return false;
+            }
+            if (RequiresDatums && !HasDatums)
+            {
+                Module1.AddError(errs, "The tolerance has no datums.");
+                return false;
+            }
+            if (!Frames(errs, cfg, out nominal, out actual))
+            {
+                if (DatumsDontFit)
+                {
+                    Module1.AddError(errs, "The datums do not fit.");
+                }
+                return false;
+            }
+            DatumElement e;
+            double size;
+            List<FeatureState> toleranced = new List<FeatureState>();
+            if (DatumGeometry.Shape(Feature, GDTActualNominal.GDT_NOMINAL, out e, out size) || Feature.SubFeatures.Count == 0)
+            {
+                toleranced.Add(Feature);
+            }
+            else
+            {
+                toleranced.AddRange(Feature.SubFeatures.Select(s => s.Feature));
+            }
+            features = new List<LocatedFeature>();
+            foreach (FeatureState f in toleranced)
+            {
+                LocatedFeature lf = Locate(f, nominal, actual, errs);
+                if (lf == null)
+                {
+                    return false;
+                }
+                features.Add(lf);
+            }
+            return true;
+        }
+
+        private static unsafe LocatedFeature Locate(FeatureState f, DatumFrame nominal, DatumFrame actual, CCommandErrorQueue* errs)
+        {
+            LocatedFeature lf = new LocatedFeature { Feature = f };
+            DatumElement nom, act;
+            if (!f.Ensure(GDTActualNominal.GDT_NOMINAL, errs) || !DatumGeometry.Shape(f, GDTActualNominal.GDT_NOMINAL, out nom, out lf.NominalSize))
+            {
+                Module1.AddError(errs, "The feature has no nominal geometry to evaluate.");
+                return null;
+            }
+            if (!f.Ensure(GDTActualNominal.GDT_ACTUAL, errs) || !DatumGeometry.Shape(f, GDTActualNominal.GDT_ACTUAL, out act, out lf.ActualSize))
+            {
+                Module1.AddError(errs, "The feature has no actual geometry to evaluate.");
+                return null;
+            }
+            List<CompPointData> comp = f.GetCompPoints();
+            double side = 0.0;
+            foreach (CompPointData c in comp)
+            {
+                Vec3 off = c.ActPoint - act.Point;
+                if (act.Kind != DatumElementKind.Point) off = off - act.Direction * off.Dot(act.Direction);
+                side += off.Dot(c.ActNormal);
+                lf.Points.Add(actual.ToFrame(c.ActPoint));
+                lf.Normals.Add(actual.DirToFrame(c.ActNormal));
+            }
+            lf.IsInner = comp.Count > 0 && side != 0.0 ? side < 0.0 : FlagIsInner(f);
+            lf.Nominal = nom;
+            lf.Nominal.Point = nominal.ToFrame(nom.Point);
+            lf.Nominal.Direction = nominal.DirToFrame(nom.Direction);
+            lf.Actual = act;
+            lf.Actual.Point = actual.ToFrame(act.Point);
+            lf.Actual.Direction = actual.DirToFrame(act.Direction);
+            if (lf.Actual.Direction.Dot(lf.Nominal.Direction) < 0.0)
+            {
+                lf.Actual.Direction = -lf.Actual.Direction;
+            }
+            return lf;
+        }
+
+        /// <summary>The inner flag a feature was given, where it has one (a hole when it has none).</summary>
+        private static bool FlagIsInner(FeatureState f)
+        {
+            if (f is CircleState) return ((CircleState)f).IsInner;
+            if (f is CylinderState) return ((CylinderState)f).IsInner;
+            if (f is SphereState) return ((SphereState)f).IsInner;
+            if (f is ClosedSlotState) return ((ClosedSlotState)f).IsInner;
+            if (f is HexagonState) return ((HexagonState)f).IsInner;
+            return true;
+        }
+
+        /// <summary>A vector given in part coordinates, in nominal frame axes (null when not set).</summary>
+        internal static Vec3? InFrame(double[] v, DatumFrame frame)
+        {
+            if (v == null || (v[0] == 0.0 && v[1] == 0.0 && v[2] == 0.0))
+            {
+                return null;
+            }
+            return frame.DirToFrame(new Vec3(v[0], v[1], v[2]).Normalized());
+        }
+
+        /// <summary>
+        /// Keeps one result: the measured deviation, the distance out of tolerance and the zone size,
+        /// with the solved points (part coordinates).
+        /// </summary>
+        internal void AddResult(FeatureState feature, double measured, double zone, IEnumerable<Vec3> solved)
+        {
+            ToleranceResult r = new ToleranceResult { Feature = feature, Values = new[] { measured, Math.Max(0.0, measured - zone), zone } };
+            r.Points.AddRange(solved.Select(p => new[] { p.X, p.Y, p.Z }));
+            Results.Add(r);
+        }
+
+        /// <summary>
+        /// Sections of points: runs of points whose key (axial station or radius) lies within the
+        /// cross section criteria of the previous one (the coincidence threshold when no criteria is
+        /// set).
+        /// </summary>
+        internal unsafe List<List<int>> Sections(List<Vec3> pts, Func<Vec3, double> key, CCommandConfiguration* cfg)
+        {
+            double gap = CrossSectionCriteria > 0.0 ? CrossSectionCriteria : DatumThresholds.Of(cfg).Coincident;
+            List<List<int>> sections = new List<List<int>>();
+            double last = double.NaN;
+            foreach (int i in Enumerable.Range(0, pts.Count).OrderBy(i => key(pts[i])))
+            {
+                if (sections.Count == 0 || key(pts[i]) - last > gap)
+                {
+                    sections.Add(new List<int>());
+                }
+                sections[sections.Count - 1].Add(i);
+                last = key(pts[i]);
+            }
+            return sections;
+        }
+
+        /// <summary>
+        /// The median points of opposed points about the frame's z axis: each point with the point of
+        /// its section (by axial station) lying most opposite it about the axis.
+        /// </summary>
+        internal unsafe List<Vec3> OpposedMedians(List<Vec3> pts, CCommandConfiguration* cfg)
+        {
+            List<Vec3> medians = new List<Vec3>();
+            foreach (List<int> section in Sections(pts, p => p.Z, cfg))
+            {
+                foreach (int i in section)
+                {
+                    Vec3 a = new Vec3(pts[i].X, pts[i].Y, 0.0).Normalized();
+                    int best = -1;
+                    double cos = 0.0;
+                    foreach (int j in section)
+                    {
+                        double c = a.Dot(new Vec3(pts[j].X, pts[j].Y, 0.0).Normalized());
+                        if (j != i && c < cos)
+                        {
+                            cos = c;
+                            best = j;
+                        }
+                    }
+                    if (best >= 0)
+                    {
+                        medians.Add((pts[i] + pts[best]) * 0.5);
+                    }
+                }
+            }
+            return medians;
+        }
+    }
+
+    internal partial class PositionState
+    {
+        /// <summary>Same numbers as GdtPosition.GdtPositionZoneType.</summary>
+        internal const int CylindricalZone = 0, PlanarZone = 1, SphericalZone = 2, RadialArcZone = 3, RadialPlanarZone = 4,
+            BoundaryZone = 5, SlotWidthZone = 6, SlotLengthZone = 7, SlotSquareZone = 8;
+
+        internal PositionZone UpperZone
+        {
+            get
+            {
+                return new PositionZone
+                {
+                    Tolerance = Tolerance,
+                    Modifier = Modifier,
+                    IsMaxTolerance = IsMaxTolerance,
+                    MaxTolerance = MaxTolerance,
+                    ProjectedZoneEnabled = ProjectedZoneEnabled,
+                    ProjectedZoneFromTop = ProjectedZoneFromTop,
+                    ProjectedZoneValue = ProjectedZoneValue,
+                    NearSideProjectedZoneEnabled = NearSideProjectedZoneEnabled,
+                    NearSideProjectedZoneValue = NearSideProjectedZoneValue,
+                    UzTolZoneEnabled = UzTolZoneEnabled,
+                    UzTolZoneOffset = UzTolZoneOffset
+                };
+            }
+        }
+
+        /// <summary>
+        /// The position of each toleranced feature in the datum reference frame: each point that
+        /// locates the actual feature against the nominal, across the zone (2 x radial distance for
+        /// a cylindrical zone, 2 x distance along the zone direction for a planar zone, 2 x distance
+        /// for a spherical zone). The zone is the tolerance plus the bonus of the MMC or LMC modifier
+        /// (how far the actual size departs from the nominal size, taken as the MMC and LMC size,
+        /// towards LMC or MMC), limited to the MAX tolerance when it is set. With DesiredMCMTech
+        /// SurfacePoints the measured points are held against the virtual condition instead.
+        /// </summary>
+        internal override unsafe bool Evaluate(GDTStandard std, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
+        {
+            DatumFrame nominal, actual;
+            List<LocatedFeature> features;
+            if (!BeginEvaluate(errs, cfg, out nominal, out actual, out features) || !ZoneDirectionsKnown(features, errs))
+            {
+                return false;
+            }
+            PrepareZone(nominal);
+            foreach (LocatedFeature lf in features)
+            {
+                List<Vec3> solved;
+                double zone;
+                double measured = Deviation(lf, UpperZone, nominal, null, new Vec3(), out solved, out zone);
+                AddResult(lf.Feature, measured, zone, solved.Select(actual.FromFrame));
+            }
+            EvaluateLowerTiers(nominal, actual, features);
+            return true;
+        }
+
+        /// <summary>The tiers below the upper tier (a composite position has them).</summary>
+        internal virtual void EvaluateLowerTiers(DatumFrame nominal, DatumFrame actual, List<LocatedFeature> features)
+        {
+        }
+
+        /// <summary>False with a message when a planar zone has no direction to be measured along.</summary>
+        internal unsafe bool ZoneDirectionsKnown(List<LocatedFeature> features, CCommandErrorQueue* errs)
+        {
+            foreach (LocatedFeature lf in features)
+            {
+                if (lf.Nominal.Kind != DatumElementKind.Plane && ZoneDirections(lf, null).Count == 0)
+                {
+                    Module1.AddError(errs, "The planar zone of the position has no direction.");
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// The directions across the zone (in nominal frame axes) for a planar zone, one list per
+        /// direction to judge separately; empty for a planar zone without direction. Null frame: the
+        /// directions are only tested for existence.
+        /// </summary>
+        private List<Vec3> ZoneDirections(LocatedFeature lf, DatumFrame nominal)
+        {
+            List<Vec3> dirs = new List<Vec3>();
+            Vec3? v = nominal != null ? InFrame(PlanarZoneVector, nominal) : (PlanarZoneVector != null ? new Vec3(1, 0, 0) : (Vec3?)null);
+            Vec3? across = lf.Nominal.Clock.HasValue && lf.HasAxis ? lf.Nominal.Direction.Cross(lf.Nominal.Clock.Value).Normalized() : (Vec3?)null;
+            switch (ZoneType)
+            {
+                case PlanarZone:
+                case RadialPlanarZone:
+                    if (v.HasValue) dirs.Add(v.Value);
+                    break;
+                case RadialArcZone:
+                    Vec3 radial = new Vec3(lf.Nominal.Point.X, lf.Nominal.Point.Y, 0.0);
+                    if (radial.Length > 0.0) dirs.Add(radial.Normalized());
+                    else if (v.HasValue) dirs.Add(v.Value);
+                    break;
+                case SlotWidthZone:
+                    if (v.HasValue) dirs.Add(v.Value);
+                    else if (across.HasValue) dirs.Add(across.Value);
+                    break;
+                case SlotLengthZone:
+                    if (lf.Nominal.Clock.HasValue) dirs.Add(lf.Nominal.Clock.Value);
+                    else if (v.HasValue) dirs.Add(v.Value);
+                    break;
+                case SlotSquareZone:
+                    if (v.HasValue || across.HasValue) dirs.Add(v ?? across.Value);
+                    if (lf.Nominal.Clock.HasValue) dirs.Add(lf.Nominal.Clock.Value);
+                    else if (v.HasValue && lf.HasAxis) dirs.Add(lf.Nominal.Direction.Cross(v.Value).Normalized());
+                    break;
+                default:
+                    dirs.Add(new Vec3());
+                    break;
+            }
+            return dirs;
+        }
+
+        /// <summary>
+        /// The measured deviation of one feature for one tier: 2 x the largest distance of its
+        /// locating points (moved by the motion of a lower tier fit, when given) from the nominal,
+        /// across the zone; zone receives the zone size.
+        /// </summary>
+        internal double Deviation(LocatedFeature lf, PositionZone z, DatumFrame nominal, double[] motion, Vec3 centre, out List<Vec3> solved, out double zone)
+        {
+            zone = z.Tolerance;
+            bool mcm = z.Modifier == (int)MidaVex.GdtAnalysis.GdtMCM.MMC || z.Modifier == (int)MidaVex.GdtAnalysis.GdtMCM.LMC;
+            bool sized = !double.IsNaN(lf.NominalSize) && !double.IsNaN(lf.ActualSize);
+            bool mmc = z.Modifier == (int)MidaVex.GdtAnalysis.GdtMCM.MMC;
+            if (mcm && sized && DesiredMCMTech == 1 && lf.Points.Count > 0 && lf.Nominal.Kind != DatumElementKind.Plane)
+            {
+                // Surface points against the virtual condition: the largest (hole at MMC, pin at
+                // LMC) or smallest boundary about the nominal that the points clear.
+                solved = lf.Points.Select(p => Moved(p, motion, centre)).ToList();
+                double[] r = solved.Select(p => Across(lf, p)).ToArray();
+                bool smallest = lf.IsInner == mmc;
+                double measured = smallest ? lf.NominalSize - 2.0 * r.Min() : 2.0 * r.Max() - lf.NominalSize;
+                zone = Limit(z, z.Tolerance);
+                return Math.Max(0.0, measured);
+            }
+            if (mcm && sized)
+            {
+                double grow = lf.ActualSize - lf.NominalSize;
+                double bonus = lf.IsInner == mmc ? grow : -grow;
+                zone = z.Tolerance + Math.Max(0.0, bonus);
+            }
+            zone = Limit(z, zone);
+            List<Vec3> pts = lf.EvaluationPoints(z, DesiredPlaneEvalTech == 1, nominal).Select(p => Moved(p, motion, centre)).ToList();
+            solved = pts;
+            double uz = z.UzTolZoneEnabled ? z.UzTolZoneOffset : 0.0;
+            if (lf.Nominal.Kind == DatumElementKind.Plane)
+            {
+                return 2.0 * pts.Max(p => Math.Abs((p - lf.Nominal.Point).Dot(lf.Nominal.Direction) - uz));
+            }
+            List<Vec3> dirs = ZoneDirections(lf, nominal);
+            if (dirs.Count == 1 && dirs[0].Length == 0.0)
+            {
+                return 2.0 * pts.Max(p => Across(lf, p));
+            }
+            return 2.0 * dirs.Max(v => pts.Max(p => Math.Abs((p - lf.Nominal.Point).Dot(v) - uz)));
+        }
+
+        private static double Limit(PositionZone z, double zone)
+        {
+            return z.IsMaxTolerance ? Math.Min(zone, z.MaxTolerance) : zone;
+        }
+
+        private static Vec3 Moved(Vec3 p, double[] motion, Vec3 centre)
+        {
+            return motion == null ? p : RigidFit.Apply(motion, centre, p);
+        }
+
+        /// <summary>
+        /// The distance of a point from the nominal across a cylindrical or spherical zone: from the
+        /// zone axis (the override vector, else the feature's axis) through the nominal location, or
+        /// from the nominal location for a spherical zone or a feature without an axis.
+        /// </summary>
+        private double Across(LocatedFeature lf, Vec3 p)
+        {
+            Vec3 off = p - lf.Nominal.Point;
+            if (ZoneType == SphericalZone)
+            {
+                return off.Length;
+            }
+            Vec3? axis = OverrideCylindricalZoneVector != null ? new Vec3(OverrideCylindricalZoneVector[0], OverrideCylindricalZoneVector[1], OverrideCylindricalZoneVector[2]) : (Vec3?)null;
+            Vec3 a = axis.HasValue && axis.Value.Length > 0.0 ? OverrideAxis : lf.Nominal.Direction;
+            return lf.HasAxis || (axis.HasValue && axis.Value.Length > 0.0) ? off.Cross(a).Length : off.Length;
+        }
+
+        /// <summary>The override cylindrical zone vector in nominal frame axes, set by Evaluate.</summary>
+        private Vec3 OverrideAxis;
+
+        /// <summary>The rows of a lower tier fit: each locating point held to the nominal across the zone.</summary>
+        internal void FitRows(LocatedFeature lf, PositionZone z, DatumFrame nominal, List<RigidFitRow> rows)
+        {
+            List<Vec3> dirs;
+            if (lf.Nominal.Kind == DatumElementKind.Plane)
+            {
+                dirs = new List<Vec3> { lf.Nominal.Direction };
+            }
+            else
+            {
+                dirs = ZoneDirections(lf, nominal);
+                if (dirs.Count == 1 && dirs[0].Length == 0.0)
+                {
+                    Vec3 a = OverrideCylindricalZoneVector != null ? OverrideAxis : lf.Nominal.Direction;
+                    bool axial = ZoneType != SphericalZone && (lf.HasAxis || OverrideCylindricalZoneVector != null);
+                    Vec3 u = axial ? a.AnyPerpendicular() : new Vec3(1, 0, 0);
+                    dirs = axial ? new List<Vec3> { u, a.Cross(u) } : new List<Vec3> { new Vec3(1, 0, 0), new Vec3(0, 1, 0), new Vec3(0, 0, 1) };
+                }
+            }
+            foreach (Vec3 p in lf.EvaluationPoints(z, DesiredPlaneEvalTech == 1, nominal))
+            {
+                rows.Add(new RigidFitRow { Point = p, Target = lf.Nominal.Point, Directions = dirs.ToArray() });
+            }
+        }
+
+        /// <summary>Takes the override cylindrical zone vector into the nominal frame.</summary>
+        internal void PrepareZone(DatumFrame nominal)
+        {
+            Vec3? v = InFrame(OverrideCylindricalZoneVector, nominal);
+            OverrideAxis = v ?? new Vec3();
+        }
+    }
+
+    internal partial class CompositePositionState
+    {
+        /// <summary>
+        /// The upper tier as a position with all its datums; then each lower tier (the first lower
+        /// tier, then the subsequent tiers): the pattern of features is fitted to its nominal by
+        /// the motions the datums repeated in that tier do not stop (translations always, rotations
+        /// unless a repeated datum stops them), and each feature is judged against that tier's zone.
+        /// The results are the upper tier's (one per feature), then each lower tier's.
+        /// </summary>
+        internal override void EvaluateLowerTiers(DatumFrame nominal, DatumFrame actual, List<LocatedFeature> features)
+        {
+            List<KeyValuePair<PositionZone, bool[]>> tiers = new List<KeyValuePair<PositionZone, bool[]>>();
+            tiers.Add(new KeyValuePair<PositionZone, bool[]>(new PositionZone
+            {
+                Tolerance = ToleranceLowerTier,
+                Modifier = ModifierLowerTier,
+                IsMaxTolerance = LowerTierFlags[(int)LowerTierFlag.IsMaxToleranceLowerTier],
+                MaxTolerance = MaxToleranceLowerTier,
+                ProjectedZoneEnabled = LowerTierFlags[(int)LowerTierFlag.ProjectedZoneEnabledLowerTier],
+                ProjectedZoneFromTop = LowerTierFlags[(int)LowerTierFlag.ProjectedZoneFromTopLowerTier],
+                ProjectedZoneValue = ProjectedZoneValueLowerTier,
+                NearSideProjectedZoneEnabled = NearSideProjectedZoneEnabledLowerTier,
+                NearSideProjectedZoneValue = NearSideProjectedZoneValueLowerTier,
+                UzTolZoneEnabled = LowerTierFlags[(int)LowerTierFlag.UzTolZoneEnabledLowerTier],
+                UzTolZoneOffset = UzTolZoneOffsetLowerTier
+            }, new[] { LowerTierFlags[(int)LowerTierFlag.PrimaryInLowerTier], LowerTierFlags[(int)LowerTierFlag.SecondaryInLowerTier], LowerTierFlags[(int)LowerTierFlag.TertiaryInLowerTier] }));
+            foreach (CompositePositionTierState t in SubsequentTiers)
+            {
+                tiers.Add(new KeyValuePair<PositionZone, bool[]>(new PositionZone
+                {
+                    Tolerance = t.Values[(int)CompositePositionTierState.TierValue.Tolerance],
+                    Modifier = t.Modifier,
+                    IsMaxTolerance = t.IsMaxTolerance,
+                    MaxTolerance = t.Values[(int)CompositePositionTierState.TierValue.MaxTolerance],
+                    ProjectedZoneEnabled = t.ProjectedZoneEnabled,
+                    ProjectedZoneFromTop = t.ProjectedZoneFromTop,
+                    ProjectedZoneValue = t.Values[(int)CompositePositionTierState.TierValue.ProjectedZoneValue],
+                    NearSideProjectedZoneEnabled = t.NearSideProjectedZoneEnabled,
+                    NearSideProjectedZoneValue = t.Values[(int)CompositePositionTierState.TierValue.NearSideProjectedZoneValue],
+                    UzTolZoneEnabled = t.UzTolZoneEnabled,
+                    UzTolZoneOffset = t.Values[(int)CompositePositionTierState.TierValue.UzTolZoneOffset]
+                }, new[] { t.Primary, t.Secondary, t.Tertiary }));
+            }
+            foreach (KeyValuePair<PositionZone, bool[]> tier in tiers)
+            {
+                bool[] enabled = { true, true, true, true, true, true };
+                for (int t = 0; t < 3; t++)
+                {
+                    for (int r = 0; r < 3; r++)
+                    {
+                        if (tier.Value[t] && nominal.TierRotations[t][r])
+                        {
+                            enabled[3 + r] = false;
+                        }
+                    }
+                }
+                List<RigidFitRow> rows = new List<RigidFitRow>();
+                foreach (LocatedFeature lf in features)
+                {
+                    FitRows(lf, tier.Key, nominal, rows);
+                }
+                Vec3 centre = FittingKernel.Centroid(features.Select(f => f.Nominal.Point).ToList());
+                double[] motion = RigidFit.Solve(rows, centre, enabled);
+                foreach (LocatedFeature lf in features)
+                {
+                    List<Vec3> solved;
+                    double zone;
+                    double measured = Deviation(lf, tier.Key, nominal, motion, centre, out solved, out zone);
+                    AddResult(lf.Feature, measured, zone, lf.EvaluationPoints(tier.Key, DesiredPlaneEvalTech == 1, nominal).Select(actual.FromFrame));
+                }
+            }
+        }
+
+        /// <summary>The lower tier tolerance must lie between zero and the upper tier tolerance.</summary>
+        internal override unsafe bool Check(GDTStandard std, bool checkSemantics, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
+        {
+            if (!base.Check(std, checkSemantics, errs, cfg))
+            {
+                return false;
+            }
+            if (ToleranceLowerTier < 0.0 || ToleranceLowerTier > Tolerance)
+            {
+                Module1.AddError(errs, "The lower tier tolerance must lie between zero and the upper tier tolerance.");
+                return false;
+            }
+            return true;
+        }
+    }
+
+    internal partial class ConcentricityState
+    {
+        internal override bool RequiresDatums
+        {
+            get { return true; }
+        }
+
+        /// <summary>
+        /// 2 x the largest distance of the median points of the feature from the datum axis (the
+        /// frame's z axis), or from the datum point (the frame's origin) for a spherical zone. The
+        /// median points are the mid points of opposed points in each cross section, or with
+        /// ActualAxisConcentricity (or without opposed points) the ends of the actual axis.
+        /// </summary>
+        internal override unsafe bool Evaluate(GDTStandard std, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
+        {
+            DatumFrame nominal, actual;
+            List<LocatedFeature> features;
+            if (!BeginEvaluate(errs, cfg, out nominal, out actual, out features))
+            {
+                return false;
+            }
+            foreach (LocatedFeature lf in features)
+            {
+                List<Vec3> medians = DesiredAxisEvalTech == 1 ? new List<Vec3>() : OpposedMedians(lf.Points, cfg);
+                if (medians.Count == 0)
+                {
+                    medians = lf.EvaluationPoints(new PositionZone(), false, nominal);
+                }
+                double measured = 2.0 * medians.Max(m => ZoneType == 1 ? m.Length : new Vec3(m.X, m.Y, 0.0).Length);
+                AddResult(lf.Feature, measured, IsMaxTolerance ? Math.Min(Tolerance, MaxTolerance) : Tolerance, medians.Select(actual.FromFrame));
+            }
+            return true;
+        }
+    }
+
+    internal partial class SymmetryState
+    {
+        internal override bool RequiresDatums
+        {
+            get { return true; }
+        }
+
+        /// <summary>
+        /// 2 x the largest distance of the median points of the feature from the datum center plane:
+        /// the plane through the frame's origin normal to the zone direction (the feature's normal
+        /// for a planar feature). The median points are the mid points of opposed points (points
+        /// facing opposite ways along the zone direction, nearest across it), or the actual feature's
+        /// location with the resolved or actual plane technique or when no opposed points are found
+        /// (OpposedPointsNotFound).
+        /// </summary>
+        internal override unsafe bool Evaluate(GDTStandard std, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
+        {
+            OpposedPointsNotFound = false;
+            DatumFrame nominal, actual;
+            List<LocatedFeature> features;
+            if (!BeginEvaluate(errs, cfg, out nominal, out actual, out features))
+            {
+                return false;
+            }
+            foreach (LocatedFeature lf in features)
+            {
+                Vec3? n = InFrame(ZoneDirection, nominal);
+                if (!n.HasValue && lf.Nominal.Kind == DatumElementKind.Plane)
+                {
+                    n = lf.Nominal.Direction;
+                }
+                if (!n.HasValue)
+                {
+                    Module1.AddError(errs, "The symmetry needs its zone direction.");
+                    Results.Clear();
+                    return false;
+                }
+                bool resolved = lf.Nominal.Kind == DatumElementKind.Plane ? DesiredPlaneEvalTech == 0 : DesiredWidthEvalTech == 1;
+                List<Vec3> medians = new List<Vec3>();
+                if (!resolved)
+                {
+                    for (int i = 0; i < lf.Points.Count; i++)
+                    {
+                        if (lf.Normals[i].Dot(n.Value) <= 0.0) continue;
+                        int best = -1;
+                        double dist = double.MaxValue;
+                        for (int j = 0; j < lf.Points.Count; j++)
+                        {
+                            Vec3 off = lf.Points[j] - lf.Points[i];
+                            double across = (off - n.Value * off.Dot(n.Value)).Length;
+                            if (lf.Normals[j].Dot(n.Value) < 0.0 && across < dist)
+                            {
+                                dist = across;
+                                best = j;
+                            }
+                        }
+                        if (best >= 0)
+                        {
+                            medians.Add((lf.Points[i] + lf.Points[best]) * 0.5);
+                        }
+                    }
+                    OpposedPointsNotFound |= medians.Count == 0;
+                }
+                if (medians.Count == 0)
+                {
+                    medians.Add(lf.Actual.Point);
+                }
+                double measured = 2.0 * medians.Max(m => Math.Abs(m.Dot(n.Value)));
+                AddResult(lf.Feature, measured, IsMaxTolerance ? Math.Min(Tolerance, MaxTolerance) : Tolerance, medians.Select(actual.FromFrame));
+            }
+            return true;
+        }
+
+        internal override unsafe bool Check(GDTStandard std, bool checkSemantics, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
+        {
+            if (!base.Check(std, checkSemantics, errs, cfg))
+            {
+                return false;
+            }
+            if (IsZoneDirectionRequired() == GDTDirectionVectorSpecification.GDT_VECTOR_REQUIRED && ZoneDirection == null)
+            {
+                Module1.AddError(errs, "The symmetry needs its zone direction.");
+                return false;
+            }
+            return true;
+        }
+    }
+
+    internal abstract partial class WithDatumsState
+    {
+        /// <summary>
+        /// Runout about the datum axis (the frame's z axis): the radial distances of the measured
+        /// points from it, or their axial positions for a planar (face) feature. Circular runout
+        /// keeps the range of each cross section (by axial station, or by radius on a face) that
+        /// covers the required angle about the axis (InvalidCrossSectionFound for the others); total
+        /// runout the range over all points.
+        /// </summary>
+        internal unsafe bool EvaluateRunout(bool circular, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
+        {
+            DatumFrame nominal, actual;
+            List<LocatedFeature> features;
+            if (!BeginEvaluate(errs, cfg, out nominal, out actual, out features))
+            {
+                return false;
+            }
+            if (!actual.Dofs[3] || !actual.Dofs[4])
+            {
+                Module1.AddError(errs, "The datums of the runout do not establish an axis.");
+                return false;
+            }
+            double required = Math.Acos(Math.Max(-1.0, Math.Min(1.0, Module1.ConfigurationOf(cfg).CircularCrossSectionRequiredCoverageAngle)));
+            foreach (LocatedFeature lf in features)
+            {
+                if (lf.Points.Count == 0)
+                {
+                    Module1.AddError(errs, "The feature has no measured points to evaluate runout.");
+                    Results.Clear();
+                    return false;
+                }
+                bool face = lf.Nominal.Kind == DatumElementKind.Plane;
+                Func<Vec3, double> radius = p => new Vec3(p.X, p.Y, 0.0).Length;
+                Func<Vec3, double> value = face ? (Func<Vec3, double>)(p => p.Z) : radius;
+                List<List<int>> sections = circular ? Sections(lf.Points, face ? radius : (Func<Vec3, double>)(p => p.Z), cfg) : new List<List<int>> { Enumerable.Range(0, lf.Points.Count).ToList() };
+                foreach (List<int> section in sections)
+                {
+                    if (circular && Coverage(section.Select(i => lf.Points[i]).ToList()) < required - 1e-9)
+                    {
+                        InvalidCrossSectionFound = true;
+                        continue;
+                    }
+                    double[] v = section.Select(i => value(lf.Points[i])).ToArray();
+                    AddResult(lf.Feature, v.Max() - v.Min(), Tolerance, section.Select(i => actual.FromFrame(lf.Points[i])));
+                }
+            }
+            if (Results.Count == 0)
+            {
+                Module1.AddError(errs, "No cross section of the feature covers the required angle.");
+                return false;
+            }
+            return true;
+        }
+
+        /// <summary>The angle about the frame's z axis that the points cover (2 pi less the largest gap).</summary>
+        private static double Coverage(List<Vec3> pts)
+        {
+            if (pts.Count < 2)
+            {
+                return 0.0;
+            }
+            double[] a = pts.Select(p => Math.Atan2(p.Y, p.X)).OrderBy(x => x).ToArray();
+            double gap = 2.0 * Math.PI - (a[a.Length - 1] - a[0]);
+            for (int i = 1; i < a.Length; i++)
+            {
+                gap = Math.Max(gap, a[i] - a[i - 1]);
+            }
+            return 2.0 * Math.PI - gap;
+        }
+    }
     /// <summary>State of a position tolerance (CGDTPosition, IGDTPosition).</summary>
     internal partial class PositionState : WithDatumsState
     {
@@ -747,11 +1545,6 @@ namespace GDTAnalysis
         internal override GDTIdentifier? Identifier
         {
             get { return GDTIdentifier.GDT_POSITION_C; }
-        }
-
-        internal override unsafe bool Evaluate(GDTStandard std, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
-        {
-            throw new NotImplementedException("#8");
         }
 
         /// <summary>
@@ -810,10 +1603,6 @@ namespace GDTAnalysis
             get { return GDTIdentifier.GDT_COMPOSITE_POSITION_C; }
         }
 
-        internal override unsafe bool Evaluate(GDTStandard std, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
-        {
-            throw new NotImplementedException("#8");
-        }
     }
 
     /// <summary>State of one subsequent lower tier of a composite position.</summary>
@@ -868,10 +1657,6 @@ namespace GDTAnalysis
             get { return GDTIdentifier.GDT_CONCENTRICITY_C; }
         }
 
-        internal override unsafe bool Evaluate(GDTStandard std, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
-        {
-            throw new NotImplementedException("#8");
-        }
     }
 
     /// <summary>State of a symmetry tolerance.</summary>
@@ -887,10 +1672,6 @@ namespace GDTAnalysis
             get { return GDTIdentifier.GDT_CENTRAL_SYMMETRY_C; }
         }
 
-        internal override unsafe bool Evaluate(GDTStandard std, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
-        {
-            throw new NotImplementedException("#8");
-        }
 
         /// <summary>
         /// The zone direction is given by a planar feature (plane, width); other features need it.
@@ -909,9 +1690,14 @@ namespace GDTAnalysis
             get { return GDTIdentifier.GDT_CIRCULAR_RUNOUT_C; }
         }
 
+        internal override bool RequiresDatums
+        {
+            get { return true; }
+        }
+
         internal override unsafe bool Evaluate(GDTStandard std, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            throw new NotImplementedException("#8");
+            return EvaluateRunout(true, errs, cfg);
         }
     }
 
@@ -923,9 +1709,14 @@ namespace GDTAnalysis
             get { return GDTIdentifier.GDT_TOTAL_RUNOUT_C; }
         }
 
+        internal override bool RequiresDatums
+        {
+            get { return true; }
+        }
+
         internal override unsafe bool Evaluate(GDTStandard std, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            throw new NotImplementedException("#8");
+            return EvaluateRunout(false, errs, cfg);
         }
     }
 }

@@ -1,0 +1,317 @@
+using System;
+using MidaVex.GdtAnalysis;
+using MidaVex.Geometry;
+using Xunit;
+
+namespace GdtAnalysis.Tests
+{
+    /// <summary>
+    /// Measured features of a block (x, y, z >= 0) and its holes, made from exact points: the
+    /// nominal points, and the actual points moved by a rigid motion (rotation about z, then shift).
+    /// </summary>
+    internal static class Block
+    {
+        internal struct Motion
+        {
+            internal double Deg, Dx, Dy, Dz;
+
+            internal Motion(double deg, double dx, double dy, double dz)
+            {
+                Deg = deg;
+                Dx = dx;
+                Dy = dy;
+                Dz = dz;
+            }
+
+            internal GeoPoint Point(double x, double y, double z)
+            {
+                double c = Math.Cos(Deg * Math.PI / 180), s = Math.Sin(Deg * Math.PI / 180);
+                return new GeoPoint(c * x - s * y + Dx, s * x + c * y + Dy, z + Dz);
+            }
+
+            internal GeoUnitVector Normal(double i, double j, double k)
+            {
+                double c = Math.Cos(Deg * Math.PI / 180), s = Math.Sin(Deg * Math.PI / 180);
+                return new GeoUnitVector(c * i - s * j, s * i + c * j, k);
+            }
+        }
+
+        internal static readonly Motion Still = new Motion();
+
+        private static CompPt Comp(Motion m, double x, double y, double z, double i, double j, double k)
+        {
+            return new CompPt(m.Point(x, y, z), m.Normal(i, j, k), new GeoPoint(x, y, z), new GeoUnitVector(i, j, k));
+        }
+
+        /// <summary>A measured plane: a 3 x 3 grid of points 10 apart around (x, y, z), normal i, j, k.</summary>
+        internal static GdtPlane Plane(double x, double y, double z, double i, double j, double k, Motion m)
+        {
+            double[] u = Math.Abs(k) > 0.9 ? new double[] { 1, 0, 0 } : new double[] { 0, 0, 1 };
+            double[] v = { j * u[2] - k * u[1], k * u[0] - i * u[2], i * u[1] - j * u[0] };
+            CompPtCollection pts = new CompPtCollection();
+            for (int a = -1; a <= 1; a++)
+                for (int b = -1; b <= 1; b++)
+                    pts.Add(Comp(m, x + 10 * (a * u[0] + b * v[0]), y + 10 * (a * u[1] + b * v[1]), z + 10 * (a * u[2] + b * v[2]), i, j, k));
+            GeoPlane nominal = new GeoPlane();
+            nominal.XYZIJK(x, y, z, i, j, k);
+            GdtPlane plane = new GdtPlane();
+            plane.SetNomPlane(nominal);
+            plane.SetCompPts(pts);
+            return plane;
+        }
+
+        /// <summary>
+        /// A measured cylinder along z from z0 to z1: nominal at (cx, cy) with radius r; its actual
+        /// points on radius ar about (cx + dx, cy + dy), moved by m; 8 points at each of 3 heights.
+        /// A hole's normals point at its axis; taper grows the actual radius per unit of z.
+        /// </summary>
+        internal static GdtCylinder Cylinder(double cx, double cy, double r, double z0, double z1, bool hole, double dx = 0, double dy = 0, double ar = 0, Motion m = default(Motion), double taper = 0)
+        {
+            ar = ar > 0 ? ar : r;
+            double sign = hole ? -1 : 1;
+            CompPtCollection pts = new CompPtCollection();
+            foreach (double z in new[] { z0, (z0 + z1) / 2, z1 })
+            {
+                double rz = ar + taper * (z - z0);
+                for (int n = 0; n < 8; n++)
+                {
+                    double a = n * Math.PI / 4, c = Math.Cos(a), s = Math.Sin(a);
+                    pts.Add(new CompPt(m.Point(cx + dx + rz * c, cy + dy + rz * s, z), m.Normal(sign * c, sign * s, 0), new GeoPoint(cx + r * c, cy + r * s, z), new GeoUnitVector(sign * c, sign * s, 0)));
+                }
+            }
+            GeoCylinder nominal = new GeoCylinder();
+            nominal.XYZIJKR(cx, cy, z0, 0, 0, 1, r);
+            GdtCylinder cylinder = new GdtCylinder();
+            cylinder.IsInner = hole;
+            cylinder.SetNomCylinder(nominal);
+            cylinder.SetCompPts(pts);
+            return cylinder;
+        }
+
+        /// <summary>The bottom (A), left (B) and front (C) faces of the block, moved by m.</summary>
+        internal static GdtFeature[] Faces(Motion m)
+        {
+            return new GdtFeature[] { Plane(15, 15, 0, 0, 0, -1, m), Plane(0, 15, 5, -1, 0, 0, m), Plane(15, 0, 5, 0, -1, 0, m) };
+        }
+
+        internal static GdtAppliedDatumCollection Datum(string id, params GdtFeature[] features)
+        {
+            GdtAppliedDatumCollection tier = new GdtAppliedDatumCollection();
+            GdtCommonDatumGroup group = new GdtCommonDatumGroup();
+            foreach (GdtFeature f in features)
+            {
+                GdtDatum d = new GdtDatum();
+                d.Feature = f;
+                d.DatumIdentifier = id;
+                if (features.Length == 1)
+                    tier.Add(new GdtAppliedDatum(d));
+                else
+                    group.Add(new GdtAppliedDatum(d));
+            }
+            if (group.Count > 0)
+                tier.CommonDatumGroup.Add(group);
+            return tier;
+        }
+
+        /// <summary>Gives the tolerance the datums: primary, secondary, tertiary (those given).</summary>
+        internal static T With<T>(T tol, params GdtFeature[] datums) where T : GdtWithDatums
+        {
+            if (datums.Length > 0) tol.SetPrimaryDatums(Datum("A", datums[0]));
+            if (datums.Length > 1) tol.SetSecondaryDatums(Datum("B", datums[1]));
+            if (datums.Length > 2) tol.SetTertiaryDatums(Datum("C", datums[2]));
+            return tol;
+        }
+
+        internal static bool[] Dofs(GdtWithDatums tol)
+        {
+            bool tx = false, ty = false, tz = false, rx = false, ry = false, rz = false;
+            tol.NominalDOFs(ref tx, ref ty, ref tz, ref rx, ref ry, ref rz);
+            return new[] { tx, ty, tz, rx, ry, rz };
+        }
+    }
+
+    public class DatumTests
+    {
+        private const double Eps = 1e-6;
+
+        [Fact]
+        public void ActualTransformFollowsARotatedAndShiftedPart()
+        {
+            GdtPosition tol = Block.With(new GdtPosition(), Block.Faces(new Block.Motion(2, 0.5, -0.3, 0.2)));
+            GeoTransform nom = tol.VerifyNominalDatums();
+            // z = A's normal (0, 0, -1), x = B's normal (-1, 0, 0), y = z x x = (0, 1, 0), origin 0.
+            Assert.Equal(-1, nom.R1C1, 9);
+            Assert.Equal(1, nom.R2C2, 9);
+            Assert.Equal(-1, nom.R3C3, 9);
+            Assert.Equal(0, nom.X, 9);
+
+            GeoTransform act = tol.VerifyActualDatums();
+            double c = Math.Cos(2 * Math.PI / 180), s = Math.Sin(2 * Math.PI / 180);
+            Assert.Equal(-c, act.R1C1, 6);
+            Assert.Equal(-s, act.R1C2, 6);
+            Assert.Equal(-s, act.R2C1, 6);
+            Assert.Equal(c, act.R2C2, 6);
+            Assert.Equal(-1, act.R3C3, 6);
+            Assert.Equal(0.5, act.X, 6);
+            Assert.Equal(-0.3, act.Y, 6);
+            Assert.Equal(0.2, act.Z, 6);
+            Assert.False(tol.DatumsDontFit);
+        }
+
+        [Fact]
+        public void DegreesOfFreedomAndClassOfPlaneLinePointFrames()
+        {
+            GdtFeature plane = Block.Plane(15, 15, 0, 0, 0, 1, Block.Still);
+            GdtReferenceLine line = new GdtReferenceLine();
+            GeoLine g = new GeoLine();
+            g.XYZIJK(0, 0, 0, 1, 0, 0);
+            line.SetNomLine(g);
+            GdtReferencePoint point = new GdtReferencePoint();
+            point.SetNomPoint(new GeoPoint(0, 0, 0));
+
+            int table = 0;
+            bool parallel = true;
+            GdtPosition tol = Block.With(new GdtPosition(), plane);
+            Assert.Equal(new[] { false, false, true, true, true, false }, Block.Dofs(tol));
+            tol.GetDatumClassInfo(ref table, ref parallel);
+            Assert.Equal(4, table);
+
+            Block.With(tol, plane, line);
+            Assert.Equal(new[] { false, true, true, true, true, true }, Block.Dofs(tol));
+            tol.GetDatumClassInfo(ref table, ref parallel);
+            Assert.Equal(6, table);
+
+            Block.With(tol, plane, line, point);
+            Assert.Equal(new[] { true, true, true, true, true, true }, Block.Dofs(tol));
+            tol.GetDatumClassInfo(ref table, ref parallel);
+            Assert.Equal(7, table);
+            Assert.False(parallel);
+
+            // Overriding the DOFs to the primary's narrows the actual DOFs and reports the limit.
+            tol.SetOverrideDOFs(true, false, false, true, true, true, false);
+            bool tx = true, ty = true, tz = false, rx = false, ry = false, rz = true, limited = false;
+            tol.ActualDOFs(ref tx, ref ty, ref tz, ref rx, ref ry, ref rz, ref limited);
+            Assert.Equal(new[] { false, false, true, true, true, false }, new[] { tx, ty, tz, rx, ry, rz });
+            Assert.True(limited);
+        }
+
+        [Fact]
+        public void CommonDatumAxisRunsThroughBothCylinders()
+        {
+            // A at x = 0.1 (z 0..10) and B at x = -0.1 (z 30..40): the common axis joins their axis
+            // points (0.1, 0, 5) and (-0.1, 0, 35); the origin is where it crosses the plane z = 0
+            // normal to it.
+            GdtCylinder a = Block.Cylinder(0, 0, 5, 0, 10, false, 0.1, 0);
+            GdtCylinder b = Block.Cylinder(0, 0, 5, 30, 40, false, -0.1, 0);
+            GdtPosition tol = new GdtPosition();
+            tol.SetPrimaryDatums(Block.Datum("A-B", a, b));
+            GeoTransform act = tol.VerifyActualDatums();
+            double l2 = 0.2 * 0.2 + 30 * 30;
+            Assert.Equal(-0.2 / Math.Sqrt(l2), act.R3C1, 7);
+            Assert.Equal(30 / Math.Sqrt(l2), act.R3C3, 7);
+            Assert.Equal(0.2 * 600 / l2, act.X, 7);
+            Assert.Equal(20 - 30 * 600 / l2, act.Z, 7);
+            Assert.Equal(new[] { true, true, false, true, true, false }, Block.Dofs(tol));
+        }
+
+        [Fact]
+        public void LimitedDofFitKeepsOnlyTheEnabledMotionAndReportsTheDatumZones()
+        {
+            GdtFeature[] faces = Block.Faces(new Block.Motion(0, 0.5, -0.3, 0.2));
+            GdtPosition tol = Block.With(new GdtPosition(), faces);
+            tol.SetOverrideDOFs(true, false, false, true, true, true, false);
+            bool fit = true;
+            DatumZoneCollection zones = new DatumZoneCollection();
+            GeoTransform t = tol.VerifyActualDatumsLimitedDOF(ref fit, zones);
+            Assert.Equal(0, t.X, 9);
+            Assert.Equal(0, t.Y, 9);
+            Assert.Equal(0.2, t.Z, 9);
+            Assert.False(fit);
+            Assert.Equal(3, zones.Count);
+            Assert.Same(faces[1], zones[1].Feature);
+            Assert.Equal(-0.001, zones[0].ZoneDeviation, 9);
+            Assert.Equal(0.5 - 0.001, zones[1].ZoneDeviation, 9);
+            Assert.Equal(0.3 - 0.001, zones[2].ZoneDeviation, 9);
+        }
+
+        [Fact]
+        public void RpsFindsTheKnownOffsetAndRotation()
+        {
+            // 3-2-1 plane constraints; the actual points are the nominal ones turned 1 degree about z
+            // and moved by d, so the alignment is Rz(-1 degree) and -Rz(-1 degree) d.
+            double[][] nom = { new double[] { 0, 0, 0, 0, 0, 1 }, new double[] { 100, 0, 0, 0, 0, 1 }, new double[] { 0, 100, 0, 0, 0, 1 }, new double[] { 0, 20, 5, 1, 0, 0 }, new double[] { 0, 80, 5, 1, 0, 0 }, new double[] { 30, 0, 5, 0, 1, 0 } };
+            Block.Motion m = new Block.Motion(1, 0.4, -0.25, 0.1);
+            RpsConstraintCollection cons = new RpsConstraintCollection();
+            foreach (double[] n in nom)
+                cons.Add(new RpsConstraint(new GeoPoint(n[0], n[1], n[2]), new GeoUnitVector(n[3], n[4], n[5]), m.Point(n[0], n[1], n[2]), RpsConstraint.RpsConstraintType.Plane));
+            GeoTransform t = new GeoTransform();
+            bool tx = true, ty = true, tz = true, rx = true, ry = true, rz = true;
+            double residual = -1;
+            Assert.True(GdtWithDatums.RpsOptimization(GdtActualNominal.Actual, cons, t, ref tx, ref ty, ref tz, ref rx, ref ry, ref rz, ref residual, null));
+            double c = Math.Cos(Math.PI / 180), s = Math.Sin(Math.PI / 180);
+            Assert.Equal(c, t.R1C1, 9);
+            Assert.Equal(s, t.R1C2, 9);
+            Assert.Equal(-(c * 0.4 + s * -0.25), t.X, 9);
+            Assert.Equal(-(-s * 0.4 + c * -0.25), t.Y, 9);
+            Assert.Equal(-0.1, t.Z, 9);
+            Assert.Equal(0, residual, 9);
+            Assert.True(tx && ty && tz && rx && ry && rz);
+        }
+
+        [Fact]
+        public void SimultaneousAnalysisEvaluatesThePositionsOfItsConfigurationInOneFrame()
+        {
+            GdtFeature[] faces = Block.Faces(Block.Still);
+            CommandConfiguration cfg = MidaVex.GdtAnalysis.GDTAnalysis.CreateCommandConfiguration();
+            GdtPosition p1 = Block.With(new GdtPosition(), faces);
+            GdtPosition p2 = Block.With(new GdtPosition(), faces);
+            GdtPosition other = Block.With(new GdtPosition(), faces);
+            p1.Feature = Block.Cylinder(20, 15, 3, 0, 10, true, 0.03, 0.04);
+            p2.Feature = Block.Cylinder(40, 15, 3, 0, 10, true, 0, -0.1);
+            other.Feature = p1.Feature;
+            p1.Tolerance = p2.Tolerance = 0.15;
+            p1.Configuration = p2.Configuration = cfg;
+
+            GdtSimultaneousAnalysis analysis = new GdtSimultaneousAnalysis();
+            analysis.Configuration = cfg;
+            Assert.True(analysis.Check());
+            Assert.True(analysis.Evaluate());
+            Assert.Equal(0.1, p1.GetResults()[0].MeasuredDeviation, 6);
+            Assert.Equal(0, p1.GetResults()[0].DistOutOfTol, 6);
+            Assert.Equal(0.2, p2.GetResults()[0].MeasuredDeviation, 6);
+            Assert.Equal(0.05, p2.GetResults()[0].DistOutOfTol, 6);
+            Assert.Equal(0, other.GetResults().Count);
+        }
+
+        [Fact]
+        public void DatumsThatDoNotFitStopTheEvaluation()
+        {
+            // A-B nominally coaxial, but B is measured tilted by 10 degrees.
+            GdtCylinder a = Block.Cylinder(0, 0, 5, 0, 10, false);
+            GdtCylinder b = Block.Cylinder(0, 0, 5, 30, 40, false, 0, 0, 0, new Block.Motion(0, 0, 0, 0));
+            CompPtCollection tilted = new CompPtCollection();
+            double t = Math.Tan(10 * Math.PI / 180);
+            for (int n = 0; n < b.GetNbCompPoints(); n++)
+            {
+                double nx = 0, ny = 0, nz = 0, ni = 0, nj = 0, nk = 0, ax = 0, ay = 0, az = 0, ai = 0, aj = 0, ak = 0;
+                b.GetCompPoint(n, ref nx, ref ny, ref nz, ref ni, ref nj, ref nk, ref ax, ref ay, ref az, ref ai, ref aj, ref ak);
+                tilted.Add(new CompPt(new GeoPoint(ax + az * t, ay, az), new GeoUnitVector(ai, aj, ak), new GeoPoint(nx, ny, nz), new GeoUnitVector(ni, nj, nk)));
+            }
+            b.SetCompPts(tilted);
+            GdtPosition tol = new GdtPosition();
+            tol.SetPrimaryDatums(Block.Datum("A-B", a, b));
+            tol.Feature = Block.Cylinder(0, 0, 2, 15, 25, true);
+            tol.Tolerance = 0.1;
+
+            Assert.NotNull(tol.VerifyNominalDatums());
+            CommandErrorMessageCollection msgs = new CommandErrorMessageCollection();
+            Assert.Null(tol.VerifyActualDatums(msgs));
+            Assert.True(msgs.Count > 0);
+            Assert.True(tol.DatumsDontFit);
+            msgs = new CommandErrorMessageCollection();
+            Assert.False(tol.EvaluateWithMsgs(msgs));
+            Assert.True(msgs.Count > 0);
+            Assert.Equal(0, tol.GetResults().Count);
+        }
+    }
+}
