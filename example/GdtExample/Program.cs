@@ -1,6 +1,7 @@
 // The library's start: a short caller that plays the measurement program. It builds a datum plane
-// and a hole from probe points, attaches a position tolerance to the hole with the plane as its
-// primary datum, and saves and reloads the tolerance.
+// and a hole from probe points, reads the fitted hole, attaches a position tolerance to the hole with
+// the plane as its primary datum and a flatness to the plane, evaluates both, and saves and reloads
+// the position.
 using System;
 using MidaVex.GdtAnalysis;
 using MidaVex.Geometry;
@@ -22,7 +23,7 @@ namespace GdtExample
             }
             plane.SetProbePoints(planePoints);
 
-            // A hole of radius 5 at (20, 15), probed from inside.
+            // A hole of radius 5 at (20.03, 15.04), nominally at (20, 15), probed from inside.
             GdtCircle hole = new GdtCircle();
             GeoCircle nominal = new GeoCircle();
             nominal.XYZIJKR(20, 15, 0, 0, 0, 1, 5);
@@ -31,10 +32,12 @@ namespace GdtExample
             for (int i = 0; i < 8; i++)
             {
                 double a = i * Math.PI / 4;
-                holePoints.Add(Probe(20 + 5 * Math.Cos(a), 15 + 5 * Math.Sin(a), 0, -Math.Cos(a), -Math.Sin(a), 0));
+                holePoints.Add(Probe(20.03 + 5 * Math.Cos(a), 15.04 + 5 * Math.Sin(a), 0, -Math.Cos(a), -Math.Sin(a), 0));
             }
             hole.SetProbePoints(holePoints);
-            Console.WriteLine("{0}: {1} probe points, {2} compensated", hole, hole.GetNbProbePoints(), hole.GetNbCompPoints());
+            GeoCircle fitted = hole.GetActCircle();
+            Console.WriteLine("{0}: {1} probe points, fitted centre ({2:F3}, {3:F3}), radius {4:F3}",
+                hole, hole.GetNbProbePoints(), fitted.X, fitted.Y, fitted.R);
 
             GdtDatum datumA = new GdtDatum();
             datumA.DatumIdentifier = "A";
@@ -47,7 +50,21 @@ namespace GdtExample
             position.Tolerance = 0.1;
             position.Modifier = GdtMCM.MMC;
             position.SetPrimaryDatums(primary);
-            Console.WriteLine("{0} of {1} to datum {2}, valid: {3}", position, position.Feature, datumA.DatumIdentifier, position.Check());
+            CommandErrorMessageCollection msgs = new CommandErrorMessageCollection();
+            if (!position.EvaluateWithMsgs(msgs))
+            {
+                Console.WriteLine("{0} could not be evaluated: {1} messages", position, msgs.Count);
+                return 1;
+            }
+            GdtPositionResult result = position.GetResults()[0];
+            Console.WriteLine("{0} of {1} to datum {2}: deviation {3:F3}, zone {4:F3}, out of tolerance by {5:F3}",
+                position, position.Feature, datumA.DatumIdentifier, result.MeasuredDeviation, result.TolZoneSize, result.DistOutOfTol);
+
+            GdtFlatness flatness = new GdtFlatness();
+            flatness.Feature = plane;
+            flatness.Tolerance = 0.05;
+            flatness.Evaluate();
+            Console.WriteLine("{0} of {1}: deviation {2:F3}", flatness, plane, flatness.GetResults()[0].MeasuredDeviation);
 
             GdtPosition reloaded = new GdtPosition();
             reloaded.LoadObject(position.GetVersion(), position.GetIntegers(), position.GetDoubles(), position.GetStrings(),
