@@ -214,6 +214,11 @@ namespace MidaVex.GdtAnalysis
         #region Disposal
         void CleanupRuntimeCallableWrapper()
         {
+            // The block tolerances made by BlockTolerances belong to this dimension.
+            if (m_pGdtBlockTolerances != null)
+            {
+                m_pGdtBlockTolerances.Dispose();
+            }
             CleanupUnmanagedFields();
         }
         unsafe void CleanupUnmanagedFields()

@@ -1653,7 +1653,7 @@ namespace GDTAnalysis
             GDTIdentifier.GDT_DATUM_C, GDTIdentifier.GDT_POSITION_C, GDTIdentifier.GDT_COMPOSITE_POSITION_C,
             GDTIdentifier.GDT_PATTERN_ANGLE_BETWEEN_C, GDTIdentifier.GDT_SURFACE_PROFILE_C,
             GDTIdentifier.GDT_COMPOSITE_SURFACE_PROFILE_C, GDTIdentifier.GDT_DISTANCE_BETWEEN_C,
-            GDTIdentifier.GDT_COMPOSITE_DISTANCE_BETWEEN_C, GDTIdentifier.GDT_COR_TOL_C
+            GDTIdentifier.GDT_COMPOSITE_DISTANCE_BETWEEN_C, GDTIdentifier.GDT_COR_TOL_C, GDTIdentifier.GDT_DIAMETER_C, GDTIdentifier.GDT_RADIUS_C
         };
     }
 

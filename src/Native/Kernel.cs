@@ -292,18 +292,38 @@ namespace GDTAnalysis
             {
                 return false;
             }
-            FitAxis a0 = StartAxis(pts, axisStart);
-            Vec3 u = a0.Direction.AnyPerpendicular(), v = a0.Direction.Cross(u);
-            Func<double[], FitAxis> axisOf = q => new FitAxis { Point = a0.Point + u * q[2] + v * q[3], Direction = (a0.Direction + u * q[0] + v * q[1]).Normalized() };
-            Func<double[], double[]> dist = q => { FitAxis ax = axisOf(q); return LineDistances(pts, ax.Point, ax.Direction); };
-            double r0 = radiusStart.HasValue && radiusStart.Value > 0 ? radiusStart.Value : dist(new double[4]).Average();
-            double[] best = FitSized(dist, new double[] { 0, 0, 0, 0, r0 }, technique, out radius);
-            if (best == null)
+            // Without a start, each principal direction of the points through their centroid is tried
+            // as the axis (a short cylinder spreads most across its axis); the fit with the smallest
+            // residual wins.
+            List<FitAxis> starts = new List<FitAxis>();
+            if (axisStart.HasValue && axisStart.Value.Direction.Length > Tiny)
             {
-                return false;
+                starts.Add(StartAxis(pts, axisStart));
             }
-            axis = AtCentroid(axisOf(best), pts);
-            return true;
+            else
+            {
+                double[] spread;
+                Vec3 c = Centroid(pts);
+                starts.AddRange(PrincipalDirections(pts, c, out spread).Select(d => new FitAxis { Point = c, Direction = d }));
+            }
+            double bestResidual = double.MaxValue;
+            foreach (FitAxis a0 in starts)
+            {
+                Vec3 u = a0.Direction.AnyPerpendicular(), v = a0.Direction.Cross(u);
+                Func<double[], FitAxis> axisOf = q => new FitAxis { Point = a0.Point + u * q[2] + v * q[3], Direction = (a0.Direction + u * q[0] + v * q[1]).Normalized() };
+                Func<double[], double[]> dist = q => { FitAxis ax = axisOf(q); return LineDistances(pts, ax.Point, ax.Direction); };
+                double r0 = radiusStart.HasValue && radiusStart.Value > 0 ? radiusStart.Value : dist(new double[4]).Average();
+                double size;
+                double[] found = FitSized(dist, new double[] { 0, 0, 0, 0, r0 }, technique, out size);
+                double residual = found == null ? double.MaxValue : dist(found).Sum(d => (d - size) * (d - size));
+                if (residual < bestResidual)
+                {
+                    bestResidual = residual;
+                    axis = AtCentroid(axisOf(found), pts);
+                    radius = size;
+                }
+            }
+            return bestResidual < double.MaxValue;
         }
 
         /// <summary>

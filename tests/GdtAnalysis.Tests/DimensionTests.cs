@@ -466,6 +466,7 @@ namespace GdtAnalysis.Tests
             Assert.True(fails(new GdtDiameter()) > 0);
             Assert.True(fails(Dims.Dim(new GdtDiameter(), Dims.Plane(0, 0, 0, 0, 0, 1), 10, 0.1, 0.1)) > 0);
             Assert.True(fails(Dims.Dim(new GdtDistanceBetween(), Dims.Point(1, 2, 3), 10, 0.1, 0.1)) > 0);
+            Assert.True(fails(Dims.Dim(new GdtAngleBetweenCircular { OriginFeature = Dims.Point(1, 0, 0) }, Dims.Plane(0, 0, 0, 0, 0, 1), 10, 0.1, 0.1)) > 0);
             GdtDiameter code = Dims.Dim(new GdtDiameter(), Dims.Measured<GdtCircle>(Dims.Ring(0, 0, 0, 5, 8)), 10, 0, 0);
             code.Type = GdtDimensionTolerance.GdtDimensionType.ISOLimitsAndFits;
             code.LimitsAndFitsCode = "Q7";

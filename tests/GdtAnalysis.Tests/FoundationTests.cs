@@ -5,6 +5,10 @@ using MidaVex.Geometry;
 using Xunit;
 using Api = MidaVex.GdtAnalysis.GDTAnalysis;
 
+// Some tests change the global configuration, which every evaluation reads: the tests run one at a
+// time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace GdtAnalysis.Tests
 {
     /// <summary>
