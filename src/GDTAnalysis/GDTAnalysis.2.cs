@@ -720,6 +720,14 @@ namespace MidaVex.GdtAnalysis
                 // The "as" cast yields null when the entry is not a GdtFeature, so a mismatched
                 // entry clears any existing reference feature instead of throwing.
                 this.m_pGdtReferenceFeature = local_pThePair.NamedObject as GdtFeature;
+                unsafe
+                {
+                    global::GDTAnalysis.DepthState depthState = Module1.GetState<global::GDTAnalysis.DepthState>(this.m_pCGDTDepth);
+                    if (depthState != null)
+                    {
+                        depthState.ReferenceFeature = this.m_pGdtReferenceFeature != null ? Module1.GetState<global::GDTAnalysis.FeatureState>(this.m_pGdtReferenceFeature.GetNativePointer()) : null;
+                    }
+                }
                 local_nIndex0++;
                 // After the increment, local_nIndex0 - 1 is the index just read, which is always
                 // at least 1, so this always exits after a single pass.

@@ -57,6 +57,17 @@ namespace MidaVex.GdtAnalysis
 		}
 
 		/// <summary>
+		/// The CAD projector that gives the nominal of each point in a profile evaluation; null
+		/// when the points carry their own nominals.
+		/// </summary>
+		[Description("The CAD projector that gives the nominal of each point in a profile evaluation.")]
+		public IProfileCadProject CadProjector
+		{
+			get { return m_cadProjector; }
+			set { m_cadProjector = value; }
+		}
+
+		/// <summary>
 		/// Get a copy of the probing points assigned to the feature.
 		/// </summary>
 		/// <returns>A copy of the ProbingPoint collection object assigned to the feature.</returns>

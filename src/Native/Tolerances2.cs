@@ -290,9 +290,8 @@ namespace GDTAnalysis
         {
             Results.Clear();
             InvalidCrossSectionFound = false;
-            if (Feature == null)
+            if (!ToleranceGeometry.HasValidFeature(this, errs))
             {
-                Module1.AddError(errs, "The tolerance has no feature.");
                 return false;
             }
             FeatureElement f = Feature.Ensure(GDTActualNominal.GDT_ACTUAL, errs) ? ToleranceGeometry.Element(Feature, GDTActualNominal.GDT_ACTUAL) : new FeatureElement();
@@ -655,9 +654,8 @@ namespace GDTAnalysis
         {
             Results.Clear();
             InvalidCrossSectionFound = false;
-            if (Feature == null)
+            if (!ToleranceGeometry.HasValidFeature(this, errs))
             {
-                Module1.AddError(errs, "The tolerance has no feature.");
                 return false;
             }
             if (!EvaluateForm(ToleranceGeometry.Points(Feature), errs))
@@ -1576,9 +1574,8 @@ namespace GDTAnalysis
         {
             Results.Clear();
             InvalidCrossSectionFound = false;
-            if (Feature == null)
+            if (!ToleranceGeometry.HasValidFeature(this, errs))
             {
-                Module1.AddError(errs, "The tolerance has no feature.");
                 return false;
             }
             return new ProfileEvaluation(this).Run(errs, cfg);
@@ -2037,6 +2034,22 @@ namespace GDTAnalysis
         {
             double zone = t.Tolerance + Bonus(t.Feature, t.Modifier);
             return isMaxTolerance && t.MaxTolerance > 0 ? Math.Min(zone, t.MaxTolerance) : zone;
+        }
+
+        /// <summary>False with a message when the tolerance has no feature or one of the wrong kind.</summary>
+        internal static unsafe bool HasValidFeature(GeometricToleranceState t, CCommandErrorQueue* errs)
+        {
+            if (t.Feature == null)
+            {
+                Module1.AddError(errs, "The tolerance has no feature.");
+                return false;
+            }
+            if (t.Identifier.HasValue && !t.Feature.IsValidFor(t.Identifier.Value))
+            {
+                Module1.AddError(errs, "The feature is not valid for this tolerance.");
+                return false;
+            }
+            return true;
         }
 
         internal static unsafe ConfigurationState Configuration(CCommandConfiguration* cfg)

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using MidaVex.GdtAnalysis;
 using MidaVex.Geometry;
 using Xunit;
@@ -208,7 +207,7 @@ namespace GdtAnalysis.Tests
             // The top ring is shifted 0.05 in x over 50: the axis ends lie 0.05 (+ 2 R sin^2 of the
             // tilt = 0.00002 from the rings' spread along the axis) across the axis zone normal to
             // A; projected 100 above the top, 0.1.
-            GdtPerpendicularity perpendicularity = new GdtPerpendicularity { Feature = Parts.Cylinder((0, 0, t => 10), (50, 0.05, t => 10)), Tolerance = 0.06 };
+            GdtPerpendicularity perpendicularity = new GdtPerpendicularity { Feature = Parts.Cylinder((0, 0, t => 9.98), (50, 0.05, t => 9.98)), Tolerance = 0.06 };
             Parts.Primary(perpendicularity, Parts.DatumPlane());
             Assert.True(perpendicularity.Evaluate());
             Assert.Equal(0.05002, perpendicularity.GetResults()[0].MeasuredDeviation, 5);
@@ -219,6 +218,29 @@ namespace GdtAnalysis.Tests
             Assert.True(perpendicularity.Evaluate());
             Assert.Equal(0.1, perpendicularity.GetResults()[0].MeasuredDeviation, 5);
             Assert.Equal(0.04, perpendicularity.GetResults()[0].DistOutOfTol, 5);
+
+            // At MMC the pin, 0.04 under its nominal diameter, adds a bonus of 0.04; MAX 0.08 caps it.
+            perpendicularity.Modifier = GdtMCM.MMC;
+            Assert.True(perpendicularity.Evaluate());
+            Assert.Equal(0.1, perpendicularity.GetResults()[0].TolZoneSize, 4);
+            perpendicularity.IsMaxTolerance = true;
+            perpendicularity.MaxTolerance = 0.08;
+            Assert.True(perpendicularity.Evaluate());
+            Assert.Equal(0.02, perpendicularity.GetResults()[0].DistOutOfTol, 4);
+        }
+
+        [Fact]
+        public void ParallelismOfEachLineElement()
+        {
+            // A twisted plane z = 10 + 0.001 x y / 20: its rows (cut normal to y) rise 0.002 |y|
+            // over their 40 length; one result per row.
+            GdtParallelism parallelism = new GdtParallelism { Feature = Parts.Plane(Parts.Grid((x, y) => 10 + 0.001 * x * y / 20), 10), Tolerance = 0.03 };
+            Parts.Primary(parallelism, Parts.DatumPlane());
+            parallelism.IsEachElement = true;
+            Assert.True(Parts.FailingEvaluate(parallelism) > 0);
+            parallelism.SetPlanarZoneVector(new GeoUnitVector(0, 1, 0));
+            Assert.True(parallelism.Evaluate());
+            Assert.Equal(new[] { 0.04, 0.02, 0.0, 0.02, 0.04 }, parallelism.GetResults().Cast<GdtOrientationResult>().Select(r => Math.Round(r.MeasuredDeviation, 6)));
         }
 
         [Fact]
@@ -385,8 +407,7 @@ namespace GdtAnalysis.Tests
             profile.SetPlanarZoneVector(new GeoUnitVector(0, 0, 1));
             Assert.True(Parts.FailingEvaluate(profile) > 0);
 
-            // No public member attaches a CAD projector to a curve yet: set the field directly.
-            typeof(GdtCurve).GetField("m_cadProjector", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(curve, spline);
+            curve.CadProjector = spline;
             Assert.True(profile.Evaluate());
             Assert.All(profile.GetResults().Cast<GdtProfileResult>(), r =>
             {
