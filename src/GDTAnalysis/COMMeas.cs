@@ -371,9 +371,7 @@ public partial class GdtMidPoint : GdtSimplePoint, IConstructPoints, System.IClo
 	{
 		m_pGdtAppliedFeature1 = feat;
 		if (m_pCGDTMidPoint != null)
-			m_pCGDTMidPoint->SetPointFeature1(
-				(feat != null && feat.Feature != null) ? (global::GDTAnalysis.IGDTFeature*)feat.Feature.GetNativePointer() : null,
-				(feat != null) ? (global::GDTAnalysis.GDTActualNominal)feat.ActualNominal : global::GDTAnalysis.GDTActualNominal.GDT_ACTUAL);
+			m_pCGDTMidPoint->SetPointFeature1(Module1.AppliedFeaturePointer(feat), Module1.AppliedFeatureWhich(feat));
 	}
 
 	[Description("Returns the second point feature.")]
@@ -387,9 +385,7 @@ public partial class GdtMidPoint : GdtSimplePoint, IConstructPoints, System.IClo
 	{
 		m_pGdtAppliedFeature2 = feat;
 		if (m_pCGDTMidPoint != null)
-			m_pCGDTMidPoint->SetPointFeature2(
-				(feat != null && feat.Feature != null) ? (global::GDTAnalysis.IGDTFeature*)feat.Feature.GetNativePointer() : null,
-				(feat != null) ? (global::GDTAnalysis.GDTActualNominal)feat.ActualNominal : global::GDTAnalysis.GDTActualNominal.GDT_ACTUAL);
+			m_pCGDTMidPoint->SetPointFeature2(Module1.AppliedFeaturePointer(feat), Module1.AppliedFeatureWhich(feat));
 	}
 
 	/// <summary>
@@ -790,9 +786,7 @@ public partial class GdtMinimumSphere : GdtSimpleSphere, IConstructPoints, Syste
 	{
 		m_pGdtAppliedFeature1 = feat;
 		if (m_pCGDTMinimumSphere != null)
-			m_pCGDTMinimumSphere->SetFeature1(
-				(feat != null && feat.Feature != null) ? (global::GDTAnalysis.IGDTFeature*)feat.Feature.GetNativePointer() : null,
-				(feat != null) ? (global::GDTAnalysis.GDTActualNominal)feat.ActualNominal : global::GDTAnalysis.GDTActualNominal.GDT_ACTUAL);
+			m_pCGDTMinimumSphere->SetFeature1(Module1.AppliedFeaturePointer(feat), Module1.AppliedFeatureWhich(feat));
 	}
 
 	[Description("Returns the second feature.")]
@@ -806,9 +800,7 @@ public partial class GdtMinimumSphere : GdtSimpleSphere, IConstructPoints, Syste
 	{
 		m_pGdtAppliedFeature2 = feat;
 		if (m_pCGDTMinimumSphere != null)
-			m_pCGDTMinimumSphere->SetFeature2(
-				(feat != null && feat.Feature != null) ? (global::GDTAnalysis.IGDTFeature*)feat.Feature.GetNativePointer() : null,
-				(feat != null) ? (global::GDTAnalysis.GDTActualNominal)feat.ActualNominal : global::GDTAnalysis.GDTActualNominal.GDT_ACTUAL);
+			m_pCGDTMinimumSphere->SetFeature2(Module1.AppliedFeaturePointer(feat), Module1.AppliedFeatureWhich(feat));
 	}
 
 	/// <summary>
@@ -941,7 +933,7 @@ public partial class GdtMinimumSphere : GdtSimpleSphere, IConstructPoints, Syste
 		{
 			m_pGdtTopReferenceFeature = feat;
 			if (m_pCGDTNotch != null)
-				m_pCGDTNotch->SetTopReferenceFeature(feat != null ? (global::GDTAnalysis.IGDTFeature*)feat.GetNativePointer() : null);
+				m_pCGDTNotch->SetTopReferenceFeature(Module1.FeaturePointer(feat));
 		}
 
 		[Description("Sets the feature that references the open side of the notch.")]
@@ -949,7 +941,7 @@ public partial class GdtMinimumSphere : GdtSimpleSphere, IConstructPoints, Syste
 		{
 			m_pGdtOpenSideReferenceFeature = feat;
 			if (m_pCGDTNotch != null)
-				m_pCGDTNotch->SetOpenSideReferenceFeature(feat != null ? (global::GDTAnalysis.IGDTFeature*)feat.GetNativePointer() : null);
+				m_pCGDTNotch->SetOpenSideReferenceFeature(Module1.FeaturePointer(feat));
 		}
 	
 		/// <summary>

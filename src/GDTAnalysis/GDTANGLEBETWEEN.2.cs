@@ -185,12 +185,8 @@ namespace MidaVex.GdtAnalysis
         public GdtAngleBetweenResultCollection GetResults()
         {
             GdtAngleBetweenResultCollection results = new GdtAngleBetweenResultCollection();
-            AngleBetweenState state = AngleBetweenState;
-            if (state != null)
-            {
-                foreach (ToleranceResult r in state.Results)
-                    results.Add(new GdtAngleBetweenResult(ResultValues.Feature(r), ResultValues.Value(r, 0), ResultValues.Value(r, 1), ResultValues.Value(r, 2)));
-            }
+            foreach (ToleranceResult r in LastResults)
+                results.Add(new GdtAngleBetweenResult(ResultValues.Feature(r), ResultValues.Value(r, 0), ResultValues.Value(r, 1), ResultValues.Value(r, 2)));
             return results;
         }
         [Description("Method to return the features that establish the location for this tolerance.")]

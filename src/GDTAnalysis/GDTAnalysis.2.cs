@@ -566,12 +566,8 @@ namespace MidaVex.GdtAnalysis
         public GdtDepthResultCollection GetResults()
         {
             GdtDepthResultCollection results = new GdtDepthResultCollection();
-            global::GDTAnalysis.DepthState state = DepthState;
-            if (state != null)
-            {
-                foreach (global::GDTAnalysis.ToleranceResult r in state.Results)
-                    results.Add(new GdtDepthResult(global::GDTAnalysis.ResultValues.Feature(r), global::GDTAnalysis.ResultValues.Value(r, 0), global::GDTAnalysis.ResultValues.Value(r, 1)));
-            }
+            foreach (global::GDTAnalysis.ToleranceResult r in LastResults)
+                results.Add(new GdtDepthResult(global::GDTAnalysis.ResultValues.Feature(r), global::GDTAnalysis.ResultValues.Value(r, 0), global::GDTAnalysis.ResultValues.Value(r, 1)));
             return results;
         }
 

@@ -225,14 +225,6 @@ namespace MidaVex.GdtAnalysis
         }
 
 		/// <summary>
-		/// The state of the attached native anglesize, null while detached.
-		/// </summary>
-		private unsafe AngleSizeState AngleSizeState
-		{
-			get { return Module1.GetState<AngleSizeState>(m_pCGDTAngleSize); }
-		}
-
-		/// <summary>
 		/// The results of the last evaluation: each holds the measured angle and the angle out of
 		/// tolerance.
 		/// </summary>
@@ -240,12 +232,8 @@ namespace MidaVex.GdtAnalysis
 		public GdtAngleSizeResultCollection GetResults()
 		{
 			GdtAngleSizeResultCollection results = new GdtAngleSizeResultCollection();
-			AngleSizeState state = AngleSizeState;
-			if (state != null)
-			{
-				foreach (ToleranceResult r in state.Results)
-					results.Add(new GdtAngleSizeResult(ResultValues.Feature(r), ResultValues.Value(r, 0), ResultValues.Value(r, 1)));
-			}
+			foreach (ToleranceResult r in LastResults)
+				results.Add(new GdtAngleSizeResult(ResultValues.Feature(r), ResultValues.Value(r, 0), ResultValues.Value(r, 1)));
 			return (results);
 		}
 

@@ -303,35 +303,9 @@ namespace MidaVex.GdtAnalysis
 	/// with the common datum groups of that tier.
 	/// </summary>
 	[ComVisible(true), Guid("D6B3E95A-07C2-4A1F-8E64-2F5B9C80A713"), CLSCompliant(true), Description("A collection of GdtAppliedDatum objects."), ClassInterface(ClassInterfaceType.AutoDual)]
-	public class GdtAppliedDatumCollection : CollectionBase, IGdtPersistance
+	public class GdtAppliedDatumCollection : GdtCommonDatumGroup
 	{
-		private static int m_version = 1;
 		private GdtCommonDatumGroupCollection m_pCommonDatumGroup = new GdtCommonDatumGroupCollection();
-
-		/// <summary>
-		/// Gets or Sets an applied datum at a given index.
-		/// </summary>
-		[Description("Gets or Sets an applied datum at a given index.")]
-		public GdtAppliedDatum this[int index]
-		{
-			get
-			{
-				return (GdtAppliedDatum)this.InnerList[index];
-			}
-			set
-			{
-				this.InnerList[index] = value;
-			}
-		}
-
-		/// <summary>
-		/// Adds an applied datum to the collection.
-		/// </summary>
-		[Description("Adds an applied datum to the collection.")]
-		public int Add(GdtAppliedDatum datum)
-		{
-			return this.InnerList.Add(datum);
-		}
 
 		/// <summary>
 		/// The common datum groups of this tier.
@@ -359,51 +333,11 @@ namespace MidaVex.GdtAnalysis
 		}
 
 		[ComVisible(false)]
-		public virtual int GetVersion()
-		{
-			return m_version;
-		}
-
-		[ComVisible(false)]
-		public virtual GdtPersistancePairCollection GetStrings()
-		{
-			return new GdtPersistancePairCollection();
-		}
-
-		[ComVisible(false)]
-		public virtual GdtPersistancePairCollection GetIntegers()
-		{
-			return new GdtPersistancePairCollection();
-		}
-
-		[ComVisible(false)]
-		public virtual GdtPersistancePairCollection GetDoubles()
-		{
-			return new GdtPersistancePairCollection();
-		}
-
-		[ComVisible(false)]
-		public virtual GdtPersistancePairCollection GetFeatures()
-		{
-			return new GdtPersistancePairCollection();
-		}
-
-		[ComVisible(false)]
-		public virtual GdtPersistancePairCollection GetAnnotations()
-		{
-			return new GdtPersistancePairCollection();
-		}
-
-		[ComVisible(false)]
-		public virtual GdtPersistancePairCollection GetRelatedObjects()
+		public override GdtPersistancePairCollection GetRelatedObjects()
 		{
 			// The applied datums first, then the common datum groups; LoadObject tells them apart
 			// by type.
-			GdtPersistancePairCollection pairs = new GdtPersistancePairCollection();
-			for (int i = 0; i < Count; i++)
-			{
-				pairs.Add(new GdtPersistancePair("AppliedDatum", this[i]));
-			}
+			GdtPersistancePairCollection pairs = base.GetRelatedObjects();
 			for (int i = 0; i < m_pCommonDatumGroup.Count; i++)
 			{
 				pairs.Add(new GdtPersistancePair("CommonDatumGroup", m_pCommonDatumGroup[i]));
@@ -412,13 +346,9 @@ namespace MidaVex.GdtAnalysis
 		}
 
 		[ComVisible(false)]
-		public virtual GdtPersistancePairCollection ReferencedFeatures(GdtPersistancePairCollection current)
+		public override GdtPersistancePairCollection ReferencedFeatures(GdtPersistancePairCollection current)
 		{
-			for (int i = 0; i < Count; i++)
-			{
-				if (this[i] != null)
-					current = this[i].ReferencedFeatures(current);
-			}
+			current = base.ReferencedFeatures(current);
 			for (int i = 0; i < m_pCommonDatumGroup.Count; i++)
 			{
 				if (m_pCommonDatumGroup[i] != null)
@@ -428,13 +358,9 @@ namespace MidaVex.GdtAnalysis
 		}
 
 		[ComVisible(false)]
-		public virtual GdtPersistancePairCollection ReferencedAnnotations(GdtPersistancePairCollection current)
+		public override GdtPersistancePairCollection ReferencedAnnotations(GdtPersistancePairCollection current)
 		{
-			for (int i = 0; i < Count; i++)
-			{
-				if (this[i] != null)
-					current = this[i].ReferencedAnnotations(current);
-			}
+			current = base.ReferencedAnnotations(current);
 			for (int i = 0; i < m_pCommonDatumGroup.Count; i++)
 			{
 				if (m_pCommonDatumGroup[i] != null)
@@ -445,18 +371,16 @@ namespace MidaVex.GdtAnalysis
 
 		[ComVisible(false)]
 		[return: MarshalAs(UnmanagedType.U1)]
-		public virtual bool LoadObject(int version, GdtPersistancePairCollection integers, GdtPersistancePairCollection doubles, GdtPersistancePairCollection strings, GdtPersistancePairCollection features, GdtPersistancePairCollection annotations, GdtPersistancePairCollection relatedobjects)
+		public override bool LoadObject(int version, GdtPersistancePairCollection integers, GdtPersistancePairCollection doubles, GdtPersistancePairCollection strings, GdtPersistancePairCollection features, GdtPersistancePairCollection annotations, GdtPersistancePairCollection relatedobjects)
 		{
-			if (version != m_version)
+			if (!base.LoadObject(version, integers, doubles, strings, features, annotations, relatedobjects))
 				return false;
 
 			for (int i = 0; relatedobjects != null && i < relatedobjects.Count; i++)
 			{
-				object item = relatedobjects[i].NamedObject;
-				if (item is GdtAppliedDatum)
-					Add((GdtAppliedDatum)item);
-				else if (item is GdtCommonDatumGroup)
-					m_pCommonDatumGroup.Add((GdtCommonDatumGroup)item);
+				GdtCommonDatumGroup group = relatedobjects[i].NamedObject as GdtCommonDatumGroup;
+				if (group != null)
+					m_pCommonDatumGroup.Add(group);
 			}
 			return true;
 		}

@@ -125,9 +125,7 @@ namespace MidaVex.GdtAnalysis
 		{
 			m_pGdtAppliedFeature = feature;
 			if(m_pCGDTCentroidCircle != null)
-				m_pCGDTCentroidCircle->SetCentroidFeature(
-					(feature != null && feature.Feature != null) ? (global::GDTAnalysis.IGDTFeature*)feature.Feature.GetNativePointer() : null,
-					(feature != null) ? (global::GDTAnalysis.GDTActualNominal)feature.ActualNominal : global::GDTAnalysis.GDTActualNominal.GDT_ACTUAL);
+				m_pCGDTCentroidCircle->SetCentroidFeature(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
 		}
 
 		/// <summary>

@@ -169,9 +169,7 @@ namespace MidaVex.GdtAnalysis
 		{
 			m_pGdtAppliedFeature = feature;
 			if (m_pCGDTCentroidPoint != null)
-				m_pCGDTCentroidPoint->SetPointFeature(
-					(feature != null && feature.Feature != null) ? (IGDTFeature*)feature.Feature.GetNativePointer() : null,
-					(feature != null) ? (GDTActualNominal)feature.ActualNominal : GDTActualNominal.GDT_ACTUAL);
+				m_pCGDTCentroidPoint->SetPointFeature(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
 		}
 
 		/// <summary>

@@ -119,12 +119,8 @@ namespace MidaVex.GdtAnalysis
 		public GdtChamferDimensionResultCollection GetResults()
 		{
 			GdtChamferDimensionResultCollection results = new GdtChamferDimensionResultCollection();
-			global::GDTAnalysis.ChamferDimensionState state = ChamferDimensionState;
-			if (state != null)
-			{
-				foreach (global::GDTAnalysis.ToleranceResult r in state.Results)
-					results.Add(new GdtChamferDimensionResult(global::GDTAnalysis.ResultValues.Feature(r), global::GDTAnalysis.ResultValues.Value(r, 0), global::GDTAnalysis.ResultValues.Value(r, 1)));
-			}
+			foreach (global::GDTAnalysis.ToleranceResult r in LastResults)
+				results.Add(new GdtChamferDimensionResult(global::GDTAnalysis.ResultValues.Feature(r), global::GDTAnalysis.ResultValues.Value(r, 0), global::GDTAnalysis.ResultValues.Value(r, 1)));
 			return results;
 		}
 		/// <summary>

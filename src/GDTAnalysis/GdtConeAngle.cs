@@ -102,12 +102,8 @@ namespace MidaVex.GdtAnalysis
 		public GdtConeAngleResultCollection GetResults()
 		{
 			GdtConeAngleResultCollection results = new GdtConeAngleResultCollection();
-			ConeAngleState state = ConeAngleState;
-			if (state != null)
-			{
-				foreach (ToleranceResult r in state.Results)
-					results.Add(new GdtConeAngleResult(ResultValues.Feature(r), ResultValues.Value(r, 0), ResultValues.Value(r, 1)));
-			}
+			foreach (ToleranceResult r in LastResults)
+				results.Add(new GdtConeAngleResult(ResultValues.Feature(r), ResultValues.Value(r, 0), ResultValues.Value(r, 1)));
 			return (results);
 		}
 

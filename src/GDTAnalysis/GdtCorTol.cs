@@ -111,12 +111,8 @@ namespace MidaVex.GdtAnalysis
 		public GdtCorTolResultCollection GetResults()
 		{
 			GdtCorTolResultCollection results = new GdtCorTolResultCollection();
-			global::GDTAnalysis.CorTolState state = CorTolState;
-			if (state != null)
-			{
-				foreach (global::GDTAnalysis.ToleranceResult r in state.Results)
-					results.Add(new GdtCorTolResult(global::GDTAnalysis.ResultValues.Feature(r), global::GDTAnalysis.ResultValues.Value(r, 0), global::GDTAnalysis.ResultValues.Value(r, 1), global::GDTAnalysis.ResultValues.Value(r, 2)));
-			}
+			foreach (global::GDTAnalysis.ToleranceResult r in LastResults)
+				results.Add(new GdtCorTolResult(global::GDTAnalysis.ResultValues.Feature(r), global::GDTAnalysis.ResultValues.Value(r, 0), global::GDTAnalysis.ResultValues.Value(r, 1), global::GDTAnalysis.ResultValues.Value(r, 2)));
 			return results;
 		}
 

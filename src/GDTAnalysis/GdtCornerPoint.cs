@@ -102,8 +102,7 @@ namespace MidaVex.GdtAnalysis
         {
             m_pGdtAppliedFeature1 = feature;
             if (m_pCGDTCornerPoint != null)
-                m_pCGDTCornerPoint->SetPlaneFeature(1, (feature != null && feature.Feature != null) ? (IGDTFeature*)feature.Feature.GetNativePointer() : null,
-                    (feature != null) ? (GDTActualNominal)feature.ActualNominal : GDTActualNominal.GDT_ACTUAL);
+                m_pCGDTCornerPoint->SetPlaneFeature(1, Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
         }
 
         [System.ComponentModel.Description("Method to get plane feature 1.")]
@@ -117,8 +116,7 @@ namespace MidaVex.GdtAnalysis
         {
             m_pGdtAppliedFeature2 = feature;
             if (m_pCGDTCornerPoint != null)
-                m_pCGDTCornerPoint->SetPlaneFeature(2, (feature != null && feature.Feature != null) ? (IGDTFeature*)feature.Feature.GetNativePointer() : null,
-                    (feature != null) ? (GDTActualNominal)feature.ActualNominal : GDTActualNominal.GDT_ACTUAL);
+                m_pCGDTCornerPoint->SetPlaneFeature(2, Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
         }
 
         [System.ComponentModel.Description("Method to get plane feature 2.")]
@@ -132,8 +130,7 @@ namespace MidaVex.GdtAnalysis
         {
             m_pGdtAppliedFeature3 = feature;
             if (m_pCGDTCornerPoint != null)
-                m_pCGDTCornerPoint->SetPlaneFeature(3, (feature != null && feature.Feature != null) ? (IGDTFeature*)feature.Feature.GetNativePointer() : null,
-                    (feature != null) ? (GDTActualNominal)feature.ActualNominal : GDTActualNominal.GDT_ACTUAL);
+                m_pCGDTCornerPoint->SetPlaneFeature(3, Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
         }
 
         [System.ComponentModel.Description("Method to get plane feature 3.")]

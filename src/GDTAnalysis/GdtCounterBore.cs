@@ -127,12 +127,8 @@ namespace MidaVex.GdtAnalysis
         public GdtCounterBoreResultCollection GetResults()
         {
             GdtCounterBoreResultCollection results = new GdtCounterBoreResultCollection();
-            global::GDTAnalysis.CounterBoreState state = CounterBoreState;
-            if (state != null)
-            {
-                foreach (global::GDTAnalysis.ToleranceResult r in state.Results)
-                    results.Add(new GdtCounterBoreResult(global::GDTAnalysis.ResultValues.Feature(r), global::GDTAnalysis.ResultValues.Value(r, 0), global::GDTAnalysis.ResultValues.Value(r, 1)));
-            }
+            foreach (global::GDTAnalysis.ToleranceResult r in LastResults)
+                results.Add(new GdtCounterBoreResult(global::GDTAnalysis.ResultValues.Feature(r), global::GDTAnalysis.ResultValues.Value(r, 0), global::GDTAnalysis.ResultValues.Value(r, 1)));
             return results;
         }
 

@@ -70,12 +70,8 @@ namespace MidaVex.GdtAnalysis
 		public GdtCounterSinkAngleResultCollection GetResults()
 		{
 			GdtCounterSinkAngleResultCollection results = new GdtCounterSinkAngleResultCollection();
-			global::GDTAnalysis.CounterSinkAngleState state = CounterSinkAngleState;
-			if (state != null)
-			{
-				foreach (global::GDTAnalysis.ToleranceResult r in state.Results)
-					results.Add(new GdtCounterSinkAngleResult(global::GDTAnalysis.ResultValues.Feature(r), global::GDTAnalysis.ResultValues.Value(r, 0), global::GDTAnalysis.ResultValues.Value(r, 1)));
-			}
+			foreach (global::GDTAnalysis.ToleranceResult r in LastResults)
+				results.Add(new GdtCounterSinkAngleResult(global::GDTAnalysis.ResultValues.Feature(r), global::GDTAnalysis.ResultValues.Value(r, 0), global::GDTAnalysis.ResultValues.Value(r, 1)));
 			return results;
 		}
 		/// <summary>

@@ -68,12 +68,8 @@ namespace MidaVex.GdtAnalysis
 		public GdtCounterSinkDiameterResultCollection GetResults()
 		{
 			GdtCounterSinkDiameterResultCollection results = new GdtCounterSinkDiameterResultCollection();
-			global::GDTAnalysis.CounterSinkDiameterState state = CounterSinkDiameterState;
-			if (state != null)
-			{
-				foreach (global::GDTAnalysis.ToleranceResult r in state.Results)
-					results.Add(new GdtCounterSinkDiameterResult(global::GDTAnalysis.ResultValues.Feature(r), global::GDTAnalysis.ResultValues.Value(r, 0), global::GDTAnalysis.ResultValues.Value(r, 1)));
-			}
+			foreach (global::GDTAnalysis.ToleranceResult r in LastResults)
+				results.Add(new GdtCounterSinkDiameterResult(global::GDTAnalysis.ResultValues.Feature(r), global::GDTAnalysis.ResultValues.Value(r, 0), global::GDTAnalysis.ResultValues.Value(r, 1)));
 			return results;
 		}
 		/// <summary>

@@ -125,8 +125,7 @@ namespace MidaVex.GdtAnalysis
 			this.m_pGdtAppliedFeature1 = feature;
 			if (this.m_pCGDTCurvePoint != null)
 			{
-				this.m_pCGDTCurvePoint->SetPointFeature1((feature != null && feature.Feature != null) ? (global::GDTAnalysis.IGDTFeature*)feature.Feature.GetNativePointer() : null,
-					(feature != null) ? (global::GDTAnalysis.GDTActualNominal) feature.ActualNominal : global::GDTAnalysis.GDTActualNominal.GDT_ACTUAL);
+				this.m_pCGDTCurvePoint->SetPointFeature1(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
 			}
 		}
 
@@ -142,8 +141,7 @@ namespace MidaVex.GdtAnalysis
 			this.m_pGdtAppliedFeature2 = feature;
 			if (this.m_pCGDTCurvePoint != null)
 			{
-				this.m_pCGDTCurvePoint->SetPointFeature2((feature != null && feature.Feature != null) ? (global::GDTAnalysis.IGDTFeature*)feature.Feature.GetNativePointer() : null,
-					(feature != null) ? (global::GDTAnalysis.GDTActualNominal) feature.ActualNominal : global::GDTAnalysis.GDTActualNominal.GDT_ACTUAL);
+				this.m_pCGDTCurvePoint->SetPointFeature2(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
 			}
 		}
 

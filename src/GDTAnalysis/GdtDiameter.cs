@@ -107,14 +107,6 @@ namespace MidaVex.GdtAnalysis
             }
         }
 
-		/// <summary>
-		/// The state of the attached native diameter, null while detached.
-		/// </summary>
-		private unsafe global::GDTAnalysis.DiameterState DiameterState
-		{
-			get { return Module1.GetState<global::GDTAnalysis.DiameterState>(m_pCGDTDiameter); }
-		}
-
 		[Description("Method to get the ISO lower size characteristics.")]
 		public GdtSizeCharacteristicCollection GetIsoLowerCharacteristics()
 		{
@@ -125,7 +117,7 @@ namespace MidaVex.GdtAnalysis
 		public void SetIsoLowerCharacteristics(GdtSizeCharacteristicCollection characteristics)
 		{
 			m_pGdtLowerSizeCharacteristicCollection = characteristics;
-			global::GDTAnalysis.DiameterState state = DiameterState;
+			global::GDTAnalysis.DimensionToleranceState state = DimensionToleranceState;
 			if (state != null)
 				state.LowerCharacteristics = characteristics;
 		}
@@ -140,7 +132,7 @@ namespace MidaVex.GdtAnalysis
 		public void SetIsoUpperCharacteristics(GdtSizeCharacteristicCollection characteristics)
 		{
 			m_pGdtUpperSizeCharacteristicCollection = characteristics;
-			global::GDTAnalysis.DiameterState state = DiameterState;
+			global::GDTAnalysis.DimensionToleranceState state = DimensionToleranceState;
 			if (state != null)
 				state.UpperCharacteristics = characteristics;
 		}
@@ -152,12 +144,8 @@ namespace MidaVex.GdtAnalysis
 		public GdtDiameterResultCollection GetResults()
 		{
 			GdtDiameterResultCollection results = new GdtDiameterResultCollection();
-			global::GDTAnalysis.DiameterState state = DiameterState;
-			if (state != null)
-			{
-				foreach (global::GDTAnalysis.ToleranceResult r in state.Results)
-					results.Add(new GdtDiameterResult(global::GDTAnalysis.ResultValues.Feature(r), global::GDTAnalysis.ResultValues.Value(r, 0), global::GDTAnalysis.ResultValues.Value(r, 1), global::GDTAnalysis.ResultValues.Value(r, 2)));
-			}
+			foreach (global::GDTAnalysis.ToleranceResult r in LastResults)
+				results.Add(new GdtDiameterResult(global::GDTAnalysis.ResultValues.Feature(r), global::GDTAnalysis.ResultValues.Value(r, 0), global::GDTAnalysis.ResultValues.Value(r, 1), global::GDTAnalysis.ResultValues.Value(r, 2)));
 			return results;
 		}
 

@@ -292,9 +292,22 @@ namespace MidaVex.GdtAnalysis
         /// <summary>
         /// The state of the attached native dimension tolerance, null while detached.
         /// </summary>
-        private unsafe global::GDTAnalysis.DimensionToleranceState DimensionToleranceState
+        private protected unsafe global::GDTAnalysis.DimensionToleranceState DimensionToleranceState
         {
             get { return Module1.GetState<global::GDTAnalysis.DimensionToleranceState>(m_pGDTDimensionTolerance); }
+        }
+
+        /// <summary>
+        /// The results of the last evaluation, one per evaluated feature (none while detached); the
+        /// derived classes build their result collections from them.
+        /// </summary>
+        private protected System.Collections.Generic.IEnumerable<global::GDTAnalysis.ToleranceResult> LastResults
+        {
+            get
+            {
+                global::GDTAnalysis.DimensionToleranceState state = DimensionToleranceState;
+                return state != null ? state.Results : new System.Collections.Generic.List<global::GDTAnalysis.ToleranceResult>();
+            }
         }
 
         [Description("The type of dimension tolerance.")]

@@ -209,12 +209,8 @@ namespace MidaVex.GdtAnalysis
         public GdtDistanceBetweenResultCollection GetResults()
         {
             GdtDistanceBetweenResultCollection results = new GdtDistanceBetweenResultCollection();
-            global::GDTAnalysis.DistanceBetweenState state = DistanceBetweenState;
-            if (state != null)
-            {
-                foreach (global::GDTAnalysis.ToleranceResult r in state.Results)
-                    results.Add(new GdtDistanceBetweenResult(global::GDTAnalysis.ResultValues.Feature(r), global::GDTAnalysis.ResultValues.Value(r, 0), global::GDTAnalysis.ResultValues.Value(r, 1), global::GDTAnalysis.ResultValues.Value(r, 2), global::GDTAnalysis.ResultValues.Point(r, 3), global::GDTAnalysis.ResultValues.Point(r, 6)));
-            }
+            foreach (global::GDTAnalysis.ToleranceResult r in LastResults)
+                results.Add(new GdtDistanceBetweenResult(global::GDTAnalysis.ResultValues.Feature(r), global::GDTAnalysis.ResultValues.Value(r, 0), global::GDTAnalysis.ResultValues.Value(r, 1), global::GDTAnalysis.ResultValues.Value(r, 2), global::GDTAnalysis.ResultValues.Point(r, 3), global::GDTAnalysis.ResultValues.Point(r, 6)));
             return results;
         }
 

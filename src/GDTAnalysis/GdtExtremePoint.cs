@@ -213,8 +213,7 @@ namespace MidaVex.GdtAnalysis
             m_pGdtAppliedFeature = feature;
             if (m_pCGDTExtremePoint != null)
             {
-                m_pCGDTExtremePoint->SetFeature((feature != null && feature.Feature != null) ? (IGDTFeature*)feature.Feature.GetNativePointer() : null,
-                    (feature != null) ? (GDTActualNominal)feature.ActualNominal : GDTActualNominal.GDT_ACTUAL);
+                m_pCGDTExtremePoint->SetFeature(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
             }
         }
 

@@ -133,8 +133,7 @@ namespace MidaVex.GdtAnalysis
             m_pGdtAppliedFeature1 = feature;
             if (m_pCGDTGageDistanceLine != null)
             {
-                m_pCGDTGageDistanceLine->SetFeature1((feature != null && feature.Feature != null) ? (global::GDTAnalysis.IGDTFeature*)feature.Feature.GetNativePointer() : null,
-                    (feature != null) ? (global::GDTAnalysis.GDTActualNominal)feature.ActualNominal : global::GDTAnalysis.GDTActualNominal.GDT_ACTUAL);
+                m_pCGDTGageDistanceLine->SetFeature1(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
             }
         }
         //----------------------------------------------------------------------------
@@ -150,8 +149,7 @@ namespace MidaVex.GdtAnalysis
             m_pGdtAppliedFeature2 = feature;
             if (m_pCGDTGageDistanceLine != null)
             {
-                m_pCGDTGageDistanceLine->SetFeature2((feature != null && feature.Feature != null) ? (global::GDTAnalysis.IGDTFeature*)feature.Feature.GetNativePointer() : null,
-                    (feature != null) ? (global::GDTAnalysis.GDTActualNominal)feature.ActualNominal : global::GDTAnalysis.GDTActualNominal.GDT_ACTUAL);
+                m_pCGDTGageDistanceLine->SetFeature2(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
             }
         }
         //----------------------------------------------------------------------------

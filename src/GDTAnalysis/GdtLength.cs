@@ -68,12 +68,8 @@ namespace MidaVex.GdtAnalysis
 		public GdtLengthResultCollection GetResults()
 		{
 			GdtLengthResultCollection results = new GdtLengthResultCollection();
-			global::GDTAnalysis.LengthState state = LengthState;
-			if (state != null)
-			{
-				foreach (global::GDTAnalysis.ToleranceResult r in state.Results)
-					results.Add(new GdtLengthResult(global::GDTAnalysis.ResultValues.Feature(r), global::GDTAnalysis.ResultValues.Value(r, 0), global::GDTAnalysis.ResultValues.Value(r, 1)));
-			}
+			foreach (global::GDTAnalysis.ToleranceResult r in LastResults)
+				results.Add(new GdtLengthResult(global::GDTAnalysis.ResultValues.Feature(r), global::GDTAnalysis.ResultValues.Value(r, 0), global::GDTAnalysis.ResultValues.Value(r, 1)));
 			return results;
 		}
 

@@ -118,8 +118,7 @@ namespace MidaVex.GdtAnalysis
             m_pGdtAppliedFeature1 = feature;
             CGDTMaximumSphere* pCGDTMaximumSphere = (CGDTMaximumSphere*)m_pCGDTMaximumSphere;
             if (pCGDTMaximumSphere != null)
-                pCGDTMaximumSphere->SetFeature1((feature != null && feature.Feature != null) ? (IGDTFeature*)feature.Feature.GetNativePointer() : null,
-                    (feature != null) ? (global::GDTAnalysis.GDTActualNominal)feature.ActualNominal : global::GDTAnalysis.GDTActualNominal.GDT_ACTUAL);
+                pCGDTMaximumSphere->SetFeature1(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
         }
 
         [Description("Method to get the first feature.")]
@@ -134,8 +133,7 @@ namespace MidaVex.GdtAnalysis
             m_pGdtAppliedFeature2 = feature;
             CGDTMaximumSphere* pCGDTMaximumSphere = (CGDTMaximumSphere*)m_pCGDTMaximumSphere;
             if (pCGDTMaximumSphere != null)
-                pCGDTMaximumSphere->SetFeature2((feature != null && feature.Feature != null) ? (IGDTFeature*)feature.Feature.GetNativePointer() : null,
-                    (feature != null) ? (global::GDTAnalysis.GDTActualNominal)feature.ActualNominal : global::GDTAnalysis.GDTActualNominal.GDT_ACTUAL);
+                pCGDTMaximumSphere->SetFeature2(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
         }
 
         [Description("Method to get the second feature.")]

@@ -99,8 +99,7 @@ namespace MidaVex.GdtAnalysis
         {
             m_pGdtAppliedFeature1 = feature;
             if (m_pCGDTMidLine != null)
-                m_pCGDTMidLine->SetFeature1((feature != null && feature.Feature != null) ? (global::GDTAnalysis.IGDTFeature*)feature.Feature.GetNativePointer() : null,
-                    (feature != null) ? (global::GDTAnalysis.GDTActualNominal)feature.ActualNominal : global::GDTAnalysis.GDTActualNominal.GDT_ACTUAL);
+                m_pCGDTMidLine->SetFeature1(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
         }
 
         [Description("Method to get the first feature.")]
@@ -114,8 +113,7 @@ namespace MidaVex.GdtAnalysis
         {
             m_pGdtAppliedFeature2 = feature;
             if (m_pCGDTMidLine != null)
-                m_pCGDTMidLine->SetFeature2((feature != null && feature.Feature != null) ? (global::GDTAnalysis.IGDTFeature*)feature.Feature.GetNativePointer() : null,
-                    (feature != null) ? (global::GDTAnalysis.GDTActualNominal)feature.ActualNominal : global::GDTAnalysis.GDTActualNominal.GDT_ACTUAL);
+                m_pCGDTMidLine->SetFeature2(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
         }
 
         [Description("Method to get the second feature.")]

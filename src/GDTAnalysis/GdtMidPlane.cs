@@ -197,8 +197,7 @@ namespace MidaVex.GdtAnalysis
             m_pGdtAppliedFeature1 = feature;
             CGDTMidPlane* pCGDTMidPlane = (CGDTMidPlane*)m_pCGDTMidPlane;
             if (pCGDTMidPlane != null)
-                pCGDTMidPlane->SetFeature1((feature != null && feature.Feature != null) ? (IGDTFeature*)feature.Feature.GetNativePointer() : null,
-                    (feature != null) ? (global::GDTAnalysis.GDTActualNominal)feature.ActualNominal : global::GDTAnalysis.GDTActualNominal.GDT_ACTUAL);
+                pCGDTMidPlane->SetFeature1(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
         }
 
         [Description("Method to get the first feature.")]
@@ -213,8 +212,7 @@ namespace MidaVex.GdtAnalysis
             m_pGdtAppliedFeature2 = feature;
             CGDTMidPlane* pCGDTMidPlane = (CGDTMidPlane*)m_pCGDTMidPlane;
             if (pCGDTMidPlane != null)
-                pCGDTMidPlane->SetFeature2((feature != null && feature.Feature != null) ? (IGDTFeature*)feature.Feature.GetNativePointer() : null,
-                    (feature != null) ? (global::GDTAnalysis.GDTActualNominal)feature.ActualNominal : global::GDTAnalysis.GDTActualNominal.GDT_ACTUAL);
+                pCGDTMidPlane->SetFeature2(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
         }
 
         [Description("Method to get the second feature.")]

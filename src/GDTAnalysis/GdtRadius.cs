@@ -67,26 +67,14 @@ namespace MidaVex.GdtAnalysis
         }
 
         /// <summary>
-        /// The state of the attached native radius, null while detached.
-        /// </summary>
-        private unsafe global::GDTAnalysis.RadiusState RadiusState
-        {
-            get { return Module1.GetState<global::GDTAnalysis.RadiusState>(this.m_pCGDTRadius); }
-        }
-
-        /// <summary>
         /// The results of the last evaluation: each holds the measured radius, the distance out of tolerance and the nominal radius.
         /// </summary>
         [Description("The results of the last evaluation, one per evaluated feature.")]
         public GdtRadiusResultCollection GetResults()
         {
             GdtRadiusResultCollection results = new GdtRadiusResultCollection();
-            global::GDTAnalysis.RadiusState state = RadiusState;
-            if (state != null)
-            {
-                foreach (global::GDTAnalysis.ToleranceResult r in state.Results)
-                    results.Add(new GdtRadiusResult(global::GDTAnalysis.ResultValues.Feature(r), global::GDTAnalysis.ResultValues.Value(r, 0), global::GDTAnalysis.ResultValues.Value(r, 1), global::GDTAnalysis.ResultValues.Value(r, 2)));
-            }
+            foreach (global::GDTAnalysis.ToleranceResult r in LastResults)
+                results.Add(new GdtRadiusResult(global::GDTAnalysis.ResultValues.Feature(r), global::GDTAnalysis.ResultValues.Value(r, 0), global::GDTAnalysis.ResultValues.Value(r, 1), global::GDTAnalysis.ResultValues.Value(r, 2)));
             return results;
         }
 

@@ -101,12 +101,8 @@ namespace MidaVex.GdtAnalysis
         public GdtThicknessResultCollection GetResults()
         {
             GdtThicknessResultCollection results = new GdtThicknessResultCollection();
-            global::GDTAnalysis.ThicknessState state = ThicknessState;
-            if (state != null)
-            {
-                foreach (global::GDTAnalysis.ToleranceResult r in state.Results)
-                    results.Add(new GdtThicknessResult(global::GDTAnalysis.ResultValues.Feature(r), global::GDTAnalysis.ResultValues.Value(r, 0), global::GDTAnalysis.ResultValues.Value(r, 1)));
-            }
+            foreach (global::GDTAnalysis.ToleranceResult r in LastResults)
+                results.Add(new GdtThicknessResult(global::GDTAnalysis.ResultValues.Feature(r), global::GDTAnalysis.ResultValues.Value(r, 0), global::GDTAnalysis.ResultValues.Value(r, 1)));
             return results;
         }
 

@@ -82,8 +82,7 @@ namespace MidaVex.GdtAnalysis
 		{
 			m_pGdtAppliedFeature = feature;
 			if (m_pCGDTVertexPoint != null)
-				m_pCGDTVertexPoint->SetConeFeature((feature != null && feature.Feature != null) ? (IGDTFeature*)feature.Feature.GetNativePointer() : null,
-					(feature != null) ? (GDTActualNominal)feature.ActualNominal : GDTActualNominal.GDT_ACTUAL);
+				m_pCGDTVertexPoint->SetConeFeature(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
 		}
 		/// <summary>
 		/// Returns the cone whose vertex is the point.

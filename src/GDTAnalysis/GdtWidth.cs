@@ -231,12 +231,8 @@ namespace MidaVex.GdtAnalysis
 		public GdtWidthResultCollection GetResults()
 		{
 			GdtWidthResultCollection results = new GdtWidthResultCollection();
-			global::GDTAnalysis.WidthState state = WidthState;
-			if (state != null)
-			{
-				foreach (global::GDTAnalysis.ToleranceResult r in state.Results)
-					results.Add(new GdtWidthResult(global::GDTAnalysis.ResultValues.Feature(r), global::GDTAnalysis.ResultValues.Value(r, 0), global::GDTAnalysis.ResultValues.Value(r, 1)));
-			}
+			foreach (global::GDTAnalysis.ToleranceResult r in LastResults)
+				results.Add(new GdtWidthResult(global::GDTAnalysis.ResultValues.Feature(r), global::GDTAnalysis.ResultValues.Value(r, 0), global::GDTAnalysis.ResultValues.Value(r, 1)));
 			return results;
 		}
 

@@ -70,7 +70,6 @@ internal partial class Module1
         {
             if (s_globalConfiguration != null)
             {
-                DestroyState(s_globalConfiguration);
                 delete(s_globalConfiguration, CommandConfigurationSize);
             }
             s_globalConfiguration = null;

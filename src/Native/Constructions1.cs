@@ -22,11 +22,20 @@ using GDTAnalysis;
 internal partial class Module1
 {
     /// <summary>
-    /// The Compute of the feature state behind p; false for a null or released block.
+    /// The Compute of the feature state behind p (the constructions of this file and of
+    /// Constructions2.cs); false for a null or released block.
     /// </summary>
-    private static unsafe bool ComputeConstruction1(void* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
+    internal static unsafe bool ComputeConstruction(void* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
     {
-        FeatureState state = GetState<FeatureState>(p);
+        return ComputeConstruction(p == null ? IntPtr.Zero : *(IntPtr*)p, which, errs, cfg);
+    }
+
+    /// <summary>
+    /// The Compute of the feature state behind a handle field; false for a released block.
+    /// </summary>
+    internal static unsafe bool ComputeConstruction(IntPtr handle, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
+    {
+        FeatureState state = GetState<FeatureState>(handle);
         return state != null && state.Compute(which, errs, cfg);
     }
 
@@ -39,7 +48,7 @@ internal partial class Module1
 
     internal static unsafe bool ComputeBestfitCircle(IGDTBestfitCircle* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
     {
-        return ComputeConstruction1(p, which, errs, cfg);
+        return ComputeConstruction(p, which, errs, cfg);
     }
 
     // ---- best fit cone: kzm construct, kzn compute, kzy IsAxisExtrapolated ----
@@ -51,7 +60,7 @@ internal partial class Module1
 
     internal static unsafe bool kzn(IGDTBestfitCone* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
     {
-        return ComputeConstruction1(p, which, errs, cfg);
+        return ComputeConstruction(p, which, errs, cfg);
     }
 
     internal static unsafe bool kzy(IGDTBestfitCone* p)
@@ -78,7 +87,7 @@ internal partial class Module1
 
     internal static unsafe bool laa(IGDTBestfitCylinder* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
     {
-        return ComputeConstruction1(p, which, errs, cfg);
+        return ComputeConstruction(p, which, errs, cfg);
     }
 
     internal static unsafe bool laj(IGDTBestfitCylinder* p)
@@ -105,7 +114,7 @@ internal partial class Module1
 
     internal static unsafe bool CGDTBestfitLine_Compute(IGDTBestfitLine* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
     {
-        return ComputeConstruction1(p, which, errs, cfg);
+        return ComputeConstruction(p, which, errs, cfg);
     }
 
     internal static unsafe bool CGDTBestfitLine_get_IsAxisExtrapolated(IGDTBestfitLine* p)
@@ -132,7 +141,7 @@ internal partial class Module1
 
     internal static unsafe bool CGDTBestfitPlane_Compute(IGDTBestfitPlane* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
     {
-        return ComputeConstruction1(p, which, errs, cfg);
+        return ComputeConstruction(p, which, errs, cfg);
     }
 
     // ---- best fit torus ----
@@ -144,7 +153,7 @@ internal partial class Module1
 
     internal static unsafe bool ComputeBestfitTorus(IGDTBestfitTorus* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
     {
-        return ComputeConstruction1(p, which, errs, cfg);
+        return ComputeConstruction(p, which, errs, cfg);
     }
 
     // ---- best fit closed slot ----
@@ -163,7 +172,7 @@ internal partial class Module1
 
     internal static unsafe bool lbz(IGDTCentroidCircle* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
     {
-        return ComputeConstruction1(p, which, errs, cfg);
+        return ComputeConstruction(p, which, errs, cfg);
     }
 
     // ---- centroid point ----
@@ -175,7 +184,7 @@ internal partial class Module1
 
     internal static unsafe bool ComputeCentroidPoint(IGDTCentroidPoint* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
     {
-        return ComputeConstruction1(p, which, errs, cfg);
+        return ComputeConstruction(p, which, errs, cfg);
     }
 
     // ---- mid line ----
@@ -187,7 +196,7 @@ internal partial class Module1
 
     internal static unsafe bool IGDTMidLine_Compute(IGDTMidLine* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
     {
-        return ComputeConstruction1(p, which, errs, cfg);
+        return ComputeConstruction(p, which, errs, cfg);
     }
 
     internal static unsafe bool IGDTMidLine_get_MaximumAngle(IGDTMidLine* p)
@@ -221,7 +230,7 @@ internal partial class Module1
 
     internal static unsafe bool lmk(IGDTCornerPoint* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
     {
-        return ComputeConstruction1(p, which, errs, cfg);
+        return ComputeConstruction(p, which, errs, cfg);
     }
 
     // ---- curve point: lob construct, loc compute ----
@@ -233,7 +242,7 @@ internal partial class Module1
 
     internal static unsafe bool loc(IGDTCurvePoint* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
     {
-        return ComputeConstruction1(p, which, errs, cfg);
+        return ComputeConstruction(p, which, errs, cfg);
     }
 
     // ---- cone circle and cone sphere ----
@@ -257,7 +266,7 @@ internal partial class Module1
 
     internal static unsafe bool ltu(IGDTGageDistanceLine* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
     {
-        return ComputeConstruction1(p, which, errs, cfg);
+        return ComputeConstruction(p, which, errs, cfg);
     }
 
     internal static unsafe bool ltx(IGDTGageDistanceLine* p)
@@ -549,8 +558,7 @@ namespace GDTAnalysis
 
         public static bool Compute(IGDTBestfitSphere* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            FeatureState state = Module1.GetState<FeatureState>(p);
-            return state != null && state.Compute(which, errs, cfg);
+            return Module1.ComputeConstruction(p, which, errs, cfg);
         }
 
         public int DesiredComputationTechnique
@@ -596,8 +604,7 @@ namespace GDTAnalysis
 
         public bool Compute(GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            FeatureState state = Module1.GetState<FeatureState>(m_state);
-            return state != null && state.Compute(which, errs, cfg);
+            return Module1.ComputeConstruction(m_state, which, errs, cfg);
         }
     }
 
@@ -641,8 +648,7 @@ namespace GDTAnalysis
 
         public bool compute(GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            FeatureState state = Module1.GetState<FeatureState>(m_state);
-            return state != null && state.Compute(which, errs, cfg);
+            return Module1.ComputeConstruction(m_state, which, errs, cfg);
         }
 
         public int DesiredComputationTechnique
@@ -747,8 +753,7 @@ namespace GDTAnalysis
 
         public bool Compute(GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            MidPlaneState state = State;
-            return state != null && state.Compute(which, errs, cfg);
+            return Module1.ComputeConstruction(m_state, which, errs, cfg);
         }
 
         public bool MaximumAngle()
@@ -808,8 +813,7 @@ namespace GDTAnalysis
 
         public bool Compute(GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            ExtremePointState state = State;
-            return state != null && state.Compute(which, errs, cfg);
+            return Module1.ComputeConstruction(m_state, which, errs, cfg);
         }
 
         public void SetFeature(IGDTFeature* feature, GDTActualNominal which)
@@ -923,8 +927,7 @@ namespace GDTAnalysis
 
         public bool Compute(GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            FeatureState state = Module1.GetState<FeatureState>(m_state);
-            return state != null && state.Compute(which, errs, cfg);
+            return Module1.ComputeConstruction(m_state, which, errs, cfg);
         }
 
         public void SetConeFeature(IGDTFeature* feature, GDTActualNominal which)
@@ -969,8 +972,7 @@ namespace GDTAnalysis
 
         public bool Compute(GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            ConeCircleState state = State;
-            return state != null && state.Compute(which, errs, cfg);
+            return Module1.ComputeConstruction(m_state, which, errs, cfg);
         }
 
         /// <summary>The cone the circle is gaged on (its actual or nominal, as computed).</summary>
@@ -1012,8 +1014,7 @@ namespace GDTAnalysis
 
         public bool Compute(GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            ConeSphereState state = State;
-            return state != null && state.Compute(which, errs, cfg);
+            return Module1.ComputeConstruction(m_state, which, errs, cfg);
         }
 
         /// <summary>The cone the gage ball sits in (its actual or nominal, as computed).</summary>
@@ -1086,8 +1087,7 @@ namespace GDTAnalysis
 
         public bool Compute(GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            MaximumSphereState state = State;
-            return state != null && state.Compute(which, errs, cfg);
+            return Module1.ComputeConstruction(m_state, which, errs, cfg);
         }
 
         public void SetFeature1(IGDTFeature* feature, GDTActualNominal which)
@@ -1197,7 +1197,8 @@ namespace GDTAnalysis
     }
 
     /// <summary>
-    /// What the constructions share: reading their inputs and storing their results.
+    /// What the constructions of this file share: reading their inputs and storing their results (on
+    /// top of Construct2 in Constructions2.cs, which reads the inputs' geometry and builds the records).
     ///
     /// When the actual is computed, each input is taken in the rendition its applied feature names
     /// (actual or nominal); when the nominal is computed, every input is taken in its nominal. An input
@@ -1209,39 +1210,14 @@ namespace GDTAnalysis
     {
         internal const double Tiny = 1e-12;
 
-        internal static bool Fail(CCommandErrorQueue* errs, string text)
-        {
-            Module1.AddError(errs, text);
-            return false;
-        }
-
-        /// <summary>The rendition an input is taken in.</summary>
-        internal static GDTActualNominal RenditionOf(GDTActualNominal which, GDTActualNominal inputWhich)
-        {
-            return which == GDTActualNominal.GDT_NOMINAL ? GDTActualNominal.GDT_NOMINAL : inputWhich;
-        }
-
         /// <summary>
-        /// Checks that the input is set (and not released) and makes its geometry available.
+        /// Checks that an applied input is set (and not released) and makes its geometry available in
+        /// the rendition it is taken in (Construct2.Rendition).
         /// </summary>
-        internal static bool Input(string construction, string role, FeatureState f, GDTActualNominal w, CCommandErrorQueue* errs)
-        {
-            if (f == null || f.Self == IntPtr.Zero)
-            {
-                return Fail(errs, construction + ": the " + role + " is missing.");
-            }
-            if (!f.Ensure(w, errs))
-            {
-                return Fail(errs, construction + ": the " + role + " has no " + (w == GDTActualNominal.GDT_ACTUAL ? "actual" : "nominal") + " geometry.");
-            }
-            return true;
-        }
-
-        /// <summary>Input for an applied feature: its state in the rendition RenditionOf gives.</summary>
         internal static bool Input(string construction, string role, AppliedFeatureData a, GDTActualNominal which, CCommandErrorQueue* errs, out GDTActualNominal w)
         {
-            w = RenditionOf(which, a.Which);
-            return Input(construction, role, a.Feature, w, errs);
+            w = Construct2.Rendition(which, a.Which);
+            return Construct2.Ready(a.Feature, w, errs, construction, role);
         }
 
         /// <summary>
@@ -1253,11 +1229,11 @@ namespace GDTAnalysis
             pts = new List<Vec3>();
             if (requiredSolvedAs != 0 && requiredSolvedAs != ownSolvedAs)
             {
-                return Fail(errs, construction + ": the sub-features cannot be solved as the required geometry.");
+                return Construct2.Fail(errs, construction + ": the sub-features cannot be solved as the required geometry.");
             }
             if (s.SubFeatures.Count == 0)
             {
-                return Fail(errs, construction + ": no sub-features are set.");
+                return Construct2.Fail(errs, construction + ": no sub-features are set.");
             }
             for (int i = 0; i < s.SubFeatures.Count; i++)
             {
@@ -1269,7 +1245,7 @@ namespace GDTAnalysis
                 }
                 if (!s.SubFeatures[i].Feature.GetConstructPoints(w, pts))
                 {
-                    return Fail(errs, construction + ": the " + role + " offers no points.");
+                    return Construct2.Fail(errs, construction + ": the " + role + " offers no points.");
                 }
             }
             return true;
@@ -1323,7 +1299,7 @@ namespace GDTAnalysis
 
         internal static bool UnknownTechnique(CCommandErrorQueue* errs, string construction, int evalTech)
         {
-            return Fail(errs, construction + ": the computation technique " + evalTech + " is not known.");
+            return Construct2.Fail(errs, construction + ": the computation technique " + evalTech + " is not known.");
         }
 
         /// <summary>The points of two features together (each its compensated, else construction points).</summary>
@@ -1338,26 +1314,6 @@ namespace GDTAnalysis
             pts.AddRange(FeaturePoints(f1.Feature, w1));
             pts.AddRange(FeaturePoints(f2.Feature, w2));
             return true;
-        }
-
-        /// <summary>The real roots of a t^2 + b t + c = 0, added to roots.</summary>
-        internal static void Quadratic(double a, double b, double c, List<double> roots)
-        {
-            if (Math.Abs(a) <= Tiny)
-            {
-                if (Math.Abs(b) > Tiny)
-                {
-                    roots.Add(-c / b);
-                }
-                return;
-            }
-            double disc = b * b - 4 * a * c;
-            if (disc < 0)
-            {
-                return;
-            }
-            roots.Add((-b - Math.Sqrt(disc)) / (2 * a));
-            roots.Add((-b + Math.Sqrt(disc)) / (2 * a));
         }
 
         // -- the constructions whose states live in MeasuredFeatures.cs
@@ -1376,7 +1332,7 @@ namespace GDTAnalysis
             }
             if (!Location(f1.Feature, w1, out p1) || !Location(f2.Feature, w2, out p2))
             {
-                return Fail(errs, name + ": the point features offer no points.");
+                return Construct2.Fail(errs, name + ": the point features offer no points.");
             }
             SetPoint(s, which, (p1 + p2) * 0.5);
             return true;
@@ -1396,83 +1352,13 @@ namespace GDTAnalysis
             double radius;
             if (!MinimumSphere(pts, out centre, out radius))
             {
-                return Fail(errs, name + ": the points of the two features do not define a sphere.");
+                return Construct2.Fail(errs, name + ": the points of the two features do not define a sphere.");
             }
             SetSphere(s, which, centre, radius);
             return true;
         }
 
         // -- reading geometry records
-
-        internal static Vec3 V(CPoint* p) { return new Vec3(p->X, p->Y, p->Z); }
-
-        internal static Vec3 V(CUnitVector* v) { return new Vec3(v->I, v->J, v->K); }
-
-        /// <summary>v turned (if need be) to agree with the reference direction; unchanged without one.</summary>
-        internal static Vec3 Orient(Vec3 v, Vec3 reference)
-        {
-            return v.Dot(reference) < 0 ? -v : v;
-        }
-
-        /// <summary>A line: a line feature, or the axis of a cylinder or cone.</summary>
-        internal static bool LineOf(FeatureState f, GDTActualNominal w, out Vec3 origin, out Vec3 direction)
-        {
-            origin = direction = new Vec3();
-            SimpleLineState line = f as SimpleLineState;
-            SimpleCylinderState cylinder = f as SimpleCylinderState;
-            SimpleConeState cone = f as SimpleConeState;
-            if (line != null && line.Geometry(w) != null)
-            {
-                origin = V(&line.Geometry(w)->Start);
-                direction = V(&line.Geometry(w)->Direction);
-            }
-            else if (cylinder != null && cylinder.Geometry(w) != null)
-            {
-                origin = V(&cylinder.Geometry(w)->Point);
-                direction = V(&cylinder.Geometry(w)->Axis);
-            }
-            else if (cone != null && cone.Geometry(w) != null)
-            {
-                CCone* g = cone.Geometry(w);
-                origin = new Vec3(g->mX, g->mY, g->mZ);
-                direction = new Vec3(g->mVector.mi, g->mVector.myy, g->mVector.mz);
-            }
-            direction = direction.Normalized();
-            return direction.Length > Tiny;
-        }
-
-        internal static bool PlaneOf(FeatureState f, GDTActualNominal w, out Vec3 point, out Vec3 normal)
-        {
-            point = normal = new Vec3();
-            SimplePlaneState plane = f as SimplePlaneState;
-            if (plane == null || plane.Geometry(w) == null)
-            {
-                return false;
-            }
-            point = V(&plane.Geometry(w)->Point);
-            normal = V(&plane.Geometry(w)->Normal).Normalized();
-            return normal.Length > Tiny;
-        }
-
-        /// <summary>
-        /// A cone: its apex (the point of the CCone record), the unit axis from the apex into the
-        /// cone, and the half angle (half the full angle of the record).
-        /// </summary>
-        internal static bool ConeOf(FeatureState f, GDTActualNominal w, out Vec3 apex, out Vec3 axis, out double halfAngle)
-        {
-            apex = axis = new Vec3();
-            halfAngle = 0;
-            SimpleConeState cone = f as SimpleConeState;
-            if (cone == null || cone.Geometry(w) == null || !cone.Geometry(w)->IsValid())
-            {
-                return false;
-            }
-            CCone* g = cone.Geometry(w);
-            apex = new Vec3(g->mX, g->mY, g->mZ);
-            axis = new Vec3(g->mVector.mi, g->mVector.myy, g->mVector.mz).Normalized();
-            halfAngle = g->mFullAngle / 2;
-            return true;
-        }
 
         /// <summary>
         /// Reads nominal top and bottom planes (x, y, z, i, j, k); a zero normal means not set.
@@ -1510,54 +1396,26 @@ namespace GDTAnalysis
             return false;
         }
 
-        // -- storing results
-
-        private static void Store<T>(SimpleFeatureState<T> s, GDTActualNominal which, T* record) where T : unmanaged
-        {
-            if (which == GDTActualNominal.GDT_ACTUAL)
-            {
-                s.SetActual(record);
-            }
-            else
-            {
-                s.SetNominal(record);
-            }
-        }
+        // -- storing results (SimpleFeatureState.Store: the actual, or the nominal when which says so)
 
         internal static void SetPoint(SimplePointState s, GDTActualNominal which, Vec3 p)
         {
-            CPoint r;
-            Module1.krk(&r);
-            Module1.SetPoint(&r, p.X, p.Y, p.Z);
-            Store(s, which, &r);
+            Construct2.Store(s, which, Construct2.PointRecord(p));
         }
 
         internal static void SetLine(SimpleLineState s, GDTActualNominal which, Vec3 start, Vec3 direction)
         {
-            CLine r;
-            Module1.ConstructLine(&r);
-            Module1.SetPoint(&r.Start, start.X, start.Y, start.Z);
-            Module1.SetUnitVector(&r.Direction, direction.X, direction.Y, direction.Z);
-            Store(s, which, &r);
+            Construct2.Store(s, which, Construct2.LineRecord(start, direction));
         }
 
         internal static void SetPlane(SimplePlaneState s, GDTActualNominal which, Vec3 point, Vec3 normal)
         {
-            CPlane r;
-            Module1.ConstructCPlane(&r);
-            Module1.SetPoint(&r.Point, point.X, point.Y, point.Z);
-            Module1.SetUnitVector(&r.Normal, normal.X, normal.Y, normal.Z);
-            Store(s, which, &r);
+            Construct2.Store(s, which, Construct2.PlaneRecord(point, normal));
         }
 
         internal static void SetCircle(SimpleCircleState s, GDTActualNominal which, Vec3 centre, Vec3 normal, double radius)
         {
-            CCircle r;
-            Module1.lyi(&r);
-            Module1.SetPoint(&r.Centre, centre.X, centre.Y, centre.Z);
-            Module1.SetUnitVector(&r.Normal, normal.X, normal.Y, normal.Z);
-            r.Radius = radius;
-            Store(s, which, &r);
+            Construct2.Store(s, which, Construct2.CircleRecord(centre, normal, radius));
         }
 
         internal static void SetCylinder(SimpleCylinderState s, GDTActualNominal which, Vec3 point, Vec3 axis, double radius)
@@ -1567,7 +1425,7 @@ namespace GDTAnalysis
             Module1.SetPoint(&r.Point, point.X, point.Y, point.Z);
             Module1.SetUnitVector(&r.Axis, axis.X, axis.Y, axis.Z);
             r.Radius = radius;
-            Store(s, which, &r);
+            s.Store(which, &r);
         }
 
         internal static void SetCone(SimpleConeState s, GDTActualNominal which, Vec3 apex, Vec3 axis, double halfAngle)
@@ -1581,7 +1439,7 @@ namespace GDTAnalysis
             r.mVector.myy = a.Y;
             r.mVector.mz = a.Z;
             r.mFullAngle = 2 * halfAngle;
-            Store(s, which, &r);
+            s.Store(which, &r);
         }
 
         internal static void SetSphere(SimpleSphereState s, GDTActualNominal which, Vec3 centre, double radius)
@@ -1590,7 +1448,7 @@ namespace GDTAnalysis
             CSphere.Construct(&r);
             Module1.SetPoint(&r.m_location, centre.X, centre.Y, centre.Z);
             r.R = radius;
-            Store(s, which, &r);
+            s.Store(which, &r);
         }
 
         internal static void SetTorus(SimpleTorusState s, GDTActualNominal which, Vec3 centre, Vec3 axis, double major, double minor)
@@ -1601,7 +1459,7 @@ namespace GDTAnalysis
             Module1.SetUnitVector(&r.m_direction, axis.X, axis.Y, axis.Z);
             r.MajorR = major;
             r.MinorR = minor;
-            Store(s, which, &r);
+            s.Store(which, &r);
         }
 
         internal static void SetEllipse(SimpleEllipseState s, GDTActualNominal which, Vec3 centre, Vec3 normal, Vec3 major, double length, double width)
@@ -1619,7 +1477,7 @@ namespace GDTAnalysis
             r.m_vecLongitude.m_dK = m.Z;
             r.m_dLength = length;
             r.m_dWidth = width;
-            Store(s, which, &r);
+            s.Store(which, &r);
         }
 
         internal static void SetClosedSlot(SimpleClosedSlotState s, GDTActualNominal which, int type, Vec3 centre, Vec3 normal, Vec3 longAxis, double length, double width)
@@ -1638,7 +1496,7 @@ namespace GDTAnalysis
             r.longaxis.k = l.Z;
             r.length = length;
             r.width = width;
-            Store(s, which, &r);
+            s.Store(which, &r);
         }
 
         // -- fits the kernel has no function for
@@ -1678,9 +1536,8 @@ namespace GDTAnalysis
         }
 
         /// <summary>
-        /// A closed slot in its plane (the given normal, else the least squares plane): the residual
-        /// of a point is its signed distance from the slot outline (round or square ends), solved by
-        /// Levenberg-Marquardt from the points' extents along their direction of largest spread.
+        /// A closed slot in its plane (the given normal, else the least squares plane): the least
+        /// squares slot of the kernel (FitClosedSlot2D, round or square ends) in the plane's coordinates.
         /// </summary>
         internal static bool FitClosedSlot(IList<Vec3> pts, bool square, Vec3? normalStart,
             out Vec3 centre, out Vec3 normal, out Vec3 longAxis, out double length, out double width)
@@ -1701,75 +1558,18 @@ namespace GDTAnalysis
             {
                 return false;
             }
-            Vec3 n = normal, o = origin, lineO, lineD;
-            FittingKernel.FitLine(pts, out lineO, out lineD);
-            Vec3 u = (lineD - n * lineD.Dot(n)).Normalized();
-            if (u.Length <= Tiny)
-            {
-                u = n.AnyPerpendicular();
-            }
-            Vec3 v = n.Cross(u);
-            double[] x = pts.Select(p => (p - o).Dot(u)).ToArray();
-            double[] y = pts.Select(p => (p - o).Dot(v)).ToArray();
-            double r0 = (y.Max() - y.Min()) / 2, h0 = Math.Max((x.Max() - x.Min()) / 2 - r0, 0.0);
-            double[] best = FittingKernel.LeastSquares(q =>
-            {
-                double c = Math.Cos(q[2]), s = Math.Sin(q[2]), h = Math.Abs(q[3]), r = Math.Abs(q[4]);
-                return x.Select((xi, i) =>
-                {
-                    double dx = xi - q[0], dy = y[i] - q[1];
-                    double a = dx * c + dy * s, b = -dx * s + dy * c;
-                    if (!square)
-                    {
-                        double t = Math.Max(-h, Math.Min(h, a));
-                        return Math.Sqrt((a - t) * (a - t) + b * b) - r;
-                    }
-                    double ex = Math.Abs(a) - (h + r), ey = Math.Abs(b) - r;
-                    double outside = Math.Sqrt(Math.Max(ex, 0) * Math.Max(ex, 0) + Math.Max(ey, 0) * Math.Max(ey, 0));
-                    return outside + Math.Min(Math.Max(ex, ey), 0.0);
-                }).ToArray();
-            }, new double[] { (x.Max() + x.Min()) / 2, (y.Max() + y.Min()) / 2, 0, h0, r0 });
-            if (best == null || Math.Abs(best[4]) <= Tiny)
+            Vec3 u, v;
+            double[] x, y, slot;
+            FittingKernel.PlaneCoordinates(pts, origin, normal, out u, out v, out x, out y);
+            if (!FittingKernel.FitClosedSlot2D(x, y, !square, FitTechnique.LeastSquares, null, out slot))
             {
                 return false;
             }
-            centre = o + u * best[0] + v * best[1];
-            longAxis = (u * Math.Cos(best[2]) + v * Math.Sin(best[2])).Normalized();
-            width = 2 * Math.Abs(best[4]);
-            length = 2 * (Math.Abs(best[3]) + Math.Abs(best[4]));
+            centre = origin + u * slot[0] + v * slot[1];
+            longAxis = (u * Math.Cos(slot[2]) + v * Math.Sin(slot[2])).Normalized();
+            width = 2 * slot[4];
+            length = 2 * (slot[3] + slot[4]);
             return true;
-        }
-
-        /// <summary>
-        /// Moves a least squares torus to the objective of the other techniques: the axis, centre and
-        /// major radius minimise the objective of the tube distances, the minor radius follows from it.
-        /// </summary>
-        internal static void RefineTorus(IList<Vec3> pts, FitTechnique technique, ref FitAxis axis, ref double major, ref double minor)
-        {
-            FitAxis a0 = axis;
-            double R0 = major;
-            Vec3 u = a0.Direction.AnyPerpendicular(), v = a0.Direction.Cross(u);
-            Func<double[], FitAxis> axisOf = q => new FitAxis { Point = a0.Point + u * q[2] + v * q[3] + a0.Direction * q[4], Direction = (a0.Direction + u * q[0] + v * q[1]).Normalized() };
-            Func<double[], double[]> tube = q =>
-            {
-                FitAxis ax = axisOf(q);
-                return pts.Select(p =>
-                {
-                    Vec3 w = p - ax.Point;
-                    double z = w.Dot(ax.Direction), rho = (w - ax.Direction * z).Length;
-                    return Math.Sqrt((rho - (R0 + q[5])) * (rho - (R0 + q[5])) + z * z);
-                }).ToArray();
-            };
-            Func<double[], double> objective = q =>
-            {
-                double[] d = tube(q);
-                return technique == FitTechnique.MinimumCircumscribed ? d.Max() : technique == FitTechnique.MaximumInscribed ? -d.Min() : d.Max() - d.Min();
-            };
-            double[] best = FittingKernel.Minimize(objective, new double[6], Math.Max(minor, 1.0) * 1e-3);
-            double[] dist = tube(best);
-            axis = axisOf(best);
-            major = R0 + best[5];
-            minor = technique == FitTechnique.MinimumCircumscribed ? dist.Max() : technique == FitTechnique.MaximumInscribed ? dist.Min() : (dist.Max() + dist.Min()) / 2;
         }
 
         /// <summary>
@@ -1823,12 +1623,12 @@ namespace GDTAnalysis
             bool start = which == GDTActualNominal.GDT_ACTUAL && Module1.mkt(Nominal);
             Vec3 centre, normal;
             double radius;
-            if (!FittingKernel.FitCircle(pts, technique.Value, start ? Construction1.V(&Nominal->Normal) : (Vec3?)null,
-                start ? Construction1.V(&Nominal->Centre) : (Vec3?)null, start ? Nominal->Radius : (double?)null, out centre, out normal, out radius))
+            if (!FittingKernel.FitCircle(pts, technique.Value, start ? Construct2.Vector(&Nominal->Normal) : (Vec3?)null,
+                start ? Construct2.Point(&Nominal->Centre) : (Vec3?)null, start ? Nominal->Radius : (double?)null, out centre, out normal, out radius))
             {
-                return Construction1.Fail(errs, name + ": the points of the sub-features do not define a circle.");
+                return Construct2.Fail(errs, name + ": the points of the sub-features do not define a circle.");
             }
-            Construction1.SetCircle(this, which, centre, Construction1.Orient(normal, Construction1.V(&Nominal->Normal)), radius);
+            Construction1.SetCircle(this, which, centre, Construct2.Toward(normal, Construct2.Vector(&Nominal->Normal)), radius);
             return true;
         }
     }
@@ -1873,7 +1673,7 @@ namespace GDTAnalysis
                 start ? Nominal->mFullAngle / 2 : (double?)null, out axis, out radius, out halfAngle)
                 || halfAngle <= 1e-9 || halfAngle >= Math.PI / 2)
             {
-                return Construction1.Fail(errs, name + ": the points of the sub-features do not define a cone.");
+                return Construct2.Fail(errs, name + ": the points of the sub-features do not define a cone.");
             }
             // The record holds the apex and the axis from the apex into the cone.
             Vec3 apex = axis.Point - axis.Direction * (radius / Math.Tan(halfAngle));
@@ -1907,15 +1707,15 @@ namespace GDTAnalysis
             bool start = which == GDTActualNominal.GDT_ACTUAL && Module1.IsCylinderValid(Nominal);
             FitAxis axis;
             double radius;
-            if (!FittingKernel.FitCylinder(pts, technique.Value, start ? new FitAxis { Point = Construction1.V(&Nominal->Point), Direction = Construction1.V(&Nominal->Axis) } : (FitAxis?)null,
+            if (!FittingKernel.FitCylinder(pts, technique.Value, start ? new FitAxis { Point = Construct2.Point(&Nominal->Point), Direction = Construct2.Vector(&Nominal->Axis) } : (FitAxis?)null,
                 start ? Nominal->Radius : (double?)null, out axis, out radius))
             {
-                return Construction1.Fail(errs, name + ": the points of the sub-features do not define a cylinder.");
+                return Construct2.Fail(errs, name + ": the points of the sub-features do not define a cylinder.");
             }
             // The axis runs along the nominal axis, else from the first sub-feature towards the last.
-            Vec3 direction = Construction1.V(&Nominal->Axis).Length > Construction1.Tiny
-                ? Construction1.Orient(axis.Direction, Construction1.V(&Nominal->Axis))
-                : Construction1.Orient(axis.Direction, pts[pts.Count - 1] - pts[0]);
+            Vec3 direction = Construct2.Vector(&Nominal->Axis).Length > Construction1.Tiny
+                ? Construct2.Toward(axis.Direction, Construct2.Vector(&Nominal->Axis))
+                : Construct2.Toward(axis.Direction, pts[pts.Count - 1] - pts[0]);
             IsAxisExtrapolated = Construction1.IsExtrapolated(pts, axis.Point, direction, NomTop, NomBottom);
             Construction1.SetCylinder(this, which, axis.Point, direction, radius);
             return true;
@@ -1950,16 +1750,16 @@ namespace GDTAnalysis
             Vec3 origin, direction;
             if (!FittingKernel.FitLine(pts, out origin, out direction))
             {
-                return Construction1.Fail(errs, name + ": the points of the sub-features do not define a line.");
+                return Construct2.Fail(errs, name + ": the points of the sub-features do not define a line.");
             }
             if (technique.Value == FitTechnique.MinimumZone)
             {
                 Construction1.MinimumZoneLine(pts, ref origin, ref direction);
             }
             // The line runs along the nominal direction, else from the first sub-feature towards the last.
-            direction = Construction1.V(&Nominal->Direction).Length > Construction1.Tiny
-                ? Construction1.Orient(direction, Construction1.V(&Nominal->Direction))
-                : Construction1.Orient(direction, pts[pts.Count - 1] - pts[0]);
+            direction = Construct2.Vector(&Nominal->Direction).Length > Construction1.Tiny
+                ? Construct2.Toward(direction, Construct2.Vector(&Nominal->Direction))
+                : Construct2.Toward(direction, pts[pts.Count - 1] - pts[0]);
             IsAxisExtrapolated = Construction1.IsExtrapolated(pts, origin, direction, NomTop, NomBottom);
             Construction1.SetLine(this, which, origin, direction);
             return true;
@@ -1994,10 +1794,10 @@ namespace GDTAnalysis
             Vec3 origin, normal;
             if (!FittingKernel.FitPlane(pts, techniques[EvalTech], out origin, out normal))
             {
-                return Construction1.Fail(errs, name + ": the points of the sub-features do not define a plane.");
+                return Construct2.Fail(errs, name + ": the points of the sub-features do not define a plane.");
             }
             // The high side is the side of the nominal normal when one is given.
-            Vec3 nominalNormal = Construction1.V(&Nominal->Normal);
+            Vec3 nominalNormal = Construct2.Vector(&Nominal->Normal);
             if (normal.Dot(nominalNormal) < 0)
             {
                 normal = -normal;
@@ -2038,10 +1838,10 @@ namespace GDTAnalysis
             bool start = which == GDTActualNominal.GDT_ACTUAL && Nominal->IsValid();
             Vec3 centre;
             double radius;
-            if (!FittingKernel.FitSphere(pts, technique.Value, start ? Construction1.V(&Nominal->m_location) : (Vec3?)null,
+            if (!FittingKernel.FitSphere(pts, technique.Value, start ? Construct2.Point(&Nominal->m_location) : (Vec3?)null,
                 start ? Nominal->R : (double?)null, out centre, out radius))
             {
-                return Construction1.Fail(errs, name + ": the points of the sub-features do not define a sphere.");
+                return Construct2.Fail(errs, name + ": the points of the sub-features do not define a sphere.");
             }
             Construction1.SetSphere(this, which, centre, radius);
             return true;
@@ -2069,17 +1869,12 @@ namespace GDTAnalysis
             bool start = which == GDTActualNominal.GDT_ACTUAL && Nominal->IsValid();
             FitAxis axis;
             double major, minor;
-            if (!FittingKernel.FitTorus(pts, start ? new FitAxis { Point = Construction1.V(&Nominal->m_location), Direction = Construction1.V(&Nominal->m_direction) } : (FitAxis?)null,
+            if (!FittingKernel.FitTorus(pts, technique.Value, start ? new FitAxis { Point = Construct2.Point(&Nominal->m_location), Direction = Construct2.Vector(&Nominal->m_direction) } : (FitAxis?)null,
                 start ? Nominal->MajorR : (double?)null, start ? Nominal->MinorR : (double?)null, out axis, out major, out minor))
             {
-                return Construction1.Fail(errs, name + ": the points of the sub-features do not define a torus.");
+                return Construct2.Fail(errs, name + ": the points of the sub-features do not define a torus.");
             }
-            minor = Math.Abs(minor);
-            if (technique.Value != FitTechnique.LeastSquares)
-            {
-                Construction1.RefineTorus(pts, technique.Value, ref axis, ref major, ref minor);
-            }
-            Construction1.SetTorus(this, which, axis.Point, Construction1.Orient(axis.Direction, Construction1.V(&Nominal->m_direction)), major, minor);
+            Construction1.SetTorus(this, which, axis.Point, Construct2.Toward(axis.Direction, Construct2.Vector(&Nominal->m_direction)), major, minor);
             return true;
         }
     }
@@ -2111,9 +1906,9 @@ namespace GDTAnalysis
                 start ? nom->m_dLength / 2 : (double?)null, start ? nom->m_dWidth / 2 : (double?)null, out centre, out normal, out major, out a, out b)
                 || b <= Construction1.Tiny)
             {
-                return Construction1.Fail(errs, name + ": the points of the sub-features do not define an ellipse.");
+                return Construct2.Fail(errs, name + ": the points of the sub-features do not define an ellipse.");
             }
-            Construction1.SetEllipse(this, which, centre, Construction1.Orient(normal, nominalNormal), major, 2 * a, 2 * b);
+            Construction1.SetEllipse(this, which, centre, Construct2.Toward(normal, nominalNormal), major, 2 * a, 2 * b);
             return true;
         }
     }
@@ -2143,10 +1938,10 @@ namespace GDTAnalysis
             double length, width;
             if (!Construction1.FitClosedSlot(pts, nom->type == 1, start ? nominalNormal : (Vec3?)null, out centre, out normal, out longAxis, out length, out width))
             {
-                return Construction1.Fail(errs, name + ": the points of the sub-features do not define a closed slot.");
+                return Construct2.Fail(errs, name + ": the points of the sub-features do not define a closed slot.");
             }
             Vec3 nominalLong = new Vec3(nom->longaxis.i, nom->longaxis.j, nom->longaxis.k);
-            Construction1.SetClosedSlot(this, which, nom->type, centre, Construction1.Orient(normal, nominalNormal), Construction1.Orient(longAxis, nominalLong), length, width);
+            Construction1.SetClosedSlot(this, which, nom->type, centre, Construct2.Toward(normal, nominalNormal), Construct2.Toward(longAxis, nominalLong), length, width);
             return true;
         }
     }
@@ -2170,10 +1965,10 @@ namespace GDTAnalysis
             Vec3 centre, normal;
             if (!FittingKernel.FitPlane(pts, out centre, out normal))
             {
-                return Construction1.Fail(errs, name + ": the points of the centroid feature do not span a plane.");
+                return Construct2.Fail(errs, name + ": the points of the centroid feature do not span a plane.");
             }
             double radius = pts.Average(p => { Vec3 d = p - centre; return (d - normal * d.Dot(normal)).Length; });
-            Construction1.SetCircle(this, which, centre, Construction1.Orient(normal, Construction1.V(&Nominal->Normal)), radius);
+            Construction1.SetCircle(this, which, centre, Construct2.Toward(normal, Construct2.Vector(&Nominal->Normal)), radius);
             return true;
         }
     }
@@ -2194,7 +1989,7 @@ namespace GDTAnalysis
             List<Vec3> pts = Construction1.FeaturePoints(PointFeature.Feature, w);
             if (pts.Count == 0)
             {
-                return Construction1.Fail(errs, name + ": the point feature offers no points.");
+                return Construct2.Fail(errs, name + ": the point feature offers no points.");
             }
             Construction1.SetPoint(this, which, FittingKernel.Centroid(pts));
             return true;
@@ -2219,9 +2014,9 @@ namespace GDTAnalysis
             {
                 return false;
             }
-            if (!Construction1.LineOf(Feature1.Feature, w1, out p1, out d1) || !Construction1.LineOf(Feature2.Feature, w2, out p2, out d2))
+            if (!Construct2.Line(Feature1.Feature, w1, out p1, out d1) || !Construct2.Line(Feature2.Feature, w2, out p2, out d2))
             {
-                return Construction1.Fail(errs, name + ": both features must be lines or axes.");
+                return Construct2.Fail(errs, name + ": both features must be lines or axes.");
             }
             double sign;
             double parallel = Module1.ConfigurationOf(cfg).CheckPerStandardParallel;
@@ -2262,9 +2057,9 @@ namespace GDTAnalysis
             {
                 return false;
             }
-            if (!Construction1.PlaneOf(Feature1.Feature, w1, out p1, out n1) || !Construction1.PlaneOf(Feature2.Feature, w2, out p2, out n2))
+            if (!Construct2.Plane(Feature1.Feature, w1, out p1, out n1) || !Construct2.Plane(Feature2.Feature, w2, out p2, out n2))
             {
-                return Construction1.Fail(errs, name + ": both features must be planes.");
+                return Construct2.Fail(errs, name + ": both features must be planes.");
             }
             // The mid plane (n1 + sign n2) . x = n1 . p1 + sign n2 . p2 holds the points whose
             // distances from the two planes are equal (sign -1) or opposite (sign +1); its point is
@@ -2299,7 +2094,7 @@ namespace GDTAnalysis
             List<Vec3> pts = Construction1.FeaturePoints(Feature.Feature, w);
             if (pts.Count == 0)
             {
-                return Construction1.Fail(errs, name + ": the feature offers no points.");
+                return Construct2.Fail(errs, name + ": the feature offers no points.");
             }
             // The points are compared in the coordinates of the nominal transform (rotation R and
             // offset t: R p + t) when one is set; the direction vector is given in those coordinates.
@@ -2308,7 +2103,7 @@ namespace GDTAnalysis
             Vec3 vector = DirectionVector != null ? new Vec3(BitConverter.ToDouble(DirectionVector, 8), BitConverter.ToDouble(DirectionVector, 16), BitConverter.ToDouble(DirectionVector, 24)).Normalized() : new Vec3();
             if (Direction == 3 && vector.Length <= Construction1.Tiny)
             {
-                return Construction1.Fail(errs, name + ": the SetVector direction needs a direction vector.");
+                return Construct2.Fail(errs, name + ": the SetVector direction needs a direction vector.");
             }
             // Radial: the distance from the axis through the origin along the direction vector (the
             // Z axis when none is set).
@@ -2325,7 +2120,7 @@ namespace GDTAnalysis
                 case 6: value = q => Math.Sqrt(q.X * q.X + q.Y * q.Y); break;
                 case 7: value = q => Math.Sqrt(q.Y * q.Y + q.Z * q.Z); break;
                 case 8: value = q => Math.Sqrt(q.X * q.X + q.Z * q.Z); break;
-                default: return Construction1.Fail(errs, name + ": the direction " + Direction + " is not known.");
+                default: return Construct2.Fail(errs, name + ": the direction " + Direction + " is not known.");
             }
             double[] values = pts.Select(p => value(toNominal(p))).ToArray();
             double extreme = ExtremeType == 1 ? values.Max() : values.Min();
@@ -2351,16 +2146,16 @@ namespace GDTAnalysis
                 {
                     return false;
                 }
-                if (!Construction1.PlaneOf(PlaneFeatures[i].Feature, w, out p[i], out n[i]))
+                if (!Construct2.Plane(PlaneFeatures[i].Feature, w, out p[i], out n[i]))
                 {
-                    return Construction1.Fail(errs, name + ": the " + role + " is not a plane.");
+                    return Construct2.Fail(errs, name + ": the " + role + " is not a plane.");
                 }
             }
             // n_i . x = n_i . p_i for the three planes, by Cramer's rule.
             double det = n[0].Dot(n[1].Cross(n[2]));
             if (Math.Abs(det) <= 1e-9)
             {
-                return Construction1.Fail(errs, name + ": the three planes do not meet in one point.");
+                return Construct2.Fail(errs, name + ": the three planes do not meet in one point.");
             }
             Vec3 x = (n[1].Cross(n[2]) * n[0].Dot(p[0]) + n[2].Cross(n[0]) * n[1].Dot(p[1]) + n[0].Cross(n[1]) * n[2].Dot(p[2])) * (1.0 / det);
             Construction1.SetPoint(this, which, x);
@@ -2383,9 +2178,9 @@ namespace GDTAnalysis
             {
                 return false;
             }
-            if (!Construction1.ConeOf(ConeFeature.Feature, w, out apex, out axis, out halfAngle))
+            if (!Construct2.Cone(ConeFeature.Feature, w, out apex, out axis, out halfAngle))
             {
-                return Construction1.Fail(errs, name + ": the cone feature is not a valid cone.");
+                return Construct2.Fail(errs, name + ": the cone feature is not a valid cone.");
             }
             Construction1.SetPoint(this, which, apex);
             return true;
@@ -2413,7 +2208,7 @@ namespace GDTAnalysis
             List<Vec3> curve = Construction1.FeaturePoints(PointFeature1.Feature, w1);
             if (curve.Count == 0 || !Construction1.Location(PointFeature2.Feature, w2, out target))
             {
-                return Construction1.Fail(errs, name + ": the point features offer no points.");
+                return Construct2.Fail(errs, name + ": the point features offer no points.");
             }
             Vec3 best = curve[0];
             for (int i = 0; i + 1 < curve.Count; i++)
@@ -2445,13 +2240,13 @@ namespace GDTAnalysis
             const string name = "Cone circle";
             Vec3 apex, axis;
             double half;
-            if (!Construction1.Input(name, "cone feature", ConeFeature, which, errs))
+            if (!Construct2.Ready(ConeFeature, which, errs, name, "cone feature"))
             {
                 return false;
             }
-            if (!Construction1.ConeOf(ConeFeature, which, out apex, out axis, out half) || half >= Math.PI / 2)
+            if (!Construct2.Cone(ConeFeature, which, out apex, out axis, out half) || half >= Math.PI / 2)
             {
-                return Construction1.Fail(errs, name + ": the cone feature is not a valid cone.");
+                return Construct2.Fail(errs, name + ": the cone feature is not a valid cone.");
             }
             // The circle lies across the axis at the distance h from the apex: where the cone's
             // diameter is Diameter, at Distance, or where a gage ball of Diameter touches the cone
@@ -2462,11 +2257,11 @@ namespace GDTAnalysis
                 case 0: h = Diameter / 2 / Math.Tan(half); break;
                 case 1: h = Distance; break;
                 case 2: h = Diameter / 2 * Math.Cos(half) * Math.Cos(half) / Math.Sin(half); break;
-                default: return Construction1.Fail(errs, name + ": the type " + Type + " is not known.");
+                default: return Construct2.Fail(errs, name + ": the type " + Type + " is not known.");
             }
             if (h <= 0 || (Type != 1 && Diameter <= 0))
             {
-                return Construction1.Fail(errs, name + ": the gage diameter or distance must be positive.");
+                return Construct2.Fail(errs, name + ": the gage diameter or distance must be positive.");
             }
             Construction1.SetCircle(this, which, apex + axis * h, axis, h * Math.Tan(half));
             return true;
@@ -2484,17 +2279,17 @@ namespace GDTAnalysis
             const string name = "Cone sphere";
             Vec3 apex, axis;
             double half;
-            if (!Construction1.Input(name, "cone feature", ConeFeature, which, errs))
+            if (!Construct2.Ready(ConeFeature, which, errs, name, "cone feature"))
             {
                 return false;
             }
-            if (!Construction1.ConeOf(ConeFeature, which, out apex, out axis, out half) || half >= Math.PI / 2)
+            if (!Construct2.Cone(ConeFeature, which, out apex, out axis, out half) || half >= Math.PI / 2)
             {
-                return Construction1.Fail(errs, name + ": the cone feature is not a valid cone.");
+                return Construct2.Fail(errs, name + ": the cone feature is not a valid cone.");
             }
             if (Diameter <= 0)
             {
-                return Construction1.Fail(errs, name + ": the gage diameter must be positive.");
+                return Construct2.Fail(errs, name + ": the gage diameter must be positive.");
             }
             // The ball touches the cone along a circle: its centre lies r / sin(half) from the apex.
             double r = Diameter / 2;
@@ -2521,9 +2316,9 @@ namespace GDTAnalysis
             {
                 return false;
             }
-            if (!Construction1.LineOf(Feature1.Feature, w1, out o, out d))
+            if (!Construct2.Line(Feature1.Feature, w1, out o, out d))
             {
-                return Construction1.Fail(errs, name + ": the first feature must be a line or an axis.");
+                return Construct2.Fail(errs, name + ": the first feature must be a line or an axis.");
             }
             // The line of the first feature meets the surface of the second (sphere, cylinder or
             // plane) at the parameters t (o + t d); the result starts at the first meeting point
@@ -2535,18 +2330,18 @@ namespace GDTAnalysis
             Vec3 p, n;
             if (sphere != null && sphere.Geometry(w2) != null)
             {
-                Vec3 w = o - Construction1.V(&sphere.Geometry(w2)->m_location);
-                Construction1.Quadratic(1, 2 * w.Dot(d), w.Dot(w) - sphere.Geometry(w2)->R * sphere.Geometry(w2)->R, roots);
+                Vec3 w = o - Construct2.Point(&sphere.Geometry(w2)->m_location);
+                Construct2.Quadratic(1, 2 * w.Dot(d), w.Dot(w) - sphere.Geometry(w2)->R * sphere.Geometry(w2)->R, roots);
             }
             else if (cylinder != null && cylinder.Geometry(w2) != null)
             {
-                Vec3 a = Construction1.V(&cylinder.Geometry(w2)->Axis).Normalized();
-                Vec3 w = o - Construction1.V(&cylinder.Geometry(w2)->Point);
+                Vec3 a = Construct2.Vector(&cylinder.Geometry(w2)->Axis).Normalized();
+                Vec3 w = o - Construct2.Point(&cylinder.Geometry(w2)->Point);
                 Vec3 wp = w - a * w.Dot(a), dp = d - a * d.Dot(a);
                 double radius = cylinder.Geometry(w2)->Radius;
-                Construction1.Quadratic(dp.Dot(dp), 2 * wp.Dot(dp), wp.Dot(wp) - radius * radius, roots);
+                Construct2.Quadratic(dp.Dot(dp), 2 * wp.Dot(dp), wp.Dot(wp) - radius * radius, roots);
             }
-            else if (Construction1.PlaneOf(f2, w2, out p, out n))
+            else if (Construct2.Plane(f2, w2, out p, out n))
             {
                 if (Math.Abs(n.Dot(d)) > Construction1.Tiny)
                 {
@@ -2555,11 +2350,11 @@ namespace GDTAnalysis
             }
             else
             {
-                return Construction1.Fail(errs, name + ": the second feature must be a sphere, a cylinder or a plane.");
+                return Construct2.Fail(errs, name + ": the second feature must be a sphere, a cylinder or a plane.");
             }
             if (roots.Count == 0)
             {
-                return Construction1.Fail(errs, name + ": the line of the first feature does not meet the second feature.");
+                return Construct2.Fail(errs, name + ": the line of the first feature does not meet the second feature.");
             }
             roots.Sort();
             double t = LastLocation && roots.Count > 1 ? roots[1] : roots[0];
@@ -2587,7 +2382,7 @@ namespace GDTAnalysis
             double radius;
             if (!FittingKernel.FitSphere(pts, FitTechnique.MaximumInscribed, null, null, out centre, out radius) || radius <= Construction1.Tiny)
             {
-                return Construction1.Fail(errs, name + ": the points of the two features do not hold a sphere.");
+                return Construct2.Fail(errs, name + ": the points of the two features do not hold a sphere.");
             }
             Construction1.SetSphere(this, which, centre, radius);
             return true;

@@ -51,15 +51,6 @@ internal partial class Module1
         return feature == null ? null : (IGDTFeature*)feature.GetNativePointer();
     }
 
-    /// <summary>
-    /// The Compute of the feature state behind p; false for a null or released block.
-    /// </summary>
-    private static unsafe bool ComputeConstruction2(void* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
-    {
-        FeatureState state = GetState<FeatureState>(p);
-        return state != null && state.Compute(which, errs, cfg);
-    }
-
     // ---- project ----
 
     internal static unsafe CGDTProjectArc* ConstructProjectArc(CGDTProjectArc* p)
@@ -94,7 +85,7 @@ internal partial class Module1
 
     internal static unsafe bool ComputeProjectPoint(IGDTProjectPoint* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
     {
-        return ComputeConstruction2(p, which, errs, cfg);
+        return ComputeConstruction(p, which, errs, cfg);
     }
 
     // ---- intersect ----
@@ -119,7 +110,7 @@ internal partial class Module1
 
     internal static unsafe bool ComputeForGDTIntersectPlane(CGDTIntersectPlane* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
     {
-        return ComputeConstruction2(p, which, errs, cfg);
+        return ComputeConstruction(p, which, errs, cfg);
     }
 
     /// <summary>
@@ -142,7 +133,7 @@ internal partial class Module1
 
     internal static unsafe bool ComputeForGDTIntersectPoint(CGDTIntersectPoint* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
     {
-        return ComputeConstruction2(p, which, errs, cfg);
+        return ComputeConstruction(p, which, errs, cfg);
     }
 
     internal static unsafe bool IntersectPointSecondAnswerIfValid(CGDTIntersectPoint* p)
@@ -169,7 +160,7 @@ internal partial class Module1
 
     internal static unsafe bool lwi(IGDTOffsetLine* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
     {
-        return ComputeConstruction2(p, which, errs, cfg);
+        return ComputeConstruction(p, which, errs, cfg);
     }
 
     internal static unsafe CGDTOffsetPlane* lwm(CGDTOffsetPlane* p)
@@ -179,7 +170,7 @@ internal partial class Module1
 
     internal static unsafe bool lwn(IGDTOffsetPlane* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
     {
-        return ComputeConstruction2(p, which, errs, cfg);
+        return ComputeConstruction(p, which, errs, cfg);
     }
 
     internal static unsafe CGDTOffsetPoint* lwt(CGDTOffsetPoint* p)
@@ -189,7 +180,7 @@ internal partial class Module1
 
     internal static unsafe bool lwu(IGDTOffsetPoint* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
     {
-        return ComputeConstruction2(p, which, errs, cfg);
+        return ComputeConstruction(p, which, errs, cfg);
     }
 
     // ---- parallel ----
@@ -201,7 +192,7 @@ internal partial class Module1
 
     internal static unsafe bool ComputeParallelLine(IGDTParallelLine* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
     {
-        return ComputeConstruction2(p, which, errs, cfg);
+        return ComputeConstruction(p, which, errs, cfg);
     }
 
     internal static unsafe CGDTParallelPlane* ConstructParallelPlane(CGDTParallelPlane* p)
@@ -211,7 +202,7 @@ internal partial class Module1
 
     internal static unsafe bool ComputeParallelPlane(IGDTParallelPlane* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
     {
-        return ComputeConstruction2(p, which, errs, cfg);
+        return ComputeConstruction(p, which, errs, cfg);
     }
 
     // ---- perpendicular plane (the line is built by CGDTPerpendicularLine.@new) ----
@@ -230,7 +221,7 @@ internal partial class Module1
 
     internal static unsafe bool mfw(IGDTTangentCircle* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
     {
-        return ComputeConstruction2(p, which, errs, cfg);
+        return ComputeConstruction(p, which, errs, cfg);
     }
 
     internal static unsafe bool mfy(IGDTTangentCircle* p)
@@ -277,7 +268,7 @@ internal partial class Module1
 
     internal static unsafe bool ComputePiercePoint(IGDTPiercePoint* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
     {
-        return ComputeConstruction2(p, which, errs, cfg);
+        return ComputeConstruction(p, which, errs, cfg);
     }
 
     // ---- compound closed slot 3D ----
@@ -289,7 +280,7 @@ internal partial class Module1
 
     internal static unsafe bool IGDTCompoundClosedSlot3D_Compute(IGDTCompoundClosedSlot3D* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
     {
-        return ComputeConstruction2(p, which, errs, cfg);
+        return ComputeConstruction(p, which, errs, cfg);
     }
 
     internal static unsafe bool IGDTCompoundClosedSlot3D_IsBlind(IGDTCompoundClosedSlot3D* p)
@@ -407,7 +398,7 @@ internal partial class Module1
 
     internal static unsafe bool ComputeNative(IGDTCompoundNotch* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
     {
-        return ComputeConstruction2(p, which, errs, cfg);
+        return ComputeConstruction(p, which, errs, cfg);
     }
 
     // ---- compound wedge ----
@@ -434,7 +425,7 @@ internal partial class Module1
 
     internal static unsafe bool ComputeCompoundWedge(IGDTCompoundWedge* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
     {
-        return ComputeConstruction2(p, which, errs, cfg);
+        return ComputeConstruction(p, which, errs, cfg);
     }
 
     // ---- compound width ----
@@ -446,7 +437,7 @@ internal partial class Module1
 
     internal static unsafe bool IGDTCompoundWidth_Compute(IGDTCompoundWidth* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
     {
-        return ComputeConstruction2(p, which, errs, cfg);
+        return ComputeConstruction(p, which, errs, cfg);
     }
 }
 
@@ -466,8 +457,7 @@ namespace GDTAnalysis
 
         public bool Compute(GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            ProjectArcState state = State;
-            return state != null && state.Compute(which, errs, cfg);
+            return Module1.ComputeConstruction(m_state, which, errs, cfg);
         }
 
         public void SetProjectFeature(IGDTFeature* feature, GDTActualNominal which)
@@ -491,8 +481,7 @@ namespace GDTAnalysis
 
         public bool Compute(GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            ProjectCircleState state = State;
-            return state != null && state.Compute(which, errs, cfg);
+            return Module1.ComputeConstruction(m_state, which, errs, cfg);
         }
 
         public void SetProjectFeature(IGDTFeature* feature, GDTActualNominal which)
@@ -516,8 +505,7 @@ namespace GDTAnalysis
 
         public bool Compute(GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            ProjectClosedSlotState state = State;
-            return state != null && state.Compute(which, errs, cfg);
+            return Module1.ComputeConstruction(m_state, which, errs, cfg);
         }
 
         public void SetProjectFeature(IGDTFeature* feature, GDTActualNominal which)
@@ -541,8 +529,7 @@ namespace GDTAnalysis
 
         public bool Compute(GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            ProjectEllipseState state = State;
-            return state != null && state.Compute(which, errs, cfg);
+            return Module1.ComputeConstruction(m_state, which, errs, cfg);
         }
 
         public void SetProjectFeature(IGDTFeature* feature, GDTActualNominal which)
@@ -566,8 +553,7 @@ namespace GDTAnalysis
 
         public bool Compute(GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            ProjectLineState state = State;
-            return state != null && state.Compute(which, errs, cfg);
+            return Module1.ComputeConstruction(m_state, which, errs, cfg);
         }
 
         public void SetLineFeature(IGDTFeature* feature, GDTActualNominal which)
@@ -704,8 +690,7 @@ namespace GDTAnalysis
 
         public bool Compute(GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            IntersectCircleState state = State;
-            return state != null && state.Compute(which, errs, cfg);
+            return Module1.ComputeConstruction(m_state, which, errs, cfg);
         }
 
         public bool GetSecondAnswerIfValid()
@@ -749,8 +734,7 @@ namespace GDTAnalysis
 
         public bool Compute(GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            IntersectLineState state = State;
-            return state != null && state.Compute(which, errs, cfg);
+            return Module1.ComputeConstruction(m_state, which, errs, cfg);
         }
 
         public void SetPlaneFeature1(IGDTFeature* feature, GDTActualNominal which)
@@ -1001,8 +985,7 @@ namespace GDTAnalysis
 
         public bool Compute(GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            PerpendicularLineState state = State;
-            return state != null && state.Compute(which, errs, cfg);
+            return Module1.ComputeConstruction(m_state, which, errs, cfg);
         }
 
         public void SetLineFeature(IGDTFeature* feature, GDTActualNominal which)
@@ -1046,8 +1029,7 @@ namespace GDTAnalysis
 
         public bool Compute(GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            PerpendicularPlaneState state = State;
-            return state != null && state.Compute(which, errs, cfg);
+            return Module1.ComputeConstruction(m_state, which, errs, cfg);
         }
 
         public void SetLineFeature(IGDTFeature* feature, GDTActualNominal which)
@@ -1096,8 +1078,7 @@ namespace GDTAnalysis
 
         public bool Compute(GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            TangentLineState state = State;
-            return state != null && state.Compute(which, errs, cfg);
+            return Module1.ComputeConstruction(m_state, which, errs, cfg);
         }
 
         public bool ThruPoint_Get()
@@ -1162,8 +1143,7 @@ namespace GDTAnalysis
 
         public bool Compute(GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            TangentPlaneState state = State;
-            return state != null && state.Compute(which, errs, cfg);
+            return Module1.ComputeConstruction(m_state, which, errs, cfg);
         }
 
         public bool SecondAnswer_Get()
@@ -2670,14 +2650,7 @@ namespace GDTAnalysis
                 return Construct2.Fail(errs, what + ": the ends do not enclose a slot.");
             }
             Vec3 o = sides.Point + axis * ((s1 + s2) / 2);
-            CClosedSlot slot = new CClosedSlot();
-            slot.type = end1.Round || end2.Round ? 0 : 1;
-            slot.origin = new Point3d { x = o.X, y = o.Y, z = o.Z };
-            slot.vector = new Vector3d { i = depth.X, j = depth.Y, k = depth.Z };
-            slot.longaxis = new Vector3d { i = axis.X, j = axis.Y, k = axis.Z };
-            slot.length = s2 - s1;
-            slot.width = sides.Width;
-            Construct2.Store(this, which, slot);
+            Construction1.SetClosedSlot(this, which, end1.Round || end2.Round ? 0 : 1, o, depth, axis, s2 - s1, sides.Width);
             return true;
         }
     }
@@ -3391,11 +3364,11 @@ namespace GDTAnalysis
 
         /// <summary>
         /// Makes an input's geometry available (FeatureState.Ensure); false with a message when the
-        /// input is missing or its geometry is not there.
+        /// input is missing (or released) or its geometry is not there.
         /// </summary>
         internal static bool Ready(FeatureState f, GDTActualNominal w, CCommandErrorQueue* errs, string what, string role)
         {
-            if (f == null)
+            if (f == null || f.Self == IntPtr.Zero)
             {
                 return Fail(errs, what + ": the " + role + " is missing.");
             }

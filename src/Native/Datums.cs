@@ -226,6 +226,12 @@ namespace GDTAnalysis
         {
             get { return Datums.Count == 0 && CommonGroups.Count == 0; }
         }
+
+        /// <summary>The datums of the tier, then the datums of its common datum groups.</summary>
+        internal IEnumerable<DatumState> AllDatums
+        {
+            get { return Datums.Concat(CommonGroups.SelectMany(g => g.Datums)); }
+        }
     }
 
     /// <summary>What a datum feature simulates.</summary>
@@ -495,6 +501,38 @@ namespace GDTAnalysis
             return true;
         }
 
+        /// <summary>
+        /// The simulated datums of a tier's datum features (added to members when it is given) and
+        /// the datum they give together; false with a message when a datum feature gives no datum,
+        /// the tier has none (emptyMessage) or its datums do not combine.
+        /// </summary>
+        internal static unsafe bool Tier(DatumReferenceState tier, GDTActualNominal which, DatumThresholds th, string emptyMessage, CCommandErrorQueue* errs,
+            List<KeyValuePair<FeatureState, DatumElement>> members, out DatumElement e)
+        {
+            e = new DatumElement();
+            List<DatumElement> elements = new List<DatumElement>();
+            foreach (DatumState datum in tier.AllDatums)
+            {
+                DatumElement d;
+                if (!TryElement(datum.Feature, which, errs, out d))
+                {
+                    return false;
+                }
+                elements.Add(d);
+                if (members != null)
+                {
+                    members.Add(new KeyValuePair<FeatureState, DatumElement>(datum.Feature, d));
+                }
+            }
+            string error = null;
+            if (elements.Count == 0 || !Combine(elements, th, out e, out error))
+            {
+                Module1.AddError(errs, elements.Count == 0 ? emptyMessage : error);
+                return false;
+            }
+            return true;
+        }
+
         private static bool Fail(out string error)
         {
             error = "The points of a common datum coincide.";
@@ -610,27 +648,9 @@ namespace GDTAnalysis
                     }
                     break;
                 }
-                List<DatumState> datums = new List<DatumState>(tiers[t].Datums);
-                foreach (CommonDatumGroupState group in tiers[t].CommonGroups)
-                {
-                    datums.AddRange(group.Datums);
-                }
-                List<DatumElement> members = new List<DatumElement>();
-                foreach (DatumState datum in datums)
-                {
-                    DatumElement e;
-                    if (!DatumGeometry.TryElement(datum.Feature, which, errs, out e))
-                    {
-                        return null;
-                    }
-                    members.Add(e);
-                    frame.Members[t].Add(new KeyValuePair<FeatureState, DatumElement>(datum.Feature, e));
-                }
                 DatumElement c;
-                string error = null;
-                if (members.Count == 0 || !DatumGeometry.Combine(members, th, out c, out error))
+                if (!DatumGeometry.Tier(tiers[t], which, th, "The " + names[t] + " datum has no feature.", errs, frame.Members[t], out c))
                 {
-                    Module1.AddError(errs, members.Count == 0 ? "The " + names[t] + " datum has no feature." : error);
                     return null;
                 }
                 combined.Add(c);
@@ -1093,7 +1113,7 @@ namespace GDTAnalysis
             }
             foreach (DatumReferenceState tier in Datums)
             {
-                foreach (DatumState datum in tier.Datums.Concat(tier.CommonGroups.SelectMany(g => g.Datums)))
+                foreach (DatumState datum in tier.AllDatums)
                 {
                     if (!datum.Check(std, checkSemantics, errs, cfg))
                     {
@@ -1184,7 +1204,7 @@ namespace GDTAnalysis
 
         private static List<FeatureState> TierFeatures(DatumReferenceState tier)
         {
-            return tier.Datums.Concat(tier.CommonGroups.SelectMany(g => g.Datums)).Select(d => d.Feature).ToList();
+            return tier.AllDatums.Select(d => d.Feature).ToList();
         }
 
         /// <summary>Checks every tolerance of the group; false when one of them fails.</summary>
@@ -1358,20 +1378,16 @@ internal partial class Module1
         }
         // The result: p' = Rm (R0 p + t0) + tm.
         GDTAnalysis.Vec3 t = GDTAnalysis.RigidFit.Apply(p, new GDTAnalysis.Vec3(), t0);
-        GDTAnalysis.Vec3[] r = new GDTAnalysis.Vec3[3];
-        GDTAnalysis.Vec3[] cols = new GDTAnalysis.Vec3[3];
+        GDTAnalysis.Vec3[] cols = Transpose(r0);
         for (int c = 0; c < 3; c++)
         {
-            cols[c] = GDTAnalysis.RigidFit.Rotate(new GDTAnalysis.Vec3(r0[0].Dot(Unit(c)), r0[1].Dot(Unit(c)), r0[2].Dot(Unit(c))), p[3], p[4], p[5]);
+            cols[c] = GDTAnalysis.RigidFit.Rotate(cols[c], p[3], p[4], p[5]);
         }
-        for (int row = 0; row < 3; row++)
-        {
-            r[row] = new GDTAnalysis.Vec3(Component(cols[0], row), Component(cols[1], row), Component(cols[2], row));
-        }
+        GDTAnalysis.Vec3[] r = Transpose(cols);
         if (which == GDTAnalysis.GDTActualNominal.GDT_NOMINAL)
         {
             // The inverse: R^T, -R^T t.
-            GDTAnalysis.Vec3[] rt = { new GDTAnalysis.Vec3(r[0].X, r[1].X, r[2].X), new GDTAnalysis.Vec3(r[0].Y, r[1].Y, r[2].Y), new GDTAnalysis.Vec3(r[0].Z, r[1].Z, r[2].Z) };
+            GDTAnalysis.Vec3[] rt = Transpose(r);
             t = -new GDTAnalysis.Vec3(rt[0].Dot(t), rt[1].Dot(t), rt[2].Dot(t));
             r = rt;
         }
@@ -1387,13 +1403,9 @@ internal partial class Module1
         return true;
     }
 
-    private static GDTAnalysis.Vec3 Unit(int axis)
+    /// <summary>The transpose of a 3 x 3 matrix given by its rows.</summary>
+    private static GDTAnalysis.Vec3[] Transpose(GDTAnalysis.Vec3[] m)
     {
-        return new GDTAnalysis.Vec3(axis == 0 ? 1 : 0, axis == 1 ? 1 : 0, axis == 2 ? 1 : 0);
-    }
-
-    private static double Component(GDTAnalysis.Vec3 v, int axis)
-    {
-        return axis == 0 ? v.X : axis == 1 ? v.Y : v.Z;
+        return new[] { new GDTAnalysis.Vec3(m[0].X, m[1].X, m[2].X), new GDTAnalysis.Vec3(m[0].Y, m[1].Y, m[2].Y), new GDTAnalysis.Vec3(m[0].Z, m[1].Z, m[2].Z) };
     }
 }

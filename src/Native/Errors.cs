@@ -111,11 +111,6 @@ internal partial class Module1
     {
         return GetState<ErrorMessageState>(p).Severity;
     }
-
-    internal static unsafe string CErrorMessageGetText(CErrorMessage* p)
-    {
-        return GetState<ErrorMessageState>(p).Text;
-    }
 }
 
 namespace GDTAnalysis

@@ -403,9 +403,6 @@ namespace GDTAnalysis
         /// </summary>
         internal int InputVersion;
 
-        /// <summary>The number of fits made so far.</summary>
-        internal int FitCount;
-
         /// <summary>FitStamp() of the inputs of the current fit; -1 when there is none.</summary>
         private long m_fitStamp = -1;
 
@@ -475,7 +472,6 @@ namespace GDTAnalysis
                 return false;
             }
             m_fitStamp = stamp;
-            FitCount++;
             return HasActual;
         }
 

@@ -8,9 +8,9 @@
 // High-point fits keep the points that lie beyond the mean by a number of standard deviations. The
 // shapes whose points lie at a size from a locating element (circle, sphere, cylinder, torus, closed
 // slot, hexagon, notch, width) share FitSized; the minimum zone boundaries (MinimumZoneOuter/Inner)
-// size the minimum zone location to its largest or smallest distance. Wedges come from the planes of
-// their flanks; surfaces, curves and surfaces of revolution fit a motion or an axis by least squares
-// on the points' deviations from their nominals.
+// size the minimum zone location to its largest or smallest distance. Surfaces, curves and surfaces
+// of revolution fit a motion or an axis by least squares on the points' deviations from their
+// nominals.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -174,23 +174,7 @@ namespace GDTAnalysis
         /// </summary>
         internal static bool FitPlane(IList<Vec3> pts, FitTechnique technique, out Vec3 origin, out Vec3 normal)
         {
-            if (!FitPlane(pts, out origin, out normal))
-            {
-                return false;
-            }
-            if (technique == FitTechnique.LeastSquares)
-            {
-                return true;
-            }
-            Vec3 o = origin, n0 = normal, u = n0.AnyPerpendicular(), v = n0.Cross(u);
-            Func<double[], Vec3> tilt = q => (n0 + u * q[0] + v * q[1]).Normalized();
-            double[] best = Minimize(q => Range(PlaneDistances(pts, o, tilt(q))), new double[2], 1e-3);
-            normal = tilt(best);
-            double[] d = PlaneDistances(pts, o, normal);
-            double offset = technique == FitTechnique.MinimumCircumscribed || technique == FitTechnique.MinimumZoneOuter ? d.Max()
-                : technique == FitTechnique.MaximumInscribed || technique == FitTechnique.MinimumZoneInner ? d.Min() : (d.Max() + d.Min()) / 2;
-            origin = o + normal * offset;
-            return true;
+            return FitPlane(pts, technique, new Vec3(), out origin, out normal);
         }
 
         /// <summary>
@@ -295,22 +279,11 @@ namespace GDTAnalysis
             // Without a start, each principal direction of the points through their centroid is tried
             // as the axis (a short cylinder spreads most across its axis); the fit with the smallest
             // residual wins.
-            List<FitAxis> starts = new List<FitAxis>();
-            if (axisStart.HasValue && axisStart.Value.Direction.Length > Tiny)
-            {
-                starts.Add(StartAxis(pts, axisStart));
-            }
-            else
-            {
-                double[] spread;
-                Vec3 c = Centroid(pts);
-                starts.AddRange(PrincipalDirections(pts, c, out spread).Select(d => new FitAxis { Point = c, Direction = d }));
-            }
+            List<FitAxis> starts = AxisStarts(pts, axisStart);
             double bestResidual = double.MaxValue;
             foreach (FitAxis a0 in starts)
             {
-                Vec3 u = a0.Direction.AnyPerpendicular(), v = a0.Direction.Cross(u);
-                Func<double[], FitAxis> axisOf = q => new FitAxis { Point = a0.Point + u * q[2] + v * q[3], Direction = (a0.Direction + u * q[0] + v * q[1]).Normalized() };
+                Func<double[], FitAxis> axisOf = Tilted(a0);
                 Func<double[], double[]> dist = q => { FitAxis ax = axisOf(q); return LineDistances(pts, ax.Point, ax.Direction); };
                 double r0 = radiusStart.HasValue && radiusStart.Value > 0 ? radiusStart.Value : dist(new double[4]).Average();
                 double size;
@@ -344,25 +317,14 @@ namespace GDTAnalysis
             // Without a start, each principal direction of the points through their centroid is tried
             // as the axis, with the radius and angle of the line of radial distance over station; the
             // least squares cone with the smallest residual wins.
-            List<FitAxis> starts = new List<FitAxis>();
-            if (axisStart.HasValue && axisStart.Value.Direction.Length > Tiny)
-            {
-                starts.Add(StartAxis(pts, axisStart));
-            }
-            else
-            {
-                double[] spread;
-                Vec3 c = Centroid(pts);
-                starts.AddRange(PrincipalDirections(pts, c, out spread).Select(d => new FitAxis { Point = c, Direction = d }));
-            }
+            List<FitAxis> starts = AxisStarts(pts, axisStart);
             double[] p = null;
             Func<double[], FitAxis> axisOf = null;
             Func<double[], double, double[]> dist = null;
             double best = double.MaxValue;
             foreach (FitAxis a0 in starts)
             {
-                Vec3 u = a0.Direction.AnyPerpendicular(), v = a0.Direction.Cross(u);
-                Func<double[], FitAxis> ax = q => new FitAxis { Point = a0.Point + u * q[2] + v * q[3], Direction = (a0.Direction + u * q[0] + v * q[1]).Normalized() };
+                Func<double[], FitAxis> ax = Tilted(a0);
                 // Radial distance at each point's station, less the cone's growth along the axis.
                 Func<double[], double, double[]> di = (q, angle) =>
                 {
@@ -425,43 +387,7 @@ namespace GDTAnalysis
         internal static bool FitTorus(IList<Vec3> pts, FitAxis? axisStart, double? majorStart, double? minorStart,
             out FitAxis axis, out double major, out double minor)
         {
-            axis = new FitAxis();
-            major = minor = 0;
-            if (pts.Count < 7)
-            {
-                return false;
-            }
-            FitAxis a0;
-            double R0, r0;
-            if (axisStart.HasValue && majorStart.HasValue && minorStart.HasValue)
-            {
-                a0 = axisStart.Value;
-                R0 = majorStart.Value;
-                r0 = minorStart.Value;
-            }
-            else
-            {
-                Vec3 c, n;
-                double rc;
-                if (!FitCircle(pts, FitTechnique.LeastSquares, null, null, null, out c, out n, out rc))
-                {
-                    return false;
-                }
-                a0 = new FitAxis { Point = c, Direction = n };
-                R0 = rc;
-                r0 = Math.Sqrt(pts.Select(p => TorusTube(p, a0, R0)).Average(d => d * d));
-            }
-            Vec3 u = a0.Direction.AnyPerpendicular(), v = a0.Direction.Cross(u);
-            Func<double[], FitAxis> axisOf = q => new FitAxis { Point = a0.Point + u * q[2] + v * q[3] + a0.Direction * q[4], Direction = (a0.Direction + u * q[0] + v * q[1]).Normalized() };
-            double[] best = LeastSquares(q => pts.Select(p => TorusTube(p, axisOf(q), q[5]) - q[6]).ToArray(), new double[] { 0, 0, 0, 0, 0, R0, r0 });
-            if (best == null)
-            {
-                return false;
-            }
-            axis = axisOf(best);
-            major = best[5];
-            minor = best[6];
-            return true;
+            return FitTorus(pts, FitTechnique.LeastSquares, axisStart, majorStart, minorStart, out axis, out major, out minor);
         }
 
         /// <summary>
@@ -659,15 +585,29 @@ namespace GDTAnalysis
             return d.Length == 0 ? 0 : d.Max() - d.Min();
         }
 
-        private static FitAxis StartAxis(IList<Vec3> pts, FitAxis? axisStart)
+        /// <summary>
+        /// The start axes of a cylinder or cone: the given axis, else each principal direction of the
+        /// points through their centroid.
+        /// </summary>
+        private static List<FitAxis> AxisStarts(IList<Vec3> pts, FitAxis? axisStart)
         {
             if (axisStart.HasValue && axisStart.Value.Direction.Length > Tiny)
             {
-                return new FitAxis { Point = axisStart.Value.Point, Direction = axisStart.Value.Direction.Normalized() };
+                return new List<FitAxis> { new FitAxis { Point = axisStart.Value.Point, Direction = axisStart.Value.Direction.Normalized() } };
             }
-            Vec3 o, d;
-            FitLine(pts, out o, out d);
-            return new FitAxis { Point = o, Direction = d };
+            double[] spread;
+            Vec3 c = Centroid(pts);
+            return PrincipalDirections(pts, c, out spread).Select(d => new FitAxis { Point = c, Direction = d }).ToList();
+        }
+
+        /// <summary>
+        /// The axis a0 tilted by q[0], q[1] and moved across by q[2], q[3], along u =
+        /// a0.Direction.AnyPerpendicular() and v = a0.Direction x u.
+        /// </summary>
+        private static Func<double[], FitAxis> Tilted(FitAxis a0)
+        {
+            Vec3 u = a0.Direction.AnyPerpendicular(), v = a0.Direction.Cross(u);
+            return q => new FitAxis { Point = a0.Point + u * q[2] + v * q[3], Direction = (a0.Direction + u * q[0] + v * q[1]).Normalized() };
         }
 
         /// <summary>
@@ -682,6 +622,7 @@ namespace GDTAnalysis
         /// <summary>
         /// A plane fitted with the given technique whose normal points to the side of outward (when
         /// outward is not zero): the outer boundary techniques then lie on that side of the points.
+        /// Every technique but least squares tilts the plane to the least range of the distances.
         /// </summary>
         internal static bool FitPlane(IList<Vec3> pts, FitTechnique technique, Vec3 outward, out Vec3 origin, out Vec3 normal)
         {
@@ -699,7 +640,7 @@ namespace GDTAnalysis
             }
             Vec3 o = origin, n0 = normal, u = n0.AnyPerpendicular(), v = n0.Cross(u);
             Func<double[], Vec3> tilt = q => (n0 + u * q[0] + v * q[1]).Normalized();
-            double[] best = Minimize(q => Objective(PlaneDistances(pts, o, tilt(q)), technique), new double[2], 1e-3);
+            double[] best = Minimize(q => Range(PlaneDistances(pts, o, tilt(q))), new double[2], 1e-3);
             normal = tilt(best);
             origin = o + normal * SizeFor(PlaneDistances(pts, o, normal), technique);
             return true;
@@ -735,9 +676,9 @@ namespace GDTAnalysis
         }
 
         /// <summary>
-        /// A torus fitted with the given technique: the least squares torus (see FitTorus), then for
-        /// the other techniques the centre circle moved to minimise the objective and the tube
-        /// radius taken from it.
+        /// A torus fitted with the given technique: the least squares torus, started from the given
+        /// values, else from the least squares plane and circle; then for the other techniques the
+        /// centre circle moved to minimise the objective and the tube radius taken from it.
         /// </summary>
         internal static bool FitTorus(IList<Vec3> pts, FitTechnique technique, FitAxis? axisStart, double? majorStart, double? minorStart,
             out FitAxis axis, out double major, out double minor)
@@ -1069,41 +1010,6 @@ namespace GDTAnalysis
         }
 
         /// <summary>
-        /// A wedge from the points of its two flanks: the least squares plane of each flank, the
-        /// vertex (the point of their line of intersection nearest the centroid of all points), the
-        /// edge direction, the unit mid vector from the vertex between the flanks, and the angle
-        /// between the flanks (radians).
-        /// </summary>
-        internal static bool FitWedge(IList<Vec3> flank1, IList<Vec3> flank2, out Vec3 vertex, out Vec3 edge, out Vec3 mid, out double angle)
-        {
-            vertex = edge = mid = new Vec3();
-            angle = 0;
-            Vec3 o1, n1, o2, n2;
-            if (!FitPlane(flank1, out o1, out n1) || !FitPlane(flank2, out o2, out n2))
-            {
-                return false;
-            }
-            Vec3 e = n1.Cross(n2);
-            if (e.Length < 1e-9)
-            {
-                return false;
-            }
-            edge = e.Normalized();
-            Vec3 c = Centroid(flank1.Concat(flank2).ToList());
-            // The vertex: in both planes and in the plane through c perpendicular to the edge.
-            Matrix<double> m = Matrix<double>.Build.DenseOfArray(new double[,] { { n1.X, n1.Y, n1.Z }, { n2.X, n2.Y, n2.Z }, { edge.X, edge.Y, edge.Z } });
-            Vector<double> rhs = Vector<double>.Build.DenseOfArray(new[] { n1.Dot(o1), n2.Dot(o2), edge.Dot(c) });
-            Vector<double> s = m.Solve(rhs);
-            vertex = new Vec3(s[0], s[1], s[2]);
-            Vec3 f1 = Centroid(flank1) - vertex, f2 = Centroid(flank2) - vertex;
-            f1 = (f1 - edge * f1.Dot(edge)).Normalized();
-            f2 = (f2 - edge * f2.Dot(edge)).Normalized();
-            mid = (f1 + f2).Normalized();
-            angle = Math.Acos(Math.Max(-1.0, Math.Min(1.0, f1.Dot(f2))));
-            return mid.Length > Tiny;
-        }
-
-        /// <summary>
         /// The rigid transform that moves the nominal points onto the actual points along their
         /// nominal normals: the residual of a point is (actual - T(nominal)) . R(nominal normal).
         /// The motion is expressed in a frame (12 numbers: the rows of its axes, then its origin):
@@ -1192,8 +1098,7 @@ namespace GDTAnalysis
                 return false;
             }
             FitAxis a0 = new FitAxis { Point = axisStart.Point, Direction = axisStart.Direction.Normalized() };
-            Vec3 u = a0.Direction.AnyPerpendicular(), v = a0.Direction.Cross(u);
-            Func<double[], FitAxis> axisOf = q => new FitAxis { Point = a0.Point + u * q[2] + v * q[3], Direction = (a0.Direction + u * q[0] + v * q[1]).Normalized() };
+            Func<double[], FitAxis> axisOf = Tilted(a0);
             Func<double[], double[]> res = q => { FitAxis ax = axisOf(q); return LineDistances(pts, ax.Point, ax.Direction).Select((d, i) => d - nominalRadii[i]).ToArray(); };
             double[] best = LeastSquares(res, new double[4]);
             if (best == null)

@@ -12,7 +12,7 @@
 // last fit and the geometry is needed (GetAct<Shape>, GetConstructPoints, a construction, a datum, a
 // tolerance). Compute(Actual) is that fit, with the shared kernel (Kernel.cs) and the technique the
 // class's ...EvalTech enum names (MeasuredFit); Compute(Nominal) builds a missing nominal from the
-// nominal points. The mid point and minimum sphere constructions belong to issue #5.
+// nominal points. The mid point and minimum sphere constructions compute in Constructions1.cs.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -1072,6 +1072,20 @@ namespace GDTAnalysis
             return d.Dot(reference) < 0 ? -d : d;
         }
 
+        /// <summary>
+        /// An axis direction d turned as the nominal direction when there is one, else from the
+        /// bottom plane to the top plane when both are given.
+        /// </summary>
+        internal static Vec3 Directed(Vec3 d, Vec3? nominal, double[] bottom, double[] top)
+        {
+            Vec3 bo, bn, to, tn;
+            if (nominal.HasValue)
+            {
+                return Along(d, nominal.Value);
+            }
+            return Plane(bottom, out bo, out bn) && Plane(top, out to, out tn) ? Along(d, to - bo) : d;
+        }
+
         /// <summary>The point of the line (p, d) nearest q.</summary>
         internal static Vec3 Foot(Vec3 p, Vec3 d, Vec3 q)
         {
@@ -1325,10 +1339,7 @@ namespace GDTAnalysis
         internal int EvalTech;
         internal int SolvedAs;
 
-        internal override bool IsValidFor(GDTIdentifier id)
-        {
-            return MeasuredApplicability.Contains(MeasuredApplicability.Point, id);
-        }
+        protected override GDTIdentifier[] ValidKinds { get { return MeasuredApplicability.Point; } }
 
         internal override bool FitsOnDemand
         {
@@ -1385,22 +1396,22 @@ namespace GDTAnalysis
         }
     }
 
-    internal class EdgePointState : FeatureState
+    /// <summary>
+    /// A measured feature whose fit is no simple shape record (edge point, open slot, chamfer,
+    /// fillet, curve, surface, surface of revolution): it keeps the fit in its own fields, valid
+    /// once ActualValid.
+    /// </summary>
+    internal abstract class MeasuredFitState : FeatureState
     {
-        internal int EvalTech;
-        internal int SolvedAs;
-        internal double[] NomPoint = new double[3];
-        internal double[] NomVector = new double[3];
-        internal double[] NomAdjacentSurfaceVector = new double[3];
-
-        /// <summary>The fitted edge point, valid once ActualValid.</summary>
-        internal Vec3 ActualPoint;
         internal bool ActualValid;
 
         internal override bool IsValidFor(GDTIdentifier id)
         {
-            return MeasuredApplicability.Contains(MeasuredApplicability.EdgePoint, id);
+            return MeasuredApplicability.Contains(ValidKinds, id);
         }
+
+        /// <summary>The annotations that apply to the feature.</summary>
+        protected abstract GDTIdentifier[] ValidKinds { get; }
 
         internal override bool FitsOnDemand
         {
@@ -1416,6 +1427,20 @@ namespace GDTAnalysis
         {
             ActualValid = false;
         }
+    }
+
+    internal class EdgePointState : MeasuredFitState
+    {
+        internal int EvalTech;
+        internal int SolvedAs;
+        internal double[] NomPoint = new double[3];
+        internal double[] NomVector = new double[3];
+        internal double[] NomAdjacentSurfaceVector = new double[3];
+
+        /// <summary>The fitted edge point, valid once ActualValid.</summary>
+        internal Vec3 ActualPoint;
+
+        protected override GDTIdentifier[] ValidKinds { get { return MeasuredApplicability.EdgePoint; } }
 
         /// <summary>The edge point itself.</summary>
         internal override unsafe bool GetConstructPoints(GDTActualNominal which, List<Vec3> pts)
@@ -1485,10 +1510,7 @@ namespace GDTAnalysis
         internal double[] NomNormal = new double[3];
         internal double[] NomProjectionPlane = new double[6];
 
-        internal override bool IsValidFor(GDTIdentifier id)
-        {
-            return MeasuredApplicability.Contains(MeasuredApplicability.Line, id);
-        }
+        protected override GDTIdentifier[] ValidKinds { get { return MeasuredApplicability.Line; } }
 
         internal override bool FitsOnDemand
         {
@@ -1583,10 +1605,7 @@ namespace GDTAnalysis
         internal double[] NomTop = new double[6];
         internal double[] NomBottom = new double[6];
 
-        internal override bool IsValidFor(GDTIdentifier id)
-        {
-            return MeasuredApplicability.Contains(MeasuredApplicability.Axis, id);
-        }
+        protected override GDTIdentifier[] ValidKinds { get { return MeasuredApplicability.Axis; } }
 
         internal override bool FitsOnDemand
         {
@@ -1650,15 +1669,7 @@ namespace GDTAnalysis
                 o = axis.Point;
                 d = axis.Direction;
             }
-            Vec3 bo, bn, to, tn;
-            if (nominal)
-            {
-                d = MeasuredFit.Along(d, MeasuredFit.V(&Nominal->Direction));
-            }
-            else if (MeasuredFit.Plane(NomBottom, out bo, out bn) && MeasuredFit.Plane(NomTop, out to, out tn))
-            {
-                d = MeasuredFit.Along(d, to - bo);
-            }
+            d = MeasuredFit.Directed(d, nominal ? MeasuredFit.V(&Nominal->Direction) : (Vec3?)null, NomBottom, NomTop);
             CLine rec;
             Module1.ConstructLine(&rec);
             MeasuredFit.Set(&rec.Start, MeasuredFit.Foot(o, d, FittingKernel.Centroid(pts)));
@@ -1678,10 +1689,7 @@ namespace GDTAnalysis
         internal double[] NomLongitude = new double[3];
         internal double[] NomProjectedZoneDirection = new double[3];
 
-        internal override bool IsValidFor(GDTIdentifier id)
-        {
-            return MeasuredApplicability.Contains(MeasuredApplicability.Plane, id);
-        }
+        protected override GDTIdentifier[] ValidKinds { get { return MeasuredApplicability.Plane; } }
 
         internal override bool FitsOnDemand
         {
@@ -1761,10 +1769,7 @@ namespace GDTAnalysis
         internal string ThreadDesignation = string.Empty;
         internal double[] NomProjectionPlane = new double[6];
 
-        internal override bool IsValidFor(GDTIdentifier id)
-        {
-            return MeasuredApplicability.Contains(MeasuredApplicability.Circle, id);
-        }
+        protected override GDTIdentifier[] ValidKinds { get { return MeasuredApplicability.Circle; } }
 
         internal override bool FitsOnDemand
         {
@@ -1862,10 +1867,7 @@ namespace GDTAnalysis
     /// </summary>
     internal class ArcState : CircleState
     {
-        internal override bool IsValidFor(GDTIdentifier id)
-        {
-            return MeasuredApplicability.Contains(MeasuredApplicability.Arc, id);
-        }
+        protected override GDTIdentifier[] ValidKinds { get { return MeasuredApplicability.Arc; } }
 
         protected override string Name
         {
@@ -1884,10 +1886,7 @@ namespace GDTAnalysis
         internal int SolvedAs;
         internal bool IsInner = true;
 
-        internal override bool IsValidFor(GDTIdentifier id)
-        {
-            return MeasuredApplicability.Contains(MeasuredApplicability.Ellipse, id);
-        }
+        protected override GDTIdentifier[] ValidKinds { get { return MeasuredApplicability.Ellipse; } }
 
         internal override bool FitsOnDemand
         {
@@ -1969,10 +1968,7 @@ namespace GDTAnalysis
         internal double[] NomTop = new double[6];
         internal double[] NomBottom = new double[6];
 
-        internal override bool IsValidFor(GDTIdentifier id)
-        {
-            return MeasuredApplicability.Contains(MeasuredApplicability.Cylinder, id);
-        }
+        protected override GDTIdentifier[] ValidKinds { get { return MeasuredApplicability.Cylinder; } }
 
         internal override bool FitsOnDemand
         {
@@ -2030,15 +2026,7 @@ namespace GDTAnalysis
                     return MeasuredFit.Undefined(name, errs);
                 }
             }
-            Vec3 d = axis.Direction, bo, bn, to, tn;
-            if (nominal)
-            {
-                d = MeasuredFit.Along(d, MeasuredFit.V(&Nominal->Axis));
-            }
-            else if (MeasuredFit.Plane(NomBottom, out bo, out bn) && MeasuredFit.Plane(NomTop, out to, out tn))
-            {
-                d = MeasuredFit.Along(d, to - bo);
-            }
+            Vec3 d = MeasuredFit.Directed(axis.Direction, nominal ? MeasuredFit.V(&Nominal->Axis) : (Vec3?)null, NomBottom, NomTop);
             CCylinder rec;
             Module1.ConstructCylinder(&rec);
             MeasuredFit.Set(&rec.Point, axis.Point);
@@ -2061,10 +2049,7 @@ namespace GDTAnalysis
         internal double[] NomTop = new double[6];
         internal double[] NomBottom = new double[6];
 
-        internal override bool IsValidFor(GDTIdentifier id)
-        {
-            return MeasuredApplicability.Contains(MeasuredApplicability.Cone, id);
-        }
+        protected override GDTIdentifier[] ValidKinds { get { return MeasuredApplicability.Cone; } }
 
         internal override bool FitsOnDemand
         {
@@ -2166,10 +2151,7 @@ namespace GDTAnalysis
         internal int SolvedAs;
         internal bool IsInner = true;
 
-        internal override bool IsValidFor(GDTIdentifier id)
-        {
-            return MeasuredApplicability.Contains(MeasuredApplicability.Sphere, id);
-        }
+        protected override GDTIdentifier[] ValidKinds { get { return MeasuredApplicability.Sphere; } }
 
         internal override bool FitsOnDemand
         {
@@ -2225,10 +2207,7 @@ namespace GDTAnalysis
         internal int SolvedAs;
         internal bool IsInner = true;
 
-        internal override bool IsValidFor(GDTIdentifier id)
-        {
-            return MeasuredApplicability.Contains(MeasuredApplicability.Torus, id);
-        }
+        protected override GDTIdentifier[] ValidKinds { get { return MeasuredApplicability.Torus; } }
 
         internal override bool FitsOnDemand
         {
@@ -2371,10 +2350,7 @@ namespace GDTAnalysis
     {
         internal double[] NomProjectionPlane = new double[6];
 
-        internal override bool IsValidFor(GDTIdentifier id)
-        {
-            return MeasuredApplicability.Contains(MeasuredApplicability.ClosedSlot, id);
-        }
+        protected override GDTIdentifier[] ValidKinds { get { return MeasuredApplicability.ClosedSlot; } }
 
         /// <summary>
         /// The slot in the nominal projection plane (its centre in it), else in the nominal slot's
@@ -2426,10 +2402,7 @@ namespace GDTAnalysis
         internal double[] NomTop = new double[6];
         internal double[] NomBottom = new double[6];
 
-        internal override bool IsValidFor(GDTIdentifier id)
-        {
-            return MeasuredApplicability.Contains(MeasuredApplicability.ClosedSlot3D, id);
-        }
+        protected override GDTIdentifier[] ValidKinds { get { return MeasuredApplicability.ClosedSlot3D; } }
 
         /// <summary>
         /// The slot of the points taken along its axis: the normal of the bottom (else top) plane,
@@ -2467,7 +2440,7 @@ namespace GDTAnalysis
         }
     }
 
-    internal class OpenSlotState : FeatureState
+    internal class OpenSlotState : MeasuredFitState
     {
         internal int EvalTech;
         internal int SolvedAs;
@@ -2481,30 +2454,11 @@ namespace GDTAnalysis
         internal double[] NomProjectedZoneDirection = new double[3];
 
         /// <summary>The fitted slot (mid plane point and normal, width), valid once ActualValid.</summary>
-        internal bool ActualValid;
         internal Vec3 ActualOrigin;
         internal Vec3 ActualVector;
         internal double ActualWidth;
 
-        internal override bool IsValidFor(GDTIdentifier id)
-        {
-            return MeasuredApplicability.Contains(MeasuredApplicability.OpenSlot, id);
-        }
-
-        internal override bool FitsOnDemand
-        {
-            get { return true; }
-        }
-
-        internal override bool HasActual
-        {
-            get { return ActualValid; }
-        }
-
-        internal override void ClearActual()
-        {
-            ActualValid = false;
-        }
+        protected override GDTIdentifier[] ValidKinds { get { return MeasuredApplicability.OpenSlot; } }
 
         /// <summary>The centre of the slot (a point of its mid plane).</summary>
         internal override unsafe bool GetConstructPoints(GDTActualNominal which, List<Vec3> pts)
@@ -2595,10 +2549,7 @@ namespace GDTAnalysis
         internal int SolvedAs;
         internal bool IsInner = true;
 
-        internal override bool IsValidFor(GDTIdentifier id)
-        {
-            return MeasuredApplicability.Contains(MeasuredApplicability.Hexagon, id);
-        }
+        protected override GDTIdentifier[] ValidKinds { get { return MeasuredApplicability.Hexagon; } }
 
         internal override bool FitsOnDemand
         {
@@ -2677,7 +2628,7 @@ namespace GDTAnalysis
     }
 
     /// <summary>
-    /// The point midway between two point features (a construction, issue #5).
+    /// The point midway between two point features (a construction, see Construction1).
     /// </summary>
     internal class MidPointState : SimplePointState
     {
@@ -2686,10 +2637,7 @@ namespace GDTAnalysis
         internal FeatureState PointFeature2;
         internal GDTActualNominal PointFeature2Which = GDTActualNominal.GDT_ACTUAL;
 
-        internal override bool IsValidFor(GDTIdentifier id)
-        {
-            return MeasuredApplicability.Contains(MeasuredApplicability.Point, id);
-        }
+        protected override GDTIdentifier[] ValidKinds { get { return MeasuredApplicability.Point; } }
 
         internal override unsafe bool Compute(GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
@@ -2698,7 +2646,7 @@ namespace GDTAnalysis
     }
 
     /// <summary>
-    /// The smallest sphere touching two features (a construction, issue #5).
+    /// The smallest sphere touching two features (a construction, see Construction1).
     /// </summary>
     internal class MinimumSphereState : SimpleSphereState
     {
@@ -2707,10 +2655,7 @@ namespace GDTAnalysis
         internal FeatureState Feature2;
         internal GDTActualNominal Feature2Which = GDTActualNominal.GDT_ACTUAL;
 
-        internal override bool IsValidFor(GDTIdentifier id)
-        {
-            return MeasuredApplicability.Contains(MeasuredApplicability.Sphere, id);
-        }
+        protected override GDTIdentifier[] ValidKinds { get { return MeasuredApplicability.Sphere; } }
 
         internal override unsafe bool Compute(GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
@@ -2727,10 +2672,7 @@ namespace GDTAnalysis
         internal FeatureState TopReferenceFeature;
         internal FeatureState OpenSideReferenceFeature;
 
-        internal override bool IsValidFor(GDTIdentifier id)
-        {
-            return MeasuredApplicability.Contains(MeasuredApplicability.Notch, id);
-        }
+        protected override GDTIdentifier[] ValidKinds { get { return MeasuredApplicability.Notch; } }
 
         internal override bool FitsOnDemand
         {
@@ -2834,7 +2776,7 @@ namespace GDTAnalysis
         }
     }
 
-    internal class ChamferState : FeatureState
+    internal class ChamferState : MeasuredFitState
     {
         internal int Type;
         internal int AngleType;
@@ -2849,7 +2791,6 @@ namespace GDTAnalysis
         /// face to the axis, ActualWidth the face's extent along it and ActualDistance1 / 2 the
         /// chamfer's extent along and across the axis. Quantities the face does not give are NaN.
         /// </summary>
-        internal bool ActualValid;
         internal bool IsConical;
         internal Vec3 ActualPoint;
         internal Vec3 ActualDirection;
@@ -2859,25 +2800,7 @@ namespace GDTAnalysis
         internal double ActualDistance1 = double.NaN;
         internal double ActualDistance2 = double.NaN;
 
-        internal override bool IsValidFor(GDTIdentifier id)
-        {
-            return MeasuredApplicability.Contains(MeasuredApplicability.Chamfer, id);
-        }
-
-        internal override bool FitsOnDemand
-        {
-            get { return true; }
-        }
-
-        internal override bool HasActual
-        {
-            get { return ActualValid; }
-        }
-
-        internal override void ClearActual()
-        {
-            ActualValid = false;
-        }
+        protected override GDTIdentifier[] ValidKinds { get { return MeasuredApplicability.Chamfer; } }
 
         /// <summary>
         /// The chamfer face: a least squares plane when the point normals (actual, else nominal) are
@@ -2948,36 +2871,17 @@ namespace GDTAnalysis
         }
     }
 
-    internal class FilletState : FeatureState
+    internal class FilletState : MeasuredFitState
     {
         internal bool IsInner = true;
         internal double Radius;
 
         /// <summary>The fitted fillet: its centre, axis and radius, valid once ActualValid.</summary>
-        internal bool ActualValid;
         internal Vec3 ActualCentre;
         internal Vec3 ActualAxis;
         internal double ActualRadius;
 
-        internal override bool IsValidFor(GDTIdentifier id)
-        {
-            return MeasuredApplicability.Contains(MeasuredApplicability.Fillet, id);
-        }
-
-        internal override bool FitsOnDemand
-        {
-            get { return true; }
-        }
-
-        internal override bool HasActual
-        {
-            get { return ActualValid; }
-        }
-
-        internal override void ClearActual()
-        {
-            ActualValid = false;
-        }
+        protected override GDTIdentifier[] ValidKinds { get { return MeasuredApplicability.Fillet; } }
 
         /// <summary>
         /// The fillet's circle: its axis is the direction the point normals (actual, else nominal)
@@ -3025,28 +2929,12 @@ namespace GDTAnalysis
     /// The best-fit motion shared by the curve and the surface: the rigid transform that moves the
     /// nominal points onto the actual ones along their nominal normals, and the points' residuals.
     /// </summary>
-    internal abstract class MeasuredProfileState : FeatureState
+    internal abstract class MeasuredProfileState : MeasuredFitState
     {
         /// <summary>The fit, valid once ActualValid: rotation row by row, translation, residuals.</summary>
-        internal bool ActualValid;
         internal double[] Rotation;
         internal Vec3 Translation;
         internal double[] Residuals;
-
-        internal override bool FitsOnDemand
-        {
-            get { return true; }
-        }
-
-        internal override bool HasActual
-        {
-            get { return ActualValid; }
-        }
-
-        internal override void ClearActual()
-        {
-            ActualValid = false;
-        }
 
         /// <summary>
         /// Fits the motion (free: tx, ty, tz, rx, ry, rz in frame) to the points that have nominals.
@@ -3074,10 +2962,7 @@ namespace GDTAnalysis
     {
         internal double[] NomProjectionPlane = new double[6];
 
-        internal override bool IsValidFor(GDTIdentifier id)
-        {
-            return MeasuredApplicability.Contains(MeasuredApplicability.Curve, id);
-        }
+        protected override GDTIdentifier[] ValidKinds { get { return MeasuredApplicability.Curve; } }
 
         /// <summary>
         /// The least squares motion of the nominal curve within its plane (the nominal projection
@@ -3110,10 +2995,7 @@ namespace GDTAnalysis
         internal double[] NominalDatumPlane = new double[6];
         internal double[] NominalDatumLine = new double[6];
 
-        internal override bool IsValidFor(GDTIdentifier id)
-        {
-            return MeasuredApplicability.Contains(MeasuredApplicability.Surface, id);
-        }
+        protected override GDTIdentifier[] ValidKinds { get { return MeasuredApplicability.Surface; } }
 
         /// <summary>
         /// The motion of the nominal surface onto the points, in the datum definition frame, with
@@ -3144,35 +3026,16 @@ namespace GDTAnalysis
         }
     }
 
-    internal class SurfaceOfRevolutionState : FeatureState
+    internal class SurfaceOfRevolutionState : MeasuredFitState
     {
         internal double[] NomAxis = new double[6];
 
         /// <summary>The fitted axis and the points' radial residuals, valid once ActualValid.</summary>
-        internal bool ActualValid;
         internal Vec3 ActualAxisPoint;
         internal Vec3 ActualAxisDirection;
         internal double[] Residuals;
 
-        internal override bool IsValidFor(GDTIdentifier id)
-        {
-            return MeasuredApplicability.Contains(MeasuredApplicability.SurfaceOfRevolution, id);
-        }
-
-        internal override bool FitsOnDemand
-        {
-            get { return true; }
-        }
-
-        internal override bool HasActual
-        {
-            get { return ActualValid; }
-        }
-
-        internal override void ClearActual()
-        {
-            ActualValid = false;
-        }
+        protected override GDTIdentifier[] ValidKinds { get { return MeasuredApplicability.SurfaceOfRevolution; } }
 
         /// <summary>
         /// The axis about which each point lies at its nominal point's distance from the nominal

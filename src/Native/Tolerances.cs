@@ -245,8 +245,7 @@ namespace GDTAnalysis
         /// <summary>One number of a result; which numbers a result holds depends on the tolerance.</summary>
         public double GetResultValue(int index, int which)
         {
-            double[] values = State.Results[index].Values;
-            return which < values.Length ? values[which] : 0.0;
+            return ResultValues.Value(State.Results[index], which);
         }
 
         public int GetResultPointCount(int index)
@@ -654,6 +653,31 @@ namespace GDTAnalysis
         internal bool IsoUnitedFeature;
         internal double OpposedCriteria;
         internal double[] AnnotationPlaneVector;
+
+        /// <summary>The identifier the feature must be valid for (null: any feature).</summary>
+        internal virtual GDTIdentifier? Identifier
+        {
+            get { return null; }
+        }
+
+        /// <summary>
+        /// False with a message when the annotation (a tolerance, dimension, ...: kind) has no
+        /// feature or one of the wrong kind.
+        /// </summary>
+        internal unsafe bool HasValidFeature(CCommandErrorQueue* errs, string kind)
+        {
+            if (Feature == null)
+            {
+                Module1.AddError(errs, "The " + kind + " has no feature.");
+                return false;
+            }
+            if (Identifier.HasValue && !Feature.IsValidFor(Identifier.Value))
+            {
+                Module1.AddError(errs, "The feature is not valid for this " + kind + ".");
+                return false;
+            }
+            return true;
+        }
     }
 
     /// <summary>
@@ -678,25 +702,9 @@ namespace GDTAnalysis
         /// <summary>The results of the last evaluation, one per evaluated feature or section.</summary>
         internal readonly List<ToleranceResult> Results = new List<ToleranceResult>();
 
-        /// <summary>The identifier the feature must be valid for (null: any feature).</summary>
-        internal virtual GDTIdentifier? Identifier
-        {
-            get { return null; }
-        }
-
         internal override unsafe bool Check(GDTStandard std, bool checkSemantics, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            if (Feature == null)
-            {
-                Module1.AddError(errs, "The tolerance has no feature.");
-                return false;
-            }
-            if (Identifier.HasValue && !Feature.IsValidFor(Identifier.Value))
-            {
-                Module1.AddError(errs, "The feature is not valid for this tolerance.");
-                return false;
-            }
-            return true;
+            return HasValidFeature(errs, "tolerance");
         }
 
         /// <summary>Whether the planar zone vector must be set for the feature and zone shape.</summary>
@@ -855,14 +863,8 @@ namespace GDTAnalysis
             InvalidCrossSectionFound = false;
             nominal = actual = null;
             features = null;
-            if (Feature == null)
+            if (!HasValidFeature(errs, "tolerance"))
             {
-                Module1.AddError(errs, "The tolerance has no feature.");
-                return false;
-            }
-            if (Identifier.HasValue && !Feature.IsValidFor(Identifier.Value))
-            {
-                Module1.AddError(errs, "The feature is not valid for this tolerance.");
                 return false;
             }
             if (RequiresDatums && !HasDatums)
@@ -967,9 +969,7 @@ namespace GDTAnalysis
         /// </summary>
         internal void AddResult(FeatureState feature, double measured, double zone, IEnumerable<Vec3> solved)
         {
-            ToleranceResult r = new ToleranceResult { Feature = feature, Values = new[] { measured, Math.Max(0.0, measured - zone), zone } };
-            r.Points.AddRange(solved.Select(p => new[] { p.X, p.Y, p.Z }));
-            Results.Add(r);
+            Results.Add(ToleranceGeometry.Result(feature, solved, measured, Math.Max(0.0, measured - zone), zone));
         }
 
         /// <summary>

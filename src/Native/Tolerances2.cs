@@ -267,7 +267,7 @@ namespace GDTAnalysis
             {
                 return true;
             }
-            ConfigurationState c = ToleranceGeometry.Configuration(cfg);
+            ConfigurationState c = Module1.ConfigurationOf(cfg);
             double sin = f.Direction.Cross(d.Direction).Length, cos = Math.Abs(f.Direction.Dot(d.Direction));
             bool parallel = sin <= c.CheckPerStandardParallel, perpendicular = cos <= c.CheckPerStandardPerpendicular;
             bool sameKind = f.Kind == d.Kind;
@@ -290,11 +290,11 @@ namespace GDTAnalysis
         {
             Results.Clear();
             InvalidCrossSectionFound = false;
-            if (!ToleranceGeometry.HasValidFeature(this, errs))
+            if (!HasValidFeature(errs, "tolerance"))
             {
                 return false;
             }
-            FeatureElement f = Feature.Ensure(GDTActualNominal.GDT_ACTUAL, errs) ? ToleranceGeometry.Element(Feature, GDTActualNominal.GDT_ACTUAL) : new FeatureElement();
+            FeatureElement f = ToleranceGeometry.Actual(Feature, errs);
             if (f.Kind != ElementKind.Plane && f.Kind != ElementKind.Axis)
             {
                 Module1.AddError(errs, "The feature has no actual plane or axis to orient.");
@@ -392,7 +392,7 @@ namespace GDTAnalysis
                 Module1.AddError(errs, "The line element planes are normal to the zone.");
                 return false;
             }
-            foreach (List<int> element in ToleranceGeometry.Sections(ToleranceGeometry.Keys(pts, new Vec3(), c), CrossSectionCriteria))
+            foreach (List<int> element in ToleranceGeometry.Sections(FittingKernel.PlaneDistances(pts, new Vec3(), c), CrossSectionCriteria))
             {
                 List<Vec3> ep = ToleranceGeometry.Pick(pts, element);
                 Vec3 o, d;
@@ -413,8 +413,8 @@ namespace GDTAnalysis
 
         private unsafe bool EvaluateAxis(FeatureElement f, Vec3 ideal, double zone, CCommandErrorQueue* errs)
         {
-            double[] s = ToleranceGeometry.Keys(ToleranceGeometry.Points(Feature), f.Location, f.Direction);
-            if (s.Length < 2 || ToleranceGeometry.Max(s) - ToleranceGeometry.Min(s) < 1e-9)
+            double[] s = FittingKernel.PlaneDistances(ToleranceGeometry.Points(Feature), f.Location, f.Direction);
+            if (s.Length < 2 || FittingKernel.Range(s) < 1e-9)
             {
                 Module1.AddError(errs, "The axis has no length: its points do not extend along it.");
                 return false;
@@ -455,8 +455,8 @@ namespace GDTAnalysis
         /// <summary>Adds the spread of the points along the zone normal m.</summary>
         private void AddSpread(List<Vec3> pts, Vec3 m, double zone)
         {
-            double[] h = ToleranceGeometry.Keys(pts, new Vec3(), m);
-            double dev = ToleranceGeometry.Max(h) - ToleranceGeometry.Min(h);
+            double[] h = FittingKernel.PlaneDistances(pts, new Vec3(), m);
+            double dev = FittingKernel.Range(h);
             Vec3 error = m * dev;
             Results.Add(ToleranceGeometry.Result(Feature, ToleranceGeometry.Extremes(pts, h), dev, Math.Max(0.0, dev - zone), zone, error.X, error.Y, error.Z));
         }
@@ -654,7 +654,7 @@ namespace GDTAnalysis
         {
             Results.Clear();
             InvalidCrossSectionFound = false;
-            if (!ToleranceGeometry.HasValidFeature(this, errs))
+            if (!HasValidFeature(errs, "tolerance"))
             {
                 return false;
             }
@@ -680,7 +680,7 @@ namespace GDTAnalysis
         /// <summary>The feature's actual element (fitted on demand); Kind None with a message when it has none.</summary>
         protected unsafe FeatureElement ActualElement(CCommandErrorQueue* errs)
         {
-            FeatureElement e = Feature.Ensure(GDTActualNominal.GDT_ACTUAL, errs) ? ToleranceGeometry.Element(Feature, GDTActualNominal.GDT_ACTUAL) : new FeatureElement();
+            FeatureElement e = ToleranceGeometry.Actual(Feature, errs);
             if (e.Kind == ElementKind.None)
             {
                 Module1.AddError(errs, "The feature has no actual geometry to evaluate the tolerance on.");
@@ -764,30 +764,20 @@ namespace GDTAnalysis
             return true;
         }
 
-        /// <summary>The fitted plane (normal to the outward side) and the points' distances from it.</summary>
+        /// <summary>
+        /// The fitted plane (normal to the outward side) and the points' distances from it: least
+        /// squares, or tilted to the least range and placed on the outer (minimum circumscribed),
+        /// inner (maximum inscribed) or middle (minimum zone) of the points.
+        /// </summary>
         private bool Flatness(List<Vec3> pts, Vec3 outward, out Vec3 o, out Vec3 n, out double[] d)
         {
             d = null;
-            if (!FittingKernel.FitPlane(pts, out o, out n))
+            FitTechnique technique = Technique == FitTechnique.MinimumCircumscribed ? FitTechnique.MinimumZoneOuter
+                : Technique == FitTechnique.MaximumInscribed ? FitTechnique.MinimumZoneInner : Technique;
+            if (!FittingKernel.FitPlane(pts, technique, outward, out o, out n))
             {
                 return false;
             }
-            if (n.Dot(outward) < 0)
-            {
-                n = -n;
-            }
-            if (Technique != FitTechnique.LeastSquares)
-            {
-                Vec3 c = o, n0 = n, u = n.AnyPerpendicular(), v = n.Cross(u);
-                Func<double[], Vec3> tilt = q => (n0 + u * q[0] + v * q[1]).Normalized();
-                double[] best = FittingKernel.Minimize(q => { double[] r = FittingKernel.PlaneDistances(pts, c, tilt(q)); return ToleranceGeometry.Max(r) - ToleranceGeometry.Min(r); }, new double[2], 1e-3);
-                n = tilt(best);
-            }
-            d = FittingKernel.PlaneDistances(pts, o, n);
-            double shift = Technique == FitTechnique.MinimumCircumscribed ? ToleranceGeometry.Max(d)
-                : Technique == FitTechnique.MaximumInscribed ? ToleranceGeometry.Min(d)
-                : Technique == FitTechnique.MinimumZone ? (ToleranceGeometry.Max(d) + ToleranceGeometry.Min(d)) / 2 : 0.0;
-            o = o + n * shift;
             d = FittingKernel.PlaneDistances(pts, o, n);
             return true;
         }
@@ -860,7 +850,7 @@ namespace GDTAnalysis
                 u = l.Length > ToleranceGeometry.Tiny ? l.Normalized() : u;
             }
             Vec3 v = n.Cross(u), c = FittingKernel.Centroid(pts);
-            double[] s = ToleranceGeometry.Keys(pts, c, u), t = ToleranceGeometry.Keys(pts, c, v);
+            double[] s = FittingKernel.PlaneDistances(pts, c, u), t = FittingKernel.PlaneDistances(pts, c, v);
             double worstDev = -1;
             List<double> s0 = new List<double>(), t0 = new List<double>();
             List<List<int>> rows = ToleranceGeometry.Windows(s, length, PerUnitAreaLengthStepOverPercent, s0);
@@ -935,7 +925,7 @@ namespace GDTAnalysis
             double zone = ToleranceGeometry.Zone(this, IsMaxTolerance);
             if (ZoneType == 2)
             {
-                foreach (List<int> element in ToleranceGeometry.Sections(ToleranceGeometry.Keys(pts, new Vec3(), vector.Value), CrossSectionCriteria))
+                foreach (List<int> element in ToleranceGeometry.Sections(FittingKernel.PlaneDistances(pts, new Vec3(), vector.Value), CrossSectionCriteria))
                 {
                     if (element.Count < 3)
                     {
@@ -954,7 +944,7 @@ namespace GDTAnalysis
                     return false;
                 }
                 List<Vec3> medians = new List<Vec3>();
-                foreach (List<int> section in ToleranceGeometry.Sections(ToleranceGeometry.Keys(pts, axis.Location, axis.Direction), CrossSectionCriteria))
+                foreach (List<int> section in ToleranceGeometry.Sections(FittingKernel.PlaneDistances(pts, axis.Location, axis.Direction), CrossSectionCriteria))
                 {
                     Vec3 c, n;
                     double radius;
@@ -989,7 +979,7 @@ namespace GDTAnalysis
             if (PerUnitLength && PerUnitLengthDistance > 0)
             {
                 double worst = -1;
-                foreach (List<int> w in ToleranceGeometry.Windows(ToleranceGeometry.Keys(pts, o, d), PerUnitLengthDistance, PerUnitLengthStepOverPercent))
+                foreach (List<int> w in ToleranceGeometry.Windows(FittingKernel.PlaneDistances(pts, o, d), PerUnitLengthDistance, PerUnitLengthStepOverPercent))
                 {
                     Vec3 wo, wd;
                     double wdev;
@@ -1043,12 +1033,12 @@ namespace GDTAnalysis
                 return false;
             }
             m = m.Normalized();
-            double[] s = ToleranceGeometry.Keys(pts, o, d), h = ToleranceGeometry.Keys(pts, o, m);
+            double[] s = FittingKernel.PlaneDistances(pts, o, d), h = FittingKernel.PlaneDistances(pts, o, m);
             double ss = s.Sum(x => x * x), slope = ss > 0 ? s.Select((x, i) => x * h[i]).Sum() / ss : 0.0;
             Func<double, double[]> residuals = b => h.Select((x, i) => x - b * s[i]).ToArray();
             if (!leastSquares)
             {
-                slope = FittingKernel.Minimize(q => { double[] e = residuals(q[0]); return ToleranceGeometry.Max(e) - ToleranceGeometry.Min(e); }, new[] { slope }, 1e-3)[0];
+                slope = FittingKernel.Minimize(q => FittingKernel.Range(residuals(q[0])), new[] { slope }, 1e-3)[0];
             }
             r = residuals(slope);
             d = (d + m * slope).Normalized();
@@ -1089,7 +1079,7 @@ namespace GDTAnalysis
             }
             else if (e.Kind == ElementKind.Axis)
             {
-                sections = ToleranceGeometry.Sections(ToleranceGeometry.Keys(pts, e.Location, e.Direction), CrossSectionCriteria);
+                sections = ToleranceGeometry.Sections(FittingKernel.PlaneDistances(pts, e.Location, e.Direction), CrossSectionCriteria);
             }
             else if (e.Kind == ElementKind.Centre && SphereDirectionVector != null)
             {
@@ -1097,7 +1087,7 @@ namespace GDTAnalysis
                 Vec3 a = v.AnyPerpendicular(), b = v.Cross(a);
                 if (SphereZone == 1)
                 {
-                    sections = ToleranceGeometry.Sections(ToleranceGeometry.Keys(pts, e.Location, v), CrossSectionCriteria);
+                    sections = ToleranceGeometry.Sections(FittingKernel.PlaneDistances(pts, e.Location, v), CrossSectionCriteria);
                     e.Direction = v;
                 }
                 else
@@ -1145,7 +1135,7 @@ namespace GDTAnalysis
         /// <summary>The cylinder fitted to the points (started from the feature's actual cylinder).</summary>
         protected override unsafe bool EvaluateForm(List<Vec3> pts, CCommandErrorQueue* errs)
         {
-            FeatureElement e = Feature.Ensure(GDTActualNominal.GDT_ACTUAL, null) ? ToleranceGeometry.Element(Feature, GDTActualNominal.GDT_ACTUAL) : new FeatureElement();
+            FeatureElement e = ToleranceGeometry.Actual(Feature, null);
             bool started = e.Kind == ElementKind.Axis && e.Radius > 0;
             FitAxis axis;
             double radius;
@@ -1262,8 +1252,8 @@ namespace GDTAnalysis
             {
                 return false;
             }
-            FeatureElement a = Feature.Ensure(GDTActualNominal.GDT_ACTUAL, errs) ? ToleranceGeometry.Element(Feature, GDTActualNominal.GDT_ACTUAL) : new FeatureElement();
-            FeatureElement b = OriginFeature.Ensure(GDTActualNominal.GDT_ACTUAL, errs) ? ToleranceGeometry.Element(OriginFeature, GDTActualNominal.GDT_ACTUAL) : new FeatureElement();
+            FeatureElement a = ToleranceGeometry.Actual(Feature, errs);
+            FeatureElement b = ToleranceGeometry.Actual(OriginFeature, errs);
             if (a.Radius > 0 && b.Radius <= 0)
             {
                 FeatureElement t = a;
@@ -1574,7 +1564,7 @@ namespace GDTAnalysis
         {
             Results.Clear();
             InvalidCrossSectionFound = false;
-            if (!ToleranceGeometry.HasValidFeature(this, errs))
+            if (!HasValidFeature(errs, "tolerance"))
             {
                 return false;
             }
@@ -1627,7 +1617,7 @@ namespace GDTAnalysis
             }
             if (v.HasValue)
             {
-                foreach (List<int> section in ToleranceGeometry.Sections(ToleranceGeometry.Keys(nominals, new Vec3(), v.Value), CrossSectionCriteria))
+                foreach (List<int> section in ToleranceGeometry.Sections(FittingKernel.PlaneDistances(nominals, new Vec3(), v.Value), CrossSectionCriteria))
                 {
                     sections.Add(section);
                     planes.Add(v);
@@ -1746,10 +1736,6 @@ namespace GDTAnalysis
     {
         internal const double Tiny = 1e-12;
 
-        internal static unsafe Vec3 Of(CPoint* p) { return new Vec3(p->X, p->Y, p->Z); }
-
-        internal static unsafe Vec3 Of(CUnitVector* v) { return new Vec3(v->I, v->J, v->K); }
-
         internal static double[] Values(Vec3 v) { return new[] { v.X, v.Y, v.Z }; }
 
         /// <summary>
@@ -1769,6 +1755,12 @@ namespace GDTAnalysis
             return Of(d, round ? size / 2 : 0.0);
         }
 
+        /// <summary>The actual element of a feature, fitted on demand; Kind None when it has none.</summary>
+        internal static unsafe FeatureElement Actual(FeatureState f, CCommandErrorQueue* errs)
+        {
+            return f.Ensure(GDTActualNominal.GDT_ACTUAL, errs) ? Element(f, GDTActualNominal.GDT_ACTUAL) : new FeatureElement();
+        }
+
         private static FeatureElement Of(DatumElement d, double radius)
         {
             ElementKind kind = d.Kind == DatumElementKind.Plane ? ElementKind.Plane : d.Kind == DatumElementKind.Point ? ElementKind.Centre : ElementKind.Axis;
@@ -1782,21 +1774,9 @@ namespace GDTAnalysis
         internal static unsafe bool TierElement(DatumReferenceState tier, GDTActualNominal which, CCommandErrorQueue* errs, out FeatureElement e)
         {
             e = new FeatureElement();
-            List<DatumElement> members = new List<DatumElement>();
-            foreach (DatumState datum in tier.Datums.Concat(tier.CommonGroups.SelectMany(g => g.Datums)))
-            {
-                DatumElement d;
-                if (!DatumGeometry.TryElement(datum.Feature, which, errs, out d))
-                {
-                    return false;
-                }
-                members.Add(d);
-            }
             DatumElement c;
-            string error = null;
-            if (members.Count == 0 || !DatumGeometry.Combine(members, DatumThresholds.Of(null), out c, out error))
+            if (!DatumGeometry.Tier(tier, which, DatumThresholds.Of(null), "The datum tier has no datum feature.", errs, null, out c))
             {
-                Module1.AddError(errs, members.Count == 0 ? "The datum tier has no datum feature." : error);
                 return false;
             }
             e = Of(c, 0.0);
@@ -1964,16 +1944,6 @@ namespace GDTAnalysis
             return indexes.ConvertAll(i => pts[i]);
         }
 
-        internal static double[] Keys(IList<Vec3> pts, Vec3 origin, Vec3 direction)
-        {
-            double[] k = new double[pts.Count];
-            for (int i = 0; i < k.Length; i++)
-            {
-                k[i] = (pts[i] - origin).Dot(direction);
-            }
-            return k;
-        }
-
         /// <summary>A result of the numbers given, with the solved points.</summary>
         internal static ToleranceResult Result(FeatureState f, IEnumerable<Vec3> solved, params double[] values)
         {
@@ -2034,27 +2004,6 @@ namespace GDTAnalysis
         {
             double zone = t.Tolerance + Bonus(t.Feature, t.Modifier);
             return isMaxTolerance && t.MaxTolerance > 0 ? Math.Min(zone, t.MaxTolerance) : zone;
-        }
-
-        /// <summary>False with a message when the tolerance has no feature or one of the wrong kind.</summary>
-        internal static unsafe bool HasValidFeature(GeometricToleranceState t, CCommandErrorQueue* errs)
-        {
-            if (t.Feature == null)
-            {
-                Module1.AddError(errs, "The tolerance has no feature.");
-                return false;
-            }
-            if (t.Identifier.HasValue && !t.Feature.IsValidFor(t.Identifier.Value))
-            {
-                Module1.AddError(errs, "The feature is not valid for this tolerance.");
-                return false;
-            }
-            return true;
-        }
-
-        internal static unsafe ConfigurationState Configuration(CCommandConfiguration* cfg)
-        {
-            return Module1.GetState<ConfigurationState>(cfg != null ? cfg : Module1.kvi());
         }
     }
 }
@@ -2177,7 +2126,7 @@ namespace GDTAnalysis
                         Vec3 o, d;
                         if (FittingKernel.FitLine(nominals, out o, out d))
                         {
-                            groups = ToleranceGeometry.Windows(ToleranceGeometry.Keys(nominals, o, d), tier.PerUnitLength, tier.PerUnitLengthStepOverPercent)
+                            groups = ToleranceGeometry.Windows(FittingKernel.PlaneDistances(nominals, o, d), tier.PerUnitLength, tier.PerUnitLengthStepOverPercent)
                                 .ConvertAll(w => w.ConvertAll(i => sections[k][i]));
                         }
                     }
