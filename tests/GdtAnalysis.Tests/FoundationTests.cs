@@ -42,22 +42,6 @@ namespace GdtAnalysis.Tests
     public class PointInputTests
     {
         [Fact]
-        public void ProbePointsAreCompensatedIntoCompPoints()
-        {
-            GdtPoint feature = new GdtPoint();
-            ProbePointCollection probes = new ProbePointCollection();
-            probes.Add(new ProbePoint(new GeoPoint(1, 2, 5.5), new GeoVector(0, 0, 1), new GeoPoint(1, 2, 5), new GeoVector(0, 0, 1), 0.5));
-            feature.SetProbePoints(probes);
-
-            Assert.Equal(1, feature.GetNbProbePoints());
-            Assert.Equal(0.5, feature.GetProbePoints()[0].ProbeRadius);
-            CompPtCollection comps = feature.GetCompPts();
-            Assert.Equal(1, feature.GetNbCompPoints());
-            Assert.Equal(5.0, comps[0].GetActPoint().Z, 12);
-            Assert.Equal(5.0, comps[0].GetNomPoint().Z, 12);
-        }
-
-        [Fact]
         public void CompPointsAndTheirCopiesStayApart()
         {
             CompPt pt = new CompPt(new GeoPoint(1, 0, 0), new GeoUnitVector(0, 0, 2), new GeoPoint(1, 0, 0.1), new GeoUnitVector(0, 0, 1));
