@@ -98,7 +98,7 @@ namespace MidaVex
             public unsafe double NomLength
             {
                 get { return m_pCGDTOpenSlot != null ? m_pCGDTOpenSlot->NomLength : 0.0; }
-                set { if (m_pCGDTOpenSlot != null) m_pCGDTOpenSlot->NomLength = value; }
+                set { if (m_pCGDTOpenSlot != null) m_pCGDTOpenSlot->NomLength = value; raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary)); }
             }
 
             /// <summary>
@@ -108,7 +108,7 @@ namespace MidaVex
             public unsafe double NomHeight
             {
                 get { return m_pCGDTOpenSlot != null ? m_pCGDTOpenSlot->NomHeight : 0.0; }
-                set { if (m_pCGDTOpenSlot != null) m_pCGDTOpenSlot->NomHeight = value; }
+                set { if (m_pCGDTOpenSlot != null) m_pCGDTOpenSlot->NomHeight = value; raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary)); }
             }
 
             [Description("Returns the nominal open slot.")]
@@ -125,6 +125,7 @@ namespace MidaVex
             {
                 if (m_pCGDTOpenSlot != null)
                     m_pCGDTOpenSlot->NomOpenSlot = value != null ? new double[] { value.X, value.Y, value.Z, value.VectorI, value.VectorJ, value.VectorK, value.Width } : new double[7];
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
             }
 
             [Description("Returns the nominal origin.")]
@@ -139,6 +140,7 @@ namespace MidaVex
             {
                 if (m_pCGDTOpenSlot != null)
                     m_pCGDTOpenSlot->NomOrigin = value != null ? new double[] { value.X, value.Y, value.Z } : new double[3];
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
             }
 
             [Description("Returns the nominal longitude direction.")]
@@ -153,6 +155,7 @@ namespace MidaVex
             {
                 if (m_pCGDTOpenSlot != null)
                     m_pCGDTOpenSlot->NomLongitude = value != null ? new double[] { value.ComponentI, value.ComponentJ, value.ComponentK } : new double[3];
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
             }
 
             [Description("Returns the nominal projected zone direction.")]
@@ -167,6 +170,7 @@ namespace MidaVex
             {
                 if (m_pCGDTOpenSlot != null)
                     m_pCGDTOpenSlot->NomProjectedZoneDirection = value != null ? new double[] { value.ComponentI, value.ComponentJ, value.ComponentK } : new double[3];
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
             }
 
             /// <summary>

@@ -141,6 +141,7 @@ namespace MidaVex
                 {
                     if (m_pCGDTParallelLine != null)
                         m_pCGDTParallelLine->NomLength = value;
+                    raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
                 }
             }
 
@@ -156,6 +157,7 @@ namespace MidaVex
             {
                 if (m_pCGDTParallelLine != null)
                     m_pCGDTParallelLine->NomOrigin = value != null ? new double[] { value.X, value.Y, value.Z } : new double[3];
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
             }
 
             [Description("Returns the nominal direction.")]
@@ -170,6 +172,7 @@ namespace MidaVex
             {
                 if (m_pCGDTParallelLine != null)
                     m_pCGDTParallelLine->NomNormal = value != null ? new double[] { value.ComponentI, value.ComponentJ, value.ComponentK } : new double[3];
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
             }
 
             /// <summary>

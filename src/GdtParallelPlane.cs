@@ -140,6 +140,7 @@ namespace MidaVex
                 {
                     if (m_pCGDTParallelPlane != null)
                         m_pCGDTParallelPlane->NomLength = value;
+                    raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
                 }
             }
 
@@ -157,6 +158,7 @@ namespace MidaVex
                 {
                     if (m_pCGDTParallelPlane != null)
                         m_pCGDTParallelPlane->NomWidth = value;
+                    raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
                 }
             }
 

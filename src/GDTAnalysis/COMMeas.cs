@@ -926,6 +926,7 @@ public partial class GdtMinimumSphere : GdtSimpleSphere, IConstructPoints, Syste
 		{
 			if (m_pCGDTNotch != null)
 				m_pCGDTNotch->NomBottom = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+			raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
 		}
 
 		[Description("Sets the feature that references the top of the notch.")]

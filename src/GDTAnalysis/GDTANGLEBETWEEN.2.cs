@@ -110,6 +110,7 @@ namespace MidaVex.GdtAnalysis
                 AngleBetweenState state = AngleBetweenState;
                 if (state != null)
                     state.OriginFeature = value != null ? Module1.GetState<FeatureState>(value.GetNativePointer()) : null;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationOrigin));
             }
         }
         /// <summary>
@@ -134,6 +135,7 @@ namespace MidaVex.GdtAnalysis
                 AngleBetweenState state = AngleBetweenState;
                 if (state != null)
                     state.Supplement = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
         /// <summary>
@@ -160,6 +162,7 @@ namespace MidaVex.GdtAnalysis
                 AngleBetweenState state = AngleBetweenState;
                 if (state != null)
                     state.Direction = (int)value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
         [Description("The angle dimension type, when 2D the direction must also be set.")]
@@ -175,6 +178,7 @@ namespace MidaVex.GdtAnalysis
                 AngleBetweenState state = AngleBetweenState;
                 if (state != null)
                     state.Dimension = (int)value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
         /// <summary>

@@ -548,6 +548,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.DepthState state = DepthState;
                 if (state != null)
                     state.IsThreadDepth = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 

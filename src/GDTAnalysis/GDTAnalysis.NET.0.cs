@@ -166,6 +166,7 @@ namespace MidaVex.GdtAnalysis
 		{
 			if (m_pCGDTCompoundClosedSlot3D != null)
 				m_pCGDTCompoundClosedSlot3D->NomTop = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+			raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
 		}
 
 		[Description("Returns the nominal bottom plane.")]
@@ -182,6 +183,7 @@ namespace MidaVex.GdtAnalysis
 		{
 			if (m_pCGDTCompoundClosedSlot3D != null)
 				m_pCGDTCompoundClosedSlot3D->NomBottom = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+			raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
 		}
 
 		[Description("Method to set the first side plane feature of the slot.")]

@@ -124,6 +124,7 @@ namespace MidaVex.GdtAnalysis
                 if(state != null) {
                     state.SphereZone = (int)value;
                 }
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
         [System.ComponentModel.Description("Method to get the direction the circular cross sections of a sphere are sliced along.")]
@@ -137,6 +138,7 @@ namespace MidaVex.GdtAnalysis
             if(state != null) {
                 state.SphereDirectionVector = global::GDTAnalysis.StateVector.From(vec);
             }
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
         }
         //
         // results: each holds the measured deviation and the solved circle x, y, z, i, j, k, r,

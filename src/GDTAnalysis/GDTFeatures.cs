@@ -81,6 +81,7 @@ namespace MidaVex.GdtAnalysis
                 {
                     this.m_pCGDTReferencePlane->NomLength = value;
                 }
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
             }
         }
 
@@ -97,6 +98,7 @@ namespace MidaVex.GdtAnalysis
                 {
                     this.m_pCGDTReferencePlane->NomWidth = value;
                 }
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
             }
         }
 
@@ -112,6 +114,7 @@ namespace MidaVex.GdtAnalysis
         {
             if (this.m_pCGDTReferencePlane != null)
                 this.m_pCGDTReferencePlane->NomOrigin = value != null ? new double[] { value.X, value.Y, value.Z } : new double[3];
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
         }
 
         [Description("Returns the nominal longitude.")]
@@ -126,6 +129,7 @@ namespace MidaVex.GdtAnalysis
         {
             if (this.m_pCGDTReferencePlane != null)
                 this.m_pCGDTReferencePlane->NomLongitude = value != null ? new double[] { value.ComponentI, value.ComponentJ, value.ComponentK } : new double[3];
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
         }
 
         #region Persistance
@@ -608,6 +612,7 @@ namespace MidaVex.GdtAnalysis
                 {
                     this.m_pCGDTReferenceLine->NomLength = value;
                 }
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
             }
         }
 
@@ -623,6 +628,7 @@ namespace MidaVex.GdtAnalysis
         {
             if (this.m_pCGDTReferenceLine != null)
                 this.m_pCGDTReferenceLine->NomOrigin = value != null ? new double[] { value.X, value.Y, value.Z } : new double[3];
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
         }
 
         #region Persistance

@@ -92,6 +92,7 @@ namespace MidaVex.GdtAnalysis
 			{
 				if (m_pCGDTIntersectPlane != null)
 					m_pCGDTIntersectPlane->NomLength = value;
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
 			}
 		}
 
@@ -109,6 +110,7 @@ namespace MidaVex.GdtAnalysis
 			{
 				if (m_pCGDTIntersectPlane != null)
 					m_pCGDTIntersectPlane->NomWidth = value;
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
 			}
 		}
 

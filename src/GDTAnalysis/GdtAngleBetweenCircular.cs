@@ -80,6 +80,7 @@ namespace MidaVex.GdtAnalysis {
                 if ((state != null)) {
                     state.OriginFeature = ((value != null) ? Module1.GetState<global::GDTAnalysis.FeatureState>(value.GetNativePointer()) : null);
                 }
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationOrigin));
             }
         }
         
@@ -96,6 +97,7 @@ namespace MidaVex.GdtAnalysis {
                 if ((state != null)) {
                     state.CenterFeature = ((value != null) ? Module1.GetState<global::GDTAnalysis.FeatureState>(value.GetNativePointer()) : null);
                 }
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationOrigin));
             }
         }
         
@@ -118,6 +120,7 @@ namespace MidaVex.GdtAnalysis {
                 if ((state != null)) {
                     state.Supplement = value;
                 }
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
         
@@ -141,6 +144,7 @@ namespace MidaVex.GdtAnalysis {
                 if ((state != null)) {
                     state.PatternDimensionType = ((int)(value));
                 }
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
         
@@ -156,6 +160,7 @@ namespace MidaVex.GdtAnalysis {
             if ((state != null)) {
                 state.NomPlaneVector = global::GDTAnalysis.StateVector.From(vector);
             }
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
         }
         
         [Description("Method to get the actual vector of the plane the angles are measured in.")]

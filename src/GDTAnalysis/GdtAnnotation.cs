@@ -105,6 +105,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					pIGDTAnnotation->SetFreeState( value );
 				}
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 
@@ -129,6 +130,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					pIGDTAnnotation->SetStatistical( value );
 				}
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 
@@ -176,6 +178,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					pIGDTAnnotation->PatternZoneTreatment = (int)value;
 				}
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 
@@ -200,6 +203,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					pIGDTAnnotation->IsoUnitedFeature = value;
 				}
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 
@@ -254,6 +258,7 @@ namespace MidaVex.GdtAnalysis
 					pIGDTAnnotation->SetAnnotationPlaneVector( false, 0.0, 0.0, 0.0 );
 				}
 			}
+			raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 		}
 
 		[Description("Method to evaluate the tolerance.  A false return signifies an error in evaluation.")]

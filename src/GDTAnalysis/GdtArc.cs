@@ -398,6 +398,7 @@ namespace MidaVex.GdtAnalysis
         {
             if (m_pCGDTArc != null)
                 m_pCGDTArc->NomProjectionPlane = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
         }
 
         /// <summary>

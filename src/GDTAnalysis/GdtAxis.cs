@@ -373,6 +373,7 @@ namespace MidaVex.GdtAnalysis
         {
             if (m_pCGDTAxis != null)
                 m_pCGDTAxis->NomTop = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
         }
 
         [System.ComponentModel.Description("Returns the nominal bottom plane.")]
@@ -389,6 +390,7 @@ namespace MidaVex.GdtAnalysis
         {
             if (m_pCGDTAxis != null)
                 m_pCGDTAxis->NomBottom = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
         }
 
         /// <summary>

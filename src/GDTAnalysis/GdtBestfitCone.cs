@@ -130,6 +130,7 @@ namespace MidaVex.GdtAnalysis {
 		{
 		    if (m_pCGDTBestfitCone != null)
 		        m_pCGDTBestfitCone->NomTop = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+		    raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
 		}
 
 		[Description("Returns the nominal bottom plane.")]
@@ -146,6 +147,7 @@ namespace MidaVex.GdtAnalysis {
 		{
 		    if (m_pCGDTBestfitCone != null)
 		        m_pCGDTBestfitCone->NomBottom = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+		    raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
 		}
 
 		/// <summary>

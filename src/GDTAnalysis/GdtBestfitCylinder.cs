@@ -169,6 +169,7 @@ public partial class GdtBestfitCylinder : GdtSimpleCylinder, IGdtSubFeatures, IC
 		{
 		    if (this.m_pCGDTBestfitCylinder != null)
 		        this.m_pCGDTBestfitCylinder->NomTop = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+		    raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
 		}
 
 		[ System.ComponentModel.Description("Returns the nominal bottom plane.") ] 
@@ -185,6 +186,7 @@ public partial class GdtBestfitCylinder : GdtSimpleCylinder, IGdtSubFeatures, IC
 		{
 		    if (this.m_pCGDTBestfitCylinder != null)
 		        this.m_pCGDTBestfitCylinder->NomBottom = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+		    raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
 		}
 
 		#region Feature evaluation.

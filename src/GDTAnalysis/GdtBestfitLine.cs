@@ -133,6 +133,7 @@ namespace MidaVex.GdtAnalysis
             {
                 if (m_pCGDTBestfitLine != null)
                     m_pCGDTBestfitLine->NomLength = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
             }
         }
 
@@ -148,6 +149,7 @@ namespace MidaVex.GdtAnalysis
         {
             if (m_pCGDTBestfitLine != null)
                 m_pCGDTBestfitLine->NomOrigin = value != null ? new double[] { value.X, value.Y, value.Z } : new double[3];
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
         }
 
         [Description("Returns the nominal direction.")]
@@ -162,6 +164,7 @@ namespace MidaVex.GdtAnalysis
         {
             if (m_pCGDTBestfitLine != null)
                 m_pCGDTBestfitLine->NomNormal = value != null ? new double[] { value.ComponentI, value.ComponentJ, value.ComponentK } : new double[3];
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
         }
 
         [Description("Returns the nominal top plane.")]
@@ -178,6 +181,7 @@ namespace MidaVex.GdtAnalysis
         {
             if (m_pCGDTBestfitLine != null)
                 m_pCGDTBestfitLine->NomTop = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
         }
 
         [Description("Returns the nominal bottom plane.")]
@@ -194,6 +198,7 @@ namespace MidaVex.GdtAnalysis
         {
             if (m_pCGDTBestfitLine != null)
                 m_pCGDTBestfitLine->NomBottom = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
         }
 
         #endregion

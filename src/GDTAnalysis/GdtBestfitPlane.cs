@@ -103,6 +103,7 @@ namespace MidaVex.GdtAnalysis
             {
                 if (m_pCGDTBestfitPlane != null)
                     m_pCGDTBestfitPlane->NomLength = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
             }
         }
 
@@ -117,6 +118,7 @@ namespace MidaVex.GdtAnalysis
             {
                 if (m_pCGDTBestfitPlane != null)
                     m_pCGDTBestfitPlane->NomWidth = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
             }
         }
 
@@ -132,6 +134,7 @@ namespace MidaVex.GdtAnalysis
         {
             if (m_pCGDTBestfitPlane != null)
                 m_pCGDTBestfitPlane->NomOrigin = value != null ? new double[] { value.X, value.Y, value.Z } : new double[3];
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
         }
 
         [Description("Returns the nominal longitude.")]
@@ -146,6 +149,7 @@ namespace MidaVex.GdtAnalysis
         {
             if (m_pCGDTBestfitPlane != null)
                 m_pCGDTBestfitPlane->NomLongitude = value != null ? new double[] { value.ComponentI, value.ComponentJ, value.ComponentK } : new double[3];
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
         }
 
         #region IGDTFeature implementation

@@ -95,7 +95,7 @@ namespace MidaVex.GdtAnalysis
 		public unsafe double NomDistance1
 		{
 			get { return m_pCGDTChamfer != null ? m_pCGDTChamfer->NomDistance1 : 0.0; }
-			set { if (m_pCGDTChamfer != null) m_pCGDTChamfer->NomDistance1 = value; }
+			set { if (m_pCGDTChamfer != null) m_pCGDTChamfer->NomDistance1 = value; raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric)); }
 		}
 
 		/// <summary>
@@ -105,7 +105,7 @@ namespace MidaVex.GdtAnalysis
 		public unsafe double NomDistance2
 		{
 			get { return m_pCGDTChamfer != null ? m_pCGDTChamfer->NomDistance2 : 0.0; }
-			set { if (m_pCGDTChamfer != null) m_pCGDTChamfer->NomDistance2 = value; }
+			set { if (m_pCGDTChamfer != null) m_pCGDTChamfer->NomDistance2 = value; raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric)); }
 		}
 
 		/// <summary>
@@ -115,7 +115,7 @@ namespace MidaVex.GdtAnalysis
 		public unsafe double NomAngle
 		{
 			get { return m_pCGDTChamfer != null ? m_pCGDTChamfer->NomAngle : 0.0; }
-			set { if (m_pCGDTChamfer != null) m_pCGDTChamfer->NomAngle = value; }
+			set { if (m_pCGDTChamfer != null) m_pCGDTChamfer->NomAngle = value; raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric)); }
 		}
 
 		/// <summary>

@@ -109,6 +109,7 @@ namespace MidaVex.GdtAnalysis
 				global::GDTAnalysis.ChamferDimensionState state = ChamferDimensionState;
 				if (state != null)
 					state.ChamferType = (int)value;
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 

@@ -634,6 +634,7 @@ namespace MidaVex.GdtAnalysis
 		{
 			if (m_pCGDTCircle != null)
 				m_pCGDTCircle->NomProjectionPlane = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+			raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
 		}
 
 		/// <summary>

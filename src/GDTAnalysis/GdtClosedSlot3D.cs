@@ -108,6 +108,7 @@ namespace MidaVex.GdtAnalysis {
 		{
 			if (m_pCGDTClosedSlot3D != null)
 				m_pCGDTClosedSlot3D->NomTop = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+			raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
 		}
 
 		[Description("Returns the nominal bottom plane.")]
@@ -124,6 +125,7 @@ namespace MidaVex.GdtAnalysis {
 		{
 			if (m_pCGDTClosedSlot3D != null)
 				m_pCGDTClosedSlot3D->NomBottom = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+			raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
 		}
 
 		/// <summary>

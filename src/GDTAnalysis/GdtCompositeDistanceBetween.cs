@@ -89,6 +89,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
                 if (state != null)
                     state.OriginFeature = value != null ? Module1.GetState<global::GDTAnalysis.FeatureState>(value.GetNativePointer()) : null;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationOrigin));
             }
         }
 
@@ -116,6 +117,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
                 if (state != null)
                     state.NormalTo = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -137,6 +139,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
                 if (state != null)
                     state.OriginFeatureIntraFeature = value != null ? Module1.GetState<global::GDTAnalysis.FeatureState>(value.GetNativePointer()) : null;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationOrigin));
             }
         }
 
@@ -161,6 +164,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
                 if (state != null)
                     state.Direction = (int)value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -177,6 +181,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
                 if (state != null)
                     state.Dimension = (int)value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -209,6 +214,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
                 if (state != null)
                     state.OriginFeatureFosUsage = (int)value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -225,6 +231,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
                 if (state != null)
                     state.FeatureFosUsage = (int)value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -241,6 +248,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
                 if (state != null)
                     state.OriginFeatureFosUsageIntraFeature = (int)value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -257,6 +265,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
                 if (state != null)
                     state.FeatureFosUsageIntraFeature = (int)value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -273,6 +282,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
                 if (state != null)
                     state.IntraFeature.Type = (int)value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -289,6 +299,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
                 if (state != null)
                     state.IntraFeature.BlockToleranceDecimalPlaces = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -305,6 +316,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
                 if (state != null)
                     state.IntraFeature.Nominal = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -321,6 +333,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
                 if (state != null)
                     state.IntraFeature.MinusTolerance = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -337,6 +350,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
                 if (state != null)
                     state.IntraFeature.PlusTolerance = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -353,6 +367,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
                 if (state != null)
                     state.IntraFeature.UpperLimit = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -369,6 +384,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
                 if (state != null)
                     state.IntraFeature.LowerLimit = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -385,6 +401,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.CompositeDistanceBetweenState state = CompositeDistanceBetweenState;
                 if (state != null)
                     state.IntraFeature.LimitsAndFitsCode = value ?? string.Empty;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 

@@ -127,6 +127,7 @@ namespace MidaVex.GdtAnalysis
 				global::GDTAnalysis.CompositeLineProfileState state = CompositeLineProfileState;
 				if( state != null)
 					state.LowerTier.Primary = value;
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationDatum));
 			}
 		}
 
@@ -156,6 +157,7 @@ namespace MidaVex.GdtAnalysis
 				global::GDTAnalysis.CompositeLineProfileState state = CompositeLineProfileState;
 				if( state != null)
 					state.LowerTier.Secondary = value;
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationDatum));
 			}
 
 		}
@@ -186,6 +188,7 @@ namespace MidaVex.GdtAnalysis
 				global::GDTAnalysis.CompositeLineProfileState state = CompositeLineProfileState;
 				if( state != null)
 					state.LowerTier.Tertiary = value;
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationDatum));
 			}
 
 		}
@@ -217,6 +220,7 @@ namespace MidaVex.GdtAnalysis
 				global::GDTAnalysis.CompositeLineProfileState state = CompositeLineProfileState;
 				if( state != null)
 					state.LowerTier.IsStatistical = value;
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 
@@ -246,6 +250,7 @@ namespace MidaVex.GdtAnalysis
 				global::GDTAnalysis.CompositeLineProfileState state = CompositeLineProfileState;
 				if( state != null)
 					state.LowerTier.IsDynamicProfile = value;
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 
 		}
@@ -276,6 +281,7 @@ namespace MidaVex.GdtAnalysis
 				global::GDTAnalysis.CompositeLineProfileState state = CompositeLineProfileState;
 				if( state != null)
 					state.LowerTier.IsTangentPlane = value;
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 
 		}
@@ -304,6 +310,7 @@ namespace MidaVex.GdtAnalysis
 				global::GDTAnalysis.ProfileTierState tier = (tiers[i] != null) ? tiers[i].TierState : null;
 				if( tier != null) state.SubsequentTiers.Add(tier);
 			}
+			raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 		}
 
 		/* method */

@@ -116,6 +116,7 @@ namespace MidaVex.GdtAnalysis
 			        if (m_pCGDTCompositePosition != null)
 			            ((global::GDTAnalysis.IGDTWithDatums*) m_pCGDTCompositePosition)->SetProjectedZoneEnabled(value);
 			    }
+			    raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 			
 		}
@@ -141,6 +142,7 @@ namespace MidaVex.GdtAnalysis
 			        if (m_pCGDTCompositePosition != null)
 			            ((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition)->SetLowerTierFlag(global::GDTAnalysis.CompositePositionState.LowerTierFlag.PrimaryInLowerTier, value);
 			    }
+			    raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationDatum));
 			}
 			
 		}
@@ -167,6 +169,7 @@ namespace MidaVex.GdtAnalysis
                     if (m_pCGDTCompositePosition != null)
                         ((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition)->SetLowerTierFlag(global::GDTAnalysis.CompositePositionState.LowerTierFlag.SecondaryInLowerTier, value);
                 }
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationDatum));
             }
             
         }
@@ -192,6 +195,7 @@ namespace MidaVex.GdtAnalysis
 			        if (m_pCGDTCompositePosition != null)
 			            ((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition)->SetLowerTierFlag(global::GDTAnalysis.CompositePositionState.LowerTierFlag.TertiaryInLowerTier, value);
 			    }
+			    raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationDatum));
 			}
 			
 		}
@@ -220,6 +224,7 @@ namespace MidaVex.GdtAnalysis
 			        if (m_pCGDTCompositePosition != null)
 			            ((global::GDTAnalysis.IGDTWithDatums*) m_pCGDTCompositePosition)->SetIsMaxTolerance(value);
 			    }
+			    raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 			
 		}
@@ -246,6 +251,7 @@ namespace MidaVex.GdtAnalysis
 			        if (m_pCGDTCompositePosition != null)
 			            ((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition)->SetLowerTierFlag(global::GDTAnalysis.CompositePositionState.LowerTierFlag.IsMaxToleranceLowerTier, value);
 			    }
+			    raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 			
 		}
@@ -272,6 +278,7 @@ namespace MidaVex.GdtAnalysis
                     if (m_pCGDTCompositePosition != null)
                         ((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition)->SetLowerTierFlag(global::GDTAnalysis.CompositePositionState.LowerTierFlag.ProjectedZoneEnabledLowerTier, value);
                 }
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
 
         }
@@ -298,6 +305,7 @@ namespace MidaVex.GdtAnalysis
 			        if (m_pCGDTCompositePosition != null)
 			            ((global::GDTAnalysis.IGDTWithDatums*) m_pCGDTCompositePosition)->SetProjectedZoneFromTop(value);
 			    }
+			    raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 			
 		}
@@ -323,6 +331,7 @@ namespace MidaVex.GdtAnalysis
 			        if (m_pCGDTCompositePosition != null)
 			            ((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition)->SetLowerTierFlag(global::GDTAnalysis.CompositePositionState.LowerTierFlag.ProjectedZoneFromTopLowerTier, value);
 			    }
+			    raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 
@@ -348,6 +357,7 @@ namespace MidaVex.GdtAnalysis
 			        if (m_pCGDTCompositePosition != null)
 			            ((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition)->SetLowerTierFlag(global::GDTAnalysis.CompositePositionState.LowerTierFlag.IsStatisticalLowerTier, value);
 			    }
+			    raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 			
 		}
@@ -390,6 +400,7 @@ namespace MidaVex.GdtAnalysis
 			        if (m_pCGDTCompositePosition != null)
 			            ((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition)->SetLowerTierFlag(global::GDTAnalysis.CompositePositionState.LowerTierFlag.IsTangentPlaneLowerTier, value);
 			    }
+			    raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 			
 		}
@@ -415,6 +426,7 @@ namespace MidaVex.GdtAnalysis
 			        if (m_pCGDTCompositePosition != null)
 			            ((global::GDTAnalysis.IGDTPosition*) m_pCGDTCompositePosition)->SetUzTolZoneEnabled(value);
 			    }
+			    raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 			
 		}
@@ -441,6 +453,7 @@ namespace MidaVex.GdtAnalysis
 			        if (m_pCGDTCompositePosition != null)
 			            ((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition)->SetLowerTierFlag(global::GDTAnalysis.CompositePositionState.LowerTierFlag.UzTolZoneEnabledLowerTier, value);
 			    }
+			    raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 			
 		}
@@ -480,6 +493,7 @@ namespace MidaVex.GdtAnalysis
 			        if (m_pCGDTCompositePosition != null)
 			            ((global::GDTAnalysis.IGDTPosition*) m_pCGDTCompositePosition)->ZoneType = (int) value;
 			    }
+			    raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 
@@ -526,6 +540,7 @@ namespace MidaVex.GdtAnalysis
 			        if (m_pCGDTCompositePosition != null)
 			            ((global::GDTAnalysis.IGDTPosition*) m_pCGDTCompositePosition)->UzTolZoneOffset = value;
 			    }
+			    raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 
@@ -549,6 +564,7 @@ namespace MidaVex.GdtAnalysis
 			        if (m_pCGDTCompositePosition != null)
 			            ((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition)->ModifierLowerTier = (int) value;
 			    }
+			    raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 
@@ -572,6 +588,7 @@ namespace MidaVex.GdtAnalysis
 			        if (m_pCGDTCompositePosition != null)
 			            ((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition)->ProjectedZoneValueLowerTier = value;
 			    }
+			    raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 
@@ -595,6 +612,7 @@ namespace MidaVex.GdtAnalysis
 			        if (m_pCGDTCompositePosition != null)
 			            ((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition)->MaxToleranceLowerTier = value;
 			    }
+			    raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 
@@ -618,6 +636,7 @@ namespace MidaVex.GdtAnalysis
 			        if (m_pCGDTCompositePosition != null)
 			            ((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition)->UzTolZoneOffsetLowerTier = value;
 			    }
+			    raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 
@@ -641,6 +660,7 @@ namespace MidaVex.GdtAnalysis
 			        if (m_pCGDTCompositePosition != null)
 			            ((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition)->NearSideProjectedZoneEnabledLowerTier = value;
 			    }
+			    raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 
@@ -664,6 +684,7 @@ namespace MidaVex.GdtAnalysis
 			        if (m_pCGDTCompositePosition != null)
 			            ((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition)->NearSideProjectedZoneValueLowerTier = value;
 			    }
+			    raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 
@@ -694,6 +715,7 @@ namespace MidaVex.GdtAnalysis
                 }
                 ((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition)->SetSubsequentTiers(states);
             }
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 		}
 
 		/// <summary>

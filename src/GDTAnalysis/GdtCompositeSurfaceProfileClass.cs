@@ -90,6 +90,7 @@ namespace MidaVex.GdtAnalysis
                     CompositeSurfaceProfileState;
                 if (state != null)
                     state.LowerTier.Primary = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationDatum));
             }
         }
 
@@ -118,6 +119,7 @@ namespace MidaVex.GdtAnalysis
                     CompositeSurfaceProfileState;
                 if (state != null)
                     state.LowerTier.Secondary = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationDatum));
             }
         }
 
@@ -146,6 +148,7 @@ namespace MidaVex.GdtAnalysis
                     CompositeSurfaceProfileState;
                 if (state != null)
                     state.LowerTier.Tertiary = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationDatum));
             }
         }
 
@@ -174,6 +177,7 @@ namespace MidaVex.GdtAnalysis
                     CompositeSurfaceProfileState;
                 if (state != null)
                     state.LowerTier.IsStatistical = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -202,6 +206,7 @@ namespace MidaVex.GdtAnalysis
                     CompositeSurfaceProfileState;
                 if (state != null)
                     state.LowerTier.IsPerUnitLength = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -252,6 +257,7 @@ namespace MidaVex.GdtAnalysis
                     CompositeSurfaceProfileState;
                 if (state != null)
                     state.LowerTier.IsDynamicProfile = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -279,6 +285,7 @@ namespace MidaVex.GdtAnalysis
                     CompositeSurfaceProfileState;
                 if (state != null)
                     state.LowerTier.IsTangentPlane = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -303,6 +310,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.CompositeSurfaceProfileState state = CompositeSurfaceProfileState;
                 if (state != null)
                     state.LowerTier.PerUnitLengthDistance = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -319,6 +327,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.CompositeSurfaceProfileState state = CompositeSurfaceProfileState;
                 if (state != null)
                     state.LowerTier.PerUnitLengthStepOverPercent = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -340,6 +349,7 @@ namespace MidaVex.GdtAnalysis
                 if (tier != null)
                     state.SubsequentTiers.Add(tier);
             }
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
         }
 
         [Description("Returns if the planar zone vector is required to be " +

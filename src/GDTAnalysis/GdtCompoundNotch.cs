@@ -267,6 +267,7 @@ namespace MidaVex.GdtAnalysis
         {
             if (this.m_pCGDTCompoundNotch != null)
                 this.m_pCGDTCompoundNotch->NomBottom = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
         }
 
         /// <summary>

@@ -215,6 +215,7 @@ namespace MidaVex.GdtAnalysis
           if (h != null)
             h->NomLength = value;
         }
+        raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
       }
     }
 
@@ -233,6 +234,7 @@ namespace MidaVex.GdtAnalysis
           if (h != null)
             h->NomHeight = value;
         }
+        raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
       }
     }
 
@@ -257,6 +259,7 @@ namespace MidaVex.GdtAnalysis
     {
       if (this.m_pCGDTCompoundWedge != null)
         this.m_pCGDTCompoundWedge->NomOrigin = value != null ? new double[] { value.X, value.Y, value.Z } : new double[3];
+      raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
     }
 
     [Description("Method to set the nominal compound wedge.")]
@@ -268,6 +271,7 @@ namespace MidaVex.GdtAnalysis
         if (h != null)
           h->NomCompoundWedge = wedge == null ? null : new double[] { wedge.X, wedge.Y, wedge.Z, wedge.I, wedge.J, wedge.K, wedge.DirectionI, wedge.DirectionJ, wedge.DirectionK, wedge.Angle };
       }
+      raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
     }
 
     [Description("Method to return the nominal compound wedge.")]
@@ -293,6 +297,7 @@ namespace MidaVex.GdtAnalysis
         if (h != null)
           h->NomWidthLocation = location == null ? null : new double[] { location.X, location.Y, location.Z };
       }
+      raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
     }
 
     [Description("Method to return the nominal location at which the width is measured.")]

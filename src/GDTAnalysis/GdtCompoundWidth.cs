@@ -157,6 +157,7 @@ namespace MidaVex.GdtAnalysis
         CGDTCompoundWidth * pCGDTCompoundWidth = this.m_pCGDTCompoundWidth;
         if (pCGDTCompoundWidth != null)
           pCGDTCompoundWidth->NomLength = value;
+        raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
       }
     }
 
@@ -173,6 +174,7 @@ namespace MidaVex.GdtAnalysis
         CGDTCompoundWidth * pCGDTCompoundWidth = this.m_pCGDTCompoundWidth;
         if (pCGDTCompoundWidth != null)
           pCGDTCompoundWidth->NomHeight = value;
+        raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
       }
     }
 
@@ -188,6 +190,7 @@ namespace MidaVex.GdtAnalysis
     {
       if (this.m_pCGDTCompoundWidth != null)
         this.m_pCGDTCompoundWidth->NomOrigin = value != null ? new double[] { value.X, value.Y, value.Z } : new double[3];
+      raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
     }
 
     [Description("Returns the nominal longitude.")]
@@ -202,6 +205,7 @@ namespace MidaVex.GdtAnalysis
     {
       if (this.m_pCGDTCompoundWidth != null)
         this.m_pCGDTCompoundWidth->NomLongitude = value != null ? new double[] { value.ComponentI, value.ComponentJ, value.ComponentK } : new double[3];
+      raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
     }
 
     [Description("Returns the nominal projected zone direction.")]
@@ -216,6 +220,7 @@ namespace MidaVex.GdtAnalysis
     {
       if (this.m_pCGDTCompoundWidth != null)
         this.m_pCGDTCompoundWidth->NomProjectedZoneDirection = value != null ? new double[] { value.ComponentI, value.ComponentJ, value.ComponentK } : new double[3];
+      raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
     }
 
     [Description("Method to set the nominal compound width.")]
@@ -225,6 +230,7 @@ namespace MidaVex.GdtAnalysis
       // A null slot clears the nominal.
       if (pCGDTCompoundWidth != null)
         pCGDTCompoundWidth->NomCompoundWidth = (slot == null) ? null : new double[] { slot.X, slot.Y, slot.Z, slot.VectorI, slot.VectorJ, slot.VectorK, slot.Width };
+      raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
     }
 
     [Description("Method to return the nominal compound width.")]

@@ -76,7 +76,7 @@ namespace MidaVex.GdtAnalysis
         {
             [return: MarshalAs(UnmanagedType.VariantBool)]
             get { return m_pCGDTConcentricity == null ? false : m_pCGDTConcentricity->GetProjectedZoneEnabled();}
-            set { if (m_pCGDTConcentricity != null) ((IGDTWithDatums*)m_pCGDTConcentricity)->SetProjectedZoneEnabled(value); }
+            set { if (m_pCGDTConcentricity != null) ((IGDTWithDatums*)m_pCGDTConcentricity)->SetProjectedZoneEnabled(value); raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter)); }
         }
 
         [Description("True if the projected tolerance zone extends from the top of the feature.")]
@@ -84,7 +84,7 @@ namespace MidaVex.GdtAnalysis
         {
             [return: MarshalAs(UnmanagedType.VariantBool)]
             get { return m_pCGDTConcentricity == null ? true : m_pCGDTConcentricity->GetProjectedZoneFromTop(); }
-            set { if (m_pCGDTConcentricity != null) ((IGDTWithDatums*)m_pCGDTConcentricity)->SetProjectedZoneFromTop(value); }
+            set { if (m_pCGDTConcentricity != null) ((IGDTWithDatums*)m_pCGDTConcentricity)->SetProjectedZoneFromTop(value); raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter)); }
         }
 
 		[Description("An invalid cross secton found.")]
@@ -99,7 +99,7 @@ namespace MidaVex.GdtAnalysis
         {
             [return: MarshalAs(UnmanagedType.VariantBool)]
             get { return m_pCGDTConcentricity == null ? true : m_pCGDTConcentricity->GetIsMaxTolerance(); }
-            set { if (m_pCGDTConcentricity != null) ((IGDTWithDatums*)m_pCGDTConcentricity)->SetIsMaxTolerance(value); }
+            set { if (m_pCGDTConcentricity != null) ((IGDTWithDatums*)m_pCGDTConcentricity)->SetIsMaxTolerance(value); raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter)); }
         }
 
         /// <summary>
@@ -109,7 +109,7 @@ namespace MidaVex.GdtAnalysis
         public unsafe GdtConcentricityZoneType ZoneType
         {
             get { return m_pCGDTConcentricity == null ? GdtConcentricityZoneType.CylindricalConcentricity : (GdtConcentricityZoneType)m_pCGDTConcentricity->ZoneType; }
-            set { if (m_pCGDTConcentricity != null) m_pCGDTConcentricity->ZoneType = (int)value; }
+            set { if (m_pCGDTConcentricity != null) m_pCGDTConcentricity->ZoneType = (int)value; raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter)); }
         }
 
         [Description("The concentricity evaluation technique for axes.")]

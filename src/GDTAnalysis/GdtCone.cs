@@ -681,6 +681,7 @@ pCon = m_pCGDTCone;
 		{
 			if (m_pCGDTCone != null)
 				m_pCGDTCone->NomTop = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+			raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
 		}
 
 		[Description("Returns the nominal bottom plane.")]
@@ -697,6 +698,7 @@ pCon = m_pCGDTCone;
 		{
 			if (m_pCGDTCone != null)
 				m_pCGDTCone->NomBottom = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+			raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
 		}
 
 		/// <summary>

@@ -91,6 +91,7 @@ namespace MidaVex.GdtAnalysis
 				ConeAngleState state = ConeAngleState;
 				if (state != null)
 					state.IsHalfAngle = value;
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 

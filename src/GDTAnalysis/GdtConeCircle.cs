@@ -109,7 +109,7 @@ namespace MidaVex.GdtAnalysis
         public unsafe double Diameter
         {
             get { return m_pCGDTConeCircle != (CGDTConeCircle*)IntPtr.Zero ? m_pCGDTConeCircle->Diameter : 0.0; }
-            set { if (m_pCGDTConeCircle != (CGDTConeCircle*)IntPtr.Zero) m_pCGDTConeCircle->Diameter = value; }
+            set { if (m_pCGDTConeCircle != (CGDTConeCircle*)IntPtr.Zero) m_pCGDTConeCircle->Diameter = value; raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric)); }
         }
 
         /// <summary>
@@ -119,7 +119,7 @@ namespace MidaVex.GdtAnalysis
         public unsafe double Distance
         {
             get { return m_pCGDTConeCircle != (CGDTConeCircle*)IntPtr.Zero ? m_pCGDTConeCircle->Distance : 0.0; }
-            set { if (m_pCGDTConeCircle != (CGDTConeCircle*)IntPtr.Zero) m_pCGDTConeCircle->Distance = value; }
+            set { if (m_pCGDTConeCircle != (CGDTConeCircle*)IntPtr.Zero) m_pCGDTConeCircle->Distance = value; raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric)); }
         }
 
         /// <summary>
@@ -129,7 +129,7 @@ namespace MidaVex.GdtAnalysis
         public unsafe GdtConeCircleType Type
         {
             get { return m_pCGDTConeCircle != (CGDTConeCircle*)IntPtr.Zero ? (GdtConeCircleType)m_pCGDTConeCircle->Type : GdtConeCircleType.DiameterType; }
-            set { if (m_pCGDTConeCircle != (CGDTConeCircle*)IntPtr.Zero) m_pCGDTConeCircle->Type = (int)value; }
+            set { if (m_pCGDTConeCircle != (CGDTConeCircle*)IntPtr.Zero) m_pCGDTConeCircle->Type = (int)value; raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric)); }
         }
 
         /// <summary>

@@ -82,7 +82,7 @@ namespace MidaVex.GdtAnalysis
         public unsafe double Diameter
         {
             get { return m_pCGDTConeSphere != (CGDTConeSphere*)IntPtr.Zero ? m_pCGDTConeSphere->Diameter : 0.0; }
-            set { if (m_pCGDTConeSphere != (CGDTConeSphere*)IntPtr.Zero) m_pCGDTConeSphere->Diameter = value; }
+            set { if (m_pCGDTConeSphere != (CGDTConeSphere*)IntPtr.Zero) m_pCGDTConeSphere->Diameter = value; raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric)); }
         }
 
         /// <summary>

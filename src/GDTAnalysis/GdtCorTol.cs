@@ -101,6 +101,7 @@ namespace MidaVex.GdtAnalysis
 				global::GDTAnalysis.CorTolState state = CorTolState;
 				if (state != null)
 					state.Direction = (int)value;
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 

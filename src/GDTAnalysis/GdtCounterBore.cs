@@ -79,6 +79,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.CounterBoreState state = CounterBoreState;
                 if (state != null)
                     state.ReferenceFeature = value != null ? Module1.GetState<global::GDTAnalysis.FeatureState>(value.GetNativePointer()) : null;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationOrigin));
             }
         }
 
@@ -103,6 +104,7 @@ namespace MidaVex.GdtAnalysis
             global::GDTAnalysis.CounterBoreState state = CounterBoreState;
             if (state != null)
                 state.LowerCharacteristics = characteristics;
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
         }
 
         [System.ComponentModel.Description("Method to get the ISO upper size characteristics.")]
@@ -118,6 +120,7 @@ namespace MidaVex.GdtAnalysis
             global::GDTAnalysis.CounterBoreState state = CounterBoreState;
             if (state != null)
                 state.UpperCharacteristics = characteristics;
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
         }
 
         /// <summary>

@@ -269,6 +269,7 @@ namespace MidaVex.GdtAnalysis
 		{
 			if (m_pCGDTCurve != null)
 				m_pCGDTCurve->NomProjectionPlane = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+			raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
 		}
 
 		/// <summary>

@@ -539,6 +539,7 @@ namespace MidaVex.GdtAnalysis
 		{
 			if (m_pCGDTCylinder != null)
 				m_pCGDTCylinder->NomTop = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+			raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
 		}
 
 		[Description("Returns the nominal bottom plane.")]
@@ -555,6 +556,7 @@ namespace MidaVex.GdtAnalysis
 		{
 			if (m_pCGDTCylinder != null)
 				m_pCGDTCylinder->NomBottom = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+			raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
 		}
 
 		/// <summary>

@@ -83,6 +83,7 @@ namespace MidaVex.GdtAnalysis
                 CGDTDatum* datum = m_pCGDTDatum;
                 if (datum != null)
                     datum->DatumIdentifier = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -109,6 +110,7 @@ namespace MidaVex.GdtAnalysis
                 }
             }
             datum->SetTargets(states);
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationDatum));
         }
 
         #region IGdtPersist

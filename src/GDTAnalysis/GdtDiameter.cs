@@ -120,6 +120,7 @@ namespace MidaVex.GdtAnalysis
 			global::GDTAnalysis.DimensionToleranceState state = DimensionToleranceState;
 			if (state != null)
 				state.LowerCharacteristics = characteristics;
+			raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 		}
 
 		[Description("Method to get the ISO upper size characteristics.")]
@@ -135,6 +136,7 @@ namespace MidaVex.GdtAnalysis
 			global::GDTAnalysis.DimensionToleranceState state = DimensionToleranceState;
 			if (state != null)
 				state.UpperCharacteristics = characteristics;
+			raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 		}
 
 		/// <summary>

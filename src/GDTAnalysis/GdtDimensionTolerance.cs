@@ -325,6 +325,7 @@ namespace MidaVex.GdtAnalysis
                 {
                     state.Values.Type = (int)value;
                 }
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -343,6 +344,7 @@ namespace MidaVex.GdtAnalysis
                 {
                     state.Values.BlockToleranceDecimalPlaces = value;
                 }
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -361,6 +363,7 @@ namespace MidaVex.GdtAnalysis
                 {
                     state.Values.Nominal = value;
                 }
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -379,6 +382,7 @@ namespace MidaVex.GdtAnalysis
                 {
                     state.Values.PlusTolerance = value;
                 }
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -397,6 +401,7 @@ namespace MidaVex.GdtAnalysis
                 {
                     state.Values.MinusTolerance = value;
                 }
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -415,6 +420,7 @@ namespace MidaVex.GdtAnalysis
                 {
                     state.Values.UpperLimit = value;
                 }
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -433,6 +439,7 @@ namespace MidaVex.GdtAnalysis
                 {
                     state.Values.LowerLimit = value;
                 }
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -451,6 +458,7 @@ namespace MidaVex.GdtAnalysis
                 {
                     state.Values.LimitsAndFitsCode = value ?? string.Empty;
                 }
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -469,6 +477,7 @@ namespace MidaVex.GdtAnalysis
                 {
                     state.Values.LimitsAndFitsIdCode = value ?? string.Empty;
                 }
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -487,6 +496,7 @@ namespace MidaVex.GdtAnalysis
                 {
                     state.Values.LimitsAndFitsOdCode = value ?? string.Empty;
                 }
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -505,6 +515,7 @@ namespace MidaVex.GdtAnalysis
                 {
                     state.PatternTreatment = (int)value;
                 }
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -523,6 +534,7 @@ namespace MidaVex.GdtAnalysis
                 {
                     state.TorusDimensionType = (int)value;
                 }
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -552,6 +564,7 @@ namespace MidaVex.GdtAnalysis
                     transform.X, transform.Y, transform.Z
                 };
             }
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
         }
 
         [Description("Method to get the direction vector of the dimension.")]
@@ -569,6 +582,7 @@ namespace MidaVex.GdtAnalysis
             {
                 state.DirectionVector = global::GDTAnalysis.StateVector.From(vector);
             }
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
         }
 
         #endregion

@@ -93,6 +93,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.DistanceBetweenState state = DistanceBetweenState;
                 if (state != null)
                     state.NormalTo = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -111,6 +112,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.DistanceBetweenState state = DistanceBetweenState;
                 if (state != null)
                     state.OriginFeature = value != null ? Module1.GetState<global::GDTAnalysis.FeatureState>(value.GetNativePointer()) : null;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationOrigin));
             }
         }
 
@@ -135,6 +137,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.DistanceBetweenState state = DistanceBetweenState;
                 if (state != null)
                     state.Direction = (int)value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -151,6 +154,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.DistanceBetweenState state = DistanceBetweenState;
                 if (state != null)
                     state.Dimension = (int)value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -183,6 +187,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.DistanceBetweenState state = DistanceBetweenState;
                 if (state != null)
                     state.OriginFeatureFosUsage = (int)value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -199,6 +204,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.DistanceBetweenState state = DistanceBetweenState;
                 if (state != null)
                     state.FeatureFosUsage = (int)value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 

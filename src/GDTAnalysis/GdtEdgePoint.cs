@@ -71,6 +71,7 @@ namespace MidaVex.GdtAnalysis
 		{
 			if (m_pCGDTEdgePoint != null)
 				m_pCGDTEdgePoint->NomPoint = value != null ? new double[] { value.X, value.Y, value.Z } : new double[3];
+			raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
 		}
 
 		[Description("Returns the nominal vector.")]
@@ -85,6 +86,7 @@ namespace MidaVex.GdtAnalysis
 		{
 			if (m_pCGDTEdgePoint != null)
 				m_pCGDTEdgePoint->NomVector = value != null ? new double[] { value.ComponentI, value.ComponentJ, value.ComponentK } : new double[3];
+			raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
 		}
 
 		[Description("Returns the nominal vector of the adjacent surface.")]
@@ -99,6 +101,7 @@ namespace MidaVex.GdtAnalysis
 		{
 			if (m_pCGDTEdgePoint != null)
 				m_pCGDTEdgePoint->NomAdjacentSurfaceVector = value != null ? new double[] { value.ComponentI, value.ComponentJ, value.ComponentK } : new double[3];
+			raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
 		}
 
 		/// <summary>

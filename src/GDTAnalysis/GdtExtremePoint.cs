@@ -191,6 +191,7 @@ namespace MidaVex.GdtAnalysis
             set
             {
                 if (m_pCGDTExtremePoint != null) { m_pCGDTExtremePoint->Direction = (int)value; }
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
             }
         }
 
@@ -204,6 +205,7 @@ namespace MidaVex.GdtAnalysis
             set
             {
                 if (m_pCGDTExtremePoint != null) { m_pCGDTExtremePoint->ExtremeType = (int)value; }
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
             }
         }
 
@@ -230,6 +232,7 @@ namespace MidaVex.GdtAnalysis
             {
                 m_pCGDTExtremePoint->SetDirectionVector(vector != null ? vector.GetNativePointer() : null);
             }
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
         }
 
         [Description("Method to get the direction vector used with the SetVector direction.")]
@@ -248,6 +251,7 @@ namespace MidaVex.GdtAnalysis
             {
                 m_pCGDTExtremePoint->SetNominalTransform(transform != null ? transform.GetNativePointer() : null);
             }
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
         }
 
         [Description("Method to get the nominal transform.")]

@@ -137,6 +137,7 @@ namespace MidaVex.GdtAnalysis {
         public void SetNomNormal(MidaVex.Geometry.GeoUnitVector value) {
             if (m_pCGDTExtrude != null)
                 m_pCGDTExtrude->NomNormal = value != null ? new double[] { value.ComponentI, value.ComponentJ, value.ComponentK } : new double[3];
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
         }
 
         /// <summary>

@@ -98,6 +98,7 @@ namespace MidaVex.GdtAnalysis
                 {
                     state.PerUnitArea = value;
                 }
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -145,6 +146,7 @@ namespace MidaVex.GdtAnalysis
                 {
                     state.ZoneType = (int) value;
                 }
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -181,6 +183,7 @@ namespace MidaVex.GdtAnalysis
                 {
                     state.PerUnitAreaType = (int) value;
                 }
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -199,6 +202,7 @@ namespace MidaVex.GdtAnalysis
                 {
                     state.PerUnitAreaLength = value;
                 }
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -217,6 +221,7 @@ namespace MidaVex.GdtAnalysis
                 {
                     state.PerUnitAreaLengthStepOverPercent = value;
                 }
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -235,6 +240,7 @@ namespace MidaVex.GdtAnalysis
                 {
                     state.PerUnitAreaWidth = value;
                 }
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -253,6 +259,7 @@ namespace MidaVex.GdtAnalysis
                 {
                     state.PerUnitAreaWidthStepOverPercent = value;
                 }
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -271,6 +278,7 @@ namespace MidaVex.GdtAnalysis
                 {
                     state.PerUnitAreaDiameter = value;
                 }
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -289,6 +297,7 @@ namespace MidaVex.GdtAnalysis
             {
                 state.PerUnitAreaLengthDirection = global::GDTAnalysis.StateVector.From(vec);
             }
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
         }
 
         /// <summary>

@@ -94,6 +94,7 @@ namespace MidaVex.GdtAnalysis
             {
                 if (m_pCGDTGageDistanceLine != null)
                     m_pCGDTGageDistanceLine->NomLength = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
             }
         }
 
@@ -110,6 +111,7 @@ namespace MidaVex.GdtAnalysis
         {
             if (m_pCGDTGageDistanceLine != null)
                 m_pCGDTGageDistanceLine->NomOrigin = value != null ? new double[] { value.X, value.Y, value.Z } : new double[3];
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
         }
 
         [Description("Returns the nominal direction.")]
@@ -124,6 +126,7 @@ namespace MidaVex.GdtAnalysis
         {
             if (m_pCGDTGageDistanceLine != null)
                 m_pCGDTGageDistanceLine->NomNormal = value != null ? new double[] { value.ComponentI, value.ComponentJ, value.ComponentK } : new double[3];
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
         }
 
         //----------------------------------------------------------------------------

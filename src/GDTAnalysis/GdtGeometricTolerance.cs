@@ -70,6 +70,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					geometricTolerance->SetIsoFlag(global::GDTAnalysis.GDTIsoFlag.TangentPlane, value);
 				}
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 
 		}
@@ -99,6 +100,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					geometricTolerance->SetIsoFlag(global::GDTAnalysis.GDTIsoFlag.OrientationOnly, value);
 				}
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 
 		}
@@ -125,6 +127,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					geometricTolerance->Tolerance = value;
 				}
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 
@@ -150,6 +153,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					geometricTolerance->Modifier = (int)value;
 				}
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 
@@ -175,6 +179,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					geometricTolerance->MaxTolerance = value;
 				}
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 
@@ -200,6 +205,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					geometricTolerance->CrossSectionCriteria = value;
 				}
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 
@@ -225,6 +231,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					geometricTolerance->SecondTolerance = value;
 				}
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 
@@ -251,6 +258,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					geometricTolerance->SetIsoFlag(global::GDTAnalysis.GDTIsoFlag.IntersectPlaneIndicator, value);
 				}
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 
@@ -277,6 +285,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					geometricTolerance->SetIsoFlag(global::GDTAnalysis.GDTIsoFlag.OrientationPlaneIndicator, value);
 				}
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 
@@ -303,6 +312,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					geometricTolerance->SetIsoFlag(global::GDTAnalysis.GDTIsoFlag.DirectionFeatureIndicator, value);
 				}
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 
@@ -329,6 +339,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					geometricTolerance->SetIsoFlag(global::GDTAnalysis.GDTIsoFlag.CollectionPlaneIndicator, value);
 				}
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 
@@ -355,6 +366,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					geometricTolerance->SetIsoFlag(global::GDTAnalysis.GDTIsoFlag.AssociatedToleranceSpec, value);
 				}
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 
@@ -381,6 +393,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					geometricTolerance->SetIsoFlag(global::GDTAnalysis.GDTIsoFlag.ReferenceToleranceSpec, value);
 				}
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 
@@ -407,6 +420,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					geometricTolerance->SetIsoFlag(global::GDTAnalysis.GDTIsoFlag.DerivedFeature, value);
 				}
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 
@@ -433,6 +447,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					geometricTolerance->SetIsoFlag(global::GDTAnalysis.GDTIsoFlag.ParameterSpec, value);
 				}
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 
@@ -459,6 +474,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					geometricTolerance->SetIsoFlag(global::GDTAnalysis.GDTIsoFlag.ThreadedFeatureIdentifier, value);
 				}
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 
@@ -485,6 +501,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					geometricTolerance->SetIsoFlag(global::GDTAnalysis.GDTIsoFlag.AnyCrossSection, value);
 				}
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 
@@ -511,6 +528,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					geometricTolerance->SetIsoFlag(global::GDTAnalysis.GDTIsoFlag.AnyLongitudinalSection, value);
 				}
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 
@@ -537,6 +555,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					geometricTolerance->SetIsoFlag(global::GDTAnalysis.GDTIsoFlag.Reciprocity, value);
 				}
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 
@@ -563,6 +582,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					geometricTolerance->SetIsoFlag(global::GDTAnalysis.GDTIsoFlag.SecondTolerance, value);
 				}
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 
@@ -588,6 +608,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					geometricTolerance->SetIsoSymbol(global::GDTAnalysis.GDTIsoSymbol.IntersectPlaneIndicator, (int)value);
 				}
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 
@@ -613,6 +634,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					geometricTolerance->SetIsoSymbol(global::GDTAnalysis.GDTIsoSymbol.OrientationPlaneIndicator, (int)value);
 				}
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 
@@ -638,6 +660,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					geometricTolerance->SetIsoSymbol(global::GDTAnalysis.GDTIsoSymbol.DirectionFeatureIndicator, (int)value);
 				}
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 
@@ -663,6 +686,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					geometricTolerance->SetIsoSymbol(global::GDTAnalysis.GDTIsoSymbol.CollectionPlaneIndicator, (int)value);
 				}
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 
@@ -688,6 +712,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					geometricTolerance->SetIsoSymbol(global::GDTAnalysis.GDTIsoSymbol.AssociatedToleranceSpec, (int)value);
 				}
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 
@@ -713,6 +738,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					geometricTolerance->SetIsoSymbol(global::GDTAnalysis.GDTIsoSymbol.ReferenceToleranceSpec, (int)value);
 				}
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 
@@ -738,6 +764,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					geometricTolerance->SetIsoSymbol(global::GDTAnalysis.GDTIsoSymbol.ParameterSpec, (int)value);
 				}
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 
@@ -763,6 +790,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					geometricTolerance->SetIsoSymbol(global::GDTAnalysis.GDTIsoSymbol.ThreadedFeatureIdentifier, (int)value);
 				}
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 
@@ -788,6 +816,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					geometricTolerance->IsoFilterDefinition = value ?? string.Empty;
 				}
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 
@@ -814,6 +843,7 @@ namespace MidaVex.GdtAnalysis
 			{
 				geometricTolerance->SetToleranceIdentifier(0, identifier ?? string.Empty);
 			}
+			raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 		}
 
 		/// <summary>GetTolerance1Location() = method to get the location of tolerance 1, null if not set.</summary>
@@ -843,6 +873,7 @@ namespace MidaVex.GdtAnalysis
 				else
 					geometricTolerance->SetToleranceLocation(0, false, 0.0, 0.0, 0.0);
 			}
+			raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 		}
 
 		/// <summary>GetTolerance2Identifier() = method to get the identifier of tolerance 2.</summary>
@@ -868,6 +899,7 @@ namespace MidaVex.GdtAnalysis
 			{
 				geometricTolerance->SetToleranceIdentifier(1, identifier ?? string.Empty);
 			}
+			raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 		}
 
 		/// <summary>GetTolerance2Location() = method to get the location of tolerance 2, null if not set.</summary>
@@ -897,6 +929,7 @@ namespace MidaVex.GdtAnalysis
 				else
 					geometricTolerance->SetToleranceLocation(1, false, 0.0, 0.0, 0.0);
 			}
+			raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 		}
 
 		/// <summary>GetPlanarZoneVector() = method to get the planar zone vector, null if not set.</summary>
@@ -926,6 +959,7 @@ namespace MidaVex.GdtAnalysis
 				else
 					geometricTolerance->SetPlanarZoneVector(false, 0.0, 0.0, 0.0);
 			}
+			raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 		}
 
 		/// <summary>SetPlanarZoneVector() = method to set the planar zone vector from a vector, null to clear it.</summary>
@@ -940,6 +974,7 @@ namespace MidaVex.GdtAnalysis
 				else
 					geometricTolerance->SetPlanarZoneVector(false, 0.0, 0.0, 0.0);
 			}
+			raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 		}
 
 		/// <summary>GetNonSurfaceNormalEvaluationVector() = method to get the non surface normal evaluation vector, null if not set.</summary>
@@ -969,6 +1004,7 @@ namespace MidaVex.GdtAnalysis
 				else
 					geometricTolerance->SetNonSurfaceNormalEvaluationVector(false, 0.0, 0.0, 0.0);
 			}
+			raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 		}
 
 		#endregion

@@ -82,6 +82,7 @@ namespace MidaVex.GdtAnalysis
 			{
 				if (m_pCGDTIntersectLine != null)
 					m_pCGDTIntersectLine->NomLength = value;
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
 			}
 		}
 
@@ -97,6 +98,7 @@ namespace MidaVex.GdtAnalysis
 		{
 			if (m_pCGDTIntersectLine != null)
 				m_pCGDTIntersectLine->NomOrigin = value != null ? new double[] { value.X, value.Y, value.Z } : new double[3];
+			raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
 		}
 
 		[Description("Returns the nominal direction.")]
@@ -111,6 +113,7 @@ namespace MidaVex.GdtAnalysis
 		{
 			if (m_pCGDTIntersectLine != null)
 				m_pCGDTIntersectLine->NomNormal = value != null ? new double[] { value.ComponentI, value.ComponentJ, value.ComponentK } : new double[3];
+			raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
 		}
 
 		/// <summary>

@@ -58,6 +58,7 @@ namespace MidaVex.GdtAnalysis
 				global::GDTAnalysis.LengthState state = LengthState;
 				if (state != null)
 					state.LengthType = (int)value;
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 

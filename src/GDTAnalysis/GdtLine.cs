@@ -374,7 +374,7 @@ namespace MidaVex.GdtAnalysis
         public unsafe double NomLength
         {
             get { return m_pCGDTLine != null ? m_pCGDTLine->NomLength : 0.0; }
-            set { if (m_pCGDTLine != null) m_pCGDTLine->NomLength = value; }
+            set { if (m_pCGDTLine != null) m_pCGDTLine->NomLength = value; raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary)); }
         }
 
         [Description("Returns the nominal origin.")]
@@ -389,6 +389,7 @@ namespace MidaVex.GdtAnalysis
         {
             if (m_pCGDTLine != null)
                 m_pCGDTLine->NomOrigin = value != null ? new double[] { value.X, value.Y, value.Z } : new double[3];
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
         }
 
         [Description("Returns the nominal direction.")]
@@ -403,6 +404,7 @@ namespace MidaVex.GdtAnalysis
         {
             if (m_pCGDTLine != null)
                 m_pCGDTLine->NomNormal = value != null ? new double[] { value.ComponentI, value.ComponentJ, value.ComponentK } : new double[3];
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
         }
 
         [Description("Returns the nominal projection plane.")]
@@ -419,6 +421,7 @@ namespace MidaVex.GdtAnalysis
         {
             if (m_pCGDTLine != null)
                 m_pCGDTLine->NomProjectionPlane = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
         }
 
         /// <summary>

@@ -57,6 +57,7 @@ namespace MidaVex.GdtAnalysis
             {
                 if (m_pCGDTMidLine != null)
                     m_pCGDTMidLine->NomLength = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
             }
         }
 
@@ -72,6 +73,7 @@ namespace MidaVex.GdtAnalysis
         {
             if (m_pCGDTMidLine != null)
                 m_pCGDTMidLine->NomOrigin = value != null ? new double[] { value.X, value.Y, value.Z } : new double[3];
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
         }
 
         [Description("Returns the nominal direction.")]
@@ -86,6 +88,7 @@ namespace MidaVex.GdtAnalysis
         {
             if (m_pCGDTMidLine != null)
                 m_pCGDTMidLine->NomNormal = value != null ? new double[] { value.ComponentI, value.ComponentJ, value.ComponentK } : new double[3];
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
         }
 
         unsafe private void SetMaximumAngle(bool value)

@@ -146,6 +146,7 @@ namespace MidaVex.GdtAnalysis
             {
                 if (m_pCGDTMidPlane != null)
                     m_pCGDTMidPlane->NomLength = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
             }
         }
 
@@ -160,6 +161,7 @@ namespace MidaVex.GdtAnalysis
             {
                 if (m_pCGDTMidPlane != null)
                     m_pCGDTMidPlane->NomWidth = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
             }
         }
 
@@ -175,6 +177,7 @@ namespace MidaVex.GdtAnalysis
         {
             if (m_pCGDTMidPlane != null)
                 m_pCGDTMidPlane->NomOrigin = value != null ? new double[] { value.X, value.Y, value.Z } : new double[3];
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
         }
 
         [Description("Returns the nominal longitude.")]
@@ -189,6 +192,7 @@ namespace MidaVex.GdtAnalysis
         {
             if (m_pCGDTMidPlane != null)
                 m_pCGDTMidPlane->NomLongitude = value != null ? new double[] { value.ComponentI, value.ComponentJ, value.ComponentK } : new double[3];
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
         }
 
         [Description("Method to set the first feature.")]

@@ -111,6 +111,7 @@ namespace MidaVex.GdtAnalysis
             {
                 if (this.m_pCGDTOffsetLine != null)
                     this.m_pCGDTOffsetLine->NomLength = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
             }
         }
 
@@ -126,6 +127,7 @@ namespace MidaVex.GdtAnalysis
         {
             if (m_pCGDTOffsetLine != null)
                 m_pCGDTOffsetLine->NomOrigin = value != null ? new double[] { value.X, value.Y, value.Z } : new double[3];
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
         }
 
         [Description("Returns the nominal direction.")]
@@ -140,6 +142,7 @@ namespace MidaVex.GdtAnalysis
         {
             if (m_pCGDTOffsetLine != null)
                 m_pCGDTOffsetLine->NomNormal = value != null ? new double[] { value.ComponentI, value.ComponentJ, value.ComponentK } : new double[3];
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
         }
 
         [Description("Computes the actual or nominal rendition of feature (Evaluate computes actual).") ]

@@ -143,6 +143,7 @@ namespace MidaVex.GdtAnalysis
 			{
 				if (this.m_pCGDTOffsetPlane != null)
 					this.m_pCGDTOffsetPlane->NomLength = value;
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
 			}
 		}
 
@@ -157,6 +158,7 @@ namespace MidaVex.GdtAnalysis
 			{
 				if (this.m_pCGDTOffsetPlane != null)
 					this.m_pCGDTOffsetPlane->NomWidth = value;
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
 			}
 		}
 

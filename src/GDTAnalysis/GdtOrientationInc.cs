@@ -29,6 +29,7 @@ namespace MidaVex.GdtAnalysis {
       set {
         global::GDTAnalysis.OrientationState state = OrientationState;
         if (state != null) state.ProjectedZoneEnabled = value;
+        raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
       }
     }
     [System.ComponentModel.Description("True if the projected tolerance zone extends from the top of the feature.")]
@@ -45,6 +46,7 @@ namespace MidaVex.GdtAnalysis {
       set {
         global::GDTAnalysis.OrientationState state = OrientationState;
         if (state != null) state.ProjectedZoneFromTop = value;
+        raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
       }
     }
     [System.ComponentModel.Description("True if MAX tolerance is set.")]
@@ -63,6 +65,7 @@ namespace MidaVex.GdtAnalysis {
       set {
         global::GDTAnalysis.OrientationState state = OrientationState;
         if (state != null) state.IsMaxTolerance = value;
+        raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
       }
     }
     [System.ComponentModel.Description("An invalid cross secton found.")]
@@ -91,6 +94,7 @@ namespace MidaVex.GdtAnalysis {
       set {
         global::GDTAnalysis.OrientationState state = OrientationState;
         if (state != null) state.ZoneType = (int) value;
+        raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
       }
     }
     [System.ComponentModel.Description("The orientation evaluation technique for planes.")]
@@ -115,6 +119,7 @@ namespace MidaVex.GdtAnalysis {
       set {
         global::GDTAnalysis.OrientationState state = OrientationState;
         if (state != null) state.IsEachElement = value;
+        raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
       }
     }
     [System.ComponentModel.Description("Method to get the normal of the planes that cut each line element.")]

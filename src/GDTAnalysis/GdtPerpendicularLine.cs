@@ -105,6 +105,7 @@ namespace MidaVex.GdtAnalysis
 			{
 				if (m_pCGDTPerpendicularLine != null)
 					m_pCGDTPerpendicularLine->NomLength = value;
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
 			}
 		}
 
@@ -120,6 +121,7 @@ namespace MidaVex.GdtAnalysis
 		{
 			if (m_pCGDTPerpendicularLine != null)
 				m_pCGDTPerpendicularLine->NomOrigin = value != null ? new double[] { value.X, value.Y, value.Z } : new double[3];
+			raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
 		}
 
 		[Description("Returns the nominal direction.")]
@@ -134,6 +136,7 @@ namespace MidaVex.GdtAnalysis
 		{
 			if (m_pCGDTPerpendicularLine != null)
 				m_pCGDTPerpendicularLine->NomNormal = value != null ? new double[] { value.ComponentI, value.ComponentJ, value.ComponentK } : new double[3];
+			raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
 		}
 
 		/// <summary>

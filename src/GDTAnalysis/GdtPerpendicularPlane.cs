@@ -167,6 +167,7 @@ namespace MidaVex.GdtAnalysis
 			{
 				if (m_pCGDTPerpendicularPlane != null)
 					m_pCGDTPerpendicularPlane->NomLength = value;
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
 			}
 		}
 
@@ -184,6 +185,7 @@ namespace MidaVex.GdtAnalysis
 			{
 				if (m_pCGDTPerpendicularPlane != null)
 					m_pCGDTPerpendicularPlane->NomWidth = value;
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
 			}
 		}
 

@@ -407,7 +407,7 @@ namespace MidaVex.GdtAnalysis
 		public unsafe double NomLength
 		{
 			get { return m_pCGDTPlane != null ? m_pCGDTPlane->NomLength : 0.0; }
-			set { if (m_pCGDTPlane != null) m_pCGDTPlane->NomLength = value; }
+			set { if (m_pCGDTPlane != null) m_pCGDTPlane->NomLength = value; raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary)); }
 		}
 
 		/// <summary>
@@ -417,7 +417,7 @@ namespace MidaVex.GdtAnalysis
 		public unsafe double NomWidth
 		{
 			get { return m_pCGDTPlane != null ? m_pCGDTPlane->NomWidth : 0.0; }
-			set { if (m_pCGDTPlane != null) m_pCGDTPlane->NomWidth = value; }
+			set { if (m_pCGDTPlane != null) m_pCGDTPlane->NomWidth = value; raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary)); }
 		}
 
 		[Description("Returns the nominal origin.")]
@@ -432,6 +432,7 @@ namespace MidaVex.GdtAnalysis
 		{
 			if (m_pCGDTPlane != null)
 				m_pCGDTPlane->NomOrigin = value != null ? new double[] { value.X, value.Y, value.Z } : new double[3];
+			raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
 		}
 
 		[Description("Returns the nominal longitude direction.")]
@@ -446,6 +447,7 @@ namespace MidaVex.GdtAnalysis
 		{
 			if (m_pCGDTPlane != null)
 				m_pCGDTPlane->NomLongitude = value != null ? new double[] { value.ComponentI, value.ComponentJ, value.ComponentK } : new double[3];
+			raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
 		}
 
 		[Description("Returns the nominal projected zone direction.")]
@@ -460,6 +462,7 @@ namespace MidaVex.GdtAnalysis
 		{
 			if (m_pCGDTPlane != null)
 				m_pCGDTPlane->NomProjectedZoneDirection = value != null ? new double[] { value.ComponentI, value.ComponentJ, value.ComponentK } : new double[3];
+			raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
 		}
 
 		/// <summary>

@@ -85,6 +85,7 @@ namespace MidaVex.GdtAnalysis {
                         ((IGDTWithDatums*)pPos)->SetProjectedZoneEnabled(value);
                     }
                 }
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
         #endregion
@@ -115,6 +116,7 @@ namespace MidaVex.GdtAnalysis {
                         ((IGDTWithDatums*)pPos)->SetProjectedZoneFromTop(value);
                     }
                 }
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
         #endregion
@@ -145,6 +147,7 @@ namespace MidaVex.GdtAnalysis {
                         ((IGDTWithDatums*)pPos)->SetIsMaxTolerance(value);
                     }
                 }
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
         #endregion
@@ -235,6 +238,7 @@ namespace MidaVex.GdtAnalysis {
                         ((IGDTPosition*)pPos)->SetUzTolZoneEnabled(value);
                     }
                 }
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 		#endregion
@@ -277,6 +281,7 @@ namespace MidaVex.GdtAnalysis {
 						((IGDTPosition*)pPos)->ZoneType = (int)value;
 					}
 				}
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 
@@ -340,6 +345,7 @@ namespace MidaVex.GdtAnalysis {
 						((IGDTPosition*)pPos)->UzTolZoneOffset = value;
 					}
 				}
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 
@@ -382,6 +388,7 @@ namespace MidaVex.GdtAnalysis {
 					}
 				}
 			}
+			raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 		}
 
 		/// <summary>

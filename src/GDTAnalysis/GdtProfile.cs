@@ -111,6 +111,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.ProfileState state = ProfileState;
                 if (state != null)
                     state.ProfileZoneType = (int)value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -129,6 +130,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.ProfileState state = ProfileState;
                 if (state != null)
                     state.OffsetZone = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -147,6 +149,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.ProfileState state = ProfileState;
                 if (state != null)
                     state.VariableAngle = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -165,6 +168,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.ProfileState state = ProfileState;
                 if (state != null)
                     state.IsDynamicProfile = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -181,6 +185,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.ProfileState state = ProfileState;
                 if (state != null)
                     state.OuterToleranceValue = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -197,6 +202,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.ProfileState state = ProfileState;
                 if (state != null)
                     state.OuterToleranceValueLowerTier = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -229,6 +235,7 @@ namespace MidaVex.GdtAnalysis
             global::GDTAnalysis.ProfileState state = ProfileState;
             if (state != null)
                 state.AxisPoint = global::GDTAnalysis.StateVector.From(point);
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
         }
 
         /// <summary>

@@ -138,6 +138,7 @@ namespace MidaVex.GdtAnalysis
             {
                 if (m_pCGDTProjectLine != null)
                     m_pCGDTProjectLine->NomLength = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
             }
         }
 
@@ -153,6 +154,7 @@ namespace MidaVex.GdtAnalysis
         {
             if (m_pCGDTProjectLine != null)
                 m_pCGDTProjectLine->NomOrigin = value != null ? new double[] { value.X, value.Y, value.Z } : new double[3];
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
         }
 
         [System.ComponentModel.Description("Returns the nominal direction.")]
@@ -167,6 +169,7 @@ namespace MidaVex.GdtAnalysis
         {
             if (m_pCGDTProjectLine != null)
                 m_pCGDTProjectLine->NomNormal = value != null ? new double[] { value.ComponentI, value.ComponentJ, value.ComponentK } : new double[3];
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
         }
 
         /// <summary>

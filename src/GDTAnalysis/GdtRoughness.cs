@@ -93,6 +93,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.RoughnessState state = RoughnessState;
                 if (state != null)
                     state.Tolerance = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -109,6 +110,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.RoughnessState state = RoughnessState;
                 if (state != null)
                     state.RoughnessType = (int)value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -125,6 +127,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.RoughnessState state = RoughnessState;
                 if (state != null)
                     state.RzNbPeaksValleys = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -141,6 +144,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.RoughnessState state = RoughnessState;
                 if (state != null)
                     state.EvaluationLength = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -157,6 +161,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.RoughnessState state = RoughnessState;
                 if (state != null)
                     state.TravelLength = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -173,6 +178,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.RoughnessState state = RoughnessState;
                 if (state != null)
                     state.MaxProbeTipRadius = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
         #endregion

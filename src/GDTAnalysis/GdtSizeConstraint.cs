@@ -92,6 +92,7 @@ namespace MidaVex.GdtAnalysis
                     if (state != null)
                         state.ReferenceFeature = value != null ? Module1.GetState<global::GDTAnalysis.FeatureState>(value.GetNativePointer()) : null;
                 }
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationOrigin));
             }
         }
 
@@ -116,6 +117,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.SizeConstraintState state = SizeConstraintState;
                 if (state != null)
                     state.ConstraintType = (int)value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -132,6 +134,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.SizeConstraintState state = SizeConstraintState;
                 if (state != null)
                     state.Tolerance = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -148,6 +151,7 @@ namespace MidaVex.GdtAnalysis
             global::GDTAnalysis.SizeConstraintState state = SizeConstraintState;
             if (state != null)
                 state.Characteristics = characteristics;
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
         }
 
         /// <summary>

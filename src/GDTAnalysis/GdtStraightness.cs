@@ -104,6 +104,7 @@ namespace MidaVex.GdtAnalysis
                 StraightnessState state = StraightnessState;
                 if (state != null)
                     state.PerUnitLength = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -150,6 +151,7 @@ namespace MidaVex.GdtAnalysis
                 StraightnessState state = StraightnessState;
                 if (state != null)
                     state.IsMaxTolerance = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -193,6 +195,7 @@ namespace MidaVex.GdtAnalysis
                 StraightnessState state = StraightnessState;
                 if (state != null)
                     state.ZoneType = (Int32)value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -231,6 +234,7 @@ namespace MidaVex.GdtAnalysis
                 StraightnessState state = StraightnessState;
                 if (state != null)
                     state.PerUnitLengthDistance = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -250,6 +254,7 @@ namespace MidaVex.GdtAnalysis
                 StraightnessState state = StraightnessState;
                 if (state != null)
                     state.PerUnitLengthStepOverPercent = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 

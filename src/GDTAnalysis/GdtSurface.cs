@@ -514,6 +514,7 @@ namespace MidaVex.GdtAnalysis
         {
             if (m_pCGDTSurface != null)
                 m_pCGDTSurface->NominalDatumPlane = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
         }
 
         [Description("Returns the nominal datum line.")]
@@ -530,6 +531,7 @@ namespace MidaVex.GdtAnalysis
         {
             if (m_pCGDTSurface != null)
                 m_pCGDTSurface->NominalDatumLine = value != null ? new double[] { value.X, value.Y, value.Z, value.DirectionI, value.DirectionJ, value.DirectionK } : new double[6];
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
         }
 
         [DescriptionAttribute("Returns the transform of the datum definition.")]

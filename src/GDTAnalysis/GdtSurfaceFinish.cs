@@ -83,6 +83,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.SurfaceFinishState state = SurfaceFinishState;
                 if (state != null)
                     state.Tolerance = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 

@@ -143,6 +143,7 @@ namespace MidaVex.GdtAnalysis
         {
             if (m_pCGDTSurfaceOfRevolution != null)
                 m_pCGDTSurfaceOfRevolution->NomAxis = value != null ? new double[] { value.X, value.Y, value.Z, value.DirectionI, value.DirectionJ, value.DirectionK } : new double[6];
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
         }
 
         #region interface IGdtProbeAndCompPointAccess

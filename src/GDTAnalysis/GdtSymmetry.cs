@@ -158,6 +158,7 @@ namespace MidaVex.GdtAnalysis
             set
             {
                 SetMaxToleranceFlag(value);
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -490,6 +491,7 @@ namespace MidaVex.GdtAnalysis
                 if (pCGDTSymmetry != null)
                     ((global::GDTAnalysis.IGDTWithDatums*)pCGDTSymmetry)->SetIsMaxTolerance(isMaxTolerance);
             }
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
         }
 
         /// <summary>
@@ -525,6 +527,7 @@ namespace MidaVex.GdtAnalysis
                         pCGDTSymmetry->SetZoneDirection(false, 0.0, 0.0, 0.0);
                 }
             }
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
         }
 
         /// <summary>

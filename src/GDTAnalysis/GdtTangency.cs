@@ -81,6 +81,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.TangencyState state = TangencyState;
                 if (state != null)
                     state.OriginFeature = value != null ? Module1.GetState<global::GDTAnalysis.FeatureState>(value.GetNativePointer()) : null;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationOrigin));
             }
         }
 

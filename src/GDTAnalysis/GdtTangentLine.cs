@@ -164,6 +164,7 @@ namespace MidaVex.GdtAnalysis
             {
                 if (m_pCGDTTangentLine != null)
                     m_pCGDTTangentLine->NomLength = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
             }
         }
 
@@ -179,6 +180,7 @@ namespace MidaVex.GdtAnalysis
         {
             if (m_pCGDTTangentLine != null)
                 m_pCGDTTangentLine->NomOrigin = value != null ? new double[] { value.X, value.Y, value.Z } : new double[3];
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
         }
 
         [Description("Returns the nominal direction.")]
@@ -193,6 +195,7 @@ namespace MidaVex.GdtAnalysis
         {
             if (m_pCGDTTangentLine != null)
                 m_pCGDTTangentLine->NomNormal = value != null ? new double[] { value.ComponentI, value.ComponentJ, value.ComponentK } : new double[3];
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
         }
 
         /// <summary>

@@ -157,6 +157,7 @@ namespace MidaVex.GdtAnalysis
             {
                 if (m_pCGDTTangentPlane != null)
                     m_pCGDTTangentPlane->NomLength = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
             }
         }
 
@@ -174,6 +175,7 @@ namespace MidaVex.GdtAnalysis
             {
                 if (m_pCGDTTangentPlane != null)
                     m_pCGDTTangentPlane->NomWidth = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
             }
         }
 

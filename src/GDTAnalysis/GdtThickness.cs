@@ -83,6 +83,7 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.ThicknessState state = ThicknessState;
                 if (state != null)
                     state.OriginFeature = value != null ? Module1.GetState<global::GDTAnalysis.FeatureState>(value.GetNativePointer()) : null;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationOrigin));
             }
         }
 

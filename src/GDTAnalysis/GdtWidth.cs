@@ -126,6 +126,7 @@ namespace MidaVex.GdtAnalysis
 				global::GDTAnalysis.WidthState state = WidthState;
 				if (state != null)
 					state.IsIndependencyRequirement = value;
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 
@@ -158,6 +159,7 @@ namespace MidaVex.GdtAnalysis
 				global::GDTAnalysis.WidthState state = WidthState;
 				if (state != null)
 					state.IsEnvelopeRequirement = value;
+				raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 			}
 		}
 
@@ -207,6 +209,7 @@ namespace MidaVex.GdtAnalysis
 			global::GDTAnalysis.WidthState state = WidthState;
 			if (state != null)
 				state.LowerCharacteristics = characteristics;
+			raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 		}
 
 		[Description("Method to get the ISO upper size characteristics.")]
@@ -222,6 +225,7 @@ namespace MidaVex.GdtAnalysis
 			global::GDTAnalysis.WidthState state = WidthState;
 			if (state != null)
 				state.UpperCharacteristics = characteristics;
+			raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
 		}
 
 		/// <summary>

@@ -212,6 +212,7 @@ namespace MidaVex.GdtAnalysis
         {
             m_pGdtAppliedDatumCollection1 = datums;
             SetNativeDatums(0, datums);
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationDatum));
         }
 
         /// <summary>
@@ -231,6 +232,7 @@ namespace MidaVex.GdtAnalysis
         {
             m_pGdtAppliedDatumCollection2 = datums;
             SetNativeDatums(1, datums);
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationDatum));
         }
 
         /// <summary>
@@ -250,6 +252,7 @@ namespace MidaVex.GdtAnalysis
         {
             m_pGdtAppliedDatumCollection3 = datums;
             SetNativeDatums(2, datums);
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationDatum));
         }
 
         /// <summary>
@@ -272,6 +275,7 @@ namespace MidaVex.GdtAnalysis
                 IGDTWithDatums* lpObj = m_pGDTWithDatums;
                 if (lpObj != null)
                     lpObj->SetDatumFlag(0, GDTDatumFlag.AnyCrossSection, value);
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationDatum));
             }
         }
 
@@ -295,6 +299,7 @@ namespace MidaVex.GdtAnalysis
                 IGDTWithDatums* lpObj = m_pGDTWithDatums;
                 if (lpObj != null)
                     lpObj->SetDatumFlag(1, GDTDatumFlag.AnyCrossSection, value);
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationDatum));
             }
         }
 
@@ -318,6 +323,7 @@ namespace MidaVex.GdtAnalysis
                 IGDTWithDatums* lpObj = m_pGDTWithDatums;
                 if (lpObj != null)
                     lpObj->SetDatumFlag(2, GDTDatumFlag.AnyCrossSection, value);
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationDatum));
             }
         }
 
@@ -341,6 +347,7 @@ namespace MidaVex.GdtAnalysis
                 IGDTWithDatums* lpObj = m_pGDTWithDatums;
                 if (lpObj != null)
                     lpObj->SetDatumFlag(0, GDTDatumFlag.AnyLongitudinalSection, value);
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationDatum));
             }
         }
 
@@ -364,6 +371,7 @@ namespace MidaVex.GdtAnalysis
                 IGDTWithDatums* lpObj = m_pGDTWithDatums;
                 if (lpObj != null)
                     lpObj->SetDatumFlag(1, GDTDatumFlag.AnyLongitudinalSection, value);
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationDatum));
             }
         }
 
@@ -387,6 +395,7 @@ namespace MidaVex.GdtAnalysis
                 IGDTWithDatums* lpObj = m_pGDTWithDatums;
                 if (lpObj != null)
                     lpObj->SetDatumFlag(2, GDTDatumFlag.AnyLongitudinalSection, value);
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationDatum));
             }
         }
 
@@ -410,6 +419,7 @@ namespace MidaVex.GdtAnalysis
                 IGDTWithDatums* lpObj = m_pGDTWithDatums;
                 if (lpObj != null)
                     lpObj->SetDatumFlag(0, GDTDatumFlag.ContactingFeature, value);
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationDatum));
             }
         }
 
@@ -433,6 +443,7 @@ namespace MidaVex.GdtAnalysis
                 IGDTWithDatums* lpObj = m_pGDTWithDatums;
                 if (lpObj != null)
                     lpObj->SetDatumFlag(1, GDTDatumFlag.ContactingFeature, value);
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationDatum));
             }
         }
 
@@ -456,6 +467,7 @@ namespace MidaVex.GdtAnalysis
                 IGDTWithDatums* lpObj = m_pGDTWithDatums;
                 if (lpObj != null)
                     lpObj->SetDatumFlag(2, GDTDatumFlag.ContactingFeature, value);
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationDatum));
             }
         }
 
@@ -479,6 +491,7 @@ namespace MidaVex.GdtAnalysis
                 IGDTWithDatums* lpObj = m_pGDTWithDatums;
                 if (lpObj != null)
                     lpObj->SetDatumFlag(0, GDTDatumFlag.IsFreeState, value);
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationDatum));
             }
         }
 
@@ -502,6 +515,7 @@ namespace MidaVex.GdtAnalysis
                 IGDTWithDatums* lpObj = m_pGDTWithDatums;
                 if (lpObj != null)
                     lpObj->SetDatumFlag(1, GDTDatumFlag.IsFreeState, value);
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationDatum));
             }
         }
 
@@ -525,6 +539,7 @@ namespace MidaVex.GdtAnalysis
                 IGDTWithDatums* lpObj = m_pGDTWithDatums;
                 if (lpObj != null)
                     lpObj->SetDatumFlag(2, GDTDatumFlag.IsFreeState, value);
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationDatum));
             }
         }
 
@@ -548,6 +563,7 @@ namespace MidaVex.GdtAnalysis
                 IGDTWithDatums* lpObj = m_pGDTWithDatums;
                 if (lpObj != null)
                     lpObj->SetDatumFlag(0, GDTDatumFlag.IsBSC, value);
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationDatum));
             }
         }
 
@@ -571,6 +587,7 @@ namespace MidaVex.GdtAnalysis
                 IGDTWithDatums* lpObj = m_pGDTWithDatums;
                 if (lpObj != null)
                     lpObj->SetDatumFlag(1, GDTDatumFlag.IsBSC, value);
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationDatum));
             }
         }
 
@@ -594,6 +611,7 @@ namespace MidaVex.GdtAnalysis
                 IGDTWithDatums* lpObj = m_pGDTWithDatums;
                 if (lpObj != null)
                     lpObj->SetDatumFlag(2, GDTDatumFlag.IsBSC, value);
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationDatum));
             }
         }
 
@@ -616,6 +634,7 @@ namespace MidaVex.GdtAnalysis
                 IGDTWithDatums* lpObj = m_pGDTWithDatums;
                 if (lpObj != null)
                     lpObj->ProjectedZoneValue = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -638,6 +657,7 @@ namespace MidaVex.GdtAnalysis
                 IGDTWithDatums* lpObj = m_pGDTWithDatums;
                 if (lpObj != null)
                     lpObj->NearSideProjectedZoneEnabled = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -660,6 +680,7 @@ namespace MidaVex.GdtAnalysis
                 IGDTWithDatums* lpObj = m_pGDTWithDatums;
                 if (lpObj != null)
                     lpObj->NearSideProjectedZoneValue = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -704,6 +725,7 @@ namespace MidaVex.GdtAnalysis
                 IGDTWithDatums* lpObj = m_pGDTWithDatums;
                 if (lpObj != null)
                     lpObj->UzTolZone2Enabled = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -726,6 +748,7 @@ namespace MidaVex.GdtAnalysis
                 IGDTWithDatums* lpObj = m_pGDTWithDatums;
                 if (lpObj != null)
                     lpObj->UzTolZone2Offset = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -748,6 +771,7 @@ namespace MidaVex.GdtAnalysis
                 IGDTWithDatums* lpObj = m_pGDTWithDatums;
                 if (lpObj != null)
                     lpObj->ToleranceLowerTier = value;
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationParameter));
             }
         }
 
@@ -798,6 +822,7 @@ namespace MidaVex.GdtAnalysis
                 dofs[5] = rz;
                 lpObj->SetOverrideDOFs(overrideDOFs, dofs);
             }
+            raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.AnnotationDatum));
         }
 
         /// <summary>

@@ -156,6 +156,7 @@ namespace MidaVex.GdtAnalysis {
 		{
 			if (m_pCGDTClosedSlot != null)
 				m_pCGDTClosedSlot->NomProjectionPlane = value != null ? new double[] { value.X, value.Y, value.Z, value.I, value.J, value.K } : new double[6];
+			raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureBoundary));
 		}
 
 		#endregion

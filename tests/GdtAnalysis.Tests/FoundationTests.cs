@@ -265,6 +265,39 @@ namespace GdtAnalysis.Tests
         }
 
         [Fact]
+        public void EachKindOfNominalChangeIsReported()
+        {
+            GdtLine line = new GdtLine();
+            GdtCircle circle = new GdtCircle();
+            GdtDistanceBetween distance = new GdtDistanceBetween();
+            GdtPosition position = new GdtPosition();
+            GdtDatum datum = new GdtDatum();
+            datum.Feature = line;
+            GdtAppliedDatumCollection primary = new GdtAppliedDatumCollection();
+            primary.Add(new GdtAppliedDatum(datum));
+            System.Collections.Generic.List<NominalModifiedAction> seen = new System.Collections.Generic.List<NominalModifiedAction>();
+            NominalModifiedDelegate record = (obj, args) => seen.Add(args.Action);
+            line.OnNominalModified += record;
+            circle.OnNominalModified += record;
+            distance.OnNominalModified += record;
+            position.OnNominalModified += record;
+
+            line.SetNomNormal(new GeoUnitVector(0, 1, 0));
+            GeoPlane projection = new GeoPlane();
+            projection.XYZIJK(0, 0, 5, 0, 0, 1);
+            circle.SetNomProjectionPlane(projection);
+            distance.Nominal = 25.0;
+            position.SetPrimaryDatums(primary);
+            distance.OriginFeature = circle;
+            circle.DesiredComputationTechnique = GdtCircle.GdtCircleEvalTech.MinimumCircumscribe;
+
+            Assert.Equal("FeatureGeometric FeatureBoundary AnnotationParameter AnnotationDatum AnnotationOrigin",
+                string.Join(" ", seen));
+            Assert.Equal(5.0, circle.GetNomProjectionPlane().Z, 9);
+            Assert.Equal(25.0, distance.Nominal, 9);
+        }
+
+        [Fact]
         public void ControllingFeaturesAndValidity()
         {
             GdtPlane datumPlane = new GdtPlane();
