@@ -107,6 +107,7 @@ namespace MidaVex.GdtAnalysis
                     IGDTFillet* pFillet = (IGDTFillet*)m_pCGDTFillet;
                     if (pFillet != null) pFillet->SetRadius(value);
                 }
+                raise_OnNominalModified(this, new NominalModifiedEventArgs(NominalModifiedAction.FeatureGeometric));
             }
         }
         #endregion
