@@ -1245,6 +1245,9 @@ namespace GDTAnalysis
         /// The gap between the feature and the round origin feature (or the reverse): from a plane,
         /// the distance of the circle's, cylinder's or sphere's centre or axis; from a line, the
         /// distance of the circle's or cylinder's axis or the sphere's centre; less the radius.
+        /// True when the features are tangent: the gap (either way) is within the coincidence
+        /// distance of the configuration (CheckPerStandardCoincident); else false with a message
+        /// that gives the gap.
         /// </summary>
         internal override unsafe bool Evaluate(GDTStandard std, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
@@ -1281,6 +1284,14 @@ namespace GDTAnalysis
                 distance = c.Length < 1e-9 ? w.Cross(a.Direction).Length : Math.Abs(w.Dot(c.Normalized()));
             }
             Gap = distance - b.Radius;
+            double coincident = Module1.ConfigurationOf(cfg).CheckPerStandardCoincident;
+            if (Math.Abs(Gap) > coincident)
+            {
+                System.Globalization.CultureInfo invariant = System.Globalization.CultureInfo.InvariantCulture;
+                Module1.AddError(errs, "The features are not tangent: the gap between them is " + Gap.ToString("G6", invariant)
+                    + ", more than the coincidence distance " + coincident.ToString("G6", invariant) + ".");
+                return false;
+            }
             return true;
         }
     }

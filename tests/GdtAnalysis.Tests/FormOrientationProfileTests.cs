@@ -305,6 +305,20 @@ namespace GdtAnalysis.Tests
             tangency.OriginFeature = Parts.Cylinder((0, 0, t => 10), (10, 0, t => 10));
             Assert.True(tangency.Evaluate());
         }
+
+        [Fact]
+        public void TangencyFailsBeyondTheCoincidenceDistance()
+        {
+            // The plane x = 10.5 stands 0.5 off the cylinder of radius 10 about z: more than the
+            // default coincidence distance (0.001), within a configuration's 0.6.
+            IEnumerable<CompPt> pts = Enumerable.Range(0, 15).Select(n => Parts.Pt(10.5, -20 + 10 * (n / 3), 5 * (n % 3), 1, 0, 0));
+            GdtTangency tangency = new GdtTangency { Feature = Parts.Plane(pts), OriginFeature = Parts.Cylinder((0, 0, t => 10), (10, 0, t => 10)) };
+            Assert.Equal(1, Parts.FailingEvaluate(tangency));
+            CommandConfiguration cfg = MidaVex.GdtAnalysis.GDTAnalysis.CreateCommandConfiguration();
+            cfg.CheckPerStandardCoincident = 0.6;
+            tangency.Configuration = cfg;
+            Assert.True(tangency.Evaluate());
+        }
     }
 
     public class ProfileToleranceTests
