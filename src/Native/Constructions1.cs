@@ -1791,21 +1791,14 @@ namespace GDTAnalysis
             {
                 return Construction1.UnknownTechnique(errs, name, EvalTech);
             }
+            // The normal, and with it the high side, points the way of the nominal normal when one
+            // is given, else the way the sub-features' own normals point.
+            Vec3 nominalNormal = Construct2.Vector(&Nominal->Normal);
+            Vec3 outward = nominalNormal.Length > Construction1.Tiny ? nominalNormal : SubFeatureNormal(which);
             Vec3 origin, normal;
-            if (!FittingKernel.FitPlane(pts, techniques[EvalTech], out origin, out normal))
+            if (!FittingKernel.FitPlane(pts, techniques[EvalTech], outward, out origin, out normal))
             {
                 return Construct2.Fail(errs, name + ": the points of the sub-features do not define a plane.");
-            }
-            // The high side is the side of the nominal normal when one is given.
-            Vec3 nominalNormal = Construct2.Vector(&Nominal->Normal);
-            if (normal.Dot(nominalNormal) < 0)
-            {
-                normal = -normal;
-                if (EvalTech >= 4)
-                {
-                    double[] d = FittingKernel.PlaneDistances(pts, origin, normal);
-                    origin = origin + normal * (EvalTech == 4 ? d.Max() : d.Min());
-                }
             }
             if (EvalTech == 2 || EvalTech == 3)
             {
@@ -1814,6 +1807,27 @@ namespace GDTAnalysis
             }
             Construction1.SetPlane(this, which, origin, normal);
             return true;
+        }
+
+        /// <summary>
+        /// The way the sub-features face: the mean of their points' normals (a plane without points
+        /// gives its own normal), each taken in the rendition it is used in; zero when none is known.
+        /// </summary>
+        private unsafe Vec3 SubFeatureNormal(GDTActualNominal which)
+        {
+            List<Vec3> normals = new List<Vec3>();
+            foreach (AppliedFeatureData a in SubFeatures)
+            {
+                GDTActualNominal w = Construct2.Rendition(which, a.Which);
+                List<Vec3> own = MeasuredFit.Normals(a.Feature, w);
+                SimplePlaneState plane = a.Feature as SimplePlaneState;
+                if (own.Count == 0 && plane != null && plane.Geometry(w) != null)
+                {
+                    own.Add(Construct2.Vector(&plane.Geometry(w)->Normal));
+                }
+                normals.AddRange(own);
+            }
+            return MeasuredFit.MeanNormal(normals);
         }
     }
 

@@ -153,6 +153,22 @@ namespace GdtAnalysis.Tests
         }
 
         [Fact]
+        public void PlaneWithoutANominalFacesTheWayItsSubFeaturesFace()
+        {
+            // Points facing +z at heights 0.03, 0.03, 0, 0 across the diagonals of a square: the least
+            // squares plane is level at 0.015, its high point plane at 0.03, its low point plane at 0.
+            GdtBestfitPlane plane = new GdtBestfitPlane();
+            plane.SetSubFeatures(Make.Subs(new double[] { 0, 0, 0.03, 4, 4, 0.03, 4, 0, 0, 0, 4, 0 }));
+            foreach (var (technique, z) in new[] { (GdtBestfitPlane.GdtBestfitPlaneEvalTech.LeastSquaresHighPoint, 0.03), (GdtBestfitPlane.GdtBestfitPlaneEvalTech.LowPoint, 0.0) })
+            {
+                plane.DesiredComputationTechnique = technique;
+                Assert.True(plane.Compute(Make.Act));
+                Assert.Equal(1.0, plane.GetActPlane().K, 6);
+                Assert.Equal(z, plane.GetActPlane().Z, 6);
+            }
+        }
+
+        [Fact]
         public void CircleMinimumCircumscribedIgnoresAnInnerPoint()
         {
             double[] pts = Make.Ring(1, 2, 0, 5, Make.Every(45, 360)).Concat(new double[] { 4, 2, 0 }).ToArray();
