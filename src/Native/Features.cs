@@ -986,6 +986,15 @@ namespace GDTAnalysis
 
         internal override Vec3 Location(CPoint* p) { return new Vec3(p->X, p->Y, p->Z); }
 
+        /// <summary>
+        /// True once the nominal point is set (SetNomPoint) or built from the nominal points
+        /// (Compute(Nominal)): every record holds some point, so the record alone cannot tell.
+        /// </summary>
+        internal bool NominalSet;
+
+        /// <summary>The nominal defines the point once it is set or built; any other record does.</summary>
+        internal override bool IsValidRecord(CPoint* p) { return p != Nominal || NominalSet; }
+
         internal override void ConstructPoints(GDTActualNominal which, List<Vec3> pts) { CentreConstructPoint(which, pts); }
 
         protected override GDTIdentifier[] ValidKinds { get { return SimpleKinds.Point; } }
@@ -1172,7 +1181,7 @@ namespace GDTAnalysis
 
         public bool GetNomPoint(CPoint* dst) { return SimpleState.GetNominal(dst); }
 
-        public void SetNomPoint(CPoint* src) { SimpleState.SetNominal(src); }
+        public void SetNomPoint(CPoint* src) { SimpleState.SetNominal(src); SimpleState.NominalSet |= src != null; }
 
         public bool GetActPoint(CPoint* dst) { SimpleState.Ensure(GDTActualNominal.GDT_ACTUAL, null); return SimpleState.GetActual(dst); }
 

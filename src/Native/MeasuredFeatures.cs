@@ -1392,6 +1392,7 @@ namespace GDTAnalysis
             Module1.krk(&rec);
             MeasuredFit.Set(&rec, result);
             Store(which, &rec);
+            NominalSet |= which == GDTActualNominal.GDT_NOMINAL;
             return true;
         }
     }

@@ -215,6 +215,29 @@ namespace GdtAnalysis.Tests
         }
 
         [Fact]
+        public void PointTakesItsNominalFromItsNominalPoint()
+        {
+            // Four points measured at radius 5.1 about (1, 1, 0), their nominal points at radius 5:
+            // a best fit circle computed as nominal from them has radius 5.
+            GdtAppliedFeatureCollection subs = new GdtAppliedFeatureCollection();
+            List<GdtPoint> points = new List<GdtPoint>();
+            for (int k = 0; k < 4; k++)
+            {
+                double c = Math.Cos(k * Math.PI / 2), s = Math.Sin(k * Math.PI / 2);
+                CompPtCollection pts = new CompPtCollection();
+                pts.Add(new CompPt(new GeoPoint(1 + 5.1 * c, 1 + 5.1 * s, 0), new GeoUnitVector(c, s, 0), new GeoPoint(1 + 5 * c, 1 + 5 * s, 0), new GeoUnitVector(c, s, 0)));
+                points.Add(new GdtPoint());
+                points[k].SetCompPts(pts);
+                subs.Add(new GdtAppliedFeature(points[k], GdtActualNominal.Actual));
+            }
+            GdtBestfitCircle circle = new GdtBestfitCircle();
+            circle.SetSubFeatures(subs);
+            Assert.True(circle.Compute(GdtActualNominal.Nominal));
+            Assert.Equal(5.0, circle.GetNomCircle().R, 9);
+            Shapes.Near(new[] { 6.0, 1, 0 }, Shapes.Xyz(points[0].GetNomPoint()));
+        }
+
+        [Fact]
         public void MinimumCircumscribedCircleEnclosesThePushedOutPoint()
         {
             // Eight points on r = 5, the one at 0 degrees pushed out to 5.3: the smallest enclosing
