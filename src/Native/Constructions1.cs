@@ -1623,13 +1623,20 @@ namespace GDTAnalysis
             bool start = which == GDTActualNominal.GDT_ACTUAL && Module1.mkt(Nominal);
             Vec3 centre, normal;
             double radius;
-            if (!FittingKernel.FitCircle(pts, technique.Value, start ? Construct2.Vector(&Nominal->Normal) : (Vec3?)null,
+            if (!Fit(pts, technique.Value, start ? Construct2.Vector(&Nominal->Normal) : (Vec3?)null,
                 start ? Construct2.Point(&Nominal->Centre) : (Vec3?)null, start ? Nominal->Radius : (double?)null, out centre, out normal, out radius))
             {
                 return Construct2.Fail(errs, name + ": the points of the sub-features do not define a circle.");
             }
             Construction1.SetCircle(this, which, centre, Construct2.Toward(normal, Construct2.Vector(&Nominal->Normal)), radius);
             return true;
+        }
+
+        /// <summary>The circle of the points fitted with the technique (FittingKernel.FitCircle).</summary>
+        protected virtual bool Fit(IList<Vec3> pts, FitTechnique technique, Vec3? normalStart, Vec3? centreStart, double? radiusStart,
+            out Vec3 centre, out Vec3 normal, out double radius)
+        {
+            return FittingKernel.FitCircle(pts, technique, normalStart, centreStart, radiusStart, out centre, out normal, out radius);
         }
     }
 
@@ -1638,6 +1645,13 @@ namespace GDTAnalysis
     {
         /// <summary>An arc takes the annotations of an arc, not of a full circle.</summary>
         protected override GDTIdentifier[] ValidKinds { get { return MeasuredApplicability.Arc; } }
+
+        /// <summary>The arc keeps the least squares centre for its sized techniques (FittingKernel.FitArc).</summary>
+        protected override bool Fit(IList<Vec3> pts, FitTechnique technique, Vec3? normalStart, Vec3? centreStart, double? radiusStart,
+            out Vec3 centre, out Vec3 normal, out double radius)
+        {
+            return FittingKernel.FitArc(pts, technique, normalStart, centreStart, radiusStart, out centre, out normal, out radius);
+        }
     }
 
     internal class BestfitConeState : SimpleConeState

@@ -232,6 +232,28 @@ namespace GDTAnalysis
         }
 
         /// <summary>
+        /// An arc (a circle over part of its circumference), fitted as FitCircle does, except that
+        /// minimum circumscribed and maximum inscribed keep the least squares centre and take the
+        /// largest or smallest distance of the points from it in the plane as the radius: a centre
+        /// moved to the least enclosing or largest inscribed circle runs away on a partial arc.
+        /// </summary>
+        internal static bool FitArc(IList<Vec3> pts, FitTechnique technique, Vec3? normalStart, Vec3? centreStart, double? radiusStart,
+            out Vec3 centre, out Vec3 normal, out double radius)
+        {
+            bool sized = technique == FitTechnique.MinimumCircumscribed || technique == FitTechnique.MaximumInscribed;
+            if (!FitCircle(pts, sized ? FitTechnique.LeastSquares : technique, normalStart, centreStart, radiusStart, out centre, out normal, out radius))
+            {
+                return false;
+            }
+            if (sized)
+            {
+                Vec3 c = centre, n = normal;
+                radius = SizeFor(pts.Select(p => { Vec3 w = p - c; return (w - n * w.Dot(n)).Length; }).ToArray(), technique);
+            }
+            return true;
+        }
+
+        /// <summary>
         /// A sphere, started from the given centre and radius, else the algebraic sphere.
         /// </summary>
         internal static bool FitSphere(IList<Vec3> pts, FitTechnique technique, Vec3? centreStart, double? radiusStart,

@@ -1826,7 +1826,7 @@ namespace GDTAnalysis
             }
             Vec3? c0 = nominal ? MeasuredFit.V(&Nominal->Centre) : (Vec3?)null;
             double? r0 = nominal ? Nominal->Radius : (double?)null;
-            if (!FittingKernel.FitCircle(pts, t.IsHighPointSubset ? FitTechnique.LeastSquares : MeasuredFit.Sized(t, IsInner), plane, c0, r0, out c, out n, out r))
+            if (!Fit(pts, t.IsHighPointSubset ? FitTechnique.LeastSquares : MeasuredFit.Sized(t, IsInner), plane, c0, r0, out c, out n, out r))
             {
                 return MeasuredFit.Undefined(name, errs);
             }
@@ -1861,6 +1861,13 @@ namespace GDTAnalysis
             Store(which, &rec);
             return true;
         }
+
+        /// <summary>The circle of the points fitted with the technique (FittingKernel.FitCircle).</summary>
+        protected virtual bool Fit(IList<Vec3> pts, FitTechnique technique, Vec3? normalStart, Vec3? centreStart, double? radiusStart,
+            out Vec3 centre, out Vec3 normal, out double radius)
+        {
+            return FittingKernel.FitCircle(pts, technique, normalStart, centreStart, radiusStart, out centre, out normal, out radius);
+        }
     }
 
     /// <summary>
@@ -1878,6 +1885,13 @@ namespace GDTAnalysis
         protected override Technique[] Techniques
         {
             get { return MeasuredFit.ArcTechniques; }
+        }
+
+        /// <summary>The arc keeps the least squares centre for its sized techniques (FittingKernel.FitArc).</summary>
+        protected override bool Fit(IList<Vec3> pts, FitTechnique technique, Vec3? normalStart, Vec3? centreStart, double? radiusStart,
+            out Vec3 centre, out Vec3 normal, out double radius)
+        {
+            return FittingKernel.FitArc(pts, technique, normalStart, centreStart, radiusStart, out centre, out normal, out radius);
         }
     }
 

@@ -196,6 +196,31 @@ namespace GdtAnalysis.Tests
         }
 
         [Fact]
+        public void ArcCircumscribedAndInscribedKeepTheLeastSquaresCentre()
+        {
+            // A quarter of radius 10 at 0, 30, 60, 90 degrees, moved out by -a, 0.02, -0.02, a with
+            // a = 0.01 (sqrt(3) - 1): orthogonal to 1, cos and sin of the angles, so the least squares
+            // arc stays about the origin with radius 10; the sizes are then 10.02 and 9.98.
+            double a = 0.01 * (Math.Sqrt(3) - 1);
+            double[] dev = { -a, 0.02, -0.02, a };
+            List<double[]> pts = Enumerable.Range(0, 4).Select(k => Shapes.Dev(Shapes.P(10 * Math.Cos(k * Math.PI / 6), 10 * Math.Sin(k * Math.PI / 6), 0,
+                Math.Cos(k * Math.PI / 6), Math.Sin(k * Math.PI / 6), 0), dev[k])).ToList();
+            GdtArc arc = new GdtArc();
+            arc.SetCompPts(Shapes.Comp(pts));
+            arc.DesiredComputationTechnique = GdtArc.GdtArcEvalTech.MinimumCircumscribe;
+            GeoCircle g = arc.GetActCircle();
+            Shapes.Near(new[] { 0.0, 0, 0, 10.02 }, new[] { g.X, g.Y, g.Z, g.R });
+            arc.DesiredComputationTechnique = GdtArc.GdtArcEvalTech.MaximumInscribe;
+            Assert.Equal(9.98, arc.GetActCircle().R, 6);
+
+            GdtBestfitArc bestfit = new GdtBestfitArc();
+            bestfit.SetSubFeatures(Make.Subs(pts.SelectMany(p => p.Take(3)).ToArray()));
+            bestfit.DesiredComputationTechnique = GdtBestfitArc.GdtBestfitArcEvalTech.MinimumCircumscribe;
+            Assert.True(bestfit.Compute(GdtActualNominal.Actual));
+            Shapes.Near(new[] { 0.0, 0, 0, 10.02 }, new[] { bestfit.GetActCircle().X, bestfit.GetActCircle().Y, bestfit.GetActCircle().Z, bestfit.GetActCircle().R });
+        }
+
+        [Fact]
         public void MissingNominalIsBuiltFromTheNominalPoints()
         {
             CompPtCollection pts = new CompPtCollection();
