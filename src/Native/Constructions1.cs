@@ -1623,13 +1623,20 @@ namespace GDTAnalysis
             bool start = which == GDTActualNominal.GDT_ACTUAL && Module1.mkt(Nominal);
             Vec3 centre, normal;
             double radius;
-            if (!FittingKernel.FitCircle(pts, technique.Value, start ? Construct2.Vector(&Nominal->Normal) : (Vec3?)null,
+            if (!Fit(pts, technique.Value, start ? Construct2.Vector(&Nominal->Normal) : (Vec3?)null,
                 start ? Construct2.Point(&Nominal->Centre) : (Vec3?)null, start ? Nominal->Radius : (double?)null, out centre, out normal, out radius))
             {
                 return Construct2.Fail(errs, name + ": the points of the sub-features do not define a circle.");
             }
             Construction1.SetCircle(this, which, centre, Construct2.Toward(normal, Construct2.Vector(&Nominal->Normal)), radius);
             return true;
+        }
+
+        /// <summary>The circle of the points fitted with the technique (FittingKernel.FitCircle).</summary>
+        protected virtual bool Fit(IList<Vec3> pts, FitTechnique technique, Vec3? normalStart, Vec3? centreStart, double? radiusStart,
+            out Vec3 centre, out Vec3 normal, out double radius)
+        {
+            return FittingKernel.FitCircle(pts, technique, normalStart, centreStart, radiusStart, out centre, out normal, out radius);
         }
     }
 
@@ -1638,6 +1645,13 @@ namespace GDTAnalysis
     {
         /// <summary>An arc takes the annotations of an arc, not of a full circle.</summary>
         protected override GDTIdentifier[] ValidKinds { get { return MeasuredApplicability.Arc; } }
+
+        /// <summary>The arc keeps the least squares centre for its sized techniques (FittingKernel.FitArc).</summary>
+        protected override bool Fit(IList<Vec3> pts, FitTechnique technique, Vec3? normalStart, Vec3? centreStart, double? radiusStart,
+            out Vec3 centre, out Vec3 normal, out double radius)
+        {
+            return FittingKernel.FitArc(pts, technique, normalStart, centreStart, radiusStart, out centre, out normal, out radius);
+        }
     }
 
     internal class BestfitConeState : SimpleConeState
@@ -1791,21 +1805,14 @@ namespace GDTAnalysis
             {
                 return Construction1.UnknownTechnique(errs, name, EvalTech);
             }
+            // The normal, and with it the high side, points the way of the nominal normal when one
+            // is given, else the way the sub-features' own normals point.
+            Vec3 nominalNormal = Construct2.Vector(&Nominal->Normal);
+            Vec3 outward = nominalNormal.Length > Construction1.Tiny ? nominalNormal : SubFeatureNormal(which);
             Vec3 origin, normal;
-            if (!FittingKernel.FitPlane(pts, techniques[EvalTech], out origin, out normal))
+            if (!FittingKernel.FitPlane(pts, techniques[EvalTech], outward, out origin, out normal))
             {
                 return Construct2.Fail(errs, name + ": the points of the sub-features do not define a plane.");
-            }
-            // The high side is the side of the nominal normal when one is given.
-            Vec3 nominalNormal = Construct2.Vector(&Nominal->Normal);
-            if (normal.Dot(nominalNormal) < 0)
-            {
-                normal = -normal;
-                if (EvalTech >= 4)
-                {
-                    double[] d = FittingKernel.PlaneDistances(pts, origin, normal);
-                    origin = origin + normal * (EvalTech == 4 ? d.Max() : d.Min());
-                }
             }
             if (EvalTech == 2 || EvalTech == 3)
             {
@@ -1814,6 +1821,27 @@ namespace GDTAnalysis
             }
             Construction1.SetPlane(this, which, origin, normal);
             return true;
+        }
+
+        /// <summary>
+        /// The way the sub-features face: the mean of their points' normals (a plane without points
+        /// gives its own normal), each taken in the rendition it is used in; zero when none is known.
+        /// </summary>
+        private unsafe Vec3 SubFeatureNormal(GDTActualNominal which)
+        {
+            List<Vec3> normals = new List<Vec3>();
+            foreach (AppliedFeatureData a in SubFeatures)
+            {
+                GDTActualNominal w = Construct2.Rendition(which, a.Which);
+                List<Vec3> own = MeasuredFit.Normals(a.Feature, w);
+                SimplePlaneState plane = a.Feature as SimplePlaneState;
+                if (own.Count == 0 && plane != null && plane.Geometry(w) != null)
+                {
+                    own.Add(Construct2.Vector(&plane.Geometry(w)->Normal));
+                }
+                normals.AddRange(own);
+            }
+            return MeasuredFit.MeanNormal(normals);
         }
     }
 
