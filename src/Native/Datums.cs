@@ -311,7 +311,7 @@ namespace GDTAnalysis
                 Module1.AddError(errs, "The datum has no feature.");
                 return false;
             }
-            if (!f.Ensure(which, errs) || !Shape(f, which, out e, out size))
+            if (!f.Ensure(which, errs) || !(f is PatternState ? Pattern((PatternState)f, which, errs, out e) : Shape(f, which, out e, out size)))
             {
                 Module1.AddError(errs, which == GDTActualNominal.GDT_ACTUAL
                     ? "The datum feature has no actual geometry to simulate the datum from."
@@ -322,9 +322,11 @@ namespace GDTAnalysis
         }
 
         /// <summary>
-        /// The element of a simple shape feature (plane, axis, point, axis with a point) and its size
-        /// (diameter or width, NaN for features without a size); false when the feature has no such
-        /// geometry (yet).
+        /// The element of a feature (plane, axis, point, axis with a point) and its size (diameter or
+        /// width, NaN for features without a size): the simple shapes; the edge point; the mid plane
+        /// of an open slot or compound width and of a compound wedge; the plane of a curve; the axis
+        /// of a surface of revolution, compound hole or extrude; a surface datum (SurfaceElement).
+        /// False when the feature has no such geometry (yet). A pattern is read by TryElement.
         /// </summary>
         internal static unsafe bool Shape(FeatureState f, GDTActualNominal which, out DatumElement e, out double size)
         {
@@ -411,11 +413,189 @@ namespace GDTAnalysis
                 e = Make(DatumElementKind.Axis, V(&g->Location), V(&g->Normal), V(&g->Longitude));
                 size = g->Width;
             }
+            else if (f is EdgePointState)
+            {
+                EdgePointState s = (EdgePointState)f;
+                if (which == GDTActualNominal.GDT_ACTUAL && !s.HasActual) return false;
+                e = Make(DatumElementKind.Point, which == GDTActualNominal.GDT_ACTUAL ? s.ActualPoint : new Vec3(s.NomPoint[0], s.NomPoint[1], s.NomPoint[2]), new Vec3(), null);
+            }
+            else if (f is OpenSlotState)
+            {
+                // The mid plane: as a later datum its normal clocks the frame.
+                OpenSlotState s = (OpenSlotState)f;
+                double[] n = s.NomOpenSlot;
+                if (which == GDTActualNominal.GDT_ACTUAL && !s.HasActual) return false;
+                e = which == GDTActualNominal.GDT_ACTUAL ? Make(DatumElementKind.Plane, s.ActualOrigin, s.ActualVector, null)
+                    : Make(DatumElementKind.Plane, new Vec3(n[0], n[1], n[2]), new Vec3(n[3], n[4], n[5]), null);
+                size = which == GDTActualNominal.GDT_ACTUAL ? s.ActualWidth : n[6];
+            }
+            else if (f is CompoundWidthState)
+            {
+                COpenSlot? g = ((CompoundWidthState)f).Slot(which);
+                if (!g.HasValue) return false;
+                COpenSlot w = g.Value;
+                e = Make(DatumElementKind.Plane, V(&w.Origin), V(&w.Vector), null);
+                size = w.m_width;
+            }
+            else if (f is CompoundWedgeState)
+            {
+                // The mid plane through the vertex line: it holds the line and the mid vector.
+                CWedge? g = ((CompoundWedgeState)f).Wedge(which);
+                if (!g.HasValue) return false;
+                CWedge w = g.Value;
+                e = Make(DatumElementKind.Plane, V(&w.Vertex), new Vec3(w.I, w.J, w.K).Cross(V(&w.MidVector)), null);
+            }
+            else if (f is CurveState)
+            {
+                if (!CurvePlane((CurveState)f, which, out e)) return false;
+            }
+            else if (f is SurfaceState)
+            {
+                if (!SurfaceElement((SurfaceState)f, which, out e)) return false;
+            }
+            else if (f is SurfaceOfRevolutionState)
+            {
+                SurfaceOfRevolutionState s = (SurfaceOfRevolutionState)f;
+                Vec3 p, d;
+                if (which == GDTActualNominal.GDT_ACTUAL)
+                {
+                    if (!s.HasActual) return false;
+                    p = s.ActualAxisPoint;
+                    d = s.ActualAxisDirection;
+                }
+                else if (!MeasuredFit.Plane(s.NomAxis, out p, out d))
+                {
+                    return false;
+                }
+                e = Make(DatumElementKind.Axis, p, d, null);
+            }
+            else if (f is CompoundHoleState || f is ExtrudeState)
+            {
+                DerivedGeometry g = ((SpecifiedFeaturesState)f).Geometry(which);
+                if (g == null) return false;
+                e = Make(DatumElementKind.Axis, g.Point, g.Direction, null);
+                size = f is CompoundHoleState && g.Diameter > 0.0 ? g.Diameter : double.NaN;
+            }
             else
             {
                 return false;
             }
             return e.Kind == DatumElementKind.Point || e.Direction.Length > 0.0;
+        }
+
+        /// <summary>
+        /// The plane of a curve: the nominal projection plane (else the plane of the nominal points);
+        /// the actual one is the least squares plane of the actual points, turned like the nominal,
+        /// or where they lie on a line, the nominal plane carried by the curve's fitted motion.
+        /// </summary>
+        private static bool CurvePlane(CurveState s, GDTActualNominal which, out DatumElement e)
+        {
+            e = new DatumElement();
+            Vec3 o, n;
+            if (!MeasuredFit.Plane(s.NomProjectionPlane, out o, out n) && !FittingKernel.FitPlane(s.GetCompPointPositions(GDTActualNominal.GDT_NOMINAL), out o, out n))
+            {
+                return false;
+            }
+            if (which == GDTActualNominal.GDT_ACTUAL)
+            {
+                Vec3 ao, an;
+                if (!s.HasActual || s.Rotation == null)
+                {
+                    return false;
+                }
+                if (FittingKernel.FitPlane(s.GetCompPointPositions(GDTActualNominal.GDT_ACTUAL), out ao, out an))
+                {
+                    o = ao;
+                    n = an.Dot(n) < 0 ? -an : an;
+                }
+                else
+                {
+                    o = Carry(s.Rotation, s.Translation, o);
+                    n = Carry(s.Rotation, new Vec3(), n);
+                }
+            }
+            e = Make(DatumElementKind.Plane, o, n, null);
+            return true;
+        }
+
+        /// <summary>
+        /// The element of a surface datum. A free-form surface fixes all six motions, so it is an
+        /// axis with a point and a clock: the nominal datum plane (point, normal), else the nominal
+        /// datum line (point, direction), else the origin and z axis of the datum definition frame,
+        /// clocked by that frame's x axis (its y axis when x runs along the element). The plane and
+        /// the line are given in the datum definition frame (the transform's rows are its axes, then
+        /// its origin, in part coordinates) and are taken into part coordinates by it. The actual
+        /// element is the nominal one carried by the motion of the surface's fit (SurfaceState: the
+        /// motions its datum definition type names, least squares or minimum deviation); the
+        /// motions the type does not name stay at the nominal.
+        /// </summary>
+        private static bool SurfaceElement(SurfaceState s, GDTActualNominal which, out DatumElement e)
+        {
+            e = new DatumElement();
+            double[] t = s.DatumDefinitionTransform != null && s.DatumDefinitionTransform.Length >= 12 ? s.DatumDefinitionTransform : new double[] { 1, 0, 0, 0, 1, 0, 0, 0, 1, 0, 0, 0 };
+            Vec3 fx = new Vec3(t[0], t[1], t[2]).Normalized(), fy = new Vec3(t[3], t[4], t[5]).Normalized(), fz = new Vec3(t[6], t[7], t[8]).Normalized();
+            Vec3 fo = new Vec3(t[9], t[10], t[11]);
+            Vec3 p = new Vec3(), d = new Vec3(0, 0, 1);
+            if (!MeasuredFit.Plane(s.NominalDatumPlane, out p, out d) && !MeasuredFit.Plane(s.NominalDatumLine, out p, out d))
+            {
+                p = new Vec3();
+                d = new Vec3(0, 0, 1);
+            }
+            p = fo + fx * p.X + fy * p.Y + fz * p.Z;
+            d = fx * d.X + fy * d.Y + fz * d.Z;
+            Vec3 clock = fx.Cross(d).Length > 1e-6 * d.Length ? fx : fy;
+            if (which == GDTActualNominal.GDT_ACTUAL)
+            {
+                if (!s.HasActual || s.Rotation == null)
+                {
+                    return false;
+                }
+                p = Carry(s.Rotation, s.Translation, p);
+                d = Carry(s.Rotation, new Vec3(), d);
+                clock = Carry(s.Rotation, new Vec3(), clock);
+            }
+            d = d.Normalized();
+            e = Make(DatumElementKind.AxisPoint, p, d, clock - d * clock.Dot(d));
+            return d.Length > 0.0;
+        }
+
+        /// <summary>R v + t for a rotation given row by row.</summary>
+        private static Vec3 Carry(double[] r, Vec3 t, Vec3 v)
+        {
+            return new Vec3(r[0] * v.X + r[1] * v.Y + r[2] * v.Z, r[3] * v.X + r[4] * v.Y + r[5] * v.Z, r[6] * v.X + r[7] * v.Y + r[8] * v.Z) + t;
+        }
+
+        /// <summary>
+        /// The datum of a pattern: its members' datums acting together, as the datums of a common
+        /// datum do (Combine); false with a message when a member gives no datum or they do not
+        /// combine. A pattern is no simple shape: as a toleranced feature it stands for its members.
+        /// </summary>
+        private static unsafe bool Pattern(PatternState f, GDTActualNominal which, CCommandErrorQueue* errs, out DatumElement e)
+        {
+            e = new DatumElement();
+            List<DatumElement> members = new List<DatumElement>();
+            foreach (AppliedFeatureData sub in f.SubFeatures)
+            {
+                GDTActualNominal w = Construct2.Rendition(which, sub.Which);
+                DatumElement m;
+                double size;
+                if (sub.Feature == null || !sub.Feature.Ensure(w, errs) || !Shape(sub.Feature, w, out m, out size))
+                {
+                    return false;
+                }
+                members.Add(m);
+            }
+            string error;
+            if (members.Count == 0)
+            {
+                return false;
+            }
+            if (!Combine(members, DatumThresholds.Of(null), out e, out error))
+            {
+                Module1.AddError(errs, error);
+                return false;
+            }
+            return true;
         }
 
         private static DatumElement Make(DatumElementKind kind, Vec3 point, Vec3 direction, Vec3? clock)

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using MidaVex.GdtAnalysis;
 using MidaVex.Geometry;
 using Xunit;
@@ -312,6 +313,140 @@ namespace GdtAnalysis.Tests
             Assert.False(tol.EvaluateWithMsgs(msgs));
             Assert.True(msgs.Count > 0);
             Assert.Equal(0, tol.GetResults().Count);
+        }
+
+        /// <summary>
+        /// A free-form patch z = F(x) + F(y), F(u) = (u^3 / 3 - 250 u) / 300, on a 4 x 4 grid at
+        /// +-10, +-20: slopes F' = -0.5 at +-10 and 0.5 at +-20, so every normal has length
+        /// sqrt(1.5). The actual points are raised by 0.02 c(x) c(y) along the normal (c = 1 at +-10,
+        /// -1 at +-20: a pattern no motion of the patch reproduces), turned 0.5 degree about x and
+        /// shifted by (0.1, 0, 0.3).
+        /// </summary>
+        private static GdtSurface Patch()
+        {
+            Func<double, double> f = u => (u * u * u / 3 - 250 * u) / 300, df = u => (u * u - 250) / 300;
+            double a = 0.5 * Math.PI / 180, ca = Math.Cos(a), sa = Math.Sin(a), nl = Math.Sqrt(1.5);
+            CompPtCollection pts = new CompPtCollection();
+            foreach (double x in new[] { -20.0, -10, 10, 20 })
+                foreach (double y in new[] { -20.0, -10, 10, 20 })
+                {
+                    double i = -df(x) / nl, j = -df(y) / nl, k = 1 / nl, z = f(x) + f(y), d = 0.02 * (Math.Abs(x) == 10 ? 1 : -1) * (Math.Abs(y) == 10 ? 1 : -1);
+                    double px = x + d * i, py = y + d * j, pz = z + d * k;
+                    pts.Add(new CompPt(new GeoPoint(px + 0.1, ca * py - sa * pz, sa * py + ca * pz + 0.3), new GeoUnitVector(i, ca * j - sa * k, sa * j + ca * k),
+                        new GeoPoint(x, y, z), new GeoUnitVector(i, j, k)));
+                }
+            GdtSurface patch = new GdtSurface();
+            patch.SetCompPts(pts);
+            return patch;
+        }
+
+        [Fact]
+        public void SurfaceDatumFitsTheMotionsOfItsDefinitionType()
+        {
+            // The patch profiled to itself as datum A: all six motions fitted (minimum deviation)
+            // leave the raised +-0.02; with TzRxRy the shift 0.1 along x stays, 0.1 x -F'/sqrt(1.5).
+            GdtSurface patch = Patch();
+            GdtSurfaceProfile profile = Block.With(new GdtSurfaceProfile { Feature = patch, Tolerance = 0.1 }, patch);
+            Assert.True(profile.Evaluate());
+            double[] expected = patch.GetCompPts().Cast<CompPt>().Select(c => 0.02 * (Math.Abs(c.GetNomPoint().X) == 10 ? 1 : -1) * (Math.Abs(c.GetNomPoint().Y) == 10 ? 1 : -1)).ToArray();
+            Assert.Equal(expected, profile.GetResults().Cast<GdtProfileResult>().Select(r => Math.Round(r.MeasuredDeviation, 4)));
+
+            patch.DatumSurfaceEvaluationTechnique = GdtSurface.GdtDatumSurfaceEvaluationTech.LeastSquares;
+            patch.SetDatumDefinition(GdtSurface.GdtDatumDefinitionType.TzRxRy, null);
+            Assert.True(profile.Evaluate());
+            double shift = 0.1 * 0.5 / Math.Sqrt(1.5);
+            expected = patch.GetCompPts().Cast<CompPt>().Select((c, n) => expected[n] + (Math.Abs(c.GetNomPoint().X) == 10 ? shift : -shift)).Select(d => Math.Round(d, 4)).ToArray();
+            Assert.Equal(expected, profile.GetResults().Cast<GdtProfileResult>().Select(r => Math.Round(r.MeasuredDeviation, 4)));
+        }
+        [Fact]
+        public void PatternOfTwoHolesAsDatumBLocatesAndClocksTheFrame()
+        {
+            // B: holes at (10, 10) and (30, 10) measured 0.1 below and above: the frame turns by
+            // atan(0.01) about their centre (20, 10), which moves the exact hole at (20, 20) by
+            // 20 sin(atan(0.01) / 2) from where the frame expects it.
+            GdtPattern pattern = new GdtPattern();
+            GdtAppliedFeatureCollection holes = new GdtAppliedFeatureCollection();
+            holes.Add(new GdtAppliedFeature(Block.Cylinder(10, 10, 3, 0, 10, true, 0, -0.1), GdtActualNominal.Actual));
+            holes.Add(new GdtAppliedFeature(Block.Cylinder(30, 10, 3, 0, 10, true, 0, 0.1), GdtActualNominal.Actual));
+            pattern.SetSubFeatures(holes);
+            GdtPosition tol = Block.With(new GdtPosition(), Block.Plane(15, 15, 0, 0, 0, 1, Block.Still), pattern);
+            tol.Feature = Block.Cylinder(20, 20, 3, 0, 10, true);
+            tol.Tolerance = 0.3;
+            Assert.Equal(new[] { true, true, true, true, true, true }, Block.Dofs(tol));
+            Assert.True(tol.Evaluate());
+            Assert.Equal(40 * Math.Sin(Math.Atan(0.01) / 2), tol.GetResults()[0].MeasuredDeviation, 5);
+        }
+
+        [Fact]
+        public void OpenSlotAndCompoundWidthAsDatumBGiveTheirMidPlane()
+        {
+            // Walls at x = -2 and 2 measured 0.1 further along x: the mid plane B at x = 0.1 takes
+            // the hole's 0.1 offset in x away, leaving 2 x 0.04.
+            CompPtCollection pts = new CompPtCollection();
+            foreach (double x in new[] { -2.0, 2 })
+                foreach (double y in new[] { 10.0, 20 })
+                    foreach (double z in new[] { 2.0, 8 })
+                        pts.Add(new CompPt(new GeoPoint(x + 0.1, y, z), new GeoUnitVector(-x / 2, 0, 0), new GeoPoint(x, y, z), new GeoUnitVector(-x / 2, 0, 0)));
+            GdtOpenSlot slot = new GdtOpenSlot();
+            GeoOpenSlot nominal = new GeoOpenSlot();
+            nominal.XYZIJK(0, 15, 5, 1, 0, 0, 4);
+            slot.SetNomOpenSlot(nominal);
+            slot.SetCompPts(pts);
+            Block.Motion shift = new Block.Motion(0, 0.1, 0, 0);
+            GdtCompoundWidth width = new GdtCompoundWidth();
+            width.SetPlaneFeature1(Block.Plane(-2, 15, 5, 1, 0, 0, shift));
+            width.SetPlaneFeature2(Block.Plane(2, 15, 5, -1, 0, 0, shift));
+            foreach (GdtFeature b in new GdtFeature[] { slot, width })
+            {
+                GdtPosition tol = Block.With(new GdtPosition(), Block.Plane(15, 15, 0, 0, 0, 1, Block.Still), b, Block.Plane(15, 0, 5, 0, -1, 0, Block.Still));
+                tol.Feature = Block.Cylinder(20, 15, 3, 0, 10, true, 0.1, 0.04);
+                tol.Tolerance = 0.1;
+                Assert.Equal(0.1, tol.VerifyActualDatums().X, 6);
+                Assert.True(tol.Evaluate());
+                Assert.Equal(0.08, tol.GetResults()[0].MeasuredDeviation, 6);
+            }
+        }
+        [Fact]
+        public void ConstructedAndFreeFormKindsGiveTheirDatumElements()
+        {
+            // As datum A: a compound hole (about a circle), an extrude (about its centre) and a surface
+            // of revolution give an axis along z, a V groove its mid plane x = 0, an edge point a
+            // point, a curve its plane z = 0 (measured at z = 0.2).
+            GdtAppliedFeatureCollection circles = new GdtAppliedFeatureCollection();
+            circles.Add(C2.N(C2.NomCircle<GdtCircle>(3, 4, -5, 2)));
+            GdtCompoundHole hole = new GdtCompoundHole();
+            hole.SetSubFeatures(circles);
+            hole.SetReferenceFeature(C2.RefPlane(0, 0, 0, 0, 0, 1));
+            GdtExtrude pocket = new GdtExtrude();
+            pocket.SetSubFeatures(circles);
+            pocket.SetReferenceFeature(C2.RefPlane(0, 0, 0, 0, 0, 1));
+            GdtSurfaceOfRevolution revolution = new GdtSurfaceOfRevolution();
+            GeoLine axis = new GeoLine();
+            axis.XYZIJK(0, 0, 0, 0, 0, 1);
+            revolution.SetNomAxis(axis);
+            GdtCompoundWedge groove = new GdtCompoundWedge();
+            groove.SetPlaneFeature1(C2.RefPlane(-1, 0, 1, 1, 0, 1));
+            groove.SetPlaneFeature2(C2.RefPlane(1, 0, 1, -1, 0, 1));
+            groove.SetNomWidthLocation(new GeoPoint(0, 0, 3));
+            GdtEdgePoint edge = new GdtEdgePoint();
+            edge.SetNomPoint(new GeoPoint(1, 2, 3));
+            GdtCurve curve = new GdtCurve();
+            CompPtCollection pts = new CompPtCollection();
+            foreach (double x in new[] { 0.0, 5, 10 })
+                pts.Add(new CompPt(new GeoPoint(x, x * x / 10, 0.2), new GeoUnitVector(0, 1, 0), new GeoPoint(x, x * x / 10, 0), new GeoUnitVector(0, 1, 0)));
+            curve.SetCompPts(pts);
+
+            bool[] axial = { true, true, false, true, true, false }, planar = { false, false, true, true, true, false };
+            Assert.Equal(axial, Block.Dofs(Block.With(new GdtPosition(), hole)));
+            Assert.Equal(axial, Block.Dofs(Block.With(new GdtPosition(), pocket)));
+            Assert.Equal(axial, Block.Dofs(Block.With(new GdtPosition(), revolution)));
+            GdtPosition tol = Block.With(new GdtPosition(), groove);
+            Assert.Equal(1, Math.Abs(tol.VerifyNominalDatums().R3C1), 9);
+            Assert.Equal(new[] { true, true, true, false, false, false }, Block.Dofs(Block.With(tol, edge)));
+            Assert.Equal(2, tol.VerifyNominalDatums().Y, 9);
+            Block.With(tol, curve);
+            Assert.Equal(planar, Block.Dofs(tol));
+            Assert.Equal(0.2, tol.VerifyActualDatums().Z, 9);
         }
     }
 }
