@@ -1479,7 +1479,7 @@ namespace GDTAnalysis
             {
                 return false;
             }
-            if (!actual.Dofs[3] || !actual.Dofs[4])
+            if (!EstablishesAxis(actual, DatumThresholds.Of(cfg)))
             {
                 Module1.AddError(errs, "The datums of the runout do not establish an axis.");
                 return false;
@@ -1514,6 +1514,30 @@ namespace GDTAnalysis
                 return false;
             }
             return true;
+        }
+
+        /// <summary>
+        /// True when the frame's z axis is a datum axis: a tier's datums give an axis along it (a
+        /// cylinder, two points, coaxial features...) and the frame fixes both the axis' location
+        /// (tx, ty) and its direction (rx, ry). A plane alone, or planes only, establish none.
+        /// </summary>
+        private static bool EstablishesAxis(DatumFrame frame, DatumThresholds th)
+        {
+            if (!frame.Dofs[0] || !frame.Dofs[1] || !frame.Dofs[3] || !frame.Dofs[4])
+            {
+                return false;
+            }
+            for (int t = 0; t < frame.TierCount; t++)
+            {
+                DatumElement e;
+                string error;
+                if (frame.Members[t].Count > 0 && DatumGeometry.Combine(frame.Members[t].Select(m => m.Value).ToList(), th, out e, out error)
+                    && (e.Kind == DatumElementKind.Axis || e.Kind == DatumElementKind.AxisPoint) && th.Parallel(e.Direction, frame.Z))
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         /// <summary>The angle about the frame's z axis that the points cover (2 pi less the largest gap).</summary>

@@ -125,6 +125,28 @@ namespace GdtAnalysis.Tests
         }
 
         [Fact]
+        public void RunoutNeedsADatumAxis()
+        {
+            // A plane alone stops the tilts but gives no axis: both runouts refuse it. The face A
+            // with the shaft B as diameter does: offset 0.02 gives 0.04.
+            GdtFeature face = Block.Plane(0, 0, 0, 0, 0, 1, Block.Still);
+            foreach (GdtWithDatums runout in new GdtWithDatums[] { new GdtCircularRunout(), new GdtTotalRunout() })
+            {
+                Block.With(runout, face);
+                runout.Feature = Block.Cylinder(50, 0, 5, 30, 40, false);
+                runout.Tolerance = 0.05;
+                CommandErrorMessageCollection msgs = new CommandErrorMessageCollection();
+                Assert.False(runout.EvaluateWithMsgs(msgs));
+                Assert.Equal(1, msgs.Count);
+
+                Block.With(runout, face, Block.Cylinder(0, 0, 10, 0, 20, false));
+                runout.Feature = Block.Cylinder(0, 0, 5, 30, 40, false, 0.02);
+                Assert.True(runout.Evaluate());
+                Assert.Equal(0.04, runout is GdtCircularRunout ? ((GdtCircularRunout)runout).GetResults()[0].MeasuredDeviation : ((GdtTotalRunout)runout).GetResults()[0].MeasuredDeviation, 6);
+            }
+        }
+
+        [Fact]
         public void SymmetryIsTwiceTheOffsetOfTheOpposedMedians()
         {
             // A slot 10 wide along y, 0.03 off the datum center plane x = 0.
