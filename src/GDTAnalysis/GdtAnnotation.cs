@@ -18,6 +18,18 @@ namespace MidaVex.GdtAnalysis
 		private IGdtMultipleAnalysisUpdate m_GdtMultipleAnalysis;
 		private unsafe global::GDTAnalysis.MultipleAnalysisUpdate *m_multipleAnalysis;
 
+		/// <summary>
+		/// Told before each analysis of an evaluation that runs several (the tolerances of a
+		/// simultaneous analysis, the tiers of a composite, the members of a pattern); it may stop
+		/// the evaluation. Null for none.
+		/// </summary>
+		[Description("The update told before each analysis of a multiple analysis evaluation, which may stop it.")]
+		public IGdtMultipleAnalysisUpdate GdtMultipleAnalysis
+		{
+			get { return m_GdtMultipleAnalysis; }
+			set { m_GdtMultipleAnalysis = value; }
+		}
+
 		[Guid("AEDF37AC-C047-4259-B04E-669155753CF6")]
 		[ComVisible(true)]
 		[Description("The technique used to evaluate position and orientation tolerances axial features.")]

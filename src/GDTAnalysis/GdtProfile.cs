@@ -397,6 +397,17 @@ namespace MidaVex.GdtAnalysis
         private unsafe global::GDTAnalysis.ProfileProjector* m_pProjector;
 
         /// <summary>
+        /// The external projector called after each fit of the points to their nominals: it may
+        /// give the points new nominals for the next fit, or stop the evaluation; null for none.
+        /// </summary>
+        [Description("The external projector that may reproject the nominals after each fit of a profile evaluation, or stop it.")]
+        public IProfileExtProject ExternalProfile
+        {
+            get { return m_externalProfile; }
+            set { m_externalProfile = value; }
+        }
+
+        /// <summary>
         /// Only the pointers are cleared here; the subclass that allocated the native profile
         /// releases it with its size.
         /// </summary>

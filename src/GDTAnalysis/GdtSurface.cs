@@ -468,6 +468,17 @@ namespace MidaVex.GdtAnalysis
         #region Coordinate systems
         private IProfileCadProject m_cadProjector;
         private unsafe ProfileCadProjector* m_pProfileCadProjector;
+
+        /// <summary>
+        /// The CAD projector that gives the nominal of each point in a profile evaluation; null
+        /// when the points carry their own nominals.
+        /// </summary>
+        [Description("The CAD projector that gives the nominal of each point in a profile evaluation.")]
+        public IProfileCadProject CadProjector
+        {
+            get { return m_cadProjector; }
+            set { m_cadProjector = value; }
+        }
         #endregion
 
         #region m_pCGDTSurface

@@ -70,6 +70,17 @@ namespace MidaVex.GdtAnalysis
         private unsafe ProfileCadProjector* m_pProfileCadProjector;
 
         /// <summary>
+        /// The CAD projector that gives the nominal of each point in a profile evaluation; null
+        /// when the points carry their own nominals.
+        /// </summary>
+        [Description("The CAD projector that gives the nominal of each point in a profile evaluation.")]
+        public IProfileCadProject CadProjector
+        {
+            get { return m_cadProjector; }
+            set { m_cadProjector = value; }
+        }
+
+        /// <summary>
         /// Both branches call DisposeUnmanaged. The finally blocks make sure the base class always
         /// runs its own cleanup, even when this class's cleanup throws.
         /// </summary>

@@ -1133,8 +1133,10 @@ namespace GDTAnalysis
 
         /// <summary>
         /// Evaluates the tolerances together: those with the same datums share one nominal and one
-        /// actual datum reference frame, built once from the first of them. False when there is
-        /// nothing to evaluate or a tolerance cannot be evaluated.
+        /// actual datum reference frame, built once from the first of them. Before each tolerance
+        /// the tolerances' multiple analysis updates are told which one of how many comes next, and
+        /// StopEvaluation is read (AnnotationState.NextAnalysis). False when there is nothing to
+        /// evaluate, a tolerance cannot be evaluated or the evaluation is stopped.
         /// </summary>
         internal unsafe bool Evaluate(CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
@@ -1144,12 +1146,17 @@ namespace GDTAnalysis
                 return false;
             }
             bool ok = true;
+            int step = 0;
             List<WithDatumsState> done = new List<WithDatumsState>();
             foreach (AnnotationState annotation in Annotations)
             {
                 WithDatumsState tolerance = annotation as WithDatumsState;
                 if (tolerance == null)
                 {
+                    if (!AnnotationState.NextAnalysis(Annotations, Annotations.Count, ++step, errs, cfg))
+                    {
+                        return false;
+                    }
                     ok &= annotation.Evaluate(GDTStandard.GDT_ANY, errs, cfg);
                     continue;
                 }
@@ -1167,11 +1174,16 @@ namespace GDTAnalysis
                         member.Results.Clear();
                         member.DatumsDontFit = tolerance.DatumsDontFit;
                     }
+                    step += group.Count;
                     ok = false;
                     continue;
                 }
                 foreach (WithDatumsState member in group)
                 {
+                    if (!AnnotationState.NextAnalysis(Annotations, Annotations.Count, ++step, errs, cfg))
+                    {
+                        return false;
+                    }
                     member.SharedNominalFrame = nominal;
                     member.SharedActualFrame = actual;
                     try

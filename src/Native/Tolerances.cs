@@ -678,6 +678,56 @@ namespace GDTAnalysis
             }
             return true;
         }
+
+        /// <summary>
+        /// Before analysis current (counted from 1) of the count that an evaluation runs (tiers of
+        /// a composite, members of a pattern): see the static form, for this annotation.
+        /// </summary>
+        internal unsafe bool NextAnalysis(int count, int current, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
+        {
+            return NextAnalysis(new[] { this }, count, current, errs, cfg);
+        }
+
+        /// <summary>
+        /// Before analysis current (counted from 1) of count, when there are several: tells the
+        /// multiple analysis update of each annotation's wrapper (GdtAnnotation.GdtMultipleAnalysis),
+        /// then reads StopEvaluation. False with a message when an update or the switch stops it.
+        /// </summary>
+        internal static unsafe bool NextAnalysis(IEnumerable<AnnotationState> annotations, int count, int current, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
+        {
+            if (count <= 1)
+            {
+                return true;
+            }
+            bool stop = false;
+            List<MidaVex.GdtAnalysis.IGdtMultipleAnalysisUpdate> updates = annotations
+                .Select(a => MidaVex.GdtAnalysis.GdtAnnotation.GetAnnotationWrapper((IGDTAnnotation*)a.Self))
+                .Where(w => w != null && w.GdtMultipleAnalysis != null).Select(w => w.GdtMultipleAnalysis).Distinct().ToList();
+            foreach (MidaVex.GdtAnalysis.IGdtMultipleAnalysisUpdate update in updates)
+            {
+                update.CurrentState(count, current, ref stop);
+                if (stop)
+                {
+                    Module1.AddError(errs, "The multiple analysis was stopped before analysis " + current + " of " + count + ".");
+                    return false;
+                }
+            }
+            return !EvaluationStopped(errs, cfg);
+        }
+
+        /// <summary>
+        /// True, with a message, when the configuration (the object's, else the global one) asks
+        /// the running evaluation to stop (StopEvaluation): read between the steps of an evaluation.
+        /// </summary>
+        internal static unsafe bool EvaluationStopped(CCommandErrorQueue* errs, CCommandConfiguration* cfg)
+        {
+            if (!Module1.ConfigurationOf(cfg).StopEvaluation)
+            {
+                return false;
+            }
+            Module1.AddError(errs, "The evaluation was stopped (StopEvaluation).");
+            return true;
+        }
     }
 
     /// <summary>
@@ -1062,6 +1112,8 @@ namespace GDTAnalysis
         /// (how far the actual size departs from the nominal size, taken as the MMC and LMC size,
         /// towards LMC or MMC), limited to the MAX tolerance when it is set. With DesiredMCMTech
         /// SurfacePoints the measured points are held against the virtual condition instead.
+        /// The analyses told to NextAnalysis are the tiers of a composite position, else the
+        /// members of a pattern.
         /// </summary>
         internal override unsafe bool Evaluate(GDTStandard std, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
@@ -1072,20 +1124,38 @@ namespace GDTAnalysis
                 return false;
             }
             PrepareZone(nominal);
+            if (!NextAnalysis(TierCount, 1, errs, cfg))
+            {
+                return false;
+            }
+            int member = 0;
             foreach (LocatedFeature lf in features)
             {
+                if (TierCount == 1 && !NextAnalysis(features.Count, ++member, errs, cfg))
+                {
+                    return false;
+                }
                 List<Vec3> solved;
                 double zone;
                 double measured = Deviation(lf, UpperZone, nominal, null, new Vec3(), out solved, out zone);
                 AddResult(lf.Feature, measured, zone, solved.Select(actual.FromFrame));
             }
-            EvaluateLowerTiers(nominal, actual, features);
-            return true;
+            return EvaluateLowerTiers(nominal, actual, features, errs, cfg);
         }
 
-        /// <summary>The tiers below the upper tier (a composite position has them).</summary>
-        internal virtual void EvaluateLowerTiers(DatumFrame nominal, DatumFrame actual, List<LocatedFeature> features)
+        /// <summary>The number of tiers: the upper tier and the lower tiers of a composite position.</summary>
+        internal virtual int TierCount
         {
+            get { return 1; }
+        }
+
+        /// <summary>
+        /// The tiers below the upper tier (a composite position has them); false when the
+        /// evaluation is stopped before one of them.
+        /// </summary>
+        internal virtual unsafe bool EvaluateLowerTiers(DatumFrame nominal, DatumFrame actual, List<LocatedFeature> features, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
+        {
+            return true;
         }
 
         /// <summary>False with a message when a planar zone has no direction to be measured along.</summary>
@@ -1257,9 +1327,15 @@ namespace GDTAnalysis
         /// tier, then the subsequent tiers): the pattern of features is fitted to its nominal by
         /// the motions the datums repeated in that tier do not stop (translations always, rotations
         /// unless a repeated datum stops them), and each feature is judged against that tier's zone.
-        /// The results are the upper tier's (one per feature), then each lower tier's.
+        /// The results are the upper tier's (one per feature), then each lower tier's. Each tier is
+        /// told to NextAnalysis before it is evaluated.
         /// </summary>
-        internal override void EvaluateLowerTiers(DatumFrame nominal, DatumFrame actual, List<LocatedFeature> features)
+        internal override int TierCount
+        {
+            get { return 2 + SubsequentTiers.Count; }
+        }
+
+        internal override unsafe bool EvaluateLowerTiers(DatumFrame nominal, DatumFrame actual, List<LocatedFeature> features, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
             List<KeyValuePair<PositionZone, bool[]>> tiers = new List<KeyValuePair<PositionZone, bool[]>>();
             tiers.Add(new KeyValuePair<PositionZone, bool[]>(new PositionZone
@@ -1293,8 +1369,13 @@ namespace GDTAnalysis
                     UzTolZoneOffset = t.Values[(int)CompositePositionTierState.TierValue.UzTolZoneOffset]
                 }, new[] { t.Primary, t.Secondary, t.Tertiary }));
             }
+            int step = 1;
             foreach (KeyValuePair<PositionZone, bool[]> tier in tiers)
             {
+                if (!NextAnalysis(TierCount, ++step, errs, cfg))
+                {
+                    return false;
+                }
                 bool[] enabled = { true, true, true, true, true, true };
                 for (int t = 0; t < 3; t++)
                 {
@@ -1321,6 +1402,7 @@ namespace GDTAnalysis
                     AddResult(lf.Feature, measured, zone, lf.EvaluationPoints(tier.Key, DesiredPlaneEvalTech == 1, nominal).Select(actual.FromFrame));
                 }
             }
+            return true;
         }
 
         /// <summary>The lower tier tolerance must lie between zero and the upper tier tolerance.</summary>
@@ -1360,8 +1442,13 @@ namespace GDTAnalysis
             {
                 return false;
             }
+            int member = 0;
             foreach (LocatedFeature lf in features)
             {
+                if (!NextAnalysis(features.Count, ++member, errs, cfg))
+                {
+                    return false;
+                }
                 List<Vec3> medians = DesiredAxisEvalTech == 1 ? new List<Vec3>() : OpposedMedians(lf.Points, cfg);
                 if (medians.Count == 0)
                 {
@@ -1398,8 +1485,13 @@ namespace GDTAnalysis
             {
                 return false;
             }
+            int member = 0;
             foreach (LocatedFeature lf in features)
             {
+                if (!NextAnalysis(features.Count, ++member, errs, cfg))
+                {
+                    return false;
+                }
                 Vec3? n = InFrame(ZoneDirection, nominal);
                 if (!n.HasValue && lf.Nominal.Kind == DatumElementKind.Plane)
                 {
@@ -1485,8 +1577,13 @@ namespace GDTAnalysis
                 return false;
             }
             double required = Math.Acos(Math.Max(-1.0, Math.Min(1.0, Module1.ConfigurationOf(cfg).CircularCrossSectionRequiredCoverageAngle)));
+            int member = 0;
             foreach (LocatedFeature lf in features)
             {
+                if (!NextAnalysis(features.Count, ++member, errs, cfg))
+                {
+                    return false;
+                }
                 if (lf.Points.Count == 0)
                 {
                     Module1.AddError(errs, "The feature has no measured points to evaluate runout.");
@@ -1499,6 +1596,10 @@ namespace GDTAnalysis
                 List<List<int>> sections = circular ? Sections(lf.Points, face ? radius : (Func<Vec3, double>)(p => p.Z), cfg) : new List<List<int>> { Enumerable.Range(0, lf.Points.Count).ToList() };
                 foreach (List<int> section in sections)
                 {
+                    if (sections.Count > 1 && EvaluationStopped(errs, cfg))
+                    {
+                        return false;
+                    }
                     if (circular && Coverage(section.Select(i => lf.Points[i]).ToList()) < required - 1e-9)
                     {
                         InvalidCrossSectionFound = true;

@@ -2084,14 +2084,21 @@ namespace GDTAnalysis
     /// the upper tier, translations and the rotations the repeated datums leave free in a lower
     /// tier; a line element moves in its plane; a dynamic profile also offsets the nominal. A motion
     /// moves a deviation to its first order (see Deviation); motions that move no deviation are not
-    /// fitted.
+    /// fitted. The tiers of a composite profile are told to NextAnalysis, StopEvaluation is read
+    /// between cross sections, and the profile's external projector may reproject the nominals
+    /// after each fit (see EvaluateGroup).
     /// </summary>
     internal sealed class ProfileEvaluation
     {
+        /// <summary>The most fits of one group that the external projector's reprojections may ask for.</summary>
+        private const int MaxExternalFits = 100;
+
         private readonly ProfileState m_profile;
         private readonly List<ProfilePoint> m_points = new List<ProfilePoint>();
         private DatumFrame m_nominal;
         private DatumFrame m_actual;
+        /// <summary>The last fit as a transform of the points (rotation rows, then the translation).</summary>
+        private double[] m_fit;
 
         internal ProfileEvaluation(ProfileState profile)
         {
@@ -2114,11 +2121,20 @@ namespace GDTAnalysis
             {
                 return false;
             }
-            int group = 0;
-            foreach (ProfileTier tier in m_profile.Tiers())
+            int group = 0, step = 0;
+            List<ProfileTier> tiers = m_profile.Tiers();
+            foreach (ProfileTier tier in tiers)
             {
+                if (!m_profile.NextAnalysis(tiers.Count, ++step, errs, cfg))
+                {
+                    return false;
+                }
                 for (int k = 0; k < sections.Count; k++)
                 {
+                    if (sections.Count > 1 && AnnotationState.EvaluationStopped(errs, cfg))
+                    {
+                        return false;
+                    }
                     List<List<int>> groups = new List<List<int>> { sections[k] };
                     if (tier.PerUnitLength > 0)
                     {
@@ -2132,11 +2148,94 @@ namespace GDTAnalysis
                     }
                     foreach (List<int> g in groups)
                     {
-                        Evaluate(tier, g, planes[k], group++);
+                        if (!EvaluateGroup(tier, g, planes[k], group++))
+                        {
+                            return true;
+                        }
                     }
                 }
             }
             return true;
+        }
+
+        /// <summary>
+        /// Evaluates one group (see Evaluate). With an external projector (GdtProfile.ExternalProfile)
+        /// it is then handed the feature, the nominal and actual datum frames (identity without
+        /// datums), the fit, the largest deviation of the group's fitted points and the group's
+        /// points (actual point and normal in nominal coordinates, with their nominals); the
+        /// nominals it writes into them replace those of the points, and while it changes one the
+        /// group is fitted again (at most MaxExternalFits times). False when it sets stop: the
+        /// evaluation ends with the results so far.
+        /// </summary>
+        private unsafe bool EvaluateGroup(ProfileTier tier, List<int> group, Vec3? plane, int index)
+        {
+            GdtProfile wrapper = GdtAnnotation.GetAnnotationWrapper((IGDTAnnotation*)m_profile.Self) as GdtProfile;
+            IProfileExtProject external = wrapper != null ? wrapper.ExternalProfile : null;
+            for (int fit = 1; ; fit++)
+            {
+                int first = m_profile.Results.Count;
+                Evaluate(tier, group, plane, index);
+                if (external == null)
+                {
+                    return true;
+                }
+                CompPtCollection reProject = new CompPtCollection();
+                foreach (int i in group)
+                {
+                    ProfilePoint p = m_points[i];
+                    Vec3 n = ToNominal(p.Comp.ActPoint + p.Comp.ActNormal) - p.Actual;
+                    reProject.Add(new CompPt(new GeoPoint(p.Actual.X, p.Actual.Y, p.Actual.Z), new GeoUnitVector(n.X, n.Y, n.Z),
+                        new GeoPoint(p.Nominal.X, p.Nominal.Y, p.Nominal.Z), new GeoUnitVector(p.Normal.X, p.Normal.Y, p.Normal.Z)));
+                }
+                double measured = m_profile.Results.Skip(first).Select(r => Math.Abs(r.Values[0])).DefaultIfEmpty(0.0).Max();
+                bool stop = false;
+                external.Project(GdtFeature.GetFeatureWrapper((IGDTFeature*)m_profile.Feature.Self), Transform(m_nominal), Transform(m_actual), Transform(m_fit), measured, ref stop, reProject);
+                if (stop)
+                {
+                    return false;
+                }
+                bool moved = false;
+                for (int j = 0; j < group.Count && j < reProject.Count; j++)
+                {
+                    ProfilePoint p = m_points[group[j]];
+                    GeoPoint location = reProject[j].GetNomPoint();
+                    GeoUnitVector normal = reProject[j].GetNomNormal();
+                    Vec3 nominal = new Vec3(location.X, location.Y, location.Z), direction = new Vec3(normal.ComponentI, normal.ComponentJ, normal.ComponentK).Normalized();
+                    if ((nominal - p.Nominal).Length > 1e-9 || (direction - p.Normal).Length > 1e-9)
+                    {
+                        p.Nominal = nominal;
+                        p.Normal = direction;
+                        m_points[group[j]] = p;
+                        moved = true;
+                    }
+                }
+                if (!moved || fit >= MaxExternalFits)
+                {
+                    return true;
+                }
+                m_profile.Results.RemoveRange(first, m_profile.Results.Count - first);
+            }
+        }
+
+        /// <summary>The transform of the rotation rows and translation (identity for none).</summary>
+        private static unsafe GeoTransform Transform(double[] t)
+        {
+            return t == null ? new GeoTransform() : new GeoTransform(t[0], t[1], t[2], t[3], t[4], t[5], t[6], t[7], t[8], t[9], t[10], t[11]);
+        }
+
+        /// <summary>The transform of a datum frame as DatumFrame.Write gives it (identity without datums).</summary>
+        private static unsafe GeoTransform Transform(DatumFrame frame)
+        {
+            if (frame == null)
+            {
+                return new GeoTransform();
+            }
+            double[] t = new double[12];
+            fixed (double* p = t)
+            {
+                frame.Write(p);
+            }
+            return Transform(t);
         }
 
         /// <summary>The points in nominal coordinates with their nominals; false when a point has none.</summary>
@@ -2150,7 +2249,9 @@ namespace GDTAnalysis
                 return false;
             }
             GdtFeature wrapper = GdtFeature.GetFeatureWrapper((IGDTFeature*)feature.Self);
-            IProfileCadProject cad = wrapper is GdtCurve ? ((GdtCurve)wrapper).m_cadProjector : null;
+            IProfileCadProject cad = wrapper is GdtCurve ? ((GdtCurve)wrapper).m_cadProjector
+                : wrapper is GdtSurface ? ((GdtSurface)wrapper).CadProjector
+                : wrapper is GdtSurfaceOfRevolution ? ((GdtSurfaceOfRevolution)wrapper).CadProjector : null;
             EdgePointState edge = feature as EdgePointState;
             for (int i = 0; i < comp.Count; i++)
             {
@@ -2262,6 +2363,40 @@ namespace GDTAnalysis
                     c.ActPoint.X, c.ActPoint.Y, c.ActPoint.Z, c.ActNormal.X, c.ActNormal.Y, c.ActNormal.Z,
                     p.Nominal.X, p.Nominal.Y, p.Nominal.Z, p.Normal.X, p.Normal.Y, p.Normal.Z));
             }
+            double[] q = new double[all];
+            for (int k = 0; k < n; k++)
+            {
+                q[kept[k]] = best[k];
+            }
+            m_fit = FitTransform(q, moves, turns, centre);
+        }
+
+        /// <summary>
+        /// The motion q of the points as a transform (rotation rows, then the translation): the
+        /// rotation by the combined turn vector about the centre, then the moves. A dynamic offset
+        /// moves no point and is left out.
+        /// </summary>
+        private static double[] FitTransform(double[] q, List<Vec3> moves, List<Vec3> turns, Vec3 centre)
+        {
+            Vec3 t = new Vec3(), w = new Vec3();
+            for (int k = 0; k < moves.Count; k++)
+            {
+                t = t + moves[k] * q[k];
+            }
+            for (int k = 0; k < turns.Count; k++)
+            {
+                w = w + turns[k] * q[moves.Count + k];
+            }
+            double angle = w.Length, c = Math.Cos(angle), s = Math.Sin(angle), v = 1 - c;
+            Vec3 a = angle > 0 ? w * (1.0 / angle) : new Vec3(0, 0, 1);
+            Vec3[] rows =
+            {
+                new Vec3(c + v * a.X * a.X, v * a.X * a.Y - s * a.Z, v * a.X * a.Z + s * a.Y),
+                new Vec3(v * a.Y * a.X + s * a.Z, c + v * a.Y * a.Y, v * a.Y * a.Z - s * a.X),
+                new Vec3(v * a.Z * a.X - s * a.Y, v * a.Z * a.Y + s * a.X, c + v * a.Z * a.Z)
+            };
+            Vec3 move = centre + t - new Vec3(rows[0].Dot(centre), rows[1].Dot(centre), rows[2].Dot(centre));
+            return new[] { rows[0].X, rows[0].Y, rows[0].Z, rows[1].X, rows[1].Y, rows[1].Z, rows[2].X, rows[2].Y, rows[2].Z, move.X, move.Y, move.Z };
         }
 
         /// <summary>

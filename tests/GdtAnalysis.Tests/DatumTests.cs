@@ -283,6 +283,47 @@ namespace GdtAnalysis.Tests
             Assert.Equal(0, other.GetResults().Count);
         }
 
+        /// <summary>Records each call as "current/count" and stops at analysis StopAt.</summary>
+        private sealed class Progress : IGdtMultipleAnalysisUpdate
+        {
+            internal int StopAt;
+            internal readonly System.Collections.Generic.List<string> Calls = new System.Collections.Generic.List<string>();
+
+            public void CurrentState(int numberOfAnalysis, int currentAnalysis, ref bool stop)
+            {
+                Calls.Add(currentAnalysis + "/" + numberOfAnalysis);
+                stop = currentAnalysis == StopAt;
+            }
+        }
+
+        [Fact]
+        public void SimultaneousAnalysisReportsItsProgressAndStopsWhenAsked()
+        {
+            GdtFeature[] faces = Block.Faces(Block.Still);
+            CommandConfiguration cfg = MidaVex.GdtAnalysis.GDTAnalysis.CreateCommandConfiguration();
+            GdtPosition[] positions = new GdtPosition[2];
+            for (int i = 0; i < 2; i++)
+            {
+                positions[i] = Block.With(new GdtPosition(), faces);
+                positions[i].Feature = Block.Cylinder(20 + 20 * i, 15, 3, 0, 10, true);
+                positions[i].Tolerance = 0.15;
+                positions[i].Configuration = cfg;
+            }
+            Progress progress = new Progress();
+            positions[1].GdtMultipleAnalysis = progress;
+
+            GdtSimultaneousAnalysis analysis = new GdtSimultaneousAnalysis { Configuration = cfg };
+            Assert.True(analysis.Evaluate());
+            Assert.Equal(new[] { "1/2", "2/2" }, progress.Calls);
+
+            progress.Calls.Clear();
+            progress.StopAt = 2;
+            CommandErrorMessageCollection msgs = new CommandErrorMessageCollection();
+            Assert.False(analysis.EvaluateWithMsgs(msgs));
+            Assert.True(msgs.Count > 0);
+            Assert.Equal(new[] { "1/2", "2/2" }, progress.Calls);
+        }
+
         [Fact]
         public void DatumsThatDoNotFitStopTheEvaluation()
         {

@@ -417,6 +417,102 @@ namespace GdtAnalysis.Tests
             });
         }
 
+        /// <summary>Gives each point its nominal on the sphere of radius 10 about the origin.</summary>
+        private sealed class SphereCad : IProfileCadProject
+        {
+            public void ProjectPoint(GdtFeature feature, GeoPoint trfActPoint, GeoPoint nominalLocation, GeoUnitVector nominalNormal)
+            {
+                double r = Math.Sqrt(trfActPoint.X * trfActPoint.X + trfActPoint.Y * trfActPoint.Y + trfActPoint.Z * trfActPoint.Z);
+                nominalLocation.XYZ(10 * trfActPoint.X / r, 10 * trfActPoint.Y / r, 10 * trfActPoint.Z / r);
+                nominalNormal.IJK(trfActPoint.X / r, trfActPoint.Y / r, trfActPoint.Z / r);
+            }
+        }
+
+        [Fact]
+        public void SurfaceProfileOnASurfaceThroughItsCadProjector()
+        {
+            // Points 0.05 outside the sphere r = 10, symmetric about its centre, with no nominals:
+            // the projector gives each its nominal; no motion takes up a uniform offset.
+            List<CompPt> pts = new List<CompPt>();
+            foreach (double a in new[] { 45, 90, 135 })
+            {
+                foreach (double b in new[] { 0, 90, 180, 270 })
+                {
+                    double s = Math.Sin(a * Math.PI / 180), i = s * Math.Cos(b * Math.PI / 180), j = s * Math.Sin(b * Math.PI / 180), k = Math.Cos(a * Math.PI / 180);
+                    pts.Add(new CompPt(new GeoPoint(10.05 * i, 10.05 * j, 10.05 * k), new GeoUnitVector(i, j, k), new GeoPoint(0, 0, 0), new GeoUnitVector(0, 0, 0)));
+                }
+            }
+            GdtSurface surface = new GdtSurface();
+            surface.SetCompPts(Parts.Pts(pts));
+            GdtSurfaceProfile profile = new GdtSurfaceProfile { Feature = surface, Tolerance = 0.2 };
+            Assert.True(Parts.FailingEvaluate(profile) > 0);
+
+            surface.CadProjector = new SphereCad();
+            Assert.True(profile.Evaluate());
+            Assert.Equal(12, profile.GetResults().Count);
+            Assert.All(profile.GetResults().Cast<GdtProfileResult>(), r =>
+            {
+                Assert.Equal(0.05, r.MeasuredDeviation, 4);
+                Assert.Equal(0.05, r.DistanceFromNominal, 9);
+            });
+        }
+
+        /// <summary>Records each fit's deviation, moves every nominal to z = Lift and stops when told.</summary>
+        private sealed class Reprojector : IProfileExtProject
+        {
+            internal double Lift;
+            internal bool Stop;
+            internal readonly List<double> Seen = new List<double>();
+
+            public void Project(GdtFeature feature, GeoTransform nom, GeoTransform act, GeoTransform fitFromActual, double currentMeasuredDeviation, ref bool stop, CompPtCollection reProject)
+            {
+                Seen.Add(Math.Round(currentMeasuredDeviation, 6));
+                foreach (CompPt p in reProject)
+                {
+                    p.SetNomPoint(new GeoPoint(p.GetNomPoint().X, p.GetNomPoint().Y, Lift));
+                }
+                stop = Stop;
+            }
+        }
+
+        [Fact]
+        public void ExternalProjectorMovesTheNominalsOrStopsTheEvaluation()
+        {
+            // 0.05 above the nominal z = 0, datum A holds the height: the projector moves the
+            // nominals to z = 0.03 after the first fit, the refit deviates 0.02, the next call
+            // changes nothing.
+            Reprojector projector = new Reprojector { Lift = 0.03 };
+            GdtSurfaceProfile profile = new GdtSurfaceProfile { Feature = Parts.Plane(Enumerable.Range(0, 5).Select(n => Parts.Pt(10 * n, 5 * n, 0, 0, 0, 1, 0.05))), Tolerance = 0.1 };
+            Parts.Primary(profile, Parts.DatumPlane());
+            profile.ExternalProfile = projector;
+            Assert.True(profile.Evaluate());
+            Assert.Equal(new[] { 0.05, 0.02 }, projector.Seen);
+            Assert.Equal(new[] { 0.02, 0.02, 0.02, 0.02, 0.02 }, Deviations(profile, 0));
+            Assert.All(profile.GetResults().Cast<GdtProfileResult>(), r => Assert.Equal(0.03, r.CompPoint.GetNomPoint().Z, 9));
+
+            // Stopping at the first fit of a composite: its nominals stay, the lower tier is never evaluated.
+            projector = new Reprojector { Lift = 0.03, Stop = true };
+            GdtCompositeSurfaceProfile composite = new GdtCompositeSurfaceProfile { Feature = profile.Feature, Tolerance = 0.1, ToleranceLowerTier = 0.02 };
+            Parts.Primary(composite, Parts.DatumPlane());
+            composite.ExternalProfile = projector;
+            Assert.True(composite.Evaluate());
+            Assert.Equal(new[] { 0.05 }, projector.Seen);
+            Assert.Equal(5, composite.GetResults().Count);
+            Assert.Equal(new[] { 0.05, 0.05, 0.05, 0.05, 0.05 }, Deviations(composite, 0));
+        }
+
+        [Fact]
+        public void StopEvaluationStopsACompositeProfileBetweenItsTiers()
+        {
+            GdtCompositeSurfaceProfile profile = new GdtCompositeSurfaceProfile { Feature = Parts.Plane(Parts.Grid((x, y) => 0)), Tolerance = 0.1, ToleranceLowerTier = 0.02 };
+            profile.Configuration = MidaVex.GdtAnalysis.GDTAnalysis.CreateCommandConfiguration();
+            profile.Configuration.StopEvaluation = true;
+            Assert.True(Parts.FailingEvaluate(profile) > 0);
+            profile.Configuration.StopEvaluation = false;
+            Assert.True(profile.Evaluate());
+            Assert.Equal(50, profile.GetResults().Count);
+        }
+
         [Fact]
         public void ProfileWithoutFeatureOrNominalsFails()
         {
