@@ -314,6 +314,8 @@ namespace GDTAnalysis
         internal bool SolveCommonDatumParallelLinearCylindersSimultaneously;
         internal bool SolveParallelCylindersSimultaneously;
         internal bool ProjectNominalCentroidOnActual;
+        // Only the speed changes: the reduced zone search is checked against all points and
+        // repeated with any point found beyond it, so the result is that of the full search.
         internal bool AllowZoneReductionWhenEvaluatingSurfaceProfile;
 
         internal ConfigurationState()

@@ -1991,7 +1991,22 @@ namespace GDTAnalysis
             {
                 return Construct2.Fail(errs, name + ": the point feature offers no points.");
             }
-            Construction1.SetPoint(this, which, FittingKernel.Centroid(pts));
+            Vec3 centroid = FittingKernel.Centroid(pts);
+            if (w == GDTActualNominal.GDT_ACTUAL && Module1.ConfigurationOf(cfg).ProjectNominalCentroidOnActual)
+            {
+                // The centroid of the nominal points, projected onto the feature's actual plane or
+                // line (axis); a feature with only a centre gives that centre.
+                List<Vec3> nominal = Construction1.FeaturePoints(PointFeature.Feature, GDTActualNominal.GDT_NOMINAL);
+                FeatureElement e = ToleranceGeometry.Actual(PointFeature.Feature, errs);
+                if (nominal.Count == 0 || e.Kind == ElementKind.None)
+                {
+                    return Construct2.Fail(errs, name + ": the point feature offers no nominal points or no actual geometry to project them onto.");
+                }
+                Vec3 c = FittingKernel.Centroid(nominal), d = e.Direction.Normalized();
+                centroid = e.Kind == ElementKind.Plane ? c - d * (c - e.Location).Dot(d)
+                    : e.Kind == ElementKind.Axis ? e.Location + d * (c - e.Location).Dot(d) : e.Location;
+            }
+            Construction1.SetPoint(this, which, centroid);
             return true;
         }
     }

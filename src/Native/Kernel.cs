@@ -83,6 +83,28 @@ namespace GDTAnalysis
         internal Vec3 Direction;
     }
 
+    /// <summary>
+    /// The stop criteria of a fit, from the configuration of the object being computed: the
+    /// convergence tolerance of the minimum zone (minimum separation) search, as NelderMeadSimplex
+    /// takes it (relative spread of the objective over the simplex), and the convergence tolerance
+    /// of the least squares solve (on the largest component of the gradient of the sum of squares)
+    /// with its iteration cap. Without one a fit uses the defaults.
+    /// </summary>
+    internal sealed class FitStops
+    {
+        internal double Zone = 1e-12;
+        internal double LeastSquares = 1e-15;
+        internal int Iterations = 500;
+
+        internal static readonly FitStops Default = new FitStops();
+
+        /// <summary>The minimum zone tolerance of a technique (the defaults for the others).</summary>
+        internal double For(FitTechnique technique)
+        {
+            return technique == FitTechnique.MinimumZone || technique == FitTechnique.MinimumZoneOuter || technique == FitTechnique.MinimumZoneInner ? Zone : Default.Zone;
+        }
+    }
+
     internal static class FittingKernel
     {
         private const double Tiny = 1e-12;
@@ -121,6 +143,24 @@ namespace GDTAnalysis
                 dirs[k] = new Vec3(vt[k, 0], vt[k, 1], vt[k, 2]).Normalized();
             }
             return dirs;
+        }
+
+        /// <summary>
+        /// The extents of the points along their directions of largest and of second largest spread:
+        /// the length and the width they span.
+        /// </summary>
+        internal static void Extents(IList<Vec3> pts, out double length, out double width)
+        {
+            length = width = 0;
+            if (pts.Count < 2)
+            {
+                return;
+            }
+            double[] spread;
+            Vec3 c = Centroid(pts);
+            Vec3[] dirs = PrincipalDirections(pts, c, out spread);
+            length = Range(pts.Select(p => (p - c).Dot(dirs[0])).ToArray());
+            width = Range(pts.Select(p => (p - c).Dot(dirs[1])).ToArray());
         }
 
         /// <summary>
@@ -190,7 +230,7 @@ namespace GDTAnalysis
         /// The start is the given centre and radius, else the algebraic circle.
         /// </summary>
         internal static bool FitCircle(IList<Vec3> pts, FitTechnique technique, Vec3? normalStart, Vec3? centreStart, double? radiusStart,
-            out Vec3 centre, out Vec3 normal, out double radius)
+            out Vec3 centre, out Vec3 normal, out double radius, FitStops stops = null)
         {
             centre = new Vec3();
             radius = 0;
@@ -222,7 +262,7 @@ namespace GDTAnalysis
                 return false;
             }
             Func<double[], double[]> dist = q => x.Select((xi, i) => Math.Sqrt((xi - q[0]) * (xi - q[0]) + (y[i] - q[1]) * (y[i] - q[1]))).ToArray();
-            double[] best = FitSized(dist, start, technique, out radius);
+            double[] best = FitSized(dist, start, technique, out radius, stops);
             if (best == null)
             {
                 return false;
@@ -235,7 +275,7 @@ namespace GDTAnalysis
         /// A sphere, started from the given centre and radius, else the algebraic sphere.
         /// </summary>
         internal static bool FitSphere(IList<Vec3> pts, FitTechnique technique, Vec3? centreStart, double? radiusStart,
-            out Vec3 centre, out double radius)
+            out Vec3 centre, out double radius, FitStops stops = null)
         {
             centre = new Vec3();
             radius = 0;
@@ -253,7 +293,7 @@ namespace GDTAnalysis
                 return false;
             }
             Func<double[], double[]> dist = q => pts.Select(p => (p - new Vec3(q[0], q[1], q[2])).Length).ToArray();
-            double[] best = FitSized(dist, start, technique, out radius);
+            double[] best = FitSized(dist, start, technique, out radius, stops);
             if (best == null)
             {
                 return false;
@@ -268,7 +308,7 @@ namespace GDTAnalysis
         /// centroid of the points.
         /// </summary>
         internal static bool FitCylinder(IList<Vec3> pts, FitTechnique technique, FitAxis? axisStart, double? radiusStart,
-            out FitAxis axis, out double radius)
+            out FitAxis axis, out double radius, FitStops stops = null)
         {
             axis = new FitAxis();
             radius = 0;
@@ -287,7 +327,7 @@ namespace GDTAnalysis
                 Func<double[], double[]> dist = q => { FitAxis ax = axisOf(q); return LineDistances(pts, ax.Point, ax.Direction); };
                 double r0 = radiusStart.HasValue && radiusStart.Value > 0 ? radiusStart.Value : dist(new double[4]).Average();
                 double size;
-                double[] found = FitSized(dist, new double[] { 0, 0, 0, 0, r0 }, technique, out size);
+                double[] found = FitSized(dist, new double[] { 0, 0, 0, 0, r0 }, technique, out size, stops);
                 double residual = found == null ? double.MaxValue : dist(found).Sum(d => (d - size) * (d - size));
                 if (residual < bestResidual)
                 {
@@ -305,7 +345,7 @@ namespace GDTAnalysis
         /// point - direction * radius / tan(halfAngle).
         /// </summary>
         internal static bool FitCone(IList<Vec3> pts, FitTechnique technique, FitAxis? axisStart, double? radiusStart, double? halfAngleStart,
-            out FitAxis axis, out double radius, out double halfAngle)
+            out FitAxis axis, out double radius, out double halfAngle, FitStops stops = null)
         {
             axis = new FitAxis();
             radius = 0;
@@ -367,7 +407,7 @@ namespace GDTAnalysis
             {
                 double angle = p[5];
                 Func<double[], double, double[]> di = dist;
-                loc = Minimize(q => Objective(di(q, angle), technique), p.Take(4).ToArray(), 1e-3);
+                loc = Minimize(q => Objective(di(q, angle), technique), p.Take(4).ToArray(), 1e-3, (stops ?? FitStops.Default).For(technique));
                 p[4] = SizeFor(di(loc, angle), technique);
             }
             axis = axisOf(loc);
@@ -478,8 +518,9 @@ namespace GDTAnalysis
         /// Levenberg-Marquardt least squares of the residual function, started at p0. Returns null when
         /// the solver fails.
         /// </summary>
-        internal static double[] LeastSquares(Func<double[], double[]> residuals, double[] p0)
+        internal static double[] LeastSquares(Func<double[], double[]> residuals, double[] p0, FitStops stops = null)
         {
+            stops = stops ?? FitStops.Default;
             int n = residuals(p0).Length;
             if (n < p0.Length)
             {
@@ -490,7 +531,7 @@ namespace GDTAnalysis
             IObjectiveModel model = ObjectiveFunction.NonlinearModel((p, xs) => Vector<double>.Build.DenseOfArray(residuals(p.ToArray())), index, zero);
             try
             {
-                NonlinearMinimizationResult result = new LevenbergMarquardtMinimizer(1e-3, 1e-15, 1e-15, 1e-15, 500).FindMinimum(model, Vector<double>.Build.DenseOfArray(p0));
+                NonlinearMinimizationResult result = new LevenbergMarquardtMinimizer(1e-3, stops.LeastSquares, 1e-15, 1e-15, stops.Iterations).FindMinimum(model, Vector<double>.Build.DenseOfArray(p0));
                 double[] best = result.MinimizingPoint.ToArray();
                 return best.All(d => !double.IsNaN(d) && !double.IsInfinity(d)) ? best : null;
             }
@@ -501,9 +542,10 @@ namespace GDTAnalysis
         }
 
         /// <summary>
-        /// Nelder-Mead minimum of an objective, started at q0 with steps of the given size.
+        /// Nelder-Mead minimum of an objective, started at q0 with steps of the given size, until the
+        /// relative spread of the objective over the simplex is below tolerance.
         /// </summary>
-        internal static double[] Minimize(Func<double[], double> objective, double[] q0, double step)
+        internal static double[] Minimize(Func<double[], double> objective, double[] q0, double step, double tolerance = 1e-12)
         {
             if (q0.Length == 0)
             {
@@ -514,7 +556,7 @@ namespace GDTAnalysis
             Vector<double> steps = Vector<double>.Build.Dense(q0.Length, step);
             try
             {
-                return NelderMeadSimplex.Minimum(f, start, steps, 1e-12, 5000).MinimizingPoint.ToArray();
+                return NelderMeadSimplex.Minimum(f, start, steps, tolerance, 5000).MinimizingPoint.ToArray();
             }
             catch (MaximumIterationsException)
             {
@@ -528,11 +570,12 @@ namespace GDTAnalysis
         /// the size together; the other techniques then move the element to minimise their objective
         /// and take the size from it. Returns q (without the size), or null when the fit fails.
         /// </summary>
-        internal static double[] FitSized(Func<double[], double[]> dist, double[] start, FitTechnique technique, out double size)
+        internal static double[] FitSized(Func<double[], double[]> dist, double[] start, FitTechnique technique, out double size, FitStops stops = null)
         {
             size = 0;
             int m = start.Length - 1;
-            double[] p = LeastSquares(q => dist(q).Select(d => d - q[m]).ToArray(), start);
+            stops = stops ?? FitStops.Default;
+            double[] p = LeastSquares(q => dist(q).Select(d => d - q[m]).ToArray(), start, stops);
             if (p == null)
             {
                 return null;
@@ -542,7 +585,7 @@ namespace GDTAnalysis
             if (technique != FitTechnique.LeastSquares)
             {
                 double scale = Math.Max(size, 1.0) * 1e-3;
-                loc = Minimize(q => Objective(dist(q), technique), loc, scale);
+                loc = Minimize(q => Objective(dist(q), technique), loc, scale, stops.For(technique));
                 size = SizeFor(dist(loc), technique);
             }
             return loc;
@@ -624,7 +667,7 @@ namespace GDTAnalysis
         /// outward is not zero): the outer boundary techniques then lie on that side of the points.
         /// Every technique but least squares tilts the plane to the least range of the distances.
         /// </summary>
-        internal static bool FitPlane(IList<Vec3> pts, FitTechnique technique, Vec3 outward, out Vec3 origin, out Vec3 normal)
+        internal static bool FitPlane(IList<Vec3> pts, FitTechnique technique, Vec3 outward, out Vec3 origin, out Vec3 normal, FitStops stops = null)
         {
             if (!FitPlane(pts, out origin, out normal))
             {
@@ -640,7 +683,7 @@ namespace GDTAnalysis
             }
             Vec3 o = origin, n0 = normal, u = n0.AnyPerpendicular(), v = n0.Cross(u);
             Func<double[], Vec3> tilt = q => (n0 + u * q[0] + v * q[1]).Normalized();
-            double[] best = Minimize(q => Range(PlaneDistances(pts, o, tilt(q))), new double[2], 1e-3);
+            double[] best = Minimize(q => Range(PlaneDistances(pts, o, tilt(q))), new double[2], 1e-3, (stops ?? FitStops.Default).For(FitTechnique.MinimumZone));
             normal = tilt(best);
             origin = o + normal * SizeFor(PlaneDistances(pts, o, normal), technique);
             return true;
@@ -681,7 +724,7 @@ namespace GDTAnalysis
         /// centre circle moved to minimise the objective and the tube radius taken from it.
         /// </summary>
         internal static bool FitTorus(IList<Vec3> pts, FitTechnique technique, FitAxis? axisStart, double? majorStart, double? minorStart,
-            out FitAxis axis, out double major, out double minor)
+            out FitAxis axis, out double major, out double minor, FitStops stops = null)
         {
             axis = new FitAxis();
             major = minor = 0;
@@ -711,7 +754,7 @@ namespace GDTAnalysis
             }
             Vec3 u = a0.Direction.AnyPerpendicular(), v = a0.Direction.Cross(u);
             Func<double[], FitAxis> axisOf = q => new FitAxis { Point = a0.Point + u * q[2] + v * q[3] + a0.Direction * q[4], Direction = (a0.Direction + u * q[0] + v * q[1]).Normalized() };
-            double[] best = FitSized(q => pts.Select(p => TorusTube(p, axisOf(q), q[5])).ToArray(), new double[] { 0, 0, 0, 0, 0, R0, r0 }, technique, out minor);
+            double[] best = FitSized(q => pts.Select(p => TorusTube(p, axisOf(q), q[5])).ToArray(), new double[] { 0, 0, 0, 0, 0, R0, r0 }, technique, out minor, stops);
             if (best == null)
             {
                 return false;
@@ -727,7 +770,7 @@ namespace GDTAnalysis
         /// on the radial residuals, then offset both semi-axes by the matching amount.
         /// </summary>
         internal static bool FitEllipse(IList<Vec3> pts, FitTechnique technique, Vec3? normalStart, Vec3? centreStart, Vec3? majorStart, double? aStart, double? bStart,
-            out Vec3 centre, out Vec3 normal, out Vec3 majorAxis, out double a, out double b)
+            out Vec3 centre, out Vec3 normal, out Vec3 majorAxis, out double a, out double b, FitStops stops = null)
         {
             if (!FitEllipse(pts, normalStart, centreStart, majorStart, aStart, bStart, out centre, out normal, out majorAxis, out a, out b))
             {
@@ -750,7 +793,7 @@ namespace GDTAnalysis
                     return EllipseResidual(dx * c + dy * s, -dx * s + dy * c, sa, sb);
                 }).ToArray();
             };
-            double[] best = Minimize(q => Objective(res(q), technique), new double[3], Math.Max(sb, 1.0) * 1e-3);
+            double[] best = Minimize(q => Objective(res(q), technique), new double[3], Math.Max(sb, 1.0) * 1e-3, (stops ?? FitStops.Default).For(technique));
             double delta = SizeFor(res(best), technique);
             centre = c0 + u * best[0] + v * best[1];
             majorAxis = (u * Math.Cos(best[2]) + v * Math.Sin(best[2])).Normalized();
@@ -782,7 +825,7 @@ namespace GDTAnalysis
         /// along their direction of largest spread. The other techniques keep the least squares e
         /// and move the slot to minimise their objective, then take w from it.
         /// </summary>
-        internal static bool FitClosedSlot2D(double[] x, double[] y, bool round, FitTechnique technique, double[] start, out double[] slot)
+        internal static bool FitClosedSlot2D(double[] x, double[] y, bool round, FitTechnique technique, double[] start, out double[] slot, FitStops stops = null)
         {
             slot = null;
             if (x.Length < 5)
@@ -799,7 +842,7 @@ namespace GDTAnalysis
             if (loc != null && technique != FitTechnique.LeastSquares)
             {
                 double e = loc[3];
-                double[] moved = FitSized(q => ClosedSlotDistances(x, y, round, new[] { q[0], q[1], q[2], e }), new[] { loc[0], loc[1], loc[2], size }, technique, out size);
+                double[] moved = FitSized(q => ClosedSlotDistances(x, y, round, new[] { q[0], q[1], q[2], e }), new[] { loc[0], loc[1], loc[2], size }, technique, out size, stops);
                 loc = moved == null ? null : new[] { moved[0], moved[1], moved[2], e };
             }
             if (loc == null || size <= Tiny)
@@ -856,7 +899,7 @@ namespace GDTAnalysis
         /// distance of a point is its largest distance along the six flat normals. Started from start
         /// (x, y, angle, apothem), else from the centroid and the best of a sweep of angles.
         /// </summary>
-        internal static bool FitHexagon2D(double[] x, double[] y, FitTechnique technique, double[] start, out double[] hexagon)
+        internal static bool FitHexagon2D(double[] x, double[] y, FitTechnique technique, double[] start, out double[] hexagon, FitStops stops = null)
         {
             hexagon = null;
             if (x.Length < 4)
@@ -881,7 +924,7 @@ namespace GDTAnalysis
                 }
             }
             double size;
-            double[] loc = FitSized(dist, new[] { s0[0], s0[1], s0[2], s0[3] }, technique, out size);
+            double[] loc = FitSized(dist, new[] { s0[0], s0[1], s0[2], s0[3] }, technique, out size, stops);
             if (loc == null || size <= Tiny)
             {
                 return false;

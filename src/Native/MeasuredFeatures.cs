@@ -939,6 +939,29 @@ namespace GDTAnalysis
             return false;
         }
 
+        /// <summary>
+        /// False, with a message, when the points span less than the configuration's spacing minimum
+        /// for a line (plane false) or a plane, or a plane's width is less than the configuration's
+        /// percent of its length.
+        /// </summary>
+        internal static bool Spaced(IList<Vec3> pts, bool plane, string name, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
+        {
+            ConfigurationState c = Module1.ConfigurationOf(cfg);
+            double length, width, spacing = plane ? c.SpacingMinimumForPlaneFeature : c.SpacingMinimumForLineFeature;
+            FittingKernel.Extents(pts, out length, out width);
+            if (length < spacing || (plane && width < spacing))
+            {
+                Module1.AddError(errs, name + ": the points span " + (plane ? Math.Min(length, width) : length) + ", less than the spacing minimum for a " + (plane ? "plane" : "line") + " (" + spacing + ").");
+                return false;
+            }
+            if (plane && width < length * c.MinimumPercentBetweenLengthAndWidthForPlaneFeature / 100)
+            {
+                Module1.AddError(errs, name + ": the points' width " + width + " is less than " + c.MinimumPercentBetweenLengthAndWidthForPlaneFeature + " percent of their length " + length + ".");
+                return false;
+            }
+            return true;
+        }
+
         /// <summary>Reports points that do not define the shape; returns false.</summary>
         internal static bool Undefined(string name, CCommandErrorQueue* errs)
         {
@@ -979,9 +1002,10 @@ namespace GDTAnalysis
         /// The slopes and offset of an element over the heights h of the points above the least
         /// squares element, x[k] being the points' coordinates along its k-th in-element axis: the
         /// element's height at a point is a + sum b[k] x[k]. Used for the minimum zone, high point,
-        /// low point and equalized techniques of points, lines and planes.
+        /// low point and equalized techniques of points, lines and planes; tolerance stops the minimum
+        /// zone search (see FitStops).
         /// </summary>
-        internal static double[] HeightModel(double[][] x, double[] h, TechKind kind, out double a)
+        internal static double[] HeightModel(double[][] x, double[] h, TechKind kind, out double a, double tolerance = 1e-12)
         {
             int n = h.Length, k = x.Length;
             Func<double[], double[]> rest = b => Enumerable.Range(0, n).Select(i =>
@@ -999,7 +1023,7 @@ namespace GDTAnalysis
                 case TechKind.MinimumZone:
                 case TechKind.MinimumZoneHigh:
                 case TechKind.MinimumZoneLow:
-                    slopes = FittingKernel.Minimize(b => FittingKernel.Range(rest(b)), slopes, 1e-3);
+                    slopes = FittingKernel.Minimize(b => FittingKernel.Range(rest(b)), slopes, 1e-3, tolerance);
                     break;
                 case TechKind.Equalized:
                 case TechKind.EqualizedLeastSquares:
@@ -1542,6 +1566,10 @@ namespace GDTAnalysis
             {
                 pts = MeasuredFit.Project(pts, ppo, ppn);
             }
+            if (!MeasuredFit.Spaced(pts, false, name, errs, cfg))
+            {
+                return false;
+            }
             if (!FittingKernel.FitLine(pts, out o, out d))
             {
                 return MeasuredFit.Undefined(name, errs);
@@ -1582,7 +1610,7 @@ namespace GDTAnalysis
                 else
                 {
                     double a;
-                    double[] b = MeasuredFit.HeightModel(new[] { s }, h, t.Kind, out a);
+                    double[] b = MeasuredFit.HeightModel(new[] { s }, h, t.Kind, out a, Module1.ConfigurationOf(cfg).MinimumSeparationLineTolerance);
                     o = o + hn * a;
                     d = (d + hn * b[0]).Normalized();
                 }
@@ -1662,7 +1690,8 @@ namespace GDTAnalysis
                 {
                     return false;
                 }
-                if (!FittingKernel.FitCylinder(pts, t.Kind == TechKind.MinimumZone ? FitTechnique.MinimumZone : FitTechnique.LeastSquares, start, null, out axis, out r))
+                if (!FittingKernel.FitCylinder(pts, t.Kind == TechKind.MinimumZone ? FitTechnique.MinimumZone : FitTechnique.LeastSquares, start, null, out axis, out r,
+                    new FitStops { Zone = Module1.ConfigurationOf(cfg).MinimumSeparationCylinderTolerance }))
                 {
                     return MeasuredFit.Undefined(name, errs);
                 }
@@ -1709,7 +1738,8 @@ namespace GDTAnalysis
             List<Vec3> pts = GetCompPointPositions(which);
             if (!MeasuredFit.SolvedAs(SolvedAs, SolvedAsKind.SolvedAsPlane, name, errs)
                 || !MeasuredFit.Lookup(MeasuredFit.PlaneTechniques, EvalTech, which, name, errs, out t)
-                || !MeasuredFit.Enough(pts.Count, 3, name, errs))
+                || !MeasuredFit.Enough(pts.Count, 3, name, errs)
+                || !MeasuredFit.Spaced(pts, true, name, errs, cfg))
             {
                 return false;
             }
@@ -1742,7 +1772,7 @@ namespace GDTAnalysis
             {
                 double a;
                 double[] x = pts.Select(p => (p - oo).Dot(u)).ToArray(), y = pts.Select(p => (p - oo).Dot(v)).ToArray();
-                double[] b = MeasuredFit.HeightModel(new[] { x, y }, h, t.Kind, out a);
+                double[] b = MeasuredFit.HeightModel(new[] { x, y }, h, t.Kind, out a, Module1.ConfigurationOf(cfg).MinimumSeparationPlaneTolerance);
                 o = o + n * a;
                 n = (n - u * b[0] - v * b[1]).Normalized();
             }
@@ -1825,7 +1855,8 @@ namespace GDTAnalysis
             }
             Vec3? c0 = nominal ? MeasuredFit.V(&Nominal->Centre) : (Vec3?)null;
             double? r0 = nominal ? Nominal->Radius : (double?)null;
-            if (!FittingKernel.FitCircle(pts, t.IsHighPointSubset ? FitTechnique.LeastSquares : MeasuredFit.Sized(t, IsInner), plane, c0, r0, out c, out n, out r))
+            if (!FittingKernel.FitCircle(pts, t.IsHighPointSubset ? FitTechnique.LeastSquares : MeasuredFit.Sized(t, IsInner), plane, c0, r0, out c, out n, out r,
+                new FitStops { Zone = Module1.ConfigurationOf(cfg).MinimumSeparationCircleTolerance }))
             {
                 return MeasuredFit.Undefined(name, errs);
             }
@@ -1915,7 +1946,8 @@ namespace GDTAnalysis
             double? a0 = nominal ? e->m_dLength / 2 : (double?)null, b0 = nominal ? e->m_dWidth / 2 : (double?)null;
             Vec3 c, n, m;
             double a, b;
-            if (!FittingKernel.FitEllipse(pts, t.IsHighPointSubset ? FitTechnique.LeastSquares : MeasuredFit.Sized(t, IsInner), null, c0, m0, a0, b0, out c, out n, out m, out a, out b))
+            if (!FittingKernel.FitEllipse(pts, t.IsHighPointSubset ? FitTechnique.LeastSquares : MeasuredFit.Sized(t, IsInner), null, c0, m0, a0, b0, out c, out n, out m, out a, out b,
+                new FitStops { Zone = Module1.ConfigurationOf(cfg).MinimumSeparationEllipseTolerance }))
             {
                 return MeasuredFit.Undefined(name, errs);
             }
@@ -2010,7 +2042,8 @@ namespace GDTAnalysis
             double? r0 = nominal ? Nominal->Radius : (double?)null;
             FitAxis axis;
             double r;
-            if (!FittingKernel.FitCylinder(pts, t.IsHighPointSubset ? FitTechnique.LeastSquares : MeasuredFit.Sized(t, IsInner), a0, r0, out axis, out r))
+            if (!FittingKernel.FitCylinder(pts, t.IsHighPointSubset ? FitTechnique.LeastSquares : MeasuredFit.Sized(t, IsInner), a0, r0, out axis, out r,
+                new FitStops { Zone = Module1.ConfigurationOf(cfg).MinimumSeparationCylinderTolerance }))
             {
                 return MeasuredFit.Undefined(name, errs);
             }
@@ -2101,7 +2134,8 @@ namespace GDTAnalysis
             }
             FitAxis axis;
             double r, half;
-            if (!FittingKernel.FitCone(pts, t.IsHighPointSubset ? FitTechnique.LeastSquares : MeasuredFit.Sized(t, IsInner), a0, r0, h0, out axis, out r, out half))
+            if (!FittingKernel.FitCone(pts, t.IsHighPointSubset ? FitTechnique.LeastSquares : MeasuredFit.Sized(t, IsInner), a0, r0, h0, out axis, out r, out half,
+                new FitStops { Zone = Module1.ConfigurationOf(cfg).MinimumSeparationConeTolerance }))
             {
                 return MeasuredFit.Undefined(name, errs);
             }
@@ -2174,7 +2208,8 @@ namespace GDTAnalysis
             Vec3 c;
             double r;
             if (!FittingKernel.FitSphere(pts, t.IsHighPointSubset ? FitTechnique.LeastSquares : MeasuredFit.Sized(t, IsInner),
-                nominal ? Location(Nominal) : (Vec3?)null, nominal ? Nominal->R : (double?)null, out c, out r))
+                nominal ? Location(Nominal) : (Vec3?)null, nominal ? Nominal->R : (double?)null, out c, out r,
+                new FitStops { Zone = Module1.ConfigurationOf(cfg).MinimumSeparationSphereTolerance }))
             {
                 return MeasuredFit.Undefined(name, errs);
             }
@@ -2233,8 +2268,10 @@ namespace GDTAnalysis
             FitAxis? a0 = nominal ? new FitAxis { Point = Location(Nominal), Direction = MeasuredFit.V(&Nominal->m_direction) } : (FitAxis?)null;
             FitAxis axis;
             double major, minor;
+            ConfigurationState c = Module1.ConfigurationOf(cfg);
+            FitStops stops = new FitStops { Zone = c.MinimumSeparationTorusTolerance, LeastSquares = c.LsqTorusTolerance, Iterations = c.MaxTorusLsqIterations };
             if (!FittingKernel.FitTorus(pts, t.IsHighPointSubset ? FitTechnique.LeastSquares : MeasuredFit.Sized(t, IsInner), a0,
-                nominal ? Nominal->MajorR : (double?)null, nominal ? Nominal->MinorR : (double?)null, out axis, out major, out minor))
+                nominal ? Nominal->MajorR : (double?)null, nominal ? Nominal->MinorR : (double?)null, out axis, out major, out minor, stops))
             {
                 return MeasuredFit.Undefined(name, errs);
             }
@@ -2247,7 +2284,7 @@ namespace GDTAnalysis
                 {
                     return false;
                 }
-                if (!FittingKernel.FitTorus(MeasuredFit.Pick(pts, index), FitTechnique.LeastSquares, axis, major, minor, out axis, out major, out minor))
+                if (!FittingKernel.FitTorus(MeasuredFit.Pick(pts, index), FitTechnique.LeastSquares, axis, major, minor, out axis, out major, out minor, stops))
                 {
                     return MeasuredFit.Undefined(name, errs);
                 }
@@ -2281,9 +2318,10 @@ namespace GDTAnalysis
         /// <summary>
         /// Fits the slot in the plane through po with normal pn (the technique t already resolved to
         /// the kernel's), started from the nominal slot; its centre stays in that plane. The end type
-        /// is the nominal's (round when there is no nominal).
+        /// is the nominal's (round when there is no nominal); stops holds the minimum separation
+        /// tolerance.
         /// </summary>
-        protected unsafe bool FitSlot(GDTActualNominal which, List<Vec3> pts, Technique t, FitTechnique kernel, Vec3 po, Vec3 pn, string name, CCommandErrorQueue* errs, CClosedSlot* rec)
+        protected unsafe bool FitSlot(GDTActualNominal which, List<Vec3> pts, Technique t, FitTechnique kernel, Vec3 po, Vec3 pn, string name, CCommandErrorQueue* errs, CClosedSlot* rec, FitStops stops)
         {
             bool nominal = which == GDTActualNominal.GDT_ACTUAL && IsValidRecord(Nominal);
             bool round = !nominal || Nominal->type == 0;
@@ -2296,7 +2334,7 @@ namespace GDTAnalysis
                 Vec3 l = new Vec3(Nominal->longaxis.i, Nominal->longaxis.j, Nominal->longaxis.k);
                 start = new[] { o.Dot(u), o.Dot(v), Math.Atan2(l.Dot(v), l.Dot(u)), Math.Max(Nominal->length / 2 - Nominal->width / 2, 0), Nominal->width / 2 };
             }
-            if (!FittingKernel.FitClosedSlot2D(x, y, round, t.IsHighPointSubset ? FitTechnique.LeastSquares : kernel, start, out slot))
+            if (!FittingKernel.FitClosedSlot2D(x, y, round, t.IsHighPointSubset ? FitTechnique.LeastSquares : kernel, start, out slot, stops))
             {
                 return MeasuredFit.Undefined(name, errs);
             }
@@ -2388,7 +2426,7 @@ namespace GDTAnalysis
                 }
             }
             CClosedSlot rec;
-            if (!FitSlot(which, pts, t, kernel, po, pn, name, errs, &rec))
+            if (!FitSlot(which, pts, t, kernel, po, pn, name, errs, &rec, new FitStops { Zone = Module1.ConfigurationOf(cfg).MinimumSeparationClosedSlotTolerance }))
             {
                 return false;
             }
@@ -2431,7 +2469,8 @@ namespace GDTAnalysis
                 bn = nn.Value;
             }
             CClosedSlot rec;
-            if (!FitSlot(which, pts, t, MeasuredFit.Sized(t, IsInner), FittingKernel.Centroid(pts), bn, name, errs, &rec))
+            if (!FitSlot(which, pts, t, MeasuredFit.Sized(t, IsInner), FittingKernel.Centroid(pts), bn, name, errs, &rec,
+                new FitStops { Zone = Module1.ConfigurationOf(cfg).MinimumSeparationClosedSlot3DTolerance }))
             {
                 return false;
             }
@@ -2590,7 +2629,9 @@ namespace GDTAnalysis
                 Vec3 c = MeasuredFit.V(&Nominal->Centre) - po;
                 start = new[] { c.Dot(u), c.Dot(v), Math.Atan2(nl.Dot(v), nl.Dot(u)), Nominal->Length / 2 };
             }
-            if (!FittingKernel.FitHexagon2D(x, y, t.IsHighPointSubset ? FitTechnique.LeastSquares : MeasuredFit.Sized(t, IsInner), start, out hex))
+            // The hexagon's tolerance is kept as a sine (its getter reads it back through Asin).
+            if (!FittingKernel.FitHexagon2D(x, y, t.IsHighPointSubset ? FitTechnique.LeastSquares : MeasuredFit.Sized(t, IsInner), start, out hex,
+                new FitStops { Zone = Math.Asin(Module1.ConfigurationOf(cfg).MinimumSeparationHexagonTolerance) }))
             {
                 return MeasuredFit.Undefined(name, errs);
             }

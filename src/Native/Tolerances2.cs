@@ -269,7 +269,11 @@ namespace GDTAnalysis
             }
             ConfigurationState c = Module1.ConfigurationOf(cfg);
             double sin = f.Direction.Cross(d.Direction).Length, cos = Math.Abs(f.Direction.Dot(d.Direction));
-            bool parallel = sin <= c.CheckPerStandardParallel, perpendicular = cos <= c.CheckPerStandardPerpendicular;
+            // Parallelism and perpendicularity allow the semantics angle off their kind; angularity
+            // must be neither parallel nor perpendicular by the CheckPerStandard thresholds.
+            bool own = this is ParallelismState || this is PerpendicularityState;
+            double semantics = Math.Sin(Math.Min(Math.Abs(c.PerpendicularityParallelismSemanticsAngle), Math.PI / 2));
+            bool parallel = sin <= (own ? semantics : c.CheckPerStandardParallel), perpendicular = cos <= (own ? semantics : c.CheckPerStandardPerpendicular);
             bool sameKind = f.Kind == d.Kind;
             bool ok = this is ParallelismState ? (sameKind ? parallel : perpendicular)
                 : this is PerpendicularityState ? (sameKind ? perpendicular : parallel)
@@ -2092,6 +2096,8 @@ namespace GDTAnalysis
         private readonly List<ProfilePoint> m_points = new List<ProfilePoint>();
         private DatumFrame m_nominal;
         private DatumFrame m_actual;
+        /// <summary>True when the zone may be searched on a reduced set of points (a surface profile, by the configuration).</summary>
+        private bool m_reduceZone;
 
         internal ProfileEvaluation(ProfileState profile)
         {
@@ -2100,6 +2106,7 @@ namespace GDTAnalysis
 
         internal unsafe bool Run(CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
+            m_reduceZone = m_profile is SurfaceProfileState && Module1.ConfigurationOf(cfg).AllowZoneReductionWhenEvaluatingSurfaceProfile;
             if (m_profile.HasDatums && !m_profile.Frames(errs, cfg, out m_nominal, out m_actual))
             {
                 return false;
@@ -2245,7 +2252,23 @@ namespace GDTAnalysis
                     double mean = e.Average(), sd = Math.Sqrt(e.Average(x => (x - mean) * (x - mean)));
                     bool filter = m_profile.ProfileEvaluationTechnique == 2;
                     int[] used = Enumerable.Range(0, e.Length).Where(i => !filter || Math.Abs(e[i] - mean) <= 3 * sd + 1e-12).ToArray();
-                    best = FittingKernel.Minimize(q => { double[] d = deviations(q); return used.Max(i => Math.Abs(d[i] - mid[i]) / half[i]); }, best, 1e-3);
+                    // With zone reduction the zone is searched on the points farthest out of the
+                    // least squares fit, then checked against all points: any found beyond the
+                    // searched zone join the search, which repeats.
+                    int[] searched = m_reduceZone ? used.OrderByDescending(i => Math.Abs(e[i]) / half[i]).Take(4 * (n + 1)).ToArray() : used;
+                    while (true)
+                    {
+                        int[] set = searched;
+                        best = FittingKernel.Minimize(q => { double[] d = deviations(q); return set.Max(i => Math.Abs(d[i] - mid[i]) / half[i]); }, best, 1e-3);
+                        double[] found = deviations(best);
+                        double worst = set.Max(i => Math.Abs(found[i] - mid[i]) / half[i]);
+                        int[] beyond = used.Except(set).Where(i => Math.Abs(found[i] - mid[i]) / half[i] > worst + 1e-12).ToArray();
+                        if (beyond.Length == 0)
+                        {
+                            break;
+                        }
+                        searched = set.Concat(beyond).ToArray();
+                    }
                 }
             }
             else if (n > 0)

@@ -289,6 +289,34 @@ namespace GdtAnalysis.Tests
         }
 
         [Fact]
+        public void CentroidPointProjectsTheNominalCentroidOnTheActualPlane()
+        {
+            // Nominal points about (1, 1, 0), measured 0.5 along x and 0.1 up: the actual centroid
+            // is (1.5, 1, 0.1), the nominal centroid on the actual plane (1, 1, 0.1).
+            CompPtCollection comps = new CompPtCollection();
+            foreach (double[] p in new[] { new[] { 0.0, 0 }, new[] { 2.0, 0 }, new[] { 0.0, 2 }, new[] { 2.0, 2 } })
+            {
+                comps.Add(new CompPt(new GeoPoint(p[0] + 0.5, p[1], 0.1), new GeoUnitVector(0, 0, 1), new GeoPoint(p[0], p[1], 0), new GeoUnitVector(0, 0, 1)));
+            }
+            GdtPlane feature = new GdtPlane();
+            feature.SetCompPts(comps);
+            GdtCentroidPoint point = new GdtCentroidPoint();
+            point.SetPointFeature(Make.Applied(feature));
+            Assert.True(point.Compute(Make.Act));
+            Make.At(point.GetActPoint(), 1.5, 1, 0.1);
+            try
+            {
+                MidaVex.GdtAnalysis.GDTAnalysis.ProjectNominalCentroidOnActual = true;
+                Assert.True(point.Compute(Make.Act));
+                Make.At(point.GetActPoint(), 1, 1, 0.1);
+            }
+            finally
+            {
+                MidaVex.GdtAnalysis.GDTAnalysis.ResetThresholdsToDefault();
+            }
+        }
+
+        [Fact]
         public void MidPointCornerPointVertexPointAndAReferencePointsActual()
         {
             GdtMidPoint mid = new GdtMidPoint();

@@ -190,6 +190,21 @@ namespace GdtAnalysis.Tests
         }
 
         [Fact]
+        public void PerStandardSizeTakesTheEnvelopeByDefault()
+        {
+            // The rings above against 20.04 +- 0.05: per a standard the envelope's upper limit is
+            // the largest two-point size 20.1, 0.01 over; without the default the fitted 20.05.
+            GdtCylinder cyl = Dims.Cylinder(Dims.Ring(0, 0, 0, 10, 12).Concat(Dims.Ring(0, 0, 10, 10.05, 12)));
+            GdtDiameter d = Dims.Dim(new GdtDiameter(), cyl, 20.04, 0.05, 0.05);
+            d.Configuration = MidaVex.GdtAnalysis.GDTAnalysis.CreateCommandConfiguration();
+            Assert.True(d.EvaluatePerStandard(GdtObject.GdtStandard.ASME09));
+            Dims.Near(new[] { 20.1, 0.01 }, new[] { d.GetResults()[0].MeasuredResult, d.GetResults()[0].DistanceOutOfTol });
+            d.Configuration.UseEnvelopePrincipalAsDefaultForPerStandard = false;
+            Assert.True(d.EvaluatePerStandard(GdtObject.GdtStandard.ASME09));
+            Dims.Near(new[] { 20.05, 0 }, new[] { d.GetResults()[0].MeasuredResult, d.GetResults()[0].DistanceOutOfTol });
+        }
+
+        [Fact]
         public void RadiusOfATorusFollowsItsDimensionType()
         {
             List<CompPt> pts = new List<CompPt>();

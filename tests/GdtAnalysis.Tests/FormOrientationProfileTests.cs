@@ -287,6 +287,20 @@ namespace GdtAnalysis.Tests
         }
 
         [Fact]
+        public void SemanticsAngleSetsHowFarAParallelismMayTilt()
+        {
+            // The nominal plane tilted 3 degrees from datum A: parallel within the default 5
+            // degrees, not within the 2 degrees of the tolerance's own configuration.
+            double a = 3 * Math.PI / 180;
+            GdtParallelism parallelism = new GdtParallelism { Feature = Make.Plane(0, 0, 10, Math.Sin(a), 0, Math.Cos(a)), Tolerance = 0.1 };
+            Parts.Primary(parallelism, Parts.DatumPlane());
+            Assert.True(parallelism.CheckPerStandard(GdtObject.GdtStandard.GdtAny, true));
+            parallelism.Configuration = MidaVex.GdtAnalysis.GDTAnalysis.CreateCommandConfiguration();
+            parallelism.Configuration.PerpendicularityParallelismSemanticsAngle = 2 * Math.PI / 180;
+            Assert.False(parallelism.CheckPerStandard(GdtObject.GdtStandard.GdtAny, true));
+        }
+
+        [Fact]
         public void TangencyNeedsARoundOriginFeature()
         {
             // The plane x = 10 touches the cylinder of radius 10 about z.
@@ -349,6 +363,25 @@ namespace GdtAnalysis.Tests
             Assert.True(profile.Evaluate());
             Assert.All(Deviations(profile, 0), d => Assert.Equal(0.03, d));
             Assert.All(profile.GetResults().Cast<GdtProfileResult>(), r => Assert.Equal(0.0, r.DistanceFromNominal, 9));
+        }
+
+        [Fact]
+        public void ZoneReductionKeepsTheZoneOfAllPoints()
+        {
+            // The grid measured 0.0001 (x^2 + y^2) above its nominal plane z = 0: the free fit
+            // lifts it 0.04, midway between the centre and the corners, with or without zone
+            // reduction; every point is reported.
+            List<CompPt> pts = Parts.Grid((x, y) => 0).Select(p => p.GetNomPoint()).Select(p => Parts.Pt(p.X, p.Y, 0, 0, 0, 1, 1e-4 * (p.X * p.X + p.Y * p.Y))).ToList();
+            GdtSurfaceProfile profile = new GdtSurfaceProfile { Feature = Parts.Plane(pts), Tolerance = 0.1 };
+            profile.Configuration = MidaVex.GdtAnalysis.GDTAnalysis.CreateCommandConfiguration();
+            foreach (bool reduce in new[] { false, true })
+            {
+                profile.Configuration.AllowZoneReductionWhenEvaluatingSurfaceProfile = reduce;
+                Assert.True(profile.Evaluate());
+                Assert.Equal(25, profile.GetResults().Count);
+                Assert.Equal(0.04, Deviations(profile, 0).Max(), 5);
+                Assert.Equal(-0.04, Deviations(profile, 0).Min(), 5);
+            }
         }
 
         [Fact]

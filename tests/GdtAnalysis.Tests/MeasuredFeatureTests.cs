@@ -231,6 +231,69 @@ namespace GdtAnalysis.Tests
         }
 
         [Fact]
+        public void MinimumSeparationStopsAtItsShapesTolerance()
+        {
+            // The ring above: both points on the x axis lie 5.15 from (0.15, 0), the minimum zone
+            // centre; the least squares centre is near (0.075, 0). A circle tolerance of 1 stops
+            // the search on its first simplex there; the plane's tolerance leaves circles alone.
+            List<double[]> pts = Shapes.Ring(0, 0, 0, 5, 8, 0).ToList();
+            pts[0] = Shapes.P(5.3, 0, 0, 1, 0, 0);
+            Func<double> centreX = () =>
+            {
+                GdtCircle circle = new GdtCircle { IsInner = false, DesiredComputationTechnique = GdtCircle.GdtCircleEvalTech.MinimumSeparation };
+                circle.SetCompPts(Shapes.Comp(pts));
+                return circle.GetActCircle().X;
+            };
+            try
+            {
+                Assert.Equal(0.15, centreX(), 4);
+                MidaVex.GdtAnalysis.GDTAnalysis.MinimumSeparationPlaneTolerance = 1;
+                Assert.Equal(0.15, centreX(), 4);
+                MidaVex.GdtAnalysis.GDTAnalysis.MinimumSeparationCircleTolerance = 1;
+                Assert.True(Math.Abs(centreX() - 0.075) < 0.01);
+            }
+            finally
+            {
+                MidaVex.GdtAnalysis.GDTAnalysis.ResetThresholdsToDefault();
+            }
+        }
+
+        [Fact]
+        public void LinesAndPlanesNeedTheirSpacingAndWidth()
+        {
+            // A plane of points 10 apart, a strip 10 by 0.05 (0.5 percent) and a line 10 long.
+            Func<double, double, GeoPlane> plane = (length, width) =>
+            {
+                GdtPlane p = new GdtPlane();
+                p.SetCompPts(Shapes.Comp(new[] { Shapes.P(0, 0, 0), Shapes.P(length, 0, 0), Shapes.P(0, width, 0), Shapes.P(length, width, 0) }));
+                return p.GetActPlane();
+            };
+            Func<GeoLine> line = () =>
+            {
+                GdtLine l = new GdtLine();
+                l.SetCompPts(Shapes.Comp(new[] { Shapes.P(0, 0, 0), Shapes.P(10, 0, 0) }));
+                return l.GetActLine();
+            };
+            try
+            {
+                Assert.NotNull(plane(10, 10));
+                Assert.Null(plane(10, 0.05));
+                Assert.NotNull(line());
+                MidaVex.GdtAnalysis.GDTAnalysis.MinimumPercentBetweenLengthAndWidthForPlaneFeature = 0.4;
+                Assert.NotNull(plane(10, 0.05));
+                MidaVex.GdtAnalysis.GDTAnalysis.SpacingMinimumForPlaneFeature = 100;
+                Assert.Null(plane(10, 10));
+                Assert.NotNull(line());
+                MidaVex.GdtAnalysis.GDTAnalysis.SpacingMinimumForLineFeature = 20;
+                Assert.Null(line());
+            }
+            finally
+            {
+                MidaVex.GdtAnalysis.GDTAnalysis.ResetThresholdsToDefault();
+            }
+        }
+
+        [Fact]
         public void ProbePointsAreCompensatedOntoTheSurface()
         {
             // A hole of radius 5: the surface normal points to the axis, a ruby of radius 1 touches
@@ -375,6 +438,38 @@ namespace GdtAnalysis.Tests
             GeoTorus g = torus.GetActTorus();
             Shapes.Near(new[] { 0.0, 0, 0, 10, 2 }, new[] { g.X, g.Y, g.Z, g.MajorR, g.MinorR });
             Shapes.Axis(new[] { 0.0, 0, 1 }, g.VectorI, g.VectorJ, g.VectorK);
+        }
+
+        [Fact]
+        public void TorusLeastSquaresStopsAtItsToleranceOrIterationCap()
+        {
+            // Points on the torus R 10, r 2; the fit starts from the nominal R 9, r 2.5 at z 0.5,
+            // and stays there when the start already meets the tolerance.
+            GeoTorus nominal = new GeoTorus();
+            nominal.XYZIJK(0, 0, 0.5, 0, 0, 1, 9, 2.5);
+            List<double[]> pts = Enumerable.Range(0, 16).Select(n => Shapes.P((10 + 2 * Math.Cos(n * 3 * Math.PI / 8)) * Math.Cos(n * Math.PI / 8),
+                (10 + 2 * Math.Cos(n * 3 * Math.PI / 8)) * Math.Sin(n * Math.PI / 8), 2 * Math.Sin(n * 3 * Math.PI / 8))).ToList();
+            Func<double[]> radii = () =>
+            {
+                GdtTorus torus = new GdtTorus();
+                torus.SetNomTorus(nominal);
+                torus.SetCompPts(Shapes.Comp(pts));
+                GeoTorus g = torus.GetActTorus();
+                return new[] { g.MajorR, g.MinorR };
+            };
+            try
+            {
+                Shapes.Near(new[] { 10.0, 2 }, radii());
+                MidaVex.GdtAnalysis.GDTAnalysis.MaxTorusLsqIterations = 1;
+                Assert.True(Math.Abs(radii()[1] - 2) > 0.01);
+                MidaVex.GdtAnalysis.GDTAnalysis.ResetThresholdsToDefault();
+                MidaVex.GdtAnalysis.GDTAnalysis.LsqTorusTolerance = 1e3;
+                Shapes.Near(new[] { 9.0, 2.5 }, radii());
+            }
+            finally
+            {
+                MidaVex.GdtAnalysis.GDTAnalysis.ResetThresholdsToDefault();
+            }
         }
 
         [Fact]
