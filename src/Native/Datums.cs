@@ -256,33 +256,71 @@ namespace GDTAnalysis
         internal Vec3 Direction;
         internal Vec3? Clock;
 
+        /// <summary>
+        /// True for a datum that gives only its direction (a pattern of points along a line taken
+        /// as a rotation datum): it stops the rotations across its direction and locates nothing.
+        /// </summary>
+        internal bool OrientsOnly;
+
         internal bool HasDirection
         {
             get { return Kind != DatumElementKind.Point; }
         }
     }
 
-    /// <summary>The angle and distance thresholds a datum reference frame is judged with.</summary>
+    /// <summary>
+    /// The angle and distance thresholds a datum reference frame is judged with, and the switches
+    /// of the configuration that say how its datums are simulated.
+    /// </summary>
     internal struct DatumThresholds
     {
         /// <summary>Sine of the largest angle between two directions still taken as parallel.</summary>
         internal double ParallelSin;
         /// <summary>Largest distance between two locations still taken as coincident.</summary>
         internal double Coincident;
+        /// <summary>Sine of the largest angle by which two directions still taken as perpendicular miss a right angle.</summary>
+        internal double PerpendicularSin;
+        /// <summary>Largest distance of an element from another that still contains it.</summary>
+        internal double ContainedWithin;
+        /// <summary>UseISOCommonDatums: coplanar or coaxial datum features of a common datum are fitted as one element.</summary>
+        internal bool IsoCommonDatums;
+        /// <summary>UseASME09BasicDistance: datum features at basic distances from each other are fitted together at those distances.</summary>
+        internal bool BasicDistance;
+        /// <summary>UsePatternOfLinearPointsAsLineDatum: points along a line give a line datum, not a rotation datum.</summary>
+        internal bool LinearPointsAsLine;
+        /// <summary>SolveCommonDatumParallelLinearCylindersSimultaneously: parallel cylinders of a common datum are fitted together.</summary>
+        internal bool CommonParallelCylindersTogether;
+        /// <summary>SolveParallelCylindersSimultaneously: parallel cylinders of a pattern (datums given side by side in one tier) are fitted together.</summary>
+        internal bool ParallelCylindersTogether;
 
-        /// <summary>The datum evaluator thresholds of the configuration.</summary>
+        /// <summary>The datum evaluator thresholds and the datum switches of the configuration.</summary>
         internal static unsafe DatumThresholds Of(CCommandConfiguration* cfg)
         {
             ConfigurationState c = Module1.ConfigurationOf(cfg);
             double cos = Math.Min(1.0, Math.Abs(c.DatumEvaluatorVectorParallel));
-            return new DatumThresholds { ParallelSin = Math.Sqrt(1.0 - cos * cos), Coincident = c.DatumEvaluatorNotCoincident };
+            return new DatumThresholds
+            {
+                ParallelSin = Math.Sqrt(1.0 - cos * cos),
+                Coincident = c.DatumEvaluatorNotCoincident,
+                PerpendicularSin = Math.Abs(c.DatumEvaluatorVectorPerpendicular),
+                ContainedWithin = c.DatumEvaluatorNotContainedWithin,
+                IsoCommonDatums = c.UseISOCommonDatums,
+                BasicDistance = c.UseASME09BasicDistance,
+                LinearPointsAsLine = c.UsePatternOfLinearPointsAsLineDatum,
+                CommonParallelCylindersTogether = c.SolveCommonDatumParallelLinearCylindersSimultaneously,
+                ParallelCylindersTogether = c.SolveParallelCylindersSimultaneously
+            };
         }
 
-        /// <summary>The CheckPerStandard thresholds of the configuration.</summary>
+        /// <summary>The CheckPerStandard thresholds of the configuration (the other values as in Of).</summary>
         internal static unsafe DatumThresholds ForCheck(CCommandConfiguration* cfg)
         {
             ConfigurationState c = Module1.ConfigurationOf(cfg);
-            return new DatumThresholds { ParallelSin = Math.Abs(c.CheckPerStandardParallel), Coincident = c.CheckPerStandardCoincident };
+            DatumThresholds t = Of(cfg);
+            t.ParallelSin = Math.Abs(c.CheckPerStandardParallel);
+            t.PerpendicularSin = Math.Abs(c.CheckPerStandardPerpendicular);
+            t.Coincident = c.CheckPerStandardCoincident;
+            return t;
         }
 
         internal bool Parallel(Vec3 a, Vec3 b)
@@ -433,7 +471,8 @@ namespace GDTAnalysis
         /// The datums of one tier acting together (a common datum such as A-B): coplanar or parallel
         /// planes give their mid plane; coaxial axes (their points on a line along them) the axis
         /// through their points; parallel axes side by side a mid axis that also stops the rotation
-        /// about it; two points the axis through them, more points their plane. One datum is itself.
+        /// about it; two points the axis through them, more points along a line that line (a line datum
+        /// or a rotation datum, per the configuration), other points their plane. One datum is itself.
         /// </summary>
         internal static bool Combine(List<DatumElement> members, DatumThresholds th, out DatumElement e, out string error)
         {
@@ -473,6 +512,14 @@ namespace GDTAnalysis
                 {
                     e = Make(DatumElementKind.Axis, centre, pts[1] - pts[0], null);
                     return (pts[1] - pts[0]).Length > th.Coincident || Fail(out error);
+                }
+                // A pattern of points along a line (each contained within the line through them)
+                // gives that line: a line datum, else a datum that only stops the rotation.
+                if (FittingKernel.FitLine(pts, out o, out d) && pts.Max(p => (p - o).Cross(d).Length) <= th.ContainedWithin)
+                {
+                    e = Make(DatumElementKind.Axis, o, d, null);
+                    e.OrientsOnly = !th.LinearPointsAsLine;
+                    return true;
                 }
                 if (!FittingKernel.FitPlane(pts, out o, out d))
                 {
@@ -524,6 +571,10 @@ namespace GDTAnalysis
                     members.Add(new KeyValuePair<FeatureState, DatumElement>(datum.Feature, d));
                 }
             }
+            if (which == GDTActualNominal.GDT_ACTUAL)
+            {
+                SolveTogether(tier, th, elements);
+            }
             string error = null;
             if (elements.Count == 0 || !Combine(elements, th, out e, out error))
             {
@@ -537,6 +588,135 @@ namespace GDTAnalysis
         {
             error = "The points of a common datum coincide.";
             return false;
+        }
+
+        /// <summary>
+        /// Replaces, as the switches of th say, the actual datums of a tier (elements, in AllDatums
+        /// order) that are solved together rather than one after another: the datums given side by
+        /// side in the tier (a pattern) and the datums of each common datum group, when all are
+        /// measured planes or all measured cylinders, nominally parallel. Nominally coplanar planes
+        /// or coaxial cylinders of a common datum are fitted as one element (IsoCommonDatums); datums
+        /// at basic distances from each other are fitted together at those distances
+        /// (BasicDistance); parallel cylinders are fitted with one direction, each at its own place
+        /// (ParallelCylindersTogether for a pattern, CommonParallelCylindersTogether for a common
+        /// datum).
+        /// </summary>
+        private static unsafe void SolveTogether(DatumReferenceState tier, DatumThresholds th, List<DatumElement> elements)
+        {
+            List<List<DatumState>> sets = new List<List<DatumState>> { tier.Datums };
+            sets.AddRange(tier.CommonGroups.Select(g => g.Datums));
+            int start = 0;
+            for (int s = 0; s < sets.Count; start += sets[s].Count, s++)
+            {
+                List<DatumState> set = sets[s];
+                List<DatumElement> nominal = new List<DatumElement>();
+                List<List<Vec3>> points = new List<List<Vec3>>();
+                foreach (DatumState datum in set)
+                {
+                    DatumElement n;
+                    double size;
+                    List<Vec3> pts = datum.Feature.GetCompPointPositions(GDTActualNominal.GDT_ACTUAL);
+                    if (pts.Count == 0 || !datum.Feature.Ensure(GDTActualNominal.GDT_NOMINAL, null) || !Shape(datum.Feature, GDTActualNominal.GDT_NOMINAL, out n, out size))
+                    {
+                        break;
+                    }
+                    nominal.Add(n);
+                    points.Add(pts);
+                }
+                bool planes = nominal.All(n => n.Kind == DatumElementKind.Plane);
+                bool cylinders = set.All(d => d.Feature is SimpleCylinderState);
+                if (set.Count < 2 || nominal.Count < set.Count || !(planes || cylinders) || !nominal.All(n => th.Parallel(n.Direction, nominal[0].Direction)))
+                {
+                    continue;
+                }
+                Vec3 d0 = nominal[0].Direction;
+                bool coincident = nominal.All(n => (planes ? Math.Abs((n.Point - nominal[0].Point).Dot(d0)) : (n.Point - nominal[0].Point).Cross(d0).Length) <= th.Coincident);
+                bool hold;
+                if ((s > 0 && coincident && th.IsoCommonDatums) || (!coincident && th.BasicDistance))
+                {
+                    hold = true;
+                }
+                else if (cylinders && (s == 0 ? th.ParallelCylindersTogether : th.CommonParallelCylindersTogether))
+                {
+                    hold = false;
+                }
+                else
+                {
+                    continue;
+                }
+                List<DatumElement> fitted;
+                if (FitTogether(points, nominal, elements.GetRange(start, set.Count), cylinders, hold, out fitted))
+                {
+                    for (int k = 0; k < fitted.Count; k++)
+                    {
+                        elements[start + k] = fitted[k];
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Planes, or cylinder axes (axes true, each cylinder with its own radius), fitted together
+        /// to their points by least squares: the nominal elements turned by one rotation about their
+        /// centre, and moved by one translation when hold is true (their basic distances from each
+        /// other kept), else each by its own. The fit starts from the elements simulated one by one
+        /// (separate). False when the fit fails.
+        /// </summary>
+        internal static bool FitTogether(List<List<Vec3>> points, List<DatumElement> nominal, List<DatumElement> separate, bool axes, bool hold, out List<DatumElement> fitted)
+        {
+            fitted = null;
+            int n = nominal.Count, moves = hold ? 1 : n, radii = 3 + 3 * moves;
+            Vec3 centre = FittingKernel.Centroid(nominal.Select(e => e.Point).ToList());
+            double[] q0 = new double[radii + (axes ? n : 0)];
+            for (int k = 0; k < n; k++)
+            {
+                // Each element starts at its separate fit; held together, at their mean shift.
+                Vec3 shift = (separate[k].Point - nominal[k].Point) * (hold ? 1.0 / n : 1.0);
+                int t = 3 + 3 * (hold ? 0 : k);
+                q0[t] += shift.X;
+                q0[t + 1] += shift.Y;
+                q0[t + 2] += shift.Z;
+            }
+            Func<double[], int, DatumElement> moved = (q, k) =>
+            {
+                int t = 3 + 3 * (hold ? 0 : k);
+                Vec3 point = centre + RigidFit.Rotate(nominal[k].Point - centre, q[0], q[1], q[2]) + new Vec3(q[t], q[t + 1], q[t + 2]);
+                return Make(nominal[k].Kind, point, RigidFit.Rotate(nominal[k].Direction, q[0], q[1], q[2]), null);
+            };
+            if (axes)
+            {
+                for (int k = 0; k < n; k++)
+                {
+                    DatumElement a = moved(q0, k);
+                    q0[radii + k] = points[k].Average(p => (p - a.Point).Cross(a.Direction).Length);
+                }
+            }
+            // The motions the points do not determine (along a plane, along or about an axis) are
+            // held at their start by rows of small weight.
+            Func<double[], double[]> residuals = q =>
+            {
+                List<double> r = new List<double>();
+                for (int k = 0; k < n; k++)
+                {
+                    DatumElement m = moved(q, k);
+                    foreach (Vec3 p in points[k])
+                    {
+                        r.Add(axes ? (p - m.Point).Cross(m.Direction).Length - q[radii + k] : (p - m.Point).Dot(m.Direction));
+                    }
+                }
+                for (int j = 0; j < q.Length; j++)
+                {
+                    r.Add(1e-6 * (q[j] - q0[j]));
+                }
+                return r.ToArray();
+            };
+            double[] best = FittingKernel.LeastSquares(residuals, q0);
+            if (best == null)
+            {
+                return false;
+            }
+            fitted = Enumerable.Range(0, n).Select(k => moved(best, k)).ToList();
+            return true;
         }
     }
 
@@ -660,6 +840,7 @@ namespace GDTAnalysis
             // Rotation: the first datum direction is z, the next one not parallel to it gives x; a
             // datum located off the axis through an earlier located datum also gives x.
             Vec3? z = null, x = null, anchor = null;
+            bool anchorIsPoint = false;
             for (int t = 0; t < combined.Count; t++)
             {
                 DatumElement e = combined[t];
@@ -684,12 +865,13 @@ namespace GDTAnalysis
                         }
                     }
                 }
-                bool locates = e.Kind != DatumElementKind.Plane && (e.Kind != DatumElementKind.Axis || (z.HasValue && th.Parallel(e.Direction, z.Value)));
+                bool locates = !e.OrientsOnly && e.Kind != DatumElementKind.Plane && (e.Kind != DatumElementKind.Axis || (z.HasValue && th.Parallel(e.Direction, z.Value)));
                 if (locates && z.HasValue && !x.HasValue && anchor.HasValue)
                 {
+                    // Off the axis: a point not contained within it, an axis not coincident with it.
                     Vec3 off = e.Point - anchor.Value;
                     off = off - z.Value * off.Dot(z.Value);
-                    if (off.Length > th.Coincident)
+                    if (off.Length > (e.Kind == DatumElementKind.Point || anchorIsPoint ? th.ContainedWithin : th.Coincident))
                     {
                         x = off.Normalized();
                         rot[2] = true;
@@ -698,6 +880,7 @@ namespace GDTAnalysis
                 if (locates && !anchor.HasValue)
                 {
                     anchor = e.Point;
+                    anchorIsPoint = e.Kind == DatumElementKind.Point;
                 }
             }
             frame.Z = z ?? (seed != null ? seed.Z : new Vec3(0, 0, 1));
@@ -724,7 +907,11 @@ namespace GDTAnalysis
             {
                 DatumElement e = combined[t];
                 List<Vec3> dirs = new List<Vec3>();
-                if (e.Kind == DatumElementKind.Plane)
+                if (e.OrientsOnly)
+                {
+                    // A rotation datum locates nothing.
+                }
+                else if (e.Kind == DatumElementKind.Plane)
                 {
                     dirs.Add(e.Direction);
                 }
@@ -748,7 +935,10 @@ namespace GDTAnalysis
                     {
                         w = w - b * w.Dot(b);
                     }
-                    if (w.Length > th.ParallelSin * Math.Max(1.0, u.Length))
+                    // Against one located direction u is new unless parallel to it; against two, u
+                    // is new unless perpendicular to the one direction they leave free.
+                    double limit = basis.Count == 2 ? th.PerpendicularSin : th.ParallelSin;
+                    if (w.Length > limit * Math.Max(1.0, u.Length))
                     {
                         rows.Add(u);
                         values.Add(u.Dot(e.Point));

@@ -283,6 +283,105 @@ namespace GdtAnalysis.Tests
             Assert.Equal(0, other.GetResults().Count);
         }
 
+        /// <summary>The cylinder with its actual points turned by deg about the y axis.</summary>
+        private static GdtCylinder Tilted(GdtCylinder cylinder, double deg)
+        {
+            double c = Math.Cos(deg * Math.PI / 180), s = Math.Sin(deg * Math.PI / 180);
+            CompPtCollection pts = new CompPtCollection();
+            for (int n = 0; n < cylinder.GetNbCompPoints(); n++)
+            {
+                double nx = 0, ny = 0, nz = 0, ni = 0, nj = 0, nk = 0, ax = 0, ay = 0, az = 0, ai = 0, aj = 0, ak = 0;
+                cylinder.GetCompPoint(n, ref nx, ref ny, ref nz, ref ni, ref nj, ref nk, ref ax, ref ay, ref az, ref ai, ref aj, ref ak);
+                pts.Add(new CompPt(new GeoPoint(c * ax + s * az, ay, -s * ax + c * az), new GeoUnitVector(c * ai + s * ak, aj, -s * ai + c * ak), new GeoPoint(nx, ny, nz), new GeoUnitVector(ni, nj, nk)));
+            }
+            cylinder.SetCompPts(pts);
+            return cylinder;
+        }
+
+        [Fact]
+        public void DatumTableThresholdsDecideContainmentAndPerpendicularity()
+        {
+            // A point 0.5 off the primary axis (z through 0) is not contained within it at the
+            // default 0.001, so it clocks x towards itself; within 1 it is contained and x stays.
+            CommandConfiguration cfg = MidaVex.GdtAnalysis.GDTAnalysis.CreateCommandConfiguration();
+            GdtPosition tol = Block.With(new GdtPosition(), C2.RefLine(0, 0, 0, 0, 0, 1), C2.RefPoint(0, 0.5, 10));
+            tol.Configuration = cfg;
+            Assert.Equal(1, tol.VerifyNominalDatums().R1C2, 9);
+            cfg.DatumEvaluatorNotContainedWithin = 1;
+            Assert.Equal(1, tol.VerifyNominalDatums().R1C1, 9);
+
+            // An axis through (15, 15, 5) rising 0.5 degree from the primary plane z = 0 is
+            // perpendicular to its normal within the default 1 degree: it lies along the plane and
+            // leaves x free (origin x 0). Within 0.1 degree it is not, and pierces the plane at
+            // x = 15 - 5 / tan(0.5 degree).
+            double a = 0.5 * Math.PI / 180;
+            Block.With(tol, Block.Plane(15, 15, 0, 0, 0, 1, Block.Still), C2.RefLine(15, 15, 5, Math.Cos(a), 0, Math.Sin(a)));
+            Assert.Equal(0, tol.VerifyNominalDatums().X, 9);
+            cfg.DatumEvaluatorVectorPerpendicular = 0.1 * Math.PI / 180;
+            GeoTransform t = tol.VerifyNominalDatums();
+            Assert.Equal(15 - 5 / Math.Tan(a), t.X, 6);
+            Assert.Equal(15, t.Y, 9);
+        }
+
+        [Fact]
+        public void DatumFrameSwitchesChangeHowDatumsAreSimulated()
+        {
+            CommandConfiguration cfg = MidaVex.GdtAnalysis.GDTAnalysis.CreateCommandConfiguration();
+            GdtPosition tol = new GdtPosition { Configuration = cfg };
+
+            // Three points along y = 20 above the primary plane: a rotation datum by default (the
+            // origin keeps y = 0), a line datum when asked (y = 20).
+            tol.SetPrimaryDatums(Block.Datum("A", Block.Plane(15, 15, 0, 0, 0, 1, Block.Still)));
+            tol.SetSecondaryDatums(Block.Datum("B", C2.RefPoint(10, 20, 5), C2.RefPoint(20, 20, 5), C2.RefPoint(30, 20, 5)));
+            Assert.Equal(0, tol.VerifyNominalDatums().Y, 9);
+            cfg.UsePatternOfLinearPointsAsLineDatum = true;
+            Assert.Equal(20, tol.VerifyNominalDatums().Y, 9);
+
+            // Common datum planes around x = 15 and x = 115, the second measured 0.1 off its nominal.
+            // One by one they give a level mid plane. Fitted as one element (coplanar, the ISO way)
+            // or at their basic distance (10 apart) they give one plane through all 18 points,
+            // rising 45 / 46200 per unit of x (sums over x - 65 and z - 0.05).
+            double rise = 45.0 / 46200, tilt = -rise / Math.Sqrt(1 + rise * rise);
+            Block.Motion up = new Block.Motion(0, 0, 0, 0.1);
+            tol.SetSecondaryDatums(new GdtAppliedDatumCollection());
+            tol.SetPrimaryDatums(Block.Datum("A-B", Block.Plane(15, 15, 0, 0, 0, 1, Block.Still), Block.Plane(115, 15, 0, 0, 0, 1, up)));
+            Assert.Equal(0, tol.VerifyActualDatums().R3C1, 9);
+            cfg.UseISOCommonDatums = true;
+            Assert.Equal(tilt, tol.VerifyActualDatums().R3C1, 6);
+            tol.SetPrimaryDatums(Block.Datum("A-B", Block.Plane(15, 15, 0, 0, 0, 1, Block.Still), Block.Plane(115, 15, 10, 0, 0, 1, up)));
+            Assert.Equal(0, tol.VerifyActualDatums().R3C1, 9);
+            cfg.UseASME09BasicDistance = true;
+            Assert.Equal(tilt, tol.VerifyActualDatums().R3C1, 6);
+            cfg.UseASME09BasicDistance = false;
+
+            // Parallel cylinders 50 apart: a long one (z 0..40) measured 0.4 degree tilted, a short
+            // one (z 0..10) straight. One after another the mid axis leans by half the tilt; fitted
+            // with one direction, by the tilt weighted by their spreads along z, 6400 : 400.
+            double half = Math.Sin(0.2 * Math.PI / 180), weighted = Math.Sin(0.4 * 16.0 / 17 * Math.PI / 180);
+            GdtFeature[] pair = { Tilted(Block.Cylinder(0, 0, 5, 0, 40, false), 0.4), Block.Cylinder(50, 0, 5, 0, 10, false) };
+            tol.SetPrimaryDatums(Block.Datum("A-B", pair));
+            Assert.Equal(half, tol.VerifyActualDatums().R3C1, 9);
+            cfg.SolveCommonDatumParallelLinearCylindersSimultaneously = true;
+            Assert.Equal(weighted, tol.VerifyActualDatums().R3C1, 6);
+            // The same cylinders as a pattern (both datums side by side in the tier), switched in the
+            // global configuration, the only one that has this switch.
+            GdtAppliedDatumCollection pattern = new GdtAppliedDatumCollection();
+            foreach (GdtFeature f in pair)
+                pattern.Add(new GdtAppliedDatum(new GdtDatum { Feature = f, DatumIdentifier = "A" }));
+            GdtPosition global = new GdtPosition();
+            global.SetPrimaryDatums(pattern);
+            Assert.Equal(half, global.VerifyActualDatums().R3C1, 9);
+            try
+            {
+                MidaVex.GdtAnalysis.GDTAnalysis.SolveParallelCylindersSimultaneously = true;
+                Assert.Equal(weighted, global.VerifyActualDatums().R3C1, 6);
+            }
+            finally
+            {
+                MidaVex.GdtAnalysis.GDTAnalysis.SolveParallelCylindersSimultaneously = false;
+            }
+        }
+
         [Fact]
         public void DatumsThatDoNotFitStopTheEvaluation()
         {
