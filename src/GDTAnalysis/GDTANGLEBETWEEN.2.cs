@@ -184,10 +184,7 @@ namespace MidaVex.GdtAnalysis
         [Description("The results of the last evaluation, one per evaluated feature.")]
         public GdtAngleBetweenResultCollection GetResults()
         {
-            GdtAngleBetweenResultCollection results = new GdtAngleBetweenResultCollection();
-            foreach (ToleranceResult r in LastResults)
-                results.Add(new GdtAngleBetweenResult(ResultValues.Feature(r), ResultValues.Value(r, 0), ResultValues.Value(r, 1), ResultValues.Value(r, 2)));
-            return results;
+            return GdtAngleBetweenResultCollection.Of(LastResults);
         }
         [Description("Method to return the features that establish the location for this tolerance.")]
         override public GdtObjectCollection GetControllingFeatures()

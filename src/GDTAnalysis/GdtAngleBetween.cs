@@ -70,6 +70,19 @@ namespace MidaVex.GdtAnalysis
             return InnerList.Contains(value);
         }
 
+        /// <summary>
+        /// The results of an evaluation of an angle dimension: each holds the nominal angle, the
+        /// measured angle and the angle out of tolerance.
+        /// </summary>
+        internal static GdtAngleBetweenResultCollection Of(System.Collections.Generic.IEnumerable<global::GDTAnalysis.ToleranceResult> results)
+        {
+            GdtAngleBetweenResultCollection collection = new GdtAngleBetweenResultCollection();
+            foreach (global::GDTAnalysis.ToleranceResult r in results)
+                collection.Add(new GdtAngleBetweenResult(global::GDTAnalysis.ResultValues.Feature(r), global::GDTAnalysis.ResultValues.Value(r, 0),
+                    global::GDTAnalysis.ResultValues.Value(r, 1), global::GDTAnalysis.ResultValues.Value(r, 2)));
+            return collection;
+        }
+
         #region //IDisposable Support
 
         //The bulk of the clean-up code is implemented in Dispose(bool disposing)

@@ -377,6 +377,15 @@ namespace MidaVex.GdtAnalysis {
             return true;
         }
         
+        /// <summary>
+        /// The results of the last evaluation: each holds the nominal angle, the measured angle and
+        /// the angle out of tolerance.
+        /// </summary>
+        [Description("The results of the last evaluation, one per evaluated feature.")]
+        public GdtAngleBetweenResultCollection GetResults() {
+            return GdtAngleBetweenResultCollection.Of(this.LastResults);
+        }
+        
         [Description("A string describing the object type")]
         public override string ToString() {
             return Module1.ResourceString("IDS_ANGLEBETWEENCIRCULAR");

@@ -126,6 +126,16 @@ namespace MidaVex.GdtAnalysis
 			return base.LoadObject(version,integers,doubles,strings,features,annotations,relatedobjects);
 		}
 
+		/// <summary>
+		/// The results of the last evaluation: each holds the nominal angle, the measured angle
+		/// between a member and the one before it and the angle out of tolerance.
+		/// </summary>
+		[Description("The results of the last evaluation, one per pair of neighbouring members.")]
+		public GdtAngleBetweenResultCollection GetResults()
+		{
+			return GdtAngleBetweenResultCollection.Of(LastResults);
+		}
+
 		/// <summary>A string describing the object type</summary>
 		[Description("A string describing the object type")]
 		public override string ToString()

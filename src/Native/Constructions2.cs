@@ -1633,7 +1633,8 @@ namespace GDTAnalysis
             GDTIdentifier.GDT_DATUM_C, GDTIdentifier.GDT_POSITION_C, GDTIdentifier.GDT_COMPOSITE_POSITION_C,
             GDTIdentifier.GDT_PATTERN_ANGLE_BETWEEN_C, GDTIdentifier.GDT_SURFACE_PROFILE_C,
             GDTIdentifier.GDT_COMPOSITE_SURFACE_PROFILE_C, GDTIdentifier.GDT_DISTANCE_BETWEEN_C,
-            GDTIdentifier.GDT_COMPOSITE_DISTANCE_BETWEEN_C, GDTIdentifier.GDT_COR_TOL_C, GDTIdentifier.GDT_DIAMETER_C, GDTIdentifier.GDT_RADIUS_C
+            GDTIdentifier.GDT_COMPOSITE_DISTANCE_BETWEEN_C, GDTIdentifier.GDT_COR_TOL_C, GDTIdentifier.GDT_DIAMETER_C, GDTIdentifier.GDT_RADIUS_C,
+            GDTIdentifier.GDT_ANGLE_BETWEEN_C
         };
     }
 
@@ -2745,7 +2746,7 @@ namespace GDTAnalysis
         /// The bottom plane of a blind feature, when there is one: false with a message when it
         /// cannot be read. A through feature ignores its bottom.
         /// </summary>
-        protected unsafe bool BottomPlane(GDTActualNominal which, CCommandErrorQueue* errs, string what, out bool present, out Vec3 q, out Vec3 m)
+        internal unsafe bool BottomPlane(GDTActualNominal which, CCommandErrorQueue* errs, string what, out bool present, out Vec3 q, out Vec3 m)
         {
             q = m = new Vec3();
             present = IsBlind && BottomFeature != null;
@@ -2766,8 +2767,8 @@ namespace GDTAnalysis
     /// commit gives it no Compute. Derived geometry: the axis of the first sub-feature that has one
     /// (cylinder, cone, line, circle normal), turned to the reference plane's normal; the point
     /// where it meets the reference plane (else the axis point); the diameter of the first round
-    /// sub-feature; and for a blind hole with a bottom plane, the depth from the reference along
-    /// the axis.
+    /// sub-feature. A blind hole's bottom plane must cross the axis; the depth dimension measures
+    /// the depth (DepthState).
     /// </summary>
     internal class CompoundHoleState : SpecifiedFeaturesState
     {
@@ -2829,7 +2830,6 @@ namespace GDTAnalysis
                         Construct2.Fail(errs, what + ": the hole's axis is parallel to the bottom plane.");
                         return null;
                     }
-                    g.Depth = Math.Abs((x - g.Point).Dot(g.Direction));
                 }
             }
             return g;
@@ -3226,8 +3226,8 @@ namespace GDTAnalysis
     /// Extrude (pocket): its sub-features, reference, bottom and blends. The first commit gives it
     /// no Compute. Derived geometry: the direction is the reference plane's normal, else the nominal
     /// direction; the point is the centre of the sub-features' points, on the reference plane when
-    /// there is one; for a blind pocket with a reference and a bottom plane, the depth between them
-    /// along the direction.
+    /// there is one. A blind pocket's bottom plane is read with the reference; the depth dimension
+    /// measures the depth (DepthState).
     /// </summary>
     internal class ExtrudeState : SpecifiedFeaturesState
     {
@@ -3263,10 +3263,6 @@ namespace GDTAnalysis
             {
                 g.Direction = m;
                 g.Point = Construct2.OntoPlane(g.Point, q, m);
-                if (bottom)
-                {
-                    g.Depth = Math.Abs((bq - q).Dot(m));
-                }
             }
             else if (!Construct2.Unit(new Vec3(NomNormal[0], NomNormal[1], NomNormal[2]), out g.Direction))
             {
@@ -3950,7 +3946,6 @@ namespace GDTAnalysis
         internal Vec3 Point;
         internal Vec3 Direction;
         internal double Diameter;
-        internal double Depth = double.NaN;
         internal readonly List<Vec3> Locations = new List<Vec3>();
     }
 

@@ -1188,7 +1188,8 @@ namespace GDTAnalysis
             GDTIdentifier.GDT_CIRCULARITY_C, GDTIdentifier.GDT_POSITION_C, GDTIdentifier.GDT_COMPOSITE_POSITION_C,
             GDTIdentifier.GDT_CONCENTRICITY_C, GDTIdentifier.GDT_CIRCULAR_RUNOUT_C, GDTIdentifier.GDT_LINE_PROFILE_C,
             GDTIdentifier.GDT_COMPOSITE_LINE_PROFILE_C, GDTIdentifier.GDT_DISTANCE_BETWEEN_C,
-            GDTIdentifier.GDT_COMPOSITE_DISTANCE_BETWEEN_C, GDTIdentifier.GDT_COR_TOL_C
+            GDTIdentifier.GDT_COMPOSITE_DISTANCE_BETWEEN_C, GDTIdentifier.GDT_COR_TOL_C,
+            GDTIdentifier.GDT_ANGLE_BETWEEN_C, GDTIdentifier.GDT_COUNTERBORE_C, GDTIdentifier.GDT_COUNTERSINK_DIAMETER_C
         };
 
         internal static readonly GDTIdentifier[] Arc =

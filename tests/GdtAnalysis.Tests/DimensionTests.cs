@@ -190,6 +190,27 @@ namespace GdtAnalysis.Tests
         }
 
         [Fact]
+        public void RestrictedPortionsCoverTheWholeLength()
+        {
+            // Two-point sizes 20, 20.06, 20.12 at z 0, 10, 20: portions 0 .. 10 and 10 .. 20 give 20.06 and 20.12.
+            double[] radii = { 10, 10.03, 10.06, 10.2 };
+            GdtCylinder cyl = Dims.Cylinder(Enumerable.Range(0, 3).SelectMany(k => Dims.Ring(0, 0, 10 * k, radii[k], 12)));
+            GdtSizeCharacteristicCollection chars = new GdtSizeCharacteristicCollection();
+            GdtSizeCharacteristic portion = new GdtSizeCharacteristic { Characteristic = GdtSizeCharacteristic.GdtSizeCharacteristicType.TwoPoint, HasRestrictedPortion = true, RestrictedPortion = 10 };
+            chars.Add(portion);
+            GdtSizeConstraint range = new GdtSizeConstraint { Feature = cyl, Tolerance = 0.1, ConstraintType = GdtSizeConstraint.GdtSizeConstraintType.RangeOfSizes };
+            range.SetCharacteristics(chars);
+            Assert.True(range.Evaluate());
+            Assert.Equal(0.06, range.GetResults()[0].MeasuredResult, 6);
+
+            // With 20.40 at z 30, portions of 15 (0 .. 15, 15 .. 30) give 20.06 and 20.40.
+            range.Feature = Dims.Cylinder(Enumerable.Range(0, 4).SelectMany(k => Dims.Ring(0, 0, 10 * k, radii[k], 12)));
+            portion.RestrictedPortion = 15;
+            Assert.True(range.Evaluate());
+            Dims.Near(new[] { 0.34, 0.24 }, new[] { range.GetResults()[0].MeasuredResult, range.GetResults()[0].DistanceOutOfTol });
+        }
+
+        [Fact]
         public void RadiusOfATorusFollowsItsDimensionType()
         {
             List<CompPt> pts = new List<CompPt>();
@@ -353,6 +374,52 @@ namespace GdtAnalysis.Tests
             Assert.Equal(60, size.GetResults()[0].MeasuredResult, 5);
         }
 
+        /// <summary>A measured hole r 2 at the angle (degrees) on the circle r 20 about the origin.</summary>
+        private static GdtCircle HoleAt(double degrees)
+        {
+            double a = degrees * Math.PI / 180;
+            return Dims.Measured<GdtCircle>(Dims.Ring(20 * Math.Cos(a), 20 * Math.Sin(a), 0, 2, 8, true));
+        }
+
+        private static GdtPattern HolePattern(params double[] degrees)
+        {
+            GdtAppliedFeatureCollection members = new GdtAppliedFeatureCollection();
+            foreach (double a in degrees)
+            {
+                members.Add(new GdtAppliedFeature(HoleAt(a), GdtActualNominal.Actual));
+            }
+            GdtPattern pattern = new GdtPattern();
+            pattern.SetSubFeatures(members);
+            return pattern;
+        }
+
+        [Fact]
+        public void AngleAboutACentreOfAPatternAndOfAMeasuredCircle()
+        {
+            // Holes at 30, 90 and 200 degrees, the origin feature on +x.
+            GdtAngleBetweenCircular c = Dims.Dim(new GdtAngleBetweenCircular(), HolePattern(30, 90, 200), 30, 0.5, 0.5);
+            c.CenterFeature = Dims.Point(0, 0, 0);
+            c.OriginFeature = Dims.Point(20, 0, 0);
+            c.SetNomPlaneVector(new GeoUnitVector(0, 0, 1));
+            Assert.True(c.Evaluate());
+            GdtAngleBetweenResultCollection r = c.GetResults();
+            Dims.Near(new[] { 30, 30, 0, 90, 59.5, 200, 169.5 }, new[] { r[0].Nominal, r[0].MeasuredResult, r[0].AngleOutOfTol,
+                r[1].MeasuredResult, r[1].AngleOutOfTol, r[2].MeasuredResult, r[2].AngleOutOfTol }, 1e-6);
+            c.Feature = HoleAt(45);
+            Assert.True(c.Evaluate());
+            Assert.Equal(45, c.GetResults()[0].MeasuredResult, 6);
+        }
+
+        [Fact]
+        public void PatternAngleBetweenNeighbours()
+        {
+            GdtPatternAngleBetween p = Dims.Dim(new GdtPatternAngleBetween(), HolePattern(0, 60, 180), 60, 0.5, 0.5);
+            Assert.True(p.Evaluate());
+            GdtAngleBetweenResultCollection r = p.GetResults();
+            Assert.Equal(2, r.Count);
+            Dims.Near(new[] { 60, 60, 0, 120, 59.5 }, new[] { r[0].Nominal, r[0].MeasuredResult, r[0].AngleOutOfTol, r[1].MeasuredResult, r[1].AngleOutOfTol }, 1e-6);
+        }
+
         [Fact]
         public void CounterboreDiameterAndDepthOfACompoundHole()
         {
@@ -382,6 +449,32 @@ namespace GdtAnalysis.Tests
             GdtCounterSinkAngle a = Dims.Dim(new GdtCounterSinkAngle(), sink, 90, 0.5, 0.5);
             Assert.True(a.Evaluate());
             Dims.Near(new[] { 90.0, 0 }, new[] { a.GetResults()[0].MeasuredResult, a.GetResults()[0].AngleOutOfTol }, 1e-5);
+        }
+
+        [Fact]
+        public void DepthOfAThroughHoleIgnoresItsBottomPlane()
+        {
+            // A hole r 4 from z -1 to -20 under the top plane z 0, a bottom plane at z -22.
+            GdtCompoundHole compound = Dims.Hole(Dims.Plane(0, 0, 0, 0, 0, 1), Dims.Cylinder(Dims.Ring(0, 0, -1, 4, 8, true).Concat(Dims.Ring(0, 0, -20, 4, 8, true))));
+            compound.SetBottomFeature(Dims.Plane(0, 0, -22, 0, 0, 1));
+            GdtDepth depth = Dims.Dim(new GdtDepth(), compound, 20, 0.05, 0.05);
+            Assert.True(depth.Evaluate());
+            Assert.Equal(22, depth.GetResults()[0].MeasuredResult, 9);
+            compound.IsBlind = false;
+            Assert.True(depth.Evaluate());
+            Dims.Near(new[] { 20.0, 0 }, new[] { depth.GetResults()[0].MeasuredResult, depth.GetResults()[0].DistanceOutOfTol }, 1e-9);
+        }
+
+        [Fact]
+        public void CountersinkDiameterAndCounterboreOfAMeasuredCircle()
+        {
+            GdtCircle edge = Dims.Measured<GdtCircle>(Dims.Ring(0, 0, 0, 10, 8, true));
+            GdtCounterSinkDiameter sink = Dims.Dim(new GdtCounterSinkDiameter(), edge, 20.1, 0.05, 0.05);
+            GdtCounterBore bore = Dims.Dim(new GdtCounterBore(), edge, 19.9, 0.05, 0.05);
+            Assert.True(sink.Evaluate() && bore.Evaluate());
+            GdtCounterSinkDiameterResult s = sink.GetResults()[0];
+            GdtCounterBoreResult b = bore.GetResults()[0];
+            Dims.Near(new[] { 20, -0.05, 20, 0.05 }, new[] { s.MeasuredResult, s.DistanceOutOfTol, b.MeasuredResult, b.DistanceOutOfTol }, 1e-6);
         }
 
         [Fact]
