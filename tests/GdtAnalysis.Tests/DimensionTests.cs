@@ -168,6 +168,26 @@ namespace GdtAnalysis.Tests
         }
 
         [Fact]
+        public void IsoLimitsAndFitsComeFromTheTablesOfIso286()
+        {
+            // At 6 .. 10 mm: IT6 9, IT7 15 um; p: ei +15, delta (IT7) 6; j6: ei -2. Hole 10.02, pin 10.03.
+            GdtCircle hole = Dims.Measured<GdtCircle>(Dims.Ring(0, 0, 0, 5.01, 12, true));
+            GdtDiameter d = Dims.Dim(new GdtDiameter(), hole, 10, 0, 0);
+            d.Type = GdtDimensionTolerance.GdtDimensionType.ISOLimitsAndFits;
+            d.LimitsAndFitsCode = "H7";
+            Dims.Near(new[] { 10.02, 0.005, 10 }, Diameter(d));
+            d.LimitsAndFitsCode = "P7";
+            Dims.Near(new[] { 10.02, 0.029, 10 }, Diameter(d));
+            GdtCircle pin = Dims.Measured<GdtCircle>(Dims.Ring(0, 0, 0, 5.015, 12));
+            pin.IsInner = false;
+            d.Feature = pin;
+            d.LimitsAndFitsCode = "H7/p6";
+            Dims.Near(new[] { 10.03, 0.006, 10 }, Diameter(d));
+            d.LimitsAndFitsCode = "j6";
+            Dims.Near(new[] { 10.03, 0.023, 10 }, Diameter(d));
+        }
+
+        [Fact]
         public void SizeCharacteristicsAndSizeConstraintUseTwoPointSizes()
         {
             // Rings of radius 10 and 10.05: two-point sizes 20 and 20.1, the least squares size 20.05.
