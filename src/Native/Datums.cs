@@ -282,7 +282,10 @@ namespace GDTAnalysis
         internal double PerpendicularSin;
         /// <summary>Largest distance of an element from another that still contains it.</summary>
         internal double ContainedWithin;
-        /// <summary>UseISOCommonDatums: coplanar or coaxial datum features of a common datum are fitted as one element.</summary>
+        /// <summary>
+        /// UseISOCommonDatums, and always for an ISO standard: coplanar or coaxial datum features of
+        /// a common datum are fitted as one element.
+        /// </summary>
         internal bool IsoCommonDatums;
         /// <summary>UseASME09BasicDistance: datum features at basic distances from each other are fitted together at those distances.</summary>
         internal bool BasicDistance;
@@ -293,8 +296,11 @@ namespace GDTAnalysis
         /// <summary>SolveParallelCylindersSimultaneously: parallel cylinders of a pattern (datums given side by side in one tier) are fitted together.</summary>
         internal bool ParallelCylindersTogether;
 
-        /// <summary>The datum evaluator thresholds and the datum switches of the configuration.</summary>
-        internal static unsafe DatumThresholds Of(CCommandConfiguration* cfg)
+        /// <summary>
+        /// The datum evaluator thresholds and the datum switches of the configuration, for the
+        /// standard evaluated for (GDT_ANY when none).
+        /// </summary>
+        internal static unsafe DatumThresholds Of(CCommandConfiguration* cfg, GDTStandard std = GDTStandard.GDT_ANY)
         {
             ConfigurationState c = Module1.ConfigurationOf(cfg);
             double cos = Math.Min(1.0, Math.Abs(c.DatumEvaluatorVectorParallel));
@@ -304,7 +310,7 @@ namespace GDTAnalysis
                 Coincident = c.DatumEvaluatorNotCoincident,
                 PerpendicularSin = Math.Abs(c.DatumEvaluatorVectorPerpendicular),
                 ContainedWithin = c.DatumEvaluatorNotContainedWithin,
-                IsoCommonDatums = c.UseISOCommonDatums,
+                IsoCommonDatums = c.UseISOCommonDatums || std == GDTStandard.GDT_ISO83 || std == GDTStandard.GDT_ISO04 || std == GDTStandard.GDT_ISO12 || std == GDTStandard.GDT_ISO17,
                 BasicDistance = c.UseASME09BasicDistance,
                 LinearPointsAsLine = c.UsePatternOfLinearPointsAsLineDatum,
                 CommonParallelCylindersTogether = c.SolveCommonDatumParallelLinearCylindersSimultaneously,
@@ -1331,8 +1337,9 @@ namespace GDTAnalysis
         }
 
         /// <summary>
-        /// The nominal and actual frames the tolerance is evaluated in; false with a message when the
-        /// datums are not valid or the actual datums do not fit (DatumsDontFit).
+        /// The nominal and actual frames the tolerance is evaluated in, for the standard it is
+        /// evaluated for (Standard); false with a message when the datums are not valid or the
+        /// actual datums do not fit (DatumsDontFit).
         /// </summary>
         internal unsafe bool Frames(CCommandErrorQueue* errs, CCommandConfiguration* cfg, out DatumFrame nominal, out DatumFrame actual)
         {
@@ -1342,7 +1349,7 @@ namespace GDTAnalysis
             {
                 return false;
             }
-            actual = SharedActualFrame ?? DatumFrame.Build(Datums, GDTActualNominal.GDT_ACTUAL, nominal, DatumThresholds.Of(cfg), errs);
+            actual = SharedActualFrame ?? DatumFrame.Build(Datums, GDTActualNominal.GDT_ACTUAL, nominal, DatumThresholds.Of(cfg, Standard), errs);
             DatumsDontFit = actual == null;
             return actual != null;
         }
@@ -1398,6 +1405,7 @@ namespace GDTAnalysis
 
         internal virtual unsafe bool VerifyDatums(GDTActualNominal which, GDTStandard std, double* transform, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
+            Standard = std;
             DatumFrame nominal, actual = null;
             bool ok = which == GDTActualNominal.GDT_NOMINAL ? (nominal = NominalFrame(errs, cfg)) != null : Frames(errs, cfg, out nominal, out actual);
             if (ok)
@@ -1416,6 +1424,7 @@ namespace GDTAnalysis
         internal virtual unsafe bool VerifyActualDatumsLimitedDOF(GDTStandard std, bool* datumsFit, double* transform, List<KeyValuePair<FeatureState, double>> zones, CCommandConfiguration* cfg)
         {
             *datumsFit = false;
+            Standard = std;
             DatumFrame nominal, actual;
             if (!Frames(null, cfg, out nominal, out actual))
             {
@@ -1517,6 +1526,7 @@ namespace GDTAnalysis
             }
             bool ok = true;
             int step = 0;
+            Annotations.ForEach(a => a.Standard = GDTStandard.GDT_ANY);
             List<WithDatumsState> done = new List<WithDatumsState>();
             foreach (AnnotationState annotation in Annotations)
             {

@@ -110,6 +110,14 @@ namespace GDTAnalysis
             get { return Module1.GetState<AnnotationState>(m_state); }
         }
 
+        /// <summary>The state, with the standard it is evaluated or checked for recorded.</summary>
+        private AnnotationState For(GDTStandard std)
+        {
+            AnnotationState s = State;
+            s.Standard = std;
+            return s;
+        }
+
         public bool IsFreeState { get { return State.IsFreeState; } }
 
         public bool IsStatistical { get { return State.IsStatistical; } }
@@ -118,22 +126,22 @@ namespace GDTAnalysis
 
         public bool Evaluate(CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            return State.Evaluate(GDTStandard.GDT_ANY, errs, cfg);
+            return For(GDTStandard.GDT_ANY).Evaluate(GDTStandard.GDT_ANY, errs, cfg);
         }
 
         public bool EvaluateStd(GDTStandard std, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            return State.Evaluate(std, errs, cfg);
+            return For(std).Evaluate(std, errs, cfg);
         }
 
         public bool Check(CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            return State.Check(GDTStandard.GDT_ANY, false, errs, cfg);
+            return For(GDTStandard.GDT_ANY).Check(GDTStandard.GDT_ANY, false, errs, cfg);
         }
 
         public bool CheckStd(GDTStandard std, bool checkSemantics, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            return State.Check(std, checkSemantics, errs, cfg);
+            return For(std).Check(std, checkSemantics, errs, cfg);
         }
     }
 
@@ -182,6 +190,11 @@ namespace GDTAnalysis
         internal bool IsFreeState;
         internal bool IsStatistical;
         internal bool IsToBeInspected = true;
+        /// <summary>
+        /// The standard of the last Evaluate or Check (GDT_ANY for a plain one), read by the datum
+        /// frame: an ISO standard simulates common datums the ISO way.
+        /// </summary>
+        internal GDTStandard Standard = GDTStandard.GDT_ANY;
 
         internal abstract unsafe bool Evaluate(GDTStandard std, CCommandErrorQueue* errs, CCommandConfiguration* cfg);
 

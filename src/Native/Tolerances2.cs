@@ -305,13 +305,14 @@ namespace GDTAnalysis
                 return false;
             }
             FeatureElement d1;
-            if (!ToleranceGeometry.TierElement(Datums[0], GDTActualNominal.GDT_ACTUAL, errs, out d1) || d1.Kind == ElementKind.Centre)
+            DatumThresholds th = DatumThresholds.Of(cfg, std);
+            if (!ToleranceGeometry.TierElement(Datums[0], GDTActualNominal.GDT_ACTUAL, th, errs, out d1) || d1.Kind == ElementKind.Centre)
             {
                 Module1.AddError(errs, "The orientation tolerance needs a primary datum with a direction.");
                 return false;
             }
             Vec3 ideal;
-            if (!IdealDirection(f, d1, errs, out ideal))
+            if (!IdealDirection(f, d1, th, errs, out ideal))
             {
                 return false;
             }
@@ -324,7 +325,7 @@ namespace GDTAnalysis
         /// datum, turned about the datum towards the actual feature; with a secondary datum and the
         /// nominals, the nominal direction carried into the actual datum frame.
         /// </summary>
-        private unsafe bool IdealDirection(FeatureElement f, FeatureElement d1, CCommandErrorQueue* errs, out Vec3 ideal)
+        private unsafe bool IdealDirection(FeatureElement f, FeatureElement d1, DatumThresholds th, CCommandErrorQueue* errs, out Vec3 ideal)
         {
             ideal = new Vec3();
             double angle;
@@ -339,7 +340,7 @@ namespace GDTAnalysis
                 return true;
             }
             FeatureElement fn = ToleranceGeometry.Element(Feature, GDTActualNominal.GDT_NOMINAL), n1, n2, d2;
-            if (fn.Kind != ElementKind.None && ToleranceGeometry.TierElement(Datums[1], GDTActualNominal.GDT_ACTUAL, null, out d2)
+            if (fn.Kind != ElementKind.None && ToleranceGeometry.TierElement(Datums[1], GDTActualNominal.GDT_ACTUAL, th, null, out d2)
                 && ToleranceGeometry.TierElement(Datums[0], GDTActualNominal.GDT_NOMINAL, null, out n1)
                 && ToleranceGeometry.TierElement(Datums[1], GDTActualNominal.GDT_NOMINAL, null, out n2)
                 && d2.Kind != ElementKind.Centre && n1.Kind != ElementKind.Centre && n2.Kind != ElementKind.Centre)
@@ -1788,9 +1789,15 @@ namespace GDTAnalysis
         /// </summary>
         internal static unsafe bool TierElement(DatumReferenceState tier, GDTActualNominal which, CCommandErrorQueue* errs, out FeatureElement e)
         {
+            return TierElement(tier, which, DatumThresholds.Of(null), errs, out e);
+        }
+
+        /// <summary>The element of one datum tier simulated with the thresholds and switches th.</summary>
+        internal static unsafe bool TierElement(DatumReferenceState tier, GDTActualNominal which, DatumThresholds th, CCommandErrorQueue* errs, out FeatureElement e)
+        {
             e = new FeatureElement();
             DatumElement c;
-            if (!DatumGeometry.Tier(tier, which, DatumThresholds.Of(null), "The datum tier has no datum feature.", errs, null, out c))
+            if (!DatumGeometry.Tier(tier, which, th, "The datum tier has no datum feature.", errs, null, out c))
             {
                 return false;
             }

@@ -386,9 +386,29 @@ namespace GdtAnalysis.Tests
             double rise = 45.0 / 46200, tilt = -rise / Math.Sqrt(1 + rise * rise);
             Block.Motion up = new Block.Motion(0, 0, 0, 0.1);
             tol.SetSecondaryDatums(new GdtAppliedDatumCollection());
-            tol.SetPrimaryDatums(Block.Datum("A-B", Block.Plane(15, 15, 0, 0, 0, 1, Block.Still), Block.Plane(115, 15, 0, 0, 0, 1, up)));
+            GdtFeature[] ab = { Block.Plane(15, 15, 0, 0, 0, 1, Block.Still), Block.Plane(115, 15, 0, 0, 0, 1, up) };
+            tol.SetPrimaryDatums(Block.Datum("A-B", ab));
             Assert.Equal(0, tol.VerifyActualDatums().R3C1, 9);
+            // Evaluated for an ISO standard, the common datum is simulated the ISO way whatever the
+            // switch; for the other standards only with it. The plane z = 10 over x 55 .. 75, profiled
+            // to A-B, lies 9.95 above the level mid plane; the ISO plane through (65, 15, 0.05) turns
+            // its distances to (9.95 -+ 10 rise) / sqrt(1 + rise^2). Parallel to A-B it spans 20 |tilt|.
+            GdtSurfaceProfile profile = new GdtSurfaceProfile { Feature = Block.Plane(65, 15, 10, 0, 0, 1, Block.Still), Tolerance = 0.1, Configuration = cfg };
+            profile.SetPrimaryDatums(Block.Datum("A-B", ab));
+            GdtParallelism parallelism = new GdtParallelism { Feature = profile.Feature, Tolerance = 0.1, Configuration = cfg };
+            parallelism.SetPrimaryDatums(Block.Datum("A-B", ab));
+            Func<GdtObject.GdtStandard, double[]> deviations = std =>
+            {
+                Assert.True(profile.EvaluatePerStandard(std) && parallelism.EvaluatePerStandard(std));
+                double[] d = profile.GetResults().Cast<GdtProfileResult>().Select(r => r.MeasuredDeviation).ToArray();
+                return new[] { d.Min(), d.Max(), parallelism.GetResults()[0].MeasuredDeviation }.Select(v => Math.Round(v, 6)).ToArray();
+            };
+            double[] level = { -0.05, -0.05, 0 }, iso = new[] { (9.95 - 10 * rise) / Math.Sqrt(1 + rise * rise) - 10, (9.95 + 10 * rise) / Math.Sqrt(1 + rise * rise) - 10, -20 * tilt }.Select(v => Math.Round(v, 6)).ToArray();
+            Assert.Equal(iso, deviations(GdtObject.GdtStandard.ISO12));
+            Assert.Equal(tilt, tol.VerifyActualDatums(GdtObject.GdtStandard.ISO17, null).R3C1, 6);
+            Assert.Equal(level, deviations(GdtObject.GdtStandard.ASME09));
             cfg.UseISOCommonDatums = true;
+            Assert.Equal(iso, deviations(GdtObject.GdtStandard.ASME09));
             Assert.Equal(tilt, tol.VerifyActualDatums().R3C1, 6);
             tol.SetPrimaryDatums(Block.Datum("A-B", Block.Plane(15, 15, 0, 0, 0, 1, Block.Still), Block.Plane(115, 15, 10, 0, 0, 1, up)));
             Assert.Equal(0, tol.VerifyActualDatums().R3C1, 9);
