@@ -1503,15 +1503,16 @@ namespace GDTAnalysis
 
         /// <summary>
         /// The minimum separation line: the line that minimises the largest distance of the points
-        /// from it (the axis of the smallest cylinder holding them), from the least squares line.
+        /// from it (the axis of the smallest cylinder holding them), from the least squares line,
+        /// searched until the tolerance (see FitStops).
         /// </summary>
-        internal static void MinimumZoneLine(IList<Vec3> pts, ref Vec3 origin, ref Vec3 direction)
+        internal static void MinimumZoneLine(IList<Vec3> pts, ref Vec3 origin, ref Vec3 direction, double tolerance)
         {
             Vec3 o = origin, d0 = direction, u = d0.AnyPerpendicular(), v = d0.Cross(u);
             double scale = Math.Max(FittingKernel.LineDistances(pts, o, d0).Max(), 1.0) * 1e-2;
             Func<double[], Vec3> dirOf = q => (d0 + u * q[0] + v * q[1]).Normalized();
             Func<double[], Vec3> pointOf = q => o + u * q[2] + v * q[3];
-            double[] best = FittingKernel.Minimize(q => FittingKernel.LineDistances(pts, pointOf(q), dirOf(q)).Max(), new double[4], scale);
+            double[] best = FittingKernel.Minimize(q => FittingKernel.LineDistances(pts, pointOf(q), dirOf(q)).Max(), new double[4], scale, tolerance);
             origin = pointOf(best);
             direction = dirOf(best);
         }
@@ -1624,7 +1625,8 @@ namespace GDTAnalysis
             Vec3 centre, normal;
             double radius;
             if (!Fit(pts, technique.Value, start ? Construct2.Vector(&Nominal->Normal) : (Vec3?)null,
-                start ? Construct2.Point(&Nominal->Centre) : (Vec3?)null, start ? Nominal->Radius : (double?)null, out centre, out normal, out radius))
+                start ? Construct2.Point(&Nominal->Centre) : (Vec3?)null, start ? Nominal->Radius : (double?)null, out centre, out normal, out radius,
+                new FitStops { Zone = Module1.ConfigurationOf(cfg).MinimumSeparationCircleTolerance }))
             {
                 return Construct2.Fail(errs, name + ": the points of the sub-features do not define a circle.");
             }
@@ -1634,9 +1636,9 @@ namespace GDTAnalysis
 
         /// <summary>The circle of the points fitted with the technique (FittingKernel.FitCircle).</summary>
         protected virtual bool Fit(IList<Vec3> pts, FitTechnique technique, Vec3? normalStart, Vec3? centreStart, double? radiusStart,
-            out Vec3 centre, out Vec3 normal, out double radius)
+            out Vec3 centre, out Vec3 normal, out double radius, FitStops stops)
         {
-            return FittingKernel.FitCircle(pts, technique, normalStart, centreStart, radiusStart, out centre, out normal, out radius);
+            return FittingKernel.FitCircle(pts, technique, normalStart, centreStart, radiusStart, out centre, out normal, out radius, stops);
         }
     }
 
@@ -1648,9 +1650,9 @@ namespace GDTAnalysis
 
         /// <summary>The arc keeps the least squares centre for its sized techniques (FittingKernel.FitArc).</summary>
         protected override bool Fit(IList<Vec3> pts, FitTechnique technique, Vec3? normalStart, Vec3? centreStart, double? radiusStart,
-            out Vec3 centre, out Vec3 normal, out double radius)
+            out Vec3 centre, out Vec3 normal, out double radius, FitStops stops)
         {
-            return FittingKernel.FitArc(pts, technique, normalStart, centreStart, radiusStart, out centre, out normal, out radius);
+            return FittingKernel.FitArc(pts, technique, normalStart, centreStart, radiusStart, out centre, out normal, out radius, stops);
         }
     }
 
@@ -1684,7 +1686,7 @@ namespace GDTAnalysis
             double station = (FittingKernel.Centroid(pts) - nominalApex).Dot(nominalAxis);
             FitAxis? axisStart = start ? new FitAxis { Point = nominalApex + nominalAxis * station, Direction = nominalAxis } : (FitAxis?)null;
             if (!FittingKernel.FitCone(pts, technique.Value, axisStart, start ? station * Math.Tan(Nominal->mFullAngle / 2) : (double?)null,
-                start ? Nominal->mFullAngle / 2 : (double?)null, out axis, out radius, out halfAngle)
+                start ? Nominal->mFullAngle / 2 : (double?)null, out axis, out radius, out halfAngle, new FitStops { Zone = Module1.ConfigurationOf(cfg).MinimumSeparationConeTolerance })
                 || halfAngle <= 1e-9 || halfAngle >= Math.PI / 2)
             {
                 return Construct2.Fail(errs, name + ": the points of the sub-features do not define a cone.");
@@ -1722,7 +1724,7 @@ namespace GDTAnalysis
             FitAxis axis;
             double radius;
             if (!FittingKernel.FitCylinder(pts, technique.Value, start ? new FitAxis { Point = Construct2.Point(&Nominal->Point), Direction = Construct2.Vector(&Nominal->Axis) } : (FitAxis?)null,
-                start ? Nominal->Radius : (double?)null, out axis, out radius))
+                start ? Nominal->Radius : (double?)null, out axis, out radius, new FitStops { Zone = Module1.ConfigurationOf(cfg).MinimumSeparationCylinderTolerance }))
             {
                 return Construct2.Fail(errs, name + ": the points of the sub-features do not define a cylinder.");
             }
@@ -1752,7 +1754,8 @@ namespace GDTAnalysis
         {
             const string name = "Bestfit line";
             List<Vec3> pts;
-            if (!Construction1.SubFeaturePoints(this, name, RequiredSolvedAs, 5, which, errs, out pts))
+            if (!Construction1.SubFeaturePoints(this, name, RequiredSolvedAs, 5, which, errs, out pts)
+                || !MeasuredFit.Spaced(pts, false, name, errs, cfg))
             {
                 return false;
             }
@@ -1768,7 +1771,7 @@ namespace GDTAnalysis
             }
             if (technique.Value == FitTechnique.MinimumZone)
             {
-                Construction1.MinimumZoneLine(pts, ref origin, ref direction);
+                Construction1.MinimumZoneLine(pts, ref origin, ref direction, Module1.ConfigurationOf(cfg).MinimumSeparationLineTolerance);
             }
             // The line runs along the nominal direction, else from the first sub-feature towards the last.
             direction = Construct2.Vector(&Nominal->Direction).Length > Construction1.Tiny
@@ -1792,7 +1795,8 @@ namespace GDTAnalysis
         {
             const string name = "Bestfit plane";
             List<Vec3> pts;
-            if (!Construction1.SubFeaturePoints(this, name, RequiredSolvedAs, 4, which, errs, out pts))
+            if (!Construction1.SubFeaturePoints(this, name, RequiredSolvedAs, 4, which, errs, out pts)
+                || !MeasuredFit.Spaced(pts, true, name, errs, cfg))
             {
                 return false;
             }
@@ -1810,7 +1814,7 @@ namespace GDTAnalysis
             Vec3 nominalNormal = Construct2.Vector(&Nominal->Normal);
             Vec3 outward = nominalNormal.Length > Construction1.Tiny ? nominalNormal : SubFeatureNormal(which);
             Vec3 origin, normal;
-            if (!FittingKernel.FitPlane(pts, techniques[EvalTech], outward, out origin, out normal))
+            if (!FittingKernel.FitPlane(pts, techniques[EvalTech], outward, out origin, out normal, new FitStops { Zone = Module1.ConfigurationOf(cfg).MinimumSeparationPlaneTolerance }))
             {
                 return Construct2.Fail(errs, name + ": the points of the sub-features do not define a plane.");
             }
@@ -1867,7 +1871,7 @@ namespace GDTAnalysis
             Vec3 centre;
             double radius;
             if (!FittingKernel.FitSphere(pts, technique.Value, start ? Construct2.Point(&Nominal->m_location) : (Vec3?)null,
-                start ? Nominal->R : (double?)null, out centre, out radius))
+                start ? Nominal->R : (double?)null, out centre, out radius, new FitStops { Zone = Module1.ConfigurationOf(cfg).MinimumSeparationSphereTolerance }))
             {
                 return Construct2.Fail(errs, name + ": the points of the sub-features do not define a sphere.");
             }
@@ -1897,8 +1901,10 @@ namespace GDTAnalysis
             bool start = which == GDTActualNominal.GDT_ACTUAL && Nominal->IsValid();
             FitAxis axis;
             double major, minor;
+            ConfigurationState c = Module1.ConfigurationOf(cfg);
             if (!FittingKernel.FitTorus(pts, technique.Value, start ? new FitAxis { Point = Construct2.Point(&Nominal->m_location), Direction = Construct2.Vector(&Nominal->m_direction) } : (FitAxis?)null,
-                start ? Nominal->MajorR : (double?)null, start ? Nominal->MinorR : (double?)null, out axis, out major, out minor))
+                start ? Nominal->MajorR : (double?)null, start ? Nominal->MinorR : (double?)null, out axis, out major, out minor,
+                new FitStops { Zone = c.MinimumSeparationTorusTolerance, LeastSquares = c.LsqTorusTolerance, Iterations = c.MaxTorusLsqIterations }))
             {
                 return Construct2.Fail(errs, name + ": the points of the sub-features do not define a torus.");
             }

@@ -2162,7 +2162,7 @@ namespace GDTAnalysis
                 return false;
             }
             Vec3 o, d;
-            if (!Construct2.FitLine(pts, EvalTech == 1, out o, out d))
+            if (!Construct2.FitLine(pts, EvalTech == 1, Module1.ConfigurationOf(cfg).MinimumSeparationLineTolerance, out o, out d))
             {
                 return Construct2.Fail(errs, what + ": the sub-features do not define a line.");
             }
@@ -2196,7 +2196,8 @@ namespace GDTAnalysis
                 return false;
             }
             Vec3 o, n;
-            if (!FittingKernel.FitPlane(pts, EvalTech == 1 ? FitTechnique.MinimumZone : FitTechnique.LeastSquares, out o, out n))
+            if (!FittingKernel.FitPlane(pts, EvalTech == 1 ? FitTechnique.MinimumZone : FitTechnique.LeastSquares, new Vec3(), out o, out n,
+                new FitStops { Zone = Module1.ConfigurationOf(cfg).MinimumSeparationPlaneTolerance }))
             {
                 return Construct2.Fail(errs, what + ": the sub-features do not define a plane.");
             }
@@ -3796,10 +3797,10 @@ namespace GDTAnalysis
 
         /// <summary>
         /// A line through the points: least squares, or the minimum separation line (the smallest
-        /// largest distance of the points), which starts from the least squares line. The line's
-        /// point is the foot of the points' centre.
+        /// largest distance of the points), which starts from the least squares line and is searched
+        /// until the tolerance (see FitStops). The line's point is the foot of the points' centre.
         /// </summary>
-        internal static bool FitLine(List<Vec3> pts, bool minimumSeparation, out Vec3 o, out Vec3 d)
+        internal static bool FitLine(List<Vec3> pts, bool minimumSeparation, double tolerance, out Vec3 o, out Vec3 d)
         {
             if (!FittingKernel.FitLine(pts, out o, out d))
             {
@@ -3809,7 +3810,7 @@ namespace GDTAnalysis
             {
                 Vec3 o0 = o, d0 = d, u = d.AnyPerpendicular(), v = d.Cross(u);
                 double step = Math.Max(1e-6, FittingKernel.LineDistances(pts, o, d).Max() * 1e-2);
-                double[] best = FittingKernel.Minimize(q => FittingKernel.LineDistances(pts, o0 + u * q[2] + v * q[3], (d0 + u * q[0] + v * q[1]).Normalized()).Max(), new double[4], step);
+                double[] best = FittingKernel.Minimize(q => FittingKernel.LineDistances(pts, o0 + u * q[2] + v * q[3], (d0 + u * q[0] + v * q[1]).Normalized()).Max(), new double[4], step, tolerance);
                 o = o0 + u * best[2] + v * best[3];
                 d = (d0 + u * best[0] + v * best[1]).Normalized();
             }

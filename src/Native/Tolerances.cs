@@ -721,7 +721,13 @@ namespace GDTAnalysis
         /// </summary>
         internal static unsafe bool EvaluationStopped(CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            if (!Module1.ConfigurationOf(cfg).StopEvaluation)
+            return EvaluationStopped(errs, Module1.ConfigurationOf(cfg));
+        }
+
+        /// <summary>The same for the configuration state that an evaluation kept from its Evaluate.</summary>
+        internal static unsafe bool EvaluationStopped(CCommandErrorQueue* errs, ConfigurationState c)
+        {
+            if (!c.StopEvaluation)
             {
                 return false;
             }

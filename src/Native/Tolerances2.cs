@@ -649,6 +649,11 @@ namespace GDTAnalysis
     {
         internal int EvaluationTechnique;
         internal bool InvalidCrossSectionFound;
+        /// <summary>
+        /// The configuration Evaluate was given (the object's, else the global one): the minimum
+        /// separation tolerances of the fits and StopEvaluation between sections.
+        /// </summary>
+        protected ConfigurationState Configuration;
 
         /// <summary>
         /// Form = the range of the residuals of the feature's points about the element fitted with
@@ -658,6 +663,7 @@ namespace GDTAnalysis
         {
             Results.Clear();
             InvalidCrossSectionFound = false;
+            Configuration = Module1.ConfigurationOf(cfg);
             if (!HasValidFeature(errs, "tolerance"))
             {
                 return false;
@@ -696,7 +702,7 @@ namespace GDTAnalysis
         protected bool Circle(List<Vec3> pts, Vec3? normal, out Vec3 centre, out Vec3 n, out double radius, out double[] r)
         {
             r = null;
-            if (!FittingKernel.FitCircle(pts, Technique, normal, null, null, out centre, out n, out radius))
+            if (!FittingKernel.FitCircle(pts, Technique, normal, null, null, out centre, out n, out radius, new FitStops { Zone = Configuration.MinimumSeparationCircleTolerance }))
             {
                 return false;
             }
@@ -778,7 +784,7 @@ namespace GDTAnalysis
             d = null;
             FitTechnique technique = Technique == FitTechnique.MinimumCircumscribed ? FitTechnique.MinimumZoneOuter
                 : Technique == FitTechnique.MaximumInscribed ? FitTechnique.MinimumZoneInner : Technique;
-            if (!FittingKernel.FitPlane(pts, technique, outward, out o, out n))
+            if (!FittingKernel.FitPlane(pts, technique, outward, out o, out n, new FitStops { Zone = Configuration.MinimumSeparationPlaneTolerance }))
             {
                 return false;
             }
@@ -929,8 +935,13 @@ namespace GDTAnalysis
             double zone = ToleranceGeometry.Zone(this, IsMaxTolerance);
             if (ZoneType == 2)
             {
-                foreach (List<int> element in ToleranceGeometry.Sections(FittingKernel.PlaneDistances(pts, new Vec3(), vector.Value), CrossSectionCriteria))
+                List<List<int>> elements = ToleranceGeometry.Sections(FittingKernel.PlaneDistances(pts, new Vec3(), vector.Value), CrossSectionCriteria);
+                foreach (List<int> element in elements)
                 {
+                    if (elements.Count > 1 && EvaluationStopped(errs, Configuration))
+                    {
+                        return false;
+                    }
                     if (element.Count < 3)
                     {
                         InvalidCrossSectionFound = true;
@@ -948,11 +959,16 @@ namespace GDTAnalysis
                     return false;
                 }
                 List<Vec3> medians = new List<Vec3>();
-                foreach (List<int> section in ToleranceGeometry.Sections(FittingKernel.PlaneDistances(pts, axis.Location, axis.Direction), CrossSectionCriteria))
+                List<List<int>> sections = ToleranceGeometry.Sections(FittingKernel.PlaneDistances(pts, axis.Location, axis.Direction), CrossSectionCriteria);
+                foreach (List<int> section in sections)
                 {
                     Vec3 c, n;
                     double radius;
                     double[] r;
+                    if (sections.Count > 1 && EvaluationStopped(errs, Configuration))
+                    {
+                        return false;
+                    }
                     if (section.Count < 3 || !Circle(ToleranceGeometry.Pick(pts, section), axis.Direction, out c, out n, out radius, out r))
                     {
                         InvalidCrossSectionFound = true;
@@ -1023,7 +1039,7 @@ namespace GDTAnalysis
                 Vec3 o0 = o, d0 = d, u = d.AnyPerpendicular(), v = d.Cross(u);
                 Func<double[], Vec3> dir = q => (d0 + u * q[0] + v * q[1]).Normalized();
                 Func<double[], Vec3> org = q => o0 + u * q[2] + v * q[3];
-                double[] best = leastSquares ? new double[4] : FittingKernel.Minimize(q => ToleranceGeometry.Max(FittingKernel.LineDistances(pts, org(q), dir(q))), new double[4], 1e-3);
+                double[] best = leastSquares ? new double[4] : FittingKernel.Minimize(q => ToleranceGeometry.Max(FittingKernel.LineDistances(pts, org(q), dir(q))), new double[4], 1e-3, Configuration.MinimumSeparationLineTolerance);
                 o = org(best);
                 d = dir(best);
                 r = FittingKernel.LineDistances(pts, o, d);
@@ -1042,7 +1058,7 @@ namespace GDTAnalysis
             Func<double, double[]> residuals = b => h.Select((x, i) => x - b * s[i]).ToArray();
             if (!leastSquares)
             {
-                slope = FittingKernel.Minimize(q => FittingKernel.Range(residuals(q[0])), new[] { slope }, 1e-3)[0];
+                slope = FittingKernel.Minimize(q => FittingKernel.Range(residuals(q[0])), new[] { slope }, 1e-3, Configuration.MinimumSeparationLineTolerance)[0];
             }
             r = residuals(slope);
             d = (d + m * slope).Normalized();
@@ -1113,6 +1129,10 @@ namespace GDTAnalysis
             }
             for (int k = 0; k < sections.Count; k++)
             {
+                if (sections.Count > 1 && EvaluationStopped(errs, Configuration))
+                {
+                    return false;
+                }
                 List<Vec3> section = ToleranceGeometry.Pick(pts, sections[k]);
                 Vec3 c, n;
                 double radius;
@@ -1143,7 +1163,8 @@ namespace GDTAnalysis
             bool started = e.Kind == ElementKind.Axis && e.Radius > 0;
             FitAxis axis;
             double radius;
-            if (!FittingKernel.FitCylinder(pts, Technique, started ? new FitAxis { Point = e.Location, Direction = e.Direction } : (FitAxis?)null, started ? e.Radius : (double?)null, out axis, out radius))
+            if (!FittingKernel.FitCylinder(pts, Technique, started ? new FitAxis { Point = e.Location, Direction = e.Direction } : (FitAxis?)null, started ? e.Radius : (double?)null, out axis, out radius,
+                new FitStops { Zone = Configuration.MinimumSeparationCylinderTolerance }))
             {
                 Module1.AddError(errs, "Cylindricity needs at least five points of a cylinder.");
                 return false;

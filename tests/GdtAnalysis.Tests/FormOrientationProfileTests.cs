@@ -183,6 +183,37 @@ namespace GdtAnalysis.Tests
             Assert.Equal(0.02, cylindricity.GetResults()[0].MeasuredDeviation, 4);
             Assert.Equal(10.01, cylindricity.GetResults()[0].ResultCylinder.Radius, 4);
         }
+
+        [Fact]
+        public void StopEvaluationStopsCircularityBetweenItsSections()
+        {
+            GdtCircularity circularity = new GdtCircularity { Feature = Parts.Cylinder((0, 0, t => 10), (10, 0, t => 10)), Tolerance = 0.01 };
+            circularity.Configuration = MidaVex.GdtAnalysis.GDTAnalysis.CreateCommandConfiguration();
+            circularity.Configuration.StopEvaluation = true;
+            Assert.True(Parts.FailingEvaluate(circularity) > 0);
+            circularity.Configuration.StopEvaluation = false;
+            Assert.True(circularity.Evaluate());
+            Assert.Equal(2, circularity.GetResults().Count);
+        }
+
+        [Fact]
+        public void MinimumZoneFlatnessStopsAtThePlaneTolerance()
+        {
+            // One corner of the grid raised 0.05. Least squares plane: slopes 0.05 * 20 / 5000 =
+            // 0.0002 along x and y, height 0.002, so residuals from -0.008 (x + y = 30) to 0.04 (the
+            // corner), a range of 0.048. The minimum zone tilts 0.000625 along both, which sets the
+            // corner level with the opposite one, 40 * 0.000625 = 0.025 up, and (20, 10) 0.01875
+            // down: 0.04375. A plane tolerance of 1 stops the search on its first simplex, at the
+            // least squares plane; the line's tolerance leaves planes alone.
+            GdtFlatness flatness = new GdtFlatness { Feature = Parts.Plane(Parts.Grid((x, y) => x == 20 && y == 20 ? 0.05 : 0)), Tolerance = 0.1 };
+            flatness.Configuration = MidaVex.GdtAnalysis.GDTAnalysis.CreateCommandConfiguration();
+            flatness.Configuration.MinimumSeparationLineTolerance = 1;
+            Assert.True(flatness.Evaluate());
+            Assert.Equal(0.04375, flatness.GetResults()[0].MeasuredDeviation, 5);
+            flatness.Configuration.MinimumSeparationPlaneTolerance = 1;
+            Assert.True(flatness.Evaluate());
+            Assert.Equal(0.048, flatness.GetResults()[0].MeasuredDeviation, 5);
+        }
     }
 
     public class OrientationToleranceTests

@@ -322,15 +322,20 @@ namespace GdtAnalysis.Tests
                 l.SetCompPts(Shapes.Comp(new[] { Shapes.P(0, 0, 0), Shapes.P(10, 0, 0) }));
                 return l.GetActLine();
             };
+            // A best fit plane construction of the 10 x 10 corners, as point sub-features.
+            GdtBestfitPlane bestfit = new GdtBestfitPlane();
+            bestfit.SetSubFeatures(Make.Subs(new double[] { 0, 0, 0, 10, 0, 0, 0, 10, 0, 10, 10, 0 }));
             try
             {
                 Assert.NotNull(plane(10, 10));
+                Assert.True(bestfit.Compute(Make.Act));
                 Assert.Null(plane(10, 0.05));
                 Assert.NotNull(line());
                 MidaVex.GdtAnalysis.GDTAnalysis.MinimumPercentBetweenLengthAndWidthForPlaneFeature = 0.4;
                 Assert.NotNull(plane(10, 0.05));
                 MidaVex.GdtAnalysis.GDTAnalysis.SpacingMinimumForPlaneFeature = 100;
                 Assert.Null(plane(10, 10));
+                Assert.False(bestfit.Compute(Make.Act));
                 Assert.NotNull(line());
                 MidaVex.GdtAnalysis.GDTAnalysis.SpacingMinimumForLineFeature = 20;
                 Assert.Null(line());
