@@ -1278,6 +1278,32 @@ namespace GDTAnalysis
             return pts.Count > 0;
         }
 
+        /// <summary>
+        /// The direction a feature has of its own, in the rendition w: the normal of a plane, circle
+        /// (or arc), ellipse, closed slot, hexagon or notch, the axis of a cylinder, cone or torus.
+        /// False (d zero) for the shapes without one (point, line, sphere...) or without the geometry.
+        /// </summary>
+        internal static bool OwnDirection(FeatureState f, GDTActualNominal w, out Vec3 d)
+        {
+            Vec3 p;
+            double r, minor;
+            CEllipse e;
+            CClosedSlot slot;
+            if (Construct2.Plane(f, w, out p, out d) || Construct2.Circle(f, w, out p, out d, out r) || Construct2.Cylinder(f, w, out p, out d, out r)
+                || Construct2.Cone(f, w, out p, out d, out r) || Construct2.Torus(f, w, out p, out d, out r, out minor))
+            {
+                return true;
+            }
+            SimpleHexagonState hexagon = f as SimpleHexagonState;
+            SimpleNotchState notch = f as SimpleNotchState;
+            Vec3 own = Construct2.Ellipse(f, w, out e) ? new Vec3(e.m_dI, e.m_dJ, e.m_dK)
+                : Construct2.ClosedSlot(f, w, out slot) ? new Vec3(slot.vector.i, slot.vector.j, slot.vector.k)
+                : hexagon != null && hexagon.Geometry(w) != null ? Construct2.Vector(&hexagon.Geometry(w)->Normal)
+                : notch != null && notch.Geometry(w) != null ? Construct2.Vector(&notch.Geometry(w)->Normal)
+                : new Vec3();
+            return Construct2.Unit(own, out d);
+        }
+
         /// <summary>A 4-member technique (least squares, minimum circumscribed, maximum inscribed, minimum separation).</summary>
         internal static FitTechnique? Technique4(int evalTech)
         {
@@ -1810,7 +1836,7 @@ namespace GDTAnalysis
                 return Construction1.UnknownTechnique(errs, name, EvalTech);
             }
             // The normal, and with it the high side, points the way of the nominal normal when one
-            // is given, else the way the sub-features' own normals point.
+            // is given, else the way the sub-features face.
             Vec3 nominalNormal = Construct2.Vector(&Nominal->Normal);
             Vec3 outward = nominalNormal.Length > Construction1.Tiny ? nominalNormal : SubFeatureNormal(which);
             Vec3 origin, normal;
@@ -1828,22 +1854,26 @@ namespace GDTAnalysis
         }
 
         /// <summary>
-        /// The way the sub-features face: the mean of their points' normals (a plane without points
-        /// gives its own normal), each taken in the rendition it is used in; zero when none is known.
+        /// The way the sub-features face, each taken in the rendition it is used in: the mean of the
+        /// directions of those that have one of their own (Construction1.OwnDirection: a circle's
+        /// normal, not its radial probe normals) and of the points' normals of the others; zero when
+        /// none is known.
         /// </summary>
-        private unsafe Vec3 SubFeatureNormal(GDTActualNominal which)
+        private Vec3 SubFeatureNormal(GDTActualNominal which)
         {
             List<Vec3> normals = new List<Vec3>();
             foreach (AppliedFeatureData a in SubFeatures)
             {
                 GDTActualNominal w = Construct2.Rendition(which, a.Which);
-                List<Vec3> own = MeasuredFit.Normals(a.Feature, w);
-                SimplePlaneState plane = a.Feature as SimplePlaneState;
-                if (own.Count == 0 && plane != null && plane.Geometry(w) != null)
+                Vec3 own;
+                if (Construction1.OwnDirection(a.Feature, w, out own))
                 {
-                    own.Add(Construct2.Vector(&plane.Geometry(w)->Normal));
+                    normals.Add(own);
                 }
-                normals.AddRange(own);
+                else
+                {
+                    normals.AddRange(MeasuredFit.Normals(a.Feature, w));
+                }
             }
             return MeasuredFit.MeanNormal(normals);
         }

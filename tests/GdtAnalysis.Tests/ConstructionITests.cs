@@ -159,6 +159,31 @@ namespace GdtAnalysis.Tests
             // squares plane is level at 0.015, its high point plane at 0.03, its low point plane at 0.
             GdtBestfitPlane plane = new GdtBestfitPlane();
             plane.SetSubFeatures(Make.Subs(new double[] { 0, 0, 0.03, 4, 4, 0.03, 4, 0, 0, 0, 4, 0 }));
+            HighAndLowPlanesFaceUp(plane);
+        }
+
+        [Fact]
+        public void PlaneWithoutANominalFacesTheWayItsCirclesFace()
+        {
+            // Five bores facing +z, whose radial probe normals cancel, centred as above and one at the
+            // middle at 0.015: the least squares plane is level at 0.015 again, facing the bores' +z.
+            GdtAppliedFeatureCollection bores = new GdtAppliedFeatureCollection();
+            foreach (double[] c in new[] { new[] { 0, 0, 0.03 }, new[] { 4, 4, 0.03 }, new[] { 4, 0, 0.0 }, new[] { 0, 4, 0.0 }, new[] { 2, 2, 0.015 } })
+            {
+                GdtCircle bore = Dims.Measured<GdtCircle>(Dims.Ring(c[0], c[1], c[2], 0.5, 8, true));
+                GeoCircle nominal = new GeoCircle();
+                nominal.XYZIJKR(c[0], c[1], c[2], 0, 0, 1, 0.5);
+                bore.SetNomCircle(nominal);
+                bores.Add(Make.Applied(bore));
+            }
+            GdtBestfitPlane plane = new GdtBestfitPlane();
+            plane.SetSubFeatures(bores);
+            HighAndLowPlanesFaceUp(plane);
+        }
+
+        /// <summary>The plane's least squares high point plane lies at 0.03 and its low point plane at 0, both facing +z.</summary>
+        private static void HighAndLowPlanesFaceUp(GdtBestfitPlane plane)
+        {
             foreach (var (technique, z) in new[] { (GdtBestfitPlane.GdtBestfitPlaneEvalTech.LeastSquaresHighPoint, 0.03), (GdtBestfitPlane.GdtBestfitPlaneEvalTech.LowPoint, 0.0) })
             {
                 plane.DesiredComputationTechnique = technique;
