@@ -836,6 +836,11 @@ namespace GDTAnalysis
         internal List<Vec3> Points = new List<Vec3>();
         /// <summary>The actual compensated normals, in actual frame axes.</summary>
         internal List<Vec3> Normals = new List<Vec3>();
+        /// <summary>
+        /// The nominal points of Points, in nominal frame coordinates (a point without a nominal: its
+        /// actual point). What sorts the points into the feature's nominal cross sections.
+        /// </summary>
+        internal List<Vec3> NominalPoints = new List<Vec3>();
 
         internal bool HasAxis
         {
@@ -983,6 +988,7 @@ namespace GDTAnalysis
                 side += off.Dot(c.ActNormal);
                 lf.Points.Add(actual.ToFrame(c.ActPoint));
                 lf.Normals.Add(actual.DirToFrame(c.ActNormal));
+                lf.NominalPoints.Add(c.HasNominal ? nominal.ToFrame(c.NomPoint) : lf.Points[lf.Points.Count - 1]);
             }
             lf.IsInner = comp.Count > 0 && side != 0.0 ? side < 0.0 : FlagIsInner(f);
             lf.Nominal = nom;
@@ -1565,9 +1571,9 @@ namespace GDTAnalysis
         /// <summary>
         /// Runout about the datum axis (the frame's z axis): the radial distances of the measured
         /// points from it, or their axial positions for a planar (face) feature. Circular runout
-        /// keeps the range of each cross section (by axial station, or by radius on a face) that
-        /// covers the required angle about the axis (InvalidCrossSectionFound for the others); total
-        /// runout the range over all points.
+        /// keeps the range of each cross section (by the nominal points' axial station, or radius on
+        /// a face, about the nominal datum axis) that covers the required angle about the axis
+        /// (InvalidCrossSectionFound for the others); total runout the range over all points.
         /// </summary>
         internal unsafe bool EvaluateRunout(bool circular, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
@@ -1599,7 +1605,7 @@ namespace GDTAnalysis
                 bool face = lf.Nominal.Kind == DatumElementKind.Plane;
                 Func<Vec3, double> radius = p => new Vec3(p.X, p.Y, 0.0).Length;
                 Func<Vec3, double> value = face ? (Func<Vec3, double>)(p => p.Z) : radius;
-                List<List<int>> sections = circular ? Sections(lf.Points, face ? radius : (Func<Vec3, double>)(p => p.Z), cfg) : new List<List<int>> { Enumerable.Range(0, lf.Points.Count).ToList() };
+                List<List<int>> sections = circular ? Sections(lf.NominalPoints, face ? radius : (Func<Vec3, double>)(p => p.Z), cfg) : new List<List<int>> { Enumerable.Range(0, lf.Points.Count).ToList() };
                 foreach (List<int> section in sections)
                 {
                     if (sections.Count > 1 && EvaluationStopped(errs, cfg))

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using MidaVex.GdtAnalysis;
 using MidaVex.Geometry;
 using Xunit;
@@ -122,6 +123,40 @@ namespace GdtAnalysis.Tests
             Assert.True(total.Evaluate());
             Assert.Equal(1, total.GetResults().Count);
             Assert.Equal(0.06, total.GetResults()[0].MeasuredDeviation, 6);
+        }
+
+        [Fact]
+        public void CircularRunoutSectionsAreTheNominalRingsOfATiltedOrOffCentreFeature()
+        {
+            // (a) The shaft 0.05 off in x, then tilted 0.3 degree about x: each ring's actual heights
+            // spread by +-5 sin 0.3, yet it stays one section, spanning about 2 z tan 0.3 over its 8
+            // points (0.314, 0.367, 0.419).
+            double c = Math.Cos(0.3 * Math.PI / 180), s = Math.Sin(0.3 * Math.PI / 180);
+            GdtCircularRunout shaft = OnShaft(new GdtCircularRunout(), 0.05);
+            CompPtCollection pts = new CompPtCollection();
+            foreach (CompPt p in ((GdtCylinder)shaft.Feature).GetCompPts())
+            {
+                GeoPoint a = p.GetActPoint();
+                pts.Add(new CompPt(new GeoPoint(a.X, c * a.Y - s * a.Z, s * a.Y + c * a.Z), p.GetActNormal(), p.GetNomPoint(), p.GetNomNormal()));
+            }
+            ((GdtCylinder)shaft.Feature).SetCompPts(pts);
+            Assert.True(shaft.Evaluate());
+            Assert.Equal(new[] { 0.3141, 0.3665, 0.4189 }, shaft.GetResults().Cast<GdtCircularRunoutResult>().Select(r => Math.Round(r.MeasuredDeviation, 4)));
+
+            // (b) An end face in rings r 2 and 4, rising 0.001 per unit of x, to a journal measured
+            // 0.01 off the rings' centre: 2 r 0.001 per ring.
+            pts = new CompPtCollection();
+            foreach (double r in new[] { 2.0, 4 })
+                for (int n = 0; n < 8; n++)
+                {
+                    double x = r * Math.Cos(n * Math.PI / 4), y = r * Math.Sin(n * Math.PI / 4);
+                    pts.Add(new CompPt(new GeoPoint(x, y, 50 + 0.001 * x), new GeoUnitVector(0, 0, 1), new GeoPoint(x, y, 50), new GeoUnitVector(0, 0, 1)));
+                }
+            GdtPlane face = Block.Plane(0, 0, 50, 0, 0, 1, Block.Still);
+            face.SetCompPts(pts);
+            GdtCircularRunout end = Block.With(new GdtCircularRunout { Feature = face, Tolerance = 0.05 }, Block.Cylinder(0, 0, 10, 0, 20, false, 0.01));
+            Assert.True(end.Evaluate());
+            Assert.Equal(new[] { 0.004, 0.008 }, end.GetResults().Cast<GdtCircularRunoutResult>().Select(r => Math.Round(r.MeasuredDeviation, 6)));
         }
 
         [Fact]
