@@ -1058,12 +1058,12 @@ namespace GDTAnalysis
 
         /// <summary>
         /// The median points of opposed points about the frame's z axis: each point with the point of
-        /// its section (by axial station) lying most opposite it about the axis.
+        /// its section (by the nominal points' axial station) lying most opposite it about the axis.
         /// </summary>
-        internal unsafe List<Vec3> OpposedMedians(List<Vec3> pts, CCommandConfiguration* cfg)
+        internal unsafe List<Vec3> OpposedMedians(List<Vec3> pts, List<Vec3> nominalPts, CCommandConfiguration* cfg)
         {
             List<Vec3> medians = new List<Vec3>();
-            foreach (List<int> section in Sections(pts, p => p.Z, cfg))
+            foreach (List<int> section in Sections(nominalPts, p => p.Z, cfg))
             {
                 foreach (int i in section)
                 {
@@ -1461,7 +1461,7 @@ namespace GDTAnalysis
                 {
                     return false;
                 }
-                List<Vec3> medians = DesiredAxisEvalTech == 1 ? new List<Vec3>() : OpposedMedians(lf.Points, cfg);
+                List<Vec3> medians = DesiredAxisEvalTech == 1 ? new List<Vec3>() : OpposedMedians(lf.Points, lf.NominalPoints, cfg);
                 if (medians.Count == 0)
                 {
                     medians = lf.EvaluationPoints(new PositionZone(), false, nominal);

@@ -109,6 +109,26 @@ namespace GdtAnalysis.Tests
         }
 
         [Fact]
+        public void ConcentricityPairsThePointsOfEachNominalRingOfATiltedFeature()
+        {
+            // The shaft turned 22.5 degree about its axis, 0.05 off, then tilted 0.3 degree about x:
+            // each ring's medians are its centre, (0.0462, 0.0191 c - 40 s) at most, 2 x 0.19583 off.
+            double c = Math.Cos(0.3 * Math.PI / 180), s = Math.Sin(0.3 * Math.PI / 180);
+            GdtConcentricity tol = Block.With(new GdtConcentricity { Tolerance = 0.05 }, Block.Cylinder(0, 0, 10, 0, 20, false));
+            GdtCylinder shaft = Block.Cylinder(0, 0, 5, 30, 40, false, 0.05, 0, 0, new Block.Motion(22.5, 0, 0, 0));
+            CompPtCollection pts = new CompPtCollection();
+            foreach (CompPt p in shaft.GetCompPts())
+            {
+                GeoPoint a = p.GetActPoint();
+                pts.Add(new CompPt(new GeoPoint(a.X, c * a.Y - s * a.Z, s * a.Y + c * a.Z), p.GetActNormal(), p.GetNomPoint(), p.GetNomNormal()));
+            }
+            shaft.SetCompPts(pts);
+            tol.Feature = shaft;
+            Assert.True(tol.Evaluate());
+            Assert.Equal(0.39166, tol.GetResults()[0].MeasuredDeviation, 5);
+        }
+
+        [Fact]
         public void RunoutIsTheRangeOfRadiiPerSectionOrOverall()
         {
             // Offset 0.02 and radii 5, 5.01, 5.02 by section: 0.04 per section, 0.06 overall.
