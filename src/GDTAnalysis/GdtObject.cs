@@ -127,10 +127,10 @@ namespace MidaVex.GdtAnalysis
 		}
 		/// <summary>
 		/// Null means the global configuration applies; the object does not own or dispose the
-		/// instance assigned here.
+		/// instance assigned here. A feature's native object is given it too, for its own fits.
 		/// </summary>
 		[Description("A command specific configuration if not specified, otherwise the global configuration is used.")]
-		public CommandConfiguration Configuration
+		public unsafe CommandConfiguration Configuration
 		{
 			get
 			{
@@ -139,6 +139,11 @@ namespace MidaVex.GdtAnalysis
 			set
 			{
 				this.m_commandConfiguration = value;
+				IGDTObject* pGDTObject = this.m_pGDTObject;
+				if (pGDTObject != null)
+				{
+					pGDTObject->nativeSetConfiguration(value != null ? value.m_pCCommandConfiguration : null);
+				}
 			}
 		}
 		[Description("Method to release features referenced by this object.")]

@@ -115,6 +115,7 @@ internal partial class Module1
 
     internal static unsafe void ktr(CCommandConfiguration* cfg, double value)
     {
+        ConfigurationState.Changes++;
         GetState<ConfigurationState>(cfg).LsqTorusTolerance = value;
     }
 
@@ -129,6 +130,7 @@ internal partial class Module1
 
     internal static unsafe void ktp(CCommandConfiguration* cfg, [MarshalAs(UnmanagedType.U1)] bool value)
     {
+        ConfigurationState.Changes++;
         GetState<ConfigurationState>(cfg).ProjectNominalCentroidOnActual = value;
     }
 
@@ -143,6 +145,7 @@ internal partial class Module1
 
     internal static unsafe void ktx(CCommandConfiguration* cfg, [MarshalAs(UnmanagedType.U1)] bool value)
     {
+        ConfigurationState.Changes++;
         GetState<ConfigurationState>(cfg).SolveParallelCylindersSimultaneously = value;
     }
 }
@@ -154,6 +157,12 @@ namespace GDTAnalysis
         private ConfigurationState State
         {
             get { return Module1.GetState<ConfigurationState>(m_state); }
+        }
+
+        /// <summary>The state, for a setter: counts the change (ConfigurationState.Changes).</summary>
+        private ConfigurationState Changed
+        {
+            get { ConfigurationState.Changes++; return State; }
         }
 
         /// <summary>
@@ -174,103 +183,103 @@ namespace GDTAnalysis
 
         /// <summary>Sine of the angle below which two directions count as parallel.</summary>
         public double nativeCheckPerStandardParallel() { return State.CheckPerStandardParallel; }
-        public void nativeSetCheckPerStandardParallel(double angle) { State.CheckPerStandardParallel = Math.Sin(angle); }
+        public void nativeSetCheckPerStandardParallel(double angle) { Changed.CheckPerStandardParallel = Math.Sin(angle); }
 
         /// <summary>Sine of the angle from 90 degrees below which two directions count as perpendicular.</summary>
         public double nativeCheckPerStandardPerpendicular() { return State.CheckPerStandardPerpendicular; }
-        public void nativeSetCheckPerStandardPerpendicular(double angle) { State.CheckPerStandardPerpendicular = Math.Sin(angle); }
+        public void nativeSetCheckPerStandardPerpendicular(double angle) { Changed.CheckPerStandardPerpendicular = Math.Sin(angle); }
 
         public double nativeCheckPerStandardCoincident() { return State.CheckPerStandardCoincident; }
-        public void nativeSetCheckPerStandardCoincident(double value) { State.CheckPerStandardCoincident = value; }
+        public void nativeSetCheckPerStandardCoincident(double value) { Changed.CheckPerStandardCoincident = value; }
 
         public double nativeDatumEvaluatorNotCoincident() { return State.DatumEvaluatorNotCoincident; }
-        public void nativeSetDatumEvaluatorNotCoincident(double value) { State.DatumEvaluatorNotCoincident = value; }
+        public void nativeSetDatumEvaluatorNotCoincident(double value) { Changed.DatumEvaluatorNotCoincident = value; }
 
         public double nativeDatumEvaluatorNotContainedWithin() { return State.DatumEvaluatorNotContainedWithin; }
-        public void nativeSetDatumEvaluatorNotContainedWithin(double value) { State.DatumEvaluatorNotContainedWithin = value; }
+        public void nativeSetDatumEvaluatorNotContainedWithin(double value) { Changed.DatumEvaluatorNotContainedWithin = value; }
 
         /// <summary>Cosine of the angle below which two vectors count as parallel.</summary>
         public double nativeDatumEvaluatorVectorParallel() { return State.DatumEvaluatorVectorParallel; }
-        public void nativeSetDatumEvaluatorVectorParallel(double angle) { State.DatumEvaluatorVectorParallel = Math.Cos(angle); }
+        public void nativeSetDatumEvaluatorVectorParallel(double angle) { Changed.DatumEvaluatorVectorParallel = Math.Cos(angle); }
 
         /// <summary>Sine of the angle from 90 degrees below which two vectors count as perpendicular.</summary>
         public double nativeDatumEvaluatorVectorPerpendicular() { return State.DatumEvaluatorVectorPerpendicular; }
-        public void nativeSetDatumEvaluatorVectorPerpendicular(double angle) { State.DatumEvaluatorVectorPerpendicular = Math.Sin(angle); }
+        public void nativeSetDatumEvaluatorVectorPerpendicular(double angle) { Changed.DatumEvaluatorVectorPerpendicular = Math.Sin(angle); }
 
         public double nativeMinimumSeparationLineTolerance() { return State.MinimumSeparationLineTolerance; }
-        public void nativeSetMinimumSeparationLineTolerance(double value) { State.MinimumSeparationLineTolerance = value; }
+        public void nativeSetMinimumSeparationLineTolerance(double value) { Changed.MinimumSeparationLineTolerance = value; }
 
         public double nativeMinimumSeparationCircleTolerance() { return State.MinimumSeparationCircleTolerance; }
-        public void nativeSetMinimumSeparationCircleTolerance(double value) { State.MinimumSeparationCircleTolerance = value; }
+        public void nativeSetMinimumSeparationCircleTolerance(double value) { Changed.MinimumSeparationCircleTolerance = value; }
 
         public double nativeMinimumSeparationEllipseTolerance() { return State.MinimumSeparationEllipseTolerance; }
-        public void nativeSetMinimumSeparationEllipseTolerance(double value) { State.MinimumSeparationEllipseTolerance = value; }
+        public void nativeSetMinimumSeparationEllipseTolerance(double value) { Changed.MinimumSeparationEllipseTolerance = value; }
 
         public double nativeMinimumSeparationPlaneTolerance() { return State.MinimumSeparationPlaneTolerance; }
-        public void nativeSetMinimumSeparationPlaneTolerance(double value) { State.MinimumSeparationPlaneTolerance = value; }
+        public void nativeSetMinimumSeparationPlaneTolerance(double value) { Changed.MinimumSeparationPlaneTolerance = value; }
 
         public double nativeMinimumSeparationCylinderTolerance() { return State.MinimumSeparationCylinderTolerance; }
-        public void nativeSetMinimumSeparationCylinderTolerance(double value) { State.MinimumSeparationCylinderTolerance = value; }
+        public void nativeSetMinimumSeparationCylinderTolerance(double value) { Changed.MinimumSeparationCylinderTolerance = value; }
 
         public double nativeMinimumSeparationConeTolerance() { return State.MinimumSeparationConeTolerance; }
-        public void nativeSetMinimumSeparationConeTolerance(double value) { State.MinimumSeparationConeTolerance = value; }
+        public void nativeSetMinimumSeparationConeTolerance(double value) { Changed.MinimumSeparationConeTolerance = value; }
 
         public double nativeMinimumSeparationSphereTolerance() { return State.MinimumSeparationSphereTolerance; }
-        public void nativeSetMinimumSeparationSphereTolerance(double value) { State.MinimumSeparationSphereTolerance = value; }
+        public void nativeSetMinimumSeparationSphereTolerance(double value) { Changed.MinimumSeparationSphereTolerance = value; }
 
         public double nativeMinimumSeparationClosedSlotTolerance() { return State.MinimumSeparationClosedSlotTolerance; }
-        public void nativeSetMinimumSeparationClosedSlotTolerance(double value) { State.MinimumSeparationClosedSlotTolerance = value; }
+        public void nativeSetMinimumSeparationClosedSlotTolerance(double value) { Changed.MinimumSeparationClosedSlotTolerance = value; }
 
         public double nativeMinimumSeparationClosedSlot3DTolerance() { return State.MinimumSeparationClosedSlot3DTolerance; }
-        public void nativeSetMinimumSeparationClosedSlot3DTolerance(double value) { State.MinimumSeparationClosedSlot3DTolerance = value; }
+        public void nativeSetMinimumSeparationClosedSlot3DTolerance(double value) { Changed.MinimumSeparationClosedSlot3DTolerance = value; }
 
         public double nativeMinimumSeparationTorusTolerance() { return State.MinimumSeparationTorusTolerance; }
-        public void nativeSetMinimumSeparationTorusTolerance(double value) { State.MinimumSeparationTorusTolerance = value; }
+        public void nativeSetMinimumSeparationTorusTolerance(double value) { Changed.MinimumSeparationTorusTolerance = value; }
 
         /// <summary>Kept as a sine, like the angle thresholds (the managed getter reads it through Math.Asin).</summary>
         public double nativeMinimumSeparationHexagonTolerance() { return State.MinimumSeparationHexagonTolerance; }
-        public void nativeSetMinimumSeparationHexagonTolerance(double value) { State.MinimumSeparationHexagonTolerance = Math.Sin(value); }
+        public void nativeSetMinimumSeparationHexagonTolerance(double value) { Changed.MinimumSeparationHexagonTolerance = Math.Sin(value); }
 
         public double nativeSpacingMinimumForLineFeature() { return State.SpacingMinimumForLineFeature; }
-        public void nativeSetSpacingMinimumForLineFeature(double value) { State.SpacingMinimumForLineFeature = value; }
+        public void nativeSetSpacingMinimumForLineFeature(double value) { Changed.SpacingMinimumForLineFeature = value; }
 
         public double nativeSpacingMinimumForPlaneFeature() { return State.SpacingMinimumForPlaneFeature; }
-        public void nativeSetSpacingMinimumForPlaneFeature(double value) { State.SpacingMinimumForPlaneFeature = value; }
+        public void nativeSetSpacingMinimumForPlaneFeature(double value) { Changed.SpacingMinimumForPlaneFeature = value; }
 
         public double nativeMinimumPercentBetweenLengthAndWidthForPlaneFeature() { return State.MinimumPercentBetweenLengthAndWidthForPlaneFeature; }
-        public void nativeSetMinimumPercentBetweenLengthAndWidthForPlaneFeature(double value) { State.MinimumPercentBetweenLengthAndWidthForPlaneFeature = value; }
+        public void nativeSetMinimumPercentBetweenLengthAndWidthForPlaneFeature(double value) { Changed.MinimumPercentBetweenLengthAndWidthForPlaneFeature = value; }
 
         public bool nativeStopEvaluation() { return State.StopEvaluation; }
-        public void nativeSetStopEvaluation(bool value) { State.StopEvaluation = value; }
+        public void nativeSetStopEvaluation(bool value) { Changed.StopEvaluation = value; }
 
         public int nativeMaxTorusLsqIterations() { return State.MaxTorusLsqIterations; }
-        public void nativeSetMaxTorusLsqIterations(int value) { State.MaxTorusLsqIterations = value; }
+        public void nativeSetMaxTorusLsqIterations(int value) { Changed.MaxTorusLsqIterations = value; }
 
         public bool nativeUseISOCommonDatums() { return State.UseISOCommonDatums; }
-        public void nativeSetUseISOCommonDatums(bool value) { State.UseISOCommonDatums = value; }
+        public void nativeSetUseISOCommonDatums(bool value) { Changed.UseISOCommonDatums = value; }
 
         public bool nativeUseASME09BasicDistance() { return State.UseASME09BasicDistance; }
-        public void nativeSetUseASME09BasicDistance(bool value) { State.UseASME09BasicDistance = value; }
+        public void nativeSetUseASME09BasicDistance(bool value) { Changed.UseASME09BasicDistance = value; }
 
         public bool nativeUseEnvelopePrincipalAsDefaultForPerStandard() { return State.UseEnvelopePrincipalAsDefaultForPerStandard; }
-        public void nativeSetUseEnvelopePrincipalAsDefaultForPerStandard(bool value) { State.UseEnvelopePrincipalAsDefaultForPerStandard = value; }
+        public void nativeSetUseEnvelopePrincipalAsDefaultForPerStandard(bool value) { Changed.UseEnvelopePrincipalAsDefaultForPerStandard = value; }
 
         /// <summary>Cosine of the smallest angle the points of a cross section must cover.</summary>
         public double nativeCircularCrossSectionRequiredCoverageAngle() { return State.CircularCrossSectionRequiredCoverageAngle; }
-        public void nativeSetCircularCrossSectionRequiredCoverageAngle(double angle) { State.CircularCrossSectionRequiredCoverageAngle = Math.Cos(angle); }
+        public void nativeSetCircularCrossSectionRequiredCoverageAngle(double angle) { Changed.CircularCrossSectionRequiredCoverageAngle = Math.Cos(angle); }
 
         /// <summary>The angle itself, in radians.</summary>
         public double nativePerpendicularityParallelismSemanticsAngle() { return State.PerpendicularityParallelismSemanticsAngle; }
-        public void nativeSetPerpendicularityParallelismSemanticsAngle(double angle) { State.PerpendicularityParallelismSemanticsAngle = angle; }
+        public void nativeSetPerpendicularityParallelismSemanticsAngle(double angle) { Changed.PerpendicularityParallelismSemanticsAngle = angle; }
 
         public bool nativeUsePatternOfLinearPointsAsLineDatum() { return State.UsePatternOfLinearPointsAsLineDatum; }
-        public void nativeSetUsePatternOfLinearPointsAsLineDatum(bool value) { State.UsePatternOfLinearPointsAsLineDatum = value; }
+        public void nativeSetUsePatternOfLinearPointsAsLineDatum(bool value) { Changed.UsePatternOfLinearPointsAsLineDatum = value; }
 
         public bool nativeSolveCommonDatumParallelLinearCylindersSimultaneously() { return State.SolveCommonDatumParallelLinearCylindersSimultaneously; }
-        public void nativeSetSolveCommonDatumParallelLinearCylindersSimultaneously(bool value) { State.SolveCommonDatumParallelLinearCylindersSimultaneously = value; }
+        public void nativeSetSolveCommonDatumParallelLinearCylindersSimultaneously(bool value) { Changed.SolveCommonDatumParallelLinearCylindersSimultaneously = value; }
 
         public bool nativeAllowZoneReductionWhenEvaluatingSurfaceProfile() { return State.AllowZoneReductionWhenEvaluatingSurfaceProfile; }
-        public void nativeSetAllowZoneReductionWhenEvaluatingSurfaceProfile(bool value) { State.AllowZoneReductionWhenEvaluatingSurfaceProfile = value; }
+        public void nativeSetAllowZoneReductionWhenEvaluatingSurfaceProfile(bool value) { Changed.AllowZoneReductionWhenEvaluatingSurfaceProfile = value; }
     }
 
     /// <summary>
@@ -280,6 +289,12 @@ namespace GDTAnalysis
     internal sealed class ConfigurationState : NativeState
     {
         private const double Degree = Math.PI / 180.0;
+
+        /// <summary>
+        /// Bumped by every write to any configuration (global or an object's), so that a fit that
+        /// read the thresholds is redone at its next read (FeatureState.FitStamp).
+        /// </summary>
+        internal static long Changes;
 
         internal double CheckPerStandardParallel;
         internal double CheckPerStandardPerpendicular;
@@ -331,6 +346,7 @@ namespace GDTAnalysis
         /// </summary>
         internal void ResetThresholdsToDefault()
         {
+            Changes++;
             CheckPerStandardParallel = Math.Sin(1.0 * Degree);
             CheckPerStandardPerpendicular = Math.Sin(1.0 * Degree);
             CheckPerStandardCoincident = 0.001;

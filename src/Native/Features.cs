@@ -286,6 +286,17 @@ namespace GDTAnalysis
                 s.IsSuppressed = value;
             }
         }
+
+        /// <summary>Gives a feature the configuration its own fits read (null: the global one).</summary>
+        public void nativeSetConfiguration(CCommandConfiguration* cfg)
+        {
+            FeatureState s = Module1.GetState<FeatureState>(m_state);
+            if (s != null)
+            {
+                s.Configuration = Module1.GetState<ConfigurationState>(cfg);
+                s.InputsChanged();
+            }
+        }
     }
 
     /// <summary>
@@ -398,10 +409,16 @@ namespace GDTAnalysis
         }
 
         /// <summary>
-        /// Bumped whenever the points or an option of the feature change, so that a feature that
-        /// fits its own points (a measured feature) fits again at its next Ensure.
+        /// Bumped whenever the points, an option or the configuration of the feature change, so that
+        /// a feature that fits its own points (a measured feature) fits again at its next Ensure.
         /// </summary>
         internal int InputVersion;
+
+        /// <summary>
+        /// The feature's own configuration (the object's Configuration), read by its fits in Ensure
+        /// while its block is alive; null (or released): the global one.
+        /// </summary>
+        internal ConfigurationState Configuration;
 
         /// <summary>FitStamp() of the inputs of the current fit; -1 when there is none.</summary>
         private long m_fitStamp = -1;
@@ -417,10 +434,13 @@ namespace GDTAnalysis
             get { return false; }
         }
 
-        /// <summary>A number that changes whenever anything the fit reads changes.</summary>
+        /// <summary>
+        /// A number that changes whenever anything the fit reads changes: the inputs, or a value of
+        /// any configuration (both counts only grow, so their sum changes with either).
+        /// </summary>
         internal virtual long FitStamp()
         {
-            return InputVersion;
+            return InputVersion + ConfigurationState.Changes;
         }
 
         /// <summary>True when the actual geometry is there (always for features without one).</summary>
@@ -442,7 +462,8 @@ namespace GDTAnalysis
 
         /// <summary>
         /// Makes the geometry named by which available to a consumer (a construction, a datum, a
-        /// tolerance, a read-back). A measured feature fits its points here, when they or its options
+        /// tolerance, a read-back). A measured feature fits its points here, with its own
+        /// configuration (else the global one), when they, its options or a configuration value
         /// changed since its last fit (always with an external source, whose points may change
         /// unseen); a failed fit leaves no actual and its error message goes to errs (errs null: to
         /// the process-wide queue that ErrorMessageCollection shows). Its missing nominal is built
@@ -455,9 +476,10 @@ namespace GDTAnalysis
             {
                 return which == GDTActualNominal.GDT_NOMINAL || HasActual;
             }
+            CCommandConfiguration* cfg = Configuration != null ? (CCommandConfiguration*)Configuration.Self : null;
             if (which == GDTActualNominal.GDT_NOMINAL)
             {
-                return HasNominal || Compute(which, errs, null);
+                return HasNominal || Compute(which, errs, cfg);
             }
             long stamp = FitStamp();
             if (HasActual && stamp == m_fitStamp && ExternalSource == null)
@@ -466,7 +488,7 @@ namespace GDTAnalysis
             }
             ClearActual();
             m_fitStamp = -1;
-            if (!Compute(which, errs, null))
+            if (!Compute(which, errs, cfg))
             {
                 ClearActual();
                 return false;

@@ -8,8 +8,9 @@
 // geometry as plain numbers) and answers IsValidFor from the kind of feature.
 //
 // A measured feature has no Compute of its own in the managed API: its state fits its compensated
-// points lazily, in FeatureState.Ensure (Features.cs), when the points or an option changed since the
-// last fit and the geometry is needed (GetAct<Shape>, GetConstructPoints, a construction, a datum, a
+// points lazily, in FeatureState.Ensure (Features.cs), with its own configuration, else the global
+// one, when the points, an option or a configuration value changed since the last fit and the
+// geometry is needed (GetAct<Shape>, GetConstructPoints, a construction, a datum, a
 // tolerance). Compute(Actual) is that fit, with the shared kernel (Kernel.cs) and the technique the
 // class's ...EvalTech enum names (MeasuredFit); Compute(Nominal) builds a missing nominal from the
 // nominal points. The mid point and minimum sphere constructions compute in Constructions1.cs.
@@ -946,7 +947,12 @@ namespace GDTAnalysis
         /// </summary>
         internal static bool Spaced(IList<Vec3> pts, bool plane, string name, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
         {
-            ConfigurationState c = Module1.ConfigurationOf(cfg);
+            return Spaced(pts, plane, name, errs, Module1.ConfigurationOf(cfg));
+        }
+
+        /// <summary>Spaced with the configuration state c (a form tolerance's).</summary>
+        internal static bool Spaced(IList<Vec3> pts, bool plane, string name, CCommandErrorQueue* errs, ConfigurationState c)
+        {
             double length, width, spacing = plane ? c.SpacingMinimumForPlaneFeature : c.SpacingMinimumForLineFeature;
             FittingKernel.Extents(pts, out length, out width);
             if (length < spacing || (plane && width < spacing))
@@ -2741,7 +2747,7 @@ namespace GDTAnalysis
         {
             unchecked
             {
-                return InputVersion * 1000003L
+                return base.FitStamp() * 1000003L
                     + (TopReferenceFeature != null ? TopReferenceFeature.FitStamp() : 0) * 1009L
                     + (OpenSideReferenceFeature != null ? OpenSideReferenceFeature.FitStamp() : 0);
             }

@@ -652,7 +652,8 @@ namespace GDTAnalysis
         internal bool InvalidCrossSectionFound;
         /// <summary>
         /// The configuration Evaluate was given (the object's, else the global one): the minimum
-        /// separation tolerances of the fits and StopEvaluation between sections.
+        /// separation tolerances of the fits, StopEvaluation between sections and the spacing
+        /// minimums of a plane and a line (flatness, straightness).
         /// </summary>
         protected ConfigurationState Configuration;
 
@@ -734,7 +735,8 @@ namespace GDTAnalysis
 
         /// <summary>
         /// Surface flatness of the points, or planar median flatness of the mid points of opposed
-        /// points; per unit area, the flatness of the worst unit area.
+        /// points; per unit area, the flatness of the worst unit area. Points that are no plane by
+        /// the configuration's spacing and width (MeasuredFit.Spaced) fail it.
         /// </summary>
         protected override unsafe bool EvaluateForm(List<Vec3> pts, CCommandErrorQueue* errs)
         {
@@ -759,6 +761,10 @@ namespace GDTAnalysis
             if (!Flatness(pts, outward, out o, out n, out d))
             {
                 Module1.AddError(errs, "Flatness needs at least three points that are not on one line.");
+                return false;
+            }
+            if (!MeasuredFit.Spaced(pts, true, "Flatness", errs, Configuration))
+            {
                 return false;
             }
             List<Vec3> area = pts;
@@ -923,7 +929,8 @@ namespace GDTAnalysis
         /// Planar median zone: the range across the line along the planar zone vector. Surface
         /// line elements: the points cut by planes normal to the planar zone vector, one result per
         /// element, each the range across its line within its plane. Per unit length: the worst
-        /// window of that length along the line.
+        /// window of that length along the line. A line (or median line) whose points are no line
+        /// by the configuration's spacing (MeasuredFit.Spaced) fails it.
         /// </summary>
         protected override unsafe bool EvaluateForm(List<Vec3> pts, CCommandErrorQueue* errs)
         {
@@ -978,6 +985,10 @@ namespace GDTAnalysis
                     medians.Add(c);
                 }
                 pts = medians;
+            }
+            if (pts.Count >= 2 && !MeasuredFit.Spaced(pts, false, "Straightness", errs, Configuration))
+            {
+                return false;
             }
             if (pts.Count < 2 || !AddLine(pts, ZoneType == CylindricalZone ? null : vector, zone))
             {

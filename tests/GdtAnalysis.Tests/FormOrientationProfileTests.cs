@@ -214,6 +214,36 @@ namespace GdtAnalysis.Tests
             Assert.True(flatness.Evaluate());
             Assert.Equal(0.048, flatness.GetResults()[0].MeasuredDeviation, 5);
         }
+
+        [Fact]
+        public void FlatnessAndStraightnessNeedTheSpacingOfAPlaneAndALine()
+        {
+            // The level 40 x 40 grid (flatness 0) is no plane under a spacing minimum of 100 in the
+            // flatness' configuration; five points 40 along x, the middle one 0.02 up (straightness
+            // 0.02 across), are no line under a global spacing minimum of 50.
+            GdtFlatness flatness = new GdtFlatness { Feature = Parts.Plane(Parts.Grid((x, y) => 0)), Tolerance = 0.1 };
+            flatness.Configuration = MidaVex.GdtAnalysis.GDTAnalysis.CreateCommandConfiguration();
+            Assert.True(flatness.Evaluate());
+            Assert.Equal(0.0, flatness.GetResults()[0].MeasuredDeviation, 6);
+            flatness.Configuration.SpacingMinimumForPlaneFeature = 100;
+            Assert.Equal(1, Parts.FailingEvaluate(flatness));
+            GdtLine line = new GdtLine();
+            line.SetCompPts(Parts.Pts(Enumerable.Range(0, 5).Select(n => Parts.Pt(10 * n, 0, 0, 0, 0, 1, n == 2 ? 0.02 : 0))));
+            GdtStraightness straightness = new GdtStraightness { Feature = line, Tolerance = 0.1 };
+            straightness.ZoneType = GdtStraightness.GdtStraightnessZoneType.PlanarMedianStraightness;
+            straightness.SetPlanarZoneVector(new GeoUnitVector(0, 0, 1));
+            Assert.True(straightness.Evaluate());
+            Assert.Equal(0.02, straightness.GetResults()[0].MeasuredDeviation, 6);
+            try
+            {
+                MidaVex.GdtAnalysis.GDTAnalysis.SpacingMinimumForLineFeature = 50;
+                Assert.Equal(1, Parts.FailingEvaluate(straightness));
+            }
+            finally
+            {
+                MidaVex.GdtAnalysis.GDTAnalysis.ResetThresholdsToDefault();
+            }
+        }
     }
 
     public class OrientationToleranceTests

@@ -347,6 +347,43 @@ namespace GdtAnalysis.Tests
         }
 
         [Fact]
+        public void AMeasuredFeatureFitsWithItsOwnConfiguration()
+        {
+            // The pushed out ring above: a circle tolerance of 1 in the circle's own configuration
+            // stops its minimum zone search near the least squares centre (0.075, 0), not at 0.15.
+            List<double[]> pts = Shapes.Ring(0, 0, 0, 5, 8, 0).ToList();
+            pts[0] = Shapes.P(5.3, 0, 0, 1, 0, 0);
+            GdtCircle circle = new GdtCircle { IsInner = false, DesiredComputationTechnique = GdtCircle.GdtCircleEvalTech.MinimumSeparation };
+            circle.SetCompPts(Shapes.Comp(pts));
+            circle.Configuration = MidaVex.GdtAnalysis.GDTAnalysis.CreateCommandConfiguration();
+            circle.Configuration.MinimumSeparationCircleTolerance = 1;
+            Assert.True(Math.Abs(circle.GetActCircle().X - 0.075) < 0.01);
+        }
+
+        [Fact]
+        public void AChangedThresholdRefitsAFittedFeature()
+        {
+            // The plane z = 2 of the corners of a 10 x 10 square, fitted once: a spacing minimum of
+            // 100, global or in its own configuration, then leaves it no plane.
+            GdtPlane plane = new GdtPlane();
+            plane.SetCompPts(Shapes.Comp(new[] { Shapes.P(0, 0, 2), Shapes.P(10, 0, 2), Shapes.P(0, 10, 2), Shapes.P(10, 10, 2) }));
+            try
+            {
+                Assert.Equal(2.0, plane.GetActPlane().Z, 9);
+                MidaVex.GdtAnalysis.GDTAnalysis.SpacingMinimumForPlaneFeature = 100;
+                Assert.Null(plane.GetActPlane());
+            }
+            finally
+            {
+                MidaVex.GdtAnalysis.GDTAnalysis.ResetThresholdsToDefault();
+            }
+            plane.Configuration = MidaVex.GdtAnalysis.GDTAnalysis.CreateCommandConfiguration();
+            Assert.Equal(2.0, plane.GetActPlane().Z, 9);
+            plane.Configuration.SpacingMinimumForPlaneFeature = 100;
+            Assert.Null(plane.GetActPlane());
+        }
+
+        [Fact]
         public void ProbePointsAreCompensatedOntoTheSurface()
         {
             // A hole of radius 5: the surface normal points to the axis, a ruby of radius 1 touches
