@@ -763,7 +763,7 @@ namespace GDTAnalysis
                 Module1.AddError(errs, "Flatness needs at least three points that are not on one line.");
                 return false;
             }
-            if (!MeasuredFit.Spaced(pts, true, "Flatness", errs, Configuration))
+            if (!MeasuredFit.Spaced(pts, true, "Plane", errs, Configuration))
             {
                 return false;
             }
@@ -986,7 +986,7 @@ namespace GDTAnalysis
                 }
                 pts = medians;
             }
-            if (pts.Count >= 2 && !MeasuredFit.Spaced(pts, false, "Straightness", errs, Configuration))
+            if (pts.Count >= 2 && !MeasuredFit.Spaced(pts, false, "Line", errs, Configuration))
             {
                 return false;
             }
