@@ -10,7 +10,8 @@
 // slot, hexagon, notch, width) share FitSized; the minimum zone boundaries (MinimumZoneOuter/Inner)
 // size the minimum zone location to its largest or smallest distance. Surfaces, curves and surfaces
 // of revolution fit a motion or an axis by least squares on the points' deviations from their
-// nominals.
+// nominals; a surface's minimum deviation motion then solves linear programmes (a small simplex
+// method) on the linearised deviations until its largest deviation stops falling.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -1080,7 +1081,8 @@ namespace GDTAnalysis
         /// The motion is expressed in a frame (12 numbers: the rows of its axes, then its origin):
         /// translations tx, ty, tz along its axes and rotations rx, ry, rz about them; free says which
         /// of the six move. Least squares (Levenberg-Marquardt), or with minimax the largest absolute
-        /// residual minimised (Nelder-Mead from the least squares answer). rotation is row by row;
+        /// residual minimised (MinimaxResiduals from the least squares answer, the rotations measured
+        /// by the nominal points' largest lever arm about the frame origin). rotation is row by row;
         /// a point moves to rotation * p + translation.
         /// </summary>
         internal static bool FitRigid(IList<Vec3> act, IList<Vec3> nom, IList<Vec3> nomNormals, bool[] free, double[] frame, bool minimax,
@@ -1129,7 +1131,8 @@ namespace GDTAnalysis
             }
             if (minimax && index.Length > 0)
             {
-                best = Minimize(q => res(q).Max(r => Math.Abs(r)), best, 1e-4);
+                double lever = Math.Max(1, nom.Max(n => (n - fo).Length));
+                best = MinimaxResiduals(res, best, index.Select(k => k < 3 ? 1 : lever).ToArray());
             }
             double[] pf = full(best);
             Func<Vec3, Vec3> rf = rotOf(pf);
@@ -1138,6 +1141,170 @@ namespace GDTAnalysis
             translation = fo - rf(fo) + fx * pf[0] + fy * pf[1] + fz * pf[2];
             residuals = res(best);
             return true;
+        }
+
+        /// <summary>
+        /// The parameters from q0 with the least largest absolute residual. Each round minimises the
+        /// largest linearised residual |r + J d| over steps d within a trust region (a linear
+        /// programme), takes the step when the true largest residual falls (widening the region when
+        /// the step gained at least half its prediction) and otherwise narrows the region, until a
+        /// step can gain nothing. unit[k] is what one of parameter k moves the residuals by (about),
+        /// so that the steps of different kinds compare.
+        /// </summary>
+        internal static double[] MinimaxResiduals(Func<double[], double[]> residuals, double[] q0, double[] unit)
+        {
+            int n = q0.Length;
+            double[] q = (double[])q0.Clone(), r = residuals(q);
+            double f = r.Max(v => Math.Abs(v)), radius = f;
+            for (int round = 0; round < 200 && radius > f * 1e-10; round++)
+            {
+                // Central differences per unit step: jac[k][i] = d r_i / d (q_k unit_k).
+                const double h = 1e-4;
+                double[][] jac = new double[n][];
+                for (int k = 0; k < n; k++)
+                {
+                    double[] qp = (double[])q.Clone(), qm = (double[])q.Clone();
+                    qp[k] += h / unit[k];
+                    qm[k] -= h / unit[k];
+                    double[] rp = residuals(qp), rm = residuals(qm);
+                    jac[k] = rp.Select((v, i) => (v - rm[i]) / (2 * h)).ToArray();
+                }
+                // max s over x = (d+, d-, s) >= 0: +-(r_i + J_i (d+ - d-)) + s <= f, d+-_k <= radius.
+                int m = r.Length;
+                double[,] a = new double[2 * m + 2 * n, 2 * n + 1];
+                double[] b = new double[2 * m + 2 * n], c = new double[2 * n + 1];
+                for (int i = 0; i < m; i++)
+                {
+                    for (int k = 0; k < n; k++)
+                    {
+                        a[2 * i, k] = a[2 * i + 1, n + k] = jac[k][i];
+                        a[2 * i, n + k] = a[2 * i + 1, k] = -jac[k][i];
+                    }
+                    a[2 * i, 2 * n] = a[2 * i + 1, 2 * n] = 1;
+                    b[2 * i] = f - r[i];
+                    b[2 * i + 1] = f + r[i];
+                }
+                for (int k = 0; k < 2 * n; k++)
+                {
+                    a[2 * m + k, k] = 1;
+                    b[2 * m + k] = radius;
+                }
+                c[2 * n] = 1;
+                double[] x = SimplexMax(a, b, c);
+                if (x == null)
+                {
+                    break;
+                }
+                double[] d = Enumerable.Range(0, n).Select(k => x[k] - x[n + k]).ToArray();
+                double predicted = r.Select((v, i) => Math.Abs(v + Enumerable.Range(0, n).Sum(k => jac[k][i] * d[k]))).Max();
+                if (f - predicted <= f * 1e-10)
+                {
+                    break;
+                }
+                double[] qn = q.Select((v, k) => v + d[k] / unit[k]).ToArray(), rn = residuals(qn);
+                double fn = rn.Max(v => Math.Abs(v));
+                if (fn < f)
+                {
+                    radius = (f - fn) >= 0.5 * (f - predicted) ? Math.Max(radius, 2 * d.Max(v => Math.Abs(v))) : radius;
+                    q = qn;
+                    r = rn;
+                    f = fn;
+                }
+                else
+                {
+                    radius = d.Max(v => Math.Abs(v)) / 4;
+                }
+            }
+            return q;
+        }
+
+        /// <summary>
+        /// The simplex method for: maximise c x subject to a x &lt;= b and x &gt;= 0, where b &gt;= 0
+        /// (so x = 0 is a vertex). A condensed tableau: row i reads basic(i) + sum_j t[i, j]
+        /// nonbasic(j) = t[i, n], the last row z + sum_j t[m, j] nonbasic(j) = t[m, n]; Bland's rule
+        /// (the lowest label enters and leaves) keeps degenerate steps from cycling. Returns x, or
+        /// null when the objective is unbounded or the pivots do not finish.
+        /// </summary>
+        private static double[] SimplexMax(double[,] a, double[] b, double[] c)
+        {
+            int m = b.Length, n = c.Length;
+            double[,] t = new double[m + 1, n + 1];
+            int[] basic = new int[m], nonbasic = new int[n];
+            for (int i = 0; i < m; i++)
+            {
+                for (int j = 0; j < n; j++)
+                {
+                    t[i, j] = a[i, j];
+                }
+                t[i, n] = b[i];
+                basic[i] = n + i;
+            }
+            for (int j = 0; j < n; j++)
+            {
+                t[m, j] = -c[j];
+                nonbasic[j] = j;
+            }
+            const double eps = 1e-12;
+            for (int pivots = 0; pivots < 50 * (m + n); pivots++)
+            {
+                int q = -1, p = -1;
+                for (int j = 0; j < n; j++)
+                {
+                    if (t[m, j] < -eps && (q < 0 || nonbasic[j] < nonbasic[q]))
+                    {
+                        q = j;
+                    }
+                }
+                if (q < 0)
+                {
+                    double[] x = new double[n];
+                    for (int i = 0; i < m; i++)
+                    {
+                        if (basic[i] < n)
+                        {
+                            x[basic[i]] = t[i, n];
+                        }
+                    }
+                    return x;
+                }
+                double least = double.PositiveInfinity;
+                for (int i = 0; i < m; i++)
+                {
+                    if (t[i, q] > eps)
+                    {
+                        double ratio = t[i, n] / t[i, q];
+                        if (ratio < least || (ratio == least && basic[i] < basic[p]))
+                        {
+                            least = ratio;
+                            p = i;
+                        }
+                    }
+                }
+                if (p < 0)
+                {
+                    return null;
+                }
+                double pivot = t[p, q];
+                for (int i = 0; i <= m; i++)
+                {
+                    if (i != p && t[i, q] != 0)
+                    {
+                        double ratio = t[i, q] / pivot;
+                        for (int j = 0; j <= n; j++)
+                        {
+                            t[i, j] = j == q ? -ratio : t[i, j] - ratio * t[p, j];
+                        }
+                    }
+                }
+                for (int j = 0; j <= n; j++)
+                {
+                    t[p, j] = j == q ? 1 / pivot : t[p, j] / pivot;
+                }
+                int label = basic[p];
+                basic[p] = nonbasic[q];
+                nonbasic[q] = label;
+            }
+            return null;
         }
 
         /// <summary>

@@ -518,6 +518,40 @@ namespace GdtAnalysis.Tests
             expected = patch.GetCompPts().Cast<CompPt>().Select((c, n) => expected[n] + (Math.Abs(c.GetNomPoint().X) == 10 ? shift : -shift)).Select(d => Math.Round(d, 4)).ToArray();
             Assert.Equal(expected, profile.GetResults().Cast<GdtProfileResult>().Select(r => Math.Round(r.MeasuredDeviation, 4)));
         }
+
+        [Fact]
+        public void MinimumDeviationSurfaceDatumReachesTheLeastLargestDeviation()
+        {
+            // z = 0.02x^2 - 0.015y^2 + 0.005xy + 0.1x on a 4 x 4 grid; point i raised by
+            // 0.012 sin(1.7i + 0.3) cos(0.9i) along its normal, then the whole turned by
+            // Rz 0.2, Ry -0.3, Rx 0.4 degrees (x first) and shifted by (0.15, -0.08, 0.25): the
+            // least largest deviation is 0.007607, with 7 points at the bound.
+            double[] g = { -30, -10, 10, 30 };
+            double r = Math.PI / 180, cz = Math.Cos(0.2 * r), sz = Math.Sin(0.2 * r), cy = Math.Cos(-0.3 * r), sy = Math.Sin(-0.3 * r), cx = Math.Cos(0.4 * r), sx = Math.Sin(0.4 * r);
+            Func<double[], double[]> turn = v =>
+            {
+                double y1 = cx * v[1] - sx * v[2], z1 = sx * v[1] + cx * v[2];
+                double x2 = cy * v[0] + sy * z1, z2 = -sy * v[0] + cy * z1;
+                return new[] { cz * x2 - sz * y1, sz * x2 + cz * y1, z2 };
+            };
+            CompPtCollection pts = new CompPtCollection();
+            for (int i = 0; i < 16; i++)
+            {
+                double x = g[i / 4], y = g[i % 4], fx = 0.04 * x + 0.005 * y + 0.1, fy = -0.03 * y + 0.005 * x, nl = Math.Sqrt(fx * fx + fy * fy + 1);
+                double[] n = { -fx / nl, -fy / nl, 1 / nl };
+                double d = 0.012 * Math.Sin(1.7 * i + 0.3) * Math.Cos(0.9 * i), z = 0.02 * x * x - 0.015 * y * y + 0.005 * x * y + 0.1 * x;
+                double[] a = turn(new[] { x + d * n[0], y + d * n[1], z + d * n[2] }), an = turn(n);
+                pts.Add(new CompPt(new GeoPoint(a[0] + 0.15, a[1] - 0.08, a[2] + 0.25), new GeoUnitVector(an[0], an[1], an[2]), new GeoPoint(x, y, z), new GeoUnitVector(n[0], n[1], n[2])));
+            }
+            GdtSurface surface = new GdtSurface { DatumSurfaceEvaluationTechnique = GdtSurface.GdtDatumSurfaceEvaluationTech.MinimumDeviation };
+            surface.SetCompPts(pts);
+            GdtSurfaceProfile profile = Block.With(new GdtSurfaceProfile { Feature = surface, Tolerance = 0.1 }, surface);
+            Assert.True(profile.Evaluate());
+            double[] dev = profile.GetResults().Cast<GdtProfileResult>().Select(p => Math.Abs(p.MeasuredDeviation)).ToArray();
+            Assert.Equal(0.007607, dev.Max(), 6);
+            Assert.Equal(7, dev.Count(v => v > dev.Max() - 1e-6));
+        }
+
         [Fact]
         public void PatternOfTwoHolesAsDatumBLocatesAndClocksTheFrame()
         {
