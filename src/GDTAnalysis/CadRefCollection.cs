@@ -51,7 +51,7 @@ public class CadRefCollection : CollectionBase, IGdtPersistance
 		
 		//save current items of the target collection before
 		//this collection's items are copied over them.
-		myArray = Array.CreateInstance(typeof(CadRef), this.Count + index);
+		myArray = Array.CreateInstance(typeof(CadRef), Math.Max(dats.Count, this.Count + index));
 		for (i = 0; i<dats.Count; i++)
 		{
 			myArray.SetValue(dats[i],i);
