@@ -40,10 +40,10 @@ namespace MidaVex.GdtAnalysis
 		[Description("Copies a composite position tier to the specified index.")]
 		public void CopyTo( CompositeSurfaceProfileSubsequentTierCollection tiers, int index )
 		{
-			// The temporary array is sized Count + index, so the target's own items must fit
-			// within the first index slots. For example, with 3 items here and index 2, the array
+			// The temporary array is sized to the larger of Count + index and the target's count,
+			// so the target's own items always fit. For example, with 3 items here and index 2, the array
 			// holds 5: target items at 0 and 1, this collection's items at 2 to 4.
-			var arr = System.Array.CreateInstance( typeof( CompositeSurfaceProfileSubsequentTier ), Count + index );
+			var arr = System.Array.CreateInstance( typeof( CompositeSurfaceProfileSubsequentTier ), Math.Max( Count + index, tiers.Count ) );
 			int i;
 			
 			// Keeps the target's existing items in front of the copied range. Items at or beyond
