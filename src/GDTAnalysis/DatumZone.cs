@@ -52,7 +52,7 @@ namespace MidaVex.GdtAnalysis
         public void CopyTo(DatumZoneCollection dats, int index)
         {
             
-            Array myArr = Array.CreateInstance(typeof(DatumZone), this.Count + index);
+            Array myArr = Array.CreateInstance(typeof(DatumZone), Math.Max(dats.Count, this.Count + index));
 
             for (int i = 0; i < dats.Count; i++)
             {
