@@ -469,11 +469,17 @@ namespace MidaVex.GdtAnalysis
         Marshal.Release(p);
       }
 
-      // Plane 1 is written before plane 2. LoadObject reads features by position in this order,
-      // and the intersect plane is not written here.
+      // Plane 1 is written before plane 2, then the intersect plane. LoadObject reads features by
+      // position in this order.
       if (m_pGdtPlaneFeature2 != null) {
         IntPtr  p = Marshal.GetIUnknownForObject(m_pGdtPlaneFeature2);
         coll.Add(new GdtPersistancePair(p.ToString(), m_pGdtPlaneFeature2));
+        Marshal.Release(p);
+      }
+
+      if (m_pGdtIntersectPlaneFeature != null) {
+        IntPtr  p = Marshal.GetIUnknownForObject(m_pGdtIntersectPlaneFeature);
+        coll.Add(new GdtPersistancePair(p.ToString(), m_pGdtIntersectPlaneFeature));
         Marshal.Release(p);
       }
 
@@ -527,6 +533,17 @@ namespace MidaVex.GdtAnalysis
         Marshal.Release(p);
         if (!exists)
           current = m_pGdtPlaneFeature2.ReferencedFeatures(current);
+      }
+
+      if ( m_pGdtIntersectPlaneFeature != null) {
+        bool    exists = false;
+        for (int i=0; !exists && i < current.Count; ++i)
+          exists = current[i].NamedObject.Equals(m_pGdtIntersectPlaneFeature);
+        IntPtr  p = Marshal.GetIUnknownForObject(m_pGdtIntersectPlaneFeature);
+        current.Add(new GdtPersistancePair(p.ToString(), m_pGdtIntersectPlaneFeature));
+        Marshal.Release(p);
+        if (!exists)
+          current = m_pGdtIntersectPlaneFeature.ReferencedFeatures(current);
       }
 
       return (current);
@@ -649,7 +666,7 @@ namespace MidaVex.GdtAnalysis
 
       n1 = 0;
       // The loop walks mask bits 0 to 2 while n1 indexes features in order. For example, a mask of
-      // 2 makes features[0] plane 2. Bit 2 never consumes an entry.
+      // 2 makes features[0] plane 2. Bit 2 is the intersect plane.
       for (int i = 0; features != null && i < 3; ++i) 
       {
         if (((1 << i) & traitFlags) != 0)
@@ -666,6 +683,13 @@ namespace MidaVex.GdtAnalysis
             {
               GdtPersistancePair pair = (GdtPersistancePair)features[n1];
               this.SetPlaneFeature2( pair.NamedObject as GdtFeature );
+              n1++;
+            }
+          } else if (i == 2) {
+            if (n1 < features.Count)
+            {
+              GdtPersistancePair pair = (GdtPersistancePair)features[n1];
+              this.SetIntersectPlaneFeature( pair.NamedObject as GdtFeature );
               n1++;
             }
           } 

@@ -486,6 +486,12 @@ namespace GdtAnalysis.Tests
             C2.Xyz(0, 0, 1, w.DirectionI, w.DirectionJ, w.DirectionK);
             Assert.Equal(Math.PI / 2, w.Angle, 9);
             Assert.True(wedge.IsInner);
+
+            // The width across the flanks' lines in the plane z = 3 needs the intersect plane,
+            // which a reload keeps.
+            wedge.SetIntersectPlaneFeature(C2.RefPlane(0, 0, 3, 0, 0, 1));
+            wedge.WidthTechnique = GdtCompoundWedge.GdtCompoundWedgeWidthTech.TwoIntersectLinesFromInteresctPlane;
+            Assert.True(Persist.Reload(wedge).Compute(C2.Nom));
         }
 
         [Fact]
