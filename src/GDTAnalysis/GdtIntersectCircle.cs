@@ -311,8 +311,17 @@ namespace MidaVex.GdtAnalysis
 		[ComVisible(false)]
 		public override GdtPersistancePairCollection ReferencedAnnotations(GdtPersistancePairCollection current)
 		{
-			// The base method is not called here, so no annotations from the base class or the
-			// referenced features are reported.
+			// Annotations from the base class and the referenced features are reported.
+			current = base.ReferencedAnnotations(current);
+
+			GdtFeature	pGdtFeature = m_pGdtFeature;
+			if (pGdtFeature != null)
+				current = pGdtFeature.ReferencedAnnotations(current);
+
+			GdtAppliedFeature	pGdtAppliedFeature = m_pGdtAppliedFeature;
+			if (pGdtAppliedFeature != null)
+				current = pGdtAppliedFeature.ReferencedAnnotations(current);
+
 			return current;
 		}
 
