@@ -29,17 +29,17 @@ namespace MidaVex.GdtAnalysis
 		[Description("Copies a probe point to the specified index.")]
 		public void CopyTo(ProbePointCollection pts, int index)
 		{
-			// The array has Count+index slots, so SetValue throws when pts holds more items than
-			// that, and slots below index stay null when pts is shorter than index.
-			Array array = Array.CreateInstance(typeof(ProbePoint), this.Count + index);
+			// The array has enough slots for pts's items and for Count items from index, and
+			// slots below index stay null when pts is shorter than index.
+			Array array = Array.CreateInstance(typeof(ProbePoint), Math.Max(pts.Count, this.Count + index));
 			int num = 0;
 			while (num < pts.Count)
 			{
 				array.SetValue(pts[num], num);
 				num++;
 			}
-			// Overwrites the slots from index onward, so any of pts's items past index are
-			// dropped.
+			// Overwrites the slots from index onward, so pts's items in that range are
+			// replaced.
 			base.List.CopyTo(array, index);
 			// pts is cleared only after the array is filled, so an exception above leaves pts
 			// unchanged.

@@ -400,6 +400,16 @@ namespace GdtAnalysis.Tests
             CompPt first = hole.GetCompPts()[0];
             Shapes.Near(new[] { 5.0, 0, 1 }, Shapes.Xyz(first.GetActPoint()));
             Assert.Equal(5.0, hole.GetActCircle().R, 9);
+
+            // Two points copied into the six from index 1 replace the second and third and keep
+            // the rest.
+            ProbePointCollection lastTwo = new ProbePointCollection();
+            lastTwo.Add(probes[4]);
+            lastTwo.Add(probes[5]);
+            lastTwo.CopyTo(probes, 1);
+            Assert.Equal(6, probes.Count);
+            Assert.Same(lastTwo[0], probes[1]);
+            Assert.Same(lastTwo[1], probes[5]);
         }
 
         [Fact]
