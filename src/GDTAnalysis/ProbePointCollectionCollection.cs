@@ -29,9 +29,9 @@ namespace MidaVex.GdtAnalysis
 		[Description("Copies a probe point collection to the specified index.")]
 		public void CopyTo(ProbePointCollectionCollection pts, int index)
 		{
-			// The array has Count+index slots, so SetValue throws when pts holds more than that,
+			// The array has at least Count+index slots and keeps any entries of pts beyond that,
 			// and null entries are added when pts is shorter than index.
-			Array array = Array.CreateInstance(typeof(ProbePointCollection), this.Count + index);
+			Array array = Array.CreateInstance(typeof(ProbePointCollection), Math.Max(pts.Count, this.Count + index));
 			int num = 0;
 			while (num < pts.Count)
 			{
