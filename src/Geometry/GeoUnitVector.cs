@@ -149,7 +149,7 @@ namespace MidaVex.Geometry
             if (vec != null)
             {
                 CUnitVector* tmp = this.m_pCUnitVector;
-                if (tmp != null)
+                if (tmp != null && vec.m_pCUnitVector != null)
                 {
                     d = Module1.CVectorDot((CVector*)vec.m_pCUnitVector, (CVector*)tmp);
                 }
