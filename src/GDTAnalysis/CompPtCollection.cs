@@ -35,11 +35,10 @@ public class CompPtCollection : CollectionBase
 
    [System.ComponentModel.Description("Copies a comp pt to the specified index.")]
    public void CopyTo(CompPtCollection pts, int index){
-      // Array sized Count + index: pts keeps its items below index, and this collection's items
-      // overwrite from index on. Example: pts holds 4, this holds 3, index 1 gives pts[0] then
-      // this[0..2].
-      Array cArray = Array.CreateInstance(typeof(CompPt),this.Count+index);
-      // pts must hold no more than Count + index items, or SetValue throws.
+      // Array sized Count + index, or pts's count when larger: pts keeps its items below index, and
+      // this collection's items overwrite from index on. Example: pts holds 4, this holds 3, index
+      // 1 gives pts[0] then this[0..2].
+      Array cArray = Array.CreateInstance(typeof(CompPt),Math.Max(pts.Count,this.Count+index));
       for(int i=0;i<pts.Count;++i)
       {
          cArray.SetValue(pts[i],i);

@@ -869,12 +869,11 @@ namespace MidaVex.GdtAnalysis
             // Builds the combined result in a scratch array because the target is cleared and
             // refilled, not written in place.
             var datumS = Array.CreateInstance(typeof(DatumSimulator),
-                Count + index);
+                Math.Max(dats.Count, Count + index));
 
             // Seeds the new array with the target collection's current items, so they keep their
-            // positions ahead of the copied range. The array holds Count + index slots, so this
-            // only fits while dats.Count is no larger than Count + index; otherwise SetValue
-            // throws IndexOutOfRangeException.
+            // positions ahead of the copied range. The array holds Count + index slots, or
+            // dats.Count when that is larger.
             for (int i = 0; i < dats.Count; i++) datumS.SetValue(dats[i], i);
 
             // Writes this collection's items starting at slot index. Any target items stored at or
@@ -886,8 +885,8 @@ namespace MidaVex.GdtAnalysis
             // leaves the target unchanged.
             dats.Clear();
 
-            // Re-adds every slot, including null gaps, so afterwards dats.Count always equals
-            // Count + index.
+            // Re-adds every slot, including null gaps, so afterwards dats.Count equals the array
+            // length.
             for (int i = 0; i < datumS.Length; i++)
                 dats.Add((DatumSimulator)datumS.GetValue(i));
         }

@@ -37,12 +37,12 @@ namespace MidaVex.GdtAnalysis
         public void CopyTo(MidaVex.GdtAnalysis.GdtAppliedFeatureCollection dats, int index)
         {
             int i;
-            // Creates a combined array sized this.Count + index. The caller's first items fill
-            // slots 0 through index-1, and this collection is copied in starting at index. For
-            // example, with dats holding 2 and this holding 3, index 2 gives a 5-slot result: two
-            // of dats, then three of this. When dats holds more than index items, its later items
-            // fall inside the overwritten range or outside the array.
-            System.Array array = System.Array.CreateInstance(typeof(MidaVex.GdtAnalysis.GdtAppliedFeature), (this.Count + index));
+            // Creates a combined array sized this.Count + index, or dats.Count when larger. The
+            // caller's first items fill slots 0 through index-1, and this collection is copied in
+            // starting at index. For example, with dats holding 2 and this holding 3, index 2 gives
+            // a 5-slot result: two of dats, then three of this. When dats holds more than index
+            // items, its later items are overwritten or kept past the copied range.
+            System.Array array = System.Array.CreateInstance(typeof(MidaVex.GdtAnalysis.GdtAppliedFeature), System.Math.Max(dats.Count, this.Count + index));
             i = 0; if (0 < dats.Count) do
                 {
                     array.SetValue((MidaVex.GdtAnalysis.GdtAppliedFeature)dats[i], i);

@@ -667,11 +667,11 @@ namespace MidaVex.GdtAnalysis
 		{
 			int i;
 
-			// The temporary array is sized Count+index, so it holds this collection's items at
-			// index onward, with slots 0..index-1 taken from tiers; tiers entries beyond index are
-			// overwritten or, if tiers has more than Count+index items, SetValue throws. Example:
-			// Count 3, index 2 gives 5 slots, tiers[0..1] then this[0..2].
-			Array temp = Array.CreateInstance(typeof(CompositeLineProfileSubsequentTier),Count+index);
+			// The temporary array is sized Count+index, or tiers.Count when larger, so it holds this
+			// collection's items at index onward, with slots 0..index-1 taken from tiers; tiers
+			// entries from index on are overwritten. Example: Count 3, index 2 gives 5 slots,
+			// tiers[0..1] then this[0..2].
+			Array temp = Array.CreateInstance(typeof(CompositeLineProfileSubsequentTier),Math.Max(tiers.Count,Count+index));
 
 			for( i=0;i<tiers.Count;i++)
 			{
@@ -680,9 +680,8 @@ namespace MidaVex.GdtAnalysis
 
 			List.CopyTo(temp,index);
 
-			// The target is rebuilt from the temporary array, so afterwards it holds exactly
-			// Count+index items, with any null slots added as null when tiers had fewer than index
-			// items.
+			// The target is rebuilt from the temporary array, so afterwards it holds exactly its
+			// items, with any null slots added as null when tiers had fewer than index items.
 			tiers.Clear();
 
 			for( i=0;i<temp.Length;i++)

@@ -1138,12 +1138,12 @@ System.ComponentModel.Description("A collection of CompositePositionSubsequentTi
 		public void CopyTo (CompositePositionSubsequentTierCollection tiers, int index)
 		{
 		    int cnt;
-			// The buffer length is this collection's Count plus index. For example, if tiers holds
-			// [a,b,c], this collection holds [x,y] and index is 1, the length is 3. The array
-			// fills as [a,b,c] and becomes [a,x,y] after List.CopyTo, so tiers ends as [a,x,y].
-			Array array = Array.CreateInstance (typeof (CompositePositionSubsequentTier), Count + index);
-			// The existing entries of tiers are placed first, so positions below index survive. If
-			// tiers holds more than Count+index entries, SetValue throws before tiers is changed.
+			// The buffer length is this collection's Count plus index, or tiers.Count when larger.
+			// For example, if tiers holds [a,b,c], this collection holds [x,y] and index is 1, the
+			// length is 3. The array fills as [a,b,c] and becomes [a,x,y] after List.CopyTo, so
+			// tiers ends as [a,x,y].
+			Array array = Array.CreateInstance (typeof (CompositePositionSubsequentTier), Math.Max (tiers.Count, Count + index));
+			// The existing entries of tiers are placed first, so positions below index survive.
 			for (cnt = 0; cnt < tiers.Count; cnt++)
 				array.SetValue (tiers[cnt], cnt);
 

@@ -51,12 +51,11 @@ namespace MidaVex.GdtAnalysis
 		[Description("Copies a datum target to the specified index.")]
 		public void CopyTo(GdtDatumTargetCollection pts, int index)
 		{
-			// The array holds Count+index slots. For example, with 3 items here and index 2 it has
-			// 5 slots, and pts itself ends up with exactly that many items.
-			Array array = Array.CreateInstance(typeof(GdtDatumTarget),Count+index);
+			// The array holds Count+index slots, or pts's count when larger. For example, with 3
+			// items here, index 2 and 2 items in pts it has 5 slots, and pts ends up with that many.
+			Array array = Array.CreateInstance(typeof(GdtDatumTarget),Math.Max(pts.Count,Count+index));
 			int i;
-			// The existing items of pts go first. If pts has more than Count+index items, SetValue
-			// throws before pts is changed.
+			// The existing items of pts go first.
 			for( i=0; i<pts.Count; i++)
 				array.SetValue(pts[i],i);
 			// This collection's items overwrite slots index onward, so pts items at those

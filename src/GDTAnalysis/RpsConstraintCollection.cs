@@ -65,9 +65,8 @@ namespace MidaVex.GdtAnalysis
 			// them from index on. For example, dats holds three items, this holds two and index is
 			// 1: the array has length 3 and dats ends as dats[0], this[0], this[1].
 			int i = 0;
-			// dats.Count must not exceed Count + index, or SetValue throws. If dats is shorter
-			// than index, the slots between them stay null.
-			Array myArray = Array.CreateInstance(typeof(RpsConstraint), this.Count + index);
+			// If dats is shorter than index, the slots between them stay null.
+			Array myArray = Array.CreateInstance(typeof(RpsConstraint), Math.Max(dats.Count, this.Count + index));
 			for(i=0;i<dats.Count;i++) myArray.SetValue(dats[i],i);
 			this.List.CopyTo(myArray,index);
 			dats.Clear();

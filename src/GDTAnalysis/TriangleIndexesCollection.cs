@@ -48,19 +48,18 @@ namespace MidaVex.GdtAnalysis
 		public void CopyTo(TriangleIndexesCollection tris, int index)
 		{
 			int ndx;
-			// The work array has this.Count + index slots. For example, 3 items copied at index 2
-			// gives 5 slots: tris supplies the leading elements, and List.CopyTo then overwrites
-			// from slot 2 with this collection's items.
-			Array copyArray=Array.CreateInstance(typeof(TriangleIndexes),this.Count+index);
-			// Every element of tris is written into the array first. A tris longer than the array
-			// makes SetValue throw before tris is touched.
+			// The work array has this.Count + index slots, or tris.Count when larger. For example,
+			// 3 items copied at index 2 gives 5 slots: tris supplies the leading elements, and
+			// List.CopyTo then overwrites from slot 2 with this collection's items.
+			Array copyArray=Array.CreateInstance(typeof(TriangleIndexes),Math.Max(tris.Count,this.Count+index));
+			// Every element of tris is written into the array first.
 			for(ndx=0;ndx<tris.Count;ndx++)
 			{
 				copyArray.SetValue((TriangleIndexes)tris[ndx],ndx);
 			}
 			List.CopyTo(copyArray,index);
-			// tris is cleared and refilled from the whole array, so its final length is always
-			// this.Count + index. Any array slot that neither source filled is added as null.
+			// tris is cleared and refilled from the whole array, so its final length is the array's.
+			// Any array slot that neither source filled is added as null.
 			tris.Clear();
 			for(ndx=0;ndx<copyArray.Length;ndx++)
 			{

@@ -27,13 +27,12 @@ public class GeoPointCollection : CollectionBase {
    [System.ComponentModel.Description("Copies a point to the specified index.")]
    public void CopyTo(GeoPointCollection pts, int index) {
       int k;
-      // Array sized Count + index: slots below index keep the items of pts, and this collection's
-      // items land from index on, overwriting pts there. Example: pts holds 5, this holds 2, index
-      // 3 gives pts[0..2] then this[0..1].
-      Array tArray = Array.CreateInstance(typeof(GeoPoint), base.Count + index);
+      // Array sized Count + index, or pts's count when larger: slots below index keep the items of
+      // pts, and this collection's items land from index on, overwriting pts there. Example: pts
+      // holds 5, this holds 2, index 3 gives pts[0..2] then this[0..1].
+      Array tArray = Array.CreateInstance(typeof(GeoPoint), Math.Max(pts.Count, base.Count + index));
       
       k = 0;
-      // pts must hold no more than Count + index items, or SetValue throws before pts is touched.
       if (0 < pts.Count) {
          do {
             tArray.SetValue(pts[k], k);
