@@ -127,12 +127,12 @@ namespace MidaVex.Geometry
         ]
         public unsafe double Dot(GeoVector vec)
         {
-            // The result stays 0 when vec is null or this vector has been disposed.
+            // The result stays 0 when vec is null or either vector has been disposed.
             GDTAnalysis.CVector* pCVector = m_pCVector;
             double dot = 0;
             if (vec != null)
             {
-                if (pCVector != null)
+                if (pCVector != null && vec.m_pCVector != null)
                 {
                     dot = Module1.CVectorDot(vec.m_pCVector, pCVector);
                 }

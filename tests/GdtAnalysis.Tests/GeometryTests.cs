@@ -32,6 +32,14 @@ namespace GdtAnalysis.Tests
             Assert.Equal(0.6, u.ComponentJ, 12);
             Assert.Equal(0.8, u.ComponentK, 12);
             Assert.False(new GeoUnitVector(0, 0, 0).IsValid);
+
+            // A disposed vector has no value: the dot product with it is 0.
+            GeoUnitVector gone = new GeoUnitVector(1, 0, 0);
+            gone.Dispose();
+            Assert.Equal(0.0, u.Dot(gone));
+            GeoVector goneVector = new GeoVector(1, 0, 0);
+            goneVector.Dispose();
+            Assert.Equal(0.0, a.Dot(goneVector));
         }
 
         [Fact]
