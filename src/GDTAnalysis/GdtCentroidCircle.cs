@@ -208,11 +208,14 @@ namespace MidaVex.GdtAnalysis
 			}
 
 			/// <summary>
-			/// Returns the collection unchanged, without calling the base.
+			/// Adds annotations reachable through the held applied feature to those the base reports.
 			/// </summary>
 			[ComVisible(false)]
 			public override GdtPersistancePairCollection ReferencedAnnotations(GdtPersistancePairCollection current)
 			{
+				current = base.ReferencedAnnotations(current);
+				GdtAppliedFeature af = m_pGdtAppliedFeature;
+				if(af != null) current = af.ReferencedAnnotations(current);
 				return current;
 			}
 
