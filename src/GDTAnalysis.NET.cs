@@ -331,7 +331,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void* ReleaseCubicSpline3D(GDTAnalysis.CCubicSpline3D* e, uint A_0)
     {
-        kna(e);
+        DestroyCubicSpline3D(e);
         if ((A_0 & 1) != 0)
         {
             delete((void*)e, 224);
@@ -488,7 +488,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void* ReleaseCommonDatumGroup(GDTAnalysis.CCommonDatumGroup* e, uint A_0)
     {
-        kny(e);
+        DestroyCommonDatumGroup(e);
         if ((A_0 & 1) != 0)
         {
             delete((void*)e, 224);
@@ -580,8 +580,8 @@ internal partial class Module1
     {
         bool result;
 
-        if (kox() && !kaz
-            || koy() && !kbf && __scrt_current_native_startup_state == __scrt_native_startup_state.__scrt_native_startup_not_initialized)
+        if (HasPerProcessInitializers() && !PerProcessInitialized
+            || HasNativeInitializers() && !NativeInitializedFromTypeConstructor && __scrt_current_native_startup_state == __scrt_native_startup_state.__scrt_native_startup_not_initialized)
         {
             result = true;
         }
@@ -608,7 +608,7 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsNativeStartupComplete()
     {
-        return kax;
+        return ModuleStartupDone;
     }
 
     internal static void ResetHandlerCount()
@@ -650,7 +650,7 @@ internal partial class Module1
     internal static unsafe void SetDefaultAppDomainError(LanguageSupport* e)
     {
         SetHandleMessage((GcHandleSlot*)e, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-        kpb();
+        InitializeDefaultDomain();
     }
 
     [DebuggerStepThrough]
@@ -668,8 +668,8 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Clears the state flags after the exit callback runs. _cexit runs only when kbc is set, and
-    /// kbc is cleared afterwards, so native exit processing happens at most once. The startup state
+    /// Clears the state flags after the exit callback runs. _cexit runs only when NativeInitialized is set, and
+    /// NativeInitialized is cleared afterwards, so native exit processing happens at most once. The startup state
     /// is reset to 0 at the same time.
     /// </summary>
     [SecurityCritical]
@@ -677,22 +677,22 @@ internal partial class Module1
     {
         _exit_callback();
 
-        kaz = false;
-        if (kbc)
+        PerProcessInitialized = false;
+        if (NativeInitialized)
         {
             _cexit();
             __scrt_current_native_startup_state = 0;
-            kbc = false;
+            NativeInitialized = false;
         }
-        kbf = false;
+        NativeInitializedFromTypeConstructor = false;
 
         return 0;
     }
 
     /// <summary>
     /// HandlerCount must be nonzero. Exchanging ExitFlag to 1 lets only the first caller through,
-    /// even when unload events race. Decrementing kba tells whether this module was the last
-    /// registered one, and only then does kps run.
+    /// even when unload events race. Decrementing ModulesToExit tells whether this module was the last
+    /// registered one, and only then does RunDefaultDomainExit run.
     /// </summary>
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
     [SecurityCritical]
@@ -701,11 +701,11 @@ internal partial class Module1
     {
         if (HandlerCount != 0 && System.Threading.Interlocked.Exchange(ref ExitFlag, 1) == 0)
         {
-            bool flag = System.Threading.Interlocked.Decrement(ref kba) == 0;
+            bool flag = System.Threading.Interlocked.Decrement(ref ModulesToExit) == 0;
             RunAppExitCallback();
             if (flag)
             {
-                kps();
+                RunDefaultDomainExit();
             }
         }
     }
@@ -724,11 +724,11 @@ internal partial class Module1
     {
         try
         {
-            bool flag = System.Threading.Interlocked.Decrement(ref kba) == 0;
+            bool flag = System.Threading.Interlocked.Decrement(ref ModulesToExit) == 0;
             RunAppExitCallback();
             if (flag)
             {
-                kps();
+                RunDefaultDomainExit();
             }
         }
         catch (Exception nestedException)
@@ -752,7 +752,7 @@ internal partial class Module1
 
     /// <summary>
     /// The increment sits in the finally of an empty try, so a thread abort cannot split it from
-    /// setting isRegistered. The failure path decrements kba only when it was actually incremented.
+    /// setting isRegistered. The failure path decrements ModulesToExit only when it was actually incremented.
     /// The message is set first so that a failure reports text even when it happens early.
     /// </summary>
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
@@ -772,10 +772,10 @@ internal partial class Module1
             }
             finally
             {
-                System.Threading.Interlocked.Increment(ref kba);
+                System.Threading.Interlocked.Increment(ref ModulesToExit);
                 isRegistered = true;
             }
-            kpp(e);
+            StartModule(e);
         }
         catch (Exception innerException)
         {
@@ -866,7 +866,7 @@ internal partial class Module1
     internal static unsafe void SetCookieValue(object value)
     {
         StartupCookie = null;
-        kqf(value);
+        StoreCookie(value);
     }
 
     [DebuggerStepThrough]
@@ -874,7 +874,7 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool HasCookieValue()
     {
-        return kqg() != null;
+        return GetCookie() != null;
     }
 
     [FixedAddressValueType]
@@ -897,7 +897,7 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Must pair with IncrementLockDepth. kqh runs only when the outermost scope ends and the depth
+    /// Must pair with IncrementLockDepth. FreeCookie runs only when the outermost scope ends and the depth
     /// reaches 0.
     /// </summary>
     [SecurityCritical]
@@ -907,7 +907,7 @@ internal partial class Module1
         NativeStartupDepth = NativeStartupDepth - 1;
         if (NativeStartupDepth == 0)
         {
-            kqh();
+            FreeCookie();
         }
     }
 
@@ -915,14 +915,14 @@ internal partial class Module1
     [SecurityCritical]
     internal static void EnterCookieLock()
     {
-        System.Threading.Monitor.Enter(kqg());
+        System.Threading.Monitor.Enter(GetCookie());
     }
 
     [SecurityCritical]
     [DebuggerStepThrough]
     internal static void ExitCookieLock()
     {
-        System.Threading.Monitor.Exit(kqg());
+        System.Threading.Monitor.Exit(GetCookie());
     }
 
     /// <summary>
@@ -996,9 +996,9 @@ internal partial class Module1
         if (should_initialize)
         {
             IntPtr onexitTable = System.Runtime.InteropServices.Marshal.AllocHGlobal(256);
-            kdg = (delegate*<void>*)EncodePointer(onexitTable.ToPointer());
-            kdk = kdg;
-            kdh = 32;
+            ExitTableBegin = (delegate*<void>*)EncodePointer(onexitTable.ToPointer());
+            ExitTableEnd = ExitTableBegin;
+            ExitTableSize = 32;
             result = 1;
         }
 

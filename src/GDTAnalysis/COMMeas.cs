@@ -47,14 +47,14 @@ public partial class GdtMidPoint : GdtSimplePoint, IConstructPoints, System.IClo
 			global::GDTAnalysis.CGDTMidPoint* ptr2 = (global::GDTAnalysis.CGDTMidPoint*)Module1.@new(408UL);
 			bool flag1 = false;
 
-			// If Module1.lvr throws, flag1 stays false and the raw block is given to
-			// Module1.delete with the same size it was allocated with. Once lvr returns, the block
+			// If Module1.ConstructMidPoint throws, flag1 stays false and the raw block is given to
+			// Module1.delete with the same size it was allocated with. Once ConstructMidPoint returns, the block
 			// is no longer freed here.
 			try
 			{
 				if (ptr2 != null)
 				{
-					pa = Module1.lvr(ptr2);
+					pa = Module1.ConstructMidPoint(ptr2);
 					flag1 = true;
 				}
 				else
@@ -80,7 +80,7 @@ public partial class GdtMidPoint : GdtSimplePoint, IConstructPoints, System.IClo
 		finally
 		{
 			// flag is false only if something threw after the allocation step. Only the base
-			// class's Dispose runs then, and ofk is not called.
+			// class's Dispose runs then, and ReleaseNative is not called.
 			if (!flag)
 			{
 				base.Dispose(true);
@@ -110,7 +110,7 @@ public partial class GdtMidPoint : GdtSimplePoint, IConstructPoints, System.IClo
         pa = (msgs == null) ? null : msgs.m_pCCommandErrorQueue;
 		// A null error queue or configuration pointer is passed through when msgs or the command
 		// configuration is absent.
-		flag = Module1.lvs((global::GDTAnalysis.IGDTMidPoint*)m_pCGDTMidPoint, (global::GDTAnalysis.GDTActualNominal)which, pa, pa1);
+		flag = Module1.ComputeMidPoint((global::GDTAnalysis.IGDTMidPoint*)m_pCGDTMidPoint, (global::GDTAnalysis.GDTActualNominal)which, pa, pa1);
 		// Update is called only after the native call, and only when a collection was supplied.
 		if (msgs != null)
 		{
@@ -136,7 +136,7 @@ public partial class GdtMidPoint : GdtSimplePoint, IConstructPoints, System.IClo
 
         pa = (base.m_commandConfiguration == null) ? null : base.m_commandConfiguration.m_pCCommandConfiguration;
         // A null error queue is passed, so this overload reports no messages to the caller.
-        return Module1.lvs((global::GDTAnalysis.IGDTMidPoint*)m_pCGDTMidPoint, (global::GDTAnalysis.GDTActualNominal)which, null, pa);
+        return Module1.ComputeMidPoint((global::GDTAnalysis.IGDTMidPoint*)m_pCGDTMidPoint, (global::GDTAnalysis.GDTActualNominal)which, null, pa);
 	}//end Compute
 
 	#region --- advanced point construction ---
@@ -357,7 +357,7 @@ public partial class GdtMidPoint : GdtSimplePoint, IConstructPoints, System.IClo
 
     private void ReleaseInstance()
     {
-      ofk();
+      ReleaseNative();
     }
 
 	[Description("Returns the first point feature.")]
@@ -391,7 +391,7 @@ public partial class GdtMidPoint : GdtSimplePoint, IConstructPoints, System.IClo
 	/// <summary>
 	///   Destroys the native mid point and frees its 408-byte block.
 	/// </summary>
-	private unsafe void ofk()
+	private unsafe void ReleaseNative()
 	{
 		if (m_pCGDTMidPoint != null)
 		{
@@ -407,8 +407,8 @@ public partial class GdtMidPoint : GdtSimplePoint, IConstructPoints, System.IClo
     [HandleProcessCorruptedStateExceptions]
     protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
-      // Both paths release through ofk and then always reach base.Dispose with the same flag, even
-      // if ofk throws.
+      // Both paths release through ReleaseNative and then always reach base.Dispose with the same flag, even
+      // if ReleaseNative throws.
       if (disposing)
       {
         try
@@ -424,7 +424,7 @@ public partial class GdtMidPoint : GdtSimplePoint, IConstructPoints, System.IClo
       {
         try
         {
-          ofk();
+          ReleaseNative();
         }
         finally
         {
@@ -468,13 +468,13 @@ public partial class GdtMinimumSphere : GdtSimpleSphere, IConstructPoints, Syste
 			global::GDTAnalysis.CGDTMinimumSphere* ptr2 = (global::GDTAnalysis.CGDTMinimumSphere*)Module1.@new(464UL);
 			bool flag1 = false;
 
-			// If Module1.lvw throws, flag1 stays false and the raw block is freed with the same
+			// If Module1.ConstructMinimumSphere throws, flag1 stays false and the raw block is freed with the same
 			// 464 bytes it was allocated with.
 			try
 			{
 				if (ptr2 != null)
 				{
-					pa = Module1.lvw(ptr2);
+					pa = Module1.ConstructMinimumSphere(ptr2);
 					flag1 = true;
 				}
 				else
@@ -528,7 +528,7 @@ public partial class GdtMinimumSphere : GdtSimpleSphere, IConstructPoints, Syste
         pa = (msgs == null) ? null : msgs.m_pCCommandErrorQueue;
 		// A null error queue or configuration pointer is passed through when msgs or the command
 		// configuration is absent.
-		flag = Module1.lvx((global::GDTAnalysis.IGDTMinimumSphere*)m_pCGDTMinimumSphere, (global::GDTAnalysis.GDTActualNominal)which, pa, pa1);
+		flag = Module1.ComputeMinimumSphere((global::GDTAnalysis.IGDTMinimumSphere*)m_pCGDTMinimumSphere, (global::GDTAnalysis.GDTActualNominal)which, pa, pa1);
 		if (msgs != null)
 		{
 			msgs.Update();
@@ -553,7 +553,7 @@ public partial class GdtMinimumSphere : GdtSimpleSphere, IConstructPoints, Syste
 
         pa = (base.m_commandConfiguration == null) ? null : base.m_commandConfiguration.m_pCCommandConfiguration;
         // A null error queue is passed, so this overload reports no messages to the caller.
-        return Module1.lvx((global::GDTAnalysis.IGDTMinimumSphere*)m_pCGDTMinimumSphere, (global::GDTAnalysis.GDTActualNominal)which, null, pa);
+        return Module1.ComputeMinimumSphere((global::GDTAnalysis.IGDTMinimumSphere*)m_pCGDTMinimumSphere, (global::GDTAnalysis.GDTActualNominal)which, null, pa);
     }//end Compute
 
 		#region --- advanced point construction ---
@@ -772,7 +772,7 @@ public partial class GdtMinimumSphere : GdtSimpleSphere, IConstructPoints, Syste
     
     private void ReleaseInstance()
     {
-      ofo();
+      ReleaseNative();
     }
 
 	[Description("Returns the first feature.")]
@@ -806,7 +806,7 @@ public partial class GdtMinimumSphere : GdtSimpleSphere, IConstructPoints, Syste
 	/// <summary>
 	///   Destroys the native minimum sphere and frees its 464-byte block.
 	/// </summary>
-	private unsafe void ofo()
+	private unsafe void ReleaseNative()
 	{
 		if (m_pCGDTMinimumSphere != null)
 		{
@@ -837,7 +837,7 @@ public partial class GdtMinimumSphere : GdtSimpleSphere, IConstructPoints, Syste
       {
         try
         {
-          ofo();
+          ReleaseNative();
         }
         finally
         {
@@ -960,13 +960,13 @@ public partial class GdtMinimumSphere : GdtSimpleSphere, IConstructPoints, Syste
 			global::GDTAnalysis.CGDTNotch* ptr2 = (global::GDTAnalysis.CGDTNotch*)Module1.@new(1064UL);
 			bool flag1 = false;
 
-			// If Module1.lvz throws, flag1 stays false and the raw block is freed with the same
+			// If Module1.ConstructNotch throws, flag1 stays false and the raw block is freed with the same
 			// 1064 bytes it was allocated with.
 			try
 			{
 				if (ptr2 != null)
 				{
-					pa = Module1.lvz(ptr2);
+					pa = Module1.ConstructNotch(ptr2);
 					flag1 = true;
 				}
 				else
@@ -1567,13 +1567,13 @@ public partial class GdtMinimumSphere : GdtSimpleSphere, IConstructPoints, Syste
         
         private void ReleaseInstance()
         {
-          ofs();
+          ReleaseNative();
         }
 
 		/// <summary>
 		///   Destroys the native notch and frees its 1064-byte block.
 		/// </summary>
-		private unsafe void ofs()
+		private unsafe void ReleaseNative()
 		{
 			if (m_pCGDTNotch != null)
 			{
@@ -1604,7 +1604,7 @@ public partial class GdtMinimumSphere : GdtSimpleSphere, IConstructPoints, Syste
           {
             try
             {
-              ofs();
+              ReleaseNative();
             }
             finally
             {

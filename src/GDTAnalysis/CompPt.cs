@@ -32,7 +32,7 @@ namespace MidaVex.GdtAnalysis
             // default-constructed objects.
             if (allocated != null)
                {
-               ptrCCompPt_ = Module1.krw(allocated);
+               ptrCCompPt_ = Module1.ConstructCompPt(allocated);
 
                flag = true;
                }
@@ -45,7 +45,7 @@ namespace MidaVex.GdtAnalysis
             }
          finally
             {
-            // flag stays false only when krw throws; the raw block is then freed before the
+            // flag stays false only when ConstructCompPt throws; the raw block is then freed before the
             // exception propagates.
             if (!flag)
                {
@@ -68,7 +68,7 @@ namespace MidaVex.GdtAnalysis
             {
             if (allocated != null)
                {
-               ptrCCompPt_ = Module1.krw(allocated);
+               ptrCCompPt_ = Module1.ConstructCompPt(allocated);
 
                flag = true;
                }
@@ -106,7 +106,7 @@ namespace MidaVex.GdtAnalysis
          GeoPoint result = new GeoPoint();
          global::GDTAnalysis.CCompPt* thisack = m_pCCompPt;
          if (thisack != null) {
-            result.XYZ(*Module1.PointX(Module1.kru(m_pCCompPt)), *Module1.PointY(Module1.kru(m_pCCompPt)), *Module1.PointZ(Module1.kru(m_pCCompPt)));
+            result.XYZ(*Module1.PointX(Module1.GetNomPoint(m_pCCompPt)), *Module1.PointY(Module1.GetNomPoint(m_pCCompPt)), *Module1.PointZ(Module1.GetNomPoint(m_pCCompPt)));
          }
          return result;
       }
@@ -120,7 +120,7 @@ namespace MidaVex.GdtAnalysis
          GeoPoint result = new GeoPoint();
          global::GDTAnalysis.CCompPt* thisack = m_pCCompPt;
          if (thisack != null) {
-            result.XYZ(*Module1.PointX(Module1.krr(m_pCCompPt)), *Module1.PointY(Module1.krr(m_pCCompPt)), *Module1.PointZ(Module1.krr(m_pCCompPt)));
+            result.XYZ(*Module1.PointX(Module1.GetActPoint(m_pCCompPt)), *Module1.PointY(Module1.GetActPoint(m_pCCompPt)), *Module1.PointZ(Module1.GetActPoint(m_pCCompPt)));
          }
          return result;
       }
@@ -134,8 +134,8 @@ namespace MidaVex.GdtAnalysis
          GeoUnitVector result = new GeoUnitVector();
          global::GDTAnalysis.CCompPt* thisack = m_pCCompPt;
          if (thisack != null) {
-            // The normals are read through krp cast to CVector, one component per call.
-            result.IJK(*Module1.VectorI((global::GDTAnalysis.CVector*)Module1.krp(m_pCCompPt)), *Module1.VectorJ((global::GDTAnalysis.CVector*)Module1.krp(m_pCCompPt)), *Module1.VectorK((global::GDTAnalysis.CVector*)Module1.krp(m_pCCompPt)));
+            // The normals are read through GetNomNormal cast to CVector, one component per call.
+            result.IJK(*Module1.VectorI((global::GDTAnalysis.CVector*)Module1.GetNomNormal(m_pCCompPt)), *Module1.VectorJ((global::GDTAnalysis.CVector*)Module1.GetNomNormal(m_pCCompPt)), *Module1.VectorK((global::GDTAnalysis.CVector*)Module1.GetNomNormal(m_pCCompPt)));
          }
          return result;
       }
@@ -149,7 +149,7 @@ namespace MidaVex.GdtAnalysis
          GeoUnitVector result = new GeoUnitVector();
          global::GDTAnalysis.CCompPt* thisack = m_pCCompPt;
          if (thisack != null) {
-            result.IJK(*Module1.VectorI((global::GDTAnalysis.CVector*)Module1.krm(m_pCCompPt)), *Module1.VectorJ((global::GDTAnalysis.CVector*)Module1.krm(m_pCCompPt)), *Module1.VectorK((global::GDTAnalysis.CVector*)Module1.krm(m_pCCompPt)));
+            result.IJK(*Module1.VectorI((global::GDTAnalysis.CVector*)Module1.GetActNormal(m_pCCompPt)), *Module1.VectorJ((global::GDTAnalysis.CVector*)Module1.GetActNormal(m_pCCompPt)), *Module1.VectorK((global::GDTAnalysis.CVector*)Module1.GetActNormal(m_pCCompPt)));
          }
          return result;
       }
@@ -158,7 +158,7 @@ namespace MidaVex.GdtAnalysis
       public unsafe void SetNomPoint(GeoPoint pt) {
          global::GDTAnalysis.CCompPt* thisack = m_pCCompPt;
          if (thisack != null && pt != null) {
-            Module1.SetPoint(Module1.kru(thisack), pt.X, pt.Y, pt.Z);
+            Module1.SetPoint(Module1.GetNomPoint(thisack), pt.X, pt.Y, pt.Z);
          }
       }
 
@@ -166,7 +166,7 @@ namespace MidaVex.GdtAnalysis
       public unsafe void SetActPoint(GeoPoint pt) {
          global::GDTAnalysis.CCompPt* thisack = m_pCCompPt;
          if (thisack != null && pt != null) {
-            Module1.SetPoint(Module1.krr(thisack), pt.X, pt.Y, pt.Z);
+            Module1.SetPoint(Module1.GetActPoint(thisack), pt.X, pt.Y, pt.Z);
          }
       }
 
@@ -174,7 +174,7 @@ namespace MidaVex.GdtAnalysis
       public unsafe void SetNomNormal(GeoUnitVector vec) {
          global::GDTAnalysis.CCompPt* thisack = m_pCCompPt;
          if (thisack != null && vec != null) {
-            Module1.SetUnitVector(Module1.krp(thisack), vec.ComponentI, vec.ComponentJ, vec.ComponentK);
+            Module1.SetUnitVector(Module1.GetNomNormal(thisack), vec.ComponentI, vec.ComponentJ, vec.ComponentK);
          }
       }
 
@@ -182,7 +182,7 @@ namespace MidaVex.GdtAnalysis
       public unsafe void SetActNormal(GeoUnitVector vec) {
          global::GDTAnalysis.CCompPt* thisack = m_pCCompPt;
          if (thisack != null && vec != null) {
-            Module1.SetUnitVector(Module1.krm(thisack), vec.ComponentI, vec.ComponentJ, vec.ComponentK);
+            Module1.SetUnitVector(Module1.GetActNormal(thisack), vec.ComponentI, vec.ComponentJ, vec.ComponentK);
          }
       }
 
@@ -215,8 +215,8 @@ namespace MidaVex.GdtAnalysis
             {
             if (temp != null)
                {
-               // The two-argument krw builds the new native object from this one.
-               copy = Module1.krw(temp, m_pCCompPt);
+               // The two-argument ConstructCompPt builds the new native object from this one.
+               copy = Module1.ConstructCompPt(temp, m_pCCompPt);
 
                status = true;
                }

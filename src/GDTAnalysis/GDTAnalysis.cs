@@ -17,9 +17,9 @@ namespace MidaVex.GdtAnalysis
         /// </summary>
         public static void FreeGlobalMemory()
         {
-            Module1.kvk();
-            Module1.ksp();
-            Module1.kvj();
+            Module1.DestroyGlobalConfiguration();
+            Module1.FreeGlobalConfiguration();
+            Module1.ForgetGlobalConfiguration();
 
 
             MidaVex.Mapping.CAnnotationMap.TheInstance().DisposeMemory();
@@ -28,7 +28,7 @@ namespace MidaVex.GdtAnalysis
         #region CCommandConfiguration
         /// <summary>
         /// Every property in this region reads and writes the single global configuration returned
-        /// by kvi(). A change therefore affects every later evaluation that uses that
+        /// by GetGlobalConfiguration(). A change therefore affects every later evaluation that uses that
         /// configuration, not only the caller's.
         /// </summary>
         [Description("The angle threshold to be considered parallel for semantics check.")]
@@ -41,14 +41,14 @@ namespace MidaVex.GdtAnalysis
                     // The getter returns Math.Asin of the native value, so the result is in
                     // radians within [-π/2, π/2]. A native value outside [-1, 1] yields NaN. For
                     // example, a native 0.5 reads back as about 0.5236, which is 30 degrees.
-                    return Math.Asin((double)Module1.kvi()->nativeCheckPerStandardParallel());
+                    return Math.Asin((double)Module1.GetGlobalConfiguration()->nativeCheckPerStandardParallel());
                 }
             }
             set
             {
                 unsafe
                 {
-                    Module1.kvi()->nativeSetCheckPerStandardParallel(value);
+                    Module1.GetGlobalConfiguration()->nativeSetCheckPerStandardParallel(value);
                 }
             }
         }
@@ -61,14 +61,14 @@ namespace MidaVex.GdtAnalysis
                 {
                     // This is the same arcsine conversion as the parallel threshold: the result is
                     // in radians, and NaN is returned outside [-1, 1].
-                    return Math.Asin((double)Module1.kvi()->nativeCheckPerStandardPerpendicular());
+                    return Math.Asin((double)Module1.GetGlobalConfiguration()->nativeCheckPerStandardPerpendicular());
                 }
             }
             set
             {
                 unsafe
                 {
-                    Module1.kvi()->nativeSetCheckPerStandardPerpendicular(value);
+                    Module1.GetGlobalConfiguration()->nativeSetCheckPerStandardPerpendicular(value);
                 }
             }
         }
@@ -79,14 +79,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return Module1.kvi()->nativeCheckPerStandardCoincident();
+                    return Module1.GetGlobalConfiguration()->nativeCheckPerStandardCoincident();
                 }
             }
             set
             {
                 unsafe
                 {
-                    Module1.kvi()->nativeSetCheckPerStandardCoincident(value);
+                    Module1.GetGlobalConfiguration()->nativeSetCheckPerStandardCoincident(value);
                 }
             }
         }
@@ -97,14 +97,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return Module1.kvi()->nativeDatumEvaluatorNotCoincident();
+                    return Module1.GetGlobalConfiguration()->nativeDatumEvaluatorNotCoincident();
                 }
             }
             set
             {
                 unsafe
                 {
-                    Module1.kvi()->nativeSetDatumEvaluatorNotCoincident(value);
+                    Module1.GetGlobalConfiguration()->nativeSetDatumEvaluatorNotCoincident(value);
                 }
             }
         }
@@ -115,14 +115,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return Module1.kvi()->nativeDatumEvaluatorNotContainedWithin();
+                    return Module1.GetGlobalConfiguration()->nativeDatumEvaluatorNotContainedWithin();
                 }
             }
             set
             {
                 unsafe
                 {
-                    Module1.kvi()->nativeSetDatumEvaluatorNotContainedWithin(value);
+                    Module1.GetGlobalConfiguration()->nativeSetDatumEvaluatorNotContainedWithin(value);
                 }
             }
         }
@@ -135,14 +135,14 @@ namespace MidaVex.GdtAnalysis
                 {
                     // Math.Acos gives radians within [0, π]. For example, a native 1.0 reads back
                     // as 0, and a native 0.0 reads back as about 1.5708.
-                    return Math.Acos((double)Module1.kvi()->nativeDatumEvaluatorVectorParallel());
+                    return Math.Acos((double)Module1.GetGlobalConfiguration()->nativeDatumEvaluatorVectorParallel());
                 }
             }
             set
             {
                 unsafe
                 {
-                    Module1.kvi()->nativeSetDatumEvaluatorVectorParallel(value);
+                    Module1.GetGlobalConfiguration()->nativeSetDatumEvaluatorVectorParallel(value);
                 }
             }
         }
@@ -155,14 +155,14 @@ namespace MidaVex.GdtAnalysis
                 {
                     // This getter uses the arcsine, unlike the parallel datum threshold above,
                     // which uses the arccosine. The result lies in [-π/2, π/2].
-                    return Math.Asin((double)Module1.kvi()->nativeDatumEvaluatorVectorPerpendicular());
+                    return Math.Asin((double)Module1.GetGlobalConfiguration()->nativeDatumEvaluatorVectorPerpendicular());
                 }
             }
             set
             {
                 unsafe
                 {
-                    Module1.kvi()->nativeSetDatumEvaluatorVectorPerpendicular(value);
+                    Module1.GetGlobalConfiguration()->nativeSetDatumEvaluatorVectorPerpendicular(value);
                 }
             }
         }
@@ -173,14 +173,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return Module1.kvi()->nativeMinimumSeparationLineTolerance();
+                    return Module1.GetGlobalConfiguration()->nativeMinimumSeparationLineTolerance();
                 }
             }
             set
             {
                 unsafe
                 {
-                    Module1.kvi()->nativeSetMinimumSeparationLineTolerance(value);
+                    Module1.GetGlobalConfiguration()->nativeSetMinimumSeparationLineTolerance(value);
                 }
             }
         }
@@ -191,14 +191,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return Module1.kvi()->nativeMinimumSeparationCircleTolerance();
+                    return Module1.GetGlobalConfiguration()->nativeMinimumSeparationCircleTolerance();
                 }
             }
             set
             {
                 unsafe
                 {
-                    Module1.kvi()->nativeSetMinimumSeparationCircleTolerance(value);
+                    Module1.GetGlobalConfiguration()->nativeSetMinimumSeparationCircleTolerance(value);
                 }
             }
         }
@@ -209,14 +209,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return Module1.kvi()->nativeMinimumSeparationEllipseTolerance();
+                    return Module1.GetGlobalConfiguration()->nativeMinimumSeparationEllipseTolerance();
                 }
             }
             set
             {
                 unsafe
                 {
-                    Module1.kvi()->nativeSetMinimumSeparationEllipseTolerance(value);
+                    Module1.GetGlobalConfiguration()->nativeSetMinimumSeparationEllipseTolerance(value);
                 }
             }
         }
@@ -227,14 +227,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return Module1.kvi()->nativeMinimumSeparationPlaneTolerance();
+                    return Module1.GetGlobalConfiguration()->nativeMinimumSeparationPlaneTolerance();
                 }
             }
             set
             {
                 unsafe
                 {
-                    Module1.kvi()->nativeSetMinimumSeparationPlaneTolerance(value);
+                    Module1.GetGlobalConfiguration()->nativeSetMinimumSeparationPlaneTolerance(value);
                 }
             }
         }
@@ -245,14 +245,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return Module1.kvi()->nativeMinimumSeparationCylinderTolerance();
+                    return Module1.GetGlobalConfiguration()->nativeMinimumSeparationCylinderTolerance();
                 }
             }
             set
             {
                 unsafe
                 {
-                    Module1.kvi()->nativeSetMinimumSeparationCylinderTolerance(value);
+                    Module1.GetGlobalConfiguration()->nativeSetMinimumSeparationCylinderTolerance(value);
                 }
             }
         }
@@ -263,14 +263,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return Module1.kvi()->nativeMinimumSeparationConeTolerance();
+                    return Module1.GetGlobalConfiguration()->nativeMinimumSeparationConeTolerance();
                 }
             }
             set
             {
                 unsafe
                 {
-                    Module1.kvi()->nativeSetMinimumSeparationConeTolerance(value);
+                    Module1.GetGlobalConfiguration()->nativeSetMinimumSeparationConeTolerance(value);
                 }
             }
         }
@@ -281,14 +281,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return Module1.kvi()->nativeMinimumSeparationSphereTolerance();
+                    return Module1.GetGlobalConfiguration()->nativeMinimumSeparationSphereTolerance();
                 }
             }
             set
             {
                 unsafe
                 {
-                    Module1.kvi()->nativeSetMinimumSeparationSphereTolerance(value);
+                    Module1.GetGlobalConfiguration()->nativeSetMinimumSeparationSphereTolerance(value);
                 }
             }
         }
@@ -299,14 +299,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return Module1.kvi()->nativeMinimumSeparationClosedSlotTolerance();
+                    return Module1.GetGlobalConfiguration()->nativeMinimumSeparationClosedSlotTolerance();
                 }
             }
             set
             {
                 unsafe
                 {
-                    Module1.kvi()->nativeSetMinimumSeparationClosedSlotTolerance(value);
+                    Module1.GetGlobalConfiguration()->nativeSetMinimumSeparationClosedSlotTolerance(value);
                 }
             }
         }
@@ -317,14 +317,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return Module1.kvi()->nativeMinimumSeparationClosedSlot3DTolerance();
+                    return Module1.GetGlobalConfiguration()->nativeMinimumSeparationClosedSlot3DTolerance();
                 }
             }
             set
             {
                 unsafe
                 {
-                    Module1.kvi()->nativeSetMinimumSeparationClosedSlot3DTolerance(value);
+                    Module1.GetGlobalConfiguration()->nativeSetMinimumSeparationClosedSlot3DTolerance(value);
                 }
             }
         }
@@ -335,14 +335,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return Module1.kvi()->nativeMinimumSeparationTorusTolerance();
+                    return Module1.GetGlobalConfiguration()->nativeMinimumSeparationTorusTolerance();
                 }
             }
             set
             {
                 unsafe
                 {
-                    Module1.kvi()->nativeSetMinimumSeparationTorusTolerance(value);
+                    Module1.GetGlobalConfiguration()->nativeSetMinimumSeparationTorusTolerance(value);
                 }
             }
         }
@@ -353,14 +353,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return Math.Asin((double)Module1.kvi()->nativeMinimumSeparationHexagonTolerance());
+                    return Math.Asin((double)Module1.GetGlobalConfiguration()->nativeMinimumSeparationHexagonTolerance());
                 }
             }
             set
             {
                 unsafe
                 {
-                    Module1.kvi()->nativeSetMinimumSeparationHexagonTolerance(value);
+                    Module1.GetGlobalConfiguration()->nativeSetMinimumSeparationHexagonTolerance(value);
                 }
             }
         }
@@ -371,14 +371,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return Module1.kvi()->nativeSpacingMinimumForLineFeature();
+                    return Module1.GetGlobalConfiguration()->nativeSpacingMinimumForLineFeature();
                 }
             }
             set
             {
                 unsafe
                 {
-                    Module1.kvi()->nativeSetSpacingMinimumForLineFeature(value);
+                    Module1.GetGlobalConfiguration()->nativeSetSpacingMinimumForLineFeature(value);
                 }
             }
         }
@@ -389,14 +389,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return Module1.kvi()->nativeSpacingMinimumForPlaneFeature();
+                    return Module1.GetGlobalConfiguration()->nativeSpacingMinimumForPlaneFeature();
                 }
             }
             set
             {
                 unsafe
                 {
-                    Module1.kvi()->nativeSetSpacingMinimumForPlaneFeature(value);
+                    Module1.GetGlobalConfiguration()->nativeSetSpacingMinimumForPlaneFeature(value);
                 }
             }
         }
@@ -407,14 +407,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return Module1.kvi()->nativeMinimumPercentBetweenLengthAndWidthForPlaneFeature();
+                    return Module1.GetGlobalConfiguration()->nativeMinimumPercentBetweenLengthAndWidthForPlaneFeature();
                 }
             }
             set
             {
                 unsafe
                 {
-                    Module1.kvi()->nativeSetMinimumPercentBetweenLengthAndWidthForPlaneFeature(value);
+                    Module1.GetGlobalConfiguration()->nativeSetMinimumPercentBetweenLengthAndWidthForPlaneFeature(value);
                 }
             }
         }
@@ -427,14 +427,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return Module1.kvi()->nativeStopEvaluation();
+                    return Module1.GetGlobalConfiguration()->nativeStopEvaluation();
                 }
             }
             set
             {
                 unsafe
                 {
-                    Module1.kvi()->nativeSetStopEvaluation(value);
+                    Module1.GetGlobalConfiguration()->nativeSetStopEvaluation(value);
                 }
             }
         }
@@ -449,14 +449,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return Module1.kvi()->nativeMaxTorusLsqIterations();
+                    return Module1.GetGlobalConfiguration()->nativeMaxTorusLsqIterations();
                 }
             }
             set
             {
                 unsafe
                 {
-                    Module1.kvi()->nativeSetMaxTorusLsqIterations(value);
+                    Module1.GetGlobalConfiguration()->nativeSetMaxTorusLsqIterations(value);
                 }
             }
         }
@@ -467,14 +467,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return Module1.kvi()->nativeUseISOCommonDatums();
+                    return Module1.GetGlobalConfiguration()->nativeUseISOCommonDatums();
                 }
             }
             set
             {
                 unsafe
                 {
-                    Module1.kvi()->nativeSetUseISOCommonDatums(value);
+                    Module1.GetGlobalConfiguration()->nativeSetUseISOCommonDatums(value);
                 }
             }
         }
@@ -485,14 +485,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return Module1.kvi()->nativeUseASME09BasicDistance();
+                    return Module1.GetGlobalConfiguration()->nativeUseASME09BasicDistance();
                 }
             }
             set
             {
                 unsafe
                 {
-                    Module1.kvi()->nativeSetUseASME09BasicDistance(value);
+                    Module1.GetGlobalConfiguration()->nativeSetUseASME09BasicDistance(value);
                 }
             }
         }
@@ -503,14 +503,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return Module1.kvi()->nativeUseEnvelopePrincipalAsDefaultForPerStandard();
+                    return Module1.GetGlobalConfiguration()->nativeUseEnvelopePrincipalAsDefaultForPerStandard();
                 }
             }
             set
             {
                 unsafe
                 {
-                    Module1.kvi()->nativeSetUseEnvelopePrincipalAsDefaultForPerStandard(value);
+                    Module1.GetGlobalConfiguration()->nativeSetUseEnvelopePrincipalAsDefaultForPerStandard(value);
                 }
             }
         }
@@ -523,14 +523,14 @@ namespace MidaVex.GdtAnalysis
                 {
                     // The arccosine result is in [0, π]. For example, a native -1 reads back as π,
                     // which is 180 degrees, and a value outside [-1, 1] yields NaN.
-                    return Math.Acos((double)Module1.kvi()->nativeCircularCrossSectionRequiredCoverageAngle());
+                    return Math.Acos((double)Module1.GetGlobalConfiguration()->nativeCircularCrossSectionRequiredCoverageAngle());
                 }
             }
             set
             {
                 unsafe
                 {
-                    Module1.kvi()->nativeSetCircularCrossSectionRequiredCoverageAngle(value);
+                    Module1.GetGlobalConfiguration()->nativeSetCircularCrossSectionRequiredCoverageAngle(value);
                 }
             }
         }
@@ -541,14 +541,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return Module1.kvi()->nativePerpendicularityParallelismSemanticsAngle();
+                    return Module1.GetGlobalConfiguration()->nativePerpendicularityParallelismSemanticsAngle();
                 }
             }
             set
             {
                 unsafe
                 {
-                    Module1.kvi()->nativeSetPerpendicularityParallelismSemanticsAngle(value);
+                    Module1.GetGlobalConfiguration()->nativeSetPerpendicularityParallelismSemanticsAngle(value);
                 }
             }
         }
@@ -559,14 +559,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return Module1.kvi()->nativeUsePatternOfLinearPointsAsLineDatum();
+                    return Module1.GetGlobalConfiguration()->nativeUsePatternOfLinearPointsAsLineDatum();
                 }
             }
             set
             {
                 unsafe
                 {
-                    Module1.kvi()->nativeSetUsePatternOfLinearPointsAsLineDatum(value);
+                    Module1.GetGlobalConfiguration()->nativeSetUsePatternOfLinearPointsAsLineDatum(value);
                 }
             }
         }
@@ -577,14 +577,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return Module1.kvi()->nativeSolveCommonDatumParallelLinearCylindersSimultaneously();
+                    return Module1.GetGlobalConfiguration()->nativeSolveCommonDatumParallelLinearCylindersSimultaneously();
                 }
             }
             set
             {
                 unsafe
                 {
-                    Module1.kvi()->nativeSetSolveCommonDatumParallelLinearCylindersSimultaneously(value);
+                    Module1.GetGlobalConfiguration()->nativeSetSolveCommonDatumParallelLinearCylindersSimultaneously(value);
                 }
             }
         }
@@ -595,14 +595,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return Module1.kvf((global::GDTAnalysis.CCommandConfiguration*)Module1.kvi());
+                    return Module1.GetSolveParallelCylindersSimultaneously((global::GDTAnalysis.CCommandConfiguration*)Module1.GetGlobalConfiguration());
                 }
             }
             set
             {
                 unsafe
                 {
-                    Module1.ktx((global::GDTAnalysis.CCommandConfiguration*)Module1.kvi(), value);
+                    Module1.SetSolveParallelCylindersSimultaneously((global::GDTAnalysis.CCommandConfiguration*)Module1.GetGlobalConfiguration(), value);
                 }
             }
         }
@@ -613,14 +613,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return Module1.kux((global::GDTAnalysis.CCommandConfiguration*)Module1.kvi());
+                    return Module1.GetProjectNominalCentroidOnActual((global::GDTAnalysis.CCommandConfiguration*)Module1.GetGlobalConfiguration());
                 }
             }
             set
             {
                 unsafe
                 {
-                    Module1.ktp((global::GDTAnalysis.CCommandConfiguration*)Module1.kvi(), value);
+                    Module1.SetProjectNominalCentroidOnActual((global::GDTAnalysis.CCommandConfiguration*)Module1.GetGlobalConfiguration(), value);
                 }
             }
         }
@@ -631,14 +631,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return Module1.kvi()->nativeAllowZoneReductionWhenEvaluatingSurfaceProfile();
+                    return Module1.GetGlobalConfiguration()->nativeAllowZoneReductionWhenEvaluatingSurfaceProfile();
                 }
             }
             set
             {
                 unsafe
                 {
-                    Module1.kvi()->nativeSetAllowZoneReductionWhenEvaluatingSurfaceProfile(value);
+                    Module1.GetGlobalConfiguration()->nativeSetAllowZoneReductionWhenEvaluatingSurfaceProfile(value);
                 }
             }
         }
@@ -649,14 +649,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return Module1.kuz((global::GDTAnalysis.CCommandConfiguration*)Module1.kvi());
+                    return Module1.GetLsqTorusTolerance((global::GDTAnalysis.CCommandConfiguration*)Module1.GetGlobalConfiguration());
                 }
             }
             set
             {
                 unsafe
                 {
-                    Module1.ktr((global::GDTAnalysis.CCommandConfiguration*)Module1.kvi(), value);
+                    Module1.SetLsqTorusTolerance((global::GDTAnalysis.CCommandConfiguration*)Module1.GetGlobalConfiguration(), value);
                 }
             }
         }
@@ -665,9 +665,9 @@ namespace MidaVex.GdtAnalysis
         {
             unsafe
             {
-                // Only the global configuration from kvi() is reset. Configurations made by
+                // Only the global configuration from GetGlobalConfiguration() is reset. Configurations made by
                 // CreateCommandConfiguration are not touched.
-                Module1.kvi()->nativeResetThresholdsToDefault();
+                Module1.GetGlobalConfiguration()->nativeResetThresholdsToDefault();
             }
         }
         #endregion
@@ -721,8 +721,8 @@ namespace MidaVex.GdtAnalysis
         #endregion
         #region CCommandConfiguration
         /// <summary>
-        /// Allocates a native configuration block and hands it to ksq together with the global
-        /// configuration from kvi(). The result is wrapped in a new CommandConfiguration that is
+        /// Allocates a native configuration block and hands it to ConstructConfiguration together with the global
+        /// configuration from GetGlobalConfiguration(). The result is wrapped in a new CommandConfiguration that is
         /// separate from the static properties above.
         /// </summary>
         public static unsafe CommandConfiguration CreateCommandConfiguration()
@@ -735,13 +735,13 @@ namespace MidaVex.GdtAnalysis
             bool constructed = false;
             try
             {
-                // If allocation returns null, ksq is skipped and the returned wrapper holds a null
+                // If allocation returns null, ConstructConfiguration is skipped and the returned wrapper holds a null
                 // configuration pointer, so callers must allow for that.
                 if (ptr != null)
                 {
-                    config = Module1.ksq(ptr, (global::GDTAnalysis.CCommandConfiguration*)Module1.kvi());
+                    config = Module1.ConstructConfiguration(ptr, (global::GDTAnalysis.CCommandConfiguration*)Module1.GetGlobalConfiguration());
                 }
-                // This is set only after ksq returns. If ksq throws, the finally block frees the
+                // This is set only after ConstructConfiguration returns. If ConstructConfiguration throws, the finally block frees the
                 // raw block and the exception still propagates to the caller.
                 constructed = true;
             }
@@ -752,7 +752,7 @@ namespace MidaVex.GdtAnalysis
                     Module1.delete((void*)ptr, 352ul);
                 }
             }
-            // The wrapper stores the pointer that ksq returned, not the raw allocation from
+            // The wrapper stores the pointer that ConstructConfiguration returned, not the raw allocation from
             // @new. The default configuration its constructor made is released first.
             Module1.ReleaseObject((void*)commandConfig.m_pCCommandConfiguration, 352ul);
             commandConfig.m_pCCommandConfiguration = config;
@@ -769,12 +769,12 @@ namespace NativeLayouts
     internal struct NativeHandle
     {
         /// <summary>
-        /// The struct has no managed fields, so copying goes through kwe rather than struct
+        /// The struct has no managed fields, so copying goes through CopyNativeHandle rather than struct
         /// assignment. The target is passed first and the source second.
         /// </summary>
         public static unsafe void CopyFrom(NativeHandle* target, NativeHandle* source)
         {
-            Module1.kwe(target, source);
+            Module1.CopyNativeHandle(target, source);
         }
     }
 }

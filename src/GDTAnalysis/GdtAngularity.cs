@@ -25,7 +25,7 @@ namespace MidaVex.GdtAnalysis {
             try {
               // A null allocation leaves the pointer null, and the object then runs detached with
               // default getter results.
-              ptmp = mem != null ? Module1.kwc((global::GDTAnalysis.CGDTAngularity*) mem) : null;
+              ptmp = mem != null ? Module1.ConstructAngularity((global::GDTAnalysis.CGDTAngularity*) mem) : null;
               @__fcall2 = true;
             } finally {
               if (!@__fcall2) Module1.delete(mem, 1640ul);

@@ -47,7 +47,7 @@ namespace MidaVex.GdtAnalysis {
 			// registered.
 			CGDTBestfitCone* memory = (CGDTBestfitCone*) (Module1.@new((ulong) 1024));
 			try {
-				instance = (memory != null) ? Module1.kzm(memory) : null;
+				instance = (memory != null) ? Module1.ConstructBestfitCone(memory) : null;
 			}
 			catch {
 				Module1.delete((void*) memory, (ulong) 1024);
@@ -65,7 +65,7 @@ namespace MidaVex.GdtAnalysis {
 					bool result = true;
 					CGDTBestfitCone* cone = m_pCGDTBestfitCone;
 					if (cone != null) {
-						result = Module1.kzy((IGDTBestfitCone*) cone);
+						result = Module1.BestfitConeIsAxisExtrapolated((IGDTBestfitCone*) cone);
 					}
 					return result;
 				}
@@ -173,7 +173,7 @@ unsafe 		public bool Compute(GdtActualNominal which, CommandErrorMessageCollecti
 			else {
 				errorQueue = null;
 			}
-			bool retVal = Module1.kzn((IGDTBestfitCone*) m_pCGDTBestfitCone, (global::GDTAnalysis.GDTActualNominal) which, errorQueue, nativeConfiguration);
+			bool retVal = Module1.ComputeBestfitCone((IGDTBestfitCone*) m_pCGDTBestfitCone, (global::GDTAnalysis.GDTActualNominal) which, errorQueue, nativeConfiguration);
 			if (msgs != null) {
 				msgs.Update();
 			}
@@ -195,7 +195,7 @@ unsafe 		public bool Compute(GdtActualNominal which, CommandErrorMessageCollecti
 			else {
 				nativeConfiguration = null;
 			}
-			return Module1.kzn((IGDTBestfitCone*) m_pCGDTBestfitCone, (global::GDTAnalysis.GDTActualNominal) which, null, nativeConfiguration);
+			return Module1.ComputeBestfitCone((IGDTBestfitCone*) m_pCGDTBestfitCone, (global::GDTAnalysis.GDTActualNominal) which, null, nativeConfiguration);
 		}
 
 		[ComVisible(false),Description("Method to release features referenced by this object.")]

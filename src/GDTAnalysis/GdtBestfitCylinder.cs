@@ -27,14 +27,14 @@ public partial class GdtBestfitCylinder : GdtSimpleCylinder, IGdtSubFeatures, IC
 				{
 					global::GDTAnalysis.CGDTBestfitCylinder* _pPrizes_;
 					// Reserves 1056 bytes of native memory for the native cylinder. The finally
-					// block below frees it only if initialising it with kzz throws.
+					// block below frees it only if initialising it with ConstructBestfitCylinder throws.
 					global::GDTAnalysis.CGDTBestfitCylinder* _pAllocated_ = (global::GDTAnalysis.CGDTBestfitCylinder*)Module1.@new(1056ul);
 					bool _bRCPrizes_2 = false;
 					try
 					{
 						if( _pAllocated_ != null)
 						{
-							_pPrizes_ = Module1.kzz(_pAllocated_);
+							_pPrizes_ = Module1.ConstructBestfitCylinder(_pAllocated_);
 							_bRCPrizes_2 = true;
 						}
 						else
@@ -49,7 +49,7 @@ public partial class GdtBestfitCylinder : GdtSimpleCylinder, IGdtSubFeatures, IC
 					{
 						if( ! _bRCPrizes_2)
 						{
-							// Runs only when kzz threw, so the raw block is returned with the same
+							// Runs only when ConstructBestfitCylinder threw, so the raw block is returned with the same
 							// 1056-byte size it was allocated with.
 							Module1.delete(_pAllocated_, 1056ul);
 						} // end[if _bRCPrizes_ == false]
@@ -89,7 +89,7 @@ public partial class GdtBestfitCylinder : GdtSimpleCylinder, IGdtSubFeatures, IC
 					bool _RV_ = true;
 					if( _pCylinder_ != ((void*)0))
 					{
-						_RV_ = Module1.laj((global::GDTAnalysis.IGDTBestfitCylinder*)_pCylinder_);
+						_RV_ = Module1.BestfitCylinderIsAxisExtrapolated((global::GDTAnalysis.IGDTBestfitCylinder*)_pCylinder_);
 					} // end[if m_pCGDTBestfitCylinder != NULL]
 					return _RV_;
 				}
@@ -220,7 +220,7 @@ public partial class GdtBestfitCylinder : GdtSimpleCylinder, IGdtSubFeatures, IC
 				// and are not reported back.
 				_pCCommandErrorQueue = null;
 			} // end[if msgs != NULL]
-			bool _RV_ = Module1.laa((global::GDTAnalysis.IGDTBestfitCylinder*)this.m_pCGDTBestfitCylinder, (global::GDTAnalysis.GDTActualNominal)which, _pCCommandErrorQueue, _pCommandConfigurationTmp);
+			bool _RV_ = Module1.ComputeBestfitCylinder((global::GDTAnalysis.IGDTBestfitCylinder*)this.m_pCGDTBestfitCylinder, (global::GDTAnalysis.GDTActualNominal)which, _pCCommandErrorQueue, _pCommandConfigurationTmp);
 			if( msgs != (null) )
 			{
 				// The native call fills the shared queue directly. Update refreshes the managed
@@ -249,7 +249,7 @@ public partial class GdtBestfitCylinder : GdtSimpleCylinder, IGdtSubFeatures, IC
 			_pCommandConfigurationTmp = ((( m_commandConfiguration != (null) )) ? m_commandConfiguration.m_pCCommandConfiguration : ((global::GDTAnalysis.CCommandConfiguration*)0));
 			// Same computation as the overload above, but no error queue is supplied, so messages
 			// are dropped.
-			return Module1.laa((global::GDTAnalysis.IGDTBestfitCylinder*)this.m_pCGDTBestfitCylinder, (global::GDTAnalysis.GDTActualNominal)which, null, _pCommandConfigurationTmp);
+			return Module1.ComputeBestfitCylinder((global::GDTAnalysis.IGDTBestfitCylinder*)this.m_pCGDTBestfitCylinder, (global::GDTAnalysis.GDTActualNominal)which, null, _pCommandConfigurationTmp);
 		}
 		#endregion
 		
@@ -572,10 +572,10 @@ public partial class GdtBestfitCylinder : GdtSimpleCylinder, IGdtSubFeatures, IC
 		
 		private void Unprepare()
 		{
-			nmn();
+			ReleaseNative();
 		}
 		
-		unsafe private void nmn()
+		unsafe private void ReleaseNative()
 		{
 			// The size must match the 1056 bytes allocated in the constructor.
 			if( this.m_pCGDTBestfitCylinder != ((void*)0))
@@ -593,7 +593,7 @@ public partial class GdtBestfitCylinder : GdtSimpleCylinder, IGdtSubFeatures, IC
 		override
 		protected void Dispose([ System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1) ] bool disposing)
 		{
-			// Both branches run the native cleanup through nmn. The finally blocks make sure the
+			// Both branches run the native cleanup through ReleaseNative. The finally blocks make sure the
 			// base is disposed even if that cleanup throws.
 			if( disposing )
 			{
@@ -610,9 +610,9 @@ public partial class GdtBestfitCylinder : GdtSimpleCylinder, IGdtSubFeatures, IC
 			{
 				try
 				{
-					// The finalizer path calls nmn directly, and base.Dispose(false) receives
+					// The finalizer path calls ReleaseNative directly, and base.Dispose(false) receives
 					// false so that no managed objects are touched.
-					this.nmn();
+					this.ReleaseNative();
 				}
 				finally
 				{

@@ -27,7 +27,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					// A null allocation leaves pNew null, so the field and the simple-circle
 					// pointer both end up null rather than throwing.
-					if(pMem != null) pNew = Module1.lby(pMem);
+					if(pMem != null) pNew = Module1.ConstructCentroidCircle(pMem);
 					else pNew = null;
 				}
 				catch
@@ -75,7 +75,7 @@ namespace MidaVex.GdtAnalysis
 			else pConfig = null;
 
 			// Compute
-			bool rc = Module1.lbz((global::GDTAnalysis.IGDTCentroidCircle *)pObj, (global::GDTAnalysis.GDTActualNominal)which, pQueue, pConfig);
+			bool rc = Module1.ComputeCentroidCircle((global::GDTAnalysis.IGDTCentroidCircle *)pObj, (global::GDTAnalysis.GDTActualNominal)which, pQueue, pConfig);
 
 			// update
 			if(msgs != null) msgs.Update();
@@ -99,7 +99,7 @@ namespace MidaVex.GdtAnalysis
 			else pConfig = null;
 
 			// Compute
-			bool rc = Module1.lbz((global::GDTAnalysis.IGDTCentroidCircle *)m_pCGDTCentroidCircle, (global::GDTAnalysis.GDTActualNominal)which, null, pConfig);
+			bool rc = Module1.ComputeCentroidCircle((global::GDTAnalysis.IGDTCentroidCircle *)m_pCGDTCentroidCircle, (global::GDTAnalysis.GDTActualNominal)which, null, pConfig);
 
 			// return success state
 			return rc;
@@ -273,13 +273,13 @@ namespace MidaVex.GdtAnalysis
 
 		private void DisposeManaged()
 		{
-			npe();
+			ReleaseNative();
 		}
 
 		/// <summary>
 		/// Releases the native centroid circle with the 464 bytes it was allocated with.
 		/// </summary>
-		unsafe private void npe()
+		unsafe private void ReleaseNative()
 		{
 			if(m_pCGDTCentroidCircle != null)
 			{
@@ -309,7 +309,7 @@ namespace MidaVex.GdtAnalysis
 			{
 				try
 				{
-					npe();
+					ReleaseNative();
 				}
 				finally
 				{

@@ -21,11 +21,11 @@ namespace MidaVex.GdtAnalysis
                 global::GDTAnalysis.CGDTCompositePosition* pNative = (global::GDTAnalysis.CGDTCompositePosition*) Module1.@new(2080ul);
                 try
                 {
-                    // lgi runs on the raw block. If it throws, the block is freed and the
+                    // ConstructCompositePosition runs on the raw block. If it throws, the block is freed and the
                     // exception is rethrown, so a failed construction releases the memory. A null
                     // allocation leaves the pointer null, and every getter below then returns its
                     // default.
-                    m_pCGDTCompositePosition = (pNative != null) ? Module1.lgi(pNative) : null;
+                    m_pCGDTCompositePosition = (pNative != null) ? Module1.ConstructCompositePosition(pNative) : null;
                 }
                 catch
                 {
@@ -131,7 +131,7 @@ namespace MidaVex.GdtAnalysis
                 unsafe
                 {
                     if (m_pCGDTCompositePosition != null)
-                        primaryInLowerTier = Module1.lhg((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition);
+                        primaryInLowerTier = Module1.IGDTCompositePosition_PrimaryInLowerTier((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition);
                 }
 		        return primaryInLowerTier;
 			}
@@ -158,7 +158,7 @@ namespace MidaVex.GdtAnalysis
                 unsafe
                 {
                     if (m_pCGDTCompositePosition != null)
-                        secondaryInLowerTier = Module1.lhf((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition);
+                        secondaryInLowerTier = Module1.IGDTCompositePosition_SecondaryInLowerTier((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition);
                 }
                 return secondaryInLowerTier;
             }
@@ -184,7 +184,7 @@ namespace MidaVex.GdtAnalysis
                 unsafe
                 {
                     if (m_pCGDTCompositePosition != null)
-                        tertiaryInLowerTier = Module1.lhe((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition);
+                        tertiaryInLowerTier = Module1.IGDTCompositePosition_TertiaryInLowerTier((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition);
                 }
 		        return tertiaryInLowerTier;
 			}
@@ -240,7 +240,7 @@ namespace MidaVex.GdtAnalysis
                 unsafe
                 {
                     if (m_pCGDTCompositePosition != null)
-                        isMaxToleranceLowerTier = Module1.lhn((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition);
+                        isMaxToleranceLowerTier = Module1.IGDTCompositePosition_IsMaxToleranceLowerTier((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition);
                 }
 		        return isMaxToleranceLowerTier;
 			}
@@ -267,7 +267,7 @@ namespace MidaVex.GdtAnalysis
                 unsafe
                 {
                     if (m_pCGDTCompositePosition != null)
-                        projectedZoneEnabledLowerTier = Module1.lhq((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition);
+                        projectedZoneEnabledLowerTier = Module1.IGDTCompositePosition_ProjectedZoneEnabledLowerTier((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition);
                 }
                 return projectedZoneEnabledLowerTier;
             }
@@ -320,7 +320,7 @@ namespace MidaVex.GdtAnalysis
                 unsafe
                 {
                     if (m_pCGDTCompositePosition != null)
-                        projectedZoneFromTopLowerTier = Module1.lhp((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition);
+                        projectedZoneFromTopLowerTier = Module1.IGDTCompositePosition_ProjectedZoneFromTopLowerTier((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition);
                 }
 		        return projectedZoneFromTopLowerTier;
 			}
@@ -346,7 +346,7 @@ namespace MidaVex.GdtAnalysis
                 unsafe
                 {
                     if (m_pCGDTCompositePosition != null)
-                        isStatisticalLowerTier = Module1.lhl((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition);
+                        isStatisticalLowerTier = Module1.IGDTCompositePosition_IsStatisticalLowerTier((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition);
                 }
 		        return isStatisticalLowerTier;
 			}
@@ -389,7 +389,7 @@ namespace MidaVex.GdtAnalysis
                 unsafe
                 {
                     if (m_pCGDTCompositePosition != null)
-                        isTangentPlaneLowerTier = Module1.lhh((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition);
+                        isTangentPlaneLowerTier = Module1.IGDTCompositePosition_IsTangentPlaneLowerTier((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition);
                 }
 		        return isTangentPlaneLowerTier;
 			}
@@ -441,7 +441,7 @@ namespace MidaVex.GdtAnalysis
                 unsafe
                 {
                     if (m_pCGDTCompositePosition != null)
-                        uzTolZoneEnabledLowerTier = Module1.lhi((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition);
+                        uzTolZoneEnabledLowerTier = Module1.IGDTCompositePosition_UzTolZoneEnabledLowerTier((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition);
                 }
 		        return uzTolZoneEnabledLowerTier;
                 
@@ -468,7 +468,7 @@ namespace MidaVex.GdtAnalysis
             unsafe
             {
                 if (m_pCGDTCompositePosition != null)
-                    result = (int) Module1.lhx(m_pCGDTCompositePosition);
+                    result = (int) Module1.IsPlanarZoneVectorRequired(m_pCGDTCompositePosition);
             }
             return (GdtAnnotation.GdtDirectionVectorSpecification) result;
 		    

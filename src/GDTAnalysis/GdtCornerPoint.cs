@@ -38,7 +38,7 @@ namespace MidaVex.GdtAnalysis
                 {
                     if (memory != null)
                     {
-                        point = Module1.lmj(memory);
+                        point = Module1.ConstructCornerPoint(memory);
                         created = true;
                     }
                     else
@@ -89,7 +89,7 @@ namespace MidaVex.GdtAnalysis
                 errorQueue = null;
             // Both the error queue and the configuration may be null; the native call then runs
             // without reporting messages or with its default configuration.
-            bool result = Module1.lmk((IGDTCornerPoint*)m_pCGDTCornerPoint, (GDTActualNominal)which, errorQueue, configuration);
+            bool result = Module1.ComputeCornerPoint((IGDTCornerPoint*)m_pCGDTCornerPoint, (GDTActualNominal)which, errorQueue, configuration);
             // Update runs after the native call so the managed message collection reflects what
             // the native queue holds.
             if (msgs != null)
@@ -153,7 +153,7 @@ namespace MidaVex.GdtAnalysis
             else
                 configuration = null;
             // Passes no error queue, so failures are seen only through the return value.
-            return Module1.lmk((IGDTCornerPoint*)m_pCGDTCornerPoint, (GDTActualNominal)which, null, configuration);
+            return Module1.ComputeCornerPoint((IGDTCornerPoint*)m_pCGDTCornerPoint, (GDTActualNominal)which, null, configuration);
         }
 
         /// <summary>
@@ -340,13 +340,13 @@ namespace MidaVex.GdtAnalysis
 
         private void DisposeManagedResources()
         {
-            nxb();
+            ReleaseNative();
         }
 
         /// <summary>
         /// Releases the native corner point with the 432 bytes it was allocated with.
         /// </summary>
-        private unsafe void nxb()
+        private unsafe void ReleaseNative()
         {
             if (m_pCGDTCornerPoint != null)
             {
@@ -377,7 +377,7 @@ namespace MidaVex.GdtAnalysis
                 {
                     // On the finalizer path the same release call runs directly, and the base is
                     // still disposed afterwards.
-                    nxb();
+                    ReleaseNative();
                 }
                 finally
                 {

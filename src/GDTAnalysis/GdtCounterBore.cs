@@ -36,7 +36,7 @@ namespace MidaVex.GdtAnalysis
                 {
                     if (memory != null)
                     {
-                        counterBore = Module1.lmw(memory);
+                        counterBore = Module1.ConstructCounterBore(memory);
                         created = true;
                     }
                     else
@@ -345,13 +345,13 @@ namespace MidaVex.GdtAnalysis
 
         private void DisposeManagedResources()
         {
-            nxp();
+            ReleaseNative();
         }
 
         /// <summary>
         /// Releases the native counterbore with the size it was allocated with.
         /// </summary>
-        private unsafe void nxp()
+        private unsafe void ReleaseNative()
         {
             CGDTCounterBore* p = m_pCGDTCounterBore;
             m_pCGDTCounterBore = null;
@@ -376,7 +376,7 @@ namespace MidaVex.GdtAnalysis
             {
                 try
                 {
-                    nxp();
+                    ReleaseNative();
                 }
                 finally
                 {

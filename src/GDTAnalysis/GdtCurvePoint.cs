@@ -27,7 +27,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					if (memory != null)
 					{
-						ptr3 = Module1.lob(memory);
+						ptr3 = Module1.ConstructCurvePoint(memory);
 					}
 					else
 					{
@@ -87,7 +87,7 @@ namespace MidaVex.GdtAnalysis
 			{
 				ptr = null;
 			}
-			bool flag = Module1.loc((global::GDTAnalysis.IGDTCurvePoint*) this.m_pCGDTCurvePoint, (global::GDTAnalysis.GDTActualNominal) which, ptr, ptr2);
+			bool flag = Module1.ComputeCurvePoint((global::GDTAnalysis.IGDTCurvePoint*) this.m_pCGDTCurvePoint, (global::GDTAnalysis.GDTActualNominal) which, ptr, ptr2);
 			// The message collection is refreshed only after the native call, so it reflects
 			// whatever that call queued.
 			if (msgs != null)
@@ -116,7 +116,7 @@ namespace MidaVex.GdtAnalysis
 			}
 			// With no message collection, the native call gets a null error queue and any messages
 			// it raises are not kept.
-			return Module1.loc((global::GDTAnalysis.IGDTCurvePoint*) this.m_pCGDTCurvePoint, (global::GDTAnalysis.GDTActualNominal) which, null, ptr2);
+			return Module1.ComputeCurvePoint((global::GDTAnalysis.IGDTCurvePoint*) this.m_pCGDTCurvePoint, (global::GDTAnalysis.GDTActualNominal) which, null, ptr2);
 		}
 
 		[Description("Method to set the first point feature.")]
@@ -320,7 +320,7 @@ namespace MidaVex.GdtAnalysis
 			{
 				try
 				{
-					this.nyk();
+					this.ReleaseNative();
 				}
 				finally
 				{
@@ -331,13 +331,13 @@ namespace MidaVex.GdtAnalysis
 
 		private void DisposeManaged()
 		{
-			this.nyk();
+			this.ReleaseNative();
 		}
 
 		/// <summary>
 		/// Releases the native curve point with the 0x198 (408) bytes it was allocated with.
 		/// </summary>
-		unsafe private void nyk()
+		unsafe private void ReleaseNative()
 		{
 			if (this.m_pCGDTCurvePoint != null)
 			{

@@ -28,7 +28,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					if (memory != null)
 					{
-						ptr3 = Module1.log(memory);
+						ptr3 = Module1.ConstructCGDTCylinder(memory);
 					}
 					else
 					{
@@ -74,7 +74,7 @@ namespace MidaVex.GdtAnalysis
 				global::GDTAnalysis.CGDTCylinder* ptr = this.m_pCGDTCylinder;
 				if (ptr != null)
 				{
-					flag = Module1.loj((global::GDTAnalysis.IGDTCylinder*) ptr);
+					flag = Module1.IsCylinderAxisExtrapolated((global::GDTAnalysis.IGDTCylinder*) ptr);
 				}
 				return flag;
 			}
@@ -101,7 +101,7 @@ namespace MidaVex.GdtAnalysis
 				global::GDTAnalysis.CGDTCylinder* ptr = this.m_pCGDTCylinder;
 				if (ptr != null)
 				{
-					flag = Module1.loi((global::GDTAnalysis.IGDTCylinder*) ptr);
+					flag = Module1.IsCylinderThreaded((global::GDTAnalysis.IGDTCylinder*) ptr);
 				}
 				return flag;
 			}
@@ -128,7 +128,7 @@ namespace MidaVex.GdtAnalysis
 				global::GDTAnalysis.CGDTCylinder* ptr = this.m_pCGDTCylinder;
 				if (ptr != null)
 				{
-					flag = Module1.lok((global::GDTAnalysis.IGDTCylinder*) ptr);
+					flag = Module1.IsCylinderBlind((global::GDTAnalysis.IGDTCylinder*) ptr);
 				}
 				return flag;
 			}
@@ -460,7 +460,7 @@ namespace MidaVex.GdtAnalysis
 			{
 				try
 				{
-					this.nyo();
+					this.ReleaseNative();
 				}
 				finally
 				{
@@ -471,7 +471,7 @@ namespace MidaVex.GdtAnalysis
 
 		private void DisposeManaged()
 		{
-			this.nyo();
+			this.ReleaseNative();
 		}
 
 		/// <summary>
@@ -562,7 +562,7 @@ namespace MidaVex.GdtAnalysis
 		/// <summary>
 		///   Destroys the native cylinder and frees its 1232-byte block.
 		/// </summary>
-		private unsafe void nyo()
+		private unsafe void ReleaseNative()
 		{
 			if (m_pCGDTCylinder != null)
 			{

@@ -31,12 +31,12 @@ namespace MidaVex.GdtAnalysis
 			{ 
 				// If the allocation returns null the wrapper holds no native object, and every
 				// getter then returns its default of zero or false.
-				m_pCDatumTarget = (po != null) ? Module1.lpo(po) : null;
+				m_pCDatumTarget = (po != null) ? Module1.ConstructDatumTarget(po) : null;
 				constructed = true;
 			} 
 			finally 
 			{ 
-				// The block is freed only when lpo threw, so the memory from @new is not lost on a
+				// The block is freed only when ConstructDatumTarget threw, so the memory from @new is not lost on a
 				// failed initialisation.
 				if (!constructed) 
 				{	
@@ -59,7 +59,7 @@ namespace MidaVex.GdtAnalysis
 			bool constructed = false;
 			try 
 			{ 
-				m_pCDatumTarget = (po != null) ? Module1.lpo(po) : null;
+				m_pCDatumTarget = (po != null) ? Module1.ConstructDatumTarget(po) : null;
 				constructed = true;
 			} 
 			finally 
@@ -148,7 +148,7 @@ namespace MidaVex.GdtAnalysis
 					// throwing.
 					if (ptr != null)
 					{
-						prop = (int)Module1.lpv(ptr);
+						prop = (int)Module1.DatumTargetAreaType(ptr);
 					}
 				}
 								
@@ -183,7 +183,7 @@ namespace MidaVex.GdtAnalysis
 					// After Dispose the pointer is null, so this reads as 0.
 					if (ptr != null)
 					{
-						prop = (double)Module1.lpt(ptr);
+						prop = (double)Module1.DatumTargetCircularAreaDiameter(ptr);
 					}
 				}
 								
@@ -217,7 +217,7 @@ namespace MidaVex.GdtAnalysis
 					var ptr = m_pCDatumTarget;
 					if (ptr != null)
 					{
-						prop = (double)Module1.lps(ptr);
+						prop = (double)Module1.DatumTargetRectangularAreaLength(ptr);
 					}
 				}
 								
@@ -251,7 +251,7 @@ namespace MidaVex.GdtAnalysis
 					var ptr = m_pCDatumTarget;
 					if (ptr != null)
 					{
-						prop = (double)Module1.lpr(ptr);
+						prop = (double)Module1.DatumTargetRectangularAreaWidth(ptr);
 					}
 				}
 								
@@ -285,7 +285,7 @@ namespace MidaVex.GdtAnalysis
 					var ptr = m_pCDatumTarget;
 					if (ptr != null)
 					{
-						prop = (double)Module1.lpq(ptr);
+						prop = (double)Module1.DatumTargetSquareAreaLength(ptr);
 					}
 				}
 								
@@ -320,7 +320,7 @@ namespace MidaVex.GdtAnalysis
 					var ptr = m_pCDatumTarget;
 					if (ptr != null)
 					{
-						prop = (bool)(bool)Module1.lpu(ptr);
+						prop = (bool)(bool)Module1.DatumTargetIsMovable(ptr);
 					}
 				}
 								
@@ -355,7 +355,7 @@ namespace MidaVex.GdtAnalysis
 					var ptr = m_pCDatumTarget;
 					if (ptr != null)
 					{
-						prop = (bool)Module1.lpk(ptr);
+						prop = (bool)Module1.DatumTargetIsSuppressed(ptr);
 					}
 				}
 								
@@ -389,7 +389,7 @@ namespace MidaVex.GdtAnalysis
 					var ptr = m_pCDatumTarget;
 					if (ptr != null)
 					{
-						prop = (int)Module1.lpp(ptr);
+						prop = (int)Module1.DatumTargetUserAttribute(ptr);
 					}
 				}
 								

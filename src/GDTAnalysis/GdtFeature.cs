@@ -458,7 +458,7 @@ namespace MidaVex.GdtAnalysis
       {
         try
         {
-          this.msj();
+          this.CleanUp();
         }
         finally
         {
@@ -467,10 +467,10 @@ namespace MidaVex.GdtAnalysis
       }
       else 
       {
-        // The disposing path runs the same cleanup as the finalizer path, reached through msi.
+        // The disposing path runs the same cleanup as the finalizer path, reached through Destroy.
         try
         {
-          this.msi();
+          this.Destroy();
         }
         finally
         {
@@ -481,9 +481,9 @@ namespace MidaVex.GdtAnalysis
 
     #region Supplementary methods
 
-    private void msi()
+    private void Destroy()
     {
-      this.msj();
+      this.CleanUp();
     }
 
     /// <summary>
@@ -491,7 +491,7 @@ namespace MidaVex.GdtAnalysis
     /// external source and forgets the managed source. The native feature itself is released by
     /// the derived class that allocated it.
     /// </summary>
-    private unsafe void msj()
+    private unsafe void CleanUp()
     {
       this.ClearFromMap();
       this.ReleaseExternalSource();
@@ -660,17 +660,17 @@ namespace MidaVex.GdtAnalysis
       {
         return;
       }
-      CCompPt* pt = Module1.krw((CCompPt*)Module1.@new(144ul));
+      CCompPt* pt = Module1.ConstructCompPt((CCompPt*)Module1.@new(144ul));
       try
       {
         for (int i = 0; i < count; i++)
         {
           double nx = 0, ny = 0, nz = 0, ni = 0, nj = 0, nk = 0, ax = 0, ay = 0, az = 0, ai = 0, aj = 0, ak = 0;
           source.GetCompPoint(i, ref nx, ref ny, ref nz, ref ni, ref nj, ref nk, ref ax, ref ay, ref az, ref ai, ref aj, ref ak);
-          Module1.SetPoint(Module1.kru(pt), nx, ny, nz);
-          Module1.SetUnitVector(Module1.krp(pt), ni, nj, nk);
-          Module1.SetPoint(Module1.krr(pt), ax, ay, az);
-          Module1.SetUnitVector(Module1.krm(pt), ai, aj, ak);
+          Module1.SetPoint(Module1.GetNomPoint(pt), nx, ny, nz);
+          Module1.SetUnitVector(Module1.GetNomNormal(pt), ni, nj, nk);
+          Module1.SetPoint(Module1.GetActPoint(pt), ax, ay, az);
+          Module1.SetUnitVector(Module1.GetActNormal(pt), ai, aj, ak);
           m_pGDTFeature->AddCompPoint(pt);
         }
       }
@@ -718,23 +718,23 @@ namespace MidaVex.GdtAnalysis
       {
         return;
       }
-      CCompPt* pt = Module1.krw((CCompPt*)Module1.@new(144ul));
+      CCompPt* pt = Module1.ConstructCompPt((CCompPt*)Module1.@new(144ul));
       try
       {
         if (m_pGDTFeature->GetCompPoint(index, pt))
         {
-          nomPointX = *Module1.PointX(Module1.kru(pt));
-          nomPointY = *Module1.PointY(Module1.kru(pt));
-          nomPointZ = *Module1.PointZ(Module1.kru(pt));
-          nomNormalI = *Module1.VectorI((CVector*)Module1.krp(pt));
-          nomNormalJ = *Module1.VectorJ((CVector*)Module1.krp(pt));
-          nomNormalK = *Module1.VectorK((CVector*)Module1.krp(pt));
-          actPointX = *Module1.PointX(Module1.krr(pt));
-          actPointY = *Module1.PointY(Module1.krr(pt));
-          actPointZ = *Module1.PointZ(Module1.krr(pt));
-          actNormalI = *Module1.VectorI((CVector*)Module1.krm(pt));
-          actNormalJ = *Module1.VectorJ((CVector*)Module1.krm(pt));
-          actNormalK = *Module1.VectorK((CVector*)Module1.krm(pt));
+          nomPointX = *Module1.PointX(Module1.GetNomPoint(pt));
+          nomPointY = *Module1.PointY(Module1.GetNomPoint(pt));
+          nomPointZ = *Module1.PointZ(Module1.GetNomPoint(pt));
+          nomNormalI = *Module1.VectorI((CVector*)Module1.GetNomNormal(pt));
+          nomNormalJ = *Module1.VectorJ((CVector*)Module1.GetNomNormal(pt));
+          nomNormalK = *Module1.VectorK((CVector*)Module1.GetNomNormal(pt));
+          actPointX = *Module1.PointX(Module1.GetActPoint(pt));
+          actPointY = *Module1.PointY(Module1.GetActPoint(pt));
+          actPointZ = *Module1.PointZ(Module1.GetActPoint(pt));
+          actNormalI = *Module1.VectorI((CVector*)Module1.GetActNormal(pt));
+          actNormalJ = *Module1.VectorJ((CVector*)Module1.GetActNormal(pt));
+          actNormalK = *Module1.VectorK((CVector*)Module1.GetActNormal(pt));
         }
       }
       finally

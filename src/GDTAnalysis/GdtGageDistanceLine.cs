@@ -34,7 +34,7 @@ namespace MidaVex.GdtAnalysis
                 {
                     // A null allocation leaves the pointer null, and every getter then falls back
                     // to its default instead of dereferencing.
-                    m_pCGDTGageDistanceLine = (pNew != null) ? Module1.ltt(pNew) : null;
+                    m_pCGDTGageDistanceLine = (pNew != null) ? Module1.ConstructGageDistanceLine(pNew) : null;
                 }
                 catch
                 {
@@ -69,7 +69,7 @@ namespace MidaVex.GdtAnalysis
                 bool bLastLocation = true;
                 if (m_pCGDTGageDistanceLine != null)
                 {
-                    bLastLocation = Module1.ltx((global::GDTAnalysis.IGDTGageDistanceLine*)m_pCGDTGageDistanceLine);
+                    bLastLocation = Module1.GageDistanceLineLastLocation((global::GDTAnalysis.IGDTGageDistanceLine*)m_pCGDTGageDistanceLine);
                 }
                 return bLastLocation;
             }
@@ -189,7 +189,7 @@ namespace MidaVex.GdtAnalysis
                 pCCommandErrorQueue = null;
             }
 
-            bool retval = Module1.ltu((global::GDTAnalysis.IGDTGageDistanceLine*)m_pCGDTGageDistanceLine, (global::GDTAnalysis.GDTActualNominal)which, pCCommandErrorQueue, pCCommandConfiguration);
+            bool retval = Module1.ComputeGageDistanceLine((global::GDTAnalysis.IGDTGageDistanceLine*)m_pCGDTGageDistanceLine, (global::GDTAnalysis.GDTActualNominal)which, pCCommandErrorQueue, pCCommandConfiguration);
 
             // The collection is refreshed only after the native call, so it reflects the messages
             // queued during this computation.
@@ -218,7 +218,7 @@ namespace MidaVex.GdtAnalysis
 
             // No message queue is passed, so errors raised during the computation are not reported
             // to the caller.
-            return Module1.ltu((global::GDTAnalysis.IGDTGageDistanceLine*)m_pCGDTGageDistanceLine, (global::GDTAnalysis.GDTActualNominal)which, null, pCCommandConfiguration);
+            return Module1.ComputeGageDistanceLine((global::GDTAnalysis.IGDTGageDistanceLine*)m_pCGDTGageDistanceLine, (global::GDTAnalysis.GDTActualNominal)which, null, pCCommandConfiguration);
         }
         //----------------------------------------------------------------------------
         [ComVisible(false)]

@@ -47,7 +47,7 @@ namespace MidaVex.GdtAnalysis
                 try
                 {
                     if (pCGDTOffsetLine != null)
-                        pCGDTOffsetLine = Module1.lwh(pCGDTOffsetLine);
+                        pCGDTOffsetLine = Module1.ConstructOffsetLine(pCGDTOffsetLine);
                     else
                         pCGDTOffsetLine = null;
                 }
@@ -161,7 +161,7 @@ namespace MidaVex.GdtAnalysis
                 pCGDTCommandErrorQueue = msgs.m_pCCommandErrorQueue;
             else
                 pCGDTCommandErrorQueue = null;
-            bool flag = Module1.lwi((IGDTOffsetLine*)this.m_pCGDTOffsetLine, (GDTActualNominal) which, pCGDTCommandErrorQueue, pCGDTCommandConfiguration);
+            bool flag = Module1.ComputeOffsetLine((IGDTOffsetLine*)this.m_pCGDTOffsetLine, (GDTActualNominal) which, pCGDTCommandErrorQueue, pCGDTCommandConfiguration);
             // The native call fills the native queue; Update brings the managed collection up to
             // date with it.
             if (msgs != null)
@@ -180,7 +180,7 @@ namespace MidaVex.GdtAnalysis
             else
                 pCGDTCommandConfiguration = null;
             // Same as the overload with messages, but errors are not collected.
-            bool flag = Module1.lwi((IGDTOffsetLine*)this.m_pCGDTOffsetLine, (GDTActualNominal) which, null, pCGDTCommandConfiguration);
+            bool flag = Module1.ComputeOffsetLine((IGDTOffsetLine*)this.m_pCGDTOffsetLine, (GDTActualNominal) which, null, pCGDTCommandConfiguration);
             return flag;
         }
 

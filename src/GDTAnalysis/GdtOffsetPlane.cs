@@ -66,7 +66,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					if (memory != (global::GDTAnalysis.CGDTOffsetPlane*)null)
 					{
-						ptr = Module1.lwm(memory);
+						ptr = Module1.ConstructOffsetPlane(memory);
 						flag2 = true;
 					}
 					else
@@ -190,7 +190,7 @@ namespace MidaVex.GdtAnalysis
 				errorQueue = (global::GDTAnalysis.CCommandErrorQueue*)null;
 			}
 
-			bool result = Module1.lwn((global::GDTAnalysis.IGDTOffsetPlane*)this.m_pCGDTOffsetPlane, (global::GDTAnalysis.GDTActualNominal)which, errorQueue, configuration);
+			bool result = Module1.ComputeOffsetPlane((global::GDTAnalysis.IGDTOffsetPlane*)this.m_pCGDTOffsetPlane, (global::GDTAnalysis.GDTActualNominal)which, errorQueue, configuration);
 
 			// Refreshed only after the native call has returned.
 			if (msgs != null)
@@ -217,7 +217,7 @@ namespace MidaVex.GdtAnalysis
 			}
 
 			// Behaves like the two-argument overload with null msgs: errors are not reported back.
-			return Module1.lwn((global::GDTAnalysis.IGDTOffsetPlane*)this.m_pCGDTOffsetPlane, (global::GDTAnalysis.GDTActualNominal)which, (global::GDTAnalysis.CCommandErrorQueue*)null, configuration);
+			return Module1.ComputeOffsetPlane((global::GDTAnalysis.IGDTOffsetPlane*)this.m_pCGDTOffsetPlane, (global::GDTAnalysis.GDTActualNominal)which, (global::GDTAnalysis.CCommandErrorQueue*)null, configuration);
 		}
 
 		[Description("Method to release features referenced by this object.")]

@@ -56,7 +56,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					if (memory != (global::GDTAnalysis.CGDTOffsetPoint*)null)
 					{
-						ptr = Module1.lwt(memory);
+						ptr = Module1.ConstructOffsetPoint(memory);
 						flag2 = true;
 					}
 					else
@@ -121,7 +121,7 @@ namespace MidaVex.GdtAnalysis
 				errorQueue = (global::GDTAnalysis.CCommandErrorQueue*)null;
 			}
 
-			bool result = Module1.lwu((global::GDTAnalysis.IGDTOffsetPoint*)this.m_pCGDTOffsetPoint, (global::GDTAnalysis.GDTActualNominal)which, errorQueue, configuration);
+			bool result = Module1.ComputeOffsetPoint((global::GDTAnalysis.IGDTOffsetPoint*)this.m_pCGDTOffsetPoint, (global::GDTAnalysis.GDTActualNominal)which, errorQueue, configuration);
 
 			// Refreshed only after the native call has returned.
 			if (msgs != null)
@@ -148,7 +148,7 @@ namespace MidaVex.GdtAnalysis
 			}
 
 			// Behaves like the two-argument overload with null msgs: errors are not reported back.
-			return Module1.lwu((global::GDTAnalysis.IGDTOffsetPoint*)this.m_pCGDTOffsetPoint, (global::GDTAnalysis.GDTActualNominal)which, (global::GDTAnalysis.CCommandErrorQueue*)null, configuration);
+			return Module1.ComputeOffsetPoint((global::GDTAnalysis.IGDTOffsetPoint*)this.m_pCGDTOffsetPoint, (global::GDTAnalysis.GDTActualNominal)which, (global::GDTAnalysis.CCommandErrorQueue*)null, configuration);
 		}
 
 		[Description("Method to set the point feature that is offset.")]

@@ -22,7 +22,7 @@ namespace MidaVex.GdtAnalysis {
         global::GDTAnalysis.IGDTOrientation* obj;
         bool retVal = false;
         obj = m_pGDTOrientation;
-        if (obj != null) retVal = Module1.lxi(obj);
+        if (obj != null) retVal = Module1.IGDTOrientation_ProjectedZoneEnabled(obj);
         return retVal;
       }
       [param: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.VariantBool)]
@@ -39,7 +39,7 @@ namespace MidaVex.GdtAnalysis {
         global::GDTAnalysis.IGDTOrientation* obj;
         bool retVal = false;
         obj = m_pGDTOrientation;
-        if (obj != null) retVal = Module1.lxh(obj);
+        if (obj != null) retVal = Module1.IGDTOrientation_ProjectedZoneFromTop(obj);
         return retVal;
       }
       [param: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.VariantBool)]
@@ -58,7 +58,7 @@ namespace MidaVex.GdtAnalysis {
         // detached object reports and saves IsMaxTolerance as 1.
         bool retVal = true;
         obj = m_pGDTOrientation;
-        if (obj != null) retVal = Module1.lxg(obj);
+        if (obj != null) retVal = Module1.IGDTOrientation_IsMaxTolerance(obj);
         return retVal;
       }
       [param: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.VariantBool)]
@@ -75,7 +75,7 @@ namespace MidaVex.GdtAnalysis {
         global::GDTAnalysis.IGDTOrientation* obj;
         bool retVal = false;
         obj = m_pGDTOrientation;
-        if (obj != null) retVal = Module1.lxf(obj);
+        if (obj != null) retVal = Module1.IGDTOrientation_InvalidCrossSectionFound(obj);
         return retVal;
       }
     }

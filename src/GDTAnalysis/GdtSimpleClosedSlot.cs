@@ -150,11 +150,11 @@ namespace MidaVex.GdtAnalysis {
             base.SetFeature((IGDTFeature*)obj);
         }
 
-        private void nkn() {
-            nko();
+        private void Destroy() {
+            ReleaseNative();
         }
 
-        unsafe private void nko() {
+        unsafe private void ReleaseNative() {
             m_pGDTSimpleClosedSlot = default(IGDTSimpleClosedSlot*);
         }
 
@@ -162,13 +162,13 @@ namespace MidaVex.GdtAnalysis {
         protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing) {
             if (disposing) {
                 try {
-                    nkn();
+                    Destroy();
                 } finally {
                     base.Dispose(true);
                 }
             } else {
                 try {
-                    nko();
+                    ReleaseNative();
                 } finally {
                     base.Dispose(false);
                 }

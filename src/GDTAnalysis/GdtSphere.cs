@@ -86,7 +86,7 @@ namespace MidaVex.GdtAnalysis
 				try
 				{
 					if(memory != null)
-						temp4 = Module1.mdk(memory);
+						temp4 = Module1.ConstructSphere(memory);
 					else
 						temp4 = null;
 					initialized = true;
@@ -101,7 +101,7 @@ namespace MidaVex.GdtAnalysis
 				}
 				// The same native pointer is kept here and also handed to the base class as its
 				// simple-sphere interface. Both references point at one object, which
-				// DestroySphere or ojg release during disposal.
+				// DestroySphere or ReleaseNative release during disposal.
 				m_pCGDTSphere = temp4;
 				SetSimpleSphere((global::GDTAnalysis.IGDTSimpleSphere*)temp4);
 
@@ -518,7 +518,7 @@ namespace MidaVex.GdtAnalysis
 
 		private void DestroySphere()
 		{
-			ojg();
+			ReleaseNative();
 		}
 
 		/// <summary>
@@ -555,7 +555,7 @@ namespace MidaVex.GdtAnalysis
 		/// <summary>
 		///   Destroys the native sphere and frees its 768-byte block.
 		/// </summary>
-		private unsafe void ojg()
+		private unsafe void ReleaseNative()
 		{
 			if (m_pCGDTSphere != null)
 			{
@@ -572,7 +572,7 @@ namespace MidaVex.GdtAnalysis
 		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
 		{
 			// With A_0 true, the sphere is released through DestroySphere, and the base is always
-			// disposed afterwards because of the finally block. With A_0 false, ojg is called
+			// disposed afterwards because of the finally block. With A_0 false, ReleaseNative is called
 			// directly and the base is told it is finalizing.
 			if(A_0)
 			try
@@ -586,7 +586,7 @@ namespace MidaVex.GdtAnalysis
 			else
 			try
 			{
-				ojg();
+				ReleaseNative();
 			}
 			finally
 			{

@@ -34,14 +34,14 @@ namespace MidaVex.GdtAnalysis
                 CGDTSurface* pMemory = (CGDTSurface*)Module1.@new(760ul);
                 CGDTSurface* pCGDTSurface = null;
                 bool initialized = false;
-                // If Module1.men throws, initialized stays false and the finally block frees
+                // If Module1.ConstructSurface throws, initialized stays false and the finally block frees
                 // pMemory, so a failed initialisation does not leak the allocation.
                 try
                 {
                     // When the allocation returns null, pCGDTSurface stays null and the feature is
                     // built with no native surface; DatumDefinitionType then reports Default.
                     if (pMemory != null)
-                        pCGDTSurface = Module1.men(pMemory);
+                        pCGDTSurface = Module1.ConstructSurface(pMemory);
                     initialized = true;
                 }
                 finally
@@ -51,7 +51,7 @@ namespace MidaVex.GdtAnalysis
                 }
 
                 // From here on the native object is owned by this instance and is released through
-                // ojj in Dispose.
+                // ReleaseNative in Dispose.
                 m_pCGDTSurface = pCGDTSurface;
 
                 SetFeature((IGDTFeature*)pCGDTSurface);
@@ -456,7 +456,7 @@ namespace MidaVex.GdtAnalysis
                 int type = 0;
                 // With no native surface the getter falls back to 0, which is Default.
                 if (pCGDTSurface != null)
-                    type = (int)Module1.mev(pCGDTSurface);
+                    type = (int)Module1.SurfaceDatumDefinitionType(pCGDTSurface);
 
                 // The native value is cast without a range check, so a value outside this enum
                 // comes back as an unnamed GdtDatumDefinitionType.
@@ -498,7 +498,7 @@ namespace MidaVex.GdtAnalysis
         #region destructor
         private void ReleaseSurface()
         {
-            ojj();
+            ReleaseNative();
         }
 
         /// <summary>
@@ -564,7 +564,7 @@ namespace MidaVex.GdtAnalysis
         /// <summary>
         ///   Destroys the native surface and frees its 760-byte block.
         /// </summary>
-        private unsafe void ojj()
+        private unsafe void ReleaseNative()
         {
             if (m_pCGDTSurface != null)
             {
@@ -580,7 +580,7 @@ namespace MidaVex.GdtAnalysis
         [HandleProcessCorruptedStateExceptions]
         unsafe protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            // Both branches release the native surface through ojj and then always call
+            // Both branches release the native surface through ReleaseNative and then always call
             // base.Dispose with the same disposing flag.
             if (disposing)
                 try
@@ -594,9 +594,9 @@ namespace MidaVex.GdtAnalysis
             else
                 try
                 {
-                    // On the finalizer path ojj is called directly instead of through
+                    // On the finalizer path ReleaseNative is called directly instead of through
                     // ReleaseSurface.
-                    ojj();
+                    ReleaseNative();
                 }
                 finally
                 {

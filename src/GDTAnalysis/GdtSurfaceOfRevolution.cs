@@ -35,10 +35,10 @@ namespace MidaVex.GdtAnalysis
                 {
                     // create the CGDTSurfaceOfRevolution object
                     m_pCGDTSurfaceOfRevolution = (CGDTSurfaceOfRevolution*)Module1.@new(536);
-                    // Module1.mfe runs only on a successful allocation, so a null from
+                    // Module1.ConstructSurfaceOfRevolution runs only on a successful allocation, so a null from
                     // Module1.@new reaches SetFeature as null.
                     if (m_pCGDTSurfaceOfRevolution != null)
-                        m_pCGDTSurfaceOfRevolution = (CGDTSurfaceOfRevolution*)Module1.mfe(m_pCGDTSurfaceOfRevolution);
+                        m_pCGDTSurfaceOfRevolution = (CGDTSurfaceOfRevolution*)Module1.ConstructSurfaceOfRevolution(m_pCGDTSurfaceOfRevolution);
                     else
                         m_pCGDTSurfaceOfRevolution = null;
 

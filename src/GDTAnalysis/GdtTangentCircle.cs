@@ -32,9 +32,9 @@ namespace MidaVex.GdtAnalysis
 				{
 					// create the CGDTTangentCircle object
 					m_pCGDTTangentCircle = (CGDTTangentCircle*)Module1.@new(488);
-					// Module1.mfv is applied only to a non-null allocation.
+					// Module1.ConstructTangentCircle is applied only to a non-null allocation.
 					if (m_pCGDTTangentCircle != null)
-						m_pCGDTTangentCircle = (CGDTTangentCircle*)Module1.mfv(m_pCGDTTangentCircle);
+						m_pCGDTTangentCircle = (CGDTTangentCircle*)Module1.ConstructTangentCircle(m_pCGDTTangentCircle);
 					else
 						m_pCGDTTangentCircle = null;
 
@@ -122,7 +122,7 @@ namespace MidaVex.GdtAnalysis
 				CGDTTangentCircle* pGDTTangentCircle = m_pCGDTTangentCircle;
 				Boolean thruPt = false;
 				if (pGDTTangentCircle != null)
-					thruPt = Module1.mfy((IGDTTangentCircle*)(pGDTTangentCircle));
+					thruPt = Module1.TangentCircleThruPoint((IGDTTangentCircle*)(pGDTTangentCircle));
 				return thruPt;
 			}
 			set
@@ -154,7 +154,7 @@ namespace MidaVex.GdtAnalysis
 			else
 				pCommandConfiguration = null;
 
-			Boolean fStat = Module1.mfw((IGDTTangentCircle*)(m_pCGDTTangentCircle), (GDTActualNominal)(which), q, pCommandConfiguration);
+			Boolean fStat = Module1.ComputeTangentCircle((IGDTTangentCircle*)(m_pCGDTTangentCircle), (GDTActualNominal)(which), q, pCommandConfiguration);
 
 			if (msgs != null)
 				msgs.Update();
@@ -183,7 +183,7 @@ namespace MidaVex.GdtAnalysis
 
 			CCommandErrorQueue* q = null;
 
-			return Module1.mfw((IGDTTangentCircle*)(m_pCGDTTangentCircle),
+			return Module1.ComputeTangentCircle((IGDTTangentCircle*)(m_pCGDTTangentCircle),
 					(GDTActualNominal)(which), q, pCommandConfiguration);
 		}
 		#endregion // Compute GdtCmdMgr Interface Member Functions

@@ -22,7 +22,7 @@ namespace MidaVex.Geometry {
             void* mem = Module1.@new(96ul);
             bool @__fcall2 = false;
             try {
-              ptmp = mem != null ? Module1.lyi((GDTAnalysis.CCircle*) mem) : null;
+              ptmp = mem != null ? Module1.ConstructCCircle((GDTAnalysis.CCircle*) mem) : null;
               @__fcall2 = true;
             } finally {
               if (!@__fcall2) Module1.delete(mem, 96ul);
@@ -47,7 +47,7 @@ namespace MidaVex.Geometry {
         obj = m_pCCircle;
         // Reads the center point's coordinate through the native accessor; a detached circle
         // reports 0.
-        if (obj != null) retVal = *Module1.PointX(Module1.mbi(obj));
+        if (obj != null) retVal = *Module1.PointX(Module1.GetCircleCentre(obj));
         return retVal;
       }
     }
@@ -57,7 +57,7 @@ namespace MidaVex.Geometry {
         GDTAnalysis.CCircle* obj;
         double retVal = 0;
         obj = m_pCCircle;
-        if (obj != null) retVal = *Module1.PointY(Module1.mbi(obj));
+        if (obj != null) retVal = *Module1.PointY(Module1.GetCircleCentre(obj));
         return retVal;
       }
     }
@@ -67,7 +67,7 @@ namespace MidaVex.Geometry {
         GDTAnalysis.CCircle* obj;
         double retVal = 0;
         obj = m_pCCircle;
-        if (obj != null) retVal = *Module1.PointZ(Module1.mbi(obj));
+        if (obj != null) retVal = *Module1.PointZ(Module1.GetCircleCentre(obj));
         return retVal;
       }
     }
@@ -78,7 +78,7 @@ namespace MidaVex.Geometry {
         double retVal = 0;
         obj = m_pCCircle;
         // Vector components come from the circle's direction vector, not its center.
-        if (obj != null) retVal = *Module1.VectorI((GDTAnalysis.CVector*) Module1.mbj(obj));
+        if (obj != null) retVal = *Module1.VectorI((GDTAnalysis.CVector*) Module1.GetCircleNormal(obj));
         return retVal;
       }
     }
@@ -88,7 +88,7 @@ namespace MidaVex.Geometry {
         GDTAnalysis.CCircle* obj;
         double retVal = 0;
         obj = m_pCCircle;
-        if (obj != null) retVal = *Module1.VectorJ((GDTAnalysis.CVector*) Module1.mbj(obj));
+        if (obj != null) retVal = *Module1.VectorJ((GDTAnalysis.CVector*) Module1.GetCircleNormal(obj));
         return retVal;
       }
     }
@@ -98,7 +98,7 @@ namespace MidaVex.Geometry {
         GDTAnalysis.CCircle* obj;
         double retVal = 0;
         obj = m_pCCircle;
-        if (obj != null) retVal = *Module1.VectorK((GDTAnalysis.CVector*) Module1.mbj(obj));
+        if (obj != null) retVal = *Module1.VectorK((GDTAnalysis.CVector*) Module1.GetCircleNormal(obj));
         return retVal;
       }
     }
@@ -108,7 +108,7 @@ namespace MidaVex.Geometry {
         GDTAnalysis.CCircle* obj;
         double retVal = 0;
         obj = m_pCCircle;
-        if (obj != null) retVal = *Module1.ldf(obj);
+        if (obj != null) retVal = *Module1.GetCircleRadius(obj);
         return retVal;
       }
     }
@@ -120,7 +120,7 @@ namespace MidaVex.Geometry {
         bool retVal = false;
         obj = m_pCCircle;
         // A detached circle reports invalid, even though its coordinates read as 0.
-        if (obj != null) retVal = Module1.mkt(obj);
+        if (obj != null) retVal = Module1.IsCircleValid(obj);
         return retVal;
       }
     }
@@ -130,9 +130,9 @@ namespace MidaVex.Geometry {
       obj = m_pCCircle;
       // The normal is normalised; with no native circle there is nothing to set.
       if (obj != null) {
-        Module1.SetPoint(Module1.mbi(obj), x, y, z);
-        Module1.SetUnitVector(Module1.mbj(obj), i, j, k);
-        *Module1.ldf(obj) = r;
+        Module1.SetPoint(Module1.GetCircleCentre(obj), x, y, z);
+        Module1.SetUnitVector(Module1.GetCircleNormal(obj), i, j, k);
+        *Module1.GetCircleRadius(obj) = r;
       }
     }
     [System.ComponentModel.Description("Method to clone the object.")]
@@ -140,7 +140,7 @@ namespace MidaVex.Geometry {
       Geometry.GeoCircle circle = new Geometry.GeoCircle();
       // Copies the native circle state into the fresh clone, so the clone does not share the
       // native object with the source.
-      Module1.mkx(circle.m_pCCircle, m_pCCircle);
+      Module1.CopyCircle(circle.m_pCCircle, m_pCCircle);
       return ((object) circle);
     }
     [System.Runtime.InteropServices.ComVisible(false)]

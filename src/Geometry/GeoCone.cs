@@ -110,7 +110,7 @@ namespace MidaVex.Geometry
 			{
 				double result = 0;
 				if( m_pCCone != null )
-					result = (double)m_pCCone->mVector.myy;
+					result = (double)m_pCCone->mVector.mj;
 				return result;
 			}
 		}
@@ -172,7 +172,7 @@ namespace MidaVex.Geometry
 				m_pCCone->mY = y;
 				m_pCCone->mZ = z;
 				m_pCCone->mVector.mi = i;
-				m_pCCone->mVector.myy = j;
+				m_pCCone->mVector.mj = j;
 				m_pCCone->mVector.mz = k;
 				m_pCCone->mFullAngle = angle;
 			}

@@ -28,7 +28,7 @@ namespace MidaVex.Geometry
                 GDTAnalysis.CHexagon* pNew = (GDTAnalysis.CHexagon*)Module1.@new(576ul);
                 try
                 {
-                    m_pCHexagon = (pNew != null) ? Module1.mcn(pNew) : null;
+                    m_pCHexagon = (pNew != null) ? Module1.ConstructCHexagon(pNew) : null;
                 }
                 catch
                 {
@@ -62,7 +62,7 @@ namespace MidaVex.Geometry
                 double rval = 0.0;
                 if (m_pCHexagon != null)
                 {
-                    rval = *Module1.PointX(Module1.mci(m_pCHexagon));
+                    rval = *Module1.PointX(Module1.GetHexagonCentre(m_pCHexagon));
                 }
                 return rval;
             }
@@ -76,7 +76,7 @@ namespace MidaVex.Geometry
                 double rval = 0.0;
                 if (m_pCHexagon != null)
                 {
-                    rval = *Module1.PointY(Module1.mci(m_pCHexagon));
+                    rval = *Module1.PointY(Module1.GetHexagonCentre(m_pCHexagon));
                 }
                 return rval;
             }
@@ -90,7 +90,7 @@ namespace MidaVex.Geometry
                 double rval = 0.0;
                 if (m_pCHexagon != null)
                 {
-                    rval = *Module1.PointZ(Module1.mci(m_pCHexagon));
+                    rval = *Module1.PointZ(Module1.GetHexagonCentre(m_pCHexagon));
                 }
                 return rval;
             }
@@ -106,7 +106,7 @@ namespace MidaVex.Geometry
                 {
                     // The same three component readers serve both the axis and longitudinal
                     // vectors; only the vector passed in differs.
-                    rval = *Module1.VectorI((GDTAnalysis.CVector*)Module1.mcj(m_pCHexagon));
+                    rval = *Module1.VectorI((GDTAnalysis.CVector*)Module1.GetHexagonNormal(m_pCHexagon));
                 }
                 return rval;
             }
@@ -120,7 +120,7 @@ namespace MidaVex.Geometry
                 double rval = 0.0;
                 if (m_pCHexagon != null)
                 {
-                    rval = *Module1.VectorJ((GDTAnalysis.CVector*)Module1.mcj(m_pCHexagon));
+                    rval = *Module1.VectorJ((GDTAnalysis.CVector*)Module1.GetHexagonNormal(m_pCHexagon));
                 }
                 return rval;
             }
@@ -134,7 +134,7 @@ namespace MidaVex.Geometry
                 double rval = 0.0;
                 if (m_pCHexagon != null)
                 {
-                    rval = *Module1.VectorK((GDTAnalysis.CVector*)Module1.mcj(m_pCHexagon));
+                    rval = *Module1.VectorK((GDTAnalysis.CVector*)Module1.GetHexagonNormal(m_pCHexagon));
                 }
                 return rval;
             }
@@ -148,7 +148,7 @@ namespace MidaVex.Geometry
                 double rval = 0.0;
                 if (m_pCHexagon != null)
                 {
-                    rval = *Module1.VectorI((GDTAnalysis.CVector*)Module1.mck(m_pCHexagon));
+                    rval = *Module1.VectorI((GDTAnalysis.CVector*)Module1.GetHexagonLongitude(m_pCHexagon));
                 }
                 return rval;
             }
@@ -162,7 +162,7 @@ namespace MidaVex.Geometry
                 double rval = 0.0;
                 if (m_pCHexagon != null)
                 {
-                    rval = *Module1.VectorJ((GDTAnalysis.CVector*)Module1.mck(m_pCHexagon));
+                    rval = *Module1.VectorJ((GDTAnalysis.CVector*)Module1.GetHexagonLongitude(m_pCHexagon));
                 }
                 return rval;
             }
@@ -176,7 +176,7 @@ namespace MidaVex.Geometry
                 double rval = 0.0;
                 if (m_pCHexagon != null)
                 {
-                    rval = *Module1.VectorK((GDTAnalysis.CVector*)Module1.mck(m_pCHexagon));
+                    rval = *Module1.VectorK((GDTAnalysis.CVector*)Module1.GetHexagonLongitude(m_pCHexagon));
                 }
                 return rval;
             }
@@ -190,7 +190,7 @@ namespace MidaVex.Geometry
                 double rval = 0.0;
                 if (m_pCHexagon != null)
                 {
-                    rval = *Module1.mcl(m_pCHexagon);
+                    rval = *Module1.GetHexagonLength(m_pCHexagon);
                 }
                 return rval;
             }
@@ -205,7 +205,7 @@ namespace MidaVex.Geometry
                 bool retVal = false;
                 if (m_pCHexagon != null)
                 {
-                    retVal = Module1.mmg(m_pCHexagon);
+                    retVal = Module1.IsHexagonValid(m_pCHexagon);
                 }
                 return retVal;
             }
@@ -218,10 +218,10 @@ namespace MidaVex.Geometry
             // Both vectors are normalised; with no native hexagon there is nothing to set.
             if (m_pCHexagon != null)
             {
-                Module1.SetPoint(Module1.mci(m_pCHexagon), x, y, z);
-                Module1.SetUnitVector(Module1.mcj(m_pCHexagon), i, j, k);
-                Module1.SetUnitVector(Module1.mck(m_pCHexagon), longitudeI, longitudeJ, longitudeK);
-                *Module1.mcl(m_pCHexagon) = length;
+                Module1.SetPoint(Module1.GetHexagonCentre(m_pCHexagon), x, y, z);
+                Module1.SetUnitVector(Module1.GetHexagonNormal(m_pCHexagon), i, j, k);
+                Module1.SetUnitVector(Module1.GetHexagonLongitude(m_pCHexagon), longitudeI, longitudeJ, longitudeK);
+                *Module1.GetHexagonLength(m_pCHexagon) = length;
             }
         }
         //--------------------------------------------------------------------------
@@ -232,7 +232,7 @@ namespace MidaVex.Geometry
 
             // A fresh hexagon is built first and the native state is then copied into it from this
             // one, so the clone owns its own native object.
-            Module1.mmp(hex.m_pCHexagon, m_pCHexagon);
+            Module1.CopyHexagon(hex.m_pCHexagon, m_pCHexagon);
 
             return hex;
         }

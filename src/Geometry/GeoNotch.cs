@@ -46,7 +46,7 @@ namespace MidaVex.Geometry
 				
 				if (tmp != null)
 				{
-					result = Module1.mmy(tmp);
+					result = Module1.IsNotchValid(tmp);
 				}
 				else
 				{
@@ -70,7 +70,7 @@ namespace MidaVex.Geometry
 				
 				if (tmp != null)
 				{
-					result = *Module1.PointX(Module1.mcs(tmp));
+					result = *Module1.PointX(Module1.GetNotchLocation(tmp));
 				}
 				else
 				{
@@ -90,7 +90,7 @@ namespace MidaVex.Geometry
 				
 				if (tmp != null)
 				{
-					result = *Module1.PointY(Module1.mcs(tmp));
+					result = *Module1.PointY(Module1.GetNotchLocation(tmp));
 				}
 				else
 				{
@@ -110,7 +110,7 @@ namespace MidaVex.Geometry
 				
 				if (tmp != null)
 				{
-					result = *Module1.PointZ(Module1.mcs(tmp));
+					result = *Module1.PointZ(Module1.GetNotchLocation(tmp));
 				}
 				else
 				{
@@ -122,8 +122,8 @@ namespace MidaVex.Geometry
 		}
 
 		/// <summary>
-		/// I, J and K come from the vector returned by mct. The Longitude values use the same
-		/// component readers on the vector returned by mcu.
+		/// I, J and K come from the vector returned by GetNotchNormal. The Longitude values use the same
+		/// component readers on the vector returned by GetNotchLongitude.
 		/// </summary>
 		[Description("Returns the I component of the notchs vector.")]public unsafe double I
 		{
@@ -134,7 +134,7 @@ namespace MidaVex.Geometry
 				
 				if (tmp != null)
 				{
-					result = *Module1.VectorI((global::GDTAnalysis.CVector*)Module1.mct(tmp));
+					result = *Module1.VectorI((global::GDTAnalysis.CVector*)Module1.GetNotchNormal(tmp));
 				}
 				else
 				{
@@ -154,7 +154,7 @@ namespace MidaVex.Geometry
 				
 				if (tmp != null)
 				{
-					result = *Module1.VectorJ((global::GDTAnalysis.CVector*)Module1.mct(tmp));
+					result = *Module1.VectorJ((global::GDTAnalysis.CVector*)Module1.GetNotchNormal(tmp));
 				}
 				else
 				{
@@ -174,7 +174,7 @@ namespace MidaVex.Geometry
 				
 				if (tmp != null)
 				{
-					result = *Module1.VectorK((global::GDTAnalysis.CVector*)Module1.mct(tmp));
+					result = *Module1.VectorK((global::GDTAnalysis.CVector*)Module1.GetNotchNormal(tmp));
 				}
 				else
 				{
@@ -194,7 +194,7 @@ namespace MidaVex.Geometry
 				
 				if (tmp != null)
 				{
-					result = *Module1.VectorI((global::GDTAnalysis.CVector*)Module1.mcu(tmp));
+					result = *Module1.VectorI((global::GDTAnalysis.CVector*)Module1.GetNotchLongitude(tmp));
 				}
 				else
 				{
@@ -214,7 +214,7 @@ namespace MidaVex.Geometry
 				
 				if (tmp != null)
 				{
-					result = *Module1.VectorJ((global::GDTAnalysis.CVector*)Module1.mcu(tmp));
+					result = *Module1.VectorJ((global::GDTAnalysis.CVector*)Module1.GetNotchLongitude(tmp));
 				}
 				else
 				{
@@ -234,7 +234,7 @@ namespace MidaVex.Geometry
 				
 				if (tmp != null)
 				{
-					result = *Module1.VectorK((global::GDTAnalysis.CVector*)Module1.mcu(tmp));
+					result = *Module1.VectorK((global::GDTAnalysis.CVector*)Module1.GetNotchLongitude(tmp));
 				}
 				else
 				{
@@ -254,7 +254,7 @@ namespace MidaVex.Geometry
 				
 				if (tmp != null)
 				{
-					result = *Module1.mcv(tmp);
+					result = *Module1.GetNotchLength(tmp);
 				}
 				else
 				{
@@ -274,7 +274,7 @@ namespace MidaVex.Geometry
 				
 				if (tmp != null)
 				{
-					result = *Module1.mcw(tmp);
+					result = *Module1.GetNotchWidth(tmp);
 				}
 				else
 				{
@@ -298,7 +298,7 @@ namespace MidaVex.Geometry
 				
 				if (tmp_0 != null)
 				{
-					result = (int)Module1.mcr(tmp_0);
+					result = (int)Module1.GetNotchType(tmp_0);
 				}
 				
 				return (GeoNotch.GdtNotchType)result;
@@ -316,22 +316,22 @@ namespace MidaVex.Geometry
 			if (tmp != null)
 			{
 				tmp->m_type = (int)type;
-				Module1.SetPoint(Module1.mcs(tmp), x, y, z);
-				Module1.SetUnitVector(Module1.mct(tmp), i, j, k);
-				Module1.SetUnitVector(Module1.mcu(tmp), longitudeI, longitudeJ, longitudeK);
-				*Module1.mcv(tmp) = length;
-				*Module1.mcw(tmp) = width;
+				Module1.SetPoint(Module1.GetNotchLocation(tmp), x, y, z);
+				Module1.SetUnitVector(Module1.GetNotchNormal(tmp), i, j, k);
+				Module1.SetUnitVector(Module1.GetNotchLongitude(tmp), longitudeI, longitudeJ, longitudeK);
+				*Module1.GetNotchLength(tmp) = length;
+				*Module1.GetNotchWidth(tmp) = width;
 			}
 		}
 
 		/// <summary>
-		/// The new instance builds its own native notch in its constructor, and mnh then fills it
+		/// The new instance builds its own native notch in its constructor, and CopyNotch then fills it
 		/// from this one. The clone keeps no link to the source's native object.
 		/// </summary>
 		[Description("Method to clone the object.")]public virtual unsafe object Clone()
 		{
 			GeoNotch result = new GeoNotch();
-			Module1.mnh(result.m_pCNotch, this.m_pCNotch);
+			Module1.CopyNotch(result.m_pCNotch, this.m_pCNotch);
 			return result;
 		}
 
@@ -558,13 +558,13 @@ namespace MidaVex.Geometry
 
 		private void DisposeManaged()
 		{
-			nuz();
+			ReleaseNative();
 		}
 
 		/// <summary>
 		/// Frees the 152 bytes allocated in the constructor; the reset makes a second call harmless.
 		/// </summary>
-		private unsafe void nuz()
+		private unsafe void ReleaseNative()
 		{
 			if (this.m_pCNotch != null)
 			{
@@ -574,8 +574,8 @@ namespace MidaVex.Geometry
 		}
 
 		/// <summary>
-		/// Both paths run nuz to release native state. The finally block makes sure the base still
-		/// disposes even if nuz throws.
+		/// Both paths run ReleaseNative to release native state. The finally block makes sure the base still
+		/// disposes even if ReleaseNative throws.
 		/// </summary>
 		[HandleProcessCorruptedStateExceptions]protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
 		{
@@ -594,7 +594,7 @@ namespace MidaVex.Geometry
 			{
 				try
 				{
-					nuz();
+					ReleaseNative();
 				}
 				finally
 				{
@@ -611,7 +611,7 @@ namespace MidaVex.Geometry
 			{
 				global::GDTAnalysis.CNotch* notch;
 				// Raw native allocation of 152 bytes, which must match the size passed to delete
-				// below. If mcx throws, the inner finally frees the block so it does not leak.
+				// below. If ConstructCNotch throws, the inner finally frees the block so it does not leak.
 				global::GDTAnalysis.CNotch* memory = (global::GDTAnalysis.CNotch*)Module1.@new(152ul);
 				bool initialized = false;
 				
@@ -619,7 +619,7 @@ namespace MidaVex.Geometry
 				{
 					if (memory != null)
 					{
-						notch = Module1.mcx(memory);
+						notch = Module1.ConstructCNotch(memory);
 					}
 					else
 					{

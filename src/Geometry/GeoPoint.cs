@@ -36,7 +36,7 @@ namespace MidaVex.Geometry {
             // Distance returns 0 instead of throwing.
             if (allocated != null)
                {
-               point = Module1.krk(allocated);
+               point = Module1.ConstructCPoint(allocated);
                initialized = true;
                }
             else
@@ -47,7 +47,7 @@ namespace MidaVex.Geometry {
          }
          finally
             {
-            // initialized stays false only when krk throws; the raw block is then freed before the
+            // initialized stays false only when ConstructCPoint throws; the raw block is then freed before the
             // exception propagates.
             if (!initialized) {
                Module1.delete(allocated, (ulong) 32);
@@ -76,7 +76,7 @@ namespace MidaVex.Geometry {
          try {
             if (allocated != null)
                {
-               point = Module1.krk(allocated);
+               point = Module1.ConstructCPoint(allocated);
                initialized = true;
                }
             else
@@ -185,7 +185,7 @@ namespace MidaVex.Geometry {
       if (thisack != null && pt != null) {
          GDTAnalysis.CPoint * other = pt.m_pCPoint;
          if (other != null) {
-            result = Module1.mns(thisack, other);
+            result = Module1.PointDistance(thisack, other);
          }
       }
       return result;
@@ -215,7 +215,7 @@ namespace MidaVex.Geometry {
       if (thisack != null && pt != null) {
          GDTAnalysis.CPoint * other = pt.m_pCPoint;
          if (other != null) {
-            result = Module1.mnr(thisack, other);
+            result = Module1.PointDistanceSquared(thisack, other);
          }
       }
       return result;
@@ -225,7 +225,7 @@ namespace MidaVex.Geometry {
       GeoPoint geoPoint = new GeoPoint();
       // Copies the native contents into the clone's own freshly allocated point, so the two never
       // share native memory.
-      Module1.ler(geoPoint.m_pCPoint, m_pCPoint);
+      Module1.CopyPoint(geoPoint.m_pCPoint, m_pCPoint);
       return geoPoint;
    }
    [System.Runtime.InteropServices.ComVisible(false)]

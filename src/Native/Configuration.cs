@@ -27,7 +27,7 @@ internal partial class Module1
     /// <summary>
     /// The one global configuration (made with the default thresholds on first use).
     /// </summary>
-    internal static unsafe CCommandConfiguration* kvi()
+    internal static unsafe CCommandConfiguration* GetGlobalConfiguration()
     {
         lock (typeof(ConfigurationState))
         {
@@ -44,7 +44,7 @@ internal partial class Module1
     /// The copy constructor: constructs in mem a configuration with the values of src (the
     /// defaults when src is null).
     /// </summary>
-    internal static unsafe CCommandConfiguration* ksq(CCommandConfiguration* mem, CCommandConfiguration* src)
+    internal static unsafe CCommandConfiguration* ConstructConfiguration(CCommandConfiguration* mem, CCommandConfiguration* src)
     {
         ConfigurationState source = GetState<ConfigurationState>(src);
         return AttachState(mem, source != null ? source.Copy() : new ConfigurationState());
@@ -53,7 +53,7 @@ internal partial class Module1
     /// <summary>
     /// First step of freeing the global memory: destroys the global configuration's state.
     /// </summary>
-    internal static unsafe void kvk()
+    internal static unsafe void DestroyGlobalConfiguration()
     {
         lock (typeof(ConfigurationState))
         {
@@ -64,7 +64,7 @@ internal partial class Module1
     /// <summary>
     /// Second step of freeing the global memory: frees the global configuration's block.
     /// </summary>
-    internal static unsafe void ksp()
+    internal static unsafe void FreeGlobalConfiguration()
     {
         lock (typeof(ConfigurationState))
         {
@@ -77,10 +77,10 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Last step of freeing the global memory: forgets the global configuration, so the next kvi()
+    /// Last step of freeing the global memory: forgets the global configuration, so the next GetGlobalConfiguration()
     /// makes a new one with the default thresholds.
     /// </summary>
-    internal static unsafe void kvj()
+    internal static unsafe void ForgetGlobalConfiguration()
     {
         lock (typeof(ConfigurationState))
         {
@@ -91,7 +91,7 @@ internal partial class Module1
     /// <summary>
     /// Copies a one-byte native handle: target first, source second.
     /// </summary>
-    internal static unsafe void kwe(NativeLayouts.NativeHandle* target, NativeLayouts.NativeHandle* source)
+    internal static unsafe void CopyNativeHandle(NativeLayouts.NativeHandle* target, NativeLayouts.NativeHandle* source)
     {
         *(byte*)target = *(byte*)source;
     }
@@ -102,18 +102,18 @@ internal partial class Module1
     /// </summary>
     internal static unsafe ConfigurationState ConfigurationOf(CCommandConfiguration* cfg)
     {
-        return GetState<ConfigurationState>(cfg != null ? cfg : kvi());
+        return GetState<ConfigurationState>(cfg != null ? cfg : GetGlobalConfiguration());
     }
 
     /// <summary>
     /// The convergence threshold of the least squares torus fit.
     /// </summary>
-    internal static unsafe double kuz(CCommandConfiguration* cfg)
+    internal static unsafe double GetLsqTorusTolerance(CCommandConfiguration* cfg)
     {
         return GetState<ConfigurationState>(cfg).LsqTorusTolerance;
     }
 
-    internal static unsafe void ktr(CCommandConfiguration* cfg, double value)
+    internal static unsafe void SetLsqTorusTolerance(CCommandConfiguration* cfg, double value)
     {
         ConfigurationState.Changes++;
         GetState<ConfigurationState>(cfg).LsqTorusTolerance = value;
@@ -123,12 +123,12 @@ internal partial class Module1
     /// Whether the nominal centroid point is projected on the actual geometry.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool kux(CCommandConfiguration* cfg)
+    internal static unsafe bool GetProjectNominalCentroidOnActual(CCommandConfiguration* cfg)
     {
         return GetState<ConfigurationState>(cfg).ProjectNominalCentroidOnActual;
     }
 
-    internal static unsafe void ktp(CCommandConfiguration* cfg, [MarshalAs(UnmanagedType.U1)] bool value)
+    internal static unsafe void SetProjectNominalCentroidOnActual(CCommandConfiguration* cfg, [MarshalAs(UnmanagedType.U1)] bool value)
     {
         ConfigurationState.Changes++;
         GetState<ConfigurationState>(cfg).ProjectNominalCentroidOnActual = value;
@@ -138,12 +138,12 @@ internal partial class Module1
     /// Whether a pattern of parallel cylinders is solved simultaneously.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool kvf(CCommandConfiguration* cfg)
+    internal static unsafe bool GetSolveParallelCylindersSimultaneously(CCommandConfiguration* cfg)
     {
         return GetState<ConfigurationState>(cfg).SolveParallelCylindersSimultaneously;
     }
 
-    internal static unsafe void ktx(CCommandConfiguration* cfg, [MarshalAs(UnmanagedType.U1)] bool value)
+    internal static unsafe void SetSolveParallelCylindersSimultaneously(CCommandConfiguration* cfg, [MarshalAs(UnmanagedType.U1)] bool value)
     {
         ConfigurationState.Changes++;
         GetState<ConfigurationState>(cfg).SolveParallelCylindersSimultaneously = value;

@@ -51,19 +51,19 @@ internal partial class Module1
         return ComputeConstruction(p, which, errs, cfg);
     }
 
-    // ---- best fit cone: kzm construct, kzn compute, kzy IsAxisExtrapolated ----
+    // ---- best fit cone ----
 
-    internal static unsafe CGDTBestfitCone* kzm(CGDTBestfitCone* p)
+    internal static unsafe CGDTBestfitCone* ConstructBestfitCone(CGDTBestfitCone* p)
     {
         return AttachState(p, new BestfitConeState());
     }
 
-    internal static unsafe bool kzn(IGDTBestfitCone* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
+    internal static unsafe bool ComputeBestfitCone(IGDTBestfitCone* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
     {
         return ComputeConstruction(p, which, errs, cfg);
     }
 
-    internal static unsafe bool kzy(IGDTBestfitCone* p)
+    internal static unsafe bool BestfitConeIsAxisExtrapolated(IGDTBestfitCone* p)
     {
         BestfitConeState state = GetState<BestfitConeState>(p);
         return state == null || state.IsAxisExtrapolated;
@@ -78,19 +78,19 @@ internal partial class Module1
         }
     }
 
-    // ---- best fit cylinder: kzz construct, laa compute, laj IsAxisExtrapolated ----
+    // ---- best fit cylinder ----
 
-    internal static unsafe CGDTBestfitCylinder* kzz(CGDTBestfitCylinder* p)
+    internal static unsafe CGDTBestfitCylinder* ConstructBestfitCylinder(CGDTBestfitCylinder* p)
     {
         return AttachState(p, new BestfitCylinderState());
     }
 
-    internal static unsafe bool laa(IGDTBestfitCylinder* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
+    internal static unsafe bool ComputeBestfitCylinder(IGDTBestfitCylinder* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
     {
         return ComputeConstruction(p, which, errs, cfg);
     }
 
-    internal static unsafe bool laj(IGDTBestfitCylinder* p)
+    internal static unsafe bool BestfitCylinderIsAxisExtrapolated(IGDTBestfitCylinder* p)
     {
         BestfitCylinderState state = GetState<BestfitCylinderState>(p);
         return state == null || state.IsAxisExtrapolated;
@@ -163,14 +163,14 @@ internal partial class Module1
         return AttachState(p, new BestfitClosedSlotState());
     }
 
-    // ---- centroid circle: lby construct, lbz compute ----
+    // ---- centroid circle ----
 
-    internal static unsafe CGDTCentroidCircle* lby(CGDTCentroidCircle* p)
+    internal static unsafe CGDTCentroidCircle* ConstructCentroidCircle(CGDTCentroidCircle* p)
     {
         return AttachState(p, new CentroidCircleState());
     }
 
-    internal static unsafe bool lbz(IGDTCentroidCircle* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
+    internal static unsafe bool ComputeCentroidCircle(IGDTCentroidCircle* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
     {
         return ComputeConstruction(p, which, errs, cfg);
     }
@@ -221,26 +221,26 @@ internal partial class Module1
         return AttachState(p, new ExtremePointState());
     }
 
-    // ---- corner point: lmj construct, lmk compute ----
+    // ---- corner point ----
 
-    internal static unsafe CGDTCornerPoint* lmj(CGDTCornerPoint* p)
+    internal static unsafe CGDTCornerPoint* ConstructCornerPoint(CGDTCornerPoint* p)
     {
         return AttachState(p, new CornerPointState());
     }
 
-    internal static unsafe bool lmk(IGDTCornerPoint* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
+    internal static unsafe bool ComputeCornerPoint(IGDTCornerPoint* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
     {
         return ComputeConstruction(p, which, errs, cfg);
     }
 
-    // ---- curve point: lob construct, loc compute ----
+    // ---- curve point ----
 
-    internal static unsafe CGDTCurvePoint* lob(CGDTCurvePoint* p)
+    internal static unsafe CGDTCurvePoint* ConstructCurvePoint(CGDTCurvePoint* p)
     {
         return AttachState(p, new CurvePointState());
     }
 
-    internal static unsafe bool loc(IGDTCurvePoint* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
+    internal static unsafe bool ComputeCurvePoint(IGDTCurvePoint* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
     {
         return ComputeConstruction(p, which, errs, cfg);
     }
@@ -257,19 +257,19 @@ internal partial class Module1
         return AttachState(p, new ConeSphereState());
     }
 
-    // ---- gage distance line: ltt construct, ltu compute, ltx LastLocation ----
+    // ---- gage distance line ----
 
-    internal static unsafe CGDTGageDistanceLine* ltt(CGDTGageDistanceLine* p)
+    internal static unsafe CGDTGageDistanceLine* ConstructGageDistanceLine(CGDTGageDistanceLine* p)
     {
         return AttachState(p, new GageDistanceLineState());
     }
 
-    internal static unsafe bool ltu(IGDTGageDistanceLine* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
+    internal static unsafe bool ComputeGageDistanceLine(IGDTGageDistanceLine* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
     {
         return ComputeConstruction(p, which, errs, cfg);
     }
 
-    internal static unsafe bool ltx(IGDTGageDistanceLine* p)
+    internal static unsafe bool GageDistanceLineLastLocation(IGDTGageDistanceLine* p)
     {
         GageDistanceLineState state = GetState<GageDistanceLineState>(p);
         return state == null || state.LastLocation;
@@ -1462,7 +1462,7 @@ namespace GDTAnalysis
             r.mY = apex.Y;
             r.mZ = apex.Z;
             r.mVector.mi = a.X;
-            r.mVector.myy = a.Y;
+            r.mVector.mj = a.Y;
             r.mVector.mz = a.Z;
             r.mFullAngle = 2 * halfAngle;
             s.Store(which, &r);
@@ -1647,7 +1647,7 @@ namespace GDTAnalysis
                 return Construction1.UnknownTechnique(errs, name, EvalTech);
             }
             // The actual starts from the nominal circle (and lies in its plane) when one is given.
-            bool start = which == GDTActualNominal.GDT_ACTUAL && Module1.mkt(Nominal);
+            bool start = which == GDTActualNominal.GDT_ACTUAL && Module1.IsCircleValid(Nominal);
             Vec3 centre, normal;
             double radius;
             if (!Fit(pts, technique.Value, start ? Construct2.Vector(&Nominal->Normal) : (Vec3?)null,
@@ -1708,7 +1708,7 @@ namespace GDTAnalysis
             // The actual starts from the nominal cone, taken at the station of the points' centroid.
             bool start = which == GDTActualNominal.GDT_ACTUAL && Nominal->IsValid();
             Vec3 nominalApex = new Vec3(Nominal->mX, Nominal->mY, Nominal->mZ);
-            Vec3 nominalAxis = new Vec3(Nominal->mVector.mi, Nominal->mVector.myy, Nominal->mVector.mz).Normalized();
+            Vec3 nominalAxis = new Vec3(Nominal->mVector.mi, Nominal->mVector.mj, Nominal->mVector.mz).Normalized();
             double station = (FittingKernel.Centroid(pts) - nominalApex).Dot(nominalAxis);
             FitAxis? axisStart = start ? new FitAxis { Point = nominalApex + nominalAxis * station, Direction = nominalAxis } : (FitAxis?)null;
             if (!FittingKernel.FitCone(pts, technique.Value, axisStart, start ? station * Math.Tan(Nominal->mFullAngle / 2) : (double?)null,

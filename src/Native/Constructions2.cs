@@ -151,34 +151,34 @@ internal partial class Module1
         }
     }
 
-    // ---- offset: lwh/lwi line, lwm/lwn plane, lwt/lwu point (construct/compute) ----
+    // ---- offset ----
 
-    internal static unsafe CGDTOffsetLine* lwh(CGDTOffsetLine* p)
+    internal static unsafe CGDTOffsetLine* ConstructOffsetLine(CGDTOffsetLine* p)
     {
         return AttachState(p, new OffsetLineState());
     }
 
-    internal static unsafe bool lwi(IGDTOffsetLine* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
+    internal static unsafe bool ComputeOffsetLine(IGDTOffsetLine* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
     {
         return ComputeConstruction(p, which, errs, cfg);
     }
 
-    internal static unsafe CGDTOffsetPlane* lwm(CGDTOffsetPlane* p)
+    internal static unsafe CGDTOffsetPlane* ConstructOffsetPlane(CGDTOffsetPlane* p)
     {
         return AttachState(p, new OffsetPlaneState());
     }
 
-    internal static unsafe bool lwn(IGDTOffsetPlane* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
+    internal static unsafe bool ComputeOffsetPlane(IGDTOffsetPlane* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
     {
         return ComputeConstruction(p, which, errs, cfg);
     }
 
-    internal static unsafe CGDTOffsetPoint* lwt(CGDTOffsetPoint* p)
+    internal static unsafe CGDTOffsetPoint* ConstructOffsetPoint(CGDTOffsetPoint* p)
     {
         return AttachState(p, new OffsetPointState());
     }
 
-    internal static unsafe bool lwu(IGDTOffsetPoint* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
+    internal static unsafe bool ComputeOffsetPoint(IGDTOffsetPoint* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
     {
         return ComputeConstruction(p, which, errs, cfg);
     }
@@ -212,19 +212,19 @@ internal partial class Module1
         return AttachState(p, new PerpendicularPlaneState());
     }
 
-    // ---- tangent circle: mfv construct, mfw compute, mfy ThruPoint ----
+    // ---- tangent circle ----
 
-    internal static unsafe CGDTTangentCircle* mfv(CGDTTangentCircle* p)
+    internal static unsafe CGDTTangentCircle* ConstructTangentCircle(CGDTTangentCircle* p)
     {
         return AttachState(p, new TangentCircleState());
     }
 
-    internal static unsafe bool mfw(IGDTTangentCircle* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
+    internal static unsafe bool ComputeTangentCircle(IGDTTangentCircle* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
     {
         return ComputeConstruction(p, which, errs, cfg);
     }
 
-    internal static unsafe bool mfy(IGDTTangentCircle* p)
+    internal static unsafe bool TangentCircleThruPoint(IGDTTangentCircle* p)
     {
         TangentCircleState state = GetState<TangentCircleState>(p);
         return state != null && state.ThruPoint;
@@ -2936,7 +2936,7 @@ namespace GDTAnalysis
                 location = location + normal * ((tq - location).Dot(tn) / normal.Dot(tn));
             }
             CNotch notch;
-            Module1.mcx(&notch);
+            Module1.ConstructCNotch(&notch);
             notch.m_type = closed.Round ? 0 : 1;
             Module1.SetPoint(&notch.Location, location.X, location.Y, location.Z);
             Module1.SetUnitVector(&notch.Normal, normal.X, normal.Y, normal.Z);
@@ -3474,7 +3474,7 @@ namespace GDTAnalysis
             CCone* g = Geometry<CCone>(f, w);
             vertex = g == null ? new Vec3() : new Vec3(g->mX, g->mY, g->mZ);
             halfAngle = g == null ? 0 : g->mFullAngle / 2;
-            return Unit(g == null ? new Vec3() : new Vec3(g->mVector.mi, g->mVector.myy, g->mVector.mz), out a) && g->IsValid();
+            return Unit(g == null ? new Vec3() : new Vec3(g->mVector.mi, g->mVector.mj, g->mVector.mz), out a) && g->IsValid();
         }
 
         internal static bool Sphere(FeatureState f, GDTActualNominal w, out Vec3 c, out double r)
@@ -3560,7 +3560,7 @@ namespace GDTAnalysis
         internal static CPoint PointRecord(Vec3 p)
         {
             CPoint r;
-            Module1.krk(&r);
+            Module1.ConstructCPoint(&r);
             Module1.SetPoint(&r, p.X, p.Y, p.Z);
             return r;
         }
@@ -3586,7 +3586,7 @@ namespace GDTAnalysis
         internal static CCircle CircleRecord(Vec3 c, Vec3 n, double radius)
         {
             CCircle r;
-            Module1.lyi(&r);
+            Module1.ConstructCCircle(&r);
             Module1.SetPoint(&r.Centre, c.X, c.Y, c.Z);
             Module1.SetUnitVector(&r.Normal, n.X, n.Y, n.Z);
             r.Radius = radius;

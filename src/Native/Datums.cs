@@ -412,7 +412,7 @@ namespace GDTAnalysis
             {
                 CCone* g = ((SimpleConeState)f).Geometry(which);
                 if (g == null) return false;
-                e = Make(DatumElementKind.AxisPoint, new Vec3(g->mX, g->mY, g->mZ), new Vec3(g->mVector.mi, g->mVector.myy, g->mVector.mz), null);
+                e = Make(DatumElementKind.AxisPoint, new Vec3(g->mX, g->mY, g->mZ), new Vec3(g->mVector.mi, g->mVector.mj, g->mVector.mz), null);
             }
             else if (f is SimpleSphereState)
             {
@@ -1623,7 +1623,7 @@ internal partial class Module1
     }
 
     /// <summary>Constructs a datum target in place.</summary>
-    internal static unsafe GDTAnalysis.CDatumTarget* lpo(GDTAnalysis.CDatumTarget* p)
+    internal static unsafe GDTAnalysis.CDatumTarget* ConstructDatumTarget(GDTAnalysis.CDatumTarget* p)
     {
         return AttachState(p, new GDTAnalysis.DatumTargetState());
     }
@@ -1634,55 +1634,55 @@ internal partial class Module1
     }
 
     /// <summary>IsSuppressed of a datum target.</summary>
-    internal static unsafe bool lpk(GDTAnalysis.CDatumTarget* p)
+    internal static unsafe bool DatumTargetIsSuppressed(GDTAnalysis.CDatumTarget* p)
     {
         return DatumTargetOf(p).IsSuppressed;
     }
 
     /// <summary>UserAttribute of a datum target.</summary>
-    internal static unsafe int lpp(GDTAnalysis.CDatumTarget* p)
+    internal static unsafe int DatumTargetUserAttribute(GDTAnalysis.CDatumTarget* p)
     {
         return DatumTargetOf(p).UserAttribute;
     }
 
     /// <summary>SquareAreaLength of a datum target.</summary>
-    internal static unsafe double lpq(GDTAnalysis.CDatumTarget* p)
+    internal static unsafe double DatumTargetSquareAreaLength(GDTAnalysis.CDatumTarget* p)
     {
         return DatumTargetOf(p).SquareAreaLength;
     }
 
     /// <summary>RectangularAreaWidth of a datum target.</summary>
-    internal static unsafe double lpr(GDTAnalysis.CDatumTarget* p)
+    internal static unsafe double DatumTargetRectangularAreaWidth(GDTAnalysis.CDatumTarget* p)
     {
         return DatumTargetOf(p).RectangularAreaWidth;
     }
 
     /// <summary>RectangularAreaLength of a datum target.</summary>
-    internal static unsafe double lps(GDTAnalysis.CDatumTarget* p)
+    internal static unsafe double DatumTargetRectangularAreaLength(GDTAnalysis.CDatumTarget* p)
     {
         return DatumTargetOf(p).RectangularAreaLength;
     }
 
     /// <summary>CircularAreaDiameter of a datum target.</summary>
-    internal static unsafe double lpt(GDTAnalysis.CDatumTarget* p)
+    internal static unsafe double DatumTargetCircularAreaDiameter(GDTAnalysis.CDatumTarget* p)
     {
         return DatumTargetOf(p).CircularAreaDiameter;
     }
 
     /// <summary>IsMovable of a datum target.</summary>
-    internal static unsafe bool lpu(GDTAnalysis.CDatumTarget* p)
+    internal static unsafe bool DatumTargetIsMovable(GDTAnalysis.CDatumTarget* p)
     {
         return DatumTargetOf(p).IsMovable;
     }
 
     /// <summary>AreaType of a datum target.</summary>
-    internal static unsafe int lpv(GDTAnalysis.CDatumTarget* p)
+    internal static unsafe int DatumTargetAreaType(GDTAnalysis.CDatumTarget* p)
     {
         return DatumTargetOf(p).AreaType;
     }
 
     /// <summary>The destructor of a common datum group.</summary>
-    internal static unsafe void kny(GDTAnalysis.CCommonDatumGroup* p)
+    internal static unsafe void DestroyCommonDatumGroup(GDTAnalysis.CCommonDatumGroup* p)
     {
         DestroyState(p);
     }

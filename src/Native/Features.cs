@@ -1004,7 +1004,7 @@ namespace GDTAnalysis
             NomVector = null;
         }
 
-        protected override void InitRecord(CPoint* p) { Module1.krk(p); }
+        protected override void InitRecord(CPoint* p) { Module1.ConstructCPoint(p); }
 
         internal override Vec3 Location(CPoint* p) { return new Vec3(p->X, p->Y, p->Z); }
 
@@ -1041,7 +1041,7 @@ namespace GDTAnalysis
 
         protected SimplePlaneState()
         {
-            NomOrigin = Module1.krk((CPoint*)Module1.@new((ulong)sizeof(CPoint)));
+            NomOrigin = Module1.ConstructCPoint((CPoint*)Module1.@new((ulong)sizeof(CPoint)));
             NomLongitude = Module1.CUnitVectorConstruct((CUnitVector*)Module1.@new((ulong)sizeof(CUnitVector)));
         }
 
@@ -1064,11 +1064,11 @@ namespace GDTAnalysis
 
     internal abstract unsafe class SimpleCircleState : SimpleFeatureState<CCircle>
     {
-        protected override void InitRecord(CCircle* p) { Module1.lyi(p); }
+        protected override void InitRecord(CCircle* p) { Module1.ConstructCCircle(p); }
 
         internal override Vec3 Location(CCircle* p) { return new Vec3(p->Centre.X, p->Centre.Y, p->Centre.Z); }
 
-        internal override bool IsValidRecord(CCircle* p) { return Module1.mkt(p); }
+        internal override bool IsValidRecord(CCircle* p) { return Module1.IsCircleValid(p); }
 
         internal override void ConstructPoints(GDTActualNominal which, List<Vec3> pts) { CentreConstructPoint(which, pts); }
 
@@ -1108,7 +1108,7 @@ namespace GDTAnalysis
             if (Ensure(which, null) && Geometry(which) != null)
             {
                 CCone* g = Geometry(which);
-                AxisConstructPoints(which, Location(g), new Vec3(g->mVector.mi, g->mVector.myy, g->mVector.mz), pts);
+                AxisConstructPoints(which, Location(g), new Vec3(g->mVector.mi, g->mVector.mj, g->mVector.mz), pts);
             }
         }
 
@@ -1169,11 +1169,11 @@ namespace GDTAnalysis
 
     internal abstract unsafe class SimpleHexagonState : SimpleFeatureState<CHexagon>
     {
-        protected override void InitRecord(CHexagon* p) { Module1.mcn(p); }
+        protected override void InitRecord(CHexagon* p) { Module1.ConstructCHexagon(p); }
 
         internal override Vec3 Location(CHexagon* p) { return new Vec3(p->Centre.X, p->Centre.Y, p->Centre.Z); }
 
-        internal override bool IsValidRecord(CHexagon* p) { return Module1.mmg(p); }
+        internal override bool IsValidRecord(CHexagon* p) { return Module1.IsHexagonValid(p); }
 
         internal override void ConstructPoints(GDTActualNominal which, List<Vec3> pts) { CentreConstructPoint(which, pts); }
 
@@ -1182,11 +1182,11 @@ namespace GDTAnalysis
 
     internal abstract unsafe class SimpleNotchState : SimpleFeatureState<CNotch>
     {
-        protected override void InitRecord(CNotch* p) { Module1.mcx(p); }
+        protected override void InitRecord(CNotch* p) { Module1.ConstructCNotch(p); }
 
         internal override Vec3 Location(CNotch* p) { return new Vec3(p->Location.X, p->Location.Y, p->Location.Z); }
 
-        internal override bool IsValidRecord(CNotch* p) { return Module1.mmy(p); }
+        internal override bool IsValidRecord(CNotch* p) { return Module1.IsNotchValid(p); }
 
         protected override GDTIdentifier[] ValidKinds { get { return SimpleKinds.Notch; } }
     }
@@ -1379,8 +1379,8 @@ internal partial class Module1
         if (p != null)
         {
             *p = new CProbePoint();
-            krk(&p->ActPoint);
-            krk(&p->NomPoint);
+            ConstructCPoint(&p->ActPoint);
+            ConstructCPoint(&p->NomPoint);
             p->ActNormal.Header.Kind = GeometryKind.Vector;
             p->NomNormal.Header.Kind = GeometryKind.Vector;
         }
@@ -1444,13 +1444,13 @@ internal partial class Module1
     // ---- CCompPt (144 bytes) ------------------------------------------------------------------
 
     /// <summary>CCompPt constructor: points and normals (0, 0, 0).</summary>
-    internal static unsafe CCompPt* krw(CCompPt* p)
+    internal static unsafe CCompPt* ConstructCompPt(CCompPt* p)
     {
         if (p != null)
         {
             *p = new CCompPt();
-            krk(&p->ActPoint);
-            krk(&p->NomPoint);
+            ConstructCPoint(&p->ActPoint);
+            ConstructCPoint(&p->NomPoint);
             CUnitVectorConstruct(&p->ActNormal);
             CUnitVectorConstruct(&p->NomNormal);
         }
@@ -1458,9 +1458,9 @@ internal partial class Module1
     }
 
     /// <summary>CCompPt copy constructor.</summary>
-    internal static unsafe CCompPt* krw(CCompPt* p, CCompPt* src)
+    internal static unsafe CCompPt* ConstructCompPt(CCompPt* p, CCompPt* src)
     {
-        krw(p);
+        ConstructCompPt(p);
         if (p != null && src != null)
         {
             *p = *src;
@@ -1469,25 +1469,25 @@ internal partial class Module1
     }
 
     /// <summary>CCompPt actual point.</summary>
-    internal static unsafe CPoint* krr(CCompPt* p)
+    internal static unsafe CPoint* GetActPoint(CCompPt* p)
     {
         return &p->ActPoint;
     }
 
     /// <summary>CCompPt nominal point.</summary>
-    internal static unsafe CPoint* kru(CCompPt* p)
+    internal static unsafe CPoint* GetNomPoint(CCompPt* p)
     {
         return &p->NomPoint;
     }
 
     /// <summary>CCompPt actual normal.</summary>
-    internal static unsafe CUnitVector* krm(CCompPt* p)
+    internal static unsafe CUnitVector* GetActNormal(CCompPt* p)
     {
         return &p->ActNormal;
     }
 
     /// <summary>CCompPt nominal normal.</summary>
-    internal static unsafe CUnitVector* krp(CCompPt* p)
+    internal static unsafe CUnitVector* GetNomNormal(CCompPt* p)
     {
         return &p->NomNormal;
     }

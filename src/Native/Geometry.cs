@@ -146,7 +146,7 @@ namespace GDTAnalysis
     public struct CConeVector
     {
         public double mi;
-        public double myy;
+        public double mj;
         public double mz;
     }
 
@@ -167,7 +167,7 @@ namespace GDTAnalysis
 
         public bool IsValid()
         {
-            return Module1.IsNonZero(mVector.mi, mVector.myy, mVector.mz) && mFullAngle > 0.0 && mFullAngle < Math.PI;
+            return Module1.IsNonZero(mVector.mi, mVector.mj, mVector.mz) && mFullAngle > 0.0 && mFullAngle < Math.PI;
         }
 
         /// <summary>Copies src into this cone.</summary>
@@ -529,7 +529,7 @@ internal partial class Module1
     // ---- CPoint -------------------------------------------------------------------------------
 
     /// <summary>CPoint constructor: (0, 0, 0).</summary>
-    internal static unsafe CPoint* krk(CPoint* p)
+    internal static unsafe CPoint* ConstructCPoint(CPoint* p)
     {
         if (p != null)
         {
@@ -540,7 +540,7 @@ internal partial class Module1
     }
 
     /// <summary>CPoint assignment: dst = src.</summary>
-    internal static unsafe CPoint* ler(CPoint* dst, CPoint* src)
+    internal static unsafe CPoint* CopyPoint(CPoint* dst, CPoint* src)
     {
         if (dst != null && src != null)
         {
@@ -576,16 +576,16 @@ internal partial class Module1
     }
 
     /// <summary>Square of the distance between two points.</summary>
-    internal static unsafe double mnr(CPoint* a, CPoint* b)
+    internal static unsafe double PointDistanceSquared(CPoint* a, CPoint* b)
     {
         double dx = a->X - b->X, dy = a->Y - b->Y, dz = a->Z - b->Z;
         return dx * dx + dy * dy + dz * dz;
     }
 
     /// <summary>Distance between two points.</summary>
-    internal static unsafe double mns(CPoint* a, CPoint* b)
+    internal static unsafe double PointDistance(CPoint* a, CPoint* b)
     {
-        return Math.Sqrt(mnr(a, b));
+        return Math.Sqrt(PointDistanceSquared(a, b));
     }
 
     // ---- CVector, CUnitVector -----------------------------------------------------------------
@@ -677,7 +677,7 @@ internal partial class Module1
         {
             *p = new CLine();
             p->Header.Kind = GeometryKind.Line;
-            krk(&p->Start);
+            ConstructCPoint(&p->Start);
             CUnitVectorConstruct(&p->Direction);
         }
         return p;
@@ -715,7 +715,7 @@ internal partial class Module1
         {
             *p = new CPlane();
             p->Header.Kind = GeometryKind.Plane;
-            krk(&p->Point);
+            ConstructCPoint(&p->Point);
             CUnitVectorConstruct(&p->Normal);
         }
         return p;
@@ -748,44 +748,44 @@ internal partial class Module1
     // ---- CCircle ------------------------------------------------------------------------------
 
     /// <summary>CCircle constructor.</summary>
-    internal static unsafe CCircle* lyi(CCircle* p)
+    internal static unsafe CCircle* ConstructCCircle(CCircle* p)
     {
         if (p != null)
         {
             *p = new CCircle();
             p->Header.Kind = GeometryKind.Circle;
-            krk(&p->Centre);
+            ConstructCPoint(&p->Centre);
             CUnitVectorConstruct(&p->Normal);
         }
         return p;
     }
 
     /// <summary>Centre of a circle.</summary>
-    internal static unsafe CPoint* mbi(CCircle* p)
+    internal static unsafe CPoint* GetCircleCentre(CCircle* p)
     {
         return &p->Centre;
     }
 
     /// <summary>Normal of a circle.</summary>
-    internal static unsafe CUnitVector* mbj(CCircle* p)
+    internal static unsafe CUnitVector* GetCircleNormal(CCircle* p)
     {
         return &p->Normal;
     }
 
     /// <summary>Radius of a circle.</summary>
-    internal static unsafe double* ldf(CCircle* p)
+    internal static unsafe double* GetCircleRadius(CCircle* p)
     {
         return &p->Radius;
     }
 
     /// <summary>True if the circle has a normal and a positive radius.</summary>
-    internal static unsafe bool mkt(CCircle* p)
+    internal static unsafe bool IsCircleValid(CCircle* p)
     {
         return CUnitVectorIsValid(&p->Normal) && p->Radius > 0.0;
     }
 
     /// <summary>CCircle assignment: dst = src.</summary>
-    internal static unsafe CCircle* mkx(CCircle* dst, CCircle* src)
+    internal static unsafe CCircle* CopyCircle(CCircle* dst, CCircle* src)
     {
         if (dst != null && src != null)
         {
@@ -802,7 +802,7 @@ internal partial class Module1
         {
             *p = new CCylinder();
             p->Header.Kind = GeometryKind.Cylinder;
-            krk(&p->Point);
+            ConstructCPoint(&p->Point);
             CUnitVectorConstruct(&p->Axis);
         }
         return p;
@@ -840,13 +840,13 @@ internal partial class Module1
     // ---- CHexagon -----------------------------------------------------------------------------
 
     /// <summary>CHexagon constructor.</summary>
-    internal static unsafe CHexagon* mcn(CHexagon* p)
+    internal static unsafe CHexagon* ConstructCHexagon(CHexagon* p)
     {
         if (p != null)
         {
             *p = new CHexagon();
             p->Header.Kind = GeometryKind.Hexagon;
-            krk(&p->Centre);
+            ConstructCPoint(&p->Centre);
             CUnitVectorConstruct(&p->Normal);
             CUnitVectorConstruct(&p->Longitude);
         }
@@ -854,37 +854,37 @@ internal partial class Module1
     }
 
     /// <summary>Centre of a hexagon.</summary>
-    internal static unsafe CPoint* mci(CHexagon* p)
+    internal static unsafe CPoint* GetHexagonCentre(CHexagon* p)
     {
         return &p->Centre;
     }
 
     /// <summary>Normal of a hexagon.</summary>
-    internal static unsafe CUnitVector* mcj(CHexagon* p)
+    internal static unsafe CUnitVector* GetHexagonNormal(CHexagon* p)
     {
         return &p->Normal;
     }
 
     /// <summary>Longitudinal vector of a hexagon.</summary>
-    internal static unsafe CUnitVector* mck(CHexagon* p)
+    internal static unsafe CUnitVector* GetHexagonLongitude(CHexagon* p)
     {
         return &p->Longitude;
     }
 
     /// <summary>Length of a hexagon.</summary>
-    internal static unsafe double* mcl(CHexagon* p)
+    internal static unsafe double* GetHexagonLength(CHexagon* p)
     {
         return &p->Length;
     }
 
     /// <summary>True if the hexagon has both vectors and a positive length.</summary>
-    internal static unsafe bool mmg(CHexagon* p)
+    internal static unsafe bool IsHexagonValid(CHexagon* p)
     {
         return CUnitVectorIsValid(&p->Normal) && CUnitVectorIsValid(&p->Longitude) && p->Length > 0.0;
     }
 
     /// <summary>CHexagon assignment: dst = src.</summary>
-    internal static unsafe CHexagon* mmp(CHexagon* dst, CHexagon* src)
+    internal static unsafe CHexagon* CopyHexagon(CHexagon* dst, CHexagon* src)
     {
         if (dst != null && src != null)
         {
@@ -896,13 +896,13 @@ internal partial class Module1
     // ---- CNotch -------------------------------------------------------------------------------
 
     /// <summary>CNotch constructor.</summary>
-    internal static unsafe CNotch* mcx(CNotch* p)
+    internal static unsafe CNotch* ConstructCNotch(CNotch* p)
     {
         if (p != null)
         {
             *p = new CNotch();
             p->Header.Kind = GeometryKind.Notch;
-            krk(&p->Location);
+            ConstructCPoint(&p->Location);
             CUnitVectorConstruct(&p->Normal);
             CUnitVectorConstruct(&p->Longitude);
         }
@@ -910,49 +910,49 @@ internal partial class Module1
     }
 
     /// <summary>End type of a notch (0 round, 1 square).</summary>
-    internal static unsafe int mcr(CNotch* p)
+    internal static unsafe int GetNotchType(CNotch* p)
     {
         return p->m_type;
     }
 
     /// <summary>Location of a notch.</summary>
-    internal static unsafe CPoint* mcs(CNotch* p)
+    internal static unsafe CPoint* GetNotchLocation(CNotch* p)
     {
         return &p->Location;
     }
 
     /// <summary>Normal of a notch.</summary>
-    internal static unsafe CUnitVector* mct(CNotch* p)
+    internal static unsafe CUnitVector* GetNotchNormal(CNotch* p)
     {
         return &p->Normal;
     }
 
     /// <summary>Longitudinal vector of a notch.</summary>
-    internal static unsafe CUnitVector* mcu(CNotch* p)
+    internal static unsafe CUnitVector* GetNotchLongitude(CNotch* p)
     {
         return &p->Longitude;
     }
 
     /// <summary>Length of a notch.</summary>
-    internal static unsafe double* mcv(CNotch* p)
+    internal static unsafe double* GetNotchLength(CNotch* p)
     {
         return &p->Length;
     }
 
     /// <summary>Width of a notch.</summary>
-    internal static unsafe double* mcw(CNotch* p)
+    internal static unsafe double* GetNotchWidth(CNotch* p)
     {
         return &p->Width;
     }
 
     /// <summary>True if the notch has both vectors, a positive length and width.</summary>
-    internal static unsafe bool mmy(CNotch* p)
+    internal static unsafe bool IsNotchValid(CNotch* p)
     {
         return CUnitVectorIsValid(&p->Normal) && CUnitVectorIsValid(&p->Longitude) && p->Length > 0.0 && p->Width > 0.0;
     }
 
     /// <summary>CNotch assignment: dst = src.</summary>
-    internal static unsafe CNotch* mnh(CNotch* dst, CNotch* src)
+    internal static unsafe CNotch* CopyNotch(CNotch* dst, CNotch* src)
     {
         if (dst != null && src != null)
         {
@@ -969,7 +969,7 @@ internal partial class Module1
         {
             *p = new CWedge();
             p->Header.Kind = GeometryKind.Wedge;
-            krk(&p->Vertex);
+            ConstructCPoint(&p->Vertex);
             CUnitVectorConstruct(&p->MidVector);
         }
         return p;
@@ -1182,7 +1182,7 @@ internal partial class Module1
     }
 
     /// <summary>CCubicSpline3D destructor: frees the knot data (the block itself stays).</summary>
-    internal static unsafe void kna(CCubicSpline3D* p)
+    internal static unsafe void DestroyCubicSpline3D(CCubicSpline3D* p)
     {
         if (p != null && p->Data != null)
         {

@@ -88,7 +88,7 @@ internal partial class Module1
     /// <summary>
     /// Constructs a CGDTCylinder in place.
     /// </summary>
-    internal static unsafe CGDTCylinder* log(CGDTCylinder* p)
+    internal static unsafe CGDTCylinder* ConstructCGDTCylinder(CGDTCylinder* p)
     {
         return AttachState(p, new CylinderState());
     }
@@ -96,7 +96,7 @@ internal partial class Module1
     /// <summary>
     /// IGDTCylinder::IsThreaded.
     /// </summary>
-    internal static unsafe bool loi(IGDTCylinder* p)
+    internal static unsafe bool IsCylinderThreaded(IGDTCylinder* p)
     {
         return GetState<CylinderState>(p).IsThreaded;
     }
@@ -104,7 +104,7 @@ internal partial class Module1
     /// <summary>
     /// IGDTCylinder::IsAxisExtrapolated.
     /// </summary>
-    internal static unsafe bool loj(IGDTCylinder* p)
+    internal static unsafe bool IsCylinderAxisExtrapolated(IGDTCylinder* p)
     {
         return GetState<CylinderState>(p).IsAxisExtrapolated;
     }
@@ -112,7 +112,7 @@ internal partial class Module1
     /// <summary>
     /// IGDTCylinder::IsBlind.
     /// </summary>
-    internal static unsafe bool lok(IGDTCylinder* p)
+    internal static unsafe bool IsCylinderBlind(IGDTCylinder* p)
     {
         return GetState<CylinderState>(p).IsBlind;
     }
@@ -135,7 +135,7 @@ internal partial class Module1
     /// <summary>
     /// Constructs a CGDTSphere in place.
     /// </summary>
-    internal static unsafe CGDTSphere* mdk(CGDTSphere* p)
+    internal static unsafe CGDTSphere* ConstructSphere(CGDTSphere* p)
     {
         return AttachState(p, new SphereState());
     }
@@ -158,7 +158,7 @@ internal partial class Module1
     /// <summary>
     /// Constructs a CGDTMidPoint in place.
     /// </summary>
-    internal static unsafe CGDTMidPoint* lvr(CGDTMidPoint* p)
+    internal static unsafe CGDTMidPoint* ConstructMidPoint(CGDTMidPoint* p)
     {
         return AttachState(p, new MidPointState());
     }
@@ -166,7 +166,7 @@ internal partial class Module1
     /// <summary>
     /// IGDTMidPoint::Compute.
     /// </summary>
-    internal static unsafe bool lvs(IGDTMidPoint* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
+    internal static unsafe bool ComputeMidPoint(IGDTMidPoint* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
     {
         return GetState<MidPointState>(p).Compute(which, errs, cfg);
     }
@@ -174,7 +174,7 @@ internal partial class Module1
     /// <summary>
     /// Constructs a CGDTMinimumSphere in place.
     /// </summary>
-    internal static unsafe CGDTMinimumSphere* lvw(CGDTMinimumSphere* p)
+    internal static unsafe CGDTMinimumSphere* ConstructMinimumSphere(CGDTMinimumSphere* p)
     {
         return AttachState(p, new MinimumSphereState());
     }
@@ -182,7 +182,7 @@ internal partial class Module1
     /// <summary>
     /// IGDTMinimumSphere::Compute.
     /// </summary>
-    internal static unsafe bool lvx(IGDTMinimumSphere* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
+    internal static unsafe bool ComputeMinimumSphere(IGDTMinimumSphere* p, GDTActualNominal which, CCommandErrorQueue* errs, CCommandConfiguration* cfg)
     {
         return GetState<MinimumSphereState>(p).Compute(which, errs, cfg);
     }
@@ -190,7 +190,7 @@ internal partial class Module1
     /// <summary>
     /// Constructs a CGDTNotch in place.
     /// </summary>
-    internal static unsafe CGDTNotch* lvz(CGDTNotch* p)
+    internal static unsafe CGDTNotch* ConstructNotch(CGDTNotch* p)
     {
         return AttachState(p, new NotchState());
     }
@@ -208,7 +208,7 @@ internal partial class Module1
     /// <summary>
     /// Constructs a CGDTSurface in place.
     /// </summary>
-    internal static unsafe CGDTSurface* men(CGDTSurface* p)
+    internal static unsafe CGDTSurface* ConstructSurface(CGDTSurface* p)
     {
         return AttachState(p, new SurfaceState());
     }
@@ -216,7 +216,7 @@ internal partial class Module1
     /// <summary>
     /// CGDTSurface::DatumDefinitionType.
     /// </summary>
-    internal static unsafe int mev(CGDTSurface* p)
+    internal static unsafe int SurfaceDatumDefinitionType(CGDTSurface* p)
     {
         return GetState<SurfaceState>(p).DatumDefinitionType;
     }
@@ -224,7 +224,7 @@ internal partial class Module1
     /// <summary>
     /// Constructs a CGDTSurfaceOfRevolution in place.
     /// </summary>
-    internal static unsafe CGDTSurfaceOfRevolution* mfe(CGDTSurfaceOfRevolution* p)
+    internal static unsafe CGDTSurfaceOfRevolution* ConstructSurfaceOfRevolution(CGDTSurfaceOfRevolution* p)
     {
         return AttachState(p, new SurfaceOfRevolutionState());
     }
@@ -1420,7 +1420,7 @@ namespace GDTAnalysis
                 }
             }
             CPoint rec;
-            Module1.krk(&rec);
+            Module1.ConstructCPoint(&rec);
             MeasuredFit.Set(&rec, result);
             Store(which, &rec);
             NominalSet |= which == GDTActualNominal.GDT_NOMINAL;
@@ -1892,7 +1892,7 @@ namespace GDTAnalysis
                 n = MeasuredFit.Along(n, MeasuredFit.V(&Nominal->Normal));
             }
             CCircle rec;
-            Module1.lyi(&rec);
+            Module1.ConstructCCircle(&rec);
             MeasuredFit.Set(&rec.Centre, c);
             MeasuredFit.Set(&rec.Normal, n);
             rec.Radius = r;
@@ -2117,7 +2117,7 @@ namespace GDTAnalysis
             if (IsAxisExtrapolated && Ensure(which, null))
             {
                 CCone* g = Geometry(which);
-                if (MeasuredFit.TopBottomPoints(Location(g), new Vec3(g->mVector.mi, g->mVector.myy, g->mVector.mz), NomBottom, NomTop, pts))
+                if (MeasuredFit.TopBottomPoints(Location(g), new Vec3(g->mVector.mi, g->mVector.mj, g->mVector.mz), NomBottom, NomTop, pts))
                 {
                     return;
                 }
@@ -2145,7 +2145,7 @@ namespace GDTAnalysis
             double? r0 = null, h0 = null;
             if (which == GDTActualNominal.GDT_ACTUAL && IsValidRecord(Nominal))
             {
-                Vec3 apex = Location(Nominal), dir = new Vec3(Nominal->mVector.mi, Nominal->mVector.myy, Nominal->mVector.mz).Normalized();
+                Vec3 apex = Location(Nominal), dir = new Vec3(Nominal->mVector.mi, Nominal->mVector.mj, Nominal->mVector.mz).Normalized();
                 double station = (FittingKernel.Centroid(pts) - apex).Dot(dir);
                 if (station > 0)
                 {
@@ -2185,7 +2185,7 @@ namespace GDTAnalysis
             rec.mY = vertex.Y;
             rec.mZ = vertex.Z;
             rec.mVector.mi = axis.Direction.X;
-            rec.mVector.myy = axis.Direction.Y;
+            rec.mVector.mj = axis.Direction.Y;
             rec.mVector.mz = axis.Direction.Z;
             rec.mFullAngle = 2 * half;
             Store(which, &rec);
@@ -2680,7 +2680,7 @@ namespace GDTAnalysis
                 }
             }
             CHexagon rec;
-            Module1.mcn(&rec);
+            Module1.ConstructCHexagon(&rec);
             MeasuredFit.Set(&rec.Centre, po + u * hex[0] + v * hex[1]);
             MeasuredFit.Set(&rec.Normal, pn);
             MeasuredFit.Set(&rec.Longitude, longitude);
@@ -2812,7 +2812,7 @@ namespace GDTAnalysis
             Vec3 location = po + u * notch[0] + v * notch[1] - l * notch[3];
             double length = side ? (MeasuredFit.Meet(location, l, so, sn) - location).Dot(l) : pts.Max(p => (p - location).Dot(l));
             CNotch rec;
-            Module1.mcx(&rec);
+            Module1.ConstructCNotch(&rec);
             rec.m_type = round ? 0 : 1;
             MeasuredFit.Set(&rec.Location, location);
             MeasuredFit.Set(&rec.Normal, nominal ? MeasuredFit.Along(pn, MeasuredFit.V(&Nominal->Normal)) : pn);

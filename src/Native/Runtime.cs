@@ -15,43 +15,43 @@ internal partial class Module1
     /// Set once the module's startup has run (LoadModuleSafely); read by IsNativeStartupComplete.
     /// </summary>
     [FixedAddressValueType]
-    internal static bool kax;
+    internal static bool ModuleStartupDone;
 
     /// <summary>
     /// True while the per-process initialization of the default domain stands.
     /// </summary>
     [FixedAddressValueType]
-    internal static bool kaz;
+    internal static bool PerProcessInitialized;
 
     /// <summary>
     /// Number of loaded modules that still have to run their exit processing.
     /// </summary>
     [FixedAddressValueType]
-    internal static int kba;
+    internal static int ModulesToExit;
 
     /// <summary>
     /// True while the native initialization stands; _cexit runs only then.
     /// </summary>
     [FixedAddressValueType]
-    internal static bool kbc;
+    internal static bool NativeInitialized;
 
     /// <summary>
     /// True while the native initialization made from the type constructor stands.
     /// </summary>
     [FixedAddressValueType]
-    internal static bool kbf;
+    internal static bool NativeInitializedFromTypeConstructor;
 
     /// <summary>
     /// Begin of the per-process exit table (encoded), its size in slots, and its end (encoded).
     /// </summary>
     [FixedAddressValueType]
-    internal static unsafe delegate*<void>* kdg;
+    internal static unsafe delegate*<void>* ExitTableBegin;
 
     [FixedAddressValueType]
-    internal static ulong kdh;
+    internal static ulong ExitTableSize;
 
     [FixedAddressValueType]
-    internal static unsafe delegate*<void>* kdk;
+    internal static unsafe delegate*<void>* ExitTableEnd;
 
     /// <summary>
     /// Where the native startup stands.
@@ -73,7 +73,7 @@ internal partial class Module1
     /// Whether the module has per-process initializers. The C# replacement has none.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool kox()
+    internal static bool HasPerProcessInitializers()
     {
         return false;
     }
@@ -82,7 +82,7 @@ internal partial class Module1
     /// Whether the module has native initializers. The C# replacement has none.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool koy()
+    internal static bool HasNativeInitializers()
     {
         return false;
     }
@@ -92,18 +92,18 @@ internal partial class Module1
     /// run yet are marked as run.
     /// </summary>
     [SecurityCritical]
-    internal static void kpb()
+    internal static void InitializeDefaultDomain()
     {
         if (ShouldRunNativeExit())
         {
-            if (kox())
+            if (HasPerProcessInitializers())
             {
-                kaz = true;
+                PerProcessInitialized = true;
             }
-            if (koy())
+            if (HasNativeInitializers())
             {
-                kbc = true;
-                kbf = true;
+                NativeInitialized = true;
+                NativeInitializedFromTypeConstructor = true;
                 __scrt_current_native_startup_state = __scrt_native_startup_state.__scrt_native_startup_initialized;
             }
         }
@@ -114,9 +114,9 @@ internal partial class Module1
     /// that a failure reports.
     /// </summary>
     [SecurityCritical]
-    internal static unsafe void kpp(LanguageSupport* e)
+    internal static unsafe void StartModule(LanguageSupport* e)
     {
-        kax = true;
+        ModuleStartupDone = true;
         SetDefaultAppDomainError(e);
         RegisterUnloadEvents(e);
         HandlerCount = 1;
@@ -127,9 +127,9 @@ internal partial class Module1
     /// initialized.
     /// </summary>
     [SecurityCritical]
-    internal static unsafe void kps()
+    internal static unsafe void RunDefaultDomainExit()
     {
-        if (kaz || kbc || kbf)
+        if (PerProcessInitialized || NativeInitialized || NativeInitializedFromTypeConstructor)
         {
             OnExitCallback(null);
         }
@@ -139,7 +139,7 @@ internal partial class Module1
     /// Stores the cookie object behind a new handle.
     /// </summary>
     [SecurityCritical]
-    internal static unsafe void kqf(object value)
+    internal static unsafe void StoreCookie(object value)
     {
         GCHandle handle = GCHandle.Alloc(value);
         StartupCookie = GCHandle.ToIntPtr(handle).ToPointer();
@@ -149,7 +149,7 @@ internal partial class Module1
     /// The cookie object, or null when none is stored.
     /// </summary>
     [SecurityCritical]
-    internal static object kqg()
+    internal static object GetCookie()
     {
         ValueType value = GetCookieValue();
         return value == null ? null : ((GCHandle)value).Target;
@@ -159,7 +159,7 @@ internal partial class Module1
     /// Frees the cookie handle.
     /// </summary>
     [SecurityCritical]
-    internal static unsafe void kqh()
+    internal static unsafe void FreeCookie()
     {
         ValueType value = GetCookieValue();
         if (value != null)
@@ -185,8 +185,8 @@ internal partial class Module1
     [SecurityCritical]
     internal static unsafe void _exit_callback()
     {
-        RunExitTable(ref kdg, ref kdk);
-        kdh = 0;
+        RunExitTable(ref ExitTableBegin, ref ExitTableEnd);
+        ExitTableSize = 0;
     }
 
     private static unsafe void RunExitTable(ref delegate*<void>* begin, ref delegate*<void>* end)

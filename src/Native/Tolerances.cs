@@ -1920,7 +1920,7 @@ internal partial class Module1
     }
 
     /// <summary>Constructs a composite position in place.</summary>
-    internal static unsafe GDTAnalysis.CGDTCompositePosition* lgi(GDTAnalysis.CGDTCompositePosition* p)
+    internal static unsafe GDTAnalysis.CGDTCompositePosition* ConstructCompositePosition(GDTAnalysis.CGDTCompositePosition* p)
     {
         return AttachState(p, new GDTAnalysis.CompositePositionState());
     }
@@ -1931,61 +1931,61 @@ internal partial class Module1
     }
 
     /// <summary>TertiaryInLowerTier.</summary>
-    internal static unsafe bool lhe(GDTAnalysis.IGDTCompositePosition* p)
+    internal static unsafe bool IGDTCompositePosition_TertiaryInLowerTier(GDTAnalysis.IGDTCompositePosition* p)
     {
         return LowerTierFlag(p, GDTAnalysis.CompositePositionState.LowerTierFlag.TertiaryInLowerTier);
     }
 
     /// <summary>SecondaryInLowerTier.</summary>
-    internal static unsafe bool lhf(GDTAnalysis.IGDTCompositePosition* p)
+    internal static unsafe bool IGDTCompositePosition_SecondaryInLowerTier(GDTAnalysis.IGDTCompositePosition* p)
     {
         return LowerTierFlag(p, GDTAnalysis.CompositePositionState.LowerTierFlag.SecondaryInLowerTier);
     }
 
     /// <summary>PrimaryInLowerTier.</summary>
-    internal static unsafe bool lhg(GDTAnalysis.IGDTCompositePosition* p)
+    internal static unsafe bool IGDTCompositePosition_PrimaryInLowerTier(GDTAnalysis.IGDTCompositePosition* p)
     {
         return LowerTierFlag(p, GDTAnalysis.CompositePositionState.LowerTierFlag.PrimaryInLowerTier);
     }
 
     /// <summary>IsTangentPlaneLowerTier.</summary>
-    internal static unsafe bool lhh(GDTAnalysis.IGDTCompositePosition* p)
+    internal static unsafe bool IGDTCompositePosition_IsTangentPlaneLowerTier(GDTAnalysis.IGDTCompositePosition* p)
     {
         return LowerTierFlag(p, GDTAnalysis.CompositePositionState.LowerTierFlag.IsTangentPlaneLowerTier);
     }
 
     /// <summary>UzTolZoneEnabledLowerTier.</summary>
-    internal static unsafe bool lhi(GDTAnalysis.IGDTCompositePosition* p)
+    internal static unsafe bool IGDTCompositePosition_UzTolZoneEnabledLowerTier(GDTAnalysis.IGDTCompositePosition* p)
     {
         return LowerTierFlag(p, GDTAnalysis.CompositePositionState.LowerTierFlag.UzTolZoneEnabledLowerTier);
     }
 
     /// <summary>IsStatisticalLowerTier.</summary>
-    internal static unsafe bool lhl(GDTAnalysis.IGDTCompositePosition* p)
+    internal static unsafe bool IGDTCompositePosition_IsStatisticalLowerTier(GDTAnalysis.IGDTCompositePosition* p)
     {
         return LowerTierFlag(p, GDTAnalysis.CompositePositionState.LowerTierFlag.IsStatisticalLowerTier);
     }
 
     /// <summary>IsMaxToleranceLowerTier.</summary>
-    internal static unsafe bool lhn(GDTAnalysis.IGDTCompositePosition* p)
+    internal static unsafe bool IGDTCompositePosition_IsMaxToleranceLowerTier(GDTAnalysis.IGDTCompositePosition* p)
     {
         return LowerTierFlag(p, GDTAnalysis.CompositePositionState.LowerTierFlag.IsMaxToleranceLowerTier);
     }
 
     /// <summary>ProjectedZoneFromTopLowerTier.</summary>
-    internal static unsafe bool lhp(GDTAnalysis.IGDTCompositePosition* p)
+    internal static unsafe bool IGDTCompositePosition_ProjectedZoneFromTopLowerTier(GDTAnalysis.IGDTCompositePosition* p)
     {
         return LowerTierFlag(p, GDTAnalysis.CompositePositionState.LowerTierFlag.ProjectedZoneFromTopLowerTier);
     }
 
     /// <summary>ProjectedZoneEnabledLowerTier.</summary>
-    internal static unsafe bool lhq(GDTAnalysis.IGDTCompositePosition* p)
+    internal static unsafe bool IGDTCompositePosition_ProjectedZoneEnabledLowerTier(GDTAnalysis.IGDTCompositePosition* p)
     {
         return LowerTierFlag(p, GDTAnalysis.CompositePositionState.LowerTierFlag.ProjectedZoneEnabledLowerTier);
     }
 
     /// <summary>IsPlanarZoneVectorRequired of a composite position.</summary>
-    internal static unsafe GDTAnalysis.GDTDirectionVectorSpecification lhx(GDTAnalysis.CGDTCompositePosition* p)
+    internal static unsafe GDTAnalysis.GDTDirectionVectorSpecification IsPlanarZoneVectorRequired(GDTAnalysis.CGDTCompositePosition* p)
     {
         return GetState<GDTAnalysis.GeometricToleranceState>(p).IsPlanarZoneVectorRequired();
     }

@@ -523,7 +523,7 @@ namespace GDTAnalysis
 internal partial class Module1
 {
     /// <summary>Constructs a CGDTAngularity in place (1640 bytes).</summary>
-    internal static unsafe GDTAnalysis.CGDTAngularity* kwc(GDTAnalysis.CGDTAngularity* p)
+    internal static unsafe GDTAnalysis.CGDTAngularity* ConstructAngularity(GDTAnalysis.CGDTAngularity* p)
     {
         return AttachState(p, new GDTAnalysis.AngularityState());
     }
@@ -557,28 +557,28 @@ internal partial class Module1
     }
 
     /// <summary>IGDTOrientation InvalidCrossSectionFound.</summary>
-    internal static unsafe bool lxf(GDTAnalysis.IGDTOrientation* p)
+    internal static unsafe bool IGDTOrientation_InvalidCrossSectionFound(GDTAnalysis.IGDTOrientation* p)
     {
         GDTAnalysis.OrientationState s = GetState<GDTAnalysis.OrientationState>(p);
         return s != null && s.InvalidCrossSectionFound;
     }
 
     /// <summary>IGDTOrientation IsMaxTolerance.</summary>
-    internal static unsafe bool lxg(GDTAnalysis.IGDTOrientation* p)
+    internal static unsafe bool IGDTOrientation_IsMaxTolerance(GDTAnalysis.IGDTOrientation* p)
     {
         GDTAnalysis.OrientationState s = GetState<GDTAnalysis.OrientationState>(p);
         return s != null && s.IsMaxTolerance;
     }
 
     /// <summary>IGDTOrientation ProjectedZoneFromTop.</summary>
-    internal static unsafe bool lxh(GDTAnalysis.IGDTOrientation* p)
+    internal static unsafe bool IGDTOrientation_ProjectedZoneFromTop(GDTAnalysis.IGDTOrientation* p)
     {
         GDTAnalysis.OrientationState s = GetState<GDTAnalysis.OrientationState>(p);
         return s != null && s.ProjectedZoneFromTop;
     }
 
     /// <summary>IGDTOrientation ProjectedZoneEnabled.</summary>
-    internal static unsafe bool lxi(GDTAnalysis.IGDTOrientation* p)
+    internal static unsafe bool IGDTOrientation_ProjectedZoneEnabled(GDTAnalysis.IGDTOrientation* p)
     {
         GDTAnalysis.OrientationState s = GetState<GDTAnalysis.OrientationState>(p);
         return s != null && s.ProjectedZoneEnabled;
@@ -2638,7 +2638,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void SetCubicSplinePoints(GDTAnalysis.CCubicSpline3D* p, List<double[]> points)
     {
-        kna(p);
+        DestroyCubicSpline3D(p);
         List<double[]> pts = new List<double[]>();
         foreach (double[] q in points)
         {
