@@ -18,7 +18,7 @@ public partial class GdtBestfitCylinder : GdtSimpleCylinder, IGdtSubFeatures, IC
 	
 	
 		///GdtBestfitCylinder object constructor.
-		unsafe public GdtBestfitCylinder() //#0
+		unsafe public GdtBestfitCylinder()
 		{
 			unsafe
 			{
@@ -278,7 +278,7 @@ public partial class GdtBestfitCylinder : GdtSimpleCylinder, IGdtSubFeatures, IC
 		
 		[ System.Runtime.InteropServices.ComVisibleAttribute(false) 
 		] 
-		override public int GetVersion() //#0
+		override public int GetVersion()
 		{
 			return m_version;
 		} // end[GetVersion]
