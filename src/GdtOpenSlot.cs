@@ -211,7 +211,7 @@ namespace MidaVex
                             // because no constructed object yet owns it.
                             if ((initialized == false))
                             {
-                                Module1.delete((void*)memory, 936UL);
+                                Module1.delete(memory, 936UL);
                             }
                         }
                     }

@@ -55,7 +55,7 @@ namespace MidaVex
                         {
                             if ((initialized == false))
                             {
-                                Module1.delete((void*)memory, 560UL);
+                                Module1.delete(memory, 560UL);
                             }
                         }
                     }

@@ -56,7 +56,7 @@ namespace MidaVex
                         {
                             if ((initialized == false))
                             {
-                                Module1.delete((void*)memory, 544UL);
+                                Module1.delete(memory, 544UL);
                             }
                         }
                     }

@@ -69,7 +69,7 @@ public partial class GdtMidPoint : GdtSimplePoint, IConstructPoints, System.IClo
 			{
 				if (!flag1)
 				{
-					Module1.delete((void*)ptr2, 408UL);
+					Module1.delete(ptr2, 408UL);
 				}
 			}
 
@@ -487,7 +487,7 @@ public partial class GdtMinimumSphere : GdtSimpleSphere, IConstructPoints, Syste
 			{
 				if (!flag1)
 				{
-					Module1.delete((void*)ptr2, 464UL);
+					Module1.delete(ptr2, 464UL);
 				}
 			}
 
@@ -979,7 +979,7 @@ public partial class GdtMinimumSphere : GdtSimpleSphere, IConstructPoints, Syste
 			{
 				if (!flag1)
 				{
-					Module1.delete((void*)ptr2, 1064UL);
+					Module1.delete(ptr2, 1064UL);
 				}
 			}
 
@@ -1023,7 +1023,7 @@ public partial class GdtMinimumSphere : GdtSimpleSphere, IConstructPoints, Syste
                 // The IUnknown reference is released at once; its address is used only as the
                 // pair's name.
                 iUnk = Marshal.GetIUnknownForObject(pGdtFeature);
-                extract.Add(new GdtPersistancePair(iUnk.ToString(), (Object)m_pGdtTopReferenceFeature));
+                extract.Add(new GdtPersistancePair(iUnk.ToString(), m_pGdtTopReferenceFeature));
                 Marshal.Release(iUnk);
                 // Features that the top feature references are appended to the same collection, so
                 // they also end up in the result.
@@ -1033,7 +1033,7 @@ public partial class GdtMinimumSphere : GdtSimpleSphere, IConstructPoints, Syste
             if (pGdtFeature != null)
             {
                 iUnk = Marshal.GetIUnknownForObject(pGdtFeature);
-                extract.Add(new GdtPersistancePair(iUnk.ToString(), (Object)m_pGdtOpenSideReferenceFeature));
+                extract.Add(new GdtPersistancePair(iUnk.ToString(), m_pGdtOpenSideReferenceFeature));
                 Marshal.Release(iUnk);
                 extract = m_pGdtOpenSideReferenceFeature.ReferencedFeatures(extract);
             }
@@ -1309,7 +1309,7 @@ public partial class GdtMinimumSphere : GdtSimpleSphere, IConstructPoints, Syste
                 // GetIUnknownForObject adds a COM reference, so it is released straight after. The
                 // pointer value serves only as the pair's name.
                 iUnk = Marshal.GetIUnknownForObject(instance);
-                pair = new GdtPersistancePair(iUnk.ToString(), (Object)m_pGdtTopReferenceFeature);
+                pair = new GdtPersistancePair(iUnk.ToString(), m_pGdtTopReferenceFeature);
                 // The top feature is added before the open-side feature, and LoadObject reads them
                 // back by this order.
                 features.Add(pair);
@@ -1319,7 +1319,7 @@ public partial class GdtMinimumSphere : GdtSimpleSphere, IConstructPoints, Syste
             if (instance != null)
             {
                 iUnk = Marshal.GetIUnknownForObject(instance);
-                pair = new GdtPersistancePair(iUnk.ToString(), (Object)m_pGdtOpenSideReferenceFeature);
+                pair = new GdtPersistancePair(iUnk.ToString(), m_pGdtOpenSideReferenceFeature);
                 features.Add(pair);
                 Marshal.Release(iUnk);
             }

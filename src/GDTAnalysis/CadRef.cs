@@ -29,7 +29,7 @@ namespace MidaVex.GdtAnalysis
             {
                 // Reached only when the native constructor throws. The storage is released so it
                 // is not leaked, and the exception still propagates.
-                if (!constructed) Module1.delete((void*)mem, 72ul);
+                if (!constructed) Module1.delete(mem, 72ul);
             }
             // The field is set only after construction finished, so it never points at half-built
             // memory.

@@ -22,7 +22,7 @@ namespace MidaVex.GdtAnalysis
 			}
 			catch
 			{
-				Module1.delete((void*)memory, 352ul);
+				Module1.delete(memory, 352ul);
 				throw;
 			}
 			// The pointer is null only if the allocation returned null; every member then
@@ -479,7 +479,7 @@ namespace MidaVex.GdtAnalysis
 		/// </summary>
 		private unsafe void ReleaseNative()
 		{
-			Module1.ReleaseObject((void*)this.m_pCCommandConfiguration, 352ul);
+			Module1.ReleaseObject(m_pCCommandConfiguration, 352ul);
 			this.m_pCCommandConfiguration = null;
 		}
 

@@ -28,7 +28,7 @@ namespace MidaVex.GdtAnalysis
             finally
             {
                 // Releases the storage only if the native constructor threw.
-                if (!constructed) Module1.delete((void*)mem, 32ul);
+                if (!constructed) Module1.delete(mem, 32ul);
             }
             m_pCCommandErrorQueue = tmp;
         }
@@ -88,7 +88,7 @@ namespace MidaVex.GdtAnalysis
         /// </summary>
         unsafe private void FreeNativeObject()
         {
-            Module1.ReleaseObject((void*)m_pCCommandErrorQueue, 32ul);
+            Module1.ReleaseObject(m_pCCommandErrorQueue, 32ul);
             m_pCCommandErrorQueue = null;
         }
 

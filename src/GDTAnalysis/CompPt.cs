@@ -203,9 +203,9 @@ namespace MidaVex.GdtAnalysis
          // by a copy of this one.
          CompPt cClone = new CompPt();
 
-         Module1.delete(cClone.m_pCCompPt, (System.UInt64) 144);
+         Module1.delete(cClone.m_pCCompPt, 144);
 
-         global::GDTAnalysis.CCompPt* temp = (global::GDTAnalysis.CCompPt*)Module1.@new((System.UInt64) 144);
+         global::GDTAnalysis.CCompPt* temp = (global::GDTAnalysis.CCompPt*)Module1.@new(144);
 
          bool status = false;
 
@@ -231,7 +231,7 @@ namespace MidaVex.GdtAnalysis
             {
             if (!status)
                {
-               Module1.delete(temp, (System.UInt64) 144);
+               Module1.delete(temp, 144);
                }
             }
 
@@ -247,7 +247,7 @@ namespace MidaVex.GdtAnalysis
 
       private unsafe void ReleaseNative()
       {
-         Module1.delete(m_pCCompPt, (System.UInt64) 144);
+         Module1.delete(m_pCCompPt, 144);
 
          // Clearing the pointer makes the getters fall back to defaults after disposal.
          m_pCCompPt = null;

@@ -295,7 +295,7 @@ namespace MidaVex.GdtAnalysis
         {
             get
             {
-                GdtMCM output = (GdtMCM)0;
+                GdtMCM output = 0;
                 CCompositePositionSubsequentTier* pCCompositePositionSub =
                     m_pCCompositePositionSubsequentTier;
                 if (pCCompositePositionSub != null)

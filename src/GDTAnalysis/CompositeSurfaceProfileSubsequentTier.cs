@@ -42,7 +42,7 @@ namespace MidaVex.GdtAnalysis
 			finally
 			{
 				if (!exceptionCaught)
-					Module1.delete((void*)pUnmanaged, 184UL);
+					Module1.delete(pUnmanaged, 184UL);
 			}
 		}
 
@@ -423,7 +423,7 @@ namespace MidaVex.GdtAnalysis
 			// unboxed with a direct cast, so a value stored as a different type throws.
 			for ( int i = 0, j = 0;  doubles != null && i < doubles.Count; ++i )
 			{
-				GdtPersistancePair persistancePair = (GdtPersistancePair)doubles[i];
+				GdtPersistancePair persistancePair = doubles[i];
 				if ( persistancePair.Name.CompareTo( "Tolerance" ) == 0)
 				{
 					++j;
@@ -455,7 +455,7 @@ namespace MidaVex.GdtAnalysis
 			// GetIntegers.
 			for ( int i = 0, j = 0;  integers != null && i < integers.Count; ++i )
 			{
-				GdtPersistancePair persistancePair = (GdtPersistancePair)integers[i];
+				GdtPersistancePair persistancePair = integers[i];
 
 				if ( persistancePair.Name.CompareTo( "Primary" ) == 0)
 				{

@@ -40,7 +40,7 @@ namespace MidaVex.GdtAnalysis
             }
             finally
             {
-                if (!constructed) Module1.delete((void*)mem, 112ul);
+                if (!constructed) Module1.delete(mem, 112ul);
             }
             m_pCErrorMessage = tmp;
             // A new message is not raw until SetErrorMessage says otherwise.
@@ -104,7 +104,7 @@ namespace MidaVex.GdtAnalysis
         /// </summary>
         unsafe private void FreeNativeObject()
         {
-            Module1.ReleaseObject((void*)m_pCErrorMessage, 112ul);
+            Module1.ReleaseObject(m_pCErrorMessage, 112ul);
             m_pCErrorMessage = null;
         }
 

@@ -595,14 +595,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return Module1.GetSolveParallelCylindersSimultaneously((global::GDTAnalysis.CCommandConfiguration*)Module1.GetGlobalConfiguration());
+                    return Module1.GetSolveParallelCylindersSimultaneously(Module1.GetGlobalConfiguration());
                 }
             }
             set
             {
                 unsafe
                 {
-                    Module1.SetSolveParallelCylindersSimultaneously((global::GDTAnalysis.CCommandConfiguration*)Module1.GetGlobalConfiguration(), value);
+                    Module1.SetSolveParallelCylindersSimultaneously(Module1.GetGlobalConfiguration(), value);
                 }
             }
         }
@@ -613,14 +613,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return Module1.GetProjectNominalCentroidOnActual((global::GDTAnalysis.CCommandConfiguration*)Module1.GetGlobalConfiguration());
+                    return Module1.GetProjectNominalCentroidOnActual(Module1.GetGlobalConfiguration());
                 }
             }
             set
             {
                 unsafe
                 {
-                    Module1.SetProjectNominalCentroidOnActual((global::GDTAnalysis.CCommandConfiguration*)Module1.GetGlobalConfiguration(), value);
+                    Module1.SetProjectNominalCentroidOnActual(Module1.GetGlobalConfiguration(), value);
                 }
             }
         }
@@ -649,14 +649,14 @@ namespace MidaVex.GdtAnalysis
             {
                 unsafe
                 {
-                    return Module1.GetLsqTorusTolerance((global::GDTAnalysis.CCommandConfiguration*)Module1.GetGlobalConfiguration());
+                    return Module1.GetLsqTorusTolerance(Module1.GetGlobalConfiguration());
                 }
             }
             set
             {
                 unsafe
                 {
-                    Module1.SetLsqTorusTolerance((global::GDTAnalysis.CCommandConfiguration*)Module1.GetGlobalConfiguration(), value);
+                    Module1.SetLsqTorusTolerance(Module1.GetGlobalConfiguration(), value);
                 }
             }
         }
@@ -739,7 +739,7 @@ namespace MidaVex.GdtAnalysis
                 // configuration pointer, so callers must allow for that.
                 if (ptr != null)
                 {
-                    config = Module1.ConstructConfiguration(ptr, (global::GDTAnalysis.CCommandConfiguration*)Module1.GetGlobalConfiguration());
+                    config = Module1.ConstructConfiguration(ptr, Module1.GetGlobalConfiguration());
                 }
                 // This is set only after ConstructConfiguration returns. If ConstructConfiguration throws, the finally block frees the
                 // raw block and the exception still propagates to the caller.
@@ -749,12 +749,12 @@ namespace MidaVex.GdtAnalysis
             {
                 if (!constructed)
                 {
-                    Module1.delete((void*)ptr, 352ul);
+                    Module1.delete(ptr, 352ul);
                 }
             }
             // The wrapper stores the pointer that ConstructConfiguration returned, not the raw allocation from
             // @new. The default configuration its constructor made is released first.
-            Module1.ReleaseObject((void*)commandConfig.m_pCCommandConfiguration, 352ul);
+            Module1.ReleaseObject(commandConfig.m_pCCommandConfiguration, 352ul);
             commandConfig.m_pCCommandConfiguration = config;
             return commandConfig;
         }

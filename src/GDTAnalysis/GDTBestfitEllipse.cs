@@ -103,7 +103,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					// GetInstance failed, so the raw block is freed here because nothing else owns
 					// it yet.
-					Module1.delete((void*)pmem, 1128);
+					Module1.delete(pmem, 1128);
 					throw;
 				}
 				m_pCGDTBestfitEllipse = pobj;
@@ -301,7 +301,7 @@ namespace MidaVex.GdtAnalysis
 			// unchanged.
 			for (int i=0;integers!=null && i<integers.Count; ++i)
 			{
-				GdtPersistancePair pair = (GdtPersistancePair)integers[i];
+				GdtPersistancePair pair = integers[i];
 
 				if (pair.Name.CompareTo("EvalTech") == 0)
 				{
@@ -328,7 +328,7 @@ namespace MidaVex.GdtAnalysis
 			// subfeatures to null.
 			for (int i=0;relatedobjects!=null && i<relatedobjects.Count; ++i)
 			{
-				GdtPersistancePair pair = (GdtPersistancePair)relatedobjects[i];
+				GdtPersistancePair pair = relatedobjects[i];
 
 				if (pair.Name.CompareTo("SubFeatures") == 0)
 				{

@@ -179,13 +179,13 @@ namespace MidaVex.GdtAnalysis
             GdtPersistancePairCollection new_integers = base.GetIntegers();
 
             // my stuff
-            ValueType _evaltech = (ValueType)(int)CircularityEvaluationTechnique;
+            ValueType _evaltech = (int)CircularityEvaluationTechnique;
             // The enum is stored as its int value, so renumbering GdtCircularityEvalTech would
             // change how older saved data loads.
             new_integers.Add(new GdtPersistancePair("EvalTech", _evaltech));
 
             // The zone is saved as 0 or 1 under the same name that LoadObject matches on.
-            ValueType _spherezone = (ValueType)(int)CircularitySphereZone;
+            ValueType _spherezone = (int)CircularitySphereZone;
             new_integers.Add(new GdtPersistancePair("SphereZone", _spherezone));
 
             return new_integers;
@@ -198,10 +198,10 @@ namespace MidaVex.GdtAnalysis
             GdtPersistancePairCollection new_doubles = base.GetDoubles();
 
             // my stuff
-            ValueType _tol = (ValueType)Tolerance;
+            ValueType _tol = Tolerance;
             new_doubles.Add(new GdtPersistancePair("Tolerance", _tol));
 
-            ValueType _cross_section_criteria = (ValueType)CrossSectionCriteria;
+            ValueType _cross_section_criteria = CrossSectionCriteria;
             new_doubles.Add(new GdtPersistancePair("CrossSectionCriteria", _cross_section_criteria));
             return new_doubles;
         }

@@ -50,7 +50,7 @@ namespace MidaVex.GdtAnalysis
                     {
                         // Construction threw, so no object owns the raw block yet and it is freed
                         // here.
-                        Module1.delete((void*)pMemory, 512UL);
+                        Module1.delete(pMemory, 512UL);
                     }
                 }
                 m_pCGDTReferencePlane = pPlane;
@@ -162,9 +162,9 @@ namespace MidaVex.GdtAnalysis
             GdtPersistancePairCollection pDoubles = base.GetDoubles();
             // Appended after the base doubles under the exact names LoadObject searches for.
             // Renaming either key stops saved planes from restoring it.
-            object NomLengtho = (object)NomLength;
+            object NomLengtho = NomLength;
             pDoubles.Add(new GdtPersistancePair("NomLength", NomLengtho));
-            object NomWidtho = (object)NomWidth;
+            object NomWidtho = NomWidth;
             pDoubles.Add(new GdtPersistancePair("NomWidth", NomWidtho));
 
             return pDoubles;
@@ -191,9 +191,9 @@ namespace MidaVex.GdtAnalysis
         {
             GdtPersistancePairCollection pRelatedObjects = base.GetRelatedObjects();
             // Origin and longitude are saved as objects under the names LoadObject reads back.
-            object NomOrigino = (object)GetNomOrigin();
+            object NomOrigino = GetNomOrigin();
             pRelatedObjects.Add(new GdtPersistancePair("NomOrigin", NomOrigino));
-            object NomLongitudeo = (object)GetNomLongitude();
+            object NomLongitudeo = GetNomLongitude();
             pRelatedObjects.Add(new GdtPersistancePair("NomLongitude", NomLongitudeo));
 
             return pRelatedObjects;
@@ -398,7 +398,7 @@ namespace MidaVex.GdtAnalysis
                 {
                     if (!constructed)
                     {
-                        Module1.delete((void*)pMemory, 352UL);
+                        Module1.delete(pMemory, 352UL);
                     }
                 }
                 m_pCGDTReferencePoint = pPoint;
@@ -584,7 +584,7 @@ namespace MidaVex.GdtAnalysis
                 {
                     if (!constructed)
                     {
-                        Module1.delete((void*)pMemory, 448UL);
+                        Module1.delete(pMemory, 448UL);
                     }
                 }
                 m_pCGDTReferenceLine = pLine;
@@ -661,7 +661,7 @@ namespace MidaVex.GdtAnalysis
             GdtPersistancePairCollection pDoubles = base.GetDoubles();
             // Only the length is saved for a line, unlike the plane, which saves both length and
             // width.
-            object NomLengtho = (object)NomLength;
+            object NomLengtho = NomLength;
             pDoubles.Add(new GdtPersistancePair("NomLength", NomLengtho));
 
             return pDoubles;
@@ -689,7 +689,7 @@ namespace MidaVex.GdtAnalysis
             GdtPersistancePairCollection pRelatedObjects = base.GetRelatedObjects();
             // Only the origin is saved as a related object. The name must match the key LoadObject
             // reads.
-            object NomOrigino = (object)GetNomOrigin();
+            object NomOrigino = GetNomOrigin();
             pRelatedObjects.Add(new GdtPersistancePair("NomOrigin", NomOrigino));
 
             return pRelatedObjects;

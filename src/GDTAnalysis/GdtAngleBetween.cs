@@ -79,7 +79,7 @@ namespace MidaVex.GdtAnalysis
                     // If the native constructor throws, the raw memory is freed here, since no
                     // pointer was stored for Dispose to release.
                     if (!constructed)
-                        Module1.delete((void*)pNative, 656ul);
+                        Module1.delete(pNative, 656ul);
                 }
                 m_pCGDTAngleBetween = pConstructed;
                 // The base class works on the same native object through its dimension tolerance
@@ -266,14 +266,14 @@ namespace MidaVex.GdtAnalysis
         public override GdtPersistancePairCollection GetIntegers()
         {
             GdtPersistancePairCollection coll = base.GetIntegers();
-            ValueType val = (ValueType)(int)Direction;
+            ValueType val = (int)Direction;
             // These names must match the ones LoadObject compares against, or a saved value is
             // silently ignored on load.
             coll.Add(new GdtPersistancePair("Direction", val));
-            val = (ValueType)(int)Dimension;
+            val = (int)Dimension;
             coll.Add(new GdtPersistancePair("Dimension", val));
             // Stored as 1 or 0 because this collection holds integers only.
-            val = Supplement ? (ValueType)1: (ValueType)0;
+            val = Supplement ? 1 : 0;
             coll.Add(new GdtPersistancePair("Supplement", val));
             return coll;
         }

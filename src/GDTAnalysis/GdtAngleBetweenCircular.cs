@@ -49,7 +49,7 @@ namespace MidaVex.GdtAnalysis {
                     // Only a throw from the constructor leaves flag2 false, so the raw block is
                     // freed here and never leaks; after success ownership passes to the field.
                     if (!flag2) {
-                        Module1.delete(((void*)(ptr2)), 480ul);
+                        Module1.delete(ptr2, 480ul);
                     }
                 }
                 // The pointer may be null when allocation returned null; every accessor below
@@ -248,9 +248,9 @@ namespace MidaVex.GdtAnalysis {
         public override GdtPersistancePairCollection GetIntegers() {
             GdtPersistancePairCollection result = base.GetIntegers();
             // The bool is stored as 0 or 1; LoadObject treats any nonzero value as true.
-            ValueType supplmement = ((ValueType)(Convert.ToInt32(this.Supplement)));
+            ValueType supplmement = Convert.ToInt32(this.Supplement);
             result.Add(new GdtPersistancePair("Supplement", supplmement));
-            ValueType patterndimensiontype = ((ValueType)(((int)(this.PatternDimensionType))));
+            ValueType patterndimensiontype = ((int)(this.PatternDimensionType));
             result.Add(new GdtPersistancePair("PatternDimensionType", patterndimensiontype));
             return result;
         }

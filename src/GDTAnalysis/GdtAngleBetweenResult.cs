@@ -58,7 +58,7 @@ namespace MidaVex.GdtAnalysis
         {
             // Lookups use the default equality of ArrayList, which is reference equality unless
             // GdtAngleBetweenResult overrides Equals.
-            return (System.Int32)InnerList.IndexOf(value);
+            return InnerList.IndexOf(value);
         }
 
         [

@@ -48,7 +48,7 @@ namespace MidaVex.GdtAnalysis {
       global::GDTAnalysis.CGDTAngularity* obj;
       obj = m_pCGDTAngularity;
       // A detached object returns 0 cast to the enum.
-      if (obj != null) retVal = (int) Module1.IsPlanarZoneVectorRequired(obj);
+      if (obj != null) retVal = Module1.IsPlanarZoneVectorRequired(obj);
       return ((MidaVex.GdtAnalysis.GdtAnnotation.GdtDirectionVectorSpecification) retVal);
     }
     [System.Runtime.InteropServices.ComVisible(false)]

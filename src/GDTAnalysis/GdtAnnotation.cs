@@ -399,13 +399,13 @@ namespace MidaVex.GdtAnalysis
 
 			// Flags are saved as integers, 1 for true and 0 for false.
 			tmpVT = IsFreeState ? 1 : 0;
-			integerPairs.Add( new GdtPersistancePair("IsFreeState" , (System.ValueType)tmpVT) );
+			integerPairs.Add( new GdtPersistancePair("IsFreeState" , tmpVT) );
 
 			tmpVT = IsStatistical ? 1 : 0;
-			integerPairs.Add( new GdtPersistancePair("IsStatistical" , (System.ValueType)tmpVT) );
+			integerPairs.Add( new GdtPersistancePair("IsStatistical" , tmpVT) );
 
 			tmpVT = IsToBeInspected ? 1 : 0;
-			integerPairs.Add( new GdtPersistancePair("IsToBeInspected" , (System.ValueType)tmpVT) );
+			integerPairs.Add( new GdtPersistancePair("IsToBeInspected" , tmpVT) );
 
 			 // The enum is saved by its number, e.g. CombinedZone as 2, so renumbering the members
 			 // would change what saved data means.

@@ -115,7 +115,7 @@ namespace MidaVex.GdtAnalysis
 				bool found = false;
 				for (int i = 0; i < current.Count; i++)
 				{
-					if (current[i].NamedObject == (object)m_pDatum)
+					if (current[i].NamedObject == m_pDatum)
 					{
 						found = true;
 						break;

@@ -21,7 +21,7 @@ namespace MidaVex.GdtAnalysis
             {
                 // Setting through List runs the CollectionBase validation hooks, unlike the
                 // InnerList calls used elsewhere.
-                List[index] = (System.Object)value;
+                List[index] = value;
             }
         }
 
@@ -30,7 +30,7 @@ namespace MidaVex.GdtAnalysis
         {
             // Goes straight to InnerList, so the CollectionBase OnInsert and OnValidate hooks do
             // not run. This applies to Insert and Remove as well.
-            return InnerList.Add((System.Object)dat);
+            return InnerList.Add(dat);
         }
 
         [System.ComponentModel.Description("Method to copy a feature to an index.")]
@@ -45,7 +45,7 @@ namespace MidaVex.GdtAnalysis
             System.Array array = System.Array.CreateInstance(typeof(MidaVex.GdtAnalysis.GdtAppliedFeature), System.Math.Max(dats.Count, this.Count + index));
             i = 0; if (0 < dats.Count) do
                 {
-                    array.SetValue((MidaVex.GdtAnalysis.GdtAppliedFeature)dats[i], i);
+                    array.SetValue(dats[i], i);
                     ++i;
                 } while (i < dats.Count);
             this.List.CopyTo(array, index);
@@ -62,26 +62,26 @@ namespace MidaVex.GdtAnalysis
         [System.ComponentModel.Description("Method to insert an applied feature.")]
         public void Insert(int index, MidaVex.GdtAnalysis.GdtAppliedFeature value)
         {
-            InnerList.Insert(index, (System.Object)value);
+            InnerList.Insert(index, value);
         }
 
         [System.ComponentModel.Description("Method that returns the index of an applied feature.")]
         public int IndexOf(MidaVex.GdtAnalysis.GdtAppliedFeature value)
         {
-            return InnerList.IndexOf((System.Object)value);
+            return InnerList.IndexOf(value);
         }
 
         [System.ComponentModel.Description("True if feature in contained in the collection.")]
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.VariantBool)]
         public bool Contains(MidaVex.GdtAnalysis.GdtAppliedFeature value)
         {
-            return InnerList.Contains((System.Object)value);
+            return InnerList.Contains(value);
         }
 
         [System.ComponentModel.Description("Method to remove an applied feature from the collection.")]
         public void Remove(MidaVex.GdtAnalysis.GdtAppliedFeature value)
         {
-            InnerList.Remove((System.Object)value);
+            InnerList.Remove(value);
         }
 
         // Persistance
@@ -189,13 +189,13 @@ namespace MidaVex.GdtAnalysis
             {
                 MidaVex.GdtAnalysis.GdtPersistancePair item = relatedobjects[i];
 
-                if (item.NamedObject != (System.Object)null)
+                if (item.NamedObject != null)
                 {
                     // A direct cast, so an entry of any other type throws InvalidCastException
                     // instead of being skipped.
                     MidaVex.GdtAnalysis.GdtAppliedFeature obj = (MidaVex.GdtAnalysis.GdtAppliedFeature)item.NamedObject;
 
-                    if (obj.Feature != (MidaVex.GdtAnalysis.GdtFeature)null)
+                    if (obj.Feature != null)
                     {
                         this.Add(obj);
                     }

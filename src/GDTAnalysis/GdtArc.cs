@@ -321,7 +321,7 @@ namespace MidaVex.GdtAnalysis
                     // Frees the raw block only if construction threw, so a half-built native arc
                     // is not leaked.
                     if (!constructed)
-                        Module1.delete((void*)pnew, 992ul);
+                        Module1.delete(pnew, 992ul);
                 }
 
                 //set the base class interface pointer

@@ -41,7 +41,7 @@ namespace MidaVex.GdtAnalysis
                 }
                 finally {
                     if (allocFail) {
-                        Module1.delete((void*)axis, 1072);
+                        Module1.delete(axis, 1072);
                     }
                 }
                 // Runs even when the allocation returned null, so every layer ends up holding the

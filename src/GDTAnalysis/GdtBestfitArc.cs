@@ -104,7 +104,7 @@ namespace MidaVex.GdtAnalysis
                     catch
                     {
                         // The size passed here must match the size allocated above.
-                        Module1.delete((void*)pMemory, 840ul);
+                        Module1.delete(pMemory, 840ul);
                         throw;
                     }
                 }
@@ -260,7 +260,7 @@ namespace MidaVex.GdtAnalysis
         {
             // Only data saved with exactly this version loads; any other version returns false and
             // nothing is read.
-            if(version != (System.Int32)(m_version))
+            if(version != m_version)
                 return false;
 
             // The base state loads first; if it fails, this class reads none of its own pairs.
@@ -271,7 +271,7 @@ namespace MidaVex.GdtAnalysis
                 System.Int32 found = 0;
                 // A null collection skips the loop. A key that is absent leaves the current value
                 // unchanged.
-                for(System.Int32 i = 0; ((integers != null) && (i < integers.Count)); i = i + (System.Int32)1)
+                for(System.Int32 i = 0; ((integers != null) && (i < integers.Count)); i = i + 1)
                 {
                     GdtPersistancePair pair = integers[i];
 
@@ -279,27 +279,27 @@ namespace MidaVex.GdtAnalysis
                         {
                             if(pair.Name.CompareTo("EvalTech") == 0)
                             {
-                                found = found + (System.Int32)1;
+                                found = found + 1;
                                 // Unboxing only works if the stored object holds a value with the
                                 // enum's underlying type; otherwise the cast throws.
                                 DesiredComputationTechnique = (GdtBestfitArc.GdtBestfitArcEvalTech)pair.NamedObject;
                             }
                             else if(pair.Name.CompareTo("RequiredSolvedAs") == 0)
                             {
-                                found = found + (System.Int32)1;
+                                found = found + 1;
                                 RequiredSolvedAs = (GdtFeature.GdtFeatureSolvedAs)pair.NamedObject;
                             }
                         }
                         // Stops once two matching pairs have been read. Two "EvalTech" pairs also
                         // reach the count and end the loop.
-                        if(found >= (System.Int32)2)
+                        if(found >= 2)
                             break;
                     }
                 }
             }
             {
                 System.Int32 found = 0;
-                for(System.Int32 i = 0; ((relatedobjects != null) && (i < relatedobjects.Count)); i = i + (System.Int32)1)
+                for(System.Int32 i = 0; ((relatedobjects != null) && (i < relatedobjects.Count)); i = i + 1)
                 {
                     GdtPersistancePair pair = relatedobjects[i];
 
@@ -307,13 +307,13 @@ namespace MidaVex.GdtAnalysis
                         {
                             if(pair.Name.CompareTo("SubFeatures") == 0)
                             {
-                                found = found + (System.Int32)1;
+                                found = found + 1;
                                 // The "as" cast gives null for any other type, which clears the
                                 // sub-features.
                                 SetSubFeatures(pair.NamedObject as GdtAppliedFeatureCollection);
                             }
                         }
-                        if(found >= (System.Int32)1)
+                        if(found >= 1)
                             break;
                     }
                 }

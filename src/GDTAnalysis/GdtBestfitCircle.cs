@@ -38,7 +38,7 @@ namespace MidaVex.GdtAnalysis
 				finally
 				{
 					if (!initialized)
-						Module1.delete((void*)pMemory, 840ul);
+						Module1.delete(pMemory, 840ul);
 				}
 
 				m_pCGDTBestfitCircle = pBestfit;
@@ -95,7 +95,7 @@ namespace MidaVex.GdtAnalysis
 			global::GDTAnalysis.CCommandConfiguration* pCCommandConfiguration;
 
 			{
-				CommandConfiguration _cfg = m_commandConfiguration as CommandConfiguration;
+				CommandConfiguration _cfg = m_commandConfiguration;
 				// A null or non-CommandConfiguration value is passed as a null pointer, and the
 				// native side then uses its own defaults.
 				pCCommandConfiguration = _cfg==null ? null : _cfg.m_pCCommandConfiguration;
@@ -123,7 +123,7 @@ namespace MidaVex.GdtAnalysis
 			global::GDTAnalysis.CCommandConfiguration* pCCommandConfiguration;
 
 			{
-				CommandConfiguration _cfg = m_commandConfiguration as CommandConfiguration;
+				CommandConfiguration _cfg = m_commandConfiguration;
 				pCCommandConfiguration = _cfg == null ? null : _cfg.m_pCCommandConfiguration;
 			}
 

@@ -45,12 +45,12 @@ namespace MidaVex.GdtAnalysis {
 			// If native construction throws, the raw block is freed and the exception rethrown, so
 			// nothing leaks. A null allocation leaves the instance null, and null is what gets
 			// registered.
-			CGDTBestfitCone* memory = (CGDTBestfitCone*) (Module1.@new((ulong) 1024));
+			CGDTBestfitCone* memory = (CGDTBestfitCone*) (Module1.@new(1024));
 			try {
 				instance = (memory != null) ? Module1.ConstructBestfitCone(memory) : null;
 			}
 			catch {
-				Module1.delete((void*) memory, (ulong) 1024);
+				Module1.delete(memory, 1024);
 				throw;
 			}
 			m_pCGDTBestfitCone = instance;
@@ -354,7 +354,7 @@ unsafe 		public bool Compute(GdtActualNominal which, CommandErrorMessageCollecti
 		unsafe private void ReleaseNativeResources() {
 			// The size must match the 1024 bytes allocated in the constructor.
 			if (m_pCGDTBestfitCone != null) {
-				Module1.ReleaseObject(m_pCGDTBestfitCone, (ulong) 1024);
+				Module1.ReleaseObject(m_pCGDTBestfitCone, 1024);
 				m_pCGDTBestfitCone = null;
 			}
 		}

@@ -368,9 +368,9 @@ public partial class GdtBestfitCylinder : GdtSimpleCylinder, IGdtSubFeatures, IC
 			GdtPersistancePairCollection relatedobjects = base.GetRelatedObjects();
 			// The names "NomTop", "NomBottom" and "SubFeatures" must match the strings LoadObject
 			// compares against.
-			relatedobjects.Add(new GdtPersistancePair("NomTop", (object)GetNomTop()));
-			relatedobjects.Add(new GdtPersistancePair("NomBottom", (object)GetNomBottom()));
-			relatedobjects.Add(new GdtPersistancePair("SubFeatures", (object)GetSubFeatures()));
+			relatedobjects.Add(new GdtPersistancePair("NomTop", GetNomTop()));
+			relatedobjects.Add(new GdtPersistancePair("NomBottom", GetNomBottom()));
+			relatedobjects.Add(new GdtPersistancePair("SubFeatures", GetSubFeatures()));
 			return relatedobjects;
 		} // end[GetRelatedObjects]
 		

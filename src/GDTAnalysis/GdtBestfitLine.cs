@@ -48,7 +48,7 @@ namespace MidaVex.GdtAnalysis
                 {
                     // Only construction can fail at this point. The raw block is freed with the
                     // same 1040-byte size it was allocated with, then the error goes on.
-                    Module1.delete((void*)pMemory, 1040UL);
+                    Module1.delete(pMemory, 1040UL);
                     throw;
                 }
                 m_pCGDTBestfitLine = pCGDTBestfitLine;

@@ -46,7 +46,7 @@ namespace MidaVex.GdtAnalysis
                 {
                     // The raw block is freed with the same 736-byte size it was allocated with
                     // before the error goes on.
-                    Module1.delete((void*)pMemory, 736UL);
+                    Module1.delete(pMemory, 736UL);
                     throw;
                 }
                 m_pCGDTBestfitPlane = pCGDTBestfitPlane;

@@ -177,11 +177,11 @@ namespace MidaVex.GdtAnalysis
 
 			// The enum is stored as a boxed int, and LoadObject casts it back with an int cast, so
 			// the stored type must stay int.
-			ValueType iEvalTech = (ValueType)(int)(DesiredComputationTechnique);
+			ValueType iEvalTech = (int)(DesiredComputationTechnique);
 			MidaVex.GdtAnalysis.GdtPersistancePair EvalTech = new MidaVex.GdtAnalysis.GdtPersistancePair("EvalTech", iEvalTech);
 			integers.Add(EvalTech);
 			
-			ValueType iRosa = (ValueType)(int)(RequiredSolvedAs);
+			ValueType iRosa = (int)(RequiredSolvedAs);
 			MidaVex.GdtAnalysis.GdtPersistancePair rosaPair = new MidaVex.GdtAnalysis.GdtPersistancePair("RequiredSolvedAs", iRosa);
 			integers.Add(rosaPair);
 

@@ -438,7 +438,7 @@ namespace MidaVex.GdtAnalysis
 			{
 				for (int i = 0; i < integers.Count; i++)
 				{
-					GdtPersistancePair pair = (GdtPersistancePair)integers[i];
+					GdtPersistancePair pair = integers[i];
 					if (String.Compare(pair.Name, "EvalTech") == 0)
 					{
 						numFound++;
@@ -468,7 +468,7 @@ namespace MidaVex.GdtAnalysis
 				// The counter is reset here, so only the first "SubFeatures" entry is applied.
 				for (int i = 0; i < relatedobjects.Count; i++)
 				{
-					GdtPersistancePair pair = (GdtPersistancePair)relatedobjects[i];
+					GdtPersistancePair pair = relatedobjects[i];
 					if (String.Compare(pair.Name, "SubFeatures") == 0)
 					{
 						numFound++;

@@ -95,7 +95,7 @@ namespace MidaVex.GdtAnalysis
 			{
 				if(!constructed)
 				{
-					Module1.delete((void *) memory, 112ul);
+					Module1.delete(memory, 112ul);
 				}
 			}
 
@@ -461,7 +461,7 @@ namespace MidaVex.GdtAnalysis
 			{
 				for(int index = 0; index < integers.Count; index++)
 				{
-					pair = (GdtPersistancePair) integers[index];
+					pair = integers[index];
 
 					if(pair.Name.CompareTo("Linear1Places") == 0)
 					{
@@ -573,7 +573,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					// The double values must be boxed Double. If a name repeats, the last value
 					// wins, because this loop never stops early.
-					pair = (GdtPersistancePair) doubles[z];
+					pair = doubles[z];
 					
 					// ASME Block Tolerances
 					if(pair.Name.CompareTo("Angular") == 0)

@@ -35,7 +35,7 @@ namespace MidaVex.GdtAnalysis
 					// Construction of the native object threw after allocation, so the 464-byte
 					// block is freed here with the same size it was allocated with, then the error
 					// propagates.
-					Module1.delete((void *)pMem, 464ul);
+					Module1.delete(pMem, 464ul);
 					throw;
 				}
 				m_pCGDTCentroidCircle = pNew;

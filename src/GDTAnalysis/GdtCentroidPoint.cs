@@ -396,7 +396,7 @@ namespace MidaVex.GdtAnalysis
 				// and keys are compared case-sensitively.
 				for (int i = 0; i < relatedobjects.Count; i++)
 				{
-					GdtPersistancePair pair = (GdtPersistancePair)relatedobjects[i];
+					GdtPersistancePair pair = relatedobjects[i];
 					if (String.Compare(pair.Name, "PointFeature") == 0)
 					{
 						numFound++;

@@ -141,7 +141,7 @@ namespace MidaVex.GdtAnalysis
 					// The raw block is freed here only when native construction throws. The
 					// rethrow then reaches the outer handler, which also releases base-class
 					// state.
-					Module1.delete( (void*)pMemory, 344ul );
+					Module1.delete(pMemory, 344ul );
 					throw;
 				}
 				// This is reached only after construction returned, so the base class is never

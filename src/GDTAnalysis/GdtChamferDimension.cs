@@ -74,7 +74,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					// The raw block is freed only when native construction throws, and the
 					// exception is then rethrown to the outer handler.
-					Module1.delete( (void*)pMemory, 384ul );
+					Module1.delete(pMemory, 384ul );
 					throw;
 				}
 				// This is reached only after construction returned. It hands the native object to

@@ -121,7 +121,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					// The raw block is freed only when native construction throws, and the
 					// exception is then passed on to the outer handler.
-					Module1.delete( (void*)pMemory, 992ul );
+					Module1.delete(pMemory, 992ul );
 					throw;
 				}
 				// This is reached only after construction returned. It registers the native circle

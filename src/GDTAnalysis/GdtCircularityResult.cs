@@ -80,7 +80,7 @@ namespace MidaVex.GdtAnalysis
         public void Dispose()
         {
             Dispose(true);
-            System.GC.SuppressFinalize((object)this);
+            System.GC.SuppressFinalize(this);
         }
 
         private void DisposeManaged()

@@ -31,7 +31,7 @@ namespace MidaVex.GdtAnalysis
         public int Add(GdtCircularityResult obj)
         {
             // Returns the new item's index. Null and duplicate entries are accepted.
-            return this.InnerList.Add((object)obj);
+            return this.InnerList.Add(obj);
         }
 
         [Description("Returns the index of a given circularity result object.")]
@@ -39,14 +39,14 @@ namespace MidaVex.GdtAnalysis
         {
             // Matches by reference, because GdtCircularityResult does not override Equals. Returns
             // -1 when the item is absent.
-            return this.InnerList.IndexOf((object)value);
+            return this.InnerList.IndexOf(value);
         }
 
         [Description("Returns true if the given circularity result object is in the collection.")]
         [return: MarshalAs(UnmanagedType.VariantBool)]
         public bool Contains(GdtCircularityResult value)
         {
-            return this.InnerList.Contains((object)value);
+            return this.InnerList.Contains(value);
         }
 
         [HandleProcessCorruptedStateExceptions]
@@ -66,7 +66,7 @@ namespace MidaVex.GdtAnalysis
         public void Dispose()
         {
             Dispose(true);
-            System.GC.SuppressFinalize((object)this);
+            System.GC.SuppressFinalize(this);
         }
 
         private void DisposeManaged()

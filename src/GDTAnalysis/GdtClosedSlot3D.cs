@@ -43,7 +43,7 @@ namespace MidaVex.GdtAnalysis {
 					// The native constructor threw, so only the raw block exists and it is freed
 					// here; the field is never set to a half-built object.
 					if ( !initialized ) {
-						Module1.delete( (void*)memory, 1560ul );
+						Module1.delete(memory, 1560ul );
 					}
 				}
 				// Stored only after the native constructor has returned.

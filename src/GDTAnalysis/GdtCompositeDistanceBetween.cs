@@ -52,7 +52,7 @@ namespace MidaVex.GdtAnalysis
                     }
                     catch
                     {
-                        Module1.delete((void*)pMemory, 776ul);
+                        Module1.delete(pMemory, 776ul);
                         throw;
                     }
                 }

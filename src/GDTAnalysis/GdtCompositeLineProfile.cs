@@ -326,7 +326,7 @@ namespace MidaVex.GdtAnalysis
 
 			if( (CGDTCompositeLineProfile = m_pCGDTCompositeLineProfile) != null) 
 
-				eRetVal = (int)CGDTCompositeLineProfile->IsPlanarZoneVectorRequired();
+				eRetVal = CGDTCompositeLineProfile->IsPlanarZoneVectorRequired();
 
 			// With no native object the result is the enum value whose underlying number is 0.
 			return (GdtAnnotation.GdtDirectionVectorSpecification)eRetVal;

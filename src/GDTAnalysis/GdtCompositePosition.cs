@@ -555,7 +555,7 @@ namespace MidaVex.GdtAnalysis
 			        if (m_pCGDTCompositePosition != null)
 			            return (GdtMCM) ((global::GDTAnalysis.IGDTCompositePosition*) m_pCGDTCompositePosition)->ModifierLowerTier;
 			    }
-			    return (GdtMCM) 0;
+			    return 0;
 			}
 			set
 			{
@@ -761,27 +761,27 @@ namespace MidaVex.GdtAnalysis
             // comparison is ordinal. Booleans are stored as 1 or 0. The list holds 20 entries,
             // which is the early-exit count in LoadObject.
             result.Add(new GdtPersistancePair("Modifier", (int)Modifier));
-            result.Add(new GdtPersistancePair("ProjectedZoneEnabled", (ProjectedZoneEnabled) ? (int)1 : (int)0)); 
-            result.Add(new GdtPersistancePair("ProjectedZoneFromTop", (ProjectedZoneFromTop) ? (int)1 : (int)0));
-            result.Add(new GdtPersistancePair("ProjectedZoneEnabledLowerTier", (ProjectedZoneEnabledLowerTier) ? (int)1 : (int)0));
-            result.Add(new GdtPersistancePair("ProjectedZoneFromTopLowerTier", (ProjectedZoneFromTopLowerTier) ? (int)1 : (int)0)); 
+            result.Add(new GdtPersistancePair("ProjectedZoneEnabled", (ProjectedZoneEnabled) ? 1 : 0)); 
+            result.Add(new GdtPersistancePair("ProjectedZoneFromTop", (ProjectedZoneFromTop) ? 1 : 0));
+            result.Add(new GdtPersistancePair("ProjectedZoneEnabledLowerTier", (ProjectedZoneEnabledLowerTier) ? 1 : 0));
+            result.Add(new GdtPersistancePair("ProjectedZoneFromTopLowerTier", (ProjectedZoneFromTopLowerTier) ? 1 : 0)); 
             result.Add(new GdtPersistancePair("ZoneType", (int)ZoneType)); 
             result.Add(new GdtPersistancePair("ModifierLowerTier", (int)ModifierLowerTier));
-            result.Add(new GdtPersistancePair("PrimaryInLowerTier", (PrimaryInLowerTier) ? (int)1 : (int)0));
-            result.Add(new GdtPersistancePair("SecondaryInLowerTier", (SecondaryInLowerTier) ? (int)1 : (int)0));
-            result.Add(new GdtPersistancePair("TertiaryInLowerTier", (TertiaryInLowerTier) ? (int)1 : (int)0)); 
-            result.Add(new GdtPersistancePair("IsMaxTolerance", (IsMaxTolerance) ? (int)1 : (int)0));
-            result.Add(new GdtPersistancePair("IsMaxToleranceLowerTier", (IsMaxToleranceLowerTier) ? (int)1 : (int)0));
-            result.Add(new GdtPersistancePair("IsStatisticalLowerTier", (IsStatisticalLowerTier) ? (int)1 : (int)0));
+            result.Add(new GdtPersistancePair("PrimaryInLowerTier", (PrimaryInLowerTier) ? 1 : 0));
+            result.Add(new GdtPersistancePair("SecondaryInLowerTier", (SecondaryInLowerTier) ? 1 : 0));
+            result.Add(new GdtPersistancePair("TertiaryInLowerTier", (TertiaryInLowerTier) ? 1 : 0)); 
+            result.Add(new GdtPersistancePair("IsMaxTolerance", (IsMaxTolerance) ? 1 : 0));
+            result.Add(new GdtPersistancePair("IsMaxToleranceLowerTier", (IsMaxToleranceLowerTier) ? 1 : 0));
+            result.Add(new GdtPersistancePair("IsStatisticalLowerTier", (IsStatisticalLowerTier) ? 1 : 0));
             // The enum values are saved as raw ints. Renumbering DesiredPlaneEvalTech or
             // DesiredAxialEvalTech changes how old files load.
             result.Add(new GdtPersistancePair("DesiredPlaneEvalTech", (int)DesiredPlaneEvalTech)); 
             result.Add(new GdtPersistancePair("DesiredAxialEvalTech", (int)DesiredAxialEvalTech));
-            result.Add(new GdtPersistancePair("IsTangentPlaneLowerTier", (IsTangentPlaneLowerTier) ? (int)1 : (int)0));
-            result.Add(new GdtPersistancePair("UzTolZoneEnabled", (UzTolZoneEnabled) ? (int)1 : (int)0));
-            result.Add(new GdtPersistancePair("UzTolZoneEnabledLowerTier", (UzTolZoneEnabledLowerTier) ? (int)1 : (int)0));
-            result.Add(new GdtPersistancePair("NearSideProjectedZoneEnabled", (NearSideProjectedZoneEnabled) ? (int)1 : (int)0));
-		    result.Add(new GdtPersistancePair("NearSideProjectedZoneEnabledLowerTier", (NearSideProjectedZoneEnabledLowerTier) ? (int)1 : (int)0));
+            result.Add(new GdtPersistancePair("IsTangentPlaneLowerTier", (IsTangentPlaneLowerTier) ? 1 : 0));
+            result.Add(new GdtPersistancePair("UzTolZoneEnabled", (UzTolZoneEnabled) ? 1 : 0));
+            result.Add(new GdtPersistancePair("UzTolZoneEnabledLowerTier", (UzTolZoneEnabledLowerTier) ? 1 : 0));
+            result.Add(new GdtPersistancePair("NearSideProjectedZoneEnabled", (NearSideProjectedZoneEnabled) ? 1 : 0));
+		    result.Add(new GdtPersistancePair("NearSideProjectedZoneEnabledLowerTier", (NearSideProjectedZoneEnabledLowerTier) ? 1 : 0));
 			return result;
 		}
 		[ ComVisibleAttribute(false) ]

@@ -365,7 +365,7 @@ namespace MidaVex.GdtAnalysis
             CGDTCompositeSurfaceProfile* pCGDTCompositeSurfaceProfile =
                 m_pCGDTCompositeSurfaceProfile;
             if (pCGDTCompositeSurfaceProfile != null)
-                nPlanarZoneVectorRequired = (int)
+                nPlanarZoneVectorRequired =
                     CGDTCompositeSurfaceProfile.IsPlanarZoneVectorRequired(
                     pCGDTCompositeSurfaceProfile);
 

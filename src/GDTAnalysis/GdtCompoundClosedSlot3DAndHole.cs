@@ -268,7 +268,7 @@ namespace MidaVex.GdtAnalysis
 					// not lost before any managed field owns it.
 					if (!constructed)
 					{
-						Module1.delete((void*)ptr, 1448uL);
+						Module1.delete(ptr, 1448uL);
 					}
 				}
 				m_pCGDTCompoundClosedSlot3D = ptr2;
@@ -941,7 +941,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					if (!constructed)
 					{
-						Module1.delete((void*)ptr, 464uL);
+						Module1.delete(ptr, 464uL);
 					}
 				}
 				m_pCGDTCompoundHole = ptr2;

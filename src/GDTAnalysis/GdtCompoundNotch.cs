@@ -111,7 +111,7 @@ namespace MidaVex.GdtAnalysis
                 finally
                 {
                     if (!constructed)
-                        Module1.delete((void*)pMemory, 944ul);
+                        Module1.delete(pMemory, 944ul);
                 }
 
                 this.m_pCGDTCompoundNotch = pCGDTCompoundNotch;

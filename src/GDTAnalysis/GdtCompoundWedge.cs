@@ -431,11 +431,11 @@ namespace MidaVex.GdtAnalysis
       MidaVex.GdtAnalysis.GdtPersistancePairCollection coll = base.GetIntegers();
 
       coll.Add( new GdtPersistancePair( "EvalTech", (int)DesiredComputationTechnique ) );
-      coll.Add( new GdtPersistancePair( "IsInner", IsInner ? (int)1 : (int)0 ) );
+      coll.Add( new GdtPersistancePair( "IsInner", IsInner ? 1 : 0) );
       // Bit mask of which planes are set: 1 = plane 1, 2 = plane 2, 4 = intersect plane. For
       // example, plane 1 plus the intersect plane gives 5.
-      int numFeats = ((m_pGdtPlaneFeature1 != null) ? (int)1 : (int)0) + ((m_pGdtPlaneFeature2 != null) ? (int)2 : (int)0) + ((m_pGdtIntersectPlaneFeature != null) ? (int)4 : (int)0);
-      coll.Add( new GdtPersistancePair( "SpecifiedFeats", (int)numFeats ) );
+      int numFeats = ((m_pGdtPlaneFeature1 != null) ? 1 : 0) + ((m_pGdtPlaneFeature2 != null) ? 2 : 0) + ((m_pGdtIntersectPlaneFeature != null) ? 4 : 0);
+      coll.Add( new GdtPersistancePair( "SpecifiedFeats", numFeats) );
       coll.Add(new GdtPersistancePair("RequiredSolvedAs", (int)this.RequiredSolvedAs));
 
       coll.Add(new GdtPersistancePair("WidthTechnique", (int)WidthTechnique));
@@ -583,7 +583,7 @@ namespace MidaVex.GdtAnalysis
         {
           // Each NamedObject here must be a boxed int, or the unboxing casts throw. Enum values
           // are not range-checked.
-          GdtPersistancePair pair = (GdtPersistancePair)integers[i];
+          GdtPersistancePair pair = integers[i];
           if (pair.Name.CompareTo("EvalTech") == 0)
           {
             ++n1;
@@ -621,7 +621,7 @@ namespace MidaVex.GdtAnalysis
       if (doubles != null) {
         for (int i = 0; i < doubles.Count; i++)
         {
-          GdtPersistancePair pair = (GdtPersistancePair)doubles[i];
+          GdtPersistancePair pair = doubles[i];
           if (pair.Name.CompareTo("NomLength") == 0)
           {
             ++n1;
@@ -641,7 +641,7 @@ namespace MidaVex.GdtAnalysis
       if (relatedobjects != null) {
         for (int i = 0; i < relatedobjects.Count; i++)
         {
-          GdtPersistancePair pair = (GdtPersistancePair)relatedobjects[i];
+          GdtPersistancePair pair = relatedobjects[i];
           if (pair.Name.CompareTo("NomWidthLocation") == 0)
           {
             ++n1;
@@ -674,21 +674,21 @@ namespace MidaVex.GdtAnalysis
             // If there are fewer entries than set bits, the remaining planes are left unchanged.
             if (n1 < features.Count)
             {
-              GdtPersistancePair pair = (GdtPersistancePair)features[n1];
+              GdtPersistancePair pair = features[n1];
               this.SetPlaneFeature1( pair.NamedObject as GdtFeature );
               n1++;
             }
           } else if (i == 1) {
             if (n1 < features.Count)
             {
-              GdtPersistancePair pair = (GdtPersistancePair)features[n1];
+              GdtPersistancePair pair = features[n1];
               this.SetPlaneFeature2( pair.NamedObject as GdtFeature );
               n1++;
             }
           } else if (i == 2) {
             if (n1 < features.Count)
             {
-              GdtPersistancePair pair = (GdtPersistancePair)features[n1];
+              GdtPersistancePair pair = features[n1];
               this.SetIntersectPlaneFeature( pair.NamedObject as GdtFeature );
               n1++;
             }

@@ -53,7 +53,7 @@ namespace MidaVex.GdtAnalysis
         {
           // Construction failed, so the raw block is freed here and the error is rethrown to the
           // outer handler.
-          Module1.delete((void *)pCGDTCompoundWidth, 784UL);
+          Module1.delete(pCGDTCompoundWidth, 784UL);
           throw; 
         }
       
@@ -291,8 +291,8 @@ namespace MidaVex.GdtAnalysis
     public override GdtPersistancePairCollection GetIntegers()
     {
       GdtPersistancePairCollection integers = base.GetIntegers();
-      integers.Add(new GdtPersistancePair("EvalTech",           (System.ValueType) (int) DesiredComputationTechnique));
-      integers.Add(new GdtPersistancePair("IsInner",            (System.ValueType) (IsInner ? 1 : 0)));
+      integers.Add(new GdtPersistancePair("EvalTech", (int)DesiredComputationTechnique));
+      integers.Add(new GdtPersistancePair("IsInner", IsInner ? 1 : 0));
       
       GdtFeature pPlaneFeature1 = this.m_pGdtPlaneFeature1;
       GdtFeature pPlaneFeature2 = this.m_pGdtPlaneFeature2;
@@ -304,8 +304,8 @@ namespace MidaVex.GdtAnalysis
       
       numSpecifiedFeats += bPlaneFeature1Is;
       
-      integers.Add(new GdtPersistancePair("SpecifiedFeats",     (System.ValueType) numSpecifiedFeats));
-      integers.Add(new GdtPersistancePair("RequiredSolvedAs",   (System.ValueType) (int) RequiredSolvedAs));
+      integers.Add(new GdtPersistancePair("SpecifiedFeats", numSpecifiedFeats));
+      integers.Add(new GdtPersistancePair("RequiredSolvedAs", (int)RequiredSolvedAs));
 
       return integers;
     }
@@ -315,8 +315,8 @@ namespace MidaVex.GdtAnalysis
     {
       GdtPersistancePairCollection doubles = base.GetDoubles();
       
-      doubles.Add(new GdtPersistancePair("NomLength",        (System.ValueType) NomLength));
-      doubles.Add(new GdtPersistancePair("NomHeight",        (System.ValueType) NomHeight));
+      doubles.Add(new GdtPersistancePair("NomLength", NomLength));
+      doubles.Add(new GdtPersistancePair("NomHeight", NomHeight));
       
       return doubles;
     }

@@ -104,7 +104,7 @@ namespace MidaVex.GdtAnalysis
 					finally
 					{
 						if (!allocated)
-							Module1.delete((void*)pMem, 1208);
+							Module1.delete(pMem, 1208);
 					}
 
 					// The same native object is held twice: typed as a cone here, and handed to

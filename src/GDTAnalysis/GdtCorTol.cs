@@ -65,7 +65,7 @@ namespace MidaVex.GdtAnalysis
 				finally
 				{
 					if (!allocated)
-						Module1.delete((void*)p, 592UL);
+						Module1.delete(p, 592UL);
 				}
 				m_pCGDTCorTol = pCorTol;
 				// The base class works through this native object, so it must be set before the

@@ -52,7 +52,7 @@ namespace MidaVex.GdtAnalysis
                     // Frees the raw block only if the native constructor threw, so memory is never
                     // leaked or freed twice.
                     if (!created)
-                        Module1.delete((void*)memory, 432ul);
+                        Module1.delete(memory, 432ul);
                 }
                 m_pCGDTCornerPoint = point;
                 // The base class must receive the native pointer before any base member runs; this

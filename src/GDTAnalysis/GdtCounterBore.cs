@@ -49,7 +49,7 @@ namespace MidaVex.GdtAnalysis
                 {
                     // Frees the raw block only if the native constructor threw.
                     if (!created)
-                        Module1.delete((void*)memory, 448ul);
+                        Module1.delete(memory, 448ul);
                 }
                 m_pCGDTCounterBore = counterBore;
                 this.m_pGdtReferenceFeature = null;

@@ -40,7 +40,7 @@ namespace MidaVex.GdtAnalysis
 						// A null allocation leaves the pointer null rather than calling the
 						// constructor on it.
 						m_pCGDTCounterSinkAngle = p_ptr2 != null ? Module1.ConstructCounterSinkAngle(p_ptr2) : null; save2 = true;
-					} finally { if (!save2) Module1.delete((void*)p_ptr2, 384); }
+					} finally { if (!save2) Module1.delete(p_ptr2, 384); }
 				}
 				// The base class must receive the native tolerance before the object is usable;
 				// only after this succeeds is init set.
@@ -185,7 +185,7 @@ namespace MidaVex.GdtAnalysis
 			// at most one pair is read.
 			for (int i=1; features != null && i < features.Count; i++)
 			{
-				GdtPersistancePair pair = (GdtPersistancePair)features[i];
+				GdtPersistancePair pair = features[i];
 				// A pair whose object is not a GdtFeature leaves the reference feature null.
 				m_pGdtReferenceFeature = pair.NamedObject as GdtFeature;
 				unsafe

@@ -39,7 +39,7 @@ namespace MidaVex.GdtAnalysis
 						// Construction is skipped when allocation returns null, leaving the
 						// pointer null.
 						m_pCGDTCounterSinkDiameter = p_ptr2 != null ? Module1.ConstructCounterSinkDiameter(p_ptr2) : null; save2 = true;
-					} finally { if (!save2) Module1.delete((void*)p_ptr2, 384); }
+					} finally { if (!save2) Module1.delete(p_ptr2, 384); }
 				}
 				// The base class needs the native tolerance before init is set; a throw here leads
 				// to base disposal below.
@@ -183,7 +183,7 @@ namespace MidaVex.GdtAnalysis
 			// feature and then stops.
 			for (int i=1; features != null && i < features.Count; i++)
 			{
-				GdtPersistancePair pair = (GdtPersistancePair)features[i];
+				GdtPersistancePair pair = features[i];
 				// A non-feature object yields a null reference feature.
 				m_pGdtReferenceFeature = pair.NamedObject as GdtFeature;
 				unsafe

@@ -39,7 +39,7 @@ namespace MidaVex.GdtAnalysis
 						// A failed allocation leaves the pointer null instead of constructing into
 						// it.
 						m_pCGDTCurve = p_ptr2 != null ? Module1.ConstructCurve(p_ptr2) : null; save2 = true;
-					} finally { if (!save2) Module1.delete((void*)p_ptr2, 600); }
+					} finally { if (!save2) Module1.delete(p_ptr2, 600); }
 				}
 				// The base feature takes the native curve; both projector fields are reset to null
 				// afterwards.
@@ -233,7 +233,7 @@ namespace MidaVex.GdtAnalysis
 			// Scans all related objects but stops after the first NomProjectionPlane pair.
 			for (count = 0; relatedobjects != null && count < relatedobjects.Count; count++)
 			{
-				GdtPersistancePair pair = (GdtPersistancePair)relatedobjects[count];
+				GdtPersistancePair pair = relatedobjects[count];
 				// An ordinal-sensitive name match; CompareTo uses the current culture.
 				if (pair.Name.CompareTo("NomProjectionPlane") == 0)
 				{

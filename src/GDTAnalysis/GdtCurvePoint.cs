@@ -41,7 +41,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					if (!initialized)
 					{
-						Module1.delete((void*) memory, 0x198);
+						Module1.delete(memory, 0x198);
 					}
 				}
 				// The same pointer is kept here and handed to the base, so both views address one

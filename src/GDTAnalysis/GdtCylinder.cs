@@ -40,7 +40,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					if (!initialized)
 					{
-						Module1.delete((void*) memory, 0x4d0);
+						Module1.delete(memory, 0x4d0);
 					}
 				}
 				// The pointer kept here and the one passed to the base address the same native

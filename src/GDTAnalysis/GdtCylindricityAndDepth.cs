@@ -45,7 +45,7 @@ namespace MidaVex.GdtAnalysis
                     // native object.
                     if (!local_initialized)
                     {
-                        Module1.delete((void*)local_memory, 520ul);
+                        Module1.delete(local_memory, 520ul);
                     }
                 }
 
@@ -499,7 +499,7 @@ namespace MidaVex.GdtAnalysis
                     if (!local_initialized)
                     {
                         // Frees the block only when ConstructDepth threw.
-                        Module1.delete((void*)local_memory, 392ul);
+                        Module1.delete(local_memory, 392ul);
                     }
                 }
 

@@ -50,7 +50,7 @@ namespace MidaVex.GdtAnalysis
                     // Only when the native constructor throws is the raw block freed here; once
                     // constructed, ownership passes to m_pCGDTDatum and the base annotation.
                     if (!initialized)
-                        Module1.delete((void*)memory, 248ul);
+                        Module1.delete(memory, 248ul);
                 }
                 m_pCGDTDatum = datum;
                 // The base class receives the same pointer as m_pCGDTDatum, so both views refer to

@@ -142,13 +142,13 @@ namespace MidaVex.GdtAnalysis
 
 				int prop;
 				{
-					prop = (int)0;
+					prop = 0;
 					var ptr = m_pCDatumTarget;
 					// A released or never-created native object reads as None rather than
 					// throwing.
 					if (ptr != null)
 					{
-						prop = (int)Module1.DatumTargetAreaType(ptr);
+						prop = Module1.DatumTargetAreaType(ptr);
 					}
 				}
 								
@@ -178,7 +178,7 @@ namespace MidaVex.GdtAnalysis
 
 				double prop;
 				{
-					prop = (double)0;
+					prop = 0;
 					var ptr = m_pCDatumTarget;
 					// After Dispose the pointer is null, so this reads as 0.
 					if (ptr != null)
@@ -213,7 +213,7 @@ namespace MidaVex.GdtAnalysis
 
 				double prop;
 				{
-					prop = (double)0;
+					prop = 0;
 					var ptr = m_pCDatumTarget;
 					if (ptr != null)
 					{
@@ -247,7 +247,7 @@ namespace MidaVex.GdtAnalysis
 
 				double prop;
 				{
-					prop = (double)0;
+					prop = 0;
 					var ptr = m_pCDatumTarget;
 					if (ptr != null)
 					{
@@ -281,7 +281,7 @@ namespace MidaVex.GdtAnalysis
 
 				double prop;
 				{
-					prop = (double)0;
+					prop = 0;
 					var ptr = m_pCDatumTarget;
 					if (ptr != null)
 					{
@@ -316,11 +316,11 @@ namespace MidaVex.GdtAnalysis
 
 				bool prop;
 				{
-					prop = (bool)false;
+					prop = false;
 					var ptr = m_pCDatumTarget;
 					if (ptr != null)
 					{
-						prop = (bool)(bool)Module1.DatumTargetIsMovable(ptr);
+						prop = Module1.DatumTargetIsMovable(ptr);
 					}
 				}
 								
@@ -351,11 +351,11 @@ namespace MidaVex.GdtAnalysis
 
 				bool prop;
 				{
-					prop = (bool)false;
+					prop = false;
 					var ptr = m_pCDatumTarget;
 					if (ptr != null)
 					{
-						prop = (bool)Module1.DatumTargetIsSuppressed(ptr);
+						prop = Module1.DatumTargetIsSuppressed(ptr);
 					}
 				}
 								
@@ -381,15 +381,15 @@ namespace MidaVex.GdtAnalysis
 		{ 
 			get
 			{ 
-				var value = (int)0; 
+				var value = 0; 
 
 				int prop;
 				{
-					prop = (int)0;
+					prop = 0;
 					var ptr = m_pCDatumTarget;
 					if (ptr != null)
 					{
-						prop = (int)Module1.DatumTargetUserAttribute(ptr);
+						prop = Module1.DatumTargetUserAttribute(ptr);
 					}
 				}
 								
@@ -448,8 +448,8 @@ namespace MidaVex.GdtAnalysis
 			var AreaType = (ValueType)(int)this.AreaType;
 			// Flags are stored as integers 1 or 0 so that LoadObject can read them back with a
 			// nonzero test.
-			var IsMovable = (ValueType)((bool)this.IsMovable ? 1 : 0);
-			var IsSuppressed = (ValueType)((bool)this.IsSuppressed ? 1 : 0);
+			var IsMovable = (ValueType)(this.IsMovable ? 1 : 0);
+			var IsSuppressed = (ValueType)(this.IsSuppressed ? 1 : 0);
 			var UserAttribute = (ValueType)this.UserAttribute;
 		
 			pairs.Add(new GdtPersistancePair("AreaType", AreaType));

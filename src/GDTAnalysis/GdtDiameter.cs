@@ -177,16 +177,16 @@ namespace MidaVex.GdtAnalysis
 			GdtPersistancePairCollection oRetVal = base.GetIntegers();
 
 			// Add integers
-			oRetVal.Add( new GdtPersistancePair("PatternTreatment" , (System.Object)(int)PatternTreatment) );
+			oRetVal.Add( new GdtPersistancePair("PatternTreatment" , (int)PatternTreatment) );
 
             // Booleans are saved as 1 or 0. On load, any nonzero value reads back as true.
             oRetVal.Add( new GdtPersistancePair("IsIndependencyRequirement", IsIndependencyRequirement ? 1 : 0 ) );
 
             oRetVal.Add( new GdtPersistancePair("IsEnvelopeRequirement", IsEnvelopeRequirement ? 1 : 0 ) );
 
-			oRetVal.Add( new GdtPersistancePair("TorusDimensionType" , (System.Object)(int)TorusDimensionType) );
+			oRetVal.Add( new GdtPersistancePair("TorusDimensionType" , (int)TorusDimensionType) );
 
-			oRetVal.Add( new GdtPersistancePair("IsoUnitedFeature" , (System.Object)(IsoUnitedFeature ? 1 : 0)) );
+			oRetVal.Add( new GdtPersistancePair("IsoUnitedFeature" , IsoUnitedFeature ? 1 : 0) );
 
 			return oRetVal;
 		}
@@ -198,7 +198,7 @@ namespace MidaVex.GdtAnalysis
 			GdtPersistancePairCollection oRetVal = base.GetDoubles();
 
 			// Add doubles
-			oRetVal.Add( new GdtPersistancePair("OpposedCriteria" , (System.Object)OpposedCriteria) );
+			oRetVal.Add( new GdtPersistancePair("OpposedCriteria" , OpposedCriteria) );
 
 			return oRetVal;
 		}
@@ -223,9 +223,9 @@ namespace MidaVex.GdtAnalysis
 		{ 
 			GdtPersistancePairCollection oRetVal = base.GetRelatedObjects();
 
-			oRetVal.Add( new GdtPersistancePair("IsoLowerCharacteristics" , (System.Object)GetIsoLowerCharacteristics()) );
+			oRetVal.Add( new GdtPersistancePair("IsoLowerCharacteristics" , GetIsoLowerCharacteristics()) );
 
-			oRetVal.Add( new GdtPersistancePair("IsoUpperCharacteristics" , (System.Object)GetIsoUpperCharacteristics()) );
+			oRetVal.Add( new GdtPersistancePair("IsoUpperCharacteristics" , GetIsoUpperCharacteristics()) );
 
 			return oRetVal;
 		}
@@ -334,7 +334,7 @@ namespace MidaVex.GdtAnalysis
 			GdtPersistancePair oRelatedPair;
 			for(int ii=0; relatedobjects!=null && ii<relatedobjects.Count; ii++)
 			{
-				oRelatedPair = (GdtPersistancePair)relatedobjects[ii];
+				oRelatedPair = relatedobjects[ii];
 				
 				if(oRelatedPair.Name.CompareTo("IsoLowerCharacteristics") == 0)
 				{

@@ -49,11 +49,11 @@ namespace MidaVex.GdtAnalysis
         public override GdtPersistancePairCollection GetIntegers()
         {
             GdtPersistancePairCollection ret = base.GetIntegers();
-            ret.Add(new GdtPersistancePair("DimensionToleranceVersion", (ValueType)m_version));
+            ret.Add(new GdtPersistancePair("DimensionToleranceVersion", m_version));
             // The enum is stored by its int value, so the numbers in GdtDimensionType must not be
             // changed or reused.
-            ret.Add(new GdtPersistancePair("Type", (ValueType)(int)Type));
-            ret.Add(new GdtPersistancePair("BlockToleranceDecimalPlaces", (ValueType)BlockToleranceDecimalPlaces));
+            ret.Add(new GdtPersistancePair("Type", (int)Type));
+            ret.Add(new GdtPersistancePair("BlockToleranceDecimalPlaces", BlockToleranceDecimalPlaces));
             return ret;
         }
         #endregion
@@ -62,11 +62,11 @@ namespace MidaVex.GdtAnalysis
         public override GdtPersistancePairCollection GetDoubles()
         {
             GdtPersistancePairCollection ret = base.GetDoubles();
-            ret.Add(new GdtPersistancePair("Nominal", (ValueType)Nominal));
-            ret.Add(new GdtPersistancePair("MinusTolerance", (ValueType)MinusTolerance));
-            ret.Add(new GdtPersistancePair("PlusTolerance", (ValueType)PlusTolerance));
-            ret.Add(new GdtPersistancePair("UpperLimit", (ValueType)UpperLimit));
-            ret.Add(new GdtPersistancePair("LowerLimit", (ValueType)LowerLimit));
+            ret.Add(new GdtPersistancePair("Nominal", Nominal));
+            ret.Add(new GdtPersistancePair("MinusTolerance", MinusTolerance));
+            ret.Add(new GdtPersistancePair("PlusTolerance", PlusTolerance));
+            ret.Add(new GdtPersistancePair("UpperLimit", UpperLimit));
+            ret.Add(new GdtPersistancePair("LowerLimit", LowerLimit));
             return ret;
         }
         #endregion

@@ -54,7 +54,7 @@ namespace MidaVex.GdtAnalysis
                 {
                     if (!ex)
                     {
-                        Module1.delete((void*)z, 672UL);
+                        Module1.delete(z, 672UL);
                     }
                 }
                 // The base class receives the native object only after it is fully constructed.
@@ -297,13 +297,13 @@ namespace MidaVex.GdtAnalysis
             // These keys must match the names LoadObject looks for. Enums are stored as their int
             // values, and NormalTo as 1 or 0.
             GdtPersistancePairCollection c = base.GetIntegers();
-            c.Add(new GdtPersistancePair("Direction", (ValueType)((int)this.Direction)));
-            c.Add(new GdtPersistancePair("Dimension", (ValueType)((int)this.Dimension)));
-            c.Add(new GdtPersistancePair("ComputeAnswerBy", (ValueType)((int)this.ComputeAnswerBy)));
-            c.Add(new GdtPersistancePair("NormalTo", (ValueType)(this.NormalTo ? 1 : 0)));
-            c.Add(new GdtPersistancePair("OriginFeatureFosUsage", (ValueType)((int)this.OriginFeatureFosUsage)));
-            c.Add(new GdtPersistancePair("FeatureFosUsage", (ValueType)((int)this.FeatureFosUsage)));
-            c.Add(new GdtPersistancePair("PatternTreatment", (ValueType)((int)this.PatternTreatment)));
+            c.Add(new GdtPersistancePair("Direction", (int)this.Direction));
+            c.Add(new GdtPersistancePair("Dimension", (int)this.Dimension));
+            c.Add(new GdtPersistancePair("ComputeAnswerBy", (int)this.ComputeAnswerBy));
+            c.Add(new GdtPersistancePair("NormalTo", this.NormalTo ? 1 : 0));
+            c.Add(new GdtPersistancePair("OriginFeatureFosUsage", (int)this.OriginFeatureFosUsage));
+            c.Add(new GdtPersistancePair("FeatureFosUsage", (int)this.FeatureFosUsage));
+            c.Add(new GdtPersistancePair("PatternTreatment", (int)this.PatternTreatment));
             return c;
         }
 

@@ -123,7 +123,7 @@ namespace MidaVex.GdtAnalysis
 				finally
 				{
 					if (!initialized)
-						Module1.delete((void*)memory, 648UL);
+						Module1.delete(memory, 648UL);
 				}
 				SetFeature((global::GDTAnalysis.IGDTFeature*) m_pCGDTEdgePoint);
 				constructed = true;

@@ -97,7 +97,7 @@ namespace MidaVex.GdtAnalysis
 				finally
 				{
 					if (!initialized)
-						Module1.delete((void*)memory, 1128UL);
+						Module1.delete(memory, 1128UL);
 				}
 				SetSimpleEllipse((global::GDTAnalysis.IGDTSimpleEllipse*) m_pCGDTEllipse);
 				constructed = true;

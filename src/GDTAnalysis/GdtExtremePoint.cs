@@ -130,7 +130,7 @@ namespace MidaVex.GdtAnalysis
                     // Frees the raw block only when the native constructor threw. Once it
                     // succeeds, the block is owned by the constructed object and must not be freed
                     // here.
-                    if (!constructed) { Module1.delete((void*)pNew, 664UL); }
+                    if (!constructed) { Module1.delete(pNew, 664UL); }
                 }
                 // Hands the native object to the base class as its simple point, after
                 // construction has succeeded.
@@ -373,7 +373,7 @@ namespace MidaVex.GdtAnalysis
             {
                 for (int i = 0; i < integers.Count; i++)
                 {
-                    pu = (GdtPersistancePair)integers[i];
+                    pu = integers[i];
                     if (pu.Name.CompareTo("Direction") == 0)
                     {
                         cnt += 1;
@@ -399,7 +399,7 @@ namespace MidaVex.GdtAnalysis
             {
                 for (int i = 0; i < relatedobjects.Count; i++)
                 {
-                    pu = (GdtPersistancePair)relatedobjects[i];
+                    pu = relatedobjects[i];
                     if (pu.Name.CompareTo("Feature") == 0)
                     {
                         cnt += 1;

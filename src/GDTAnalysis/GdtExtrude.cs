@@ -114,7 +114,7 @@ namespace MidaVex.GdtAnalysis {
             }
 
             for(int i = 0; i < features.Count; i++) {
-                GdtPersistancePair feat = (GdtPersistancePair)features[i];
+                GdtPersistancePair feat = features[i];
                 result.Add(feat.NamedObject as GdtObject);
             }
 
@@ -229,10 +229,10 @@ namespace MidaVex.GdtAnalysis {
             GdtPersistancePairCollection gdtpc = base.GetIntegers();
 
             // Booleans are stored as 1 or 0. LoadObject reads any nonzero value as true.
-            ValueType valBlind = IsBlind ? (ValueType)1 : (ValueType)0;
+            ValueType valBlind = IsBlind ? 1 : 0;
             gdtpc.Add(new GdtPersistancePair("IsBlind", valBlind));
 
-            ValueType valInner = IsInner ? (ValueType)1 : (ValueType)0;
+            ValueType valInner = IsInner ? 1 : 0;
             gdtpc.Add(new GdtPersistancePair("IsInner", valInner));
 
             // A bit mask of the related features that are present. LoadObject reads bit 0 as
@@ -243,7 +243,7 @@ namespace MidaVex.GdtAnalysis {
                                     (m_pGdtBottomFeature == null ? 0 : (int)SPECIFIEDFEATURES.FEAT_BOTTOM) +
                                     (m_pGdtTopBlends == null ? 0 : (int)SPECIFIEDFEATURES.FEAT_TOPBLENDS) +
                                     (m_pGdtBottomBlends == null ? 0 : (int)SPECIFIEDFEATURES.FEAT_BOTTOMBLENDS);
-            ValueType valSpecifiedFeatures = (ValueType)specifiedfeatures;
+            ValueType valSpecifiedFeatures = specifiedfeatures;
             gdtpc.Add(new GdtPersistancePair("SpecifiedFeats", valSpecifiedFeatures));
 
             return (gdtpc);
@@ -339,7 +339,7 @@ namespace MidaVex.GdtAnalysis {
                 bool exists = false;
                 // Stops at the first existing pair whose object equals this feature.
                 for(int i = 0; i < current.Count; i++) {
-                    if (((GdtPersistancePair)current[i]).NamedObject.Equals(m_pGdtReferenceFeature))
+                    if (current[i].NamedObject.Equals(m_pGdtReferenceFeature))
                         exists = true;
                     if (exists)
                         break;
@@ -354,7 +354,7 @@ namespace MidaVex.GdtAnalysis {
             if (m_pGdtBottomFeature != null) {
                 bool exists = false;
                 for(int i = 0; i < current.Count; i++) {
-                    if (((GdtPersistancePair)current[i]).NamedObject.Equals(m_pGdtBottomFeature))
+                    if (current[i].NamedObject.Equals(m_pGdtBottomFeature))
                         exists = true;
                     if (exists)
                         break;
@@ -371,7 +371,7 @@ namespace MidaVex.GdtAnalysis {
             if (m_pGdtBottomBlends != null) {
                 bool exists = false;
                 for(int i = 0; i < current.Count; i ++) {
-                    if(((GdtPersistancePair)current[i]).NamedObject.Equals(m_pGdtBottomBlends))
+                    if(current[i].NamedObject.Equals(m_pGdtBottomBlends))
                         exists = true;
                     if(exists)
                         break;
@@ -386,7 +386,7 @@ namespace MidaVex.GdtAnalysis {
             if (m_pGdtTopBlends != null) {
                 bool exists = false;
                 for(int i = 0; i < current.Count; i ++) {
-                    if(((GdtPersistancePair)current[i]).NamedObject.Equals(m_pGdtTopBlends))
+                    if(current[i].NamedObject.Equals(m_pGdtTopBlends))
                         exists = true;
                     if(exists)
                         break;
@@ -449,7 +449,7 @@ namespace MidaVex.GdtAnalysis {
             // Each loop stops early once all of its expected keys have been seen, so a duplicate
             // key that appears later is ignored.
             for(int i = 0; ((integers != null) && (i < integers.Count)); i++) {
-                GdtPersistancePair gdtpp = (GdtPersistancePair)integers[i];
+                GdtPersistancePair gdtpp = integers[i];
                 if (gdtpp.Name.CompareTo("IsBlind") == 0) {
                     loaded ++;
                     // The value is unboxed as int, so a stored value of any other boxed type
@@ -470,7 +470,7 @@ namespace MidaVex.GdtAnalysis {
 
             loaded = 0;
             for (int i = 0; ((relatedobjects != null) && (i < relatedobjects.Count)); i++) {
-                GdtPersistancePair gdtpp = (GdtPersistancePair)relatedobjects[i];
+                GdtPersistancePair gdtpp = relatedobjects[i];
                 if (gdtpp.Name.CompareTo("SubFeatures") == 0) {
                     loaded++;
                     // The "as" cast turns an entry of the wrong type into null, which clears the
@@ -490,7 +490,7 @@ namespace MidaVex.GdtAnalysis {
             //have been loaded, otherwise the features will be 'empty'.
             int specifiedfeatures = (int)SPECIFIEDFEATURES.FEAT_NONE;
             for(int i = 0; ((integers != null) && (i < integers.Count)); i++) {
-                GdtPersistancePair gdtpp = (GdtPersistancePair)integers[i];
+                GdtPersistancePair gdtpp = integers[i];
                 if (gdtpp.Name.CompareTo("SpecifiedFeats") == 0) {
                     loaded++;
                     specifiedfeatures = (int)gdtpp.NamedObject;
@@ -507,28 +507,28 @@ namespace MidaVex.GdtAnalysis {
                 if (((1 << i) & specifiedfeatures) != (int)SPECIFIEDFEATURES.FEAT_NONE) {
                     if (i == 0) {
                         if (loaded < features.Count) {
-                            GdtPersistancePair gdtpp = (GdtPersistancePair)features[loaded];
+                            GdtPersistancePair gdtpp = features[loaded];
                             SetReferenceFeature(gdtpp.NamedObject as GdtFeature);
                             loaded ++;
                         }
                     }
                     else if (i == 1) {
                         if (loaded < features.Count) {
-                            GdtPersistancePair gdtpp = (GdtPersistancePair)features[loaded];
+                            GdtPersistancePair gdtpp = features[loaded];
                             SetBottomFeature(gdtpp.NamedObject as GdtFeature);
                             loaded ++;
                         }
                     }
                     else if (i == 2) {
                         if (loaded < features.Count) {
-                            GdtPersistancePair gdtpp = (GdtPersistancePair)features[loaded];
+                            GdtPersistancePair gdtpp = features[loaded];
                             SetTopBlends(gdtpp.NamedObject as GdtFeature);
                             loaded ++;
                         }
                     }
                     else if (i == 3) {
                         if (loaded < features.Count) {
-                            GdtPersistancePair gdtpp = (GdtPersistancePair)features[loaded];
+                            GdtPersistancePair gdtpp = features[loaded];
                             SetBottomBlends(gdtpp.NamedObject as GdtFeature);
                             loaded ++;
                         }

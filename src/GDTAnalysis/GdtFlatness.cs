@@ -36,7 +36,7 @@ namespace MidaVex.GdtAnalysis
                 {
                     // A null allocation is not treated as an error: the pointer field stays null
                     // and the getters below then return false instead of calling native code.
-                    if (!(((void*) objA) == null))
+                    if (!(objA == null))
                     {
                         rdtflatnessPtr2 = Module1.ConstructFlatness(objA);
                         flag2 = true;
@@ -54,7 +54,7 @@ namespace MidaVex.GdtAnalysis
                     // instance.
                     if (!flag2)
                     {
-                        Module1.delete((void*) objA, 0x278UL);
+                        Module1.delete(objA, 0x278UL);
                     }
                 }
                 this.m_pCGDTFlatness = rdtflatnessPtr2;

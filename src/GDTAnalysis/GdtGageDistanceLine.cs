@@ -40,7 +40,7 @@ namespace MidaVex.GdtAnalysis
                 {
                     // If in-place construction throws, the raw block is freed here because no
                     // wrapper owns it yet, then the exception is rethrown unchanged.
-                    Module1.delete((void*)pNew, 560ul);
+                    Module1.delete(pNew, 560ul);
 
                     throw;
                 }

@@ -139,7 +139,7 @@ namespace MidaVex.GdtAnalysis
 			get
 			{
 				global::GDTAnalysis.IGDTGeometricTolerance* geometricTolerance = m_pGDTGeometricTolerance;
-				GdtMCM result = (GdtMCM)0;
+				GdtMCM result = 0;
 				if (geometricTolerance != null)
 				{
 					result = (GdtMCM)geometricTolerance->Modifier;
@@ -1053,39 +1053,39 @@ namespace MidaVex.GdtAnalysis
 			GdtPersistancePairCollection result = base.GetIntegers();
 			// The version is written along with the values, so a reader can tell which set of keys
 			// this class wrote.
-			result.Add(new GdtPersistancePair("GeometricToleranceVersion", (object) m_version));
+			result.Add(new GdtPersistancePair("GeometricToleranceVersion", m_version));
 			// Flags are saved as 1 or 0, and symbols as the enum's integer value.
-			result.Add(new GdtPersistancePair("IsoIntersectPlaneIndicator", (object) (IsoIntersectPlaneIndicator ? 1 : 0)));
-			result.Add(new GdtPersistancePair("IsoIntersectPlaneIndicatorSymbol", (object) ((int)IsoIntersectPlaneIndicatorSymbol)));
-			result.Add(new GdtPersistancePair("IsoOrientationPlaneIndicator", (object) (IsoOrientationPlaneIndicator ? 1 : 0)));
-			result.Add(new GdtPersistancePair("IsoOrientationPlaneIndicatorSymbol", (object) ((int)IsoOrientationPlaneIndicatorSymbol)));
-			result.Add(new GdtPersistancePair("IsoDirectionFeatureIndicator", (object) (IsoDirectionFeatureIndicator ? 1 : 0)));
-			result.Add(new GdtPersistancePair("IsoDirectionFeatureIndicatorSymbol", (object) ((int)IsoDirectionFeatureIndicatorSymbol)));
-			result.Add(new GdtPersistancePair("IsoCollectionPlaneIndicator", (object) (IsoCollectionPlaneIndicator ? 1 : 0)));
-			result.Add(new GdtPersistancePair("IsoCollectionPlaneIndicatorSymbol", (object) ((int)IsoCollectionPlaneIndicatorSymbol)));
+			result.Add(new GdtPersistancePair("IsoIntersectPlaneIndicator", IsoIntersectPlaneIndicator ? 1 : 0));
+			result.Add(new GdtPersistancePair("IsoIntersectPlaneIndicatorSymbol", (int)IsoIntersectPlaneIndicatorSymbol));
+			result.Add(new GdtPersistancePair("IsoOrientationPlaneIndicator", IsoOrientationPlaneIndicator ? 1 : 0));
+			result.Add(new GdtPersistancePair("IsoOrientationPlaneIndicatorSymbol", (int)IsoOrientationPlaneIndicatorSymbol));
+			result.Add(new GdtPersistancePair("IsoDirectionFeatureIndicator", IsoDirectionFeatureIndicator ? 1 : 0));
+			result.Add(new GdtPersistancePair("IsoDirectionFeatureIndicatorSymbol", (int)IsoDirectionFeatureIndicatorSymbol));
+			result.Add(new GdtPersistancePair("IsoCollectionPlaneIndicator", IsoCollectionPlaneIndicator ? 1 : 0));
+			result.Add(new GdtPersistancePair("IsoCollectionPlaneIndicatorSymbol", (int)IsoCollectionPlaneIndicatorSymbol));
 			int num = ((m_pIsoIntersectPlaneIndicatorDatum != null) ? 1 : 0);
 			int num2 = ((m_pIsoOrientationPlaneIndicatorDatum != null) ? 2 : 0);
 			int num3 = ((m_pIsoDirectionFeatureIndicatorDatum != null) ? 4 : 0);
 			// SpecifiedDatums packs which datums are set into one bit mask: intersect 1,
 			// orientation 2, direction 4, collection 8. For example, intersect plus collection
 			// gives 1 + 8 = 9, and none set gives 0.
-			result.Add(new GdtPersistancePair("SpecifiedDatums", (object) (((m_pIsoCollectionPlaneIndicatorDatum != null) ? 8 : 0) + num3 + num2 + num)));
-			result.Add(new GdtPersistancePair("IsoAssociatedToleranceSpec", (object) (IsoAssociatedToleranceSpec ? 1 : 0)));
-			result.Add(new GdtPersistancePair("IsoAssociatedToleranceSpecSymbol", (object) ((int)IsoAssociatedToleranceSpecSymbol)));
-			result.Add(new GdtPersistancePair("IsoReferenceToleranceSpec", (object) (IsoReferenceToleranceSpec ? 1 : 0)));
-			result.Add(new GdtPersistancePair("IsoReferenceToleranceSpecSymbol", (object) ((int)IsoReferenceToleranceSpecSymbol)));
-			result.Add(new GdtPersistancePair("IsoDerivedFeature", (object) (IsoDerivedFeature ? 1 : 0)));
-			result.Add(new GdtPersistancePair("IsoParameterSpec", (object) (IsoParameterSpec ? 1 : 0)));
-			result.Add(new GdtPersistancePair("IsoParameterSpecSymbol", (object) ((int)IsoParameterSpecSymbol)));
-			result.Add(new GdtPersistancePair("IsoUnitedFeature", (object) (IsoUnitedFeature ? 1 : 0)));
-			result.Add(new GdtPersistancePair("IsoThreadedFeatureIdentifier", (object) (IsoThreadedFeatureIdentifier ? 1 : 0)));
-			result.Add(new GdtPersistancePair("IsoThreadedFeatureIdentifierSymbol", (object) ((int)IsoThreadedFeatureIdentifierSymbol)));
-			result.Add(new GdtPersistancePair("IsoAnyCrossSection", (object) (IsoAnyCrossSection ? 1 : 0)));
-			result.Add(new GdtPersistancePair("IsoAnyLongitudinalSection", (object) (IsoAnyLongitudinalSection ? 1 : 0)));
-			result.Add(new GdtPersistancePair("IsoReciprocity", (object) (IsoReciprocity ? 1 : 0)));
-			result.Add(new GdtPersistancePair("HasSecondTolerance", (object) (HasSecondTolerance ? 1 : 0)));
-			result.Add(new GdtPersistancePair("IsTangentPlane", (object) (IsTangentPlane ? 1 : 0)));
-			result.Add(new GdtPersistancePair("IsoOrientationOnly", (object) (IsoOrientationOnly ? 1 : 0)));
+			result.Add(new GdtPersistancePair("SpecifiedDatums", ((m_pIsoCollectionPlaneIndicatorDatum != null) ? 8 : 0) + num3 + num2 + num));
+			result.Add(new GdtPersistancePair("IsoAssociatedToleranceSpec", IsoAssociatedToleranceSpec ? 1 : 0));
+			result.Add(new GdtPersistancePair("IsoAssociatedToleranceSpecSymbol", (int)IsoAssociatedToleranceSpecSymbol));
+			result.Add(new GdtPersistancePair("IsoReferenceToleranceSpec", IsoReferenceToleranceSpec ? 1 : 0));
+			result.Add(new GdtPersistancePair("IsoReferenceToleranceSpecSymbol", (int)IsoReferenceToleranceSpecSymbol));
+			result.Add(new GdtPersistancePair("IsoDerivedFeature", IsoDerivedFeature ? 1 : 0));
+			result.Add(new GdtPersistancePair("IsoParameterSpec", IsoParameterSpec ? 1 : 0));
+			result.Add(new GdtPersistancePair("IsoParameterSpecSymbol", (int)IsoParameterSpecSymbol));
+			result.Add(new GdtPersistancePair("IsoUnitedFeature", IsoUnitedFeature ? 1 : 0));
+			result.Add(new GdtPersistancePair("IsoThreadedFeatureIdentifier", IsoThreadedFeatureIdentifier ? 1 : 0));
+			result.Add(new GdtPersistancePair("IsoThreadedFeatureIdentifierSymbol", (int)IsoThreadedFeatureIdentifierSymbol));
+			result.Add(new GdtPersistancePair("IsoAnyCrossSection", IsoAnyCrossSection ? 1 : 0));
+			result.Add(new GdtPersistancePair("IsoAnyLongitudinalSection", IsoAnyLongitudinalSection ? 1 : 0));
+			result.Add(new GdtPersistancePair("IsoReciprocity", IsoReciprocity ? 1 : 0));
+			result.Add(new GdtPersistancePair("HasSecondTolerance", HasSecondTolerance ? 1 : 0));
+			result.Add(new GdtPersistancePair("IsTangentPlane", IsTangentPlane ? 1 : 0));
+			result.Add(new GdtPersistancePair("IsoOrientationOnly", IsoOrientationOnly ? 1 : 0));
 			return result;
 		}
 
@@ -1098,7 +1098,7 @@ namespace MidaVex.GdtAnalysis
 			GdtPersistancePairCollection result = base.GetDoubles();
 			// SecondTolerance is written whether or not HasSecondTolerance is set; the flag is
 			// saved among the integers.
-			result.Add(new GdtPersistancePair("SecondTolerance", (object) SecondTolerance));
+			result.Add(new GdtPersistancePair("SecondTolerance", SecondTolerance));
 			return result;
 		}
 

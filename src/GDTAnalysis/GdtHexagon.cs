@@ -373,7 +373,7 @@ namespace MidaVex.GdtAnalysis
 			Integers.Add(new GdtPersistancePair("EvalTech", vt_EvalTech));
 
 			// The bool is saved as 1 or 0; LoadObject treats any nonzero value as true.
-			ValueType	vt_IsInner = this.IsInner ? (Int32)1: (Int32)0;
+			ValueType	vt_IsInner = this.IsInner ? 1 : 0;
 			Integers.Add(new GdtPersistancePair("IsInner", vt_IsInner));
 
 			ValueType	vt_ReqSolveAs = (Int32)this.RequiredSolvedAs;

@@ -200,7 +200,7 @@ namespace MidaVex.GdtAnalysis
 
 			// Saved as 1 or 0 under "SecondAnswerIfValid", and read back the same way in
 			// LoadObject.
-			ValueType	vt_SecondAnswer = this.SecondAnswerIfValid ? (Int32)1: (Int32)0;
+			ValueType	vt_SecondAnswer = this.SecondAnswerIfValid ? 1 : 0;
 			Integers.Add(new GdtPersistancePair("SecondAnswerIfValid", vt_SecondAnswer));
 
 			return Integers;

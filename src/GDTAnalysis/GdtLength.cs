@@ -117,7 +117,7 @@ namespace MidaVex.GdtAnalysis
 						// Once constructed, the native object belongs to the wrapper and the base
 						// tolerance, so it is freed here only when construction failed.
 						if (!bConstructed)
-							Module1.delete((void*)pMemory, 392ul);
+							Module1.delete(pMemory, 392ul);
 					}
 
 					m_pCGDTLength = new IntPtr(pCGDTLength);

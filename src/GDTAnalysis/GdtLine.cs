@@ -38,7 +38,7 @@ namespace MidaVex.GdtAnalysis
                         // ownership passes to m_pCGDTLine and is released through FreeNative on
                         // dispose.
                         if (!constructed)
-                            Module1.delete((void*)line, 1040ul);
+                            Module1.delete(line, 1040ul);
                     }
                     m_pCGDTLine = line;
                     // The base class sees the same native object through its simple-line
@@ -148,11 +148,11 @@ namespace MidaVex.GdtAnalysis
             // Enums are saved as plain ints so that LoadObject can cast them back; the key names
             // here must match those read there.
             int intValue = (int)this.DesiredComputationTechnique;
-            object intObject = (object)intValue;
+            object intObject = intValue;
             retVal.Add(new GdtPersistancePair("EvalTech", (ValueType)intObject));
 
             intValue = (int)this.RequiredSolvedAs;
-            intObject = (object)intValue;
+            intObject = intValue;
             retVal.Add(new GdtPersistancePair("RequiredSolvedAs", (ValueType)intObject));
             return retVal;
         }
@@ -238,7 +238,7 @@ namespace MidaVex.GdtAnalysis
                     int count = integers.Count;
                     for (int i = 0; i < count; i++)
                     {
-                        GdtPersistancePair pair = (GdtPersistancePair)integers[i];
+                        GdtPersistancePair pair = integers[i];
                         // Names are matched exactly by ordinal-insensitive-free CompareTo, so a
                         // renamed key in GetIntegers must be renamed here too or the value is
                         // silently skipped.
@@ -273,7 +273,7 @@ namespace MidaVex.GdtAnalysis
                     int count = doubles.Count;
                     for (int i = 0; i < count; i++)
                     {
-                        GdtPersistancePair pair = (GdtPersistancePair)doubles[i];
+                        GdtPersistancePair pair = doubles[i];
                         if (0 == pair.Name.CompareTo("NomLength"))
                         {
                             ++integerFound;
@@ -295,7 +295,7 @@ namespace MidaVex.GdtAnalysis
                     int count = relatedobjects.Count;
                     for (int i = 0; i < count; i++)
                     {
-                        GdtPersistancePair pair = (GdtPersistancePair)relatedobjects[i];
+                        GdtPersistancePair pair = relatedobjects[i];
                         if (0 == pair.Name.CompareTo("NomOrigin"))
                         {
                             ++integerFound;

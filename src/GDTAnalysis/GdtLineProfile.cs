@@ -40,7 +40,7 @@ namespace MidaVex.GdtAnalysis
 					// block is freed here and nothing else owns it.
 					if (!initialized)
 					{
-						Module1.delete((void*)memory, 1576ul);
+						Module1.delete(memory, 1576ul);
 					}
 				}
 				m_pCGDTLineProfile = native;
@@ -73,7 +73,7 @@ namespace MidaVex.GdtAnalysis
 	public GdtAnnotation.GdtDirectionVectorSpecification IsPlanarZoneVectorRequired()
 	{
 	// Returns the value 0 when there is no native object.
-	int ret = (int)((int)(0) ); unsafe { CGDTLineProfile*pT1=m_pCGDTLineProfile;if(pT1!=null) {ret=(int)(Module1.IsPlanarZoneVectorRequired(pT1));}}return (GdtAnnotation.GdtDirectionVectorSpecification)ret; 
+	int ret = 0; unsafe { CGDTLineProfile*pT1=m_pCGDTLineProfile;if(pT1!=null) {ret= Module1.IsPlanarZoneVectorRequired(pT1); }}return (GdtAnnotation.GdtDirectionVectorSpecification)ret; 
 	}
 	
 	#region IGdtPersistance

@@ -65,7 +65,7 @@ namespace MidaVex.GdtAnalysis
         [return: MarshalAs(UnmanagedType.VariantBool)]
         unsafe public bool Compute(GdtActualNominal which, CommandErrorMessageCollection msgs)
         {
-            CGDTMaximumSphere* pCGDTMaximumSphere = (CGDTMaximumSphere*)m_pCGDTMaximumSphere;
+            CGDTMaximumSphere* pCGDTMaximumSphere = m_pCGDTMaximumSphere;
 
             // A null msgs means the engine gets no error queue, so its messages are dropped rather
             // than reported.
@@ -94,7 +94,7 @@ namespace MidaVex.GdtAnalysis
         [return: MarshalAs(UnmanagedType.VariantBool)]
         unsafe public bool Compute(GdtActualNominal which)
         {
-            CGDTMaximumSphere* pCGDTMaximumSphere = (CGDTMaximumSphere*)m_pCGDTMaximumSphere;
+            CGDTMaximumSphere* pCGDTMaximumSphere = m_pCGDTMaximumSphere;
 
             // This overload never collects messages; use the overload that takes a collection to
             // see why Compute returned false.
@@ -116,7 +116,7 @@ namespace MidaVex.GdtAnalysis
         unsafe public void SetFeature1(GdtAppliedFeature feature)
         {
             m_pGdtAppliedFeature1 = feature;
-            CGDTMaximumSphere* pCGDTMaximumSphere = (CGDTMaximumSphere*)m_pCGDTMaximumSphere;
+            CGDTMaximumSphere* pCGDTMaximumSphere = m_pCGDTMaximumSphere;
             if (pCGDTMaximumSphere != null)
                 pCGDTMaximumSphere->SetFeature1(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
         }
@@ -131,7 +131,7 @@ namespace MidaVex.GdtAnalysis
         unsafe public void SetFeature2(GdtAppliedFeature feature)
         {
             m_pGdtAppliedFeature2 = feature;
-            CGDTMaximumSphere* pCGDTMaximumSphere = (CGDTMaximumSphere*)m_pCGDTMaximumSphere;
+            CGDTMaximumSphere* pCGDTMaximumSphere = m_pCGDTMaximumSphere;
             if (pCGDTMaximumSphere != null)
                 pCGDTMaximumSphere->SetFeature2(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
         }
@@ -273,7 +273,7 @@ namespace MidaVex.GdtAnalysis
             /* Next we do our own relationships on this object */
             for (int i = 0; ((relatedobjects != null) && (i < relatedobjects.Count)); i++)
             {
-                GdtPersistancePair pair = (GdtPersistancePair)relatedobjects[i];
+                GdtPersistancePair pair = relatedobjects[i];
                 if (pair.Name.CompareTo("Feature1") == 0)
                 {
                     nRelatedObjectsMatched++;

@@ -151,7 +151,7 @@ namespace MidaVex.GdtAnalysis
                         // freed with the same 560 passed to the allocation, and the exception
                         // keeps propagating.
                         if (!constructedOk)
-                            Module1.delete((void*)newMem, 560ul);
+                            Module1.delete(newMem, 560ul);
                     }
                     m_pCGDTMidLine = constructed;
                 }

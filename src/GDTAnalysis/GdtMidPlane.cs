@@ -71,7 +71,7 @@ namespace MidaVex.GdtAnalysis
                 // Without a native object the getter reports true, which matches how a load with
                 // no saved flag leaves the value.
                 bool maximum_angle = true;
-                pCGDTMidPlane = (CGDTMidPlane*)m_pCGDTMidPlane;
+                pCGDTMidPlane = m_pCGDTMidPlane;
                 if (pCGDTMidPlane != null)
                     maximum_angle = pCGDTMidPlane->MaximumAngle();
 
@@ -79,7 +79,7 @@ namespace MidaVex.GdtAnalysis
             }
             set
             {
-                CGDTMidPlane* pCGDTMidPlane = (CGDTMidPlane*)m_pCGDTMidPlane;
+                CGDTMidPlane* pCGDTMidPlane = m_pCGDTMidPlane;
                 // Setting the value does nothing when no native object exists, so it is not kept
                 // anywhere else.
                 if (pCGDTMidPlane != null)
@@ -92,7 +92,7 @@ namespace MidaVex.GdtAnalysis
         [return: MarshalAs(UnmanagedType.VariantBool)]
         unsafe public bool Compute(GdtActualNominal which, CommandErrorMessageCollection msgs)
         {
-            CGDTMidPlane* pCGDTMidPlane = (CGDTMidPlane*)m_pCGDTMidPlane;
+            CGDTMidPlane* pCGDTMidPlane = m_pCGDTMidPlane;
 
             CCommandErrorQueue* pCCommandErrorQueue = null;
             if (msgs != null)
@@ -119,7 +119,7 @@ namespace MidaVex.GdtAnalysis
         [return: MarshalAs(UnmanagedType.VariantBool)]
         unsafe public bool Compute(GdtActualNominal which)
         {
-            CGDTMidPlane* pCGDTMidPlane = (CGDTMidPlane*)m_pCGDTMidPlane;
+            CGDTMidPlane* pCGDTMidPlane = m_pCGDTMidPlane;
 
             // This overload never collects messages; use the overload that takes a collection to
             // see why Compute returned false.
@@ -199,7 +199,7 @@ namespace MidaVex.GdtAnalysis
         unsafe public void SetFeature1(GdtAppliedFeature feature)
         {
             m_pGdtAppliedFeature1 = feature;
-            CGDTMidPlane* pCGDTMidPlane = (CGDTMidPlane*)m_pCGDTMidPlane;
+            CGDTMidPlane* pCGDTMidPlane = m_pCGDTMidPlane;
             if (pCGDTMidPlane != null)
                 pCGDTMidPlane->SetFeature1(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
         }
@@ -214,7 +214,7 @@ namespace MidaVex.GdtAnalysis
         unsafe public void SetFeature2(GdtAppliedFeature feature)
         {
             m_pGdtAppliedFeature2 = feature;
-            CGDTMidPlane* pCGDTMidPlane = (CGDTMidPlane*)m_pCGDTMidPlane;
+            CGDTMidPlane* pCGDTMidPlane = m_pCGDTMidPlane;
             if (pCGDTMidPlane != null)
                 pCGDTMidPlane->SetFeature2(Module1.AppliedFeaturePointer(feature), Module1.AppliedFeatureWhich(feature));
         }
@@ -377,7 +377,7 @@ namespace MidaVex.GdtAnalysis
             /* get integers */
             for (int i = 0; ((integers != null) && (i < integers.Count)); i++)
             {
-                GdtPersistancePair pair = (GdtPersistancePair)integers[i];
+                GdtPersistancePair pair = integers[i];
                 if (pair.Name.CompareTo("MaximumAngle") == 0)
                 {
                     nNumbersMatched++;
@@ -399,7 +399,7 @@ namespace MidaVex.GdtAnalysis
             /* get doubles */
             for (int i = 0; ((doubles != null) && (i < doubles.Count)); i++)
             {
-                GdtPersistancePair pair = (GdtPersistancePair)doubles[i];
+                GdtPersistancePair pair = doubles[i];
                 if (pair.Name.CompareTo("NomLength") == 0)
                 {
                     nNumbersMatched++;
@@ -423,7 +423,7 @@ namespace MidaVex.GdtAnalysis
             /* Next we do our own relationships on this object */
             for (int i = 0; ((relatedobjects != null) && (i < relatedobjects.Count)); i++)
             {
-                GdtPersistancePair pair = (GdtPersistancePair)relatedobjects[i];
+                GdtPersistancePair pair = relatedobjects[i];
                 if (pair.Name.CompareTo("NomOrigin") == 0)
                 {
                     nNumbersMatched++;

@@ -214,10 +214,10 @@ namespace MidaVex.GdtAnalysis
             // CompareTo there is case-sensitive.
             GdtPersistancePairCollection aggregatePersist = base.GetIntegers();
             // Enums are boxed as plain ints so LoadObject can unbox them with an Int32 cast.
-            ValueType item = (ValueType)((int)DesiredComputationTechnique);
+            ValueType item = (int)DesiredComputationTechnique;
             aggregatePersist.Add(new GdtPersistancePair("EvalTech", item));
 
-            item = (ValueType)((int)RequiredSolvedAs);
+            item = (int)RequiredSolvedAs;
             aggregatePersist.Add(new GdtPersistancePair("RequiredSolvedAs", item));
             return aggregatePersist;
         }
@@ -226,7 +226,7 @@ namespace MidaVex.GdtAnalysis
             public override GdtPersistancePairCollection GetDoubles()
         {
             GdtPersistancePairCollection aggregatePersist = base.GetDoubles();
-            ValueType item = (ValueType)NomLength;
+            ValueType item = NomLength;
             aggregatePersist.Add(new GdtPersistancePair("NomLength", item));
             return aggregatePersist;
         }

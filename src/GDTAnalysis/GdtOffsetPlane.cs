@@ -56,7 +56,7 @@ namespace MidaVex.GdtAnalysis
 			try
 			{
 				global::GDTAnalysis.CGDTOffsetPlane* ptr;
-				global::GDTAnalysis.CGDTOffsetPlane* memory = (global::GDTAnalysis.CGDTOffsetPlane*)Module1.@new((ulong)736u);
+				global::GDTAnalysis.CGDTOffsetPlane* memory = (global::GDTAnalysis.CGDTOffsetPlane*)Module1.@new(736u);
 
 				// Stays false only if the call below throws, and the finally then frees the block
 				// so it does not leak.
@@ -81,7 +81,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					if (!flag2)
 					{
-						Module1.delete((void*)memory, (ulong)736u);
+						Module1.delete(memory, 736u);
 					}
 				}
 
@@ -225,7 +225,7 @@ namespace MidaVex.GdtAnalysis
 		public override void ReleaseFeatureReferences()
 		{
 			// Sub-features are dropped before the base releases its own references.
-			this.SetSubFeatures((GdtAppliedFeatureCollection)null);
+			this.SetSubFeatures(null);
 
 			base.ReleaseFeatureReferences();
 		}
@@ -249,11 +249,11 @@ namespace MidaVex.GdtAnalysis
 
 			// Enums are saved as int and cast back in LoadObject, so their numeric values are part
 			// of the saved format.
-			System.ValueType evalTech = (System.ValueType)((int)this.DesiredComputationTechnique);
-			gdtPersistancePairCollection.Add(new GdtPersistancePair("EvalTech", (System.ValueType)evalTech));
+			System.ValueType evalTech = (int)this.DesiredComputationTechnique;
+			gdtPersistancePairCollection.Add(new GdtPersistancePair("EvalTech", evalTech));
 
-			System.ValueType solvedAs = (System.ValueType)((int)this.RequiredSolvedAs);
-			gdtPersistancePairCollection.Add(new GdtPersistancePair("RequiredSolvedAs", (System.ValueType)solvedAs));
+			System.ValueType solvedAs = (int)this.RequiredSolvedAs;
+			gdtPersistancePairCollection.Add(new GdtPersistancePair("RequiredSolvedAs", solvedAs));
 
 			return gdtPersistancePairCollection;
 		}
@@ -262,8 +262,8 @@ namespace MidaVex.GdtAnalysis
 		public override GdtPersistancePairCollection GetDoubles()
 		{
 			GdtPersistancePairCollection gdtPersistancePairCollection = base.GetDoubles();
-			gdtPersistancePairCollection.Add(new GdtPersistancePair("NomLength", (System.ValueType)this.NomLength));
-			gdtPersistancePairCollection.Add(new GdtPersistancePair("NomWidth", (System.ValueType)this.NomWidth));
+			gdtPersistancePairCollection.Add(new GdtPersistancePair("NomLength", NomLength));
+			gdtPersistancePairCollection.Add(new GdtPersistancePair("NomWidth", NomWidth));
 
 			return gdtPersistancePairCollection;
 		}

@@ -46,7 +46,7 @@ namespace MidaVex.GdtAnalysis
 			try
 			{
 				global::GDTAnalysis.CGDTOffsetPoint* ptr;
-				global::GDTAnalysis.CGDTOffsetPoint* memory = (global::GDTAnalysis.CGDTOffsetPoint*)Module1.@new((ulong)400u);
+				global::GDTAnalysis.CGDTOffsetPoint* memory = (global::GDTAnalysis.CGDTOffsetPoint*)Module1.@new(400u);
 
 				// Stays false only if the call below throws, and the finally then frees the block
 				// so it does not leak.
@@ -71,7 +71,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					if (!flag2)
 					{
-						Module1.delete((void*)memory, (ulong)400u);
+						Module1.delete(memory, 400u);
 					}
 				}
 

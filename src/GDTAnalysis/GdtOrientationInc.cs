@@ -163,20 +163,20 @@ namespace MidaVex.GdtAnalysis {
       integers = base.GetIntegers();
       // Each value is appended after the base class entries, so names must stay unique across the
       // hierarchy for a loader that matches by name.
-      integers.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("OrientationVersion", (System.ValueType) m_version));
+      integers.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("OrientationVersion", m_version));
       // Enums are saved as their underlying int values, so renumbering an enum member changes what
       // older saved data means.
-      integers.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("Modifier", (System.ValueType) (int) Modifier));
+      integers.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("Modifier", (int)Modifier));
       // Booleans are stored as the integers 1 and 0 rather than as bools, so a loader must compare
       // with the integer values.
-      integers.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("ProjectedZoneEnabled", (ProjectedZoneEnabled ? (1 as System.ValueType) : (0 as System.ValueType))));
-      integers.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("ProjectedZoneFromTop", (ProjectedZoneFromTop ? (1 as System.ValueType) : (0 as System.ValueType))));
-      integers.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("ZoneType", (System.ValueType) (int) ZoneType));
-      integers.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("IsMaxTolerance", (IsMaxTolerance ? (1 as System.ValueType) : (0 as System.ValueType))));
-      integers.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("DesiredAxialEvalTech", (System.ValueType) (int) DesiredAxialEvalTech));
-      integers.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("DesiredPlaneEvalTech", (System.ValueType) (int) DesiredPlaneEvalTech));
-      integers.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("NearSideProjectedZoneEnabled", (NearSideProjectedZoneEnabled ? (1 as System.ValueType) : (0 as System.ValueType))));
-      integers.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("IsEachElement", (IsEachElement ? (1 as System.ValueType) : (0 as System.ValueType))));
+      integers.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("ProjectedZoneEnabled", (ProjectedZoneEnabled ? 1 : (0 as System.ValueType))));
+      integers.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("ProjectedZoneFromTop", (ProjectedZoneFromTop ? 1 : (0 as System.ValueType))));
+      integers.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("ZoneType", (int)ZoneType));
+      integers.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("IsMaxTolerance", (IsMaxTolerance ? 1 : (0 as System.ValueType))));
+      integers.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("DesiredAxialEvalTech", (int)DesiredAxialEvalTech));
+      integers.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("DesiredPlaneEvalTech", (int)DesiredPlaneEvalTech));
+      integers.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("NearSideProjectedZoneEnabled", (NearSideProjectedZoneEnabled ? 1 : (0 as System.ValueType))));
+      integers.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("IsEachElement", (IsEachElement ? 1 : (0 as System.ValueType))));
       return integers;
     }
     [System.Runtime.InteropServices.ComVisible(false)]
@@ -185,11 +185,11 @@ namespace MidaVex.GdtAnalysis {
       doubles = base.GetDoubles();
       // All doubles are read through the public properties, so a detached object saves whatever
       // those properties return without a native object.
-      doubles.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("Tolerance", (System.ValueType) Tolerance));
-      doubles.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("ProjectedZoneValue", (System.ValueType) ProjectedZoneValue));
-      doubles.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("MaxTolerance", (System.ValueType) MaxTolerance));
-      doubles.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("CrossSectionCriteria", (System.ValueType) CrossSectionCriteria));
-      doubles.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("NearSideProjectedZoneValue", (System.ValueType) NearSideProjectedZoneValue));
+      doubles.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("Tolerance", Tolerance));
+      doubles.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("ProjectedZoneValue", ProjectedZoneValue));
+      doubles.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("MaxTolerance", MaxTolerance));
+      doubles.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("CrossSectionCriteria", CrossSectionCriteria));
+      doubles.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("NearSideProjectedZoneValue", NearSideProjectedZoneValue));
       return doubles;
     }
     [System.Runtime.InteropServices.ComVisible(false)]

@@ -43,7 +43,7 @@ namespace MidaVex.GdtAnalysis
           {
             if (!constructionSucceeded)
             {
-              Module1.delete((void*)memory, 1640ul);
+              Module1.delete(memory, 1640ul);
             }
           }
           
@@ -78,7 +78,7 @@ namespace MidaVex.GdtAnalysis
         // Without a native object the result stays 0 and is cast to the enum as is.
         if (p != null)
         {
-          returnValue = (int)Module1.IsPlanarZoneVectorRequired(p);
+          returnValue = Module1.IsPlanarZoneVectorRequired(p);
         }
         return (MidaVex.GdtAnalysis.GdtAnnotation.GdtDirectionVectorSpecification)returnValue;
 

@@ -46,7 +46,7 @@ namespace MidaVex.GdtAnalysis
 						// Frees the raw allocation only when the native constructor throws, so
 						// memory obtained from @new is not leaked before ownership passes to this
 						// object.
-						if (!blnConstructed) Module1.delete((void*)pAllocated, 376ul);
+						if (!blnConstructed) Module1.delete(pAllocated, 376ul);
 					}
 					m_pCGDTPatternAngleBetween = pConstructed;
 					// Registers the native object with the base class under its tolerance

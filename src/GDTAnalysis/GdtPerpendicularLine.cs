@@ -217,7 +217,7 @@ namespace MidaVex.GdtAnalysis
 
 			// The length is boxed as a double. LoadObject unboxes it with a direct (double) cast,
 			// which throws if the saved value has any other boxed type.
-			ValueType v = (ValueType)this.NomLength;
+			ValueType v = NomLength;
 			pairs.Add(new GdtPersistancePair("NomLength", v));
 
 			return pairs;

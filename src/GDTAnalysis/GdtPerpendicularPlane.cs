@@ -67,7 +67,7 @@ namespace MidaVex.GdtAnalysis
 				finally
 				{
 					if (!initialized)
-						Module1.delete((void*)pCObject, 544UL);
+						Module1.delete(pCObject, 544UL);
 				}
 
 				m_pCGDTPerpendicularPlane = pPlane;
@@ -110,11 +110,11 @@ namespace MidaVex.GdtAnalysis
 			// gets a null configuration.
 			CommandConfiguration temp = m_commandConfiguration;
 			if (temp != null)
-				pConfig = (CCommandConfiguration*)temp.m_pCCommandConfiguration;
+				pConfig = temp.m_pCCommandConfiguration;
 			else
 				pConfig = null;
 			if (msgs != null)
-				pMsgs = (CCommandErrorQueue*)msgs.m_pCCommandErrorQueue;
+				pMsgs = msgs.m_pCCommandErrorQueue;
 			bool bRet = m_pCGDTPerpendicularPlane->Compute((GDTActualNominal)which, pMsgs, pConfig);
 			// Copies the errors the native call queued into the managed collection.
 			if (msgs!=null)
@@ -143,7 +143,7 @@ namespace MidaVex.GdtAnalysis
 			CCommandConfiguration* pConfig;
 			CommandConfiguration temp = m_commandConfiguration;
 			if (temp != null)
-				pConfig = (CCommandConfiguration*)temp.m_pCCommandConfiguration;
+				pConfig = temp.m_pCCommandConfiguration;
 			else
 				pConfig = null;
 			// No error queue is passed, so errors from this call are not reported to the caller.

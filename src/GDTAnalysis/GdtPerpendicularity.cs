@@ -44,7 +44,7 @@ namespace MidaVex.GdtAnalysis
           {
             if (!constructionSucceeded)
             {
-              Module1.delete((void*)memory, 1640ul);
+              Module1.delete(memory, 1640ul);
             }
           }
           
@@ -79,7 +79,7 @@ namespace MidaVex.GdtAnalysis
         // With no native object, the result stays 0 and is cast to the enum unchanged.
         if (p != null)
         {
-          returnValue = (int)Module1.IsPlanarZoneVectorRequired(p);
+          returnValue = Module1.IsPlanarZoneVectorRequired(p);
         }
         return (MidaVex.GdtAnalysis.GdtAnnotation.GdtDirectionVectorSpecification)returnValue;
 

@@ -47,7 +47,7 @@ namespace MidaVex.GdtAnalysis
 						// Reached only when ConstructPiercePoint throws. The raw block is then
 						// freed here, because no managed field owns it yet.
 						if ( !initialized )
-							Module1.delete((void*)memory, 408UL);
+							Module1.delete(memory, 408UL);
 					}
 					// Assigned only after construction succeeded, so a failed construction never
 					// leaves a dangling pointer in this field.

@@ -76,7 +76,7 @@ namespace MidaVex.GdtAnalysis
 				{
 					// Frees the raw block only if the native constructor threw before its pointer
 					// was captured.
-					if (!exceptionCaught2) Module1.delete((void*)pUnmanaged, 904UL);
+					if (!exceptionCaught2) Module1.delete(pUnmanaged, 904UL);
 				}
 				this.m_pCGDTPlane = pCGDTPlane;
 				// The base class receives the same unmanaged plane through its simple-plane
@@ -298,7 +298,7 @@ namespace MidaVex.GdtAnalysis
 
 			for ( int i = 0, j = 0;  integers != null && i < integers.Count; ++i )
 			{
-				GdtPersistancePair persistancePair = (GdtPersistancePair)integers[i];
+				GdtPersistancePair persistancePair = integers[i];
 
 				if ( persistancePair.Name.CompareTo( "EvalTech" ) == 0)
 				{
@@ -319,7 +319,7 @@ namespace MidaVex.GdtAnalysis
 
 			for ( int i = 0, j = 0;  doubles != null && i < doubles.Count; ++i )
 			{
-				GdtPersistancePair persistancePair = (GdtPersistancePair)doubles[i];
+				GdtPersistancePair persistancePair = doubles[i];
 				if ( persistancePair.Name.CompareTo( "NomLength" ) == 0)
 				{
 					++j;
@@ -339,7 +339,7 @@ namespace MidaVex.GdtAnalysis
 			// the setter.
 			for ( int i = 0, j = 0;  relatedobjects != null && i < relatedobjects.Count; ++i )
 			{
-				GdtPersistancePair persistancePair = (GdtPersistancePair)relatedobjects[i];
+				GdtPersistancePair persistancePair = relatedobjects[i];
 								
 				if ( persistancePair.Name.CompareTo( "NomOrigin" ) == 0)
 				{

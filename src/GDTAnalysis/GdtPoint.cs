@@ -45,7 +45,7 @@ namespace MidaVex.GdtAnalysis
 						// Runs only when ConstructPoint throws. It frees the raw block that no
 						// field owns yet.
 						if ( !initialized )
-							Module1.delete((void*)memory, 648UL);
+							Module1.delete(memory, 648UL);
 					}
 					m_pCGDTPoint = native;
 
@@ -229,9 +229,9 @@ namespace MidaVex.GdtAnalysis
 
 				// The enum values are stored as boxed ints. LoadObject unboxes them as Int32, so
 				// the stored type must stay int.
-				retval.Add(new GdtPersistancePair("EvalTech", (ValueType)(int)this.DesiredComputationTechnique));
+				retval.Add(new GdtPersistancePair("EvalTech", (int)this.DesiredComputationTechnique));
 				// The names written here must match the strings LoadObject compares against.
-				retval.Add(new GdtPersistancePair("RequiredSolvedAs", (ValueType)(int)RequiredSolvedAs));
+				retval.Add(new GdtPersistancePair("RequiredSolvedAs", (int)RequiredSolvedAs));
 
 				return (retval);
 		}

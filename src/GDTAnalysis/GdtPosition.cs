@@ -45,7 +45,7 @@ namespace MidaVex.GdtAnalysis {
                         fConstructed = true;
                     } finally {
                         if (!fConstructed) {
-                            Module1.delete((void*)pMemory, 1632ul);
+                            Module1.delete(pMemory, 1632ul);
                         }
                     }
                     // Registers the same native object with the datum base class, so both layers

@@ -293,9 +293,9 @@ namespace MidaVex.GdtAnalysis
 
             // The tolerance values are added after the base class's doubles, so the base entries
             // come first.
-            thisDoubles.Add(new GdtPersistancePair("Tolerance", (double)this.Tolerance));
-            thisDoubles.Add(new GdtPersistancePair("OuterToleranceValue", (double)this.OuterToleranceValue));
-            thisDoubles.Add(new GdtPersistancePair("UzTolZone2Offset", (double)this.UzTolZone2Offset));
+            thisDoubles.Add(new GdtPersistancePair("Tolerance", Tolerance));
+            thisDoubles.Add(new GdtPersistancePair("OuterToleranceValue", OuterToleranceValue));
+            thisDoubles.Add(new GdtPersistancePair("UzTolZone2Offset", UzTolZone2Offset));
 
             return thisDoubles;
         }

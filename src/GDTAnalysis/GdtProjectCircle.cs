@@ -53,7 +53,7 @@ namespace MidaVex.GdtAnalysis
                         catch
                         {
                             // Free the raw memory if construction failed.
-                            Module1.delete((void*)memory, 480ul);
+                            Module1.delete(memory, 480ul);
                             // The raw block is freed before rethrowing because the outer handler
                             // only disposes through the base class. The base class has not yet
                             // been given this pointer.
@@ -115,7 +115,7 @@ namespace MidaVex.GdtAnalysis
                     msgs.Update();
                 }
 
-                return((Boolean)result);
+                return result;
             }
         }
         // Computes actual or nominal.
@@ -138,8 +138,8 @@ namespace MidaVex.GdtAnalysis
 
                 // This overload always passes a null error queue, so any errors from the
                 // computation are discarded.
-                return((Boolean)m_pCGDTProjectCircle->Compute((global::GDTAnalysis.GDTActualNominal)which, 
-                                                              cmdErrorQueue, cmdConfig));
+                return m_pCGDTProjectCircle->Compute((global::GDTAnalysis.GDTActualNominal)which,
+                                                              cmdErrorQueue, cmdConfig);
             }
         }
 
@@ -206,50 +206,50 @@ namespace MidaVex.GdtAnalysis
         {
             // LoadObject rejects any saved data whose version differs from this value, so raising
             // it makes older saved data unloadable.
-            return((Int32)m_version);
+            return m_version;
         }
 
         [ComVisible(false)]
         public override GdtPersistancePairCollection GetStrings()
         {
-            return((GdtPersistancePairCollection)base.GetStrings());
+            return base.GetStrings();
         }
         
         [ComVisible(false)]
         public override GdtPersistancePairCollection GetIntegers()
         {
-            return((GdtPersistancePairCollection)base.GetIntegers());
+            return base.GetIntegers();
         }
         
         [ComVisible(false)]
         public override GdtPersistancePairCollection GetDoubles()
         {
-            return((GdtPersistancePairCollection)base.GetDoubles());
+            return base.GetDoubles();
         }
         
         [ComVisible(false)]
         public override GdtPersistancePairCollection GetFeatures()
         {
-            return((GdtPersistancePairCollection)base.GetFeatures());
+            return base.GetFeatures();
         }
 
         [ComVisible(false)]
         public override GdtPersistancePairCollection GetAnnotations()
         {
-            return((GdtPersistancePairCollection)base.GetAnnotations());
+            return base.GetAnnotations();
         }
 
         [ComVisible(false)]
         public override GdtPersistancePairCollection GetRelatedObjects()
         {
             // Call base.
-            GdtPersistancePairCollection results = (GdtPersistancePairCollection)base.GetRelatedObjects();
+            GdtPersistancePairCollection results = base.GetRelatedObjects();
         
             // These two names must match the strings tested in LoadObject exactly, because the
             // lookup uses CompareTo.
             results.Add(new GdtPersistancePair("ProjectFeature", GetProjectFeature()));
             results.Add(new GdtPersistancePair("ProjectPlaneFeature", GetProjectPlaneFeature()));
-            return((GdtPersistancePairCollection)results);
+            return results;
         }
 
         [ComVisible(false)]
@@ -257,29 +257,29 @@ namespace MidaVex.GdtAnalysis
         {
             // The base contributes its references first, and then each non-null applied feature
             // appends its own to the same collection.
-            current = (GdtPersistancePairCollection)base.ReferencedFeatures(current);
+            current = base.ReferencedFeatures(current);
 
             GdtAppliedFeature af = null;
             af = m_pGdtAppliedFeature1;
             if(null != af)
             {
-                current = (GdtPersistancePairCollection)af.ReferencedFeatures(current);
+                current = af.ReferencedFeatures(current);
             }
             af = m_pGdtAppliedFeature2;
             if(null != af)
             {
-                current = (GdtPersistancePairCollection)af.ReferencedFeatures(current);
+                current = af.ReferencedFeatures(current);
             }
 
             // Return.
-            return((GdtPersistancePairCollection)current);
+            return current;
         }
 
 
         [ComVisible(false)]
         public override GdtPersistancePairCollection ReferencedAnnotations(GdtPersistancePairCollection current)
         {
-            return((GdtPersistancePairCollection)base.ReferencedAnnotations(current));
+            return base.ReferencedAnnotations(current);
         }
 
         [ComVisible(false)]
@@ -288,20 +288,20 @@ namespace MidaVex.GdtAnalysis
             // Any version mismatch fails the load outright, and there is no migration path.
             if(version != m_version)
             {
-                return((Boolean)false);
+                return false;
             }
 
             // Call base to load pattern.
             if(false == base.LoadObject(version, integers, doubles, strings, features, annotations, relatedobjects))
             {
-                return((Boolean)false);
+                return false;
             }
 
             Int32 count = 0;
             // Only look for relatedobjects.
             for(Int32 i = 0; null != relatedobjects && i < relatedobjects.Count; i++)
             {
-                GdtPersistancePair p = ((GdtPersistancePair)relatedobjects[i]);
+                GdtPersistancePair p = relatedobjects[i];
                 // A missing entry leaves that reference unchanged. If a name appears twice, each
                 // occurrence counts toward the limit of two, so a second copy of the same name can
                 // end the loop before the other name is read.
@@ -326,7 +326,7 @@ namespace MidaVex.GdtAnalysis
             }
 
             // Success.
-            return((Boolean)true);
+            return true;
         }
 
         [Description("A string describing the object type")]
@@ -385,6 +385,6 @@ namespace MidaVex.GdtAnalysis
 
 
         // Version number.
-        private static Int32 m_version = (Int32)1;
+        private static Int32 m_version = 1;
     }
 }

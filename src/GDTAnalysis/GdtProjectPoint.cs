@@ -90,7 +90,7 @@ namespace MidaVex.GdtAnalysis {
                     if (!bInitialized)
                     {
                         // The size must match the 408 passed to @new above.
-                        Module1.delete((void*)pMemory, 408ul);
+                        Module1.delete(pMemory, 408ul);
                     }
                 }
 

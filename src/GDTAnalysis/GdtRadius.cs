@@ -30,7 +30,7 @@ namespace MidaVex.GdtAnalysis
                 bool flag2 = false;
                 try
                 {
-                    if (!(((void*) objA) == null))
+                    if (!(objA == null))
                     {
                         rdtradiusPtr2 = Module1.ConstructRadius(objA);
                         flag2 = true;
@@ -48,7 +48,7 @@ namespace MidaVex.GdtAnalysis
                     // once construction succeeds.
                     if (!flag2)
                     {
-                        Module1.delete((void*) objA, 0x188UL);
+                        Module1.delete(objA, 0x188UL);
                     }
                 }
                 this.m_pCGDTRadius = rdtradiusPtr2;

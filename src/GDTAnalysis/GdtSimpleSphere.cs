@@ -96,7 +96,7 @@ namespace MidaVex.GdtAnalysis
             GdtPersistancePairCollection en = base.GetIntegers();
             // The version goes out with the saved integers so a loader can tell which sphere
             // layout it is reading.
-            en.Add(new GdtPersistancePair("SimpleSphereVersion", (int)m_version));
+            en.Add(new GdtPersistancePair("SimpleSphereVersion", m_version));
             return en;
         }
 

@@ -51,7 +51,7 @@ namespace MidaVex.GdtAnalysis
             {
                 if (!constructed)
                 {
-                    Module1.delete((void*)pMemory, 128UL);
+                    Module1.delete(pMemory, 128UL);
                 }
             }
             m_pCSimultaneousEvaluator = pEvaluator;

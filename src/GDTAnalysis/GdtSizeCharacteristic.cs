@@ -131,7 +131,7 @@ namespace MidaVex.GdtAnalysis
 			// Example: EnvelopeRequirement is saved as 18.
 			int characteristicValue = (int)Characteristic;
 			obj = characteristicValue;
-			pairCollection.Add(new GdtPersistancePair("Characteristic", (System.ValueType)obj));
+			pairCollection.Add(new GdtPersistancePair("Characteristic", obj));
 			return pairCollection;
 		}
 
@@ -141,7 +141,7 @@ namespace MidaVex.GdtAnalysis
 			GdtPersistancePairCollection pairCollection = new GdtPersistancePairCollection();
 			double restrictedPortion = RestrictedPortion;
 			System.ValueType obj = restrictedPortion;
-			pairCollection.Add(new GdtPersistancePair("RestrictedPortion", (System.ValueType)obj));
+			pairCollection.Add(new GdtPersistancePair("RestrictedPortion", obj));
 			return pairCollection;
 		}
 

@@ -201,7 +201,7 @@ namespace MidaVex.GdtAnalysis
 
             // The enum is stored as a boxed int. LoadObject unboxes it with (int), so it must be
             // written as int.
-            ValueType vtType = (ValueType)(int)ConstraintType;
+            ValueType vtType = (int)ConstraintType;
             integers.Add(new GdtPersistancePair("ConstraintType", vtType));
             return integers;
         }
@@ -212,10 +212,10 @@ namespace MidaVex.GdtAnalysis
             GdtPersistancePairCollection doubles = base.GetDoubles();
             ValueType vt;
 
-            ValueType vtCriteria = (ValueType)OpposedCriteria;
+            ValueType vtCriteria = OpposedCriteria;
             doubles.Add(new GdtPersistancePair("OpposedCriteria", vtCriteria));
 
-            vt = (ValueType)Tolerance;
+            vt = Tolerance;
             doubles.Add(new GdtPersistancePair("Tolerance", vt));
             return doubles;
         }

@@ -97,7 +97,7 @@ namespace MidaVex.GdtAnalysis
 					// initialized is set, ownership of the block passes to temp4 and then to
 					// m_pCGDTSphere, so freeing it here would leave a dangling pointer.
 					if(!initialized)
-						Module1.delete((void*)memory, 768ul);
+						Module1.delete(memory, 768ul);
 				}
 				// The same native pointer is kept here and also handed to the base class as its
 				// simple-sphere interface. Both references point at one object, which
@@ -472,7 +472,7 @@ namespace MidaVex.GdtAnalysis
 			// their current values and the method still returns true.
 			for(int i = 0;integers != null && i < integers.Count;++i)
 			{
-				aName = (GdtPersistancePair)integers[i];
+				aName = integers[i];
 				// Names are compared ordinally by CompareTo, so case matters. Unrecognised names
 				// are skipped without error.
 				if(aName.Name.CompareTo("EvalTech") == 0)

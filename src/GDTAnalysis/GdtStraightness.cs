@@ -94,7 +94,7 @@ namespace MidaVex.GdtAnalysis
                 // With no native object the getter falls back to false instead of dereferencing a
                 // null pointer.
                 if (v1 != null)
-                    ret = (Boolean)m_pCGDTStraightness->PerUnitLength();
+                    ret = m_pCGDTStraightness->PerUnitLength();
 
                 return ret;
             }
@@ -121,7 +121,7 @@ namespace MidaVex.GdtAnalysis
                 Boolean ret = false;
                 CGDTStraightness* v1 = m_pCGDTStraightness;
                 if (v1 != null)
-                    ret = (Boolean)m_pCGDTStraightness->InvalidCrossSectionFound();
+                    ret = m_pCGDTStraightness->InvalidCrossSectionFound();
 
                 return ret;
             }
@@ -141,7 +141,7 @@ namespace MidaVex.GdtAnalysis
                 Boolean ret = true;
                 CGDTStraightness* v1 = m_pCGDTStraightness;
                 if (v1 != null)
-                    ret = (Boolean)m_pCGDTStraightness->IsMaxTolerance();
+                    ret = m_pCGDTStraightness->IsMaxTolerance();
 
                 return ret;
             }
@@ -165,7 +165,7 @@ namespace MidaVex.GdtAnalysis
             Int32 ret = 0;
             CGDTStraightness* v1 = m_pCGDTStraightness;
             if (v1 != null)
-                ret = (Int32)m_pCGDTStraightness->IsPlanarZoneVectorRequired();
+                ret = m_pCGDTStraightness->IsPlanarZoneVectorRequired();
 
             return (GdtAnnotation.GdtDirectionVectorSpecification)ret;
         }

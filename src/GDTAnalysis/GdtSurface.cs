@@ -456,7 +456,7 @@ namespace MidaVex.GdtAnalysis
                 int type = 0;
                 // With no native surface the getter falls back to 0, which is Default.
                 if (pCGDTSurface != null)
-                    type = (int)Module1.SurfaceDatumDefinitionType(pCGDTSurface);
+                    type = Module1.SurfaceDatumDefinitionType(pCGDTSurface);
 
                 // The native value is cast without a range check, so a value outside this enum
                 // comes back as an unnamed GdtDatumDefinitionType.

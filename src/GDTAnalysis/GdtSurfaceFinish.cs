@@ -46,7 +46,7 @@ namespace MidaVex.GdtAnalysis
                 finally
                 {
                     if (!initialized)
-                        Module1.delete((void*)pNative, 232ul);
+                        Module1.delete(pNative, 232ul);
                 }
                 m_pCGDTSurfaceFinish = pCGDTSurfaceFinish;
                 // This type derives directly from GdtAnnotation, so the native object is attached

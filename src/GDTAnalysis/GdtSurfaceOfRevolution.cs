@@ -38,7 +38,7 @@ namespace MidaVex.GdtAnalysis
                     // Module1.ConstructSurfaceOfRevolution runs only on a successful allocation, so a null from
                     // Module1.@new reaches SetFeature as null.
                     if (m_pCGDTSurfaceOfRevolution != null)
-                        m_pCGDTSurfaceOfRevolution = (CGDTSurfaceOfRevolution*)Module1.ConstructSurfaceOfRevolution(m_pCGDTSurfaceOfRevolution);
+                        m_pCGDTSurfaceOfRevolution = Module1.ConstructSurfaceOfRevolution(m_pCGDTSurfaceOfRevolution);
                     else
                         m_pCGDTSurfaceOfRevolution = null;
 

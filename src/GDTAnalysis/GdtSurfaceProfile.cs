@@ -47,7 +47,7 @@ namespace MidaVex.GdtAnalysis
                 finally
                 {
                     if (!initialized)
-                        Module1.delete((void*)pNative, 1496ul);
+                        Module1.delete(pNative, 1496ul);
                 }
                 m_pCGDTSurfaceProfile = pCGDTSurfaceProfile;
                 // The same native object is held here and, as its profile interface, by the base.

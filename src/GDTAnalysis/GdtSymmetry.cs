@@ -50,7 +50,7 @@ namespace MidaVex.GdtAnalysis
                 finally
                 {
                     if (!initialized)
-                        Module1.delete((void*)pNative, 1504ul);
+                        Module1.delete(pNative, 1504ul);
                 }
                 // One native object is held twice: here as the symmetry type, and in the base as
                 // its datum interface.

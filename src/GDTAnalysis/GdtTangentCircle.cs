@@ -34,7 +34,7 @@ namespace MidaVex.GdtAnalysis
 					m_pCGDTTangentCircle = (CGDTTangentCircle*)Module1.@new(488);
 					// Module1.ConstructTangentCircle is applied only to a non-null allocation.
 					if (m_pCGDTTangentCircle != null)
-						m_pCGDTTangentCircle = (CGDTTangentCircle*)Module1.ConstructTangentCircle(m_pCGDTTangentCircle);
+						m_pCGDTTangentCircle = Module1.ConstructTangentCircle(m_pCGDTTangentCircle);
 					else
 						m_pCGDTTangentCircle = null;
 
@@ -277,7 +277,7 @@ namespace MidaVex.GdtAnalysis
 
 			// The flag is saved as an integer, 0 for false and 1 for true; LoadObject treats any
 			// nonzero value as true.
-			ValueType obj = (Boolean)this.ThruPoint == false ? (ValueType)0 : (ValueType)1;
+			ValueType obj = ThruPoint == false ? 0 : 1;
 
 			current.Add(new GdtPersistancePair("ThruPoint", obj));
 			return current;

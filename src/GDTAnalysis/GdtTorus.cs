@@ -49,7 +49,7 @@ namespace MidaVex.GdtAnalysis
 			{
 				// The argument is the allocation size passed to the native allocator and must
 				// match the native object's size.
-				m_pCGDTTorus = (CGDTTorus*)CGDTTorus.@new(840u);
+				m_pCGDTTorus = CGDTTorus.@new(840u);
 				// Hands the same native object to the base class, which works through its
 				// simple-torus interface; both references point at one allocation.
 				SetSimpleTorus((IGDTSimpleTorus*)m_pCGDTTorus);
@@ -246,7 +246,7 @@ namespace MidaVex.GdtAnalysis
 			// These three names must match the ones LoadObject looks for; the enum and flag are
 			// stored as Int32.
 			ret.Add(new GdtPersistancePair("EvalTech", (Int32)DesiredComputationTechnique));
-			ret.Add(new GdtPersistancePair("IsInner", IsInner ? (Int32)1 : (Int32)0));
+			ret.Add(new GdtPersistancePair("IsInner", IsInner ? 1 : 0));
 			ret.Add(new GdtPersistancePair("RequiredSolvedAs", (Int32)this.RequiredSolvedAs));
 
 			return ret;
@@ -310,7 +310,7 @@ namespace MidaVex.GdtAnalysis
 			{
 				for (int i = 0; i < integers.Count; i++)
 				{
-					GdtPersistancePair it = (GdtPersistancePair)integers[i];
+					GdtPersistancePair it = integers[i];
 					if (it.Name.CompareTo("EvalTech") == 0)
 					{
 						ix++;

@@ -24,7 +24,7 @@ namespace MidaVex.GdtAnalysis
 			{
 				// The argument is the native allocation size for the vertex-point object; the base
 				// class receives the same object through its simple-point interface.
-				m_pCGDTVertexPoint = (CGDTVertexPoint*)CGDTVertexPoint.@new(400u);
+				m_pCGDTVertexPoint = CGDTVertexPoint.@new(400u);
 				SetSimplePoint((IGDTSimplePoint*)m_pCGDTVertexPoint);
 			}
 			catch
@@ -188,7 +188,7 @@ namespace MidaVex.GdtAnalysis
 			{
 				for (int i = 0; i < relatedobjects.Count; i++)
 				{
-					GdtPersistancePair it = (GdtPersistancePair)relatedobjects[i];
+					GdtPersistancePair it = relatedobjects[i];
 					if (it.Name.CompareTo("ConeFeature") == 0)
 					{
 						ix++;

@@ -73,7 +73,7 @@ namespace MidaVex.GdtAnalysis
 						// the object belongs to this wrapper and the base tolerance and must not
 						// be freed twice.
 						if (!bConstructed)
-							Module1.delete((void*)pMemory, 456ul);
+							Module1.delete(pMemory, 456ul);
 					}
 
 					m_pCGDTWidth = new IntPtr(pCGDTWidth);

@@ -148,7 +148,7 @@ namespace MidaVex.GdtAnalysis
 		{
 			// A null message collection is passed explicitly, so the overload that takes a
 			// standard receives no message sink.
-			return VerifyNominalDatums(GdtStandard.GdtAny, (CommandErrorMessageCollection)null);
+			return VerifyNominalDatums(GdtStandard.GdtAny, null);
 		}
 
 		/// <summary>
@@ -169,7 +169,7 @@ namespace MidaVex.GdtAnalysis
 		[Description("Method to verify the datums are valid and return the actual datum transform.")]
 		public GeoTransform VerifyActualDatums()
 		{
-			return VerifyActualDatums(GdtStandard.GdtAny, (CommandErrorMessageCollection)null);
+			return VerifyActualDatums(GdtStandard.GdtAny, null);
 		}
 
 		/// <summary>
@@ -1058,7 +1058,7 @@ namespace MidaVex.GdtAnalysis
 		{
 			// Runs the full overload with no message collection, so failures show up only as a
 			// false result and the residual.
-			return RpsOptimization(which, constraints, transform, ref tx, ref ty, ref tz, ref rx, ref ry, ref rz, ref residual, (CommandErrorMessageCollection)null);
+			return RpsOptimization(which, constraints, transform, ref tx, ref ty, ref tz, ref rx, ref ry, ref rz, ref residual, null);
 		}
 
 
@@ -1069,7 +1069,7 @@ namespace MidaVex.GdtAnalysis
         [ComVisible(false)]
         public override int GetVersion()
         {
-            return (int)m_version;
+            return m_version;
         }
 
         /// <summary>
@@ -1096,7 +1096,7 @@ namespace MidaVex.GdtAnalysis
             {
                 // The version pair goes first so a reader can check it before reading the fields
                 // that follow.
-                value = (int)m_version;
+                value = m_version;
                 pairs.Add(new GdtPersistancePair("WithDatumsVersion", value));
             }
 

@@ -35,7 +35,7 @@ namespace MidaVex.GdtAnalysis {
                 // The raw block is freed only if the in-place constructor throws; on success the
                 // field owns it.
                 if (!flag) {
-                    Module1.delete(((void*)(ptr2)), 136ul);
+                    Module1.delete(ptr2, 136ul);
                 }
             }
             this.m_pCProbePoint = ptr;
@@ -60,7 +60,7 @@ namespace MidaVex.GdtAnalysis {
             }
             finally {
                 if (!flag) {
-                    Module1.delete(((void*)(ptr2)), 136ul);
+                    Module1.delete(ptr2, 136ul);
                 }
             }
             this.m_pCProbePoint = ptr;
@@ -194,7 +194,7 @@ namespace MidaVex.GdtAnalysis {
             ProbePoint copy = new ProbePoint();
             // The block built by the default constructor is freed first so that it can be replaced
             // by a copy of this object's native data.
-            Module1.delete(((void*)(copy.m_pCProbePoint)), 136ul);
+            Module1.delete(copy.m_pCProbePoint, 136ul);
             global::GDTAnalysis.CProbePoint* ptr;
             global::GDTAnalysis.CProbePoint* ptr2 = ((global::GDTAnalysis.CProbePoint*)(Module1.@new(136ul)));
             bool flag = false;
@@ -211,7 +211,7 @@ namespace MidaVex.GdtAnalysis {
             }
             finally {
                 if (!flag) {
-                    Module1.delete(((void*)(ptr2)), 136ul);
+                    Module1.delete(ptr2, 136ul);
                 }
             }
             copy.m_pCProbePoint = ptr;
@@ -223,7 +223,7 @@ namespace MidaVex.GdtAnalysis {
         }
         
         private unsafe void ReleaseUnmanaged() {
-            Module1.delete(((void*)(this.m_pCProbePoint)), 136ul);
+            Module1.delete(this.m_pCProbePoint, 136ul);
             // The field is set to null so the getters fall back to defaults after release.
             this.m_pCProbePoint = null;
         }

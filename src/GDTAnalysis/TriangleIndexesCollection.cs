@@ -55,7 +55,7 @@ namespace MidaVex.GdtAnalysis
 			// Every element of tris is written into the array first.
 			for(ndx=0;ndx<tris.Count;ndx++)
 			{
-				copyArray.SetValue((TriangleIndexes)tris[ndx],ndx);
+				copyArray.SetValue(tris[ndx], ndx);
 			}
 			List.CopyTo(copyArray,index);
 			// tris is cleared and refilled from the whole array, so its final length is the array's.

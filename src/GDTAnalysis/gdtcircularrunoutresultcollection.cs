@@ -56,7 +56,7 @@ namespace MidaVex.GdtAnalysis {
 		public int Add(GdtCircularRunoutResult obj) {
 			// Adds straight to InnerList, so CollectionBase's OnInsert and OnValidate hooks are
 			// not run; a null entry is accepted and duplicates are kept.
-			return(InnerList.Add((object)obj));
+			return(InnerList.Add(obj));
 		}
 
 		/// <summary>
@@ -70,7 +70,7 @@ namespace MidaVex.GdtAnalysis {
 		public int IndexOf(GdtCircularRunoutResult value) {
 			// Matching uses the object's Equals, which here is reference identity, so an
 			// equal-valued copy gives -1.
-			return(InnerList.IndexOf((object)value));
+			return(InnerList.IndexOf(value));
 		}
 
 		/// <summary>
@@ -86,7 +86,7 @@ namespace MidaVex.GdtAnalysis {
 		[return: MarshalAs(UnmanagedType.VariantBool)]
 		public bool Contains(GdtCircularRunoutResult value) {
 			// Marshalled as VARIANT_BOOL so COM clients see -1 for true rather than 1.
-			return(InnerList.Contains((object)value));
+			return(InnerList.Contains(value));
 		}
 		#endregion
 

@@ -177,7 +177,7 @@ namespace MidaVex.GdtAnalysis {
 					initialized = true;
 				} finally {
 					if (!initialized)
-						Module1.delete((void*)memory, 912UL);
+						Module1.delete(memory, 912UL);
 				}
 				SetSimpleClosedSlot((global::GDTAnalysis.IGDTSimpleClosedSlot*)m_pCGDTClosedSlot);
 			} catch {

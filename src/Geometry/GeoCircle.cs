@@ -141,7 +141,7 @@ namespace MidaVex.Geometry {
       // Copies the native circle state into the fresh clone, so the clone does not share the
       // native object with the source.
       Module1.CopyCircle(circle.m_pCCircle, m_pCCircle);
-      return ((object) circle);
+      return circle;
     }
     [System.Runtime.InteropServices.ComVisible(false)]
     public virtual int GetVersion() {
@@ -161,13 +161,13 @@ namespace MidaVex.Geometry {
       doubles = new MidaVex.GdtAnalysis.GdtPersistancePairCollection();
       // All seven values are always written, even for an invalid circle, so reloading any saved
       // circle finds a full set.
-      doubles.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("X", (System.ValueType) X));
-      doubles.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("Y", (System.ValueType) Y));
-      doubles.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("Z", (System.ValueType) Z));
-      doubles.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("I", (System.ValueType) I));
-      doubles.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("J", (System.ValueType) J));
-      doubles.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("K", (System.ValueType) K));
-      doubles.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("R", (System.ValueType) R));
+      doubles.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("X", X));
+      doubles.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("Y", Y));
+      doubles.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("Z", Z));
+      doubles.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("I", I));
+      doubles.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("J", J));
+      doubles.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("K", K));
+      doubles.Add(new MidaVex.GdtAnalysis.GdtPersistancePair("R", R));
       return doubles;
     }
     [System.Runtime.InteropServices.ComVisible(false)]

@@ -63,7 +63,7 @@ namespace MidaVex.Geometry
 				{
 					// The value is converted through int, so the native type values must keep the
 					// same numbers as this enum (Round 0, Square 1).
-					retval = (GdtClosedSlotType)((int)pCClosedSlot->type);
+					retval = (GdtClosedSlotType)pCClosedSlot->type;
 				}
 				return retval;
 			}
@@ -398,37 +398,37 @@ namespace MidaVex.Geometry
 		
 			// These eleven names must match the keys LoadObject searches for. It applies the
 			// values only when all eleven are found.
-			obj = (double)X;
+			obj = X;
 			retval.Add(new GdtAnalysis.GdtPersistancePair("X", obj));
 
-			obj = (double)Y;
+			obj = Y;
 			retval.Add(new GdtAnalysis.GdtPersistancePair("Y", obj));
 
-			obj = (double)Z;
+			obj = Z;
 			retval.Add(new GdtAnalysis.GdtPersistancePair("Z", obj));
 
-			obj = (double)VectorI;
+			obj = VectorI;
 			retval.Add(new GdtAnalysis.GdtPersistancePair("I", obj));
 
-			obj = (double)VectorJ;
+			obj = VectorJ;
 			retval.Add(new GdtAnalysis.GdtPersistancePair("J", obj));
 
-			obj = (double)VectorK;
+			obj = VectorK;
 			retval.Add(new GdtAnalysis.GdtPersistancePair("K", obj));
 
-			obj = (double)LongitudeI;
+			obj = LongitudeI;
 			retval.Add(new GdtAnalysis.GdtPersistancePair("LongitudeI", obj));
 
-			obj = (double)LongitudeJ;
+			obj = LongitudeJ;
 			retval.Add(new GdtAnalysis.GdtPersistancePair("LongitudeJ", obj));
 
-			obj = (double)LongitudeK;
+			obj = LongitudeK;
 			retval.Add(new GdtAnalysis.GdtPersistancePair("LongitudeK", obj));
 
-			obj = (double)Length;
+			obj = Length;
 			retval.Add(new GdtAnalysis.GdtPersistancePair("Length", obj));
 
-			obj = (double)Width;
+			obj = Width;
 			retval.Add(new GdtAnalysis.GdtPersistancePair("Width", obj));
 
 			return retval;

@@ -93,7 +93,7 @@ namespace MidaVex.Geometry
 			{
 				double result = 0;
 				if( m_pCCone != null )
-					result = (double)m_pCCone->mVector.mi;
+					result = m_pCCone->mVector.mi;
 				return result;
 			}
 
@@ -110,7 +110,7 @@ namespace MidaVex.Geometry
 			{
 				double result = 0;
 				if( m_pCCone != null )
-					result = (double)m_pCCone->mVector.mj;
+					result = m_pCCone->mVector.mj;
 				return result;
 			}
 		}
@@ -123,7 +123,7 @@ namespace MidaVex.Geometry
 			{
 				double result = 0;
 				if( m_pCCone != null )
-					result = (double)m_pCCone->mVector.mz;
+					result = m_pCCone->mVector.mz;
 				return result;
 			}
 		}

@@ -34,7 +34,7 @@ namespace MidaVex.Geometry
                 {
                     // If construction fails, the raw block has no owner yet and is freed here
                     // before the exception is rethrown.
-                    Module1.delete((void*)pNew, 576ul);
+                    Module1.delete(pNew, 576ul);
 
                     throw;
                 }
@@ -442,7 +442,7 @@ namespace MidaVex.Geometry
             // harmless.
             if (m_pCHexagon != null)
             {
-                Module1.delete((void*)m_pCHexagon, 576ul);
+                Module1.delete(m_pCHexagon, 576ul);
                 m_pCHexagon = null;
             }
         }

@@ -37,7 +37,7 @@ namespace MidaVex.Geometry
 				}
 				catch
 				{
-					Module1.delete((void*)pMemory, CLineSize);
+					Module1.delete(pMemory, CLineSize);
 					throw;
 				}
 				this.SetObject((GDTAnalysis.CGeometry*)m_pCLine);
@@ -302,7 +302,7 @@ namespace MidaVex.Geometry
 		{
 			// The pointer is cleared after freeing so getters fall back to their defaults instead
 			// of reading released memory.
-			Module1.delete((void*)m_pCLine, CLineSize);
+			Module1.delete(m_pCLine, CLineSize);
 			m_pCLine = null;
 		}
 		[HandleProcessCorruptedStateExceptions]

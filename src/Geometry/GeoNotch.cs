@@ -298,7 +298,7 @@ namespace MidaVex.Geometry
 				
 				if (tmp_0 != null)
 				{
-					result = (int)Module1.GetNotchType(tmp_0);
+					result = Module1.GetNotchType(tmp_0);
 				}
 				
 				return (GeoNotch.GdtNotchType)result;
@@ -568,7 +568,7 @@ namespace MidaVex.Geometry
 		{
 			if (this.m_pCNotch != null)
 			{
-				Module1.delete((void*)this.m_pCNotch, 152ul);
+				Module1.delete(m_pCNotch, 152ul);
 				this.m_pCNotch = null;
 			}
 		}
@@ -634,7 +634,7 @@ namespace MidaVex.Geometry
 				{
 					if (!initialized)
 					{
-						Module1.delete((void*)memory, 152ul);
+						Module1.delete(memory, 152ul);
 					}
 				}
 				

@@ -204,7 +204,7 @@ namespace MidaVex.Geometry
                     // Frees the raw block only if construction threw, so a half-built native
                     // object is not leaked.
                     if (!constructed)
-                        Module1.delete((void*)pnew, 80ul);
+                        Module1.delete(pnew, 80ul);
                 }
 
                 //set parent interface pointer
@@ -228,7 +228,7 @@ namespace MidaVex.Geometry
         {
             // Both the disposing and the finalizer paths come through here, and the pointer is
             // cleared afterwards so the getters see null.
-            Module1.delete((void*)m_pCPlane, 80ul);
+            Module1.delete(m_pCPlane, 80ul);
             m_pCPlane = null;
         }
         [HandleProcessCorruptedStateExceptions]

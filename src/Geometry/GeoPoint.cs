@@ -28,7 +28,7 @@ namespace MidaVex.Geometry {
       // the finally block.
       bool constructed = false;
       try {
-         GDTAnalysis.CPoint * allocated = (GDTAnalysis.CPoint *) Module1.@new((ulong) 32);
+         GDTAnalysis.CPoint * allocated = (GDTAnalysis.CPoint *) Module1.@new(32);
          bool initialized = false;
          GDTAnalysis.CPoint * point = null;
          try {
@@ -50,7 +50,7 @@ namespace MidaVex.Geometry {
             // initialized stays false only when ConstructCPoint throws; the raw block is then freed before the
             // exception propagates.
             if (!initialized) {
-               Module1.delete(allocated, (ulong) 32);
+               Module1.delete(allocated, 32);
             }
             }
          m_pCPoint = point;
@@ -70,7 +70,7 @@ namespace MidaVex.Geometry {
    public unsafe GeoPoint(double x, double y, double z) {
       bool constructed = false;
       try {
-         GDTAnalysis.CPoint * allocated = (GDTAnalysis.CPoint *) Module1.@new((ulong) 32);
+         GDTAnalysis.CPoint * allocated = (GDTAnalysis.CPoint *) Module1.@new(32);
          bool initialized = false;
          GDTAnalysis.CPoint * point = null;
          try {
@@ -88,7 +88,7 @@ namespace MidaVex.Geometry {
          finally
             {
             if (!initialized) {
-               Module1.delete(allocated, (ulong) 32);
+               Module1.delete(allocated, 32);
             }
             }
          m_pCPoint = point;
@@ -326,7 +326,7 @@ namespace MidaVex.Geometry {
       GDTAnalysis.CPoint * point = m_pCPoint;
       // The null check and reset let this run more than once without freeing twice.
       if (point != null) {
-         Module1.delete(point, (ulong) 32);
+         Module1.delete(point, 32);
          m_pCPoint = null;
       }
    }

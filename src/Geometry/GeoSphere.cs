@@ -178,7 +178,7 @@ namespace MidaVex.Geometry
 			// The new instance allocates its own native sphere, and Assign then copies this
 			// sphere's data into it, so the clone and the source never share native memory.
 			GeoSphere sphere= new GeoSphere();
-			GDTAnalysis.CSphere.Assign(( GDTAnalysis.CSphere*)(sphere.m_pCSphere),( GDTAnalysis.CSphere*)(m_pCSphere));
+			GDTAnalysis.CSphere.Assign(sphere.m_pCSphere, m_pCSphere);
 			return sphere;
 		}
 		#region IGdtPersistance

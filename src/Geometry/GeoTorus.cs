@@ -248,7 +248,7 @@ namespace MidaVex.Geometry
 			// The clone gets its own native torus, and Assign copies the data into it, so no
 			// native memory is shared.
 			GeoTorus torus= new GeoTorus();
-			GDTAnalysis.CTorus.Assign(( GDTAnalysis.CTorus*)(torus.m_pCTorus),( GDTAnalysis.CTorus*)(m_pCTorus));
+			GDTAnalysis.CTorus.Assign(torus.m_pCTorus, m_pCTorus);
 			return torus;
 		}
 		#region IGdtPersistance

@@ -31,7 +31,7 @@ namespace MidaVex.Geometry
                 }
                 finally
                 {
-                    if (!nativeBuilt) Module1.delete((void*)mem, 40ul);
+                    if (!nativeBuilt) Module1.delete(mem, 40ul);
                 }
                 m_pCUnitVector = tmp;
                 // The base holds the same native object through a CGeometry pointer. This must
@@ -64,7 +64,7 @@ namespace MidaVex.Geometry
                 }
                 finally
                 {
-                    if (!nativeBuilt) Module1.delete((void*)mem, 40ul);
+                    if (!nativeBuilt) Module1.delete(mem, 40ul);
                 }
                 m_pCUnitVector = tmp;
                 // Components are set before SetObject, so the base receives a vector that already
@@ -286,7 +286,7 @@ namespace MidaVex.Geometry
         unsafe private void FreeNativeObject()
         {
             // The size of 40 bytes matches the allocation in the constructors.
-            Module1.delete((void*)m_pCUnitVector, 40ul);
+            Module1.delete(m_pCUnitVector, 40ul);
             // With the field nulled, the component getters return 0.0 and IsValid returns false
             // after disposal.
             m_pCUnitVector = null;

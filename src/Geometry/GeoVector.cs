@@ -182,7 +182,7 @@ namespace MidaVex.Geometry
         {
             // A fresh native vector is created and this vector's native state is copied into it.
             // The clone owns its own native object and must be disposed separately.
-            GeoVector newVec = (GeoVector)new GeoVector();
+            GeoVector newVec = new GeoVector();
             newVec.m_pCVector->Copy(m_pCVector);
 
             return newVec;
@@ -216,13 +216,13 @@ namespace MidaVex.Geometry
             GdtPersistancePairCollection doubles = new GdtPersistancePairCollection();
             ValueType vt;
 
-            ValueType vtI = (ValueType)this.I;
+            ValueType vtI = I;
             doubles.Add(new GdtPersistancePair("I", vtI));
 
-            ValueType vtJ = (ValueType)this.J;
+            ValueType vtJ = J;
             doubles.Add(new GdtPersistancePair("J", vtJ));
 
-            vt = (ValueType)this.K;
+            vt = K;
             doubles.Add(new GdtPersistancePair("K", vt));
             return doubles;
         }

@@ -402,7 +402,7 @@ namespace MidaVex.Geometry
         {
           // Each NamedObject must be a boxed double, or the unboxing casts below throw
           // InvalidCastException.
-          GdtPersistancePair pair = (GdtPersistancePair)doubles[i];
+          GdtPersistancePair pair = doubles[i];
           if (pair.Name.CompareTo("X") == 0)
           {
             ++n1;

@@ -1320,7 +1320,7 @@ namespace GDTAnalysis
         /// <summary>A 2-member technique (least squares, minimum separation).</summary>
         internal static FitTechnique? Technique2(int evalTech)
         {
-            return evalTech == 0 ? FitTechnique.LeastSquares : evalTech == 1 ? FitTechnique.MinimumZone : (FitTechnique?)null;
+            return evalTech == 0 ? FitTechnique.LeastSquares : evalTech == 1 ? FitTechnique.MinimumZone : null;
         }
 
         internal static bool UnknownTechnique(CCommandErrorQueue* errs, string construction, int evalTech)
@@ -1650,8 +1650,8 @@ namespace GDTAnalysis
             bool start = which == GDTActualNominal.GDT_ACTUAL && Module1.IsCircleValid(Nominal);
             Vec3 centre, normal;
             double radius;
-            if (!Fit(pts, technique.Value, start ? Construct2.Vector(&Nominal->Normal) : (Vec3?)null,
-                start ? Construct2.Point(&Nominal->Centre) : (Vec3?)null, start ? Nominal->Radius : (double?)null, out centre, out normal, out radius,
+            if (!Fit(pts, technique.Value, start ? Construct2.Vector(&Nominal->Normal) : null,
+                start ? Construct2.Point(&Nominal->Centre) : null, start ? Nominal->Radius : null, out centre, out normal, out radius,
                 new FitStops { Zone = Module1.ConfigurationOf(cfg).MinimumSeparationCircleTolerance }))
             {
                 return Construct2.Fail(errs, name + ": the points of the sub-features do not define a circle.");
@@ -1710,9 +1710,9 @@ namespace GDTAnalysis
             Vec3 nominalApex = new Vec3(Nominal->mX, Nominal->mY, Nominal->mZ);
             Vec3 nominalAxis = new Vec3(Nominal->mVector.mi, Nominal->mVector.mj, Nominal->mVector.mz).Normalized();
             double station = (FittingKernel.Centroid(pts) - nominalApex).Dot(nominalAxis);
-            FitAxis? axisStart = start ? new FitAxis { Point = nominalApex + nominalAxis * station, Direction = nominalAxis } : (FitAxis?)null;
-            if (!FittingKernel.FitCone(pts, technique.Value, axisStart, start ? station * Math.Tan(Nominal->mFullAngle / 2) : (double?)null,
-                start ? Nominal->mFullAngle / 2 : (double?)null, out axis, out radius, out halfAngle, new FitStops { Zone = Module1.ConfigurationOf(cfg).MinimumSeparationConeTolerance })
+            FitAxis? axisStart = start ? new FitAxis { Point = nominalApex + nominalAxis * station, Direction = nominalAxis } : null;
+            if (!FittingKernel.FitCone(pts, technique.Value, axisStart, start ? station * Math.Tan(Nominal->mFullAngle / 2) : null,
+                start ? Nominal->mFullAngle / 2 : null, out axis, out radius, out halfAngle, new FitStops { Zone = Module1.ConfigurationOf(cfg).MinimumSeparationConeTolerance })
                 || halfAngle <= 1e-9 || halfAngle >= Math.PI / 2)
             {
                 return Construct2.Fail(errs, name + ": the points of the sub-features do not define a cone.");
@@ -1749,8 +1749,8 @@ namespace GDTAnalysis
             bool start = which == GDTActualNominal.GDT_ACTUAL && Module1.IsCylinderValid(Nominal);
             FitAxis axis;
             double radius;
-            if (!FittingKernel.FitCylinder(pts, technique.Value, start ? new FitAxis { Point = Construct2.Point(&Nominal->Point), Direction = Construct2.Vector(&Nominal->Axis) } : (FitAxis?)null,
-                start ? Nominal->Radius : (double?)null, out axis, out radius, new FitStops { Zone = Module1.ConfigurationOf(cfg).MinimumSeparationCylinderTolerance }))
+            if (!FittingKernel.FitCylinder(pts, technique.Value, start ? new FitAxis { Point = Construct2.Point(&Nominal->Point), Direction = Construct2.Vector(&Nominal->Axis) } : null,
+                start ? Nominal->Radius : null, out axis, out radius, new FitStops { Zone = Module1.ConfigurationOf(cfg).MinimumSeparationCylinderTolerance }))
             {
                 return Construct2.Fail(errs, name + ": the points of the sub-features do not define a cylinder.");
             }
@@ -1900,8 +1900,8 @@ namespace GDTAnalysis
             bool start = which == GDTActualNominal.GDT_ACTUAL && Nominal->IsValid();
             Vec3 centre;
             double radius;
-            if (!FittingKernel.FitSphere(pts, technique.Value, start ? Construct2.Point(&Nominal->m_location) : (Vec3?)null,
-                start ? Nominal->R : (double?)null, out centre, out radius, new FitStops { Zone = Module1.ConfigurationOf(cfg).MinimumSeparationSphereTolerance }))
+            if (!FittingKernel.FitSphere(pts, technique.Value, start ? Construct2.Point(&Nominal->m_location) : null,
+                start ? Nominal->R : null, out centre, out radius, new FitStops { Zone = Module1.ConfigurationOf(cfg).MinimumSeparationSphereTolerance }))
             {
                 return Construct2.Fail(errs, name + ": the points of the sub-features do not define a sphere.");
             }
@@ -1932,8 +1932,8 @@ namespace GDTAnalysis
             FitAxis axis;
             double major, minor;
             ConfigurationState c = Module1.ConfigurationOf(cfg);
-            if (!FittingKernel.FitTorus(pts, technique.Value, start ? new FitAxis { Point = Construct2.Point(&Nominal->m_location), Direction = Construct2.Vector(&Nominal->m_direction) } : (FitAxis?)null,
-                start ? Nominal->MajorR : (double?)null, start ? Nominal->MinorR : (double?)null, out axis, out major, out minor,
+            if (!FittingKernel.FitTorus(pts, technique.Value, start ? new FitAxis { Point = Construct2.Point(&Nominal->m_location), Direction = Construct2.Vector(&Nominal->m_direction) } : null,
+                start ? Nominal->MajorR : null, start ? Nominal->MinorR : null, out axis, out major, out minor,
                 new FitStops { Zone = c.MinimumSeparationTorusTolerance, LeastSquares = c.LsqTorusTolerance, Iterations = c.MaxTorusLsqIterations }))
             {
                 return Construct2.Fail(errs, name + ": the points of the sub-features do not define a torus.");
@@ -1965,9 +1965,9 @@ namespace GDTAnalysis
             Vec3 nominalNormal = new Vec3(nom->m_dI, nom->m_dJ, nom->m_dK);
             Vec3 centre, normal, major;
             double a, b;
-            if (!FittingKernel.FitEllipse(pts, start ? nominalNormal : (Vec3?)null, start ? new Vec3(nom->m_dX, nom->m_dY, nom->m_dZ) : (Vec3?)null,
-                start ? new Vec3(nom->m_vecLongitude.m_dI, nom->m_vecLongitude.m_dJ, nom->m_vecLongitude.m_dK) : (Vec3?)null,
-                start ? nom->m_dLength / 2 : (double?)null, start ? nom->m_dWidth / 2 : (double?)null, out centre, out normal, out major, out a, out b)
+            if (!FittingKernel.FitEllipse(pts, start ? nominalNormal : null, start ? new Vec3(nom->m_dX, nom->m_dY, nom->m_dZ) : null,
+                start ? new Vec3(nom->m_vecLongitude.m_dI, nom->m_vecLongitude.m_dJ, nom->m_vecLongitude.m_dK) : null,
+                start ? nom->m_dLength / 2 : null, start ? nom->m_dWidth / 2 : null, out centre, out normal, out major, out a, out b)
                 || b <= Construction1.Tiny)
             {
                 return Construct2.Fail(errs, name + ": the points of the sub-features do not define an ellipse.");
@@ -2000,7 +2000,7 @@ namespace GDTAnalysis
             bool start = which == GDTActualNominal.GDT_ACTUAL && nom->is_valid();
             Vec3 centre, normal, longAxis;
             double length, width;
-            if (!Construction1.FitClosedSlot(pts, nom->type == 1, start ? nominalNormal : (Vec3?)null, out centre, out normal, out longAxis, out length, out width))
+            if (!Construction1.FitClosedSlot(pts, nom->type == 1, start ? nominalNormal : null, out centre, out normal, out longAxis, out length, out width))
             {
                 return Construct2.Fail(errs, name + ": the points of the sub-features do not define a closed slot.");
             }

@@ -2995,7 +2995,7 @@ namespace GDTAnalysis
         {
             if (which == GDTActualNominal.GDT_ACTUAL)
             {
-                return ActualValid ? ActualWedge : (CWedge?)null;
+                return ActualValid ? ActualWedge : null;
             }
             double[] v = NomCompoundWedge;
             if (v == null || v.Length < 10)
@@ -3164,7 +3164,7 @@ namespace GDTAnalysis
         {
             if (which == GDTActualNominal.GDT_ACTUAL)
             {
-                return ActualValid ? ActualSlot : (COpenSlot?)null;
+                return ActualValid ? ActualSlot : null;
             }
             double[] v = NomCompoundWidth;
             if (v == null || v.Length < 7)

@@ -649,7 +649,7 @@ namespace GDTAnalysis
                 Kind = kind,
                 Point = point,
                 Direction = direction.Normalized(),
-                Clock = clock.HasValue && clock.Value.Length > 0.0 ? clock.Value.Normalized() : (Vec3?)null
+                Clock = clock.HasValue && clock.Value.Length > 0.0 ? clock.Value.Normalized() : null
             };
         }
 
@@ -1038,7 +1038,7 @@ namespace GDTAnalysis
                 {
                     if (!z.HasValue)
                     {
-                        z = Align(c, seed != null ? seed.Z : (Vec3?)null);
+                        z = Align(c, seed != null ? seed.Z : null);
                         rot[0] = rot[1] = true;
                     }
                     else if (!x.HasValue)
@@ -1046,7 +1046,7 @@ namespace GDTAnalysis
                         Vec3 across = c - z.Value * c.Dot(z.Value);
                         if (across.Length > th.ParallelSin)
                         {
-                            x = Align(across.Normalized(), seed != null ? seed.X : (Vec3?)null);
+                            x = Align(across.Normalized(), seed != null ? seed.X : null);
                             rot[2] = true;
                         }
                     }

@@ -1079,7 +1079,7 @@ namespace GDTAnalysis
                 return null;
             }
             Vec3 d = new Vec3(v[index], v[index + 1], v[index + 2]);
-            return d.Length > 1e-12 ? d.Normalized() : (Vec3?)null;
+            return d.Length > 1e-12 ? d.Normalized() : null;
         }
 
         /// <summary>A plane given as x, y, z, i, j, k, if its normal is not zero.</summary>
@@ -1693,7 +1693,7 @@ namespace GDTAnalysis
             {
                 FitAxis axis;
                 double r;
-                FitAxis? start = nominal ? new FitAxis { Point = MeasuredFit.V(&Nominal->Start), Direction = MeasuredFit.V(&Nominal->Direction) } : (FitAxis?)null;
+                FitAxis? start = nominal ? new FitAxis { Point = MeasuredFit.V(&Nominal->Start), Direction = MeasuredFit.V(&Nominal->Direction) } : null;
                 if (!MeasuredFit.Enough(pts.Count, 5, name, errs))
                 {
                     return false;
@@ -1706,7 +1706,7 @@ namespace GDTAnalysis
                 o = axis.Point;
                 d = axis.Direction;
             }
-            d = MeasuredFit.Directed(d, nominal ? MeasuredFit.V(&Nominal->Direction) : (Vec3?)null, NomBottom, NomTop);
+            d = MeasuredFit.Directed(d, nominal ? MeasuredFit.V(&Nominal->Direction) : null, NomBottom, NomTop);
             CLine rec;
             Module1.ConstructLine(&rec);
             MeasuredFit.Set(&rec.Start, MeasuredFit.Foot(o, d, FittingKernel.Centroid(pts)));
@@ -1861,8 +1861,8 @@ namespace GDTAnalysis
             {
                 ppo = ppn = new Vec3();
             }
-            Vec3? c0 = nominal ? MeasuredFit.V(&Nominal->Centre) : (Vec3?)null;
-            double? r0 = nominal ? Nominal->Radius : (double?)null;
+            Vec3? c0 = nominal ? MeasuredFit.V(&Nominal->Centre) : null;
+            double? r0 = nominal ? Nominal->Radius : null;
             if (!Fit(pts, t.IsHighPointSubset ? FitTechnique.LeastSquares : MeasuredFit.Sized(t, IsInner), plane, c0, r0, out c, out n, out r,
                 new FitStops { Zone = Module1.ConfigurationOf(cfg).MinimumSeparationCircleTolerance }))
             {
@@ -1963,9 +1963,9 @@ namespace GDTAnalysis
             }
             bool nominal = which == GDTActualNominal.GDT_ACTUAL && IsValidRecord(Nominal);
             CEllipse* e = Nominal;
-            Vec3? c0 = nominal ? new Vec3(e->m_dX, e->m_dY, e->m_dZ) : (Vec3?)null;
-            Vec3? m0 = nominal ? new Vec3(e->m_vecLongitude.m_dI, e->m_vecLongitude.m_dJ, e->m_vecLongitude.m_dK) : (Vec3?)null;
-            double? a0 = nominal ? e->m_dLength / 2 : (double?)null, b0 = nominal ? e->m_dWidth / 2 : (double?)null;
+            Vec3? c0 = nominal ? new Vec3(e->m_dX, e->m_dY, e->m_dZ) : null;
+            Vec3? m0 = nominal ? new Vec3(e->m_vecLongitude.m_dI, e->m_vecLongitude.m_dJ, e->m_vecLongitude.m_dK) : null;
+            double? a0 = nominal ? e->m_dLength / 2 : null, b0 = nominal ? e->m_dWidth / 2 : null;
             Vec3 c, n, m;
             double a, b;
             if (!FittingKernel.FitEllipse(pts, t.IsHighPointSubset ? FitTechnique.LeastSquares : MeasuredFit.Sized(t, IsInner), null, c0, m0, a0, b0, out c, out n, out m, out a, out b,
@@ -2060,8 +2060,8 @@ namespace GDTAnalysis
                 return false;
             }
             bool nominal = which == GDTActualNominal.GDT_ACTUAL && IsValidRecord(Nominal);
-            FitAxis? a0 = nominal ? new FitAxis { Point = MeasuredFit.V(&Nominal->Point), Direction = MeasuredFit.V(&Nominal->Axis) } : (FitAxis?)null;
-            double? r0 = nominal ? Nominal->Radius : (double?)null;
+            FitAxis? a0 = nominal ? new FitAxis { Point = MeasuredFit.V(&Nominal->Point), Direction = MeasuredFit.V(&Nominal->Axis) } : null;
+            double? r0 = nominal ? Nominal->Radius : null;
             FitAxis axis;
             double r;
             if (!FittingKernel.FitCylinder(pts, t.IsHighPointSubset ? FitTechnique.LeastSquares : MeasuredFit.Sized(t, IsInner), a0, r0, out axis, out r,
@@ -2081,7 +2081,7 @@ namespace GDTAnalysis
                     return MeasuredFit.Undefined(name, errs);
                 }
             }
-            Vec3 d = MeasuredFit.Directed(axis.Direction, nominal ? MeasuredFit.V(&Nominal->Axis) : (Vec3?)null, NomBottom, NomTop);
+            Vec3 d = MeasuredFit.Directed(axis.Direction, nominal ? MeasuredFit.V(&Nominal->Axis) : null, NomBottom, NomTop);
             CCylinder rec;
             Module1.ConstructCylinder(&rec);
             MeasuredFit.Set(&rec.Point, axis.Point);
@@ -2230,7 +2230,7 @@ namespace GDTAnalysis
             Vec3 c;
             double r;
             if (!FittingKernel.FitSphere(pts, t.IsHighPointSubset ? FitTechnique.LeastSquares : MeasuredFit.Sized(t, IsInner),
-                nominal ? Location(Nominal) : (Vec3?)null, nominal ? Nominal->R : (double?)null, out c, out r,
+                nominal ? Location(Nominal) : null, nominal ? Nominal->R : null, out c, out r,
                 new FitStops { Zone = Module1.ConfigurationOf(cfg).MinimumSeparationSphereTolerance }))
             {
                 return MeasuredFit.Undefined(name, errs);
@@ -2287,13 +2287,13 @@ namespace GDTAnalysis
                 return false;
             }
             bool nominal = which == GDTActualNominal.GDT_ACTUAL && IsValidRecord(Nominal);
-            FitAxis? a0 = nominal ? new FitAxis { Point = Location(Nominal), Direction = MeasuredFit.V(&Nominal->m_direction) } : (FitAxis?)null;
+            FitAxis? a0 = nominal ? new FitAxis { Point = Location(Nominal), Direction = MeasuredFit.V(&Nominal->m_direction) } : null;
             FitAxis axis;
             double major, minor;
             ConfigurationState c = Module1.ConfigurationOf(cfg);
             FitStops stops = new FitStops { Zone = c.MinimumSeparationTorusTolerance, LeastSquares = c.LsqTorusTolerance, Iterations = c.MaxTorusLsqIterations };
             if (!FittingKernel.FitTorus(pts, t.IsHighPointSubset ? FitTechnique.LeastSquares : MeasuredFit.Sized(t, IsInner), a0,
-                nominal ? Nominal->MajorR : (double?)null, nominal ? Nominal->MinorR : (double?)null, out axis, out major, out minor, stops))
+                nominal ? Nominal->MajorR : null, nominal ? Nominal->MinorR : null, out axis, out major, out minor, stops))
             {
                 return MeasuredFit.Undefined(name, errs);
             }

@@ -1192,8 +1192,8 @@ namespace GDTAnalysis
         private List<Vec3> ZoneDirections(LocatedFeature lf, DatumFrame nominal)
         {
             List<Vec3> dirs = new List<Vec3>();
-            Vec3? v = nominal != null ? InFrame(PlanarZoneVector, nominal) : (PlanarZoneVector != null ? new Vec3(1, 0, 0) : (Vec3?)null);
-            Vec3? across = lf.Nominal.Clock.HasValue && lf.HasAxis ? lf.Nominal.Direction.Cross(lf.Nominal.Clock.Value).Normalized() : (Vec3?)null;
+            Vec3? v = nominal != null ? InFrame(PlanarZoneVector, nominal) : (PlanarZoneVector != null ? new Vec3(1, 0, 0) : null);
+            Vec3? across = lf.Nominal.Clock.HasValue && lf.HasAxis ? lf.Nominal.Direction.Cross(lf.Nominal.Clock.Value).Normalized() : null;
             switch (ZoneType)
             {
                 case PlanarZone:
@@ -1291,7 +1291,7 @@ namespace GDTAnalysis
             {
                 return off.Length;
             }
-            Vec3? axis = OverrideCylindricalZoneVector != null ? new Vec3(OverrideCylindricalZoneVector[0], OverrideCylindricalZoneVector[1], OverrideCylindricalZoneVector[2]) : (Vec3?)null;
+            Vec3? axis = OverrideCylindricalZoneVector != null ? new Vec3(OverrideCylindricalZoneVector[0], OverrideCylindricalZoneVector[1], OverrideCylindricalZoneVector[2]) : null;
             Vec3 a = axis.HasValue && axis.Value.Length > 0.0 ? OverrideAxis : lf.Nominal.Direction;
             return lf.HasAxis || (axis.HasValue && axis.Value.Length > 0.0) ? off.Cross(a).Length : off.Length;
         }
@@ -1604,8 +1604,8 @@ namespace GDTAnalysis
                 }
                 bool face = lf.Nominal.Kind == DatumElementKind.Plane;
                 Func<Vec3, double> radius = p => new Vec3(p.X, p.Y, 0.0).Length;
-                Func<Vec3, double> value = face ? (Func<Vec3, double>)(p => p.Z) : radius;
-                List<List<int>> sections = circular ? Sections(lf.NominalPoints, face ? radius : (Func<Vec3, double>)(p => p.Z), cfg) : new List<List<int>> { Enumerable.Range(0, lf.Points.Count).ToList() };
+                Func<Vec3, double> value = face ? (p => p.Z) : radius;
+                List<List<int>> sections = circular ? Sections(lf.NominalPoints, face ? radius : (p => p.Z), cfg) : new List<List<int>> { Enumerable.Range(0, lf.Points.Count).ToList() };
                 foreach (List<int> section in sections)
                 {
                     if (sections.Count > 1 && EvaluationStopped(errs, cfg))

@@ -934,7 +934,7 @@ namespace GDTAnalysis
         /// </summary>
         protected override unsafe bool EvaluateForm(List<Vec3> pts, CCommandErrorQueue* errs)
         {
-            Vec3? vector = PlanarZoneVector == null ? (Vec3?)null : new Vec3(PlanarZoneVector[0], PlanarZoneVector[1], PlanarZoneVector[2]).Normalized();
+            Vec3? vector = PlanarZoneVector == null ? null : new Vec3(PlanarZoneVector[0], PlanarZoneVector[1], PlanarZoneVector[2]).Normalized();
             if (ZoneType != CylindricalZone && !vector.HasValue)
             {
                 Module1.AddError(errs, "The straightness zone needs the planar zone vector.");
@@ -1175,7 +1175,7 @@ namespace GDTAnalysis
             bool started = e.Kind == ElementKind.Axis && e.Radius > 0;
             FitAxis axis;
             double radius;
-            if (!FittingKernel.FitCylinder(pts, Technique, started ? new FitAxis { Point = e.Location, Direction = e.Direction } : (FitAxis?)null, started ? e.Radius : (double?)null, out axis, out radius,
+            if (!FittingKernel.FitCylinder(pts, Technique, started ? new FitAxis { Point = e.Location, Direction = e.Direction } : null, started ? e.Radius : null, out axis, out radius,
                 new FitStops { Zone = Configuration.MinimumSeparationCylinderTolerance }))
             {
                 Module1.AddError(errs, "Cylindricity needs at least five points of a cylinder.");
@@ -1555,7 +1555,7 @@ namespace GDTAnalysis
             return new ProfileTier
             {
                 Tolerance = Tolerance, Outer = OuterToleranceValue, Unequal = OffsetZone || OuterToleranceValue != 0.0, Upper = true,
-                Dynamic = IsDynamicProfile, Offset = UzTolZone2Enabled ? UzTolZone2Offset : (double?)null
+                Dynamic = IsDynamicProfile, Offset = UzTolZone2Enabled ? UzTolZone2Offset : null
             };
         }
 
@@ -1642,7 +1642,7 @@ namespace GDTAnalysis
         internal override unsafe bool Sections(List<ProfilePoint> pts, CCommandErrorQueue* errs, List<List<int>> sections, List<Vec3?> planes)
         {
             List<Vec3> nominals = pts.ConvertAll(p => p.Nominal);
-            Vec3? v = PlanarZoneVector == null ? (Vec3?)null : new Vec3(PlanarZoneVector[0], PlanarZoneVector[1], PlanarZoneVector[2]).Normalized();
+            Vec3? v = PlanarZoneVector == null ? null : new Vec3(PlanarZoneVector[0], PlanarZoneVector[1], PlanarZoneVector[2]).Normalized();
             if (CrossSectionTechnique == 1)
             {
                 if (!v.HasValue || AxisPoint == null)
@@ -1674,7 +1674,7 @@ namespace GDTAnalysis
             }
             Vec3 c, n;
             sections.Add(Enumerable.Range(0, pts.Count).ToList());
-            planes.Add(FittingKernel.FitPlane(nominals, out c, out n) ? n : (Vec3?)null);
+            planes.Add(FittingKernel.FitPlane(nominals, out c, out n) ? n : null);
             return true;
         }
     }
@@ -2026,7 +2026,7 @@ namespace GDTAnalysis
                 }
                 sum += c.ActNormal.Dot(r);
             }
-            return Math.Abs(sum) > Tiny ? sum < 0 : (bool?)null;
+            return Math.Abs(sum) > Tiny ? sum < 0 : null;
         }
 
         /// <summary>
