@@ -41,60 +41,60 @@ internal partial class Module1
         DestroyState(p0);
     }
 
-    internal static unsafe void DestroyFkBuffer(NativeLayouts.NativeBlock33* p0)
+    internal static unsafe void DestroyNativeBlock33(NativeLayouts.NativeBlock33* p0)
     {
         FreeBuffer((NativeLayouts.NativeBuffer*)p0);
     }
 
-    internal static unsafe NativeLayouts.Block16Record095* InitKhMap(NativeLayouts.Block16Record095* p0)
+    internal static unsafe NativeLayouts.AnnotationStdMap* InitAnnotationStdMap(NativeLayouts.AnnotationStdMap* p0)
     {
         return AttachState(p0, new GDTAnalysis.ObjectMapState());
     }
 
-    internal static unsafe void DestroyKlMap(NativeLayouts.Block16Record024* p0)
+    internal static unsafe void DestroyAnnotationMapTree(NativeLayouts.AnnotationMapTree* p0)
     {
         DestroyState(p0);
     }
 
-    internal static unsafe NativeLayouts.Block8Record040* InitKpBase(NativeLayouts.Block8Record040* p0, NativeLayouts.Block48Record034* p1, NativeLayouts.Block16Record044* p2)
+    internal static unsafe NativeLayouts.AnnotationMapIteratorBase* InitAnnotationMapIteratorBase(NativeLayouts.AnnotationMapIteratorBase* p0, NativeLayouts.AnnotationMapNode* p1, NativeLayouts.IteratedAnnotationMap* p2)
     {
         // An iterator of the map p2 standing on the node p1.
         p0->_Ptr = p1;
         return p0;
     }
 
-    internal static unsafe void DestroyLhMap(NativeLayouts.NativeCursorPair* p0)
+    internal static unsafe void DestroyNativeCursorPair(NativeLayouts.NativeCursorPair* p0)
     {
         // The two cursors own nothing; they are only cleared.
         p0->First = null;
         p0->Second = null;
     }
 
-    internal static unsafe NativeLayouts.Block16Record096* InitVmMap(NativeLayouts.Block16Record096* p0)
+    internal static unsafe NativeLayouts.FeatureStdMap* InitFeatureStdMap(NativeLayouts.FeatureStdMap* p0)
     {
         return AttachState(p0, new GDTAnalysis.ObjectMapState());
     }
 
-    internal static unsafe void DestroyVqMap(NativeLayouts.Block16Record025* p0)
+    internal static unsafe void DestroyFeatureMapTree(NativeLayouts.FeatureMapTree* p0)
     {
         DestroyState(p0);
     }
 
-    internal static unsafe NativeLayouts.Block8Record041* InitVuBase(NativeLayouts.Block8Record041* p0, NativeLayouts.Block48Record035* p1, NativeLayouts.Block16Record045* p2)
+    internal static unsafe NativeLayouts.FeatureMapIteratorBase* InitFeatureMapIteratorBase(NativeLayouts.FeatureMapIteratorBase* p0, NativeLayouts.FeatureMapNode* p1, NativeLayouts.IteratedFeatureMap* p2)
     {
         // An iterator of the map p2 standing on the node p1.
         p0->_Ptr = p1;
         return p0;
     }
 
-    internal static unsafe void DestroyWhMap(NativeLayouts.NativeLinkPair* p0)
+    internal static unsafe void DestroyNativeLinkPair(NativeLayouts.NativeLinkPair* p0)
     {
         // The two links own nothing; they are only cleared.
         p0->First = null;
         p0->Second = null;
     }
 
-    internal static unsafe void DestroyPaBuffer(NativeLayouts.NativeBlock14* p0)
+    internal static unsafe void DestroyNativeBlock14(NativeLayouts.NativeBlock14* p0)
     {
         FreeBuffer((NativeLayouts.NativeBuffer*)p0);
     }
@@ -136,7 +136,7 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe NativeLayouts.Block16Record064* InitXxBase(NativeLayouts.Block16Record064* p0, uint* p1, NativeLayouts._Container_base0* p2)
+    internal static unsafe NativeLayouts.UintArrayIteratorBase* InitUintArrayIteratorBase(NativeLayouts.UintArrayIteratorBase* p0, uint* p1, NativeLayouts._Container_base0* p2)
     {
         // An iterator of the container p2 standing on the element p1.
         p0->_Container = p2;
@@ -177,9 +177,9 @@ internal partial class Module1
     /// <summary>
     /// Same destroy-then-optional-free rule as ReleaseErrorString, with a 24-byte block.
     /// </summary>
-    internal static unsafe void* ReleaseFkBuffer(NativeLayouts.NativeBlock33* e, uint A_0)
+    internal static unsafe void* ReleaseNativeBlock33(NativeLayouts.NativeBlock33* e, uint A_0)
     {
-        DestroyFkBuffer(e);
+        DestroyNativeBlock33(e);
         if ((A_0 & 1) != 0)
         {
             delete((void*)e, 24);
@@ -216,13 +216,13 @@ internal partial class Module1
     /// </summary>
     internal static unsafe CAnnotationMapUnmanaged* InitAnnotationMap(CAnnotationMapUnmanaged* e)
     {
-        InitKhMap((NativeLayouts.Block16Record095*)e);
+        InitAnnotationStdMap((NativeLayouts.AnnotationStdMap*)e);
         return e;
     }
 
-    internal static unsafe void DisposeKhMap(NativeLayouts.Block16Record095* e)
+    internal static unsafe void DestroyAnnotationStdMap(NativeLayouts.AnnotationStdMap* e)
     {
-        DestroyKlMap((NativeLayouts.Block16Record024*)e);
+        DestroyAnnotationMapTree((NativeLayouts.AnnotationMapTree*)e);
     }
 
     /// <summary>
@@ -230,7 +230,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void* ReleaseAnnotationMap(CAnnotationMapUnmanaged* e, uint A_0)
     {
-        DestroyKlMap((NativeLayouts.Block16Record024*)e);
+        DestroyAnnotationMapTree((NativeLayouts.AnnotationMapTree*)e);
         if ((A_0 & 1) != 0)
         {
             delete((void*)e, 16);
@@ -240,45 +240,45 @@ internal partial class Module1
 
     internal static unsafe void DestroyAnnotationMap(CAnnotationMapUnmanaged* e)
     {
-        DestroyKlMap((NativeLayouts.Block16Record024*)e);
+        DestroyAnnotationMapTree((NativeLayouts.AnnotationMapTree*)e);
     }
 
     /// <summary>
     /// These three constructors share one base initializer through pointer casts, so each type must
-    /// begin with the Block8Record040 layout.
+    /// begin with the AnnotationMapIteratorBase layout.
     /// </summary>
-    internal static unsafe NativeLayouts.Block8Record032* InitKiObject(NativeLayouts.Block8Record032* e, NativeLayouts.Block48Record034* A_0, NativeLayouts.Block16Record044* A_1)
+    internal static unsafe NativeLayouts.AnnotationMapIterator* InitAnnotationMapIterator(NativeLayouts.AnnotationMapIterator* e, NativeLayouts.AnnotationMapNode* A_0, NativeLayouts.IteratedAnnotationMap* A_1)
     {
-        InitKpBase((NativeLayouts.Block8Record040*)e, A_0, A_1);
+        InitAnnotationMapIteratorBase((NativeLayouts.AnnotationMapIteratorBase*)e, A_0, A_1);
         return e;
     }
 
-    internal static unsafe NativeLayouts.Block8Record026* InitKkObject(NativeLayouts.Block8Record026* e, NativeLayouts.Block48Record034* A_0, NativeLayouts.Block16Record044* A_1)
+    internal static unsafe NativeLayouts.AnnotationMapConstIterator* InitAnnotationMapConstIterator(NativeLayouts.AnnotationMapConstIterator* e, NativeLayouts.AnnotationMapNode* A_0, NativeLayouts.IteratedAnnotationMap* A_1)
     {
-        InitKpBase((NativeLayouts.Block8Record040*)e, A_0, A_1);
+        InitAnnotationMapIteratorBase((NativeLayouts.AnnotationMapIteratorBase*)e, A_0, A_1);
         return e;
     }
 
-    internal static unsafe NativeLayouts.Block8Record042* InitKwObject(NativeLayouts.Block8Record042* e, NativeLayouts.Block48Record034* A_0, NativeLayouts.Block16Record044* A_1)
+    internal static unsafe NativeLayouts.AnnotationMapUncheckedIterator* InitAnnotationMapUncheckedIterator(NativeLayouts.AnnotationMapUncheckedIterator* e, NativeLayouts.AnnotationMapNode* A_0, NativeLayouts.IteratedAnnotationMap* A_1)
     {
-        InitKpBase((NativeLayouts.Block8Record040*)e, A_0, A_1);
+        InitAnnotationMapIteratorBase((NativeLayouts.AnnotationMapIteratorBase*)e, A_0, A_1);
         return e;
     }
 
-    internal static unsafe void DestroyLmObject(NativeLayouts.Block16Record038* e)
+    internal static unsafe void DestroyAnnotationMapRange(NativeLayouts.AnnotationMapRange* e)
     {
-        DestroyLhMap((NativeLayouts.NativeCursorPair*)e);
+        DestroyNativeCursorPair((NativeLayouts.NativeCursorPair*)e);
     }
 
     internal static unsafe CFeatureMapUnmanaged* InitFeatureMap(CFeatureMapUnmanaged* e)
     {
-        InitVmMap((NativeLayouts.Block16Record096*)e);
+        InitFeatureStdMap((NativeLayouts.FeatureStdMap*)e);
         return e;
     }
 
-    internal static unsafe void DestroyVmMap(NativeLayouts.Block16Record096* e)
+    internal static unsafe void DestroyFeatureStdMap(NativeLayouts.FeatureStdMap* e)
     {
-        DestroyVqMap((NativeLayouts.Block16Record025*)e);
+        DestroyFeatureMapTree((NativeLayouts.FeatureMapTree*)e);
     }
 
     /// <summary>
@@ -286,7 +286,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void* ReleaseFeatureMap(CFeatureMapUnmanaged* e, uint A_0)
     {
-        DestroyVqMap((NativeLayouts.Block16Record025*)e);
+        DestroyFeatureMapTree((NativeLayouts.FeatureMapTree*)e);
         if ((A_0 & 1) != 0)
         {
             delete((void*)e, 16);
@@ -296,34 +296,34 @@ internal partial class Module1
 
     internal static unsafe void DestroyFeatureMap(CFeatureMapUnmanaged* e)
     {
-        DestroyVqMap((NativeLayouts.Block16Record025*)e);
+        DestroyFeatureMapTree((NativeLayouts.FeatureMapTree*)e);
     }
 
     /// <summary>
-    /// These three constructors share InitVuBase through casts, so each type must begin with the
-    /// Block8Record041 layout.
+    /// These three constructors share InitFeatureMapIteratorBase through casts, so each type must begin with the
+    /// FeatureMapIteratorBase layout.
     /// </summary>
-    internal static unsafe NativeLayouts.Block8Record033* InitVnObject(NativeLayouts.Block8Record033* e, NativeLayouts.Block48Record035* A_0, NativeLayouts.Block16Record045* A_1)
+    internal static unsafe NativeLayouts.FeatureMapIterator* InitFeatureMapIterator(NativeLayouts.FeatureMapIterator* e, NativeLayouts.FeatureMapNode* A_0, NativeLayouts.IteratedFeatureMap* A_1)
     {
-        InitVuBase((NativeLayouts.Block8Record041*)e, A_0, A_1);
+        InitFeatureMapIteratorBase((NativeLayouts.FeatureMapIteratorBase*)e, A_0, A_1);
         return e;
     }
 
-    internal static unsafe NativeLayouts.Block8Record027* InitVpObject(NativeLayouts.Block8Record027* e, NativeLayouts.Block48Record035* A_0, NativeLayouts.Block16Record045* A_1)
+    internal static unsafe NativeLayouts.FeatureMapConstIterator* InitFeatureMapConstIterator(NativeLayouts.FeatureMapConstIterator* e, NativeLayouts.FeatureMapNode* A_0, NativeLayouts.IteratedFeatureMap* A_1)
     {
-        InitVuBase((NativeLayouts.Block8Record041*)e, A_0, A_1);
+        InitFeatureMapIteratorBase((NativeLayouts.FeatureMapIteratorBase*)e, A_0, A_1);
         return e;
     }
 
-    internal static unsafe NativeLayouts.Block8Record043* InitVyObject(NativeLayouts.Block8Record043* e, NativeLayouts.Block48Record035* A_0, NativeLayouts.Block16Record045* A_1)
+    internal static unsafe NativeLayouts.FeatureMapUncheckedIterator* InitFeatureMapUncheckedIterator(NativeLayouts.FeatureMapUncheckedIterator* e, NativeLayouts.FeatureMapNode* A_0, NativeLayouts.IteratedFeatureMap* A_1)
     {
-        InitVuBase((NativeLayouts.Block8Record041*)e, A_0, A_1);
+        InitFeatureMapIteratorBase((NativeLayouts.FeatureMapIteratorBase*)e, A_0, A_1);
         return e;
     }
 
-    internal static unsafe void DestroyWlObject(NativeLayouts.Block16Record039* e)
+    internal static unsafe void DestroyFeatureMapRange(NativeLayouts.FeatureMapRange* e)
     {
-        DestroyWhMap((NativeLayouts.NativeLinkPair*)e);
+        DestroyNativeLinkPair((NativeLayouts.NativeLinkPair*)e);
     }
 
     /// <summary>
@@ -477,9 +477,9 @@ internal partial class Module1
         DestroyObjectiveFunction((GDTAnalysis.CObjectiveFunction*)e);
     }
 
-    internal static unsafe NativeLayouts.Block16Record066* InitXnObject(NativeLayouts.Block16Record066* e, uint* A_0, NativeLayouts._Container_base0* A_1)
+    internal static unsafe NativeLayouts.UintArrayIterator* InitUintArrayIterator(NativeLayouts.UintArrayIterator* e, uint* A_0, NativeLayouts._Container_base0* A_1)
     {
-        InitXxBase((NativeLayouts.Block16Record064*)e, A_0, A_1);
+        InitUintArrayIteratorBase((NativeLayouts.UintArrayIteratorBase*)e, A_0, A_1);
         return e;
     }
 
@@ -499,9 +499,9 @@ internal partial class Module1
     /// <summary>
     /// Destroy, then free the 24 bytes only if bit 0 of A_0 is set.
     /// </summary>
-    internal static unsafe void* ReleasePaBuffer(NativeLayouts.NativeBlock14* e, uint A_0)
+    internal static unsafe void* ReleaseNativeBlock14(NativeLayouts.NativeBlock14* e, uint A_0)
     {
-        DestroyPaBuffer(e);
+        DestroyNativeBlock14(e);
         if ((A_0 & 1) != 0)
         {
             delete((void*)e, 24);

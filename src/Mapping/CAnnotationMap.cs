@@ -66,7 +66,7 @@ namespace MidaVex.Mapping
 				}
 				else
 				{
-					result = Module1.MapSize((NativeLayouts.Block16Record024*)m_refCountedMap) != 0UL;
+					result = Module1.MapSize((NativeLayouts.AnnotationMapTree*)m_refCountedMap) != 0UL;
 				}
 			}
 			finally

@@ -68,7 +68,7 @@ namespace MidaVex.Mapping {
                     func = m_weakRefMap.Count>0;
                 }
                 else {
-                    func = Module1.MapSize((Block16Record025*)m_refCountedMap)!=0;
+                    func = Module1.MapSize((FeatureMapTree*)m_refCountedMap)!=0;
                 }
             }
             finally {

@@ -260,7 +260,7 @@ internal partial class Module1
     /// <summary>
     /// Number of entries of the annotation map.
     /// </summary>
-    internal static unsafe ulong MapSize(NativeLayouts.Block16Record024* map)
+    internal static unsafe ulong MapSize(NativeLayouts.AnnotationMapTree* map)
     {
         GDTAnalysis.ObjectMapState state = GetState<GDTAnalysis.ObjectMapState>(map);
         return state == null ? 0UL : (ulong)state.Entries.Count;
@@ -269,7 +269,7 @@ internal partial class Module1
     /// <summary>
     /// Number of entries of the feature map.
     /// </summary>
-    internal static unsafe ulong MapSize(NativeLayouts.Block16Record025* map)
+    internal static unsafe ulong MapSize(NativeLayouts.FeatureMapTree* map)
     {
         GDTAnalysis.ObjectMapState state = GetState<GDTAnalysis.ObjectMapState>(map);
         return state == null ? 0UL : (ulong)state.Entries.Count;
@@ -509,49 +509,49 @@ namespace NativeLayouts
 
     /// <summary>The annotation map (16 bytes): the handle of its entries.</summary>
     [StructLayout(LayoutKind.Sequential, Size = 16)]
-    internal struct Block16Record024
+    internal struct AnnotationMapTree
     {
         public IntPtr m_state;
     }
 
     /// <summary>The annotation map as constructed (16 bytes).</summary>
     [StructLayout(LayoutKind.Sequential, Size = 16)]
-    internal struct Block16Record095
+    internal struct AnnotationStdMap
     {
         public IntPtr m_state;
     }
 
     /// <summary>The feature map (16 bytes): the handle of its entries.</summary>
     [StructLayout(LayoutKind.Sequential, Size = 16)]
-    internal struct Block16Record025
+    internal struct FeatureMapTree
     {
         public IntPtr m_state;
     }
 
     /// <summary>The feature map as constructed (16 bytes).</summary>
     [StructLayout(LayoutKind.Sequential, Size = 16)]
-    internal struct Block16Record096
+    internal struct FeatureStdMap
     {
         public IntPtr m_state;
     }
 
     /// <summary>The annotation map an iterator belongs to (16 bytes).</summary>
     [StructLayout(LayoutKind.Sequential, Size = 16)]
-    internal struct Block16Record044
+    internal struct IteratedAnnotationMap
     {
         public IntPtr m_state;
     }
 
     /// <summary>The feature map an iterator belongs to (16 bytes).</summary>
     [StructLayout(LayoutKind.Sequential, Size = 16)]
-    internal struct Block16Record045
+    internal struct IteratedFeatureMap
     {
         public IntPtr m_state;
     }
 
     /// <summary>A node of the annotation map (48 bytes).</summary>
     [StructLayout(LayoutKind.Sequential, Size = 48)]
-    internal unsafe struct Block48Record034
+    internal unsafe struct AnnotationMapNode
     {
         public void* _Left;
         public void* _Parent;
@@ -560,7 +560,7 @@ namespace NativeLayouts
 
     /// <summary>A node of the feature map (48 bytes).</summary>
     [StructLayout(LayoutKind.Sequential, Size = 48)]
-    internal unsafe struct Block48Record035
+    internal unsafe struct FeatureMapNode
     {
         public void* _Left;
         public void* _Parent;
@@ -569,90 +569,90 @@ namespace NativeLayouts
 
     /// <summary>An iterator of the annotation map: the node it stands on.</summary>
     [StructLayout(LayoutKind.Sequential, Size = 8)]
-    internal unsafe struct Block8Record040
+    internal unsafe struct AnnotationMapIteratorBase
     {
-        public Block48Record034* _Ptr;
+        public AnnotationMapNode* _Ptr;
     }
 
-    /// <summary>Annotation map iterator (Block8Record040 layout).</summary>
+    /// <summary>Annotation map iterator (AnnotationMapIteratorBase layout).</summary>
     [StructLayout(LayoutKind.Sequential, Size = 8)]
-    internal unsafe struct Block8Record026
+    internal unsafe struct AnnotationMapConstIterator
     {
-        public Block48Record034* _Ptr;
+        public AnnotationMapNode* _Ptr;
     }
 
-    /// <summary>Annotation map iterator (Block8Record040 layout).</summary>
+    /// <summary>Annotation map iterator (AnnotationMapIteratorBase layout).</summary>
     [StructLayout(LayoutKind.Sequential, Size = 8)]
-    internal unsafe struct Block8Record032
+    internal unsafe struct AnnotationMapIterator
     {
-        public Block48Record034* _Ptr;
+        public AnnotationMapNode* _Ptr;
     }
 
-    /// <summary>Annotation map iterator (Block8Record040 layout).</summary>
+    /// <summary>Annotation map iterator (AnnotationMapIteratorBase layout).</summary>
     [StructLayout(LayoutKind.Sequential, Size = 8)]
-    internal unsafe struct Block8Record042
+    internal unsafe struct AnnotationMapUncheckedIterator
     {
-        public Block48Record034* _Ptr;
+        public AnnotationMapNode* _Ptr;
     }
 
     /// <summary>An iterator of the feature map: the node it stands on.</summary>
     [StructLayout(LayoutKind.Sequential, Size = 8)]
-    internal unsafe struct Block8Record041
+    internal unsafe struct FeatureMapIteratorBase
     {
-        public Block48Record035* _Ptr;
+        public FeatureMapNode* _Ptr;
     }
 
-    /// <summary>Feature map iterator (Block8Record041 layout).</summary>
+    /// <summary>Feature map iterator (FeatureMapIteratorBase layout).</summary>
     [StructLayout(LayoutKind.Sequential, Size = 8)]
-    internal unsafe struct Block8Record027
+    internal unsafe struct FeatureMapConstIterator
     {
-        public Block48Record035* _Ptr;
+        public FeatureMapNode* _Ptr;
     }
 
-    /// <summary>Feature map iterator (Block8Record041 layout).</summary>
+    /// <summary>Feature map iterator (FeatureMapIteratorBase layout).</summary>
     [StructLayout(LayoutKind.Sequential, Size = 8)]
-    internal unsafe struct Block8Record033
+    internal unsafe struct FeatureMapIterator
     {
-        public Block48Record035* _Ptr;
+        public FeatureMapNode* _Ptr;
     }
 
-    /// <summary>Feature map iterator (Block8Record041 layout).</summary>
+    /// <summary>Feature map iterator (FeatureMapIteratorBase layout).</summary>
     [StructLayout(LayoutKind.Sequential, Size = 8)]
-    internal unsafe struct Block8Record043
+    internal unsafe struct FeatureMapUncheckedIterator
     {
-        public Block48Record035* _Ptr;
+        public FeatureMapNode* _Ptr;
     }
 
     /// <summary>A pair of annotation map iterators (a range).</summary>
     [StructLayout(LayoutKind.Sequential, Size = 16)]
     internal unsafe struct NativeCursorPair
     {
-        public Block48Record034* First;
-        public Block48Record034* Second;
+        public AnnotationMapNode* First;
+        public AnnotationMapNode* Second;
     }
 
     /// <summary>A range of the annotation map (NativeCursorPair layout).</summary>
     [StructLayout(LayoutKind.Sequential, Size = 16)]
-    internal unsafe struct Block16Record038
+    internal unsafe struct AnnotationMapRange
     {
-        public Block48Record034* First;
-        public Block48Record034* Second;
+        public AnnotationMapNode* First;
+        public AnnotationMapNode* Second;
     }
 
     /// <summary>A pair of feature map iterators (a range).</summary>
     [StructLayout(LayoutKind.Sequential, Size = 16)]
     internal unsafe struct NativeLinkPair
     {
-        public Block48Record035* First;
-        public Block48Record035* Second;
+        public FeatureMapNode* First;
+        public FeatureMapNode* Second;
     }
 
     /// <summary>A range of the feature map (NativeLinkPair layout).</summary>
     [StructLayout(LayoutKind.Sequential, Size = 16)]
-    internal unsafe struct Block16Record039
+    internal unsafe struct FeatureMapRange
     {
-        public Block48Record035* First;
-        public Block48Record035* Second;
+        public FeatureMapNode* First;
+        public FeatureMapNode* Second;
     }
 
     /// <summary>The container base of an iterator; it holds nothing.</summary>
@@ -663,15 +663,15 @@ namespace NativeLayouts
 
     /// <summary>An iterator over an array of uint: its container and the element it stands on.</summary>
     [StructLayout(LayoutKind.Sequential, Size = 16)]
-    internal unsafe struct Block16Record064
+    internal unsafe struct UintArrayIteratorBase
     {
         public _Container_base0* _Container;
         public uint* _Ptr;
     }
 
-    /// <summary>Iterator over an array of uint (Block16Record064 layout).</summary>
+    /// <summary>Iterator over an array of uint (UintArrayIteratorBase layout).</summary>
     [StructLayout(LayoutKind.Sequential, Size = 16)]
-    internal unsafe struct Block16Record066
+    internal unsafe struct UintArrayIterator
     {
         public _Container_base0* _Container;
         public uint* _Ptr;
