@@ -160,14 +160,14 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Runs the native teardown, then frees the 40-byte block only when bit 0 of A_0 is set. With
-    /// A_0 = 0 the memory stays with the caller, as for an embedded or stack object. The same
+    /// Runs the native teardown, then frees the 40-byte block only when bit 0 of flags is set. With
+    /// flags = 0 the memory stays with the caller, as for an embedded or stack object. The same
     /// pointer is always returned, freed or not.
     /// </summary>
-    internal static unsafe void* ReleaseErrorString(GDTAnalysis.errorstring* e, uint A_0)
+    internal static unsafe void* ReleaseErrorString(GDTAnalysis.errorstring* e, uint flags)
     {
         DestroyErrorString(e);
-        if ((A_0 & 1) != 0)
+        if ((flags & 1) != 0)
         {
             delete((void*)e, 40);
         }
@@ -177,10 +177,10 @@ internal partial class Module1
     /// <summary>
     /// Same destroy-then-optional-free rule as ReleaseErrorString, with a 24-byte block.
     /// </summary>
-    internal static unsafe void* ReleaseNativeBlock33(NativeLayouts.NativeBlock33* e, uint A_0)
+    internal static unsafe void* ReleaseNativeBlock33(NativeLayouts.NativeBlock33* e, uint flags)
     {
         DestroyNativeBlock33(e);
-        if ((A_0 & 1) != 0)
+        if ((flags & 1) != 0)
         {
             delete((void*)e, 24);
         }
@@ -189,13 +189,13 @@ internal partial class Module1
 
     /// <summary>
     /// Teardown goes through the CMyString destructor on the same address, so the string must sit
-    /// at offset 0 of CDatumTarget. Bit 0 of A_0 then frees the whole 120-byte object, not just the
+    /// at offset 0 of CDatumTarget. Bit 0 of flags then frees the whole 120-byte object, not just the
     /// string.
     /// </summary>
-    internal static unsafe void* ReleaseDatumTarget(GDTAnalysis.CDatumTarget* e, uint A_0)
+    internal static unsafe void* ReleaseDatumTarget(GDTAnalysis.CDatumTarget* e, uint flags)
     {
         DestroyNativeString((GDTAnalysis.CMyString*)e);
-        if ((A_0 & 1) != 0)
+        if ((flags & 1) != 0)
         {
             delete((void*)e, 120);
         }
@@ -226,12 +226,12 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Destroy, then free the 16 bytes only if bit 0 of A_0 is set.
+    /// Destroy, then free the 16 bytes only if bit 0 of flags is set.
     /// </summary>
-    internal static unsafe void* ReleaseAnnotationMap(CAnnotationMapUnmanaged* e, uint A_0)
+    internal static unsafe void* ReleaseAnnotationMap(CAnnotationMapUnmanaged* e, uint flags)
     {
         DestroyAnnotationMapTree((NativeLayouts.AnnotationMapTree*)e);
-        if ((A_0 & 1) != 0)
+        if ((flags & 1) != 0)
         {
             delete((void*)e, 16);
         }
@@ -247,21 +247,21 @@ internal partial class Module1
     /// These three constructors share one base initializer through pointer casts, so each type must
     /// begin with the AnnotationMapIteratorBase layout.
     /// </summary>
-    internal static unsafe NativeLayouts.AnnotationMapIterator* InitAnnotationMapIterator(NativeLayouts.AnnotationMapIterator* e, NativeLayouts.AnnotationMapNode* A_0, NativeLayouts.IteratedAnnotationMap* A_1)
+    internal static unsafe NativeLayouts.AnnotationMapIterator* InitAnnotationMapIterator(NativeLayouts.AnnotationMapIterator* e, NativeLayouts.AnnotationMapNode* node, NativeLayouts.IteratedAnnotationMap* map)
     {
-        InitAnnotationMapIteratorBase((NativeLayouts.AnnotationMapIteratorBase*)e, A_0, A_1);
+        InitAnnotationMapIteratorBase((NativeLayouts.AnnotationMapIteratorBase*)e, node, map);
         return e;
     }
 
-    internal static unsafe NativeLayouts.AnnotationMapConstIterator* InitAnnotationMapConstIterator(NativeLayouts.AnnotationMapConstIterator* e, NativeLayouts.AnnotationMapNode* A_0, NativeLayouts.IteratedAnnotationMap* A_1)
+    internal static unsafe NativeLayouts.AnnotationMapConstIterator* InitAnnotationMapConstIterator(NativeLayouts.AnnotationMapConstIterator* e, NativeLayouts.AnnotationMapNode* node, NativeLayouts.IteratedAnnotationMap* map)
     {
-        InitAnnotationMapIteratorBase((NativeLayouts.AnnotationMapIteratorBase*)e, A_0, A_1);
+        InitAnnotationMapIteratorBase((NativeLayouts.AnnotationMapIteratorBase*)e, node, map);
         return e;
     }
 
-    internal static unsafe NativeLayouts.AnnotationMapUncheckedIterator* InitAnnotationMapUncheckedIterator(NativeLayouts.AnnotationMapUncheckedIterator* e, NativeLayouts.AnnotationMapNode* A_0, NativeLayouts.IteratedAnnotationMap* A_1)
+    internal static unsafe NativeLayouts.AnnotationMapUncheckedIterator* InitAnnotationMapUncheckedIterator(NativeLayouts.AnnotationMapUncheckedIterator* e, NativeLayouts.AnnotationMapNode* node, NativeLayouts.IteratedAnnotationMap* map)
     {
-        InitAnnotationMapIteratorBase((NativeLayouts.AnnotationMapIteratorBase*)e, A_0, A_1);
+        InitAnnotationMapIteratorBase((NativeLayouts.AnnotationMapIteratorBase*)e, node, map);
         return e;
     }
 
@@ -282,12 +282,12 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Destroy, then free the 16 bytes only if bit 0 of A_0 is set.
+    /// Destroy, then free the 16 bytes only if bit 0 of flags is set.
     /// </summary>
-    internal static unsafe void* ReleaseFeatureMap(CFeatureMapUnmanaged* e, uint A_0)
+    internal static unsafe void* ReleaseFeatureMap(CFeatureMapUnmanaged* e, uint flags)
     {
         DestroyFeatureMapTree((NativeLayouts.FeatureMapTree*)e);
-        if ((A_0 & 1) != 0)
+        if ((flags & 1) != 0)
         {
             delete((void*)e, 16);
         }
@@ -303,21 +303,21 @@ internal partial class Module1
     /// These three constructors share InitFeatureMapIteratorBase through casts, so each type must begin with the
     /// FeatureMapIteratorBase layout.
     /// </summary>
-    internal static unsafe NativeLayouts.FeatureMapIterator* InitFeatureMapIterator(NativeLayouts.FeatureMapIterator* e, NativeLayouts.FeatureMapNode* A_0, NativeLayouts.IteratedFeatureMap* A_1)
+    internal static unsafe NativeLayouts.FeatureMapIterator* InitFeatureMapIterator(NativeLayouts.FeatureMapIterator* e, NativeLayouts.FeatureMapNode* node, NativeLayouts.IteratedFeatureMap* map)
     {
-        InitFeatureMapIteratorBase((NativeLayouts.FeatureMapIteratorBase*)e, A_0, A_1);
+        InitFeatureMapIteratorBase((NativeLayouts.FeatureMapIteratorBase*)e, node, map);
         return e;
     }
 
-    internal static unsafe NativeLayouts.FeatureMapConstIterator* InitFeatureMapConstIterator(NativeLayouts.FeatureMapConstIterator* e, NativeLayouts.FeatureMapNode* A_0, NativeLayouts.IteratedFeatureMap* A_1)
+    internal static unsafe NativeLayouts.FeatureMapConstIterator* InitFeatureMapConstIterator(NativeLayouts.FeatureMapConstIterator* e, NativeLayouts.FeatureMapNode* node, NativeLayouts.IteratedFeatureMap* map)
     {
-        InitFeatureMapIteratorBase((NativeLayouts.FeatureMapIteratorBase*)e, A_0, A_1);
+        InitFeatureMapIteratorBase((NativeLayouts.FeatureMapIteratorBase*)e, node, map);
         return e;
     }
 
-    internal static unsafe NativeLayouts.FeatureMapUncheckedIterator* InitFeatureMapUncheckedIterator(NativeLayouts.FeatureMapUncheckedIterator* e, NativeLayouts.FeatureMapNode* A_0, NativeLayouts.IteratedFeatureMap* A_1)
+    internal static unsafe NativeLayouts.FeatureMapUncheckedIterator* InitFeatureMapUncheckedIterator(NativeLayouts.FeatureMapUncheckedIterator* e, NativeLayouts.FeatureMapNode* node, NativeLayouts.IteratedFeatureMap* map)
     {
-        InitFeatureMapIteratorBase((NativeLayouts.FeatureMapIteratorBase*)e, A_0, A_1);
+        InitFeatureMapIteratorBase((NativeLayouts.FeatureMapIteratorBase*)e, node, map);
         return e;
     }
 
@@ -327,12 +327,12 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Teardown first, then free the 224-byte block only if bit 0 of A_0 is set.
+    /// Teardown first, then free the 224-byte block only if bit 0 of flags is set.
     /// </summary>
-    internal static unsafe void* ReleaseCubicSpline3D(GDTAnalysis.CCubicSpline3D* e, uint A_0)
+    internal static unsafe void* ReleaseCubicSpline3D(GDTAnalysis.CCubicSpline3D* e, uint flags)
     {
         DestroyCubicSpline3D(e);
-        if ((A_0 & 1) != 0)
+        if ((flags & 1) != 0)
         {
             delete((void*)e, 224);
         }
@@ -477,19 +477,19 @@ internal partial class Module1
         DestroyObjectiveFunction((GDTAnalysis.CObjectiveFunction*)e);
     }
 
-    internal static unsafe NativeLayouts.UintArrayIterator* InitUintArrayIterator(NativeLayouts.UintArrayIterator* e, uint* A_0, NativeLayouts._Container_base0* A_1)
+    internal static unsafe NativeLayouts.UintArrayIterator* InitUintArrayIterator(NativeLayouts.UintArrayIterator* e, uint* element, NativeLayouts._Container_base0* container)
     {
-        InitUintArrayIteratorBase((NativeLayouts.UintArrayIteratorBase*)e, A_0, A_1);
+        InitUintArrayIteratorBase((NativeLayouts.UintArrayIteratorBase*)e, element, container);
         return e;
     }
 
     /// <summary>
-    /// Teardown first, then free the 224-byte block only if bit 0 of A_0 is set.
+    /// Teardown first, then free the 224-byte block only if bit 0 of flags is set.
     /// </summary>
-    internal static unsafe void* ReleaseCommonDatumGroup(GDTAnalysis.CCommonDatumGroup* e, uint A_0)
+    internal static unsafe void* ReleaseCommonDatumGroup(GDTAnalysis.CCommonDatumGroup* e, uint flags)
     {
         DestroyCommonDatumGroup(e);
-        if ((A_0 & 1) != 0)
+        if ((flags & 1) != 0)
         {
             delete((void*)e, 224);
         }
@@ -497,12 +497,12 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Destroy, then free the 24 bytes only if bit 0 of A_0 is set.
+    /// Destroy, then free the 24 bytes only if bit 0 of flags is set.
     /// </summary>
-    internal static unsafe void* ReleaseNativeBlock14(NativeLayouts.NativeBlock14* e, uint A_0)
+    internal static unsafe void* ReleaseNativeBlock14(NativeLayouts.NativeBlock14* e, uint flags)
     {
         DestroyNativeBlock14(e);
-        if ((A_0 & 1) != 0)
+        if ((flags & 1) != 0)
         {
             delete((void*)e, 24);
         }
@@ -697,7 +697,7 @@ internal partial class Module1
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
     [SecurityCritical]
     [PrePrepareMethod]
-    internal static void OnUnloadEvent(object A_0, EventArgs A_1)
+    internal static void OnUnloadEvent(object sender, EventArgs args)
     {
         if (HandlerCount != 0 && System.Threading.Interlocked.Exchange(ref ExitFlag, 1) == 0)
         {

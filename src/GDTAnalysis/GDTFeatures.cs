@@ -343,23 +343,23 @@ namespace MidaVex.GdtAnalysis
         /// releasing throws.
         /// </summary>
         [HandleProcessCorruptedStateExceptions]
-        protected unsafe override void Dispose(bool A_0)
+        protected unsafe override void Dispose(bool disposing)
         {
             try
             {
-                if (A_0)
+                if (disposing)
                 {
                     this.Destroy();
                 }
                 else
                 {
-                    // Finalizer path (A_0 false): only native memory is released.
+                    // Finalizer path (disposing false): only native memory is released.
                     this.ReleaseNative();
                 }
             }
             finally
             {
-                base.Dispose(A_0);
+                base.Dispose(disposing);
             }
         }
         #endregion
@@ -530,11 +530,11 @@ namespace MidaVex.GdtAnalysis
         }
 
         [HandleProcessCorruptedStateExceptions]
-        protected unsafe override void Dispose(bool A_0)
+        protected unsafe override void Dispose(bool disposing)
         {
             try
             {
-                if (A_0)
+                if (disposing)
                 {
                     this.Destroy();
                 }
@@ -545,7 +545,7 @@ namespace MidaVex.GdtAnalysis
             }
             finally
             {
-                base.Dispose(A_0);
+                base.Dispose(disposing);
             }
         }
         #endregion
@@ -808,11 +808,11 @@ namespace MidaVex.GdtAnalysis
         }
 
         [HandleProcessCorruptedStateExceptions]
-        protected unsafe override void Dispose(bool A_0)
+        protected unsafe override void Dispose(bool disposing)
         {
             try
             {
-                if (A_0)
+                if (disposing)
                 {
                     this.Destroy();
                 }
@@ -823,7 +823,7 @@ namespace MidaVex.GdtAnalysis
             }
             finally
             {
-                base.Dispose(A_0);
+                base.Dispose(disposing);
             }
         }
         #endregion

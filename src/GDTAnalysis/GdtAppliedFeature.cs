@@ -226,10 +226,10 @@ namespace MidaVex.GdtAnalysis
 
 		#region IDisposable Members
 		[System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
 			// Both paths only drop the managed reference. Nothing here is released through COM.
-			if(A_0)
+			if(disposing)
 			{
 				Cleanup();
 			}

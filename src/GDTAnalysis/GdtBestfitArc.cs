@@ -344,11 +344,11 @@ namespace MidaVex.GdtAnalysis
         }
 
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0) /* MdDtor */
+        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing) /* MdDtor */
         {
             // Both paths release the native object. The finally blocks make sure the base is still
             // disposed if that release throws.
-            if (A_0)
+            if (disposing)
             {
                 try
                 {

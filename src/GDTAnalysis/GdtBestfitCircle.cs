@@ -322,11 +322,11 @@ namespace MidaVex.GdtAnalysis
 		
 		#region IDisposable Members
 		[System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
 			// The base dispose always runs in the finally, even if releasing this object's
 			// resources throws, so the native object is not leaked.
-			if(A_0)
+			if(disposing)
 			{
 				try
 				{

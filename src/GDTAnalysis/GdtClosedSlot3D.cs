@@ -439,10 +439,10 @@ namespace MidaVex.GdtAnalysis {
 		/// corrupted-state exception such as an access violation.
 		/// </summary>
 		[HandleProcessCorruptedStateExceptions]
-		protected override void Dispose ( [MarshalAs( UnmanagedType.U1 )]bool A_0 ) {
+		protected override void Dispose ( [MarshalAs( UnmanagedType.U1 )]bool disposing ) {
 			// True on explicit disposal. False on the finalizer path, where only native memory is
 			// released.
-			if ( A_0 ) {
+			if ( disposing ) {
 				try {
 					DestroyManaged();
 				} finally {

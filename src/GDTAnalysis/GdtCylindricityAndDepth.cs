@@ -250,11 +250,11 @@ namespace MidaVex.GdtAnalysis
             Module1.ReleaseObject(p, 520ul);
         }
 
-        protected override void Dispose(bool A_0)
+        protected override void Dispose(bool disposing)
         {
             // Disposing both paths run Release, and both paths always reach base.Dispose through
             // finally even if Release throws.
-            if (A_0)
+            if (disposing)
             {
                 try
                 {
@@ -356,9 +356,9 @@ namespace MidaVex.GdtAnalysis
         {
         }
 
-        protected virtual void Dispose(bool A_0)
+        protected virtual void Dispose(bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 this.Destroy();
             }
@@ -440,9 +440,9 @@ namespace MidaVex.GdtAnalysis
             this.m_pFeature = null;
         }
 
-        protected virtual void Dispose(bool A_0)
+        protected virtual void Dispose(bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 this.Destroy();
             }
@@ -758,9 +758,9 @@ namespace MidaVex.GdtAnalysis
             Module1.ReleaseObject(p, 392ul);
         }
 
-        protected override void Dispose(bool A_0)
+        protected override void Dispose(bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 try
                 {
@@ -843,9 +843,9 @@ namespace MidaVex.GdtAnalysis
         {
         }
 
-        protected virtual void Dispose(bool A_0)
+        protected virtual void Dispose(bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 this.Destroy();
             }

@@ -683,13 +683,13 @@ namespace MidaVex.GdtAnalysis
 		/// <summary>
 		/// Dispose.
 		/// </summary>
-		/// <param name="A_0">Explicit.</param>
+		/// <param name="disposing">Explicit.</param>
 		[HandleProcessCorruptedStateExceptions]
-		virtual protected void Dispose(bool A_0)
+		virtual protected void Dispose(bool disposing)
 		{ 
 			// The explicit path and the finalizer path both end in ReleaseNativeObject; only the
 			// route differs.
-			if (A_0)
+			if (disposing)
 			{
 				this.Dtor();
 			}

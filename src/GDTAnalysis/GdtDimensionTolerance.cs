@@ -232,10 +232,10 @@ namespace MidaVex.GdtAnalysis
         /// block, so the base runs even if the cleanup throws.
         /// </summary>
         [HandleProcessCorruptedStateExceptions]
-        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
             // Get rid of managed resources
-            if (A_0)
+            if (disposing)
             {
                 try
                 {

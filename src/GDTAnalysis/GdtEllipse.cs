@@ -481,9 +481,9 @@ namespace MidaVex.GdtAnalysis
 		}
 
         [HandleProcessCorruptedStateExceptions]
-		unsafe protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		unsafe protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				try
 				{

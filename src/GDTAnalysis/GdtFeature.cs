@@ -447,14 +447,14 @@ namespace MidaVex.GdtAnalysis
     }
 
     /// <summary>
-    /// A_0 true means explicit disposal, false the finalizer path. Base disposal sits in finally on
+    /// disposing true means explicit disposal, false the finalizer path. Base disposal sits in finally on
     /// both paths, so it runs even if the feature cleanup throws. The attribute lets
     /// corrupted-state exceptions raised in native code reach these handlers.
     /// </summary>
     [HandleProcessCorruptedStateExceptions]
-    protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+    protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
-      if (!A_0) 
+      if (!disposing) 
       {
         try
         {

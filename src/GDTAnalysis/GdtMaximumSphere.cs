@@ -317,11 +317,11 @@ namespace MidaVex.GdtAnalysis
         }
 
         [HandleProcessCorruptedStateExceptions]
-        override protected void Dispose([MarshalAs(UnmanagedType.U1)]bool A_0)
+        override protected void Dispose([MarshalAs(UnmanagedType.U1)]bool disposing)
         {
             // True means an explicit Dispose call; both branches free the native object first and
             // always end with the base dispose, even when freeing throws.
-            if (A_0)
+            if (disposing)
             {
                 try
                 {

@@ -430,13 +430,13 @@ namespace MidaVex.GdtAnalysis
 
 
         [HandleProcessCorruptedStateExceptions]
-        unsafe protected override void Dispose([MarshalAs(UnmanagedType.U1)] Boolean A_0)
+        unsafe protected override void Dispose([MarshalAs(UnmanagedType.U1)] Boolean disposing)
         {
 
 
             // Whether disposing or finalizing, the native release runs, and the base is disposed
             // even if that release throws.
-            if (A_0)
+            if (disposing)
             {
                 try
                 {
@@ -447,7 +447,7 @@ namespace MidaVex.GdtAnalysis
                 }
                 finally
                 {
-                    base.Dispose(A_0);
+                    base.Dispose(disposing);
                 }
             }
 
@@ -457,7 +457,7 @@ namespace MidaVex.GdtAnalysis
             }
             finally
             {
-                base.Dispose(A_0);
+                base.Dispose(disposing);
             }
         }
     }

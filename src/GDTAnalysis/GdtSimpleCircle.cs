@@ -181,11 +181,11 @@ namespace MidaVex.GdtAnalysis
 		}
 
 		[HandleProcessCorruptedStateExceptions]
-		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
 			// In both branches the base Dispose runs in a finally block, so base cleanup happens
 			// even if this class's release throws.
-			if (A_0)
+			if (disposing)
 			{
 				try
 				{

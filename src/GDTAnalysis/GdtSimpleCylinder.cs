@@ -226,11 +226,11 @@ namespace MidaVex.GdtAnalysis
         }
 
         [HandleProcessCorruptedStateExceptions]
-        override protected unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        override protected unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
             // True means explicit disposal, false the finalizer path. Either way the pointer is
             // cleared and the base disposal runs from a finally block.
-            if (A_0)
+            if (disposing)
             {
                 try
                 {

@@ -157,9 +157,9 @@ namespace MidaVex.GdtAnalysis
 			this.m_pGDTSimpleNotch = null;
 		}
 
-		[HandleProcessCorruptedStateExceptions]protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		[HandleProcessCorruptedStateExceptions]protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				try
 				{

@@ -178,11 +178,11 @@ namespace MidaVex.GdtAnalysis
         }
 
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            // A_0 is true for an explicit Dispose and false on the finalizer path; both paths
+            // disposing is true for an explicit Dispose and false on the finalizer path; both paths
             // clear this class's pointer before the base runs.
-            if (A_0)
+            if (disposing)
             {
                 try
                 {

@@ -160,10 +160,10 @@ namespace MidaVex.GdtAnalysis
         }
 
         [HandleProcessCorruptedStateExceptions]
-        protected virtual unsafe void Dispose(bool A_0)
+        protected virtual unsafe void Dispose(bool disposing)
         {
             // Both paths only call ReleaseNative. Explicit disposal goes through Destroy.
-            if (A_0)
+            if (disposing)
             {
                 this.Destroy();
 

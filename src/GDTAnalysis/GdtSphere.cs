@@ -569,12 +569,12 @@ namespace MidaVex.GdtAnalysis
 		/// finally blocks, so base.Dispose still runs.
 		/// </summary>
 		[System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			// With A_0 true, the sphere is released through DestroySphere, and the base is always
-			// disposed afterwards because of the finally block. With A_0 false, ReleaseNative is called
+			// With disposing true, the sphere is released through DestroySphere, and the base is always
+			// disposed afterwards because of the finally block. With disposing false, ReleaseNative is called
 			// directly and the base is told it is finalizing.
-			if(A_0)
+			if(disposing)
 			try
 			{
 				DestroySphere();

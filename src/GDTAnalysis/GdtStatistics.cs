@@ -179,10 +179,10 @@ namespace MidaVex.GdtAnalysis
 		}
 
 		[HandleProcessCorruptedStateExceptions]
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
 			// Both branches do the same release, because the only resource is the native pointer.
-			if (A_0)
+			if (disposing)
 			{
 				ReleaseManaged();
 			}

@@ -428,12 +428,12 @@ namespace MidaVex.Geometry
         /// the base disposal in the finally blocks is still reached.
         /// </summary>
         [HandleProcessCorruptedStateExceptions]
-        override protected void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        override protected void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
             // True means explicit disposal, false the finalizer path. Both release the native
             // cylinder first and then call the base disposal from a finally block, so the base
             // runs even if the release throws.
-            if (A_0)
+            if (disposing)
             {
                 try
                 {

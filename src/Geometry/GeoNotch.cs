@@ -577,9 +577,9 @@ namespace MidaVex.Geometry
 		/// Both paths run ReleaseNative to release native state. The finally block makes sure the base still
 		/// disposes even if ReleaseNative throws.
 		/// </summary>
-		[HandleProcessCorruptedStateExceptions]protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		[HandleProcessCorruptedStateExceptions]protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				try
 				{

@@ -331,9 +331,9 @@ namespace MidaVex.Geometry {
       }
    }
    [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-   protected override void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0) {
+   protected override void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing) {
       // Both paths free the native point, and the base always gets the same flag.
-      if (A_0) {
+      if (disposing) {
          try {
             ReleaseManaged();
          }
